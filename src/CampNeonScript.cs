@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CampNeonScript : MonoBehaviour {
+
+	public void EndEventDisable () 
+	{
+        this.gameObject.SetActive(false);
+	}
+}

@@ -1,0 +1,8 @@
+namespace FendeVio.User.Model
+{
+    [System.Serializable]
+    public class GoogleUnlinkRequest : Request
+    {
+        public string googleId;
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace FendeVio.User.Model
+{
+    [Serializable]
+    public class GuestLoginRequest : Request
+    {
+        
+    }
+}

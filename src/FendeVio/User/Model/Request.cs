@@ -1,0 +1,8 @@
+namespace FendeVio.User.Model
+{
+    public class Request
+    {
+        public string deviceId;
+        public string userId;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// No behaviour; the component only marks its object.
+/// </summary>
+public class Function_Eventhandler : MonoBehaviour
+{
+}

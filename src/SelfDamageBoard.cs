@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Damage text shown for the player's own character. Only the board type differs.
+/// </summary>
+public class SelfDamageBoard : DamageBoard
+{
+    //============================================================================
+    //Loop Function
+    //============================================================================
+    //이름과 함꼐 실제 프리팹 타입 (Unique Number)
+    public override eBoardType GetBoardType() { return eBoardType.E_BOARD_TYPE_SELF_DAMAGE; }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty shop grid item; holds no state or behaviour.
+/// </summary>
+public class ShopGridItem_EventHandler : CacheObject {
+
+}

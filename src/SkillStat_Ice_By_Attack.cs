@@ -1,0 +1,49 @@
+using UnityEngine;
+
+/// <summary>
+/// On a normal hit, rolls a chance to put an ice debuff on the target for the passive's sustain
+/// time.
+/// </summary>
+public class SkillStat_Ice_By_Attack : SkillStat
+{
+	private float m_fSustainTime = 0f;
+
+	public SkillStat_Ice_By_Attack() : base()
+	{
+	}
+
+	public override void CheckCondition(stDamageInfo _damageInfo, GameCharacter targetCharacter = null)
+	{
+		base.CheckCondition (_damageInfo, null);
+		if (_damageInfo.attackTypeCheck != eAttackType.NORMAL) {
+			return;
+		}
+
+		if (m_SkillInstance == null || Template == null || m_SkillInstance.DataSet.HasValue == false) {
+			return;
+		}
+
+		float fValue = m_calcData.GetValue(eGrowStatusType.SKILL_PER_PASSIVE_ATTACK_ICE);
+		if (Random.Range (0.0f, 100.0f) >= fValue) {
+			return;
+		}
+		// The sustain time is read only after a successful roll.
+		m_fSustainTime = m_SkillInstance.DataSet.Value.PASSIVE_SUSTAIN_TIME;
+
+		SkillStat kIceStat = new SkillStat ();
+		kIceStat.InitCreatedSkillStat (m_SkillInstance, eSkillComboType.SKILL_START);
+		kIceStat.SetRestTime (m_fSustainTime);
+		kIceStat.SetIntervalTime (fInterval);
+		kIceStat.Template = Template;
+		kIceStat.RUN_SKILL_OWNER = RUN_SKILL_OWNER;
+		kIceStat.StatCooltime = StatCooltime;
+
+		// f_ 패시브 디버프 스킬 스탯 대상을 찾음.
+		kIceStat.OWNER = targetCharacter;
+		kIceStat.Skill_Stat_Type = eSkillStatType.E_SKILL_STAT_TYPE_DEBUFF;
+		if (kIceStat != null)
+			kIceStat.MakeGrowTemplateData (m_calcData);
+		if (targetCharacter != null)
+			BaseManager<SkillManager>.Instance.AddSkillStat (targetCharacter, kIceStat);
+	}
+}

@@ -1,0 +1,5 @@
+using SimpleJSON;
+
+public class Skill_ClientDataTemplateData : BaseTemplateData<eSkillClientDataProperty>
+{
+}

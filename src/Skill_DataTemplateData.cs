@@ -1,0 +1,6 @@
+using SimpleJSON;
+using UnityEngine;
+
+public class Skill_DataTemplateData : BaseTemplateData<eSkillDataProperty>
+{
+}

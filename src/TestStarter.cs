@@ -1,0 +1,10 @@
+using uZone;
+using uLink;
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no behaviour of its own.
+/// </summary>
+public class TestStarter : MonoBehaviour
+{
+}

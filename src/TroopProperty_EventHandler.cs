@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TroopProperty_EventHandler : MonoBehaviour
+{
+	// serialize fields - start
+	[ SerializeField ] UISprite m_spriteIcon;
+	// serialize fields - end
+	public void UpdateTroopProperty( CharacterInstanceData troopInstanceData )
+	{
+	}
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Ui_Troop_Destiny_Info_Popup_EventHandler : BasePopup
+{
+	public UILabel m_TitleLabel;
+
+	public UILabel m_DescLabel;
+
+	public ScrollGridView m_Grid;
+
+	public GameObject m_DestinyInfoGridItem;
+
+	protected override void Refresh()
+	{
+	}
+
+	/// <summary>
+	/// An unknown info ID returns before the popup is activated, so nothing is shown.
+	/// </summary>
+	public void Init(string strInfoID)
+	{
+		DestinyInfoData destinyInfoData = BaseManager<DestinyDataManager>.Instance.GetDestinyInfoData(strInfoID);
+		if (destinyInfoData == null)
+		{
+			return;
+		}
+		if (!this.SelfObject.activeSelf)
+		{
+			this.SelfObject.SetActive(true);
+		}
+		this.Refresh(destinyInfoData);
+	}
+
+	private void Refresh(DestinyInfoData infoData)
+	{
+		if (this.m_TitleLabel != null)
+		{
+			string @string = BaseManager<StringTable>.Instance.GetString(infoData.MAIN_TITLE);
+			// Literal backslash-n sequences in the title string are removed, leaving the title on
+			// one line.
+			if (@string.Contains("\\n"))
+			{
+				@string = @string.Replace("\\n", string.Empty);
+			}
+			this.m_TitleLabel.text = @string;
+		}
+		if (this.m_DescLabel != null)
+		{
+			this.m_DescLabel.text = BaseManager<StringTable>.Instance.GetString(infoData.MAIN_STORY);
+		}
+		List<string> lIST_TREE_INDEX = infoData.LIST_TREE_INDEX;
+		List<string> lIST_SUB_STROY = infoData.LIST_SUB_STROY;
+		// Row count follows the tree index list; a shorter story list leaves the remaining rows
+		// with empty stories.
+		int count = lIST_TREE_INDEX.Count;
+		if (this.m_Grid == null || this.m_DestinyInfoGridItem == null)
+		{
+			return;
+		}
+		// The grid's old items are cleared so reopening the popup does not duplicate rows.
+		this.m_Grid.ClearData(true, false);
+		for (int i = 0; i < count; i++)
+		{
+			GameObject gameObject = NGUITools.AddChild(this.m_Grid.SelfObject, this.m_DestinyInfoGridItem);
+			UI_Troop_DestinyInfo_GridItem_EventHandler component = gameObject.GetComponent<UI_Troop_DestinyInfo_GridItem_EventHandler>();
+			if (!(component == null))
+			{
+				int integer = 0;
+				if (lIST_TREE_INDEX.Count > i)
+				{
+					integer = SelviniaGlobal.GetInteger(lIST_TREE_INDEX[i]);
+				}
+				string strStroy = string.Empty;
+				if (lIST_SUB_STROY.Count > i)
+				{
+					strStroy = BaseManager<StringTable>.Instance.GetString(lIST_SUB_STROY[i]);
+				}
+				component.init(integer, strStroy);
+				this.m_Grid.PushBack(gameObject);
+			}
+		}
+		// Drag is reset before Reposition so a reused popup starts scrolled to the top.
+		this.m_Grid.ResetDragAmount();
+		this.m_Grid.Reposition();
+	}
+
+	public void OnClick_Cancel()
+	{
+		base.DeleteSelfObject();
+	}
+}

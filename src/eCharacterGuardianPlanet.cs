@@ -1,0 +1,13 @@
+/// <summary>
+/// Planet codes 1 to 6 are explicit; 0 means no guardian planet is set.
+/// </summary>
+public enum eCharacterGuardianPlanet
+{
+	E_CHARACTER_GUDIANPLANET_NONE = 0,
+	E_CHARACTER_GUDIANPLANET_HESTIA = 1,
+	E_CHARACTER_GUDIANPLANET_DEMETER = 2,
+	E_CHARACTER_GUDIANPLANET_HERA = 3,
+	E_CHARACTER_GUDIANPLANET_HADES = 4,
+	E_CHARACTER_GUDIANPLANET_POSEIDON = 5,
+	E_CHARACTER_GUDIANPLANET_ZEUS = 6,
+}

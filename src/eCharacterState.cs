@@ -1,0 +1,15 @@
+public enum eCharacterState
+{
+	E_CHARACTER_STATE_FIRE =0,
+	E_CHARACTER_STATE_ICE,
+	E_CHARACTER_STATE_POISON,
+	E_CHARACTER_STATE_CURSE,
+	E_CHARACTER_STATE_SILENCE,
+	E_CHARACTER_STATE_SLOW,
+	E_CHARACTER_STATE_TAUNT,
+	
+	/// <summary>
+	/// FIRE at 0 through TAUNT at 6 makes this count 7.
+	/// </summary>
+	E_CHARACTER_DOT_STATE_COUNT
+}

@@ -1,0 +1,25 @@
+/// <summary>
+/// Implicit 0 to 18; POSITION_INDEX is 18, and insertions before it renumber later entries.
+/// </summary>
+public enum eCharacterTemplateEnhance
+{
+	TYPE,
+	VALUE,
+	REQUIRE_RANK_SOUL_ID,
+	REQUIRE_RANK_SOUL_COUNT,
+	REQUIRE_RANK_GOLD_COUNT,
+	REQUIRE_INDEX,
+	REQUIRE_GOLD,
+	REQUIRE_ITEM_ID,
+	REQUIRE_ITEM_COUNT,
+	RANK,
+	ENHANCE_LEVEL,
+	REQUIRE_STONE_ID,
+	REQUIRE_STONE_COUNT,
+	ENHANCE_ABILITY,
+	AWAKENING_ENHANCE_ABILITY,
+	ICON_NAME,
+	GROUP,
+	HEXA_SET,
+	POSITION_INDEX,
+}

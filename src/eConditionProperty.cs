@@ -1,0 +1,28 @@
+/// <summary>
+/// Implicit 0 to 21; RARITY_OR_RANK is 21, the last entry.
+/// </summary>
+public enum eConditionProperty
+{
+	WEEK,
+	LEVEL,
+	TREE_INDEX,
+	TID,
+	RANK,
+	COUNT,
+	GRADE,
+	EPISODE,
+	STAGE,
+	STAR,
+	SKILL_DATA_ID,
+	CHARACTER_HP,
+	CHARACTER_STATE,
+	SOCIALSKILL_TARGET_TYPE,
+	TARGET_CHARACTERINDEX,
+	EQUAL_MARK,
+	TIME,
+	DEATH_COUNT,
+	STRING_ID,
+	TUTORIAL_STATE,
+    GACHA_ITEM_TYPE,
+    RARITY_OR_RANK,
+}

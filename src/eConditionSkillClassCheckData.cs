@@ -1,0 +1,15 @@
+/// <summary>
+/// Enemy checks are 1 to 3, self checks 4 to 6, in matching order.
+/// </summary>
+public enum eConditionSkillClassCheckData
+{
+	E_CONDITION_SKILL_CLASS_NONE = 0,
+
+	E_CONDITION_SKILL_CLASS_ENEMY_CATEGORY = 1,
+	E_CONDITION_SKILL_CLASS_ENEMY_RACE = 2,
+	E_CONDITION_SKILL_CLASS_ENEMY_GRADE = 3,
+
+	E_CONDITION_SKILL_CLASS_SELF_CATEGORY = 4,
+	E_CONDITION_SKILL_CLASS_SELF_RACE = 5,
+	E_CONDITION_SKILL_CLASS_SELF_GRADE = 6,
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum eEmblemDataType
+{
+	NONE = 0,
+	ICON,
+	OUTLINE,
+}

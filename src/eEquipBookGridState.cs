@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum eEquipBookGridState
+{
+	NONE = 0,
+	SELECTED,
+	RECENT_SELECTED
+}

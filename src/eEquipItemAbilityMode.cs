@@ -1,0 +1,8 @@
+using UnityEngine;
+using ProtocolEnum;
+
+public enum eEquipItemAbilityMode
+{
+	ABILITY_MODE_NORMAL = 0,
+	ABILITY_MODE_GROW
+}

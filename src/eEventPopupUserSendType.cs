@@ -1,0 +1,7 @@
+public enum eEventPopupUserSendType
+{
+	None,
+	Use_ShortCut,
+	Use_UrlLink,
+	Use_AddminOptionKey
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum eFactorHavana_Contant
+{
+	GAUGE,
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum eFactorHavana_Crit
+{
+	NONE = 0,
+	CRIT,
+}

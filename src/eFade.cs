@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum eFade
+{
+	NONE = 0,
+	IN,
+	OUT
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public enum eGameDBQueryDirection
+{
+	None,
+	Get,
+	GetAll,
+	Set,
+	Delete,
+	Bulk,
+	GetRDB,
+}

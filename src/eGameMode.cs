@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// E_GAME_MODE_BOT is 13, by position after NONE at 0.
+/// </summary>
+public enum eGameMode
+{
+	E_GAME_MODE_NONE	= 0 ,
+	E_GAME_MODE_TEST ,
+	E_GAME_MODE_CLIENT ,
+	E_GAME_MODE_ZONE ,
+	E_GAME_MODE_LOBBY ,
+	E_GAME_MODE_MATCH ,
+	E_GAME_MODE_CHAT ,
+	E_GAME_MODE_GAME ,
+	E_GAME_MODE_INSTANCE , 
+	E_GAME_MODE_RANK ,
+	E_GAME_MODE_GUILD,
+	E_GAME_MODE_FRIEND,
+	E_GAME_MODE_MASTER_LOBBY,
+	E_GAME_MODE_BOT,
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using ProtocolEnum;
+
+/// <summary>
+/// RANDOM is 0, the default.
+/// </summary>
+public enum eGetAbilityMode
+{
+	RANDOM = 0, MIN, MAX
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using ProtocolEnum;
+
+public enum eGetRuneAbilityMode
+{
+	KEEP,
+	RANDOM, 
+	MAX,
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Top level category of a client log line.
+/// </summary>
+public enum eLogCategory
+{
+	ACTION = 0 ,
+	NETWORK ,
+	STAGE ,
+	RESOURCE ,
+	ITEM,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether the login popup opens by itself or by the player.
+/// </summary>
+public enum eLoginPopupType
+{
+    AUTO,
+    MANUAL,
+}

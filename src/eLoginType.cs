@@ -1,0 +1,10 @@
+/// <summary>
+/// Account login kind; none means not yet chosen.
+/// </summary>
+public enum eLoginType
+{
+    NONE,
+    FACEBOOK,
+    GOOGLE,
+    GUEST,
+}

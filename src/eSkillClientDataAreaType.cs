@@ -1,0 +1,9 @@
+/// <summary>
+/// NONE is 0, the default of an unset field.
+/// </summary>
+public enum eSkillClientDataAreaType
+{
+    NONE,
+    CAST,
+    SKILL
+}

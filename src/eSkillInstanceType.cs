@@ -1,0 +1,27 @@
+/// <summary>
+/// SPECIAL_BEGIN and SPECIAL_END sit around the special members, so ordinals 4 and 5 fall strictly
+/// between them.
+/// </summary>
+public enum eSkillInstanceType
+{
+    E_SKILL_INSTANCE_NORMAL,
+    E_SKILL_INSTANCE_SKILL,
+    E_SKILL_INSTANCE_RUSH,
+    E_SKILL_INSTANCE_SPECIAL_BEGIN,
+    E_SKILL_INSTANCE_SPECIAL,
+    E_SKILL_INSTANCE_SPECIAL_OPTION,
+    E_SKILL_INSTANCE_SPECIAL_END,
+    E_SKILL_INSTANCE_PASSIVE,
+    E_SKILL_INSTANCE_ACTIVE_RUSH,
+    E_SKILL_INSTANCE_CAMP_PASSIVE,
+    E_SKILL_INSTANCE_RESERVE_SKILL,
+    /// <summary>
+    /// Misspelled member names must be kept as written where they are referenced.
+    /// </summary>
+    E_SKILL_INSTANCE_LANLEFEN_SKILL,
+    E_SKILL_INSTANCE_SOCIAL_SKILL,
+    E_SKILL_INSTANCE_SKILL_TREE_USE,
+    E_SKILL_INSTANCE_SKILL_TREE_ADD,
+    E_SKILL_INSTANCE_SKILL_TREE_PASSIVE,
+    E_SKILL_INSTANCE_SKILL_TREE_TEAM_PASSIVE
+}

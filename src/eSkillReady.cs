@@ -1,0 +1,19 @@
+/// <summary>
+/// The members from NONE to INSTANCE line up by ordinal with eSkillType up to
+/// E_SKILL_TYPE_INSTANCE; keep the order to match.
+/// </summary>
+public enum eSkillReady
+{
+    E_SKILL_TOGGLE_NONE,
+    E_SKILL_TOGGLE_NORMAL,
+    E_SKILL_TOGGLE_NORMAL_TARGET,
+    E_SKILL_TOGGLE_MISSILE,
+    E_SKILL_TOGGLE_MISSILE_TARGET,
+    E_SKILL_TOGGLE_AREA,
+    E_SKILL_TOGGLE_AREA_TARGET,
+    E_SKILL_TOGGLE_ALONE_BUFF,
+    E_SKILL_TOGGLE_PARTY_BUFF,
+    E_SKILL_TOGGLE_HEAL,
+    E_SKILL_TOGGLE_PASSIVE,
+    E_SKILL_TOGGLE_INSTANCE
+}

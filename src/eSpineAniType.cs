@@ -1,0 +1,7 @@
+/// <summary>
+/// Idle is 0 and the only member.
+/// </summary>
+public enum eSpineAniType
+{
+    Idle
+}

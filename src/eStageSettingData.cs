@@ -1,0 +1,36 @@
+/// <summary>
+/// Column order of stage settings, each ordinal an index into setting data.
+/// </summary>
+public enum eStageSettingData
+{
+    TIME_LIMIT,
+    GOLD_GOBLIN_STUN_HIT_COUNT,
+    CRITICAL_HIT_FACTOR,
+    DOT_HIT_FACTOR,
+    STUN_LIFETIME,
+    STUN_DAMAGE_FACTOR,
+    DAMAGE_GOLD_FACTOR,
+    TIME_GOLD_FACTOR,
+    NORMAL_HIT_FACTOR,
+    MAX_ANGER_FACTOR,
+    DAMAGE_FACTOR_ID,
+    DAMAGE_ANGER_GAUGE_FACTOR,
+    STUN_GOLD_REWARD,
+    OPEN_CONDITION_TOOLTIP,
+    /// <summary>
+    /// The advantage and disadvantage columns are parallel blocks of four, each DISADVANTAGE member
+    /// 4 after its ADVANTAGE member.
+    /// </summary>
+    ADVANTAGE_TYPE,
+    ADVANTAGE_CHARACTER_PROPERTY,
+    ADVANTAGE_CHARACTER_TYPE_SOLDIER,
+    ADVANTAGE_DAMAGE_FACTOR,
+    DISADVANTAGE_TYPE,
+    DISADVANTAGE_CHARACTER_PROPERTY,
+    DISADVANTAGE_CHARACTER_TYPE_SOLDIER,
+    DISADVANTAGE_DAMAGE_FACTOR,
+    CLEAR_CONDITION_ICON,
+    CLEAR_CONDITION_TITLE,
+    CLEAR_CONDITION_INGAME_UI,
+    RESULT_RECEIVE_TIME_LIMIT
+}

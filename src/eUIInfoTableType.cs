@@ -1,0 +1,47 @@
+/// <summary>
+/// NONE is 0, and entries run 1 to 39 (lobby_Arena). There is no COUNT member. Appending after
+/// lobby_Arena keeps existing values unchanged, but inserting earlier shifts them.
+/// </summary>
+public enum eUIInfoTableType
+{
+	NONE,
+	lobby_heroskill,
+	lobby_master,
+	lobby_normalshop,
+	lobby_summonshop,
+	lobby_content,
+	failcontent_heroskill,
+	failcontent_master,
+	failcontent_summonshop,
+	heroequip_stone,
+	master_enhance,
+	master_awaken,
+	master_rune,
+	shop_arenashop,
+	lobby_heroequip,
+	failcontent_heroequip,
+	failcontent_normalshop,
+	Help_Hero,
+	Help_Hero_Equipment,
+	Help_Hero_skill,
+	Help_Master,
+	Help_Master_Rune,
+	Help_Mission,
+	Help_Shop,
+	Help_Control,
+	Help_Contents,
+	Help_Secret_Dugeon,
+	Help_Gold_Dugeon,
+	Help_Rune_Dugeon,
+	Help_Master_Dugeon,
+	Help_Arena,
+	Help_World_Boss,
+	Help_Dimension_Crack,
+	Help_Stage,
+	shop_guildshop,
+	lobby_guild,
+	lobby_secretshop,
+	lobby_refinery,
+	shop_soulstone,
+	lobby_Arena
+}
