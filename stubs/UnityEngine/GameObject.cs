@@ -1,0 +1,169 @@
+// Stand-in for the Unity engine (UnityEngine.GameObject): components, active state, tags, lookups.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> m_components = new List<Component>();
+        internal bool m_activeSelf = true;
+        internal bool m_dontDestroyOnLoad;
+        internal int m_scene = EngineLoop.CurrentSceneHandle;
+        Transform m_transform;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, true) { }
+        public GameObject(string name, params Type[] components) : this(name, true)
+        {
+            foreach (Type t in components) AddComponent(t);
+        }
+        internal GameObject(string name, bool live)
+        {
+            this.name = name;
+            m_transform = new Transform();
+            m_transform.m_gameObject = this;
+            m_components.Add(m_transform);
+            if (live) EngineLoop.Created(this);
+        }
+
+        public Transform transform { get { return m_transform; } }
+        public GameObject gameObject { get { return this; } }
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+        public bool isStatic { get; set; }
+        public bool activeSelf { get { return m_activeSelf; } }
+        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (Transform t = m_transform; t != null; t = t.parent) if (!t.gameObject.m_activeSelf) return false;
+                return !m_destroyed;
+            }
+        }
+        public UnityEngine.SceneManagement.Scene scene { get { return new UnityEngine.SceneManagement.Scene(m_scene); } }
+
+        public void SetActive(bool value)
+        {
+            if (m_activeSelf == value) return;
+            bool was = activeInHierarchy;
+            m_activeSelf = value;
+            bool now = activeInHierarchy;
+            if (was != now) EngineLoop.ActiveChanged(this, now);
+        }
+        public void SetActiveRecursively(bool state) { SetActive(state); foreach (Transform c in m_transform) c.gameObject.SetActiveRecursively(state); }
+        public bool CompareTag(string t) { return tag == t; }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+        public Component AddComponent(Type type)
+        {
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.m_gameObject = this;
+            m_components.Add(c);
+            EngineLoop.ComponentAdded(c);
+            return c;
+        }
+
+        internal IEnumerable<Component> Live(Type type) { return m_components.Where(c => !c.m_destroyed && type.IsInstanceOfType(c)); }
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+        public Component GetComponent(Type type) { return Live(type).FirstOrDefault(); }
+        public Component GetComponent(string type) { return m_components.FirstOrDefault(c => !c.m_destroyed && c.GetType().Name == type); }
+        public T[] GetComponents<T>() { return Live(typeof(T)).Cast<T>().ToArray(); }
+        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
+        public Component[] GetComponents(Type type) { return Live(type).ToArray(); }
+        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
+        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
+        public Component GetComponentInChildren(Type type, bool includeInactive) { return GetComponentsInChildren(type, includeInactive).FirstOrDefault(); }
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
+        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        {
+            var list = new List<Component>();
+            Collect(this, type, includeInactive, list);
+            return list.ToArray();
+        }
+        static void Collect(GameObject go, Type type, bool includeInactive, List<Component> list)
+        {
+            if (!includeInactive && !go.activeInHierarchy) return;
+            list.AddRange(go.Live(type));
+            foreach (Transform c in go.m_transform.m_children) Collect(c.gameObject, type, includeInactive, list);
+        }
+        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
+        public Component GetComponentInParent(Type type)
+        {
+            for (Transform t = m_transform; t != null; t = t.parent) { Component c = t.gameObject.GetComponent(type); if (c != null) return c; }
+            return null;
+        }
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            for (Transform t = m_transform; t != null; t = t.parent)
+                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
+            return list.ToArray();
+        }
+
+        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = false;
+            foreach (Component c in m_components.ToArray())
+                if (c is MonoBehaviour mb && !c.m_destroyed) received |= EngineLoop.Invoke(mb, methodName, value, true);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            for (Transform t = m_transform; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+        }
+        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+        {
+            if (!activeInHierarchy) return;
+            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
+            foreach (Transform c in m_transform.m_children.ToArray()) c.gameObject.BroadcastMessage(methodName, parameter, options);
+        }
+
+        public static GameObject Find(string name)
+        {
+            if (name.Contains("/"))
+            {
+                string path = name.TrimStart('/');
+                int slash = path.IndexOf('/');
+                string first = slash < 0 ? path : path.Substring(0, slash);
+                foreach (GameObject root in EngineLoop.LiveObjects().Where(g => g.transform.parent == null && g.name == first && g.activeInHierarchy))
+                {
+                    if (slash < 0) return root;
+                    Transform t = root.transform.Find(path.Substring(slash + 1));
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
+                return null;
+            }
+            return EngineLoop.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        }
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+        public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
+        public static GameObject[] FindGameObjectsWithTag(string tag) { return EngineLoop.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
+
+        internal override void DestroyNow()
+        {
+            if (m_destroyed) return;
+            foreach (Transform c in m_transform.m_children.ToArray()) c.gameObject.DestroyNow();
+            bool wasActive = activeInHierarchy;
+            foreach (Component c in m_components.ToArray()) c.DestroyComponent(wasActive);
+            m_transform.SetParent(null, true);
+            base.DestroyNow();
+            EngineLoop.Removed(this);
+        }
+    }
+}
