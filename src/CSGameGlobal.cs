@@ -252,31 +252,11 @@ public enum eAggroType{
 
 
 
-public enum eActorLoopType
-{
-    E_ACTOR_LOOP_NONE = 0,
-    E_ACTOR_LOOP_RESET_SAVE_VALUE,
-    E_ACTOR_LOOP_RESET_RAND_VALUE,
-    E_ACTOR_LOOP_CONTINUE_SAVE_VALUE,
-    E_ACTOR_LOOP_CONTINUE_RAND_VALUE,
-};
-
-
-
 public enum eActorPropertyType
 {
 	E_ACTOR_PROPERTY_TYPE_FLOAT = 0,
 	E_ACTOR_PROPERTY_TYPE_INT,
 	E_ACTOR_PROPERTY_TYPE_COLOR,
-};
-
-public enum eActorScaleAxisSameValue
-{
-	E_ACTOR_AXIS_SAME_NONE = 0,
-	E_ACTOR_AXIS_SAME_XY,
-	E_ACTOR_AXIS_SAME_XZ,
-	E_ACTOR_AXIS_SAME_YZ,
-	E_ACTOR_AXIS_SAME_XYZ,
 };
 
 public enum eActorUVLoopType

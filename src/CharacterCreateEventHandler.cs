@@ -2,16 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public delegate void RefreshCharacterInfo();  
-
-public enum eCharacterCreateSelectType
-{
-	NONE = -1,
-	KEI = 0,
-	IRENE,
-	LEAH,
-}
-
 public enum eCharacterCreatePartsType
 {
 	DEFAULT = 0,

@@ -1,18 +1,6 @@
 using System.Collections.Generic;
 using SimpleJSON;
 
-public enum eDailyItemGrowProperty{
-	GROW_FACTOR_VALUE,
-	GROW_COUNT,
-	RECOVERY_AMOUNT
-}
-
-public enum eDailyItemGrowFactorType{
-	DEFAULT,
-	EQUIPMENT_RESULT,
-	COLLECTION_RESULT
-}
-
 /// <summary>
 /// Per-template table of daily grow limits keyed by factor value, with min and max keys tracked for
 /// fallback lookups.

@@ -258,8 +258,8 @@ public partial class GameLogManager : BaseManager<GameLogManager>, IGameLogManag
 
 	#region 로그 확장 정보 읽기
 	/// <summary>
-	/// Combines the category with a sub-type into one code. For example, ItemLog 1400 with Consume
-	/// 1 gives 140001. Sub-types of 100 or more would collide with the next category's codes.
+	/// Combines the category with a sub-type into one code. For example, ItemLog 301 with Add
+	/// 1 gives 30101. Sub-types of 100 or more would collide with the next category's codes.
 	/// </summary>
 	int GetLogType(eGameLogType logType, int logSubType)
 	{

@@ -83,9 +83,9 @@ public class GrowTable : BaseManager<GrowTable>
 			keyList.Add (pair.Key, pair.Value.AsArray);
 		}
 
-		// Loops every factor type through COLLECTION_RESULT; a new enum value after it would be
+		// Loops every factor type through NONE_LEVEL; a new enum value after it would be
 		// ignored unless this bound changes.
-		for (int i = 0; i< (int)eDailyItemGrowFactorType.COLLECTION_RESULT + 1; i++) {
+		for (int i = 0; i< (int)eDailyItemGrowFactorType.NONE_LEVEL + 1; i++) {
 			eDailyItemGrowFactorType factorType = (eDailyItemGrowFactorType)i;
 			JSONArray templateArray = root [factorType.ToString ("F")].AsArray;
 

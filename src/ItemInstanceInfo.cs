@@ -2,13 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using SimpleJSON;
 
-public enum eItemPositionType
-{
-	E_ITEM_POSITION_NONE = 0,	//슬롯
-	E_ITEM_POSITION_TRUNK,		//창고
-	E_ITEM_POSITION_MAX,
-}
-
 [System.Serializable]
 public class ItemInstanceInfo : BaseData
 {

@@ -37,7 +37,7 @@ public class ItemResultNode : MonoBehaviour
 
             tempMessage.SetUpItem(tempItem);
 
-            dicMessage.Add(eUIProcType.REFRESH_ITEM_BY_INSTANCE_INFO.ToString(), tempMessage);
+            dicMessage.Add(eUIProcType.REFRESHITEM.ToString(), tempMessage);
         }
     }
 

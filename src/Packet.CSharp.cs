@@ -277,12 +277,6 @@ public enum eServerInfoUpdateType {
     None = 0, ServerInfoType = 1, MaxConnection = 2, CurrentConnection = 3, IncreaseConnection = 4, DecreaseConnection = 5,
 }
 /// <summary>
-/// MAX_COUNT is 4, the number of labels above it.
-/// </summary>
-public enum eSetInfoLabelType {
-    ITEM_SET_IMAGE = 0, ITEM_SET_NAME = 1, ITEM_SET_EFFECTIVE_01 = 2, ITEM_SET_EFFECTIVE_02 = 3, MAX_COUNT = 4,
-}
-/// <summary>
 /// MAX is 2, the number of set types above it.
 /// </summary>
 public enum eSetItemTemplateType {

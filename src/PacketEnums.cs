@@ -230,20 +230,6 @@ public enum ePacketResultSystemProcessType
 }
 
 /// <summary>
-/// Each member names one column of the result table, and the value follows declaration order, so
-/// reordering changes which column each property maps to.
-/// </summary>
-public enum ePacketResultTableProperty
-{
-	TITLE_STRING_KEY,
-	STRING_KEY,
-	MESSAGE_TYPE,
-	POPUP_TYPE,
-	SYSTEM_PROCESS_TYPE,
-	SHORTCUT_ID,
-}
-
-/// <summary>
 /// The keys take implicit values from 0 in declaration order. If the number is what travels on the
 /// wire, a member inserted anywhere but the end shifts every later key.
 /// </summary>

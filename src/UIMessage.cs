@@ -15,12 +15,6 @@ public enum eUIProcType
 	MAX
 }
 
-public enum eUIEffectType
-{
-	NONE = -1,
-	UI_FX_COUNTUP_SLOT = 0
-}
-
 /// <summary>
 /// Immutable once built; both targets are fixed at construction.
 /// </summary>

@@ -121,15 +121,3 @@ public enum eGoodsLogReason : int
 	RuneUnequip,				// 룬 탈착 소모.
 	Donation,					// 기부 소모.
 };
-
-/// <summary>
-/// 재화 타입
-/// </summary>
-public enum eGoodsLogType : int
-{
-	/// <summary>
-	/// Pinned to 1 and 2, so zero matches no type.
-	/// </summary>
-	Add = 1,			// 획득
-	Remove = 2,			// 소모
-}
