@@ -12,15 +12,6 @@ using DG.Tweening;
 
 public partial class HaObject : BaseObject
 {
-    private Dictionary<int, SkillInstance> m_dicAnimationSkillHash = new Dictionary<int, SkillInstance>();
-
-    private bool m_bRunHavanaCameraSet = false;
-    private int m_nCurrentHavanaSkillIndex = -1;
-
-    private bool m_bRunGameCameraSet = false;
-    private int m_nCurrentRunSkillIndex = -1;
-    private GameObject m_CameraPathObject = null;
-
     /// <summary>
     /// Ends the skill bound to an animation state hash. Unknown hashes and skills that have not
     /// begun are ignored. Steps run in order: camera, skill selections, targets, chain targets,
@@ -208,8 +199,6 @@ public partial class HaObject : BaseObject
             }
         }
     }
-
-    private List<JSONNode> m_listRushData = new List<JSONNode>();
 
     /// <summary>
     /// The same node is never added twice; Contains compares node references.
@@ -659,9 +648,6 @@ public partial class HaObject : BaseObject
 
     }
 
-    //다음 상태로 넘어가면 삭제되도록.
-    List<stMakeAnimationEffectData> listMakeAnimationEffectData = new List<stMakeAnimationEffectData>();
-
     /// <summary>
     /// Queues an animation effect. A pooled prefab is used when there is one; otherwise an async
     /// bundle load is started and stored with the entry.
@@ -818,8 +804,6 @@ public partial class HaObject : BaseObject
     public void MakeSkyBoxMaterial(string strSkyBoxData)
     {
     }
-
-    private List<stMakeSkillEffectData> listMakeSkillEffectData = new List<stMakeSkillEffectData>();
 
     /// <summary>
     /// Queues a skill effect with its bone, offset and scale. The prefab comes from the pool when
