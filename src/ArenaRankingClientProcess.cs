@@ -1,7 +1,6 @@
 #if NET_CLIENT
 using System;
 using SimpleJSON;
-using GameServerCommon;
 
 public static class ArenaRankingClientProcess
 {

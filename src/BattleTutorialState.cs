@@ -5,8 +5,6 @@ using SimpleJSON;
 using BestHTTP.JSON;
 using UnityEngine;
 using System.Collections;
-using EventChannel;
-using Clock;
 
 /// <summary>
 /// State for the battle tutorial: loads the stage, spawns its objects, forwards reserved-skill

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientCommon;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Holoville.HOTween;
 
 /// <summary>
 /// Boss intro banner. It sets MakeDamage0 when a boss is assigned and clears it only when the

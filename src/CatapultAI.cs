@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using TallaLor;
 
 /// <summary>
 /// Stationary siege unit: it never moves to a target, it only turns to face one and attacks when

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TallaLor;
 
 /// <summary>
 /// Auto-play hero: in auto mode it walks toward the stored target, else toward the nearest enemy in

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Teldetec.Framework.AssetBundle;
 
 /// <summary>
 /// Debug tint: while enabled it pushes its colour to the character manager, and it restores

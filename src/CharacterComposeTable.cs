@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Teldetec.Framework.AssetBundle;
 using SimpleJSON;
 
 /// <summary>

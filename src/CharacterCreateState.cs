@@ -4,7 +4,6 @@ using SimpleJSON;
 using BestHTTP.JSON;
 using UnityEngine;
 using System.Collections;
-using EventChannel;
 
 
 

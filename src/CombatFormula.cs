@@ -1,8 +1,6 @@
-using Com.Alnovo;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Azure_CSVKeyTable;
 using System;
 
 public class CombatFormula : BaseFormula

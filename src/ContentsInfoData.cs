@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SimpleJSON;
-using QuestInfo = System.Collections.Generic.KeyValuePair<CHAR_TABLE_TYPE, QuestKeyData>;
 
 /// <summary>
 /// One row of the contents table: a feature key, its unlock condition, icon, tooltip key and

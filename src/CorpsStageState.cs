@@ -2,7 +2,6 @@ using uLink;
 using SimpleJSON;
 using BestHTTP.JSON;
 using UnityEngine;
-using EventChannel;
 
 /// <summary>
 /// Corps stage state; it only manages its state UI through the base class.

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TallaLor;
 
 /// <summary>
 /// World boss: skill choice depends on which of the three opposing swap teams still has a living

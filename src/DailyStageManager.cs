@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using Mono.Xml;
 
 
 public class DailyStageManager : BaseManager<DailyStageManager>

@@ -6,7 +6,7 @@ using System.IO;
 using SimpleJSON;
 using FendeVio.User;
 using FendeVio.User.Model;
-using FendeVio.Social.Enum;
+using static FendeVio.Social.Enum;
 
 public class DefaultPublisher : IPublisher
 {

@@ -1,5 +1,3 @@
-using Mir4_DataBase_Table;
-using protocol;
 using SimpleJSON;
 using System.Collections.Generic;
 

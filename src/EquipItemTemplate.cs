@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Define;
 
 /// <summary>
 /// Equipment template with fixed abilities plus four groups of randomly rolled abilities and a pool

@@ -1,4 +1,3 @@
-using TitanLib.Common;
 using System.Collections.Generic;
 using System;
 

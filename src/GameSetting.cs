@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SimpleJSON;
-using ClientProtocol;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,5 @@
-using Packet;
 using SimpleJSON;
 using MySql.Data.MySqlClient;
-using DBCommand;
 
 internal class GuildBaseMemberPacketInstance : BaseData
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using MySql.Data.MySqlClient;
-using DBCommand;
 using SimpleJSON;
 
 internal class GuildMemberManager : BaseManager<GuildMemberManager>

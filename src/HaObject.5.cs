@@ -7,9 +7,6 @@ using System.Reflection;
 using ch.sycoforge.Decal;
 using SimpleJSON;
 
-using HavanaUtils;
-using DG.Tweening;
-
 public partial class HaObject : BaseObject
 {
     /// <summary>

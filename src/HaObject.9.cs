@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 
-using Lanroto; // 사용할때 using으로 추가
 using SimpleJSON;
-using ObjectAnimation = System.Collections.Generic.KeyValuePair<string, System.Collections.Generic.IList>;
 
 
 public partial class HaObject : BaseObject

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Define;
 
 /// <summary>
 /// One ability's ID, type and the value range it can take.

@@ -4,7 +4,6 @@ using UnityEngine;
 using uLink;
 using uZone;
 using uLobby;
-using Define;
 
 /// <summary>
 /// Tracks the GameObjects attached for each equipment subtype of one item, so they can be destroyed

@@ -3,7 +3,6 @@ using uZone;
 using uLobby;
 using SimpleJSON;
 using DigitalOpus.MB.Core;
-using Define;
 
 /// <summary>
 /// Display strings for one item, each stored under the enum value whose name is also the JSON field

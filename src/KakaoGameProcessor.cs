@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ServerInterfaces;
 using System.Collections;
 using System.Linq;
 using UnityEngine.Networking;
 using ch.sycoforge.Decal;
 using SimpleJSON;
-using UtilSerialize;
 
 /// <summary>
 /// Static gateway between the game and the publisher's open API. Every request here runs as a
@@ -327,7 +325,7 @@ public static class KakaoGameProcessor
                 if (HavanaGlobal.SERVER_MODE)
                 {
                     // 서버일때, 게임로그를 쌓는다.
-                    GameLogManager.AddMailLog(database, eMailLogType.PostCreate, title, itemTemplateId, itemCount, string.Empty, string.Empty);
+                    ServerInterfaces.GameLogManager.AddMailLog(database, eMailLogType.PostCreate, title, itemTemplateId, itemCount, string.Empty, string.Empty);
                 }
             }
         }

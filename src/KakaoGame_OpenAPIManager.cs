@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using MiniJSON;
-using MyTool;
 
 using UnityEngine.Networking;
 

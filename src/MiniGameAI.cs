@@ -1,5 +1,3 @@
-using EnumDefines;
-using GameStruct;
 using System;
 using System.Collections;
 using System.Collections.Generic;

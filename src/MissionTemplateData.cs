@@ -1,4 +1,3 @@
-using ClientDataStruct;
 using SimpleJSON;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using Protocol;
 using System.Collections;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BackEnd;
 
 /// <summary>
 /// Keeps the scene's popup windows and loads prefab popups on request. Close and reward-queue

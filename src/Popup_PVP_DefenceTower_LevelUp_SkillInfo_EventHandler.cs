@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Protocols;
 
 /// <summary>
 /// Skill panel of the defence tower level-up popup. Level-ups are provisional: each click reserves

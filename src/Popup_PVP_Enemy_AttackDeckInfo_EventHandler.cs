@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Protocols;
 
 // PVP/ArenaHistory 그룹의 상대방 팝업창 이벤트핸들러
 public class Popup_PVP_Enemy_AttackDeckInfo_EventHandler : MessageBox_EventHandler

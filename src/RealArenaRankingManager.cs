@@ -1,4 +1,3 @@
-using ServerCommonScript;
 using SimpleJSON;
 using System;
 using System.Collections;

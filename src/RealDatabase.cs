@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Text;
 
 using SimpleJSON;
-using SSB.CommandTypes;
 
 
 #if NOT_USE_NETWORK

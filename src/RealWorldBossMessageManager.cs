@@ -1,5 +1,3 @@
-using GameDataEnum;
-using ServerCommonScript;
 using SimpleJSON;
 using System;
 using System.Collections.Generic;

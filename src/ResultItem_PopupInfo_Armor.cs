@@ -1,5 +1,4 @@
 using UnityEngine;
-using BackEnd;
 
 /// <summary>
 /// Adds no behaviour; armor reward popups use the base refresh unchanged.

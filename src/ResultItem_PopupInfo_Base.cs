@@ -1,5 +1,4 @@
 using UnityEngine;
-using BackEnd;
 
 /// <summary>
 /// Shows a reward item's grid, stats and rank options, plus the skill and description hooks that

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BackEnd;
 
 public class ResultItem_PopupInfo_HavanaStone : ResultItem_PopupInfo_Base
 {

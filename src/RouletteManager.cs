@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using SimpleJSON;
 using System;
-using BasicFunc;
 
 /// <summary>
 /// ResetCostCount is never set by SetData, so it stays 0.

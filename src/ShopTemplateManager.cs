@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using SimpleJSON;
 using System;
-using BasicFunc;
 
 /// <summary>
 /// Loads shop, package popup, main package tab, special activity and lobby event tables into keyed

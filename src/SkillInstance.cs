@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using SimpleJSON;
-using SharedDefine;
 
 /// <summary>
 /// Runtime state of one skill owned by a character: table data, level, cooldown, bubble cost and

@@ -1,7 +1,6 @@
 using UnityEngine;
 using SimpleJSON;
 using System;
-using SharedDefine;
 
 /// <summary>
 /// Save record of one character skill; only owner, tag and level are Unity-serialized, and the JSON

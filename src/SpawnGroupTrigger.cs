@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Definebin;
 
 //몬스터 그룹 소환 트리거
 public class SpawnGroupTrigger : HavanaTrigger

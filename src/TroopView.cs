@@ -1,4 +1,3 @@
-using ClientCommon;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,20 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DataContainer;
 
-using eRESULT = PACKET.GCHERO_ENHANCE_ACK.eRESULT;
-using TitleActiveListData = DataContainer.TitleActiveListData;
-using DataRecord = DataContainer.DataRecord;
-using eCharacterProperty = CharacterTemplateData.eCharacterProperty;
-using eCharacterPower = CharacterTemplateData.eCharacterPower;
-using eAvaliableRole = CharacterTemplateData.eAvaliableRole;
-using eCharacterRarity = CharacterTemplateData.eCharacterRarity;
 using CharacterDATA = CharacterInstanceData;
-using SKILLTOOLTIP = Skill_ToolTip;
-using ITEMTOOLTIP = Item_ToolTip;
-using UNITSKILL = UnitSkill;
-using CHARACTERBASE = CharacterBase;
 
 /// <summary>
 /// Screen for awakening one hero: shows current and next stars, accumulated and next stat bonuses,

@@ -4,21 +4,7 @@ using System.Security.Cryptography;
 
 using UnityEngine;
 
-using DataContainer;
-using OAEnum;
-
-using eRESULT = PACKET.GCHERO_ENHANCE_ACK.eRESULT;
-using TitleActiveListData = DataContainer.TitleActiveListData;
-using DataRecord = DataContainer.DataRecord;
-using eCharacterProperty = CharacterTemplateData.eCharacterProperty;
-using eCharacterPower = CharacterTemplateData.eCharacterPower;
-using eAvaliableRole = CharacterTemplateData.eAvaliableRole;
-using eCharacterRarity = CharacterTemplateData.eCharacterRarity;
 using CharacterDATA = CharacterInstanceData;
-using SKILLTOOLTIP = Skill_ToolTip;
-using ITEMTOOLTIP = Item_ToolTip;
-using UNITSKILL = UnitSkill;
-using CHARACTERBASE = CharacterBase;
 #endregion
 
 /// <summary>

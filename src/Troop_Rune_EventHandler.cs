@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using NaIon;
 
 public class Troop_Rune_EventHandler : CacheObject
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using Protocols;
-
 public class Troop_SkillDesc : BasePopup
 {
 	#region Variable - Const

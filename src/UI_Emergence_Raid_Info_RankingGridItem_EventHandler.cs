@@ -1,5 +1,3 @@
-using ClientList;
-using Com.Game.Module;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,3 @@
-using ClientList;
-using ClientList.commonlist;
-using Com.Game.Module;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Text;
 using UnityEngine;
-using Lobby;
 
 public class UI_GachaBuylist_Popup_EventHandler : CacheObject
 {

@@ -4,9 +4,6 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using System.Collections;
-using Live;
-using Lobby;
-using TooltipHandle;
 
 public class UI_GachaGridItem_EventHandler : BaseGachaGridItem
 {

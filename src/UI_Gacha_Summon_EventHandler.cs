@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Text;
-using Lanraren.Havana;
-using Lanraren.Pattern;
 using UnityEngine;
 
 /// <summary>

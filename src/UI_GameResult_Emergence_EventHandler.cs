@@ -1,5 +1,4 @@
 using UnityEngine;
-using DEF;
 
 /// <summary>
 /// Result screen for an emergence raid; adds the boss name, remaining-HP bar and HP numbers on top

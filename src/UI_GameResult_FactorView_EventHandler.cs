@@ -1,5 +1,4 @@
 using UnityEngine;
-using DEF;
 
 /// <summary>
 /// Pop-up listing a grid entry for the main character and then each sub character of the logged-in

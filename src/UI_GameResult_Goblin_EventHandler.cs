@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DEF;
 
 /// <summary>
 /// Result screen for the goblin stage: counts up damage gold, time gold, their total and the

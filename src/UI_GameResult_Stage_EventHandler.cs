@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DEF;
-using Kampai.Main;
 
 /// <summary>
 /// Stage result screen: reward grid and effects, next-level button, repeat-battle flow and the

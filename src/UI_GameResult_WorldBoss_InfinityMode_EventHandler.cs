@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DEF;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DEF;
 
 /// <summary>
 /// World boss normal result: a victory shows only Next, a loss shows only Retry.

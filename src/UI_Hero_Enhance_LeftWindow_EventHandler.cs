@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using SimpleJSON;
 using UnityEngine;
-using ClientCommonLib;
 
 public class UI_Hero_Enhance_LeftWindow_EventHandler : UI_Item_UpGrade_Base_EventHandler
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UI_Common;
 using System;
 
 public class UI_Hero_ItemInfo_EventHandler : CacheObject

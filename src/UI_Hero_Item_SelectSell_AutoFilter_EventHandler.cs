@@ -1,4 +1,3 @@
-using Network.Message;
 using UnityEngine;
 
 using UnityEngine.UI;

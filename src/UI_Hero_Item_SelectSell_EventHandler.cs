@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Network.Message;
 using System.Collections.Generic;
 
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using MessageState;
-using MessageState.ViewModel;
 using System.Collections.Generic;
 using System.Text;
 

@@ -1,9 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Data;
-using NLIB.MySQL;
-using StageInfo;
-using CharacterInfo;
 
 /// <summary>
 /// Info panel for one endless-dungeon stage: shows the first-clear reward, the stage reward grid,

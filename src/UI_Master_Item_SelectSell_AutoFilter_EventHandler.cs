@@ -1,4 +1,3 @@
-using ClientCommon;
 using UnityEngine;
 using System;
 using System.Collections;

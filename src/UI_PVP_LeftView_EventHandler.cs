@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProtoCS.Arena;
 
 /// <summary>
 /// Left panel of the arena screen showing the player's league, tier, score, crystals, win and loss

@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Network.MessageID;
 using msg_result = uLink.MessageID;
-using GAME.NETDEFINE;
 using System.Collections;
 using System.Text;
-using Network;
-using Phantom;
 
 public class UI_SecretShop_Market : MonoBehaviour
 {

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Lanraren.Havana;
-using Lanraren.Pattern;
 using UnityEngine;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using DataTable;
 using System.Collections.Generic;
-using MessageDef;
 
 /// <summary>
 /// Scrolls one announcement from the right constraint to the left constraint, then hides the whole

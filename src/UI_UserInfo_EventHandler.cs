@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using DataTable;
 using System.Collections.Generic;
 using System.Text;
 

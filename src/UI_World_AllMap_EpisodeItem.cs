@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataTable;
 
 /// <summary>
 /// One episode button on the world map; shows its name, earned and maximum stars, and stays locked

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using CustomDataType;
 
 /// <summary>
 /// Guild menu controller: picks the member or non-member view and shows one notice popup at a time,

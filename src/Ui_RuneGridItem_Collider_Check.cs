@@ -1,5 +1,4 @@
 using UnityEngine;
-using TownData;
 
 public class Ui_RuneGridItem_Collider_Check : MonoBehaviour
 {

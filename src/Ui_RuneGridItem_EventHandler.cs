@@ -1,9 +1,4 @@
 using UnityEngine;
-using ClientDataCenter;
-using MaiDataCenter;
-using GameSystem;
-using DataCenter;
-using GlobalDefine;
 
 /// <summary>
 /// A grid cell for one rune. The cell's state picks how it is drawn and what a tap does. In EQUIP

@@ -1,4 +1,3 @@
-using mulova.commondata;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GameLogEnum;
-using ServerInterfaces;
 using SimpleJSON;
 using UnityEngine;
 
@@ -159,7 +157,7 @@ public partial class VirtualServerManager : MonoBehaviour
             DATA_BASE.PostBox_Instance.CreatePostBox(HavanaGlobal.GenerateID(), DateTime.Now.AddDays(9999.0).Ticks, ePostBoxStringType.E_POST_BOX_STRING_CUSTOM, ePostBoxStringType.E_POST_BOX_STRING_CUSTOM, sDisposableItemTemplate.strPostBoxTitle, sDisposableItemTemplate.strPostBoxMessage, sDisposableItemTemplate.strPostBoxIconName, sDisposableItemTemplate.ITEM_ID, sDisposableItemTemplate.ITEM_COUNT, ePostReasonType.DisposableRewardItem);
             if (HavanaGlobal.SERVER_MODE)
             {
-                GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostCreate, sDisposableItemTemplate.strPostBoxTitle, sDisposableItemTemplate.ITEM_ID, sDisposableItemTemplate.ITEM_COUNT, string.Empty, string.Empty);
+                ServerInterfaces.GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostCreate, sDisposableItemTemplate.strPostBoxTitle, sDisposableItemTemplate.ITEM_ID, sDisposableItemTemplate.ITEM_COUNT, string.Empty, string.Empty);
             }
 
             m_BodyMaker.SetChangePostBox(DicBody);
@@ -476,7 +474,7 @@ public partial class VirtualServerManager : MonoBehaviour
             DATA_BASE.PostBox_Instance.CreatePostBox(pBOXID, pB_END_TIME, ePostBoxStringType.E_POST_BOX_STRING_CUSTOM, ePostBoxStringType.E_POST_BOX_STRING_CUSTOM, postTitle, pB_DESC, postIconName, dATA_ID_INT, cOUNT, postReason);
             if (HavanaGlobal.SERVER_MODE)
             {
-                GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostCreate, postTitle, dATA_ID_INT, cOUNT, string.Empty, string.Empty);
+                ServerInterfaces.GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostCreate, postTitle, dATA_ID_INT, cOUNT, string.Empty, string.Empty);
             }
         }
 
@@ -671,7 +669,7 @@ public partial class VirtualServerManager : MonoBehaviour
 
         if (HavanaGlobal.SERVER_MODE)
         {
-            GameLogManager.AddGoodsLog(DATA_BASE, GameLogEnum.GetGoodsLogReason(reason, subReason), itemTemplate.ItemSubType, increaseCount, string.Empty);
+            ServerInterfaces.GameLogManager.AddGoodsLog(DATA_BASE, GameLogEnum.GetGoodsLogReason(reason, subReason), itemTemplate.ItemSubType, increaseCount, string.Empty);
         }
     }
 
@@ -685,7 +683,7 @@ public partial class VirtualServerManager : MonoBehaviour
         if (HavanaGlobal.SERVER_MODE)
         {
             // Decreases are logged as negative amounts, so 30 used is logged as -30.
-            GameLogManager.AddGoodsLog(DATA_BASE, GameLogEnum.GetGoodsLogReason(reason, subReason), itemTemplate.ItemSubType, -1 * decreaseCount, string.Empty);
+            ServerInterfaces.GameLogManager.AddGoodsLog(DATA_BASE, GameLogEnum.GetGoodsLogReason(reason, subReason), itemTemplate.ItemSubType, -1 * decreaseCount, string.Empty);
         }
     }
 

@@ -6,44 +6,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using SimpleJSON;
-using EventBusHavana;
-using KG21.Modules;
-using AccountTable;
-using BillingTable;
-using BuyItemTable;
-using CnRDbTable;
-using EnemyTable;
-using EquipItemHistoryTable;
-using GachaHistory;
-using GachaTable;
-using GemTable;
-using GuildTable;
-using ItemCompositionMaterialTable;
-using ItemCompositionTable;
-using ItemTable;
-using MissionTable;
-using MissionInfo;
-using PackageTable;
-using PartyTable;
-using PartyChangeSetting;
-using RideTable;
-using RideLevelSetting;
-using RideSkillTable;
-using ShopTable;
-
-using ShopTemplate;
-using SkillUpgradeTable;
-using StateMachine;
-using StatusTable;
-using ExpLevelTable;
-using ContentNeedLevelTable;
-using UserLevelTable;
-using ServerInterfaces;
-using StageTable;
-using StaticStringTable;
-
-using Server.Virtuals;
-using EnchantTable;
 
 
 // 서버를 가상으로 만든다.
@@ -259,11 +221,11 @@ public partial class VirtualServerManager : MonoBehaviour
 
 		if (logType == eItemLogType.Add)
 		{
-			GameLogManager.AddItemLog(DATA_BASE, eItemLogType.Add, GetItemLogPropertyType(nTemplateTID), nCount, reasonCode, itemUUID, templateCnt);
+			ServerInterfaces.GameLogManager.AddItemLog(DATA_BASE, eItemLogType.Add, GetItemLogPropertyType(nTemplateTID), nCount, reasonCode, itemUUID, templateCnt);
 		}
 		else
 		{
-			GameLogManager.AddItemLog(DATA_BASE, eItemLogType.Remove, GetItemLogPropertyType(nTemplateTID), nCount, reasonCode, itemUUID, templateCnt);
+			ServerInterfaces.GameLogManager.AddItemLog(DATA_BASE, eItemLogType.Remove, GetItemLogPropertyType(nTemplateTID), nCount, reasonCode, itemUUID, templateCnt);
 		}
 	}
 
@@ -629,7 +591,7 @@ public partial class VirtualServerManager : MonoBehaviour
 
 					DateTime dtNow = DateTime.Now;
 
-					GameLogManager.AddBillingLog(DATA_BASE, eBillingLogType.Purchase, dtNow, logStore, rValData.UniqueKey, productId, inappPrice.ToString(), string.Empty);
+					ServerInterfaces.GameLogManager.AddBillingLog(DATA_BASE, eBillingLogType.Purchase, dtNow, logStore, rValData.UniqueKey, productId, inappPrice.ToString(), string.Empty);
 
 					PaymentResultData paymentResultData = new PaymentResultData();
 

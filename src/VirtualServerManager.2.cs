@@ -6,7 +6,6 @@ using SimpleJSON;
 using uLink;
 using System.Text;
 #if EDITOR_MODE
-using UnityEditor;
 #endif
 
 public partial class VirtualServerManager : MonoBehaviour

@@ -1,4 +1,3 @@
-using ServerInterfaces;
 using SimpleJSON;
 using System.Collections.Generic;
 using uLink;
@@ -665,7 +664,7 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
                 {
                     foreach (var iterData in dicLogData)
                     {
-                        GameLogManager.AddHeroLog(DATA_BASE, eHeroLogType.SkillChange, iterData.Key, iterData.Value, 0, string.Empty);
+                        ServerInterfaces.GameLogManager.AddHeroLog(DATA_BASE, eHeroLogType.SkillChange, iterData.Key, iterData.Value, 0, string.Empty);
                     }
                 }
             }

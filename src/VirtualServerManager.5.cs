@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SimpleJSON;
-using KG_MiniGameServerLib;
 using System.Security.Cryptography;
 using MySql.Data.MySqlClient;
 using System.Text;
@@ -8,12 +7,6 @@ using System;
 using UnityEngine;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
-
-using KGMessageProtocol_Request;
-using KGMessageProtocol_Response;
-
-using ServerInterfaces;
-using ServerInterfaces.Request;
 
 public partial class VirtualServerManager : MonoBehaviour
 {
@@ -99,7 +92,7 @@ public partial class VirtualServerManager : MonoBehaviour
                 {
                     if (skillList[i] == null)
                         continue;
-                    GameLogManager.AddHeroLog(DATA_BASE, eHeroLogType.SkillInit, skillList[i].UUID, skillList[i].SKILL_LEVEL, 0L, string.Empty);
+                    ServerInterfaces.GameLogManager.AddHeroLog(DATA_BASE, eHeroLogType.SkillInit, skillList[i].UUID, skillList[i].SKILL_LEVEL, 0L, string.Empty);
                 }
                 
             }
@@ -391,7 +384,7 @@ public partial class VirtualServerManager : MonoBehaviour
                     if (bpost == false) { reason_code = eMasterLogReasonCode.GetSummon; }
                     else { reason_code = eMasterLogReasonCode.GetPostPox; }
 
-                    GameLogManager.AddMasterLog(DATA_BASE, eMasterLogType.Get, target, reason_code, 0, 0L, 0, 0, 0, nReqSoul, itemInfo);
+                    ServerInterfaces.GameLogManager.AddMasterLog(DATA_BASE, eMasterLogType.Get, target, reason_code, 0, 0L, 0, 0, 0, nReqSoul, itemInfo);
                 }
                 return bReturn;
             }
@@ -707,7 +700,7 @@ public partial class VirtualServerManager : MonoBehaviour
             {
                 case eStageTemplateTypeData.STAGE_TYPE_NORMAL:
                     {
-                        GameLogManager.AddStoryStart(DATA_BASE, a_StageBaseTemplateData, price);
+                        ServerInterfaces.GameLogManager.AddStoryStart(DATA_BASE, a_StageBaseTemplateData, price);
                     }
                     break;
                 case eStageTemplateTypeData.STAGE_TYPE_ATTRIBUTE:
@@ -715,12 +708,12 @@ public partial class VirtualServerManager : MonoBehaviour
                 case eStageTemplateTypeData.STAGE_TYPE_GOBLIN:
                 case eStageTemplateTypeData.STAGE_TYPE_INFINITY_2:
                     {
-                        GameLogManager.AddChallengeStart(DATA_BASE, a_StageBaseTemplateData, price);
+                        ServerInterfaces.GameLogManager.AddChallengeStart(DATA_BASE, a_StageBaseTemplateData, price);
                     }
                     break;
                 case eStageTemplateTypeData.STAGE_TYPE_WORLD_BOSS:
                     {
-                        GameLogManager.AddWBossStart(DATA_BASE, a_StageBaseTemplateData);
+                        ServerInterfaces.GameLogManager.AddWBossStart(DATA_BASE, a_StageBaseTemplateData);
                     }
                     break;
             }

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using ServerCommon;
-using EXTERNAL100;
 using SimpleJSON;
 
 public partial class VirtualServerManager : MonoBehaviour

@@ -7,7 +7,6 @@ using System.Text;
 using MySql.Data.MySqlClient;
 using SimpleJSON;
 using DateTime = System.DateTime;
-using ServerInterfaces;
 
 public partial class VirtualServerManager : MonoBehaviour
 {
@@ -217,7 +216,7 @@ public partial class VirtualServerManager : MonoBehaviour
 
         if (HavanaGlobal.SERVER_MODE)
         {
-            GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostGet, postTitle, iter.ItemTemplateID, itemInstanceInfo.Count, itemInstanceInfo.UUID, string.Empty);
+            ServerInterfaces.GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostGet, postTitle, iter.ItemTemplateID, itemInstanceInfo.Count, itemInstanceInfo.UUID, string.Empty);
         }
         return ePacketResult.PACKET_RESULT_SUCCESSED;
     }
@@ -276,7 +275,7 @@ public partial class VirtualServerManager : MonoBehaviour
             if (HavanaGlobal.SERVER_MODE &&
                 createList.Count > 0)
             {
-                GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostGet, postTitle, itemTemplate.ItemTemplateID, itemCount, createList[0].UUID, string.Empty);
+                ServerInterfaces.GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostGet, postTitle, itemTemplate.ItemTemplateID, itemCount, createList[0].UUID, string.Empty);
             }
         }
 
@@ -389,7 +388,7 @@ public partial class VirtualServerManager : MonoBehaviour
                         if(itemTemplateData == null || itemTemplateData.ItemType == eItemTypeData.E_ITEM_TYPE_EQUIP)
                             continue;
 
-                        GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostGet, postTitle, iTemplateID, iItemCount, string.Empty, string.Empty);
+                        ServerInterfaces.GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostGet, postTitle, iTemplateID, iItemCount, string.Empty, string.Empty);
                     }
                 }
 
@@ -414,7 +413,7 @@ public partial class VirtualServerManager : MonoBehaviour
                         string uuid = JSONDataStruct.GetDataString(itemInfo, "UUID");
                         int iItemCount = JSONDataStruct.GetDataInt(itemInfo, "COUNT");
 
-                        GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostGet, postTitle, itemTemplateId, iItemCount, uuid, string.Empty);
+                        ServerInterfaces.GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostGet, postTitle, itemTemplateId, iItemCount, uuid, string.Empty);
                     }
                 }
             }
@@ -460,7 +459,7 @@ public partial class VirtualServerManager : MonoBehaviour
 
         if (HavanaGlobal.SERVER_MODE)
         {
-            GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostGet, postTitle, itemTemplate.ItemTemplateID, itemCount, string.Empty, string.Empty);
+            ServerInterfaces.GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostGet, postTitle, itemTemplate.ItemTemplateID, itemCount, string.Empty, string.Empty);
         }
 
         return ePacketResult.PACKET_RESULT_SUCCESSED;
@@ -813,7 +812,7 @@ public partial class VirtualServerManager : MonoBehaviour
 
                             if(HavanaGlobal.SERVER_MODE)
                             {
-                                GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostCreate, _strTitle, item.DATA_ID_INT, item.COUNT, string.Empty, string.Empty);
+                                ServerInterfaces.GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostCreate, _strTitle, item.DATA_ID_INT, item.COUNT, string.Empty, string.Empty);
                             }
                         }
                         else
@@ -841,7 +840,7 @@ public partial class VirtualServerManager : MonoBehaviour
                                         
                     if(HavanaGlobal.SERVER_MODE)
                     {
-                        GameLogManager.AddQuestLog(DATA_BASE, eQuestLogType.Complete, missionData, string.Empty);
+                        ServerInterfaces.GameLogManager.AddQuestLog(DATA_BASE, eQuestLogType.Complete, missionData, string.Empty);
                     }
                 }
             }

@@ -1,4 +1,3 @@
-using ServerCommonScript;
 using System.Net;
 using uLobby;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using SimpleJSON;
 using System.Linq;
-using Message;
 using UnityEngine;
 
 

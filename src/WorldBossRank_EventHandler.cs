@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using IdleHeros;
 
 /// <summary>
 /// Raid ranking popup; the ranking buttons do nothing yet.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TEngine.Graphic;
 using SimpleJSON;
-using IdleHeros;
 
 /// <summary>
 /// Shows one squad: a main character with two skill slots and up to two sub characters, each with

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using SimpleJSON;
-using TEngine.Graphic;
-using IdleHeros;
 
 /// <summary>
 /// World map state; parameters choose whether it opens a stage, an episode list or a shortcut icon.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProtocolEnum;
 
 /// <summary>
 /// Names match UI string keys; Ui_All_Button_A_2 is 2.

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using ProtocolEnum;
-
 public enum eExploreCharacterStatProperty
 {
 	REINFORCE ,		//강화

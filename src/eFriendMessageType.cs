@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProtocolEnum;
 /// <summary>
 /// Members take implicit values from NONE at 0; inserting one renumbers every later message.
 /// </summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProtocolEnum;
 
 /// <summary>
 /// RANDOM is 0, the default.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProtocolEnum;
 
 public enum eGetRuneAbilityMode
 {

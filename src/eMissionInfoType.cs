@@ -1,5 +1,3 @@
-using UnityEnginePG;
-
 // web mission info data table
 /// <summary>
 /// 미션 정보 tableID

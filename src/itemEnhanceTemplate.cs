@@ -5,7 +5,6 @@ using uZone;
 using uLobby;
 using SimpleJSON;
 using DigitalOpus.MB.Core;
-using Define;
 
 /// <summary>
 /// Holds one template's enhancement table, keyed by the enhance level and the extra enhance level

@@ -1,4 +1,3 @@
-using Lanraren.Pattern;
 using System.Collections.Generic;
 using System;
 using UnityEngine.Assertions;

@@ -1,4 +1,3 @@
-using FendeVio.Data;
 using FendeVio.Lib;
 using Model = FendeVio.Model;
 using Utility = FendeVio.Utility;

@@ -6,7 +6,6 @@ namespace GameClient.GameEvent.WorldBoss
     using System.Collections.Generic;
     using SimpleJSON;
     using UnityEngine;
-    using GameClient.MessagePack;
 
     #endregion namespace
 
