@@ -7,10 +7,6 @@ namespace UnityEngine
     {
     }
 
-    public class Texture : Object
-    {
-    }
-
     public class Texture2D : Texture
     {
     }
