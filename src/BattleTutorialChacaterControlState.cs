@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Tutorial step that frees only the main character to move, waits for it to finish moving and then

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Waits m_fStartDelay seconds, then calls CharacterPause with m_bPause for m_listException and

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Final step: after m_fStartDelay it unlocks every skill lock, including the master auto skill,

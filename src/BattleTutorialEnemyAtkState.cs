@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Waits for the main character to complete an attack, and can optionally restrict movement to a

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Unlocks one kind of main-character skill according to m_eControlType, and ends when the main

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngineInternal;
 
 /// <summary>
 /// Row data for a reusable scroll cell; the cell copies these fields in UpdateData.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SimpleJSON;
-using UnityEngine.Serialization;
 using System;
 
 #region DataSet

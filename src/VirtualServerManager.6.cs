@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using SimpleJSON;
-using UnityEngine.Assertions;
 using Debug = UnityEngine.Debug;
 
 

@@ -1,4 +1,3 @@
-using UnityEnginePG;
 
 // web mission info data table
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEnginePG;
 using System;
 
 /// <summary>

@@ -8,7 +8,6 @@
 /// </summary>
 
 using UnityEngine;
-using UnityEnginePG;
 using System;
 
 /// <summary>

@@ -4,7 +4,6 @@
 /// </summary>
 
 using UnityEngine;
-using UnityEnginePG;
 using System;
 
 

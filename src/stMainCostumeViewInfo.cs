@@ -1,7 +1,6 @@
 using Lanraren.Pattern;
 using System.Collections.Generic;
 using System;
-using UnityEngine.Assertions;
 using UnityEngine;
 
 [Serializable]

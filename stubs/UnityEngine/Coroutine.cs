@@ -56,8 +56,9 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
+        volatile bool m_isDone;
+        public bool isDone { get { return m_isDone; } internal set { m_isDone = value; } }
+        public virtual float progress { get { return isDone ? 1f : 0f; } }
         public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;

@@ -10,6 +10,9 @@ using System.Reflection;
 
 namespace UnityEngine
 {
+    /// <summary>An engine component that does its own work once a frame (after Update), such as a navigation agent walking.</summary>
+    internal interface IFrameUpdate { void FrameUpdate(); }
+
     public static class EngineLoop
     {
         internal sealed class PendingInvoke { public string method; public float at; public float repeat; }
@@ -20,10 +23,16 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
         static readonly List<string> s_sceneOrder = new List<string>();
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
-        static string s_pendingScene;
-        static AsyncOperation s_pendingOperation;
+        static readonly List<(string name, bool additive, AsyncOperation op)> s_pendingScenes = new List<(string, bool, AsyncOperation)>();
+        static readonly Dictionary<int, string> s_loadedScenes = new Dictionary<int, string>();
+        static int s_lastHandle, s_buildingHandle;
         internal static int CurrentSceneHandle;
-        internal static string CurrentSceneName = "";
+        internal static string CurrentSceneName { get { return SceneName(CurrentSceneHandle); } }
+        /// <summary>The scene a new object belongs to: the one being built, else the active one.</summary>
+        internal static int SceneForNewObjects { get { return s_buildingHandle != 0 ? s_buildingHandle : CurrentSceneHandle; } }
+        internal static string SceneName(int handle) { return s_loadedScenes.TryGetValue(handle, out string n) ? n : ""; }
+        internal static bool SceneLoaded(int handle) { return s_loadedScenes.ContainsKey(handle); }
+        internal static int LoadedSceneCount { get { return s_loadedScenes.Count; } }
         internal static bool QuitRequested;
 
         /// <summary>Registers a scene by name: <paramref name="build"/> creates its objects.</summary>
@@ -38,26 +47,47 @@ namespace UnityEngine
         internal static IEnumerable<GameObject> LiveObjects() { return s_objects.Where(g => !g.m_destroyed).ToArray(); }
         public static GameObject[] RootObjects() { return LiveObjects().Where(g => g.transform.parent == null).ToArray(); }
 
-        internal static AsyncOperation RequestScene(string name)
+        internal static AsyncOperation RequestScene(string name, bool additive)
         {
-            s_pendingScene = name;
-            s_pendingOperation = new AsyncOperation();
-            return s_pendingOperation;
+            var op = new AsyncOperation();
+            s_pendingScenes.Add((name, additive, op));
+            return op;
         }
 
         /// <summary>Loads a scene at once (the host's first scene).</summary>
-        public static void LoadSceneNow(string name)
+        public static void LoadSceneNow(string name) { LoadSceneNow(name, false); }
+        /// <summary>Loads a scene at once; a single load first destroys every object not kept by DontDestroyOnLoad.</summary>
+        public static void LoadSceneNow(string name, bool additive)
         {
             if (!s_scenes.TryGetValue(name, out Action build))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
                 return;
             }
-            foreach (GameObject go in LiveObjects().Where(g => g.transform.parent == null && !g.m_dontDestroyOnLoad)) go.DestroyNow();
-            CurrentSceneHandle++;
-            CurrentSceneName = name;
-            build();
-            UnityEngine.SceneManagement.SceneManager.RaiseLoaded(new UnityEngine.SceneManagement.Scene(CurrentSceneHandle));
+            if (!additive)
+            {
+                foreach (GameObject go in LiveObjects().Where(g => g.transform.parent == null && !g.m_dontDestroyOnLoad)) go.DestroyNow();
+                s_loadedScenes.Clear();
+            }
+            int handle = ++s_lastHandle;
+            s_loadedScenes[handle] = name;
+            if (!additive || CurrentSceneHandle == 0) CurrentSceneHandle = handle;
+            s_buildingHandle = handle;
+            try { build(); }
+            finally { s_buildingHandle = 0; }
+            UnityEngine.SceneManagement.SceneManager.RaiseLoaded(new UnityEngine.SceneManagement.Scene(handle),
+                additive ? UnityEngine.SceneManagement.LoadSceneMode.Additive : UnityEngine.SceneManagement.LoadSceneMode.Single);
+        }
+
+        /// <summary>Unloads a loaded scene other than the last one: its objects are destroyed.</summary>
+        internal static bool UnloadScene(string name)
+        {
+            int handle = s_loadedScenes.FirstOrDefault(p => p.Value == name).Key;
+            if (handle == 0 || s_loadedScenes.Count < 2) return false;
+            foreach (GameObject go in LiveObjects().Where(g => g.transform.parent == null && g.m_scene == handle && !g.m_dontDestroyOnLoad)) go.DestroyNow();
+            s_loadedScenes.Remove(handle);
+            if (CurrentSceneHandle == handle) CurrentSceneHandle = s_loadedScenes.Keys.First();
+            return true;
         }
 
         /// <summary>Runs frames until Application.Quit() or <paramref name="maxFrames"/> (0: no limit), paced to the target frame rate.</summary>
@@ -87,15 +117,19 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.BeginFrame();
-            if (s_pendingScene != null)
+            var loads = s_pendingScenes.ToArray();
+            s_pendingScenes.Clear();
+            foreach (var (name, additive, op) in loads)
             {
-                string name = s_pendingScene; AsyncOperation op = s_pendingOperation;
-                s_pendingScene = null; s_pendingOperation = null;
-                LoadSceneNow(name);
+                LoadSceneNow(name, additive);
                 op.Complete();
             }
             foreach (MonoBehaviour mb in Behaviours()) StartIfNeeded(mb);
             foreach (MonoBehaviour mb in Behaviours()) if (mb.m_started && Runs(mb)) Message(mb, "Update");
+            foreach (GameObject go in LiveObjects())
+                if (go.activeInHierarchy)
+                    foreach (Component c in go.m_components.ToArray())
+                        if (c is IFrameUpdate u && !c.m_destroyed && (!(c is Behaviour b) || b.enabled)) u.FrameUpdate();
             foreach (GameObject go in LiveObjects())
                 foreach (Component c in go.m_components.ToArray())
                     if (c is MonoBehaviour mb && !mb.m_destroyed)

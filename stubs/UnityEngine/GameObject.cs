@@ -12,7 +12,7 @@ namespace UnityEngine
         internal readonly List<Component> m_components = new List<Component>();
         internal bool m_activeSelf = true;
         internal bool m_dontDestroyOnLoad;
-        internal int m_scene = EngineLoop.CurrentSceneHandle;
+        internal int m_scene = EngineLoop.SceneForNewObjects;
         Transform m_transform;
 
         public GameObject() : this("New Game Object") { }
@@ -61,11 +61,27 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
         {
+            if (typeof(Transform).IsAssignableFrom(type)) return ReplaceTransform(type);
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (Type needed in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                    if (needed != null && GetComponent(needed) == null) AddComponent(needed);
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_gameObject = this;
             m_components.Add(c);
             EngineLoop.ComponentAdded(c);
             return c;
+        }
+
+        /// <summary>A UI element's RectTransform takes the place of its Transform, keeping its place in the hierarchy.</summary>
+        internal Transform ReplaceTransform(Type type)
+        {
+            if (m_transform.GetType() == type) return m_transform;
+            var t = (Transform)Activator.CreateInstance(type, true);
+            t.m_gameObject = this;
+            t.TakePlaceOf(m_transform);
+            m_components[m_components.IndexOf(m_transform)] = t;
+            m_transform = t;
+            return t;
         }
 
         internal IEnumerable<Component> Live(Type type) { return m_components.Where(c => !c.m_destroyed && type.IsInstanceOfType(c)); }

@@ -35,10 +35,19 @@ namespace UnityEngine
             bool nowActive = gameObject.activeInHierarchy;
             if (wasActive != nowActive && !m_destroyed) EngineLoop.ActiveChanged(gameObject, nowActive);
         }
-        void SetWorldScale(Vector3 scale)
+        internal void SetWorldScale(Vector3 scale)
         {
             Vector3 ps = m_parent != null ? m_parent.lossyScale : Vector3.one;
             m_localScale = new Vector3(ps.x != 0 ? scale.x / ps.x : scale.x, ps.y != 0 ? scale.y / ps.y : scale.y, ps.z != 0 ? scale.z / ps.z : scale.z);
+        }
+        internal void TakePlaceOf(Transform old)
+        {
+            m_localPosition = old.m_localPosition; m_localRotation = old.m_localRotation; m_localScale = old.m_localScale;
+            m_parent = old.m_parent;
+            if (m_parent != null) m_parent.m_children[m_parent.m_children.IndexOf(old)] = this;
+            foreach (Transform c in old.m_children) { c.m_parent = this; m_children.Add(c); }
+            old.m_children.Clear();
+            old.m_parent = null;
         }
         public void DetachChildren() { foreach (Transform c in m_children.ToArray()) c.SetParent(null, true); }
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }

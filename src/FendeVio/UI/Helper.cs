@@ -36,7 +36,7 @@ namespace FendeVio.UI
             // position under the new parent.
             go.transform.SetParent(parent.transform, false);
             go.GetComponent<RectTransform>().sizeDelta = new Vector2(source.w, source.h);
-            go.GetComponent<Image>().color = ColorFromHex(source.color);
+            go.GetComponent<UnityEngine.UI.Image>().color = ColorFromHex(source.color);
             var b = go.GetComponent<UnityEngine.UI.Button>();
             var cb = b.colors;
             cb.disabledColor = ColorFromHex(source.colorDisabled);

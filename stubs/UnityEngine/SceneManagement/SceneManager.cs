@@ -12,11 +12,11 @@ namespace UnityEngine.SceneManagement
         readonly int m_handle;
         internal Scene(int handle) { m_handle = handle; }
         public int handle { get { return m_handle; } }
-        public string name { get { return m_handle == EngineLoop.CurrentSceneHandle ? EngineLoop.CurrentSceneName : ""; } }
+        public string name { get { return EngineLoop.SceneName(m_handle); } }
         public int buildIndex { get { return EngineLoop.SceneIndex(name); } }
-        public bool isLoaded { get { return m_handle == EngineLoop.CurrentSceneHandle; } }
+        public bool isLoaded { get { return EngineLoop.SceneLoaded(m_handle); } }
         public bool IsValid() { return m_handle != 0; }
-        public GameObject[] GetRootGameObjects() { return EngineLoop.RootObjects(); }
+        public GameObject[] GetRootGameObjects() { int h = m_handle; return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(EngineLoop.RootObjects(), g => g.m_scene == h)); }
         public static bool operator ==(Scene a, Scene b) { return a.m_handle == b.m_handle; }
         public static bool operator !=(Scene a, Scene b) { return a.m_handle != b.m_handle; }
         public override bool Equals(object o) { return o is Scene s && s.m_handle == m_handle; }
@@ -26,14 +26,16 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        internal static void RaiseLoaded(Scene scene) { sceneLoaded?.Invoke(scene, LoadSceneMode.Single); }
+        internal static void RaiseLoaded(Scene scene, LoadSceneMode mode) { sceneLoaded?.Invoke(scene, mode); }
         public static Scene GetActiveScene() { return new Scene(EngineLoop.CurrentSceneHandle); }
-        public static int sceneCount { get { return 1; } }
-        public static void LoadScene(string sceneName) { EngineLoop.RequestScene(sceneName); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineLoop.RequestScene(sceneName); }
-        public static void LoadScene(int sceneBuildIndex) { EngineLoop.RequestScene(EngineLoop.SceneNameAt(sceneBuildIndex) ?? ("#" + sceneBuildIndex)); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return EngineLoop.RequestScene(sceneName); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return EngineLoop.RequestScene(sceneName); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return EngineLoop.RequestScene(EngineLoop.SceneNameAt(sceneBuildIndex) ?? ("#" + sceneBuildIndex)); }
+        public static int sceneCount { get { return EngineLoop.LoadedSceneCount; } }
+        public static void LoadScene(string sceneName) { EngineLoop.RequestScene(sceneName, false); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineLoop.RequestScene(sceneName, mode == LoadSceneMode.Additive); }
+        public static void LoadScene(int sceneBuildIndex) { EngineLoop.RequestScene(EngineLoop.SceneNameAt(sceneBuildIndex) ?? ("#" + sceneBuildIndex), false); }
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return EngineLoop.RequestScene(sceneName, false); }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return EngineLoop.RequestScene(sceneName, mode == LoadSceneMode.Additive); }
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return EngineLoop.RequestScene(EngineLoop.SceneNameAt(sceneBuildIndex) ?? ("#" + sceneBuildIndex), false); }
+        /// <summary>Unloads an additively loaded scene (destroying its objects); false if it is not loaded or is the only scene.</summary>
+        public static bool UnloadScene(string sceneName) { return EngineLoop.UnloadScene(sceneName); }
     }
 }

@@ -1,0 +1,178 @@
+// Stand-in for the Unity engine's devices: Input (no device is attached: nothing is pressed or
+// touched, the mouse rests at the origin), Screen, SystemInfo, Handheld, TouchScreenKeyboard.
+using System;
+
+namespace UnityEngine
+{
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum DeviceType { Unknown, Handheld, Console, Desktop }
+    public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress, NintendoNetworkAccount, Social, Search }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
+        Exclaim = 33, DoubleQuote = 34, Hash = 35, Dollar = 36, Ampersand = 38, Quote = 39, LeftParen = 40, RightParen = 41,
+        Asterisk = 42, Plus = 43, Comma = 44, Minus = 45, Period = 46, Slash = 47,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        Colon = 58, Semicolon = 59, Less = 60, Equals = 61, Greater = 62, Question = 63, At = 64,
+        LeftBracket = 91, Backslash = 92, RightBracket = 93, Caret = 94, Underscore = 95, BackQuote = 96,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127,
+        Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
+        KeypadPeriod = 266, KeypadDivide, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter, KeypadEquals,
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, F13, F14, F15,
+        Numlock = 300, CapsLock, ScrollLock, RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+        RightCommand = 309, RightApple = 309, LeftCommand = 310, LeftApple = 310, LeftWindows = 311, RightWindows = 312,
+        AltGr = 313, Help = 315, Print = 316, SysReq = 317, Break = 318, Menu = 319,
+        Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6,
+        JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5,
+        JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9, JoystickButton10, JoystickButton11,
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 rawPosition { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+        public float pressure { get; set; }
+    }
+
+    /// <summary>No input device is attached: no key, button or touch is ever down.</summary>
+    public static class Input
+    {
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static bool simulateMouseWithTouches { get; set; } = true;
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
+        public static bool mousePresent { get { return false; } }
+        public static bool touchSupported { get { return false; } }
+        public static int touchCount { get { return 0; } }
+        public static Touch[] touches { get { return new Touch[0]; } }
+        public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+        public static bool anyKey { get { return false; } }
+        public static bool anyKeyDown { get { return false; } }
+        public static string inputString { get { return ""; } }
+        public static Vector3 acceleration { get { return Vector3.zero; } }
+        public static bool GetKey(KeyCode key) { return false; }
+        public static bool GetKey(string name) { return false; }
+        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetKeyDown(string name) { return false; }
+        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static bool GetKeyUp(string name) { return false; }
+        public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetButton(string buttonName) { return false; }
+        public static bool GetButtonDown(string buttonName) { return false; }
+        public static bool GetButtonUp(string buttonName) { return false; }
+        public static float GetAxis(string axisName) { return 0f; }
+        public static float GetAxisRaw(string axisName) { return 0f; }
+        public static void ResetInputAxes() { }
+    }
+
+    /// <summary>The screen: a fixed window size that the code may change.</summary>
+    public static class Screen
+    {
+        public static int width { get; set; } = 1280;
+        public static int height { get; set; } = 720;
+        public static float dpi { get { return 96f; } }
+        public static bool fullScreen { get; set; }
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static bool autorotateToPortrait { get; set; }
+        public static bool autorotateToPortraitUpsideDown { get; set; }
+        public static bool autorotateToLandscapeLeft { get; set; } = true;
+        public static bool autorotateToLandscapeRight { get; set; } = true;
+        public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    /// <summary>This machine, as the engine reports it.</summary>
+    public static class SystemInfo
+    {
+        static string s_id;
+        /// <summary>A stable id for this machine (kept under the persistent data folder).</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                if (s_id != null) return s_id;
+                string path = System.IO.Path.Combine(Application.persistentDataPath, "device-id");
+                if (System.IO.File.Exists(path)) s_id = System.IO.File.ReadAllText(path).Trim();
+                if (string.IsNullOrEmpty(s_id))
+                {
+                    s_id = Guid.NewGuid().ToString("N");
+                    System.IO.File.WriteAllText(path, s_id);
+                }
+                return s_id;
+            }
+        }
+        public static string deviceName { get { return Environment.MachineName; } }
+        public static string deviceModel { get { return "PC"; } }
+        public static DeviceType deviceType { get { return DeviceType.Desktop; } }
+        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+        public static int processorCount { get { return Environment.ProcessorCount; } }
+        public static int systemMemorySize { get { return 4096; } }
+        public static int graphicsMemorySize { get { return 0; } }
+        public static string graphicsDeviceName { get { return "Null Device"; } }
+        public static UnityEngine.Rendering.GraphicsDeviceType graphicsDeviceType { get { return UnityEngine.Rendering.GraphicsDeviceType.Null; } }
+        public static bool supportsImageEffects { get { return false; } }
+    }
+
+    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+    public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+
+    /// <summary>Handheld device features: there is no handheld, so a movie plays no frames and vibration does nothing.</summary>
+    public static class Handheld
+    {
+        public static bool PlayFullScreenMovie(string path) { return false; }
+        public static bool PlayFullScreenMovie(string path, Color bgColor) { return false; }
+        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return false; }
+        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { return false; }
+        public static void Vibrate() { }
+    }
+
+    /// <summary>The on-screen keyboard: there is no touch screen, so it opens already done with the text it was given.</summary>
+    public class TouchScreenKeyboard
+    {
+        public static bool isSupported { get { return false; } }
+        public static bool hideInput { get; set; }
+        public static bool visible { get { return false; } }
+        public string text { get; set; }
+        public bool active { get; set; }
+        public bool done { get { return true; } }
+        public bool wasCanceled { get { return false; } }
+        public static TouchScreenKeyboard Open(string text) { return Open(text, TouchScreenKeyboardType.Default); }
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "")
+        {
+            return new TouchScreenKeyboard { text = text ?? "" };
+        }
+    }
+
+    public static class ColorUtility
+    {
+        static byte B(float v) { return (byte)Mathf.Round(Mathf.Clamp01(v) * 255f); }
+        public static string ToHtmlStringRGBA(Color c) { return string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", B(c.r), B(c.g), B(c.b), B(c.a)); }
+        public static string ToHtmlStringRGB(Color c) { return string.Format("{0:X2}{1:X2}{2:X2}", B(c.r), B(c.g), B(c.b)); }
+        public static bool TryParseHtmlString(string htmlString, out Color color)
+        {
+            color = Color.white;
+            if (string.IsNullOrEmpty(htmlString)) return false;
+            string h = htmlString.TrimStart('#');
+            if (h.Length == 3 || h.Length == 4) { var sb = new System.Text.StringBuilder(); foreach (char ch in h) sb.Append(ch).Append(ch); h = sb.ToString(); }
+            if ((h.Length != 6 && h.Length != 8) || !uint.TryParse(h, System.Globalization.NumberStyles.HexNumber, null, out uint v)) return false;
+            if (h.Length == 6) v = (v << 8) | 0xFF;
+            color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
+            return true;
+        }
+    }
+}

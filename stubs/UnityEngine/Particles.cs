@@ -1,0 +1,149 @@
+// Stand-in for the Unity engine's particle systems: nothing is simulated; a system keeps its
+// settings and whether it plays (for its duration unless it loops).
+namespace UnityEngine
+{
+    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
+    public enum ParticleSystemSimulationSpace { Local, World, Custom }
+    public enum ParticleSystemScalingMode { Hierarchy, Local, Shape }
+    public enum ParticleSystemShapeType { Sphere = 0, Hemisphere = 2, Cone = 4, Box = 5, Mesh = 6, Circle = 10, Edge = 12, MeshRenderer = 13, SkinnedMeshRenderer = 14 }
+
+    public class ParticleSystem : Component
+    {
+        internal sealed class Settings
+        {
+            public float duration = 5f, startLifetime = 5f, startSpeed = 5f, startSize = 1f, simulationSpeed = 1f, startDelay;
+            public bool loop = true, playOnAwake = true, emissionEnabled = true, shapeEnabled = true;
+            public Color startColor = Color.white;
+            public float rateOverTime = 10f, radius = 1f, angle = 25f;
+            public Vector3 scale = Vector3.one;
+            public ParticleSystemShapeType shapeType = ParticleSystemShapeType.Cone;
+            public ParticleSystemSimulationSpace simulationSpace;
+            public ParticleSystemScalingMode scalingMode = ParticleSystemScalingMode.Local;
+            public int maxParticles = 1000;
+            public MeshRenderer meshRenderer;
+            public SkinnedMeshRenderer skinnedMeshRenderer;
+            public Settings Clone() { return (Settings)MemberwiseClone(); }
+        }
+        Settings m_settings = new Settings();
+        float m_startedAt = -1f;
+        bool m_paused;
+
+        public struct MinMaxCurve
+        {
+            public float constant { get; set; }
+            public float constantMin { get; set; }
+            public float constantMax { get; set; }
+            public MinMaxCurve(float constant) { this.constant = constant; constantMin = constant; constantMax = constant; }
+            public MinMaxCurve(float min, float max) { constant = max; constantMin = min; constantMax = max; }
+            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
+        }
+        public struct MinMaxGradient
+        {
+            public Color color { get; set; }
+            public MinMaxGradient(Color color) { this.color = color; }
+            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
+        }
+        public struct MainModule
+        {
+            readonly Settings s;
+            internal MainModule(Settings s) { this.s = s; }
+            public float duration { get { return s.duration; } set { s.duration = value; } }
+            public bool loop { get { return s.loop; } set { s.loop = value; } }
+            public bool playOnAwake { get { return s.playOnAwake; } set { s.playOnAwake = value; } }
+            public MinMaxCurve startLifetime { get { return s.startLifetime; } set { s.startLifetime = value.constant; } }
+            public MinMaxCurve startSpeed { get { return s.startSpeed; } set { s.startSpeed = value.constant; } }
+            public MinMaxCurve startSize { get { return s.startSize; } set { s.startSize = value.constant; } }
+            public MinMaxCurve startDelay { get { return s.startDelay; } set { s.startDelay = value.constant; } }
+            public MinMaxGradient startColor { get { return s.startColor; } set { s.startColor = value.color; } }
+            public float simulationSpeed { get { return s.simulationSpeed; } set { s.simulationSpeed = value; } }
+            public ParticleSystemSimulationSpace simulationSpace { get { return s.simulationSpace; } set { s.simulationSpace = value; } }
+            public ParticleSystemScalingMode scalingMode { get { return s.scalingMode; } set { s.scalingMode = value; } }
+            public int maxParticles { get { return s.maxParticles; } set { s.maxParticles = value; } }
+        }
+        public struct EmissionModule
+        {
+            readonly Settings s;
+            internal EmissionModule(Settings s) { this.s = s; }
+            public bool enabled { get { return s.emissionEnabled; } set { s.emissionEnabled = value; } }
+            public MinMaxCurve rateOverTime { get { return s.rateOverTime; } set { s.rateOverTime = value.constant; } }
+        }
+        public struct ShapeModule
+        {
+            readonly Settings s;
+            internal ShapeModule(Settings s) { this.s = s; }
+            public bool enabled { get { return s.shapeEnabled; } set { s.shapeEnabled = value; } }
+            public ParticleSystemShapeType shapeType { get { return s.shapeType; } set { s.shapeType = value; } }
+            public float radius { get { return s.radius; } set { s.radius = value; } }
+            public float angle { get { return s.angle; } set { s.angle = value; } }
+            public Vector3 scale { get { return s.scale; } set { s.scale = value; } }
+            public MeshRenderer meshRenderer { get { return s.meshRenderer; } set { s.meshRenderer = value; } }
+            public SkinnedMeshRenderer skinnedMeshRenderer { get { return s.skinnedMeshRenderer; } set { s.skinnedMeshRenderer = value; } }
+        }
+
+        public MainModule main { get { return new MainModule(m_settings); } }
+        public EmissionModule emission { get { return new EmissionModule(m_settings); } }
+        public ShapeModule shape { get { return new ShapeModule(m_settings); } }
+        public float duration { get { return m_settings.duration; } }
+        public bool loop { get { return m_settings.loop; } set { m_settings.loop = value; } }
+        public float startLifetime { get { return m_settings.startLifetime; } set { m_settings.startLifetime = value; } }
+        public float startSize { get { return m_settings.startSize; } set { m_settings.startSize = value; } }
+        public float startSpeed { get { return m_settings.startSpeed; } set { m_settings.startSpeed = value; } }
+        public Color startColor { get { return m_settings.startColor; } set { m_settings.startColor = value; } }
+        public float playbackSpeed { get { return m_settings.simulationSpeed; } set { m_settings.simulationSpeed = value; } }
+        public int particleCount { get { return isPlaying && m_settings.emissionEnabled ? 1 : 0; } }
+        public float time { get { return m_startedAt < 0f ? 0f : Time.time - m_startedAt; } set { m_startedAt = Time.time - value; } }
+
+        public bool isPaused { get { return m_paused; } }
+        public bool isStopped { get { return !isPlaying && !m_paused; } }
+        public bool isPlaying
+        {
+            get
+            {
+                if (m_startedAt < 0f || m_paused) return false;
+                if (m_settings.loop || Time.time - m_startedAt < m_settings.startDelay + m_settings.duration + m_settings.startLifetime) return true;
+                m_startedAt = -1f;
+                return false;
+            }
+        }
+        public bool IsAlive() { return IsAlive(true); }
+        public bool IsAlive(bool withChildren)
+        {
+            if (isPlaying) return true;
+            if (withChildren) foreach (ParticleSystem c in GetComponentsInChildren<ParticleSystem>(true)) if (c != this && c.isPlaying) return true;
+            return false;
+        }
+        void Each(bool withChildren, System.Action<ParticleSystem> act)
+        {
+            act(this);
+            if (withChildren) foreach (ParticleSystem c in GetComponentsInChildren<ParticleSystem>(true)) if (c != this) act(c);
+        }
+        public void Play() { Play(true); }
+        public void Play(bool withChildren) { Each(withChildren, p => { if (p.m_paused) p.m_paused = false; else p.m_startedAt = Time.time; }); }
+        public void Stop() { Stop(true); }
+        public void Stop(bool withChildren) { Each(withChildren, p => { p.m_startedAt = -1f; p.m_paused = false; }); }
+        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { Stop(withChildren); }
+        public void Pause() { Pause(true); }
+        public void Pause(bool withChildren) { Each(withChildren, p => p.m_paused = p.m_startedAt >= 0f); }
+        public void Clear() { }
+        public void Clear(bool withChildren) { }
+        public void Simulate(float t) { Simulate(t, true, true); }
+        public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
+        public void Simulate(float t, bool withChildren, bool restart) { Each(withChildren, p => { p.m_startedAt = Time.time - t; p.m_paused = true; }); }
+        public void Emit(int count) { }
+
+        internal override void ResetForClone()
+        {
+            base.ResetForClone();
+            m_settings = m_settings.Clone();
+            m_startedAt = -1f;
+        }
+    }
+
+    public class ParticleSystemRenderer : Renderer
+    {
+        public Mesh mesh { get; set; }
+        public float maxParticleSize { get; set; } = 0.5f;
+        public float lengthScale { get; set; } = 2f;
+        public float velocityScale { get; set; }
+    }
+}

@@ -1,0 +1,176 @@
+// Stand-in for the Unity engine's physics: there is no physics world, so raycasts hit nothing;
+// colliders and rigidbodies keep what the code sets and reads back.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
+    [Flags]
+    public enum RigidbodyConstraints
+    {
+        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
+        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get; internal set; }
+        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+    }
+
+    public struct ContactPoint
+    {
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public Collider thisCollider { get; internal set; }
+        public Collider otherCollider { get; internal set; }
+    }
+
+    public class Collision
+    {
+        public Collider collider { get; internal set; }
+        public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
+        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+        public Vector3 relativeVelocity { get; internal set; }
+        public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
+    }
+
+    /// <summary>A collider keeps enabled, isTrigger and its shape; its bounds follow the transform.</summary>
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+        internal virtual Vector3 LocalSize { get { return Vector3.zero; } }
+        internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
+        public Bounds bounds
+        {
+            get
+            {
+                Vector3 s = Vector3.Scale(transform.lossyScale, LocalSize);
+                return new Bounds(transform.TransformPoint(LocalCenter), new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
+            }
+        }
+        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
+        public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
+        /// <summary>No physics world: a ray meets no collider.</summary>
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
+    }
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+        internal override Vector3 LocalSize { get { return size; } }
+        internal override Vector3 LocalCenter { get { return center; } }
+    }
+    public class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        internal override Vector3 LocalSize { get { return Vector3.one * radius * 2f; } }
+        internal override Vector3 LocalCenter { get { return center; } }
+    }
+    public class CapsuleCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+        public int direction { get; set; } = 1;
+        internal override Vector3 LocalSize
+        {
+            get { var s = Vector3.one * radius * 2f; s[direction] = Math.Max(height, radius * 2f); return s; }
+        }
+        internal override Vector3 LocalCenter { get { return center; } }
+    }
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
+        public bool convex { get; set; }
+        internal override Vector3 LocalSize { get { return sharedMesh != null ? sharedMesh.bounds.size : Vector3.zero; } }
+        internal override Vector3 LocalCenter { get { return sharedMesh != null ? sharedMesh.bounds.center : Vector3.zero; } }
+    }
+
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger { get; set; }
+        public Vector2 offset { get; set; }
+    }
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size { get; set; } = Vector2.one;
+    }
+
+    /// <summary>A rigidbody keeps its settings; with no simulation, velocity moves nothing on its own.</summary>
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+        public float mass { get; set; } = 1f;
+        public float drag { get; set; }
+        public float angularDrag { get; set; } = 0.05f;
+        public bool useGravity { get; set; } = true;
+        public bool isKinematic { get; set; }
+        public bool detectCollisions { get; set; } = true;
+        public RigidbodyInterpolation interpolation { get; set; }
+        public CollisionDetectionMode collisionDetectionMode { get; set; }
+        public RigidbodyConstraints constraints { get; set; }
+        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+        public void MovePosition(Vector3 position) { transform.position = position; }
+        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
+        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            if (isKinematic) return;
+            switch (mode)
+            {
+                case ForceMode.Impulse: velocity += force / mass; break;
+                case ForceMode.VelocityChange: velocity += force; break;
+                case ForceMode.Force: velocity += force * Time.fixedDeltaTime / mass; break;
+                default: velocity += force * Time.fixedDeltaTime; break;
+            }
+        }
+        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
+        public void WakeUp() { }
+    }
+
+    /// <summary>Scene queries: there is no physics world, so nothing is hit.</summary>
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = -5;
+        public const int AllLayers = -1;
+        public const int IgnoreRaycastLayer = 4;
+        static readonly HashSet<int> s_ignored = new HashSet<int>();
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+        public static bool Raycast(Ray ray, float maxDistance, int layerMask) { return false; }
+        public static bool Raycast(Ray ray, float maxDistance) { return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return false; }
+        public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return new RaycastHit[0]; }
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return new RaycastHit[0]; }
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return new RaycastHit[0]; }
+        public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+        {
+            int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
+            if (ignore) s_ignored.Add(key); else s_ignored.Remove(key);
+        }
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return s_ignored.Contains(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2)); }
+    }
+}

@@ -1,0 +1,420 @@
+// Stand-in for the Unity engine's rendering: nothing is drawn; cameras do their projection math for
+// real, and materials, textures, meshes and renderers keep what the code sets and reads back.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+    [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
+    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+    public enum FilterMode { Point, Bilinear, Trilinear }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main
+        {
+            get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); }
+        }
+        public static Camera current { get { return main; } }
+        public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>(); } }
+        public static int allCamerasCount { get { return allCameras.Length; } }
+
+        public float fieldOfView { get; set; } = 60f;
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+        public DepthTextureMode depthTextureMode { get; set; }
+        public bool allowMSAA { get; set; } = true;
+        public bool allowHDR { get; set; }
+        public bool useOcclusionCulling { get; set; } = true;
+        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+        float m_aspect = -1f;
+        public float aspect
+        {
+            get { return m_aspect > 0f ? m_aspect : pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; }
+            set { m_aspect = value; }
+        }
+        public void ResetAspect() { m_aspect = -1f; }
+        public Rect pixelRect { get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); } }
+        public int pixelWidth { get { return (int)pixelRect.width; } }
+        public int pixelHeight { get { return (int)pixelRect.height; } }
+        public void Render() { }
+
+        // Half the view's height and width at camera-space depth z.
+        void HalfSize(float z, out float hw, out float hh)
+        {
+            hh = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * z;
+            hw = hh * aspect;
+        }
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 c = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            HalfSize(c.z, out float hw, out float hh);
+            if (hw == 0f || hh == 0f) return new Vector3(0.5f, 0.5f, c.z);
+            return new Vector3(0.5f + c.x / (2f * hw), 0.5f + c.y / (2f * hh), c.z);
+        }
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            HalfSize(position.z, out float hw, out float hh);
+            var c = new Vector3((position.x - 0.5f) * 2f * hw, (position.y - 0.5f) * 2f * hh, position.z);
+            return transform.position + transform.rotation * c;
+        }
+        public Vector3 ViewportToScreenPoint(Vector3 p) { Rect r = pixelRect; return new Vector3(r.x + p.x * r.width, r.y + p.y * r.height, p.z); }
+        public Vector3 ScreenToViewportPoint(Vector3 p)
+        {
+            Rect r = pixelRect;
+            return new Vector3(r.width != 0 ? (p.x - r.x) / r.width : 0f, r.height != 0 ? (p.y - r.y) / r.height : 0f, p.z);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
+        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
+        public Ray ViewportPointToRay(Vector3 position)
+        {
+            Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+            return new Ray(origin, orthographic ? transform.forward : origin - transform.position);
+        }
+        public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
+    }
+
+    public class Shader : Object
+    {
+        static readonly Dictionary<string, int> s_ids = new Dictionary<string, int>();
+        /// <summary>Shaders are known by name; every name is found (nothing is compiled).</summary>
+        public static Shader Find(string name) { return string.IsNullOrEmpty(name) ? null : new Shader { name = name }; }
+        public static int PropertyToID(string name)
+        {
+            lock (s_ids)
+            {
+                if (!s_ids.TryGetValue(name, out int id)) s_ids[name] = id = s_ids.Count + 1;
+                return id;
+            }
+        }
+        internal static string NameOf(int id) { lock (s_ids) return s_ids.FirstOrDefault(p => p.Value == id).Key; }
+        public int renderQueue { get; set; } = 2000;
+        public bool isSupported { get { return true; } }
+        public static float globalMaximumLOD { get; set; }
+        public static void SetGlobalFloat(string name, float value) { }
+        public static void SetGlobalColor(string name, Color value) { }
+    }
+
+    /// <summary>A material keeps its shader and the properties set on it; "_Color" and "_MainTex" back color and mainTexture.</summary>
+    public class Material : Object
+    {
+        internal readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
+        int m_renderQueue = -1;
+        public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
+        public Material(Material source)
+        {
+            if (source == null) return;
+            shader = source.shader; name = source.name; m_renderQueue = source.m_renderQueue;
+            foreach (var p in source.m_props) m_props[p.Key] = p.Value;
+            shaderKeywords = (string[])source.shaderKeywords.Clone();
+        }
+        internal override Object CloneAsset() { return new Material(this); }
+        public Shader shader { get; set; }
+        public int renderQueue { get { return m_renderQueue >= 0 ? m_renderQueue : shader != null ? shader.renderQueue : 2000; } set { m_renderQueue = value; } }
+        public string[] shaderKeywords { get; set; } = new string[0];
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
+        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+
+        T Get<T>(string name, T none) { return name != null && m_props.TryGetValue(name, out object v) && v is T t ? t : none; }
+        public bool HasProperty(string name) { return name != null && m_props.ContainsKey(name); }
+        public bool HasProperty(int id) { return HasProperty(Shader.NameOf(id)); }
+        public void SetColor(string name, Color value) { m_props[name] = value; }
+        public void SetColor(int id, Color value) { SetColor(Shader.NameOf(id), value); }
+        public Color GetColor(string name) { return Get(name, name == "_Color" ? Color.white : Color.clear); }
+        public Color GetColor(int id) { return GetColor(Shader.NameOf(id)); }
+        public void SetFloat(string name, float value) { m_props[name] = value; }
+        public void SetFloat(int id, float value) { SetFloat(Shader.NameOf(id), value); }
+        public float GetFloat(string name) { return Get(name, 0f); }
+        public float GetFloat(int id) { return GetFloat(Shader.NameOf(id)); }
+        public void SetInt(string name, int value) { m_props[name] = (float)value; }
+        public void SetInt(int id, int value) { SetInt(Shader.NameOf(id), value); }
+        public int GetInt(string name) { return (int)GetFloat(name); }
+        public void SetVector(string name, Vector4 value) { m_props[name] = value; }
+        public void SetVector(int id, Vector4 value) { SetVector(Shader.NameOf(id), value); }
+        public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
+        public Vector4 GetVector(int id) { return GetVector(Shader.NameOf(id)); }
+        public void SetTexture(string name, Texture value) { m_props[name] = value; }
+        public void SetTexture(int id, Texture value) { SetTexture(Shader.NameOf(id), value); }
+        public Texture GetTexture(string name) { return Get<Texture>(name, null); }
+        public Texture GetTexture(int id) { return GetTexture(Shader.NameOf(id)); }
+        public void SetTextureOffset(string name, Vector2 value) { m_props[name + "_ST.offset"] = value; }
+        public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
+        public void SetTextureScale(string name, Vector2 value) { m_props[name + "_ST.scale"] = value; }
+        public Vector2 GetTextureScale(string name) { return Get(name + "_ST.scale", Vector2.one); }
+        public void EnableKeyword(string keyword) { if (!IsKeywordEnabled(keyword)) shaderKeywords = shaderKeywords.Concat(new[] { keyword }).ToArray(); }
+        public void DisableKeyword(string keyword) { shaderKeywords = shaderKeywords.Where(k => k != keyword).ToArray(); }
+        public bool IsKeywordEnabled(string keyword) { return shaderKeywords.Contains(keyword); }
+        public void CopyPropertiesFromMaterial(Material mat) { if (mat != null) foreach (var p in mat.m_props) m_props[p.Key] = p.Value; }
+    }
+
+    /// <summary>Per-renderer property overrides, kept as set.</summary>
+    public sealed class MaterialPropertyBlock
+    {
+        internal readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
+        public bool isEmpty { get { return m_props.Count == 0; } }
+        public void Clear() { m_props.Clear(); }
+        public void SetColor(string name, Color value) { m_props[name] = value; }
+        public void SetColor(int id, Color value) { m_props[Shader.NameOf(id) ?? id.ToString()] = value; }
+        public void SetFloat(string name, float value) { m_props[name] = value; }
+        public void SetFloat(int id, float value) { m_props[Shader.NameOf(id) ?? id.ToString()] = value; }
+        public void SetTexture(string name, Texture value) { m_props[name] = value; }
+        public void SetVector(string name, Vector4 value) { m_props[name] = value; }
+        public Color GetColor(string name) { return m_props.TryGetValue(name, out object v) && v is Color c ? c : Color.clear; }
+        public float GetFloat(string name) { return m_props.TryGetValue(name, out object v) && v is float f ? f : 0f; }
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+        public TextureWrapMode wrapMode { get; set; }
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public int anisoLevel { get; set; } = 1;
+    }
+
+    /// <summary>A texture keeps its pixels in memory.</summary>
+    public class Texture2D : Texture
+    {
+        Color[] m_pixels;
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+        {
+            base.width = width; base.height = height; this.format = format;
+            m_pixels = new Color[Math.Max(0, width * height)];
+        }
+        public TextureFormat format { get; private set; }
+        public bool isReadable { get { return true; } }
+        public Color GetPixel(int x, int y) { return m_pixels.Length == 0 ? Color.clear : m_pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
+        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_pixels[y * width + x] = color; }
+        public Color[] GetPixels() { return (Color[])m_pixels.Clone(); }
+        public void SetPixels(Color[] colors) { if (colors != null) Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length)); }
+        public Color32[] GetPixels32() { return m_pixels.Select(c => (Color32)c).ToArray(); }
+        public void SetPixels32(Color32[] colors) { if (colors != null) SetPixels(colors.Select(c => (Color)c).ToArray()); }
+        public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
+        public bool Resize(int width, int height) { base.width = width; base.height = height; m_pixels = new Color[width * height]; return true; }
+        /// <summary>Reads from the screen: nothing is drawn, so the pixels read are clear.</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.clear);
+        }
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { ReadPixels(source, destX, destY); }
+        /// <summary>The pixels as a PNG file (8-bit RGBA, rows from the top as PNG stores them).</summary>
+        public byte[] EncodeToPNG()
+        {
+            var raw = new System.IO.MemoryStream();
+            for (int y = height - 1; y >= 0; y--)
+            {
+                raw.WriteByte(0);
+                for (int x = 0; x < width; x++)
+                {
+                    Color32 c = m_pixels[y * width + x];
+                    raw.WriteByte(c.r); raw.WriteByte(c.g); raw.WriteByte(c.b); raw.WriteByte(c.a);
+                }
+            }
+            byte[] data = raw.ToArray();
+            var z = new System.IO.MemoryStream();
+            z.WriteByte(0x78); z.WriteByte(0x9C);
+            using (var d = new System.IO.Compression.DeflateStream(z, System.IO.Compression.CompressionLevel.Optimal, true)) d.Write(data, 0, data.Length);
+            uint a = 1, b = 0;
+            foreach (byte v in data) { a = (a + v) % 65521; b = (b + a) % 65521; }
+            WriteBE(z, (b << 16) | a);
+            var png = new System.IO.MemoryStream();
+            png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
+            var ihdr = new System.IO.MemoryStream();
+            WriteBE(ihdr, (uint)width); WriteBE(ihdr, (uint)height);
+            ihdr.Write(new byte[] { 8, 6, 0, 0, 0 }, 0, 5);
+            Chunk(png, "IHDR", ihdr.ToArray());
+            Chunk(png, "IDAT", z.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+        static void WriteBE(System.IO.Stream s, uint v) { s.WriteByte((byte)(v >> 24)); s.WriteByte((byte)(v >> 16)); s.WriteByte((byte)(v >> 8)); s.WriteByte((byte)v); }
+        static void Chunk(System.IO.Stream s, string type, byte[] data)
+        {
+            WriteBE(s, (uint)data.Length);
+            byte[] t = System.Text.Encoding.ASCII.GetBytes(type);
+            s.Write(t, 0, 4); s.Write(data, 0, data.Length);
+            uint crc = 0xFFFFFFFF;
+            foreach (byte[] part in new[] { t, data })
+                foreach (byte v in part) { crc ^= v; for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1; }
+            WriteBE(s, ~crc);
+        }
+        public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.white, 16).ToArray()); return t; } }
+        public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.black, 16).ToArray()); return t; } }
+    }
+
+    /// <summary>A renderer keeps its materials (an instance is made on first access of material/materials, as the engine does).</summary>
+    public class Renderer : Component
+    {
+        Material[] m_shared = new Material[0];
+        bool m_instanced;
+        MaterialPropertyBlock m_block;
+        public bool enabled { get; set; } = true;
+        public bool isVisible { get { return enabled && gameObject != null && gameObject.activeInHierarchy; } }
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public int sortingLayerID { get; set; }
+        public bool receiveShadows { get; set; } = true;
+        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+
+        public Material sharedMaterial { get { return m_shared.Length > 0 ? m_shared[0] : null; } set { m_shared = value != null ? new[] { value } : new Material[0]; m_instanced = false; } }
+        public Material[] sharedMaterials { get { return (Material[])m_shared.Clone(); } set { m_shared = value != null ? (Material[])value.Clone() : new Material[0]; m_instanced = false; } }
+        public Material material { get { Instance(); return sharedMaterial; } set { sharedMaterial = value; m_instanced = true; } }
+        public Material[] materials { get { Instance(); return sharedMaterials; } set { sharedMaterials = value; m_instanced = true; } }
+        void Instance()
+        {
+            if (m_instanced) return;
+            m_shared = m_shared.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
+            m_instanced = true;
+        }
+        public void SetPropertyBlock(MaterialPropertyBlock properties) { m_block = properties; }
+        internal override void ResetForClone() { base.ResetForClone(); m_instanced = false; }
+    }
+    public class MeshRenderer : Renderer { }
+    public class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh { get; set; }
+        public Transform rootBone { get; set; }
+        public Transform[] bones { get; set; } = new Transform[0];
+        public bool updateWhenOffscreen { get; set; }
+        public Bounds localBounds { get; set; }
+    }
+    public class TrailRenderer : Renderer
+    {
+        public float time { get; set; } = 5f;
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+        public Color startColor { get; set; } = Color.white;
+        public Color endColor { get; set; } = Color.white;
+        public Gradient colorGradient { get; set; } = new Gradient();
+        public AnimationCurve widthCurve { get; set; } = new AnimationCurve();
+        public bool autodestruct { get; set; }
+        public bool emitting { get; set; } = true;
+        public void Clear() { }
+    }
+    public class LineRenderer : Renderer
+    {
+        Vector3[] m_positions = new Vector3[0];
+        internal override void ResetForClone() { base.ResetForClone(); m_positions = (Vector3[])m_positions.Clone(); }
+        public int positionCount { get { return m_positions.Length; } set { Array.Resize(ref m_positions, value); } }
+        public void SetVertexCount(int count) { positionCount = count; }
+        public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
+        public Vector3 GetPosition(int index) { return m_positions[index]; }
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+        public bool useWorldSpace { get; set; } = true;
+    }
+
+    /// <summary>A mesh keeps its vertex data.</summary>
+    public sealed class Mesh : Object
+    {
+        readonly Dictionary<int, List<Vector2>> m_uvs = new Dictionary<int, List<Vector2>>();
+        readonly List<int[]> m_subMeshes = new List<int[]> { new int[0] };
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public Vector3[] normals { get; set; } = new Vector3[0];
+        public Vector4[] tangents { get; set; } = new Vector4[0];
+        public Color[] colors { get; set; } = new Color[0];
+        public Color32[] colors32 { get { return colors.Select(c => (Color32)c).ToArray(); } set { colors = value.Select(c => (Color)c).ToArray(); } }
+        public Vector2[] uv { get { return GetUV(0); } set { m_uvs[0] = new List<Vector2>(value ?? new Vector2[0]); } }
+        public Vector2[] uv2 { get { return GetUV(1); } set { m_uvs[1] = new List<Vector2>(value ?? new Vector2[0]); } }
+        Vector2[] GetUV(int channel) { return m_uvs.TryGetValue(channel, out var l) ? l.ToArray() : new Vector2[0]; }
+        public int[] triangles { get { return m_subMeshes.SelectMany(s => s).ToArray(); } set { m_subMeshes.Clear(); m_subMeshes.Add(value ?? new int[0]); } }
+        public int vertexCount { get { return vertices.Length; } }
+        public int subMeshCount
+        {
+            get { return m_subMeshes.Count; }
+            set { while (m_subMeshes.Count < value) m_subMeshes.Add(new int[0]); if (value >= 0 && m_subMeshes.Count > value) m_subMeshes.RemoveRange(value, m_subMeshes.Count - value); }
+        }
+        public Bounds bounds { get; set; }
+        public bool isReadable { get { return true; } }
+        public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; tangents = new Vector4[0]; colors = new Color[0]; m_uvs.Clear(); triangles = new int[0]; }
+        public int[] GetTriangles(int submesh) { return (int[])m_subMeshes[submesh].Clone(); }
+        public void SetTriangles(int[] tris, int submesh) { if (submesh >= m_subMeshes.Count) subMeshCount = submesh + 1; m_subMeshes[submesh] = tris ?? new int[0]; }
+        public void SetTriangles(List<int> tris, int submesh) { SetTriangles(tris?.ToArray(), submesh); }
+        public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
+        public void SetColors(List<Color> inColors) { colors = inColors.ToArray(); }
+        public void SetUVs(int channel, List<Vector2> uvs) { m_uvs[channel] = new List<Vector2>(uvs); }
+        public void GetUVs(int channel, List<Vector2> uvs) { uvs.Clear(); if (m_uvs.TryGetValue(channel, out var l)) uvs.AddRange(l); }
+        public void GetVertices(List<Vector3> result) { result.Clear(); result.AddRange(vertices); }
+        public void RecalculateBounds()
+        {
+            if (vertices.Length == 0) { bounds = new Bounds(); return; }
+            var b = new Bounds(vertices[0], Vector3.zero);
+            foreach (Vector3 v in vertices) b.Encapsulate(v);
+            bounds = b;
+        }
+        public void RecalculateNormals() { if (normals.Length != vertices.Length) normals = new Vector3[vertices.Length]; }
+        public void MarkDynamic() { }
+    }
+
+    public sealed class MeshFilter : Component
+    {
+        Mesh m_mesh;
+        public Mesh sharedMesh { get { return m_mesh; } set { m_mesh = value; } }
+        public Mesh mesh { get { if (m_mesh == null) m_mesh = new Mesh(); return m_mesh; } set { m_mesh = value; } }
+    }
+
+    public sealed class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; } = 100f;
+        public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        {
+            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+        }
+    }
+
+    public static class RenderSettings
+    {
+        public static Material skybox { get; set; }
+        public static float ambientIntensity { get; set; } = 1f;
+        public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
+        public static bool fog { get; set; }
+        public static Color fogColor { get; set; } = Color.gray;
+        public static float fogDensity { get; set; } = 0.01f;
+    }
+
+    public static class QualitySettings
+    {
+        public static int qualityLevel { get; private set; } = 3;
+        public static void SetQualityLevel(int index) { qualityLevel = index; }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { qualityLevel = index; }
+        public static int vSyncCount { get; set; }
+        public static int antiAliasing { get; set; }
+    }
+
+    /// <summary>Gizmos draw in the editor only; the colour is kept.</summary>
+    public static class Gizmos
+    {
+        public static Color color { get; set; } = Color.white;
+        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+        public static void DrawCube(Vector3 center, Vector3 size) { }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum GraphicsDeviceType { OpenGL2 = 0, Direct3D9 = 1, Direct3D11 = 2, Null = 4, OpenGLES2 = 8, OpenGLES3 = 11, Metal = 16, OpenGLCore = 17, Direct3D12 = 18, Vulkan = 21 }
+}

@@ -1,0 +1,357 @@
+// Stand-in for the Unity engine's uGUI (UnityEngine.UI) and canvas types: nothing is drawn; widgets
+// keep their values, buttons run their onClick listeners, and mesh effects edit real vertex lists.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+
+    public sealed class Font : Object
+    {
+        public Font() { }
+        public Font(string name) { this.name = name; }
+        public int fontSize { get; set; }
+    }
+
+    /// <summary>The transform of a UI element: anchors, pivot and size kept as set; its rect follows from them.</summary>
+    public sealed class RectTransform : Transform
+    {
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+        public Vector2 anchoredPosition
+        {
+            get { return new Vector2(localPosition.x, localPosition.y); }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
+        public Vector2 offsetMin { get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); } }
+        public Vector2 offsetMax { get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); } }
+        public Rect rect
+        {
+            get
+            {
+                Vector2 size = sizeDelta;
+                if (parent is RectTransform p) { Vector2 ps = p.rect.size; size += Vector2.Scale(ps, anchorMax - anchorMin); }
+                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
+            }
+        }
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            Vector2 s = sizeDelta;
+            float parentSize = parent is RectTransform p ? p.rect.size[(int)axis] : 0f;
+            s[(int)axis] = size - parentSize * (anchorMax[(int)axis] - anchorMin[(int)axis]);
+            sizeDelta = s;
+        }
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            Rect r = rect;
+            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
+            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
+            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
+            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
+        }
+        public enum Axis { Horizontal, Vertical }
+        internal void CopyLayout(RectTransform o) { anchorMin = o.anchorMin; anchorMax = o.anchorMax; pivot = o.pivot; sizeDelta = o.sizeDelta; }
+    }
+
+    public static class RectTransformUtility
+    {
+        /// <summary>Whether a screen point falls in the rectangle (seen through <paramref name="cam"/>, or in screen space when null).</summary>
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+        {
+            if (rect == null) return false;
+            Vector3 local;
+            if (cam == null) local = rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, rect.position.z));
+            else
+            {
+                Ray ray = cam.ScreenPointToRay(screenPoint);
+                Vector3 n = rect.rotation * Vector3.back;
+                float denom = Vector3.Dot(ray.direction, n);
+                if (Math.Abs(denom) < 1e-6f) return false;
+                float t = Vector3.Dot(rect.position - ray.origin, n) / denom;
+                local = rect.InverseTransformPoint(ray.GetPoint(t));
+            }
+            return rect.rect.Contains(new Vector2(local.x, local.y));
+        }
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) { return RectangleContainsScreenPoint(rect, screenPoint, null); }
+    }
+
+    /// <summary>Alpha and interaction flags for a UI subtree, kept as set.</summary>
+    public sealed class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+        public bool ignoreParentGroups { get; set; }
+    }
+
+    public struct UIVertex
+    {
+        public Vector3 position;
+        public Vector3 normal;
+        public Vector4 tangent;
+        public Color32 color;
+        public Vector2 uv0, uv1, uv2, uv3;
+        public static UIVertex simpleVert
+        {
+            get { return new UIVertex { position = Vector3.zero, normal = Vector3.back, tangent = new Vector4(1f, 0f, 0f, -1f), color = (Color32)Color.white }; }
+        }
+    }
+
+
+    /// <summary>The legacy screen-space texture component: keeps its texture, colour and pixel inset.</summary>
+    public sealed class GUITexture : Behaviour
+    {
+        public Texture texture { get; set; }
+        public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
+        public Rect pixelInset { get; set; }
+    }
+
+    public sealed class GUISkin : ScriptableObject { }
+
+    /// <summary>Immediate-mode GUI: nothing is drawn and no click ever arrives.</summary>
+    public static class GUI
+    {
+        public static Color color { get; set; } = Color.white;
+        public static int depth { get; set; }
+        public static GUISkin skin { get; set; }
+        public static void DrawTexture(Rect position, Texture image) { }
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
+        public static bool Button(Rect position, string text) { return false; }
+        public static void Label(Rect position, string text) { }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    /// <summary>The base of the UI components.</summary>
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive() { return isActiveAndEnabled; }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public abstract class Graphic : UIBehaviour
+    {
+        public virtual Color color { get; set; } = Color.white;
+        public virtual Material material { get; set; }
+        public bool raycastTarget { get; set; } = true;
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+        public virtual Texture mainTexture { get { return null; } }
+        public void SetAllDirty() { SetVerticesDirty(); }
+        /// <summary>Marks the mesh for a rebuild: the mesh effects on this object run over it at once.</summary>
+        public virtual void SetVerticesDirty()
+        {
+            var vh = new VertexHelper();
+            foreach (IMeshModifier m in GetComponents<IMeshModifier>()) if (!(m is Behaviour b) || b.enabled) m.ModifyMesh(vh);
+        }
+        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { color = targetColor; }
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { Color c = color; c.a = alpha; color = c; }
+    }
+    public abstract class MaskableGraphic : Graphic
+    {
+        public bool maskable { get; set; } = true;
+    }
+
+    public class Text : MaskableGraphic
+    {
+        public string text { get; set; } = "";
+        public Font font { get; set; }
+        public int fontSize { get; set; } = 14;
+        public TextAnchor alignment { get; set; }
+        public bool alignByGeometry { get; set; }
+        public bool supportRichText { get; set; } = true;
+        public bool resizeTextForBestFit { get; set; }
+        public float lineSpacing { get; set; } = 1f;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public Sprite sprite { get; set; }
+        public Type type { get; set; }
+        public float fillAmount { get; set; } = 1f;
+        public bool preserveAspect { get; set; }
+        public override Texture mainTexture { get { return sprite != null ? sprite.texture : null; } }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture { get; set; }
+        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+        public override Texture mainTexture { get { return texture; } }
+    }
+
+    public struct ColorBlock
+    {
+        public Color normalColor { get; set; }
+        public Color highlightedColor { get; set; }
+        public Color pressedColor { get; set; }
+        public Color disabledColor { get; set; }
+        public float colorMultiplier { get; set; }
+        public float fadeDuration { get; set; }
+        public static ColorBlock defaultColorBlock
+        {
+            get
+            {
+                return new ColorBlock
+                {
+                    normalColor = new Color32(255, 255, 255, 255), highlightedColor = new Color32(245, 245, 245, 255), pressedColor = new Color32(200, 200, 200, 255),
+                    disabledColor = new Color32(200, 200, 200, 128), colorMultiplier = 1f, fadeDuration = 0.1f,
+                };
+            }
+        }
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+        public bool interactable { get; set; } = true;
+        public Graphic targetGraphic { get; set; }
+        public virtual bool IsInteractable() { return interactable && isActiveAndEnabled; }
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        internal override void ResetForClone() { base.ResetForClone(); onClick = new ButtonClickedEvent(); }
+        /// <summary>What a click does: the listeners run when the button is active and interactable.</summary>
+        public void Press() { if (IsInteractable()) onClick.Invoke(); }
+    }
+
+    public class Toggle : Selectable
+    {
+        public class ToggleEvent : UnityEvent<bool> { }
+        bool m_isOn;
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+        internal override void ResetForClone() { base.ResetForClone(); onValueChanged = new ToggleEvent(); }
+        public bool isOn { get { return m_isOn; } set { if (m_isOn == value) return; m_isOn = value; onValueChanged.Invoke(value); } }
+    }
+
+    public class Scrollbar : Selectable
+    {
+        public class ScrollEvent : UnityEvent<float> { }
+        float m_value;
+        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
+        internal override void ResetForClone() { base.ResetForClone(); onValueChanged = new ScrollEvent(); }
+        public float size { get; set; } = 0.2f;
+        public float value { get { return m_value; } set { value = Mathf.Clamp01(value); if (m_value == value) return; m_value = value; onValueChanged.Invoke(value); } }
+    }
+
+    public class InputField : Selectable
+    {
+        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum InputType { Standard, AutoCorrect, Password }
+        public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
+        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
+        public class OnChangeEvent : UnityEvent<string> { }
+        public class SubmitEvent : UnityEvent<string> { }
+
+        string m_text = "";
+        public string text
+        {
+            get { return m_text; }
+            set
+            {
+                value = value ?? "";
+                if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
+                if (m_text == value) return;
+                m_text = value;
+                if (textComponent != null) textComponent.text = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+        public Text textComponent { get; set; }
+        public Graphic placeholder { get; set; }
+        public int characterLimit { get; set; }
+        public ContentType contentType { get; set; }
+        public InputType inputType { get; set; }
+        public CharacterValidation characterValidation { get; set; }
+        public LineType lineType { get; set; }
+        public TouchScreenKeyboardType keyboardType { get; set; }
+        public bool readOnly { get; set; }
+        public bool isFocused { get { return false; } }
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        internal override void ResetForClone() { base.ResetForClone(); onValueChanged = new OnChangeEvent(); onEndEdit = new SubmitEvent(); }
+        public void ActivateInputField() { }
+        public void DeactivateInputField() { onEndEdit.Invoke(m_text); }
+    }
+
+    public interface IMeshModifier { void ModifyMesh(VertexHelper verts); }
+
+    public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
+    {
+        Graphic m_graphic;
+        protected Graphic graphic { get { return m_graphic ?? (m_graphic = GetComponent<Graphic>()); } }
+        public abstract void ModifyMesh(VertexHelper vh);
+    }
+
+    public class Shadow : BaseMeshEffect
+    {
+        public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
+        public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
+        public bool useGraphicAlpha { get; set; } = true;
+        /// <summary>Adds a copy of every triangle, moved by the distance and in the effect colour, under the original.</summary>
+        public override void ModifyMesh(VertexHelper vh)
+        {
+            if (!IsActive()) return;
+            var verts = new List<UIVertex>();
+            vh.GetUIVertexStream(verts);
+            var shadow = new List<UIVertex>(verts.Count * 2);
+            foreach (UIVertex v in verts)
+            {
+                UIVertex s = v;
+                s.position += (Vector3)effectDistance;
+                Color32 c = effectColor;
+                if (useGraphicAlpha) c.a = (byte)(c.a * v.color.a / 255);
+                s.color = c;
+                shadow.Add(s);
+            }
+            shadow.AddRange(verts);
+            vh.Clear();
+            vh.AddUIVertexTriangleStream(shadow);
+        }
+    }
+    public class Outline : Shadow { }
+
+    /// <summary>The vertex and index lists of a UI mesh being built.</summary>
+    public class VertexHelper : IDisposable
+    {
+        readonly List<UIVertex> m_vertices = new List<UIVertex>();
+        readonly List<int> m_indices = new List<int>();
+        public int currentVertCount { get { return m_vertices.Count; } }
+        public int currentIndexCount { get { return m_indices.Count; } }
+        public void Clear() { m_vertices.Clear(); m_indices.Clear(); }
+        public void PopulateUIVertex(ref UIVertex vertex, int i) { vertex = m_vertices[i]; }
+        public void SetUIVertex(UIVertex vertex, int i) { m_vertices[i] = vertex; }
+        public void AddVert(UIVertex v) { m_vertices.Add(v); }
+        public void AddVert(Vector3 position, Color32 color, Vector2 uv0)
+        {
+            UIVertex v = UIVertex.simpleVert; v.position = position; v.color = color; v.uv0 = uv0; m_vertices.Add(v);
+        }
+        public void AddTriangle(int idx0, int idx1, int idx2) { m_indices.Add(idx0); m_indices.Add(idx1); m_indices.Add(idx2); }
+        /// <summary>Every triangle's three vertices in order.</summary>
+        public void GetUIVertexStream(List<UIVertex> stream)
+        {
+            stream.Clear();
+            foreach (int i in m_indices) stream.Add(m_vertices[i]);
+        }
+        public void AddUIVertexTriangleStream(List<UIVertex> verts)
+        {
+            int start = m_vertices.Count;
+            m_vertices.AddRange(verts);
+            for (int i = 0; i + 2 < verts.Count; i += 3) AddTriangle(start + i, start + i + 1, start + i + 2);
+        }
+        public void Dispose() { Clear(); }
+    }
+}

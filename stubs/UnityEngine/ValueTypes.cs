@@ -1,0 +1,256 @@
+// Stand-in for the Unity engine: the small value types with their math (Vector4, Color32, Rect,
+// Bounds, Matrix4x4, Ray, LayerMask) and Random.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Vector4 : IEquatable<Vector4>
+    {
+        public float x, y, z, w;
+        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public Vector4(float x, float y, float z) : this(x, y, z, 0f) { }
+        public static Vector4 zero { get { return new Vector4(0, 0, 0, 0); } }
+        public static Vector4 one { get { return new Vector4(1, 1, 1, 1); } }
+        public float this[int i]
+        {
+            get { switch (i) { case 0: return x; case 1: return y; case 2: return z; case 3: return w; default: throw new IndexOutOfRangeException("Invalid Vector4 index!"); } }
+            set { switch (i) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; case 3: w = value; break; default: throw new IndexOutOfRangeException("Invalid Vector4 index!"); } }
+        }
+        public float sqrMagnitude { get { return x * x + y * y + z * z + w * w; } }
+        public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
+        public static Vector4 Lerp(Vector4 a, Vector4 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
+        public static Vector4 operator +(Vector4 a, Vector4 b) { return new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w); }
+        public static Vector4 operator -(Vector4 a, Vector4 b) { return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w); }
+        public static Vector4 operator *(Vector4 a, float d) { return new Vector4(a.x * d, a.y * d, a.z * d, a.w * d); }
+        public static Vector4 operator /(Vector4 a, float d) { return new Vector4(a.x / d, a.y / d, a.z / d, a.w / d); }
+        public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0f); }
+        public static implicit operator Vector3(Vector4 v) { return new Vector3(v.x, v.y, v.z); }
+        public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
+        public static bool operator ==(Vector4 a, Vector4 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
+        public static bool operator !=(Vector4 a, Vector4 b) { return !(a == b); }
+        public bool Equals(Vector4 o) { return x == o.x && y == o.y && z == o.z && w == o.w; }
+        public override bool Equals(object o) { return o is Vector4 v && Equals(v); }
+        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+        public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
+    }
+
+    [Serializable]
+    public struct Color32
+    {
+        public byte r, g, b, a;
+        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public static Color32 Lerp(Color32 x, Color32 y, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Color32((byte)(x.r + (y.r - x.r) * t), (byte)(x.g + (y.g - x.g) * t), (byte)(x.b + (y.b - x.b) * t), (byte)(x.a + (y.a - x.a) * t));
+        }
+        public static implicit operator Color32(Color c)
+        {
+            return new Color32((byte)Mathf.Round(Mathf.Clamp01(c.r) * 255f), (byte)Mathf.Round(Mathf.Clamp01(c.g) * 255f), (byte)Mathf.Round(Mathf.Clamp01(c.b) * 255f), (byte)Mathf.Round(Mathf.Clamp01(c.a) * 255f));
+        }
+        public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
+        public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
+    }
+
+    [Serializable]
+    public struct Rect : IEquatable<Rect>
+    {
+        float m_XMin, m_YMin, m_Width, m_Height;
+        public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
+        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
+        public static Rect zero { get { return new Rect(0, 0, 0, 0); } }
+        public float x { get { return m_XMin; } set { m_XMin = value; } }
+        public float y { get { return m_YMin; } set { m_YMin = value; } }
+        public float width { get { return m_Width; } set { m_Width = value; } }
+        public float height { get { return m_Height; } set { m_Height = value; } }
+        public Vector2 position { get { return new Vector2(m_XMin, m_YMin); } set { m_XMin = value.x; m_YMin = value.y; } }
+        public Vector2 size { get { return new Vector2(m_Width, m_Height); } set { m_Width = value.x; m_Height = value.y; } }
+        public Vector2 center { get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); } set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; } }
+        public Vector2 min { get { return new Vector2(xMin, yMin); } }
+        public Vector2 max { get { return new Vector2(xMax, yMax); } }
+        public float xMin { get { return m_XMin; } set { float old = xMax; m_XMin = value; m_Width = old - m_XMin; } }
+        public float yMin { get { return m_YMin; } set { float old = yMax; m_YMin = value; m_Height = old - m_YMin; } }
+        public float xMax { get { return m_Width + m_XMin; } set { m_Width = value - m_XMin; } }
+        public float yMax { get { return m_Height + m_YMin; } set { m_Height = value - m_YMin; } }
+        public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
+        public bool Contains(Vector3 p) { return Contains((Vector2)p); }
+        public bool Overlaps(Rect o) { return o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax; }
+        public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
+        public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
+        public bool Equals(Rect o) { return m_XMin == o.m_XMin && m_YMin == o.m_YMin && m_Width == o.m_Width && m_Height == o.m_Height; }
+        public override bool Equals(object o) { return o is Rect r && Equals(r); }
+        public override int GetHashCode() { return m_XMin.GetHashCode() ^ (m_Width.GetHashCode() << 2) ^ (m_YMin.GetHashCode() >> 2) ^ (m_Height.GetHashCode() >> 1); }
+        public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
+    }
+
+    [Serializable]
+    public struct Bounds
+    {
+        Vector3 m_Center, m_Extents;
+        public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+        public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
+        public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+        public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
+        public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+        public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
+        public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
+        public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
+        public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
+        public bool Contains(Vector3 p)
+        {
+            Vector3 lo = min, hi = max;
+            return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
+        }
+        public bool Intersects(Bounds b)
+        {
+            Vector3 a0 = min, a1 = max, b0 = b.min, b1 = b.max;
+            return a0.x <= b1.x && a1.x >= b0.x && a0.y <= b1.y && a1.y >= b0.y && a0.z <= b1.z && a1.z >= b0.z;
+        }
+        public Vector3 ClosestPoint(Vector3 p) { return Vector3.Max(min, Vector3.Min(max, p)); }
+        public float SqrDistance(Vector3 p) { return (ClosestPoint(p) - p).sqrMagnitude; }
+        public override string ToString() { return "Center: " + m_Center + ", Extents: " + m_Extents; }
+    }
+
+    [Serializable]
+    public struct Matrix4x4
+    {
+        public float m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
+        public float this[int row, int column]
+        {
+            get { return this[row + column * 4]; }
+            set { this[row + column * 4] = value; }
+        }
+        public float this[int index]
+        {
+            get
+            {
+                switch (index)
+                {
+                    case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
+                    case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
+                    case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
+                    case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
+                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
+                }
+            }
+            set
+            {
+                switch (index)
+                {
+                    case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
+                    case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
+                    case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
+                    case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
+                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
+                }
+            }
+        }
+        public static Matrix4x4 identity { get { var m = new Matrix4x4(); m.m00 = m.m11 = m.m22 = m.m33 = 1f; return m; } }
+        public static Matrix4x4 zero { get { return new Matrix4x4(); } }
+        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
+        {
+            var r = new Matrix4x4();
+            for (int i = 0; i < 4; i++)
+                for (int j = 0; j < 4; j++)
+                {
+                    float s = 0f;
+                    for (int k = 0; k < 4; k++) s += a[i, k] * b[k, j];
+                    r[i, j] = s;
+                }
+            return r;
+        }
+        public static Vector4 operator *(Matrix4x4 m, Vector4 v)
+        {
+            return new Vector4(m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w, m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
+                               m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w, m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
+        }
+        public Vector3 MultiplyPoint3x4(Vector3 p)
+        {
+            return new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
+        }
+        public Vector3 MultiplyPoint(Vector3 p)
+        {
+            Vector3 r = MultiplyPoint3x4(p);
+            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
+            return w != 0f ? r / w : r;
+        }
+        public Vector3 MultiplyVector(Vector3 v)
+        {
+            return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
+        }
+        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+        {
+            Vector3 x = q * new Vector3(s.x, 0, 0), y = q * new Vector3(0, s.y, 0), z = q * new Vector3(0, 0, s.z);
+            var m = identity;
+            m.m00 = x.x; m.m10 = x.y; m.m20 = x.z;
+            m.m01 = y.x; m.m11 = y.y; m.m21 = y.z;
+            m.m02 = z.x; m.m12 = z.y; m.m22 = z.z;
+            m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
+            return m;
+        }
+    }
+
+    public struct Ray
+    {
+        Vector3 m_Origin, m_Direction;
+        public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
+        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
+        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+        public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
+        public override string ToString() { return "Origin: " + m_Origin + ", Dir: " + m_Direction; }
+    }
+
+    /// <summary>Layer masks; layer names are the engine's built-in ones plus those a script names (each name gets the next free layer).</summary>
+    [Serializable]
+    public struct LayerMask
+    {
+        static readonly List<string> s_layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        int m_Mask;
+        public int value { get { return m_Mask; } set { m_Mask = value; } }
+        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+        public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
+        public static int NameToLayer(string layerName)
+        {
+            if (string.IsNullOrEmpty(layerName)) return -1;
+            lock (s_layers)
+            {
+                int i = s_layers.IndexOf(layerName);
+                if (i >= 0) return i;
+                if (s_layers.Count >= 32) return -1;
+                s_layers.Add(layerName);
+                return s_layers.Count - 1;
+            }
+        }
+        public static string LayerToName(int layer) { lock (s_layers) return layer >= 0 && layer < s_layers.Count ? s_layers[layer] : ""; }
+        public static int GetMask(params string[] layerNames)
+        {
+            int mask = 0;
+            foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
+            return mask;
+        }
+    }
+
+    /// <summary>Random numbers from one seeded generator, as the engine keeps one.</summary>
+    public static class Random
+    {
+        static System.Random s_rng = new System.Random();
+        public static void InitState(int seed) { s_rng = new System.Random(seed); }
+        public static float value { get { return (float)s_rng.NextDouble(); } }
+        /// <summary>A float in [min, max] (both ends included).</summary>
+        public static float Range(float min, float max) { return min + (float)s_rng.NextDouble() * (max - min); }
+        /// <summary>An int in [min, max) (max excluded); min when max &lt;= min.</summary>
+        public static int Range(int min, int max) { return max <= min ? min : s_rng.Next(min, max); }
+        public static Quaternion rotation
+        {
+            get
+            {
+                Quaternion q; float m;
+                do { q = new Quaternion(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); m = Quaternion.Dot(q, q); } while (m > 1f || m < 1e-6f);
+                return q.normalized;
+            }
+        }
+    }
+}
