@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using UnityEngine.Assertions;
 using UnityEngine;
 
 [Serializable]
