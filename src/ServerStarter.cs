@@ -4,7 +4,7 @@ using uLink;
 using UnityEngine;
 using uZone;
 
-public class ServerStarter : MonoBehaviour
+public class ServerStarter : UnityEngine.MonoBehaviour
 {
 	void Start()
 	{

@@ -5,6 +5,6 @@ using UnityEngine;
 /// <summary>
 /// Empty component with no behaviour of its own.
 /// </summary>
-public class TestStarter : MonoBehaviour
+public class TestStarter : UnityEngine.MonoBehaviour
 {
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using msg_result = uLink.MessageID;
 using System.Collections;
 using System.Text;
 

@@ -6,7 +6,7 @@ using uLink;
 using SimpleJSON;
 using System.Linq;
 
-public partial class VirtualServerManager : MonoBehaviour
+public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 {
     #region 미션
 

@@ -8,7 +8,7 @@ using System.Text;
 #if EDITOR_MODE
 #endif
 
-public partial class VirtualServerManager : MonoBehaviour
+public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 {
 	public bool SendRelayPacket(eTCP_MessageType messageType, JSONNode node)
 	{

@@ -6,7 +6,7 @@ using uLink;
 using UnityEngine;
 using uZone;
 
-public partial class VirtualServerManager : MonoBehaviour
+public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 {
 	private bool _CharacterRankUp(eTCP_MessageType messageType, JSONNode recvBody)
 	{

@@ -6,7 +6,7 @@ using SimpleJSON;
 using Kakao;
 using uLink;
 
-public partial class VirtualServerManager : MonoBehaviour
+public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 {
     private Dictionary<eTCP_MessageType, VirtualMessageHandler> m_TcpMessageHandler = new Dictionary<eTCP_MessageType, VirtualMessageHandler>();
     private VirtualMessageHandler m_TcpPublicHandler;
