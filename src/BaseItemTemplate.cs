@@ -114,7 +114,7 @@ public class BaseItemTemplate
     /// </summary>
     public virtual bool ClassCheck(eCharacterClass characterClass, bool bExclusive = false) //private 이면 안됨. override 해야하니까 ;ㅅ;
     {
-        eItemRestrictCategory? eRestrictCategory = SelviniaGlobal.ConvertClassRestrict(characterClass);
+        eItemRestrictCategory? eRestrictCategory = HavanaGlobal.ConvertClassRestrict(characterClass);
 
         if (!bExclusive)
         {

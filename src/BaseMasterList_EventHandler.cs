@@ -128,7 +128,7 @@ public class BaseMasterList_EventHandler : CacheObject
             // Sort types with no configured order take no part in the fallback.
             if (String.IsNullOrEmpty(strOrder)) continue;
 
-            var iOrder = SelviniaGlobal.GetInteger(strOrder);
+            var iOrder = HavanaGlobal.GetInteger(strOrder);
 
             // When two types share a priority, the first one in enum order wins.
             if (m_dicSortType.ContainsKey(iOrder))

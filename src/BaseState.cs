@@ -231,7 +231,7 @@ public abstract class BaseState
 		
 		nSw.Check(10);
 
-		SelviniaGlobal.ReAllocShaderScene();
+		HavanaGlobal.ReAllocShaderScene();
 		
 		// StartState runs only after _SceneLoadComplete has finished, so overrides of that
 		// coroutine can get things ready before the state begins.
@@ -470,7 +470,7 @@ public abstract class BaseState
             
 			if(ui != null)
             {
-                SelviniaGlobal.ReAllocShader(ui);
+                HavanaGlobal.ReAllocShader(ui);
                 m_ListUI.Add(ui);
 
                 if (null != loadDelegate)
@@ -507,7 +507,7 @@ public abstract class BaseState
 			GameObject ui = GameObject.Instantiate( prefabObject, new Vector3( 10000.0f, 10000.0f, 0.0f ), Quaternion.identity ) as GameObject;
             if (ui != null)
             {
-                SelviniaGlobal.ReAllocShader(ui);
+                HavanaGlobal.ReAllocShader(ui);
                 m_ListUI.Add(ui);
                 return ui;
             }
@@ -709,7 +709,7 @@ public abstract class BaseState
 					}
 				}
 			}
-			yield return BaseManager<SelviniaSound>.Instance.LoadSoundGroup(tempSoundGroupSet);
+			yield return BaseManager<HavanaSound>.Instance.LoadSoundGroup(tempSoundGroupSet);
 
 			yield return HaObjectManager.PrepareMakeEffectPool(tempHaObjList);
 		}

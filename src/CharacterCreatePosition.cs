@@ -158,7 +158,7 @@ public class CharacterCreatePosition : MonoBehaviour
         foreach (stCreatorData creatorData in m_listCreatorData)
         {
             // Creates one new character per creator entry, each with a freshly generated ID.
-            CharacterInstanceData characterData = BaseManager<UserManager>.Instance.GetSelf().Character_Instance.AddCharacterData(SelviniaGlobal.GenerateID(), creatorData.m_nTreeIndex, 1, 0, 0);                        
+            CharacterInstanceData characterData = BaseManager<UserManager>.Instance.GetSelf().Character_Instance.AddCharacterData(HavanaGlobal.GenerateID(), creatorData.m_nTreeIndex, 1, 0, 0);                        
 
             // Only item set 1 is equipped onto the new character. The equip result list is not
             // used.

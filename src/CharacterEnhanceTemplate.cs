@@ -288,7 +288,7 @@ public class CharacterEnhanceTemplate {
 			data.PositionIndex.Clear();
 			
 			for(int i = 0; i < positionIndex.Count; ++i)
-				data.PositionIndex.Add(SelviniaGlobal.GetInteger(positionIndex[i]));
+				data.PositionIndex.Add(HavanaGlobal.GetInteger(positionIndex[i]));
 		}
 
 		var requireStoneID = JSONDataStruct.GetDataArrayString(enhanceNode, eCharacterTemplateEnhance.REQUIRE_STONE_ID.ToString("F"));
@@ -300,13 +300,13 @@ public class CharacterEnhanceTemplate {
 
 			for(int i = 0; i < requireStoneID.Count; ++i)
 			{
-				int id = SelviniaGlobal.GetInteger(requireStoneID[i]);
-				data.nRequireItemID.Add(SelviniaGlobal.GetInteger(id));
+				int id = HavanaGlobal.GetInteger(requireStoneID[i]);
+				data.nRequireItemID.Add(HavanaGlobal.GetInteger(id));
 
 				// Every required item ID across all rows is collected here for GetRequireSet.
-				if (m_RequireItemSet.Contains(SelviniaGlobal.GetInteger(id)) == false)
+				if (m_RequireItemSet.Contains(HavanaGlobal.GetInteger(id)) == false)
 				{
-					m_RequireItemSet.Add(SelviniaGlobal.GetInteger(id));
+					m_RequireItemSet.Add(HavanaGlobal.GetInteger(id));
 				}
 			}
 		}
@@ -325,7 +325,7 @@ public class CharacterEnhanceTemplate {
 			{
 				if(requireStoneCount.Count > i)
 				{
-					data.nRequireItemCount.Add(SelviniaGlobal.GetInteger(requireStoneCount[i]));
+					data.nRequireItemCount.Add(HavanaGlobal.GetInteger(requireStoneCount[i]));
 				}
 				else
 				{
@@ -397,7 +397,7 @@ public class CharacterEnhanceTemplate {
 
 				for(int i = 0; i < awakeningAbilityList.Count; ++i)
 				{
-					data.awakeningAbilityList.Add(SelviniaGlobal.GetInteger(awakeningAbilityList[i]));
+					data.awakeningAbilityList.Add(HavanaGlobal.GetInteger(awakeningAbilityList[i]));
 				}
 			}
 

@@ -846,7 +846,7 @@ public class CharacterFactorTable
             return;
         }
 
-        int nSkillDataid = SelviniaGlobal.GetInteger(strSkillID);
+        int nSkillDataid = HavanaGlobal.GetInteger(strSkillID);
         SkillInstance _SkillInstance = BaseManager<SkillManager>.Instance.MakeInstanceSkill(nSkillDataid);
 
         if (_SkillInstance == null)

@@ -83,7 +83,7 @@ public class CostumeItemTemplate : EquipItemTemplate
     /// </summary>
     public override bool ClassCheck(eCharacterClass characterClass, bool bExclusive = false)
     {
-        eItemRestrictCategory? eRestrictCategory = SelviniaGlobal.ConvertClassCustomeRestrict(characterClass);
+        eItemRestrictCategory? eRestrictCategory = HavanaGlobal.ConvertClassCustomeRestrict(characterClass);
 
         if (!eRestrictCategory.HasValue || RestrictCategory != eRestrictCategory.Value)
         {

@@ -60,13 +60,13 @@ public class DropItemEvent : MonoBehaviour
                 return;
             }
 
-            m_SplineTransform = BaseObject.GetChildByName(m_gameCharacter.SelfTransform, SelviniaGlobal.SPLINE);
+            m_SplineTransform = BaseObject.GetChildByName(m_gameCharacter.SelfTransform, HavanaGlobal.SPLINE);
 
             if (m_SplineTransform == null)
             {
                 // Falls back to a second attach-point name when the first is absent on the
                 // character model.
-                m_SplineTransform = BaseObject.GetChildByName(m_gameCharacter.SelfTransform, SelviniaGlobal.SPLINE_1);
+                m_SplineTransform = BaseObject.GetChildByName(m_gameCharacter.SelfTransform, HavanaGlobal.SPLINE_1);
             }
         }
     }

@@ -130,7 +130,7 @@ public partial class HaObject : BaseObject
                 Renderer renderer = current.Value.m_Render;
                 Material[] sharedMaterials = renderer.materials;
                 MaterialPropertyBlock materialPropertyBlock = current.Value.m_PropertyBlock;
-                int id = SelviniaGlobal.GetShaderPropertyID("_intensity");
+                int id = HavanaGlobal.GetShaderPropertyID("_intensity");
                 // The summed intensity of stacked hits is clamped here, so many simultaneous hits
                 // cannot push the shader value past the material's limit.
                 float value = damageMaterial.ClampMaxValue(id, num);
@@ -138,9 +138,9 @@ public partial class HaObject : BaseObject
                 if (materialPropertyBlock != null && renderer != null)
                 {
                     materialPropertyBlock.SetFloat(id, value);
-                    id = SelviniaGlobal.GetShaderPropertyID("_exp");
+                    id = HavanaGlobal.GetShaderPropertyID("_exp");
                     materialPropertyBlock.SetFloat(id, damageMaterial.GetFloat(property, id, skillUseType));
-                    id = SelviniaGlobal.GetShaderPropertyID("_color");
+                    id = HavanaGlobal.GetShaderPropertyID("_color");
                     materialPropertyBlock.SetColor(id, damageMaterial.GetColor(property, skillUseType));
                     renderer.SetPropertyBlock(materialPropertyBlock);
                 }
@@ -178,7 +178,7 @@ public partial class HaObject : BaseObject
 
             materials[materials.Length - 1] = DamageMaterial.Instance.DEFAULT_MATERIAL;
 
-            int shaderPropertyID = SelviniaGlobal.GetShaderPropertyID("_intensity");
+            int shaderPropertyID = HavanaGlobal.GetShaderPropertyID("_intensity");
             component.materials = materials;
 
             HaObject.stDamageMateriaData stDamageMateriaData;
@@ -213,7 +213,7 @@ public partial class HaObject : BaseObject
         if (null == damageMaterial)
             return;
         
-        int shaderPropertyID = SelviniaGlobal.GetShaderPropertyID("_intensity");
+        int shaderPropertyID = HavanaGlobal.GetShaderPropertyID("_intensity");
 
         using (Dictionary<GameObject, HaObject.stDamageMateriaData>.Enumerator enumerator = this.m_dicDamageMaterialInfo.GetEnumerator())
         {
@@ -628,7 +628,7 @@ public partial class HaObject : BaseObject
                         // The bundle is unloaded as soon as one instance exists. Every entry
                         // reloads it through LoadAssetAsync.
                         AssetBundleManager.UnloadAssetBundle(bundleName);
-                        SelviniaGlobal.ReAllocShader(prefabInstance);
+                        HavanaGlobal.ReAllocShader(prefabInstance);
                         prefabInstance.name = prefabInstance.name.Replace("(Clone)", string.Empty);
                         attachTransform = prefabInstance.transform;
                         scale = attachTransform.localScale;
@@ -667,7 +667,7 @@ public partial class HaObject : BaseObject
                         // the bone root is destroyed, because the mesh now uses the character's
                         // bones.
                         prefabInstance.SetActive(false);
-                        Transform childByName = BaseObject.GetChildByName(prefabInstance.transform, SelviniaGlobal.BONE_ROOT);
+                        Transform childByName = BaseObject.GetChildByName(prefabInstance.transform, HavanaGlobal.BONE_ROOT);
 
                         if (childByName != null)
                         {

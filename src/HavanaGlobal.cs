@@ -600,7 +600,7 @@ public class HavanaGlobal
      * Example)
      * digitUnderPoint == 2인 경우, 5.86857 == 5.86891 // true
      */
-    public static int CompareFloat(float a, float b, int digitUnderPoint)
+    public static int CompareFloat(float a, float b, int digitUnderPoint = 0)
     {
         // 1. 원하는 소수점을 살리기위해 강제 계산.
         float floatA = a;
@@ -650,6 +650,22 @@ public class HavanaGlobal
 
         // Reached only for a value that is not one of the three cases.
         return 0;
+    }
+
+    /// <summary>The pieces of strData between separators, trimmed; empty pieces are dropped, so empty text gives an empty list.</summary>
+    public static List<string> SplitString(string strData, char separator)
+    {
+        List<string> listData = new List<string>();
+        if (string.IsNullOrEmpty(strData))
+            return listData;
+
+        foreach (string strPiece in strData.Split(separator))
+        {
+            string strValue = strPiece.Trim();
+            if (strValue.Length > 0)
+                listData.Add(strValue);
+        }
+        return listData;
     }
 
     //본 메서드는 제네릭을 사용한다. 

@@ -841,11 +841,11 @@ public class ItemInstanceInfo : BaseData
 			{
 				for(int j = 0; j < listAbilityType.Count; j++)
 				{
-					eGrowStatusType growStatusType = (eGrowStatusType)SelviniaGlobal.GetInteger(listAbilityType[j]);
+					eGrowStatusType growStatusType = (eGrowStatusType)HavanaGlobal.GetInteger(listAbilityType[j]);
 					int nIncreaseFactor = 0;
 					if(listIncreaseFactor.Count > j)
 					{
-						nIncreaseFactor = SelviniaGlobal.GetInteger(listIncreaseFactor[j]);
+						nIncreaseFactor = HavanaGlobal.GetInteger(listIncreaseFactor[j]);
 					}
 
 					// SetValue replaces the value rather than adding to it, so only the single
@@ -896,7 +896,7 @@ public class ItemInstanceInfo : BaseData
 				for(int j = 0; j < listAbility.Count; j++)
 				{
 					int nType = 0;
-					float fAbilityValue = BaseManager<ItemManager>.Instance.GetCalcAbility(SelviniaGlobal.GetInteger(listAbility[j]), out nType, eGetAbilityMode.RANDOM);
+					float fAbilityValue = BaseManager<ItemManager>.Instance.GetCalcAbility(HavanaGlobal.GetInteger(listAbility[j]), out nType, eGetAbilityMode.RANDOM);
 					// A type of 0 means the ability index did not resolve, and that entry is
 					// skipped.
 					if(nType == 0)

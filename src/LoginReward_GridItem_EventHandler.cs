@@ -164,7 +164,7 @@ public class LoginReward_GridItem_EventHandler : CacheObject
 
         if (m_Animator != null)
         {
-            m_Animator.SetInteger(SelviniaGlobal.GetAnimatorStringToHash("GetIndex"), 1);
+            m_Animator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("GetIndex"), 1);
         }
     }
     //-----------------------------------------------------------------------------

@@ -86,7 +86,7 @@ public class MiniLoadingManager : BaseManager<MiniLoadingManager>
         {
 			// The object is kept across scene loads and registered for cleanup. It starts hidden
 			// at zero alpha, and isTurnedOn is set last so nothing uses it before Init.
-			SelviniaGlobal.ReAllocShader(uiObject);
+			HavanaGlobal.ReAllocShader(uiObject);
             Object.DontDestroyOnLoad(uiObject);
             CLEAN_TARGET.Add(uiObject);
             var loading = uiObject.GetComponent<MiniLoading>();

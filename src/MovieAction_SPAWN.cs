@@ -123,7 +123,7 @@ public class MovieAction_SPAWN : MovieAction_Base
                 return;
             }
 
-            int propertyMatCapLight = SelviniaGlobal.GetShaderPropertyID("_MatCapBlendFactor");
+            int propertyMatCapLight = HavanaGlobal.GetShaderPropertyID("_MatCapBlendFactor");
             for (int i = 0; i < mSkin.Length; ++i)
             {
                 // The materials property gives per-renderer instances, so these names and values

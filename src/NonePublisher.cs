@@ -131,7 +131,7 @@ public class WriteLog
 		SetPrivateProperty (eLogProperty_Private.Category, eCategory);
 		Category = eCategory;
 		
-		UUID = SelviniaGlobal.GenerateID ();
+		UUID = HavanaGlobal.GenerateID ();
 		// Ticks are 100 ns units of local time. One second is 10,000,000 ticks.
 		LogTime = DateTime.Now.Ticks;
 		m_isUsable = true;

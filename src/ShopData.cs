@@ -235,7 +235,7 @@ public class ShopDataManager : BaseManager<ShopDataManager>
 		// GetShopBadgeTemplate returns null there.
 		LoadDataFile( "SHOP_DATA", LoadJsonToFile, eLoadDataPriority.NORMAL );
 
-        if(SelviniaGlobal.SERVER_MODE == false)
+        if(HavanaGlobal.SERVER_MODE == false)
         {
 		    JSONNode root = BaseManager<PublisherManager>.Instance.GetTemplateAsset("BADGE_TEMPLATE");
 		    LoadBadgeTemplate(root);
@@ -417,7 +417,7 @@ public class ShopDataManager : BaseManager<ShopDataManager>
 			List<string> dicInitHour = JSONDataStruct.GetDataArrayString(pair.Value, eShopDataProperty.INIT_HOUR.ToString("F"));
 			for (int i = 0; i < dicInitHour.Count; ++i)
 			{
-				shopData.LIST_INIT_HOUR.Add(SelviniaGlobal.GetInteger(dicInitHour[i]));
+				shopData.LIST_INIT_HOUR.Add(HavanaGlobal.GetInteger(dicInitHour[i]));
 			}
 			// Sorted ascending here because GetNextInitTime takes the first hour later than now.
 			shopData.LIST_INIT_HOUR.Sort(new Comparison<int>(SortComparer));
@@ -435,13 +435,13 @@ public class ShopDataManager : BaseManager<ShopDataManager>
 				// that no lone "\r" is left behind.
 				strPackageID = strPackageID.Replace("\r\n", "");
 				strPackageID = strPackageID.Replace("\n", "");
-				shopData.LIST_STATIC_PACKAGE_ID = SelviniaGlobal.SplitString(strPackageID, ',');
+				shopData.LIST_STATIC_PACKAGE_ID = HavanaGlobal.SplitString(strPackageID, ',');
 			}
 			{
 				strPackageID = JSONDataStruct.GetDataString(pair.Value, eShopDataProperty.DYNAMIC_PACKAGE_ID.ToString("F"));
 				strPackageID = strPackageID.Replace("\r\n", "");
 				strPackageID = strPackageID.Replace("\n", "");
-				shopData.LIST_DYNAMIC_PACKAGE_ID = SelviniaGlobal.SplitString(strPackageID, ',');
+				shopData.LIST_DYNAMIC_PACKAGE_ID = HavanaGlobal.SplitString(strPackageID, ',');
 			}
 
 			// Add throws on a duplicate page type, and each page is built only once per load.
@@ -480,7 +480,7 @@ public class ShopDataManager : BaseManager<ShopDataManager>
 				List<string> dicInitHour = JSONDataStruct.GetDataArrayString(pair.Value, eShopDataProperty.INIT_HOUR.ToString("F"));
 				for (int i = 0; i < dicInitHour.Count; ++i)
 				{
-					shopData.LIST_INIT_HOUR.Add(SelviniaGlobal.GetInteger(dicInitHour[i]));
+					shopData.LIST_INIT_HOUR.Add(HavanaGlobal.GetInteger(dicInitHour[i]));
 				}
 				shopData.LIST_INIT_HOUR.Sort(new Comparison<int>(SortComparer));
 
@@ -494,13 +494,13 @@ public class ShopDataManager : BaseManager<ShopDataManager>
 					strPackageID = JSONDataStruct.GetDataString(pair.Value, eShopDataProperty.STATIC_PACKAGE_ID.ToString("F"));
 					strPackageID = strPackageID.Replace("\r\n", "");
 					strPackageID = strPackageID.Replace("\n", "");
-					shopData.LIST_STATIC_PACKAGE_ID = SelviniaGlobal.SplitString(strPackageID, ',');
+					shopData.LIST_STATIC_PACKAGE_ID = HavanaGlobal.SplitString(strPackageID, ',');
 				}
 				{
 					strPackageID = JSONDataStruct.GetDataString(pair.Value, eShopDataProperty.DYNAMIC_PACKAGE_ID.ToString("F"));
 					strPackageID = strPackageID.Replace("\r\n", "");
 					strPackageID = strPackageID.Replace("\n", "");
-					shopData.LIST_DYNAMIC_PACKAGE_ID = SelviniaGlobal.SplitString(strPackageID, ',');
+					shopData.LIST_DYNAMIC_PACKAGE_ID = HavanaGlobal.SplitString(strPackageID, ',');
 				}
 
 				m_dicShopViewList.Add(pair.Key, shopData);
@@ -841,7 +841,7 @@ public class ShopInstanceData : BaseData
 		ClearData();
 
 		TEMPLATE_ID = templateData.TEMPLATE_ID;
-		ITEM_ID = SelviniaGlobal.GetInteger(templateData.DATA_ID);
+		ITEM_ID = HavanaGlobal.GetInteger(templateData.DATA_ID);
 		ITEM_COUNT = templateData.ITEM_COUNT;
 		COST_ID = templateData.COST_ID;
 		COST_COUNT = templateData.COST_COUNT;

@@ -55,7 +55,7 @@ public class ShortCutData
 				// OR conditions that fail to parse are skipped one by one; the rest still load.
 				try
 				{
-					m_listORCondition.Add(SelviniaGlobal.GetInteger(listOrCondition[i]));
+					m_listORCondition.Add(HavanaGlobal.GetInteger(listOrCondition[i]));
 				}
 				catch (System.Exception)
 				{
@@ -78,7 +78,7 @@ public class ShortCutData
 
 				// Unlike the OR list, a parse error here is not caught and aborts the constructor,
 				// leaving later entries unread.
-				m_listANDCondition.Add(SelviniaGlobal.GetInteger(listOrCondition[i]));
+				m_listANDCondition.Add(HavanaGlobal.GetInteger(listOrCondition[i]));
 			}
 		}
 

@@ -157,7 +157,7 @@ public class StageState : BaseState
 		
 		// UI 객체 삭제
 		_DestroyStateUI();
-		BaseManager<SelviniaSound>.Instance.CleanDynamicSoundGroups();
+		BaseManager<HavanaSound>.Instance.CleanDynamicSoundGroups();
 
 		BaseManager<NetworkManager>.Instance.IsOKDisPopup = true;
 		BaseManager<StateManager>.Instance.GameResult_EventHandler = null;	
@@ -998,11 +998,11 @@ public class StageState : BaseState
                         // and normal becomes doubled.
                         if (gui.IsGameSpeedDouble())
                         {
-                            gui.SetTimeScale(SelviniaGlobal.GAME_SPEED_NORMAL);
+                            gui.SetTimeScale(HavanaGlobal.GAME_SPEED_NORMAL);
                         }
                         else
                         {
-                            gui.SetTimeScale(SelviniaGlobal.GAME_SPEED_DOUBLE);
+                            gui.SetTimeScale(HavanaGlobal.GAME_SPEED_DOUBLE);
                         }
                     }
 

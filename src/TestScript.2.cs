@@ -22,7 +22,7 @@ public class Server_TestStarter : CacheObject
         Singleton<Server_LogFile>.Instance.ForceWrite = true;
         // The log file is set up before anything else so startup output is captured.
         Singleton<Server_LogFile>.Instance.Initialize("test", "yyyyMMdd_HH_mm", ".log", true);
-        SelviniaGlobal.SERVER_MODE = true;
+        HavanaGlobal.SERVER_MODE = true;
         StateManager.GameMode = eGameMode.E_GAME_MODE_NONE;
         // Waits for LoadTextAssets to finish before ServerInfoManager initialises.
         yield return StartCoroutine(JSONDataStruct.LoadTextAssets());

@@ -123,18 +123,18 @@ public class UI_GachaShop_Mileage_EventHandler : CacheObject
 			return;
 		}
 
-		string strTitle = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_GACHA_MILEAGE_ALERT_TITLE);
+		string strTitle = HavanaString.GetCommonString(eHavanaStringKey.STRING_GACHA_MILEAGE_ALERT_TITLE);
 		string strTooltip = string.Empty;
 
 		// Levels 1 to 6 map to tooltip tiers E to S; any other level leaves the tooltip empty.
 		switch (this.m_MissionInstanceData.LEVEL)
 		{
-			case 1: strTooltip = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_GACHA_MILEAGE_ALERT_TOOLTIP_E); break;
-			case 2: strTooltip = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_GACHA_MILEAGE_ALERT_TOOLTIP_D); break;
-			case 3: strTooltip = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_GACHA_MILEAGE_ALERT_TOOLTIP_C); break;
-			case 4: strTooltip = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_GACHA_MILEAGE_ALERT_TOOLTIP_B); break;
-			case 5: strTooltip = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_GACHA_MILEAGE_ALERT_TOOLTIP_A); break;
-			case 6: strTooltip = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_GACHA_MILEAGE_ALERT_TOOLTIP_S); break;
+			case 1: strTooltip = HavanaString.GetCommonString(eHavanaStringKey.STRING_GACHA_MILEAGE_ALERT_TOOLTIP_E); break;
+			case 2: strTooltip = HavanaString.GetCommonString(eHavanaStringKey.STRING_GACHA_MILEAGE_ALERT_TOOLTIP_D); break;
+			case 3: strTooltip = HavanaString.GetCommonString(eHavanaStringKey.STRING_GACHA_MILEAGE_ALERT_TOOLTIP_C); break;
+			case 4: strTooltip = HavanaString.GetCommonString(eHavanaStringKey.STRING_GACHA_MILEAGE_ALERT_TOOLTIP_B); break;
+			case 5: strTooltip = HavanaString.GetCommonString(eHavanaStringKey.STRING_GACHA_MILEAGE_ALERT_TOOLTIP_A); break;
+			case 6: strTooltip = HavanaString.GetCommonString(eHavanaStringKey.STRING_GACHA_MILEAGE_ALERT_TOOLTIP_S); break;
 		}
 
         BaseManager<UIManager>.Instance.ShowMessageBox_OKCancel(strTitle, strTooltip, this.SendMileageReward, this.CancelMileage, false);
@@ -183,7 +183,7 @@ public class UI_GachaShop_Mileage_EventHandler : CacheObject
 		string strTooltip = BaseManager<StringTable>.Instance.GetString(strTooltipKey);
 		BaseManager<UIManager>.Instance.ShowVolatilePopup(strTooltip, null);
 
-		SelviniaSound.PlaySoundEvent("UI_Sound", UI_Sound_KeyName.System_Success.ToString());
+		HavanaSound.PlaySoundEvent("UI_Sound", UI_Sound_KeyName.System_Success.ToString());
 		this.Refresh();
 	}
 

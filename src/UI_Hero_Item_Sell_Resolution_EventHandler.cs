@@ -72,7 +72,7 @@ public class UI_Hero_Item_Sell_Resolution_EventHandler : BasePopup
                 {
                     // Each setting entry is a string, converted to an integer and cast to the
                     // subtype enum.
-                    newItemSubTypeList.Add((eItemSubTypeData)SelviniaGlobal.GetInteger(ItemSubTypeList[i]));
+                    newItemSubTypeList.Add((eItemSubTypeData)HavanaGlobal.GetInteger(ItemSubTypeList[i]));
                 }
             }
 
@@ -273,15 +273,15 @@ public class UI_Hero_Item_Sell_Resolution_EventHandler : BasePopup
         {
             ConditionTextList.Add(
                 BaseManager<StringTable>.Instance.GetString("STRING_RANK_" + this.m_CheckCondition.ITEMRANK) +
-                SelviniaString.GetCommonString(eSelviniaStringKey.STRING_SELL_ALERT_RANK));
+                HavanaString.GetCommonString(eHavanaStringKey.STRING_SELL_ALERT_RANK));
         }
         if (this.m_IsConditionEnhance == true)
         {
-            ConditionTextList.Add(SelviniaString.GetCommonString(eSelviniaStringKey.STRING_SELL_ALERT_ENHANCE));
+            ConditionTextList.Add(HavanaString.GetCommonString(eHavanaStringKey.STRING_SELL_ALERT_ENHANCE));
         }
         if (this.m_IsConditionLevel == true)
         {
-            ConditionTextList.Add(SelviniaString.GetCommonString(eSelviniaStringKey.STRING_SELL_ALERT_LEVEL));
+            ConditionTextList.Add(HavanaString.GetCommonString(eHavanaStringKey.STRING_SELL_ALERT_LEVEL));
         }
         if (this.m_IsConditionItemSubType == true)
         {
@@ -302,7 +302,7 @@ public class UI_Hero_Item_Sell_Resolution_EventHandler : BasePopup
                 MessageBoxText.Append(", " + listString);
             }
         }
-        MessageBoxText.Append(SelviniaString.GetCommonString(eSelviniaStringKey.STRING_UI_ITEM_OVER_SENTENCE_2));
+        MessageBoxText.Append(HavanaString.GetCommonString(eHavanaStringKey.STRING_UI_ITEM_OVER_SENTENCE_2));
 
         return MessageBoxText.ToString();
     }
@@ -358,7 +358,7 @@ public class UI_Hero_Item_Sell_Resolution_EventHandler : BasePopup
             messagePopup_eventHandler.OnClickDestroy();            
         }
         this.PARENT_EVENTHANDLER.OnClickAllExit();
-        SelviniaSound.PlaySoundEvent("UI_Sound", UI_Sound_KeyName.Item_Sell.ToString());
+        HavanaSound.PlaySoundEvent("UI_Sound", UI_Sound_KeyName.Item_Sell.ToString());
         BaseManager<MiniLoadingManager>.Instance.SetCB_on(
                eMiniLoadingType.Packet,
                eTCP_MessageType.INVENTORY_SELL_ITEM.ToString(),

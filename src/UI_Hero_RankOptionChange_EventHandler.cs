@@ -209,7 +209,7 @@ public class UI_Hero_RankOptionChange_EventHandler : UI_Hero_OptionChange_EventH
 				{
 					compareValue = compareGrowTypeData.GetValue( value.statusType );
 
-					int compareResult = SelviniaGlobal.CompareFloat( resultValue , compareValue ); 
+					int compareResult = HavanaGlobal.CompareFloat( resultValue , compareValue ); 
 
 					// 기존 이펙트값이 0일 경우
 					if( compareValue == 0 )

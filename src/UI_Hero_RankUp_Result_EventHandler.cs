@@ -353,7 +353,7 @@ public class UI_Hero_RankUp_Result_EventHandler : BasePopup
 					{
 						compareAtk = BaseManager<FormulaTableManager>.Instance.CalcStat( eStatCalcType.TOTAL_DAMAGE , compareItemInfo.ITEM_GROWTEMPLATE , null );
 
-						int compareResult = SelviniaGlobal.CompareFloat( nowPhysicalAtk , compareAtk );
+						int compareResult = HavanaGlobal.CompareFloat( nowPhysicalAtk , compareAtk );
 
 						if( compareResult > 0 )//앞의 값이 크다
 						{
@@ -395,7 +395,7 @@ public class UI_Hero_RankUp_Result_EventHandler : BasePopup
 					}
 					else
 					{
-						int compareResult = SelviniaGlobal.CompareFloat( nowDefence , compareDefence );
+						int compareResult = HavanaGlobal.CompareFloat( nowDefence , compareDefence );
 
 						if( compareResult > 0 )//앞의 값이 크다
 						{

@@ -78,26 +78,26 @@ public class UI_LevelUPEffect_Handler : MonoBehaviour
         // Prev Level
         if (m_PrselnoVex != null)
         {
-            string strToken = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_KEY_LEVELUP_EFFECT_0);
+            string strToken = HavanaString.GetCommonString(eHavanaStringKey.STRING_KEY_LEVELUP_EFFECT_0);
             m_PrselnoVex.text = StringUtils.Replace(strToken, '$', m_Data.PrevLV.ToString());
         }
 
         // Prev First Line
         if (m_PrevFirstLine != null)
         {
-            string strToken = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_KEY_LEVELUP_EFFECT_1);
+            string strToken = HavanaString.GetCommonString(eHavanaStringKey.STRING_KEY_LEVELUP_EFFECT_1);
             m_PrevFirstLine.text = StringUtils.Replace(strToken, '$', m_Data.PrevMax.ToString());
         }
 
         // Second Line
         if (m_SecondLine != null)
         {
-            string strToken = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_KEY_LEVELUP_EFFECT_2);
+            string strToken = HavanaString.GetCommonString(eHavanaStringKey.STRING_KEY_LEVELUP_EFFECT_2);
             m_SecondLine.text = StringUtils.Replace(strToken, '$', m_Data.RecoverVal.ToString());
         }
 
         // m_Animator is not null-checked, unlike the labels, so it must be assigned.
-        m_Animator.SetInteger(SelviniaGlobal.GetAnimatorStringToHash("State"), (int)eEffectControlState.SHOW);
+        m_Animator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("State"), (int)eEffectControlState.SHOW);
     }
 
     /// <summary>
@@ -129,7 +129,7 @@ public class UI_LevelUPEffect_Handler : MonoBehaviour
     {
         if(m_Level != null)
         {
-            string strToken = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_KEY_LEVELUP_EFFECT_0);
+            string strToken = HavanaString.GetCommonString(eHavanaStringKey.STRING_KEY_LEVELUP_EFFECT_0);
             m_Level.text = StringUtils.Replace(strToken, '$', m_Data.CurLV.ToString());
         }
     }
@@ -141,7 +141,7 @@ public class UI_LevelUPEffect_Handler : MonoBehaviour
     {
         if (m_FirstLine != null)
         {
-            string strToken = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_KEY_LEVELUP_EFFECT_1);
+            string strToken = HavanaString.GetCommonString(eHavanaStringKey.STRING_KEY_LEVELUP_EFFECT_1);
             m_FirstLine.text = StringUtils.Replace(strToken, '$', m_Data.CurMax.ToString());
         }
     }

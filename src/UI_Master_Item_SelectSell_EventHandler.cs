@@ -205,7 +205,7 @@ public class UI_Master_Item_SelectSell_EventHandler : UI_Hero_Item_Select_EventH
         if (packetResult == ePacketResult.COMPLETE)
         {
             BaseManager<UIManager>.Instance.ShowVolatilePopup(BaseManager<StringTable>.Instance.GetString("STRING_UI_ITEM_SELL_COMPLETION"), null);
-            SelviniaSound.PlaySoundEvent("UI_Sound", UI_Sound_KeyName.Item_Sell.ToString());
+            HavanaSound.PlaySoundEvent("UI_Sound", UI_Sound_KeyName.Item_Sell.ToString());
             CloseWindow();
         }
         else

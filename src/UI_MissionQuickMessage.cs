@@ -146,7 +146,7 @@ public class UI_MissionQuickMessage : CacheObject
         if (m_Animator == null)
             return;
 
-        m_Animator.SetInteger(SelviniaGlobal.GetAnimatorStringToHash("state"), (int)(eType));
+        m_Animator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("state"), (int)(eType));
 
         m_eAniType = eType;
     }

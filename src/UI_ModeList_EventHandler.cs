@@ -431,7 +431,7 @@ public class UI_ModeList_EventHandler : CacheObject
 
     public void OnClickRaid()
     {
-        string szMsg = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_UPDATE_PLANNED);
+        string szMsg = HavanaString.GetCommonString(eHavanaStringKey.STRING_UPDATE_PLANNED);
         BaseManager<UIManager>.Instance.ShowVolatilePopup(szMsg);
     }
 

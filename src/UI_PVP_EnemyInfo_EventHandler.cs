@@ -45,7 +45,7 @@ public class UI_PVP_EnemyInfo_EventHandler : UI_PVP_CharacterBaseInfo_EventHandl
 			// earlier value.
 			m_PVP_ButtonType = ePVP_ButtonType.PVP_BUTTON_VICTORY;
 			m_PVP_ResultType = ePVP_ResultType.PVP_RESULT_TYPE_ATTACK_SUCCESS;
-			m_strbuttonLabel = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_PVP_VICTORY);
+			m_strbuttonLabel = HavanaString.GetCommonString(eHavanaStringKey.STRING_PVP_VICTORY);
 			m_buttonborderColor = BaseManager<GameSetting>.Instance.GetFontColor(eGameFontColor.Arena_Victory_Button_Border.ToString());
 		}
 		else if (BattleResult == eArenaBattleResult.FAILED)
@@ -53,13 +53,13 @@ public class UI_PVP_EnemyInfo_EventHandler : UI_PVP_CharacterBaseInfo_EventHandl
 			streventButton = BaseManager<ArenaTemplateManager>.Instance.SpriteNameInfo.ARENA_RETRY_ICON;
 			m_PVP_ButtonType = ePVP_ButtonType.PVP_BUTTON_ATTACK;
 			m_PVP_ResultType = ePVP_ResultType.PVP_RESULT_TYPE_ATTACK_FAIL;
-			m_strbuttonLabel = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_PVP_RETRY);
+			m_strbuttonLabel = HavanaString.GetCommonString(eHavanaStringKey.STRING_PVP_RETRY);
 			m_buttonborderColor = BaseManager<GameSetting>.Instance.GetFontColor(eGameFontColor.Arena_Retry_Button_Border.ToString());
 		}
 		else
 		{
 			streventButton = BaseManager<ArenaTemplateManager>.Instance.SpriteNameInfo.ARENA_ATTACK_BUTTON_ICON;
-			m_strbuttonLabel = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_PVP_ATTACK);
+			m_strbuttonLabel = HavanaString.GetCommonString(eHavanaStringKey.STRING_PVP_ATTACK);
 			m_buttonborderColor = BaseManager<GameSetting>.Instance.GetFontColor(eGameFontColor.Arena_Attack_Button_Border.ToString());
         }
 		

@@ -125,7 +125,7 @@ public class UI_PVP_HighRankingInfo_EventHandler : UI_PVP_CharacterBaseInfo_Even
 		}
 		if (m_ButtonLabel != null)
 		{
-			m_ButtonLabel.text = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_PVP_DECKINFO);
+			m_ButtonLabel.text = HavanaString.GetCommonString(eHavanaStringKey.STRING_PVP_DECKINFO);
 		}
 		// Forces slot 2 in the delegate tables: for a ranking entry the deck button opens the
 		// defence deck popup with its OK button.

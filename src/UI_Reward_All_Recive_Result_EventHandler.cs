@@ -40,7 +40,7 @@ public class UI_Reward_All_Recive_Result_EventHandler : CacheObject
 
             // 다 보여진 sound 재생
             yield return new WaitForSeconds(m_IntervalTime);
-            SelviniaSound.PlaySoundEvent("UI_Sound", UI_Sound_KeyName.Post_Get_All_Open_Finish.ToString());
+            HavanaSound.PlaySoundEvent("UI_Sound", UI_Sound_KeyName.Post_Get_All_Open_Finish.ToString());
 
             // 창 유지
             m_IsPlaying = true;
@@ -111,7 +111,7 @@ public class UI_Reward_All_Recive_Result_EventHandler : CacheObject
         for (int i = 0; i < m_GridItemList.Count; ++i)
         {
             m_GridItemList[i].gameObject.SetActive(true);
-            SelviniaSound.PlaySoundEvent("UI_Sound", UI_Sound_KeyName.Post_Get_All_Open_Each.ToString());
+            HavanaSound.PlaySoundEvent("UI_Sound", UI_Sound_KeyName.Post_Get_All_Open_Each.ToString());
 
             yield return new WaitForSeconds(m_IntervalTime);
         }

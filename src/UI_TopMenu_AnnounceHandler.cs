@@ -30,7 +30,7 @@ public class UI_TopMenu_AnnounceHandler : CacheObject
 	// 채팅 창에 시스템 메시지를 표시.
 	public void ShowSystemMessageToChattingTab(string strMessage)
 	{
-		string strSender = BaseManager<StringTable>.Instance.GetString(SelviniaString.GetCommonString(eSelviniaStringKey.STRING_KEY_CHAT_SENDER_SYSTEM));
+		string strSender = BaseManager<StringTable>.Instance.GetString(HavanaString.GetCommonString(eHavanaStringKey.STRING_KEY_CHAT_SENDER_SYSTEM));
 
         Color fontColor = BaseManager<GameSetting>.Instance.GetFontColor(eGameFontColor.Chat_System_Message_Font.ToString());
 
@@ -44,7 +44,7 @@ public class UI_TopMenu_AnnounceHandler : CacheObject
         if ( lastMsgTime != null )
             return;
 
-		string strMessage = BaseManager<StringTable>.Instance.GetString(SelviniaString.GetStringKey(annType.ToString()));
+		string strMessage = BaseManager<StringTable>.Instance.GetString(HavanaString.GetStringKey(annType.ToString()));
 
 		string userName = string.Empty;
 
@@ -93,7 +93,7 @@ public class UI_TopMenu_AnnounceHandler : CacheObject
 					return;
 				int enchantLevel = 0;
 				if (paramData != null && paramData.Count > 2)
-					enchantLevel = SelviniaGlobal.GetInteger(paramData[2]);
+					enchantLevel = HavanaGlobal.GetInteger(paramData[2]);
 
 				// A missing or zero level shows nothing.
 				if (enchantLevel == 0)
@@ -115,7 +115,7 @@ public class UI_TopMenu_AnnounceHandler : CacheObject
 
 				int masterLevel = 0;
 				if (paramData != null && paramData.Count > 2)
-					masterLevel = SelviniaGlobal.GetInteger(paramData[2]);
+					masterLevel = HavanaGlobal.GetInteger(paramData[2]);
 
 				if (masterLevel == 0)
 					return;

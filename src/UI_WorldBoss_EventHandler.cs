@@ -187,7 +187,7 @@ public class UI_WorldBoss_EventHandler : CacheObject
                 int nHours = m_SeaseonRestTimeChecker.GetRestHours();
                 int nMinutes = m_SeaseonRestTimeChecker.GetRestMinutes();
 
-                string commonString = SelviniaString.GetCommonString(eSelviniaStringKey.STRING_WORLDBOSS_REMAIN_TIME);
+                string commonString = HavanaString.GetCommonString(eHavanaStringKey.STRING_WORLDBOSS_REMAIN_TIME);
 
                 // Rewritten every frame from the checker. Once counting stops, the text is cleared
                 // and the flag is dropped, so the label stays empty afterwards.

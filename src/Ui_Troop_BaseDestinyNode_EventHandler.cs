@@ -192,6 +192,6 @@ public class Ui_Troop_BaseDestinyNode_EventHandler : MonoBehaviour
 		{
 			BaseManager<TroopManager>.Instance.TROOP_VIEW.Refresh_CharInfo();
 		}
-		SelviniaSound.PlaySoundEvent("UI_Sound", UI_Sound_KeyName.System_Success.ToString());
+		HavanaSound.PlaySoundEvent("UI_Sound", UI_Sound_KeyName.System_Success.ToString());
 	}
 }

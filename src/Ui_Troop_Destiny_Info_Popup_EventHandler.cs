@@ -70,7 +70,7 @@ public class Ui_Troop_Destiny_Info_Popup_EventHandler : BasePopup
 				int integer = 0;
 				if (lIST_TREE_INDEX.Count > i)
 				{
-					integer = SelviniaGlobal.GetInteger(lIST_TREE_INDEX[i]);
+					integer = HavanaGlobal.GetInteger(lIST_TREE_INDEX[i]);
 				}
 				string strStroy = string.Empty;
 				if (lIST_SUB_STROY.Count > i)

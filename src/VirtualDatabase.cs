@@ -232,7 +232,7 @@ public class VirtualDatabase : MonoBehaviour
 					int rank = node["RANK"].AsInt;
 					int awakeningRank = node["AWAKENING_RANK"].AsInt;
 
-					string charUUID = SelviniaGlobal.GenerateID();
+					string charUUID = HavanaGlobal.GenerateID();
 
 					charInfo = m_CharacterInstance.AddCharacterData(charUUID, characterTreeIndex, level, reinforce, rank, null, true, awakeningRank);
 
@@ -524,7 +524,7 @@ public class VirtualDatabase : MonoBehaviour
 
 	public virtual void Save()
 	{
-            if(!SelviniaGlobal.SERVER_MODE)
+            if(!HavanaGlobal.SERVER_MODE)
             {
                 SaveAccountInfo();
             }

@@ -53,7 +53,7 @@ public partial class VirtualServerManager : MonoBehaviour
                         listFriend.Add(nickName);
 
                         // 로그 생성
-                        if (SelviniaGlobal.SERVER_MODE && string.IsNullOrEmpty(nickName) == false)
+                        if (HavanaGlobal.SERVER_MODE && string.IsNullOrEmpty(nickName) == false)
                         {
                             ServerInterfaces.GameLogManager.AddSocialLog(DATA_BASE, eSocialLogType.FriendModified, eSocialLogStateFriend.FriendRequestAccept, nickName);
                         }
@@ -163,7 +163,7 @@ public partial class VirtualServerManager : MonoBehaviour
                         listFriend.Add(nickName);
 
                         // 로그 생성
-                        if (SelviniaGlobal.SERVER_MODE && string.IsNullOrEmpty(nickName) == false)
+                        if (HavanaGlobal.SERVER_MODE && string.IsNullOrEmpty(nickName) == false)
                         {
                             ServerInterfaces.GameLogManager.AddSocialLog(DATA_BASE, eSocialLogType.FriendModified, eSocialLogStateFriend.FriendRequestAccept, nickName);
                         }
@@ -207,7 +207,7 @@ public partial class VirtualServerManager : MonoBehaviour
         // request.
         var TargetNickName = JSONDataStruct.GetDataString(dicMessage, "TARGET_FRIEND");
 
-        if (SelviniaGlobal.SERVER_MODE && string.IsNullOrEmpty(TargetNickName) == false)
+        if (HavanaGlobal.SERVER_MODE && string.IsNullOrEmpty(TargetNickName) == false)
         {
             ServerInterfaces.GameLogManager.AddSocialLog(DATA_BASE, eSocialLogType.FriendModified, eSocialLogStateFriend.FriendRequestRefuse, TargetNickName);
         }
@@ -307,7 +307,7 @@ public partial class VirtualServerManager : MonoBehaviour
                         listFriend.Add(nickName);
 
                         // 로그 생성
-                        if (SelviniaGlobal.SERVER_MODE && string.IsNullOrEmpty(nickName) == false)
+                        if (HavanaGlobal.SERVER_MODE && string.IsNullOrEmpty(nickName) == false)
                         {
                             ServerInterfaces.GameLogManager.AddSocialLog(DATA_BASE, eSocialLogType.FriendModified, eSocialLogStateFriend.FriendRequest, nickName);
                         }
@@ -339,7 +339,7 @@ public partial class VirtualServerManager : MonoBehaviour
         var packetResult = _ParseResult(dicMessage);
         var TargetNickName = JSONDataStruct.GetDataString(dicMessage, "TARGET_FRIEND");
 
-        if (SelviniaGlobal.SERVER_MODE && string.IsNullOrEmpty(TargetNickName) == false)
+        if (HavanaGlobal.SERVER_MODE && string.IsNullOrEmpty(TargetNickName) == false)
         {
             ServerInterfaces.GameLogManager.AddSocialLog(DATA_BASE, eSocialLogType.FriendModified, eSocialLogStateFriend.FriendRequestCancel, TargetNickName);
         }
@@ -548,7 +548,7 @@ public partial class VirtualServerManager : MonoBehaviour
                 if (null != postTemplateData)
                 {
                     var result = DATA_BASE.PostBox_Instance.CreatePostBox(postTemplateData, DATA_BASE, ePostReasonType.GiftItem);
-                    if (SelviniaGlobal.SERVER_MODE)
+                    if (HavanaGlobal.SERVER_MODE)
                     {
                         ServerInterfaces.GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostCreate, sendCode, code, quantity);
                     }
@@ -557,7 +557,7 @@ public partial class VirtualServerManager : MonoBehaviour
             else
             {
                 //	우편함
-                var postNo = SelviniaGlobal.GenerateID();
+                var postNo = HavanaGlobal.GenerateID();
                 PostBoxInstanceData postBoxData = DATA_BASE.PostBox_Instance.CreatePostBox(postNo
                     , endTime
                     , ePostBoxStringType.E_POST_BOX_STRING_CUSTOM
@@ -569,7 +569,7 @@ public partial class VirtualServerManager : MonoBehaviour
                     , quantity
                     , ePostReasonType.PushEvent);
 
-                if (SelviniaGlobal.SERVER_MODE)
+                if (HavanaGlobal.SERVER_MODE)
                 {
                     ServerInterfaces.GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostCreate, sendCode, code, quantity);
                 }
@@ -703,7 +703,7 @@ public partial class VirtualServerManager : MonoBehaviour
 
         m_BodyMaker.SetAnnounceItemInfo(recvBody, userInfo.PLAYER_ID, userInfo.VIEW_NICKNAME, targetItem, eAnnounceType.ANNOUNCE_TYPE_ITEM_RANKUP);
 
-        if (SelviniaGlobal.SERVER_MODE)
+        if (HavanaGlobal.SERVER_MODE)
         {
             ServerInterfaces.GameServerManager.SendMessageToChatServer(userInfo.PLAYER_ID,
                 userInfo.VIEW_NICKNAME,
@@ -724,7 +724,7 @@ public partial class VirtualServerManager : MonoBehaviour
 
         m_BodyMaker.SetAnnounceItemInfo(recvBody, userInfo.PLAYER_ID, userInfo.VIEW_NICKNAME, targetItem, eAnnounceType.ANNOUNCE_TYPE_ITEM_SUMMON);
 
-        if (SelviniaGlobal.SERVER_MODE)
+        if (HavanaGlobal.SERVER_MODE)
         {
             ServerInterfaces.GameServerManager.SendMessageToChatServer(userInfo.PLAYER_ID,
                 userInfo.VIEW_NICKNAME,
@@ -745,7 +745,7 @@ public partial class VirtualServerManager : MonoBehaviour
 
         m_BodyMaker.SetAnnounceItemInfo(recvBody, userInfo.PLAYER_ID, userInfo.VIEW_NICKNAME, targetItem, eAnnounceType.ANNOUNCE_TYPE_ITEM_ENHANCE);
 
-        if (SelviniaGlobal.SERVER_MODE)
+        if (HavanaGlobal.SERVER_MODE)
         {
             ServerInterfaces.GameServerManager.SendMessageToChatServer(userInfo.PLAYER_ID,
                 userInfo.VIEW_NICKNAME,
@@ -770,7 +770,7 @@ public partial class VirtualServerManager : MonoBehaviour
 
         m_BodyMaker.SetAccounceCharacterInfo(recvBody, userInfo.PLAYER_ID, userInfo.VIEW_NICKNAME, targetChar, eAnnounceType.ANNOUNCE_TYPE_MASTER_EVOLUTION);
 
-        if (SelviniaGlobal.SERVER_MODE)
+        if (HavanaGlobal.SERVER_MODE)
         {
             ServerInterfaces.GameServerManager.SendAnnounceMessage(userInfo.PLAYER_ID, recvBody);
         }
@@ -787,7 +787,7 @@ public partial class VirtualServerManager : MonoBehaviour
 
         m_BodyMaker.SetAccounceCharacterInfo(recvBody, userInfo.PLAYER_ID, userInfo.VIEW_NICKNAME, targetChar, eAnnounceType.ANNOUNCE_TYPE_MASTER_AWAKENING);
 
-        if (SelviniaGlobal.SERVER_MODE)
+        if (HavanaGlobal.SERVER_MODE)
         {
             ServerInterfaces.GameServerManager.SendAnnounceMessage(userInfo.PLAYER_ID, recvBody);
         }
@@ -807,7 +807,7 @@ public partial class VirtualServerManager : MonoBehaviour
         if (messageType != eTCP_MessageType.KAKAO_INVITATION_UPDATE)
             return false;
 
-        if (SelviniaGlobal.SERVER_MODE)
+        if (HavanaGlobal.SERVER_MODE)
             ServerInterfaces.KakaoFriendProcessor.LoadKakaoFriendsInvitation(DATA_BASE.USER_UUID, DATA_BASE.PLAYER_ID, node);
 
         return true;
@@ -822,7 +822,7 @@ public partial class VirtualServerManager : MonoBehaviour
         // reads used elsewhere.
         var playerId = JSONDataStruct.GetDataString(node, ePacket_BodyType_Client.TEMP_STRING_1.ToLowerString());
 
-        if (SelviniaGlobal.SERVER_MODE)
+        if (HavanaGlobal.SERVER_MODE)
             ServerInterfaces.KakaoFriendProcessor.InviteFriend(DATA_BASE, playerId);
 
         return true;
