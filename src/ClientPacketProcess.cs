@@ -26,7 +26,7 @@ public class ClientPacketProcess
         int nArraySize = Enum.GetValues(typeof(ePacket_BodyType_Server)).Length;
         m_Delegate = new PacketDelegate[nArraySize];
 
-        m_Delegate[(int)ePacket_BodyType_Server.RESULT_PACKET] = _ResultPacket;
+        m_Delegate[(int)ePacket_BodyType_Server.RESULT] = _ResultPacket;
 
         // 최초 접속 시 불리워지는 계열
         m_Delegate[(int)ePacket_BodyType_Server.ACCOUNT_INFO] = _AccountInfo;
@@ -40,10 +40,10 @@ public class ClientPacketProcess
         m_Delegate[(int)ePacket_BodyType_Server.RESEND_PACKET] = _ResendPacket;
 
         // Stage
-        m_Delegate[(int)ePacket_BodyType_Server.STAGE_REWARD] = _StageReward;
-        m_Delegate[(int)ePacket_BodyType_Server.STAGE_FIRST_REWARD] = _StageFirstReward;
+        m_Delegate[(int)ePacket_BodyType_Server.S_REWARD] = _StageReward;
+        m_Delegate[(int)ePacket_BodyType_Server.S_F_REWARD] = _StageFirstReward;
 
-        m_Delegate[(int)ePacket_BodyType_Server.STAGE_GOBLIN_REWARD] = _StageGoblinReward;
+        m_Delegate[(int)ePacket_BodyType_Server.S_G_REWARD] = _StageGoblinReward;
 
         //Lotter
         m_Delegate[(int)ePacket_BodyType_Server.LOTTERY_REWARD] = _LotteryReward;
@@ -61,12 +61,12 @@ public class ClientPacketProcess
 
         // 우편함
         m_Delegate[(int)ePacket_BodyType_Server.POST_MANY_UPDATE] = _PostManyUpdate;
-        m_Delegate[(int)ePacket_BodyType_Server.POST_GROUP_RECIVE_ALL] = _PostGroupReciveReward;
+        m_Delegate[(int)ePacket_BodyType_Server.POST_GROUP_RECIVE_REWARD] = _PostGroupReciveReward;
 
         // 미션
         m_Delegate[(int)ePacket_BodyType_Server.MISSION_MANY_UPDATE] = _MissionManyUpdate;
         m_Delegate[(int)ePacket_BodyType_Server.MISSION_IMMEDIATELY_RECEIVE_REWARD] = _MissionImmediatelyReceiveReward;
-        m_Delegate[(int)ePacket_BodyType_Server.MISSION_SEND_POSTBOX_RECEIVE_REWARD] = _MissionSendPostBoxReceiveReward;
+        m_Delegate[(int)ePacket_BodyType_Server.MISSION_SEND_POST_BOX_RECEIVE_REWARD] = _MissionSendPostBoxReceiveReward;
 
         // 캐릭터
         m_Delegate[(int)ePacket_BodyType_Server.CHARACTER_MANY_UPDATE] = _CharacterManyUpdate;
@@ -84,7 +84,7 @@ public class ClientPacketProcess
 
         // 자신의 정보
         m_Delegate[(int)ePacket_BodyType_Server.ITEM_ENHANCE_UPDATE] = _ItemEnhanceUpdate;
-        m_Delegate[(int)ePacket_BodyType_Server.ITEM_ENHANCE_INFO] = _ItemEnhanceInfo;
+        m_Delegate[(int)ePacket_BodyType_Server.ITEM_ENHANCE_REQUEST] = _ItemEnhanceInfo;
         m_Delegate[(int)ePacket_BodyType_Server.STAGE_MANY_UPDATE] = _StageManyUpdate;
         m_Delegate[(int)ePacket_BodyType_Server.SELF_USER_INFO] = _SelfUserInfo;
         m_Delegate[(int)ePacket_BodyType_Server.SHOP_MANY_UPDATE] = _ShopManyUpdate;
@@ -93,18 +93,18 @@ public class ClientPacketProcess
         m_Delegate[(int)ePacket_BodyType_Server.ROOM_MANY_SYNC] = _RoomManySync;
         m_Delegate[(int)ePacket_BodyType_Server.ROOM_INFO] = _RoomInfo;
         // 아레나 관련
-        m_Delegate[(int)ePacket_BodyType_Server.ARENA_SELF_INFO_UPDATE] = _ArenaSelfInfoUpdate;
-        m_Delegate[(int)ePacket_BodyType_Server.ARENA_ENEMY_SIMPLE_LIST_UPDATE] = _ArenaEnemySimpleListUpdate;
-        m_Delegate[(int)ePacket_BodyType_Server.ARENA_ENEMY_LIST_INIT_TIME_UPDATE] = _ArenaEnemyListInitTimeUpdate;
-        m_Delegate[(int)ePacket_BodyType_Server.ARENA_ENEMY_DETAIL_INFO_UPDATE] = _ArenaEnemyDetailInfoUpdate;
-        m_Delegate[(int)ePacket_BodyType_Server.ARENA_ENEMY_SIMPLE_UPDATE] = _ArenaEnemySimpleUpdate;
-        m_Delegate[(int)ePacket_BodyType_Server.ARENA_HISTORY_UPDATE] = _ArenaHistoryListUpdate;
-        m_Delegate[(int)ePacket_BodyType_Server.ARENA_RANKING_UPDATE] = _ArenaRankingUpdate;
-        m_Delegate[(int)ePacket_BodyType_Server.ARENA_SEASON_REWARD_EXISTS_UPDATE] = _ArenaSeasonRewardExistsUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.ARENA_SELF_INFO] = _ArenaSelfInfoUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.ARENA_ENEMY_SIMPLE_LIST] = _ArenaEnemySimpleListUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.ARENA_ENEMY_LIST_CHANGE_REMAINING_TIME] = _ArenaEnemyListInitTimeUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.ARENA_ENEMY_DETAIL] = _ArenaEnemyDetailInfoUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.ARENA_ENEMY_SIMPLE] = _ArenaEnemySimpleUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.ARENA_HISTORY_LIST] = _ArenaHistoryListUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.ARENA_RANKING_LIST] = _ArenaRankingUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.ARENA_SEASON_REWARD_EXISTS] = _ArenaSeasonRewardExistsUpdate;
         
 
         // 첫 접속시 제공하는 보상 체크
-        m_Delegate[(int)ePacket_BodyType_Server.FIRST_LOGIN_UPDATE] = _FirstLoginUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.LOGIN_REWARD_DATA] = _FirstLoginUpdate;
 
         // 집중 토벌 관련 SeasonInfo
         m_Delegate[(int)ePacket_BodyType_Server.WORLD_BOSS_SEASON_INFO] = _WorldBossSeasonInfoUpdate;
@@ -113,35 +113,35 @@ public class ClientPacketProcess
         // 집중 토벌 무한 최신기록 On/Off
         m_Delegate[(int)ePacket_BodyType_Server.WORLD_BOSS_INFINITY_NEW_RECORD] = _WorldBossInfinity_New_Record_Update;
         // Inventory Updates
-        m_Delegate[(int)ePacket_BodyType_Server.INVENTORY_SLOT_CHANGE] = _Inventory_Slot_Change;
+        m_Delegate[(int)ePacket_BodyType_Server.INVENTORY_SLOT_CHANGED] = _Inventory_Slot_Change;
         // 집중 토벌 랭커 정보 전송
-        m_Delegate[(int)ePacket_BodyType_Server.WORLD_BOSS_RANKING] = _WorldBossRankingUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.WORLD_BOSS_RANKING_LIST] = _WorldBossRankingUpdate;
         // 집중 토벌 친구 랭커 정보 전송
-        m_Delegate[(int)ePacket_BodyType_Server.WORLD_BOSS_FRIEND_RANKING] = _WorldBossFriendRankingUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.WORLD_BOSS_FRIEND_RANKING_LIST] = _WorldBossFriendRankingUpdate;
         // 집중 토벌 결과 창 HP 게이지 데이터 매 프레임 마다 전송
         m_Delegate[(int)ePacket_BodyType_Server.WORLD_BOSS_END_STATE] = _WorldBossEndStateUpdate;
 
         // Friend List Managenemnt
         m_Delegate[(int)ePacket_BodyType_Server.FRIEND_RECOMMEND_LIST] = _FriendRecommendList;
-        m_Delegate[(int)ePacket_BodyType_Server.FRIEND_LIST_TEMP] = _FriendListTemp;
-        m_Delegate[(int)ePacket_BodyType_Server.FRIEND_DELETE_LIST_TEMP] = _FriendDeleteListTemp;
-        m_Delegate[(int)ePacket_BodyType_Server.FRIEND_INSTANCE_TEMP] = _FriendInstanceTemp;
-        m_Delegate[(int)ePacket_BodyType_Server.FRIEND_GIFT_REWARD_PROCESS_ALL] = _FriendGiftRewardProcess_All;
-        m_Delegate[(int)ePacket_BodyType_Server.FRIEND_GIFT_REWARD_PROCESS] = _FriendGiftRewardProcess;
+        m_Delegate[(int)ePacket_BodyType_Server.FRIEND_INSTANCE_LIST] = _FriendListTemp;
+        m_Delegate[(int)ePacket_BodyType_Server.FRIEND_DELETED_INSTANCE_LIST] = _FriendDeleteListTemp;
+        m_Delegate[(int)ePacket_BodyType_Server.FRIEND_INSTANCE] = _FriendInstanceTemp;
+        m_Delegate[(int)ePacket_BodyType_Server.FRIEND_SEND_GIFT_ALL_REWARD] = _FriendGiftRewardProcess_All;
+        m_Delegate[(int)ePacket_BodyType_Server.FRIEND_SEND_GIFT_REWARD] = _FriendGiftRewardProcess;
         m_Delegate[(int)ePacket_BodyType_Server.FRIEND_MANY_UPDATE] = _FriendManyUpdate;
 
         // 긴급토벌 Discovery
-        m_Delegate[(int)ePacket_BodyType_Server.EMERGENCE_RAID_DISCOVERY_UPDATE] = _EmergenceRaidDiscoveryUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.EMERGENCE_RAID_DISCOVERY] = _EmergenceRaidDiscoveryUpdate;
         // 긴급토벌 Status On Running
         m_Delegate[(int)ePacket_BodyType_Server.EMERGENCE_RAID_MANY_UPDATE] = _EmergenceRaidManyUpdate;
         // 긴급토벌 Ranking List Update
-        m_Delegate[(int)ePacket_BodyType_Server.EMERGENCE_RAID_RANKING_LIST_UPDATE] = _EmergenceRaidRankingListUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.EMERGENCE_RAID_RANKING_LIST] = _EmergenceRaidRankingListUpdate;
         // 긴급토벌 EmergenceID
-        m_Delegate[(int)ePacket_BodyType_Server.EMERGENCE_RAID_ID_UPDATE] = _EmergenceRaidIDUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.EMERGENCE_RAID_ID] = _EmergenceRaidIDUpdate;
         // 긴급토벌 Played Result Information
-        m_Delegate[(int)ePacket_BodyType_Server.EMERGENCE_RAID_RESULT_UPDATE] = _EmergenceRaidResultUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.EMERGENCE_RAID_RESULT] = _EmergenceRaidResultUpdate;
         // 긴급토벌 EmergenceInfo
-        m_Delegate[(int)ePacket_BodyType_Server.EMERGENCE_RAID_INFO_UPDATE] = _EmergenceRaidInfoUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.EMERGENCE_RAID_UPDATE] = _EmergenceRaidInfoUpdate;
 
         // DB_TASK_RESULT
         m_Delegate[(int)ePacket_BodyType_Server.DB_SAVE_RESULT] = _DBSaveResult;
@@ -155,60 +155,60 @@ public class ClientPacketProcess
         m_Delegate[(int)ePacket_BodyType_Server.TUTORIAL_STATE] = _TutorialState;
 
         // TopMenu 공지
-        m_Delegate[(int)ePacket_BodyType_Server.ANNOUNCE_TOPMENU] = _Announce_TopMenu;
+        m_Delegate[(int)ePacket_BodyType_Server.ANNOUNCE_NEWS] = _Announce_TopMenu;
 
         // SystemMessage 공지
-        m_Delegate[(int)ePacket_BodyType_Server.ANNOUNCE_SYSTEM_MESSAGE] = _Announce_SystemMsg;
+        m_Delegate[(int)ePacket_BodyType_Server.ANNOUNCE_SYSTEM] = _Announce_SystemMsg;
 
         // Channel 변경 알림
         m_Delegate[(int)ePacket_BodyType_Server.CHAT_CHANNEL_CHANGE] = _Chat_ChannelChange;
 
         // Channel 채팅 메세지
-        m_Delegate[(int)ePacket_BodyType_Server.CHAT_CHANNEL_MSG] = _Chat_ChannelMsg;
+        m_Delegate[(int)ePacket_BodyType_Server.CHAT_CHANNEL] = _Chat_ChannelMsg;
 
         // Guild 채팅 메세지
-        m_Delegate[(int)ePacket_BodyType_Server.CHAT_GUILD_MSG] = _Chat_GuildMsg;
+        m_Delegate[(int)ePacket_BodyType_Server.CHAT_GUILD] = _Chat_GuildMsg;
 
         // 현재 핫타임 이벤트 키 업데이트
-        m_Delegate[(int)ePacket_BodyType_Server.HOT_TIME_KEY_UPDATE] = _HotTimeKeyUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.HOT_TIME_KEY] = _HotTimeKeyUpdate;
 
         // 길드 관련...
-        m_Delegate[(int)ePacket_BodyType_Server.GUILD_RECOMMEND_UPDATE] = _GuildRecommendUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.GUILD_RECOMMEND_LIST] = _GuildRecommendUpdate;
 
-        m_Delegate[(int)ePacket_BodyType_Server.GUILD_SEARCH_RESULT] = _GuildSearchResult;
+        m_Delegate[(int)ePacket_BodyType_Server.GUILD_SEARCH_LIST] = _GuildSearchResult;
 
         m_Delegate[(int)ePacket_BodyType_Server.GUILD_INFO_UPDATE] = _GuildInfoUpdate;
 
-        m_Delegate[(int)ePacket_BodyType_Server.REQUEST_KAKAO_INVITE] = _KakaoInviteUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.KAKAO_INVITATION_UPDATE] = _KakaoInviteUpdate;
 
         // 마켓 In-App-Purchase 구입처리
-        m_Delegate[(int)ePacket_BodyType_Server.INAPP_PURCHASE_CONFIRMED] = _InAppPurchaseConfirmed;
+        m_Delegate[(int)ePacket_BodyType_Server.IN_APP_PURCHASE_CONFIRMED] = _InAppPurchaseConfirmed;
 
         // 비밀상점 업데이트
-        m_Delegate[(int)ePacket_BodyType_Server.UPDATE_SECRETSHOP] = _UpdateSecretShop;
+        m_Delegate[(int)ePacket_BodyType_Server.SECRET_SHOP_UPDATE] = _UpdateSecretShop;
 
         // 마켓 리뷰 정보 전송
-        m_Delegate[(int)ePacket_BodyType_Server.MARKET_REVIEW_INFO_UPDATE] = _UpdateMarKetReviewState;
+        m_Delegate[(int)ePacket_BodyType_Server.MARKET_REVIEW_UPDATE] = _UpdateMarKetReviewState;
 
         // 마켓 리뷰 방문 정보 저장
-        m_Delegate[(int)ePacket_BodyType_Server.SAVE_MARKET_REVIEW_VISIT] = _SaveMarketReviewVisit;
+        m_Delegate[(int)ePacket_BodyType_Server.MARKET_REVIEW_SAVE] = _SaveMarketReviewVisit;
 
         // 부스터 업데이트
-        m_Delegate[(int)ePacket_BodyType_Server.CHANGE_BOOSTER_UPDATE] = _ChangeBoosterUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.BOOSTER_MANY_UPDATE] = _ChangeBoosterUpdate;
 
         // 공지 가운데에 표시
-        m_Delegate[(int)ePacket_BodyType_Server.ANNOUNCE_CENTERSTRING] = _Announce_CenterString;
+        m_Delegate[(int)ePacket_BodyType_Server.ANNOUNCE_CENTER_MESSAGE] = _Announce_CenterString;
         // 긴급토벌 정보 전송
-        m_Delegate[(int)ePacket_BodyType_Server.EMERGENCE_INSTANCE_UPDATE] = _EmergenceInstanceUpdate;
+        m_Delegate[(int)ePacket_BodyType_Server.EMERGENCE_RAID_INSTANCE] = _EmergenceInstanceUpdate;
 
         // Keys for chat server connection
         m_Delegate[(int)ePacket_BodyType_Server.CHAT_SERVER_INFO] = _ChatServerInfo;
 
         //Store Kakao GameEvent Info
-        m_Delegate[(int)ePacket_BodyType_Server.GAME_EVENT_INSTANCE] = _GameEventInstance;
+        m_Delegate[(int)ePacket_BodyType_Server.GAME_EVENTS_INSTANCE] = _GameEventInstance;
 
         //Set Existing flag of ranking Reward
-        m_Delegate[(int)ePacket_BodyType_Server.SET_EXIST_WORLDBOSS_RANKING_REWARD] = _SetExistWorldBossRankingReward;
+        m_Delegate[(int)ePacket_BodyType_Server.WORLD_BOSS_SET_RANKING_REWARD] = _SetExistWorldBossRankingReward;
 
         // Kakao billing Info
         m_Delegate[(int)ePacket_BodyType_Server.BILLING_INSTANCE] = _BillingInstance;
@@ -2686,7 +2686,7 @@ public class ClientPacketProcess
                 }
 
                 eLogInRewardType eType = (eLogInRewardType)nType;
-                if (eType == eLogInRewardType.None)
+                if (eType == eLogInRewardType.NONE)
                 {
                     continue;
                 }
@@ -3267,14 +3267,14 @@ public class ClientPacketProcess
         // message end up at their initial state.
         targetItemInstanceInfo.InitAllGrow();
 
-        foreach( KeyValuePair<string, object> growInst in dicGrow ) {
+        foreach( KeyValuePair<string, JSONNode> growInst in dicGrow ) {
 
             // Outer keys are grow types and inner keys are status types, both as numeric strings.
             eItemGrowType eGrowType = (eItemGrowType)Convert.ToInt32(growInst.Key);
             GrowTemplateData smallGrowType = targetItemInstanceInfo.GetGrowTypeData(eGrowType);
             JSONObject dicGroupUnit = growInst.Value as JSONObject;
 
-            foreach( KeyValuePair<string, object> growValue in dicGroupUnit ) {
+            foreach( KeyValuePair<string, JSONNode> growValue in dicGroupUnit ) {
 
                 eGrowStatusType statusType = (eGrowStatusType)Convert.ToInt32(growValue.Key);
                 float fUnit = HavanaGlobal.GetFloat(growValue.Value);

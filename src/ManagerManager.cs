@@ -59,6 +59,12 @@ public class ManagerManager : BaseManager<ManagerManager>
             manager.ReleaseManager();
     }
 
+    /// <summary>Blinds the client to input (true) or lets it see input again (false): NGUI's events are ignored while blinded.</summary>
+    public static void Blind(bool bBlind)
+    {
+        UICamera.ignoreAllEvents = bBlind;
+    }
+
     /// <summary>
     /// The client starts over: every manager cleans up (OnCleanManager), and those whose data is
     /// VOLATILE reset it (OnResetManager); STABLE data is kept. A pause ends with it.

@@ -1354,7 +1354,7 @@ public class NetworkManager : BaseManager<NetworkManager>
     /// <param name="connectRequestType"></param>
     private void ProcessConnectCallback(eNetworkConnectType connectRequestType)
     {
-        MonoBehaviour target = m_connectCallbackMethod.target;
+        UnityEngine.MonoBehaviour target = m_connectCallbackMethod.target;
         string strMethodName = m_connectCallbackMethod.methodName;
         OnCBMethod callbackMethod = m_connectCallbackMethod.callbackMethod;
 

@@ -190,6 +190,12 @@ public enum ePacketResult
 	/// 100000 is far above every band, so it cannot collide with a code the server adds to a band.
 	/// </summary>
 	PACKET_RESULT_SEND_FAIL = 100000,
+	/// <summary>
+	/// Not a result of its own: a server that refuses a uLink connection denies it with this number
+	/// plus a result, which lies past uLink's own connection errors, and the client's
+	/// uLink_OnFailedToConnect takes this number off again to get the result.
+	/// </summary>
+	PACKET_RESULT_AIM_ERROR_MAX = 128,
 }
 
 /// <summary>

@@ -191,7 +191,7 @@ public class ServerBodyMaker
 
 		// Wealth-type items are always sent, whether or not they were modified. The section is
 		// left out when there are none.
-		ItemInstanceInfo[] itemArray = m_DataBase.Item_Instance.GetItemAll();
+		IEnumerable<ItemInstanceInfo> itemArray = m_DataBase.Item_Instance.GetItemAll();
 
 		// 재화 타입 아이템은 항상 보내줌
 		foreach(ItemInstanceInfo item in itemArray)
@@ -366,7 +366,7 @@ public class ServerBodyMaker
 				// Only post items whose template is the immediate-pay type are collected. Items
 				// carrying an ITEM_INFO instance are sent in full. Items without one are sent as
 				// "TID|COUNT", for example "1001|5".
-				if (itemTemplate.PostType == DataTable.ePostGroupType.ePGT_IMMEDIATELY) // 즉시 지급형은 instance를 보낸다.
+				if (itemTemplate.PostType == (int)ePostBoxModeType.E_POSTBOX_NORMAL) // 즉시 지급형은 instance를 보낸다.
 				{
 					itemInfoArray.Add(addItemPostboxInstance.ITEM_INFO.ToDictionary());
 				}
@@ -377,7 +377,7 @@ public class ServerBodyMaker
 				if (itemTemplate == null)
 					continue;
 
-				if (itemTemplate.PostType == DataTable.ePostGroupType.ePGT_IMMEDIATELY) // 즉시 지급형은 instance를 보낸다.
+				if (itemTemplate.PostType == (int)ePostBoxModeType.E_POSTBOX_NORMAL) // 즉시 지급형은 instance를 보낸다.
 				{
 					itemArray.Add(string.Format("{0}|{1}", addItemPostboxInstance.ITEM_TID, addItemPostboxInstance.ITEM_COUNT));
 				}
@@ -473,9 +473,9 @@ public class ServerBodyMaker
 	{
 		JSONObject dicItemInfo = JSONDataStruct.MakeDictionary();
 		GrowTemplateData growTemplate = itemInstance.GetGrowTypeData(eItemGrowType.E_ITEM_GROW_TYPE_NORMAL);
-		// This walks every integer from NORMAL to INHERIT inclusive. Values in that range that
+		// This walks every integer from NORMAL to LEVEL inclusive. Values in that range that
 		// return no grow data are skipped.
-		for(int j = (int)eItemGrowType.E_ITEM_GROW_TYPE_NORMAL; j <= (int)eItemGrowType.E_ITEM_GROW_TYPE_INHERIT; ++j)
+		for(int j = (int)eItemGrowType.E_ITEM_GROW_TYPE_NORMAL; j <= (int)eItemGrowType.E_ITEM_GROW_TYPE_LEVEL; ++j)
 		{
 			growTemplate = itemInstance.GetGrowTypeData((eItemGrowType)j);
 			if(growTemplate != null)
@@ -1038,13 +1038,13 @@ public class ServerBodyMaker
 			MissionInstanceData missionData = modifyMission[i];
 			JSONObject missionParam = missionData.ToDictionary();
 
-			// A mission counts as newly completed only when it is not yet marked complete,
-			// currently meets its goal and is not of the E_MISSION_NEW type.
-			if(missionData.COMPLETE == 0 && missionData.IsCurrentComplete() && missionData.INFO_TYPE != (int)eMissionInfoType.E_MISSION_NEW)
+			// A mission counts as newly completed only when it is not yet marked complete and
+			// currently meets its goal.
+			if(missionData.COMPLETE == 0 && missionData.IsCurrentComplete())
 				arrayComplate.Add(missionParam);
 
 			// Google achievement missions are reported here once COMPLETE is 1.
-			if(missionData.INFO_TYPE == (int)eMissionInfoType.E_MISSION_GOOGLE_ACHIEVE && missionData.COMPLETE == 1)
+			if(missionData.INFO_TYPE == (int)eMissionInfoType.E_MISSION_INFO_TYPE_GOOGLE_FEATURED && missionData.COMPLETE == 1)
 				arrayGoogleAchieve.Add(missionParam);
 
 			string key = ((eMissionInfoType)missionData.INFO_TYPE).ToString("F");
@@ -1276,7 +1276,7 @@ public class ServerBodyMaker
 		
 		// With bModifierCheck false, the manager is asked for every item rather than only the
 		// modified ones.
-		List<ItemInstanceInfo> modifiedPacket = Database.Item_Instance.GetModifiedItems(bModifierCheck);
+		IEnumerable<ItemInstanceInfo> modifiedPacket = Database.Item_Instance.GetModifiedItems(bModifierCheck);
 		foreach(ItemInstanceInfo data in modifiedPacket)
 		{
 			JSONObject param = data.ToDictionary();
@@ -1539,7 +1539,7 @@ public class ServerBodyMaker
 		}
 
 		JSONArray dataArray = JSONDataStruct.MakeArray();
-		foreach ( ArenaHistoryInstance historyInstance in Database.Arena_Instance_Manager.ArenaData.GetArenaHistoryDatas() )
+		foreach ( ArenaHistoryInstance historyInstance in Database.Arena_Instance_Manager.ListHistory )
 		{
 			JSONObject dicKeyInfo = historyInstance.ToDictionary();
 			if ( null == dicKeyInfo )
@@ -1591,6 +1591,35 @@ public class ServerBodyMaker
 		}
 
 		body.Add(ePacket_BodyType_Server.ARENA_RANKING_LIST.ToString("F"), dataArray);
+	}
+
+	/// <summary>
+	/// This is a coroutine. It writes the arena self info and, when one enemy was refreshed, that
+	/// enemy's simple info, which is added only after it has been serialized.
+	/// </summary>
+	public IEnumerator SetArenaInfo(JSONNode body)
+	{
+		SetArenaInstance(body);
+
+		if (null == body
+			|| null == Database.Arena_Instance_Manager)
+		{
+			yield break;
+		}
+
+		ArenaTeamInstance enemyTeamInstance = Database.Arena_Instance_Manager.ReceivedTeamSimpleInfo;
+		if (null == enemyTeamInstance || enemyTeamInstance.ArenaInfo.IsEmpty)
+		{
+			yield break;
+		}
+
+		ArenaSimpleCustomYield dicKeyInfo = enemyTeamInstance.ToDictionarySimpleCoroutine();
+		yield return dicKeyInfo;
+		JSONNode simpleInfo = dicKeyInfo.GetResult();
+		if (null != simpleInfo)
+		{
+			body.Add(ePacket_BodyType_Server.ARENA_ENEMY_SIMPLE.ToString("F"), simpleInfo);
+		}
 	}
 	
 	#endregion
@@ -1652,6 +1681,53 @@ public class ServerBodyMaker
 		}
 
 		body.Add(ePacket_BodyType_Server.WORLD_BOSS_FRIEND_RANKING_LIST.ToString("F"), dataArray);
+	}
+
+	/// <summary>
+	/// This is a coroutine. It writes the high rankers of one world boss (season grade and
+	/// episode) as WorldBossRanking holds them. On the server each ranker carries the represent
+	/// info loaded for its nickname, so the list is sent only after those have been loaded.
+	/// </summary>
+	public IEnumerator SetWorldBossRankingList(JSONNode body, int nSeasonGrade, int nEpisodeID)
+	{
+		if (null == body)
+		{
+			yield break;
+		}
+
+		string worldBossKey = BaseManager<WorldBossManager>.Instance.GetWorldBossKey(nSeasonGrade, nEpisodeID);
+		WorldBossInstance[] rankArray = BaseManager<WorldBossRanking>.Instance.GetHighRankerArray(worldBossKey);
+		if (null == rankArray)
+		{
+			yield break;
+		}
+
+		if (HavanaGlobal.SERVER_MODE)
+		{
+			List<string> listNickName = new List<string>();
+			foreach (WorldBossInstance rankInstance in rankArray)
+			{
+				if (null != rankInstance)
+				{
+					listNickName.Add(rankInstance.UserNickName);
+				}
+			}
+			yield return ServerInterfaces.RepresentInfoManager.GetRepresentInfoList(listNickName, null);
+		}
+
+		JSONArray dataArray = JSONDataStruct.MakeArray();
+		foreach (WorldBossInstance rankInstance in rankArray)
+		{
+			if (null == rankInstance || rankInstance.IsEmpty)
+			{
+				continue;
+			}
+
+			RepresentInstance representInfo = HavanaGlobal.SERVER_MODE ? ServerInterfaces.RepresentInfoManager.GetLoadedInstance(rankInstance.UserNickName) : null;
+			dataArray.Add(rankInstance.ToDictionaryRepresent(representInfo));
+		}
+
+		body.Add(ePacket_BodyType_Server.WORLD_BOSS_RANKING_LIST.ToString("F"), dataArray);
 	}
 	public void SetWorldBossInfinityNewRecord(JSONNode body, bool bNewRecord)
 	{

@@ -123,7 +123,7 @@ public class ServerDataSet
 		object _retrunData = null;
 		switch (packetDataType)
 		{
-            case eDataSetPacketData.Revival:
+            case eDataSetPacketData.E_PACKET_DATA_REVIVAL:
                 _retrunData = GetPacketData(eTCP_MessageType.GAME_REVIVAL, ePacket_BodyType_Client.STAGE_REVIVAL);
 				break;
 		}

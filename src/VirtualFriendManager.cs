@@ -468,7 +468,7 @@ public class VirtualFriendManager : BaseObject
 		if (ownerManager == null)
 		{
 			listGiftFriend = null;
-			return ePacketResult.PACKET_RESULT_FRIEND_UNKNOWN_TARGET;
+			return global::ePacketResult.PACKET_RESULT_FRIEND_UNKNOWN_TARGET;
 		}
 		ePacketResult ePacketResult = ownerManager.SendGiftAll(out listGiftFriend);
 		if (ePacketResult == ePacketResult.PACKET_RESULT_SUCCESSED)
@@ -483,7 +483,7 @@ public class VirtualFriendManager : BaseObject
 		ownerManager = GetGameFriendManager(strOwnerNickName);
 		if (ownerManager == null)
 		{
-			return ePacketResult.PACKET_RESULT_FRIEND_UNKNOWN_TARGET;
+			return global::ePacketResult.PACKET_RESULT_FRIEND_UNKNOWN_TARGET;
 		}
 		ePacketResult ePacketResult = ownerManager.SendGift(strTargetNickName);
 		if (ePacketResult == ePacketResult.PACKET_RESULT_SUCCESSED)

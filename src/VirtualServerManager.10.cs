@@ -78,7 +78,7 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
             Dictionary<eItemRestrictCategory, int> restrictInfo = tempRestrictInfo;
             foreach (ItemPackageInstance key in getPackageList)
             {
-                if (key.RECEIVE_TYPE != ePackageItemReceiveType.POSTBOX)
+                if (key.RECEIVE_TYPE != eItemReceiveType.E_ITEM_RECEIVE_TYPE_POSTBOX)
                 {
                     BaseItemTemplate itemTemp = BaseManager<ItemManager>.Instance.GetItemTemplate(key.DATA_ID_INT);
                     if (itemTemp != null)
@@ -114,7 +114,7 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
             List<ItemPackageInstance> saveProvideList = tempSaveProvideList;
             foreach (ItemPackageInstance key in getPackageList)
             {
-                if (key.RECEIVE_TYPE == ePackageItemReceiveType.POSTBOX)
+                if (key.RECEIVE_TYPE == eItemReceiveType.E_ITEM_RECEIVE_TYPE_POSTBOX)
                 {
                     saveProvideList.Add(key);
                 }

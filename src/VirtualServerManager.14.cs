@@ -698,7 +698,7 @@ public partial class VirtualServerManager : MonoBehaviour
     /// </summary>
     private IEnumerator _ValidateRequest(ReceiptValidationData rValData, string receipt)
     {
-        yield return ObnenixGameProcessor.processPurchase(rValData, receipt, TraceLog, _OnValidateComplete);
+        yield return KakaoGameProcessor.processPurchase(rValData, receipt, TraceLog, _OnValidateComplete);
     }
 
     /// <summary>

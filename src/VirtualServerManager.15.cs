@@ -196,7 +196,7 @@ public partial class VirtualServerManager : MonoBehaviour
 	}
 
 	// 로그 쓰기
-	void WriteItemLog(eItemLogType logType, eItemLogReasonCode reasonCode, int nTemplateTID, int nCount, string strItemUUID = "")
+	void WriteItemLog(eItemLogType logType, eItemLogReasonCode reasonCode, int nTemplateTID, int nCount = 1, string strItemUUID = "")
 	{
 		ItemInstanceInfo ii = DATA_BASE.Item_Instance.GetItem(nTemplateTID);
 		string itemUUID = string.Empty;

@@ -190,10 +190,10 @@ public partial class VirtualServerManager : MonoBehaviour
         m_BodyMaker.SetPacketResult(body, ePacketResult.PACKET_RESULT_SUCCESSED);
 
         yield return m_BodyMaker.SetArenaInfo(body);
-        m_TcpPublicHandler.Invoke(eTCP_MessageType.ARENA_ENEMY_LIST_REFRESH, body);
+        m_TcpPublicHandler.Invoke(eTCP_MessageType.ARENA_ENEMY_REFRESH, body);
 
         m_CurrProcessPacketSequence = 0; // 클라이언트 순서 초기화
-        m_DataBase.CurrentProcessMessageType = eTCP_MessageType.ARENA_ENEMY_LIST_REFRESH;
+        m_DataBase.CurrentProcessMessageType = eTCP_MessageType.ARENA_ENEMY_REFRESH;
         DATA_BASE.Save();
     }
 
@@ -403,7 +403,7 @@ public partial class VirtualServerManager : MonoBehaviour
             return;
         }
 
-        if (StageTemplate.COST_TYPE != eCOST_TYPE.NONE)
+        if (StageTemplate.COST_TYPE != 0)
         {
             int nCount = m_DataBase.Item_Instance.GetItemCount(StageTemplate.COST_TYPE);
             if (nCount < StageTemplate.COST_COUNT)
@@ -567,7 +567,7 @@ public partial class VirtualServerManager : MonoBehaviour
         }
 
         SydeRex_Log_WriteRoundLog.eResultTp resultTp = history.SelfData.BattleResult == eArenaBattleResult.SUCCESS
-            ? SydeRex_Log_WriteRoundLog.eResultTp.Clear : SydeRex_Log_WriteRoundLog.eResultTp.Failed;
+            ? SydeRex_Log_WriteRoundLog.eResultTp.Success : SydeRex_Log_WriteRoundLog.eResultTp.Failed;
         WriteRoundLog_End(BaseManager<StageTemplateManager>.Instance.GetArenaStageTemplate(), resultTp);
 
         // 로그 기록

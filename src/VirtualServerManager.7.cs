@@ -27,7 +27,7 @@ public partial class VirtualServerManager : MonoBehaviour
 			m_TcpPublicHandler.Invoke(eTCP_MessageType.WORLD_BOSS_INFINITY_END, DicBody);
 			return true;
 		}
-		_SendGuildShrinePointObtained(DATA_BASE, m_DataSet.m_BaseTemplateData, bClear: true);
+		_SendGuildShrinePointObtained(DATA_BASE, m_DataSet.m_BaseTemplateData, isWin: true);
 		if (infinityScore != null && endState != null)
 		{
 			DATA_BASE.WorldBoss_Instance_Manager.UpdateWorldBossData(m_DataSet.m_BaseTemplateData.GRADE_ID, m_DataSet.m_BaseTemplateData.EPISODE_ID, infinityScore, endState);
@@ -71,7 +71,7 @@ public partial class VirtualServerManager : MonoBehaviour
 		m_BodyMaker.SetWorldBossInstance(DicBody, m_DataSet.m_BaseTemplateData.GRADE_ID, m_DataSet.m_BaseTemplateData.EPISODE_ID);
 		m_BodyMaker.SetWorldBossInfinityNewRecord(DicBody, bFirstRanking);
 		m_BodyMaker.SetChangeItem(DicBody);
-		m_BodyMaker.SetSelfUserInfo(DicBody, bGetFriends: false);
+		m_BodyMaker.SetSelfUserInfo(DicBody, false);
 		m_BodyMaker.SetChangeCharacter(DicBody);
 		m_BodyMaker.SetHotTimeKey(DicBody);
 		m_TcpPublicHandler.Invoke(eTCP_MessageType.WORLD_BOSS_INFINITY_END, DicBody);
@@ -392,7 +392,7 @@ public partial class VirtualServerManager : MonoBehaviour
 			}
 			else
 			{
-				_SendGuildShrinePointObtained(DATA_BASE, stageTemplate, bClear: false);
+				_SendGuildShrinePointObtained(DATA_BASE, stageTemplate, isWin: false);
 			}
 			m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_SUCCESSED);
 			if (HavanaGlobal.SERVER_MODE)
@@ -404,7 +404,7 @@ public partial class VirtualServerManager : MonoBehaviour
 			m_BodyMaker.SetEmergenceRaidResult(DicBody, emergenceRaidInfo);
 			m_BodyMaker.SetChangeItem(DicBody);
 			m_BodyMaker.SetChangeCharacter(DicBody);
-			m_BodyMaker.SetSelfUserInfo(DicBody, bGetFriends: false);
+			m_BodyMaker.SetSelfUserInfo(DicBody, false);
 			m_BodyMaker.SetChangePostBox(DicBody);
 			m_BodyMaker.SetChangeMission(DicBody);
 			m_BodyMaker.SetHotTimeKey(DicBody);

@@ -35,7 +35,7 @@ public partial class VirtualServerManager : MonoBehaviour
 		}
 		else
 		{
-	        int idxTimeEffect = listHotTimeEffect.FindIndex(hotTimeEffect => hotTimeEffect.HOT_TIME_TYPE == (int)eHotTimeType.E_HOT_TIME_TYPE_STAGE_GET_ITEM_PERCENT);
+	        int idxTimeEffect = listHotTimeEffect.FindIndex(hotTimeEffect => hotTimeEffect.HOT_TIME_TYPE == (int)eHotTimeEffectType.ITEM_COUNT);
 
 	        float fReward = 0;
 	        float boosterEffect = DATA_BASE.Booster_Manager.GetBoosterEffect(eBoosterCategory.E_BOOSTER_CATEGORY_ITEM, ((int)templateData.STAGE_TYPE));
@@ -101,7 +101,7 @@ public partial class VirtualServerManager : MonoBehaviour
 						
 						// The index is looked up again because the one found above is for the
 						// item-percent hot time, not the gold one.
-						idxTimeEffect = listHotTimeEffect.FindIndex(hotTimeEffect => hotTimeEffect.HOT_TIME_TYPE == (int)eHotTimeType.E_HOT_TIME_TYPE_GET_GOLD_PERCENT);
+						idxTimeEffect = listHotTimeEffect.FindIndex(hotTimeEffect => hotTimeEffect.HOT_TIME_TYPE == (int)eHotTimeEffectType.GOLD);
 						
 						if (idxTimeEffect != -1)
 						{
@@ -226,11 +226,11 @@ public partial class VirtualServerManager : MonoBehaviour
         {
 			if (rewardSendType == eStageRewardSendType.E_STAGE_REWARD_SEND_TYPE_POSTBOX)
             {
-                clearGoldPackage = (JSONObject)_GetItemPackageProcess(lstStageClearGold, false, false, string.Empty, string.Empty, string.Empty, SydeRex_Log_WriteCnRLog.eAddReason.A_PLAY, DungeonRewardType.GD, ePostReasonType.GamePlay_GoldGoblin );
+                clearGoldPackage = (JSONObject)_GetItemPackageProcess(lstStageClearGold, false, false, string.Empty, string.Empty, string.Empty, SydeRex_Log_WriteCnRLog.eAddReason.A_PLAY, SydeRex_Log_WriteCnRLog.GetA_PLAY_SubReason(templateData), ePostReasonType.GamePlay_GoldGoblin );
             }
 			else
 			{
-				clearGoldPackage = (JSONObject)_GetItemPackageProcess(lstStageClearGold, true, false, string.Empty, string.Empty, string.Empty, SydeRex_Log_WriteCnRLog.eAddReason.A_PLAY, DungeonRewardType.GD, ePostReasonType.GamePlay_GoldGoblin);
+				clearGoldPackage = (JSONObject)_GetItemPackageProcess(lstStageClearGold, true, false, string.Empty, string.Empty, string.Empty, SydeRex_Log_WriteCnRLog.eAddReason.A_PLAY, SydeRex_Log_WriteCnRLog.GetA_PLAY_SubReason(templateData), ePostReasonType.GamePlay_GoldGoblin);
                 _IndicateWriteItemReward(clearGoldPackage, SydeRex_Log_WriteItemLog.eAddReason.A_PLAY, SydeRex_Log_WriteItemLog.GetA_PLAY_SubReason(templateData));
 			}
         }
@@ -286,11 +286,11 @@ public partial class VirtualServerManager : MonoBehaviour
 		{
 			if (rewardSendType == eStageRewardSendType.E_STAGE_REWARD_SEND_TYPE_POSTBOX)
 			{
-				rewardPackage = (JSONObject)_GetItemPackageProcess(lstPackageItem, false, false, string.Empty, string.Empty, string.Empty, SydeRex_Log_WriteCnRLog.eAddReason.A_PLAY, WorldBoss_RewardType.WW, ePostReasonType.GamePlay_Worldboss);
+				rewardPackage = (JSONObject)_GetItemPackageProcess(lstPackageItem, false, false, string.Empty, string.Empty, string.Empty, SydeRex_Log_WriteCnRLog.eAddReason.A_PLAY, SydeRex_Log_WriteCnRLog.GetA_PLAY_SubReason(m_DataSet.m_BaseTemplateData), ePostReasonType.GamePlay_Worldboss);
 			}
 			else
 			{
-				rewardPackage = (JSONObject)_GetItemPackageProcess(lstPackageItem, true, false, string.Empty, string.Empty, string.Empty, SydeRex_Log_WriteCnRLog.eAddReason.A_PLAY, WorldBoss_RewardType.WW, ePostReasonType.GamePlay_Worldboss);
+				rewardPackage = (JSONObject)_GetItemPackageProcess(lstPackageItem, true, false, string.Empty, string.Empty, string.Empty, SydeRex_Log_WriteCnRLog.eAddReason.A_PLAY, SydeRex_Log_WriteCnRLog.GetA_PLAY_SubReason(m_DataSet.m_BaseTemplateData), ePostReasonType.GamePlay_Worldboss);
                 // The item log sub-reason comes from the stage currently in play, because this
                 // method receives no template.
                 _IndicateWriteItemReward(rewardPackage, SydeRex_Log_WriteItemLog.eAddReason.A_PLAY, SydeRex_Log_WriteItemLog.GetA_PLAY_SubReason(m_DataSet.m_BaseTemplateData));
@@ -391,7 +391,7 @@ public partial class VirtualServerManager : MonoBehaviour
 				}
             }
             
-            int idxTimeEffect = listHotTimeEffect.FindIndex(hotTimeEffect => hotTimeEffect.HOT_TIME_TYPE == (int)eHotTimeType.E_HOT_TIME_TYPE_GET_EXP_PERCENT);
+            int idxTimeEffect = listHotTimeEffect.FindIndex(hotTimeEffect => hotTimeEffect.HOT_TIME_TYPE == (int)eHotTimeEffectType.EXP);
             if (idxTimeEffect == -1)
             {
                 // Adding 0.49 before truncation rounds to the nearest whole number, but an exact
@@ -479,7 +479,7 @@ public partial class VirtualServerManager : MonoBehaviour
 							}
 							else
 							{
-								ServerInterfaces.GameLogManager.AddMasterLog(DATA_BASE, eMasterLogType.LevelUp, listExpGetList[i], (eMasterLogReasonType)GameLogEnum.GetMasterLogReason(stageType), listExpGetList[i].Rank,
+								ServerInterfaces.GameLogManager.AddMasterLog(DATA_BASE, eMasterLogType.LevelUp, listExpGetList[i], (eMasterLogReasonCode)GameLogEnum.GetMasterLogReason(stageType), listExpGetList[i].Rank,
 										 expReward, beforeLevel, listExpGetList[i].AwakeningRank);
 							}
 						}
@@ -495,7 +495,7 @@ public partial class VirtualServerManager : MonoBehaviour
 						}
 						else
 						{
-							ServerInterfaces.GameLogManager.AddMasterLog(DATA_BASE, eMasterLogType.GetEXP, listExpGetList[i], (eMasterLogReasonType)GameLogEnum.GetMasterLogReason(stageType), listExpGetList[i].Rank, expReward, beforeLevel, listExpGetList[i].AwakeningRank );
+							ServerInterfaces.GameLogManager.AddMasterLog(DATA_BASE, eMasterLogType.GetEXP, listExpGetList[i], (eMasterLogReasonCode)GameLogEnum.GetMasterLogReason(stageType), listExpGetList[i].Rank, expReward, beforeLevel, listExpGetList[i].AwakeningRank );
 						}
 					}
 				}
@@ -637,7 +637,7 @@ public partial class VirtualServerManager : MonoBehaviour
         // Founding conditions are checked here before the request is forwarded. The guild server
         // gets only requests that passed.
         ePacketResult addResult = BaseManager<GuildMemberManager>.Instance.IsAbleFoundationGuild(nEmblemIndex, strGuildName, DATA_BASE.Item_Instance);
-        if (addResult != ePacketResult.PACKET_RESULT_SUCCESS)
+        if (addResult != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             m_BodyMaker.SetPacketResult(DicBody, addResult);
             m_TcpPublicHandler(messageType, DicBody);
@@ -810,7 +810,7 @@ public partial class VirtualServerManager : MonoBehaviour
         // It uses a body built here instead of the client node.
         DicBody.Add(ePacket_BodyType_Client.TEMP_STRING_1.ToString("F"), strTargetPlayerID);
 
-        DicBody.Add(ePacket_BodyType_Client.TEMP_INTEGER_1.ToString("F"), (int)eGuildMemberRank.MEMBER_RANK_MASTER);
+        DicBody.Add(ePacket_BodyType_Client.TEMP_INTEGER_1.ToString("F"), (int)eGuildMemberRank.TYPE_RANK_1);
 
         if (HavanaGlobal.SERVER_MODE)
         {
@@ -831,8 +831,8 @@ public partial class VirtualServerManager : MonoBehaviour
 
         DicBody.Add(ePacket_BodyType_Client.TEMP_STRING_1.ToString("F"), strTargetPlayerID);
 
-        // Banishing is sent as the same rank-change message, giving the target the recruit rank.
-        DicBody.Add(ePacket_BodyType_Client.TEMP_INTEGER_1.ToString("F"), (int)eGuildMemberRank.MEMBER_RANK_RECRUIT);
+        // Banishing is sent as the same rank-change message, giving the target the banished rank.
+        DicBody.Add(ePacket_BodyType_Client.TEMP_INTEGER_1.ToString("F"), (int)eGuildMemberRank.TYPE_APPLICATION_BANISH);
 
         if (HavanaGlobal.SERVER_MODE)
         {

@@ -51,7 +51,7 @@ public partial class VirtualServerManager : MonoBehaviour
 		else
 		{
 			//GuildMessageManager의 TYPE_GUILD_DONATE 참조
-			BaseManager<GuildManager>.Instance.Donate(node);
+			BaseManager<GuildManager>.Instance.GuildDonate(DATA_BASE.USER_UUID, donateIndex, out ePacketResult donateResult);
 		}
 
 		return true;
@@ -207,7 +207,7 @@ public partial class VirtualServerManager : MonoBehaviour
 		return true;
 	}
 
-	public void WriteRoundLog_End(StageBaseTemplateData templateData, SydeRex_Log_WriteRoundLog.eResultTp resultTp, long resultAmt)
+	public void WriteRoundLog_End(StageBaseTemplateData templateData, SydeRex_Log_WriteRoundLog.eResultTp resultTp, long resultAmt = 0)
 	{
 		if (DATA_BASE.AccountInfo != null && !string.IsNullOrEmpty(DATA_BASE.AccountInfo.AccessToken))
 		{
@@ -217,7 +217,7 @@ public partial class VirtualServerManager : MonoBehaviour
 		}
 	}
 
-	void _SendGuildShrinePointObtained(VirtualDatabase vDataBase, StageBaseTemplateData stageTemplate, bool isWin)
+	void _SendGuildShrinePointObtained(VirtualDatabase vDataBase, StageBaseTemplateData stageTemplate, bool isWin = true)
 	{
 		if (!HavanaGlobal.SERVER_MODE)
 			return;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using SimpleJSON;
-using Kakao;
 using uLink;
 
 public partial class VirtualServerManager : UnityEngine.MonoBehaviour

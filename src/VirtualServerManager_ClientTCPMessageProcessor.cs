@@ -818,9 +818,9 @@ public partial class VirtualServerManager : MonoBehaviour
         if (messageType != eTCP_MessageType.KAKAO_INVITATION_SUCCESSED)
             return false;
 
-        // The field is looked up by the lowercased name of TEMP_STRING_1, unlike the m_DataSet
+        // The field is read from the node by the name of TEMP_STRING_1, unlike the m_DataSet
         // reads used elsewhere.
-        var playerId = JSONDataStruct.GetDataString(node, ePacket_BodyType_Client.TEMP_STRING_1.ToLowerString());
+        var playerId = JSONDataStruct.GetDataString(node, ePacket_BodyType_Client.TEMP_STRING_1.ToString("F"));
 
         if (HavanaGlobal.SERVER_MODE)
             ServerInterfaces.KakaoFriendProcessor.InviteFriend(DATA_BASE, playerId);

@@ -553,7 +553,7 @@ public partial class VirtualServerManager : MonoBehaviour
             // 2 in one category need 5 free slots there.
             foreach (ItemPackageInstance iter in packageItemList)
             {
-                if (iter.RECEIVE_TYPE == eItemPackageReceiveDataType.E_RECEIVE_POST)
+                if (iter.RECEIVE_TYPE == eItemReceiveType.E_ITEM_RECEIVE_TYPE_POSTBOX)
                     continue;
 
                 BaseItemTemplate itemTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(iter.DATA_ID_INT);
@@ -598,7 +598,7 @@ public partial class VirtualServerManager : MonoBehaviour
             for (int i = 0; i < packageItemList.Count; i++)
             {
                 instance = packageItemList[i];
-                if (instance.RECEIVE_TYPE == eItemPackageReceiveDataType.E_RECEIVE_POST)
+                if (instance.RECEIVE_TYPE == eItemReceiveType.E_ITEM_RECEIVE_TYPE_POSTBOX)
                 {
                     remainList.Add(instance);
                 }
@@ -637,7 +637,7 @@ public partial class VirtualServerManager : MonoBehaviour
             m_BodyMaker.SetMissionImmediatelyReciveReward(DicBody, dicReceiveUse);
             m_BodyMaker.SetMissionSendPostBoxReceiveReward(DicBody, dicReceivePost);
 
-            m_DataBase.Mission_Instance.ApplyMissionMaxclearComplete((long)m_DataBase.User_Instance.SelectTreeIndex, missionType, 1, DATA_BASE);
+            m_DataBase.Mission_Instance.ApplyMissionMaxclearComplete(m_DataBase.User_Instance.SelectTreeIndex, missionType, 1, DATA_BASE);
 
             m_BodyMaker.SetChangeMission(DicBody, true);
             m_BodyMaker.SetChangeItem(DicBody, true);
@@ -747,7 +747,7 @@ public partial class VirtualServerManager : MonoBehaviour
 
                         foreach (ItemPackageInstance item in packageItemList)
                         {
-                            if (item.RECEIVE_TYPE == eItemPackageReceiveDataType.E_RECEIVE_POST)
+                            if (item.RECEIVE_TYPE == eItemReceiveType.E_ITEM_RECEIVE_TYPE_POSTBOX)
                                 continue;
                             
                             BaseItemTemplate itemTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(item.DATA_ID_INT);
@@ -790,7 +790,7 @@ public partial class VirtualServerManager : MonoBehaviour
                     // one batch after the loop.
                     foreach (ItemPackageInstance item in packageItemList)
                     {
-                        if (item.RECEIVE_TYPE == eItemPackageReceiveDataType.E_RECEIVE_POST)
+                        if (item.RECEIVE_TYPE == eItemReceiveType.E_ITEM_RECEIVE_TYPE_POSTBOX)
                         {
                             // These items are also collected so the client can be told which
                             // rewards went to the mailbox.
@@ -832,7 +832,7 @@ public partial class VirtualServerManager : MonoBehaviour
                     }
 
                     // 컬렉션
-                    m_DataBase.Mission_Instance.ApplyMissionComplete((long)m_DataBase.User_Instance.SelectTreeIndex, missionData.INFO_TYPE, (int)missionTemplateData.MISSION_TYPE, (int)missionTemplateData.MISSION_SUB_TYPE, missionData.MISSION_DATA_ID, 1, DATA_BASE);
+                    m_DataBase.Mission_Instance.ApplyMissionComplete(m_DataBase.User_Instance.SelectTreeIndex, missionData.INFO_TYPE, (int)missionTemplateData.MISSION_TYPE, (int)missionTemplateData.MISSION_SUB_TYPE, missionData.MISSION_DATA_ID, 1, DATA_BASE);
 
                     if (DATA_BASE.AccountInfo != null && !string.IsNullOrEmpty(DATA_BASE.AccountInfo.AccessToken))
                     {
