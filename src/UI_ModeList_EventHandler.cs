@@ -360,7 +360,7 @@ public class UI_ModeList_EventHandler : CacheObject
     /// </summary>
     void _ClickArenaPVP(object recvbody)
     {
-        UserData pSelf = BaseManager<UserManager>.Instance.GetSelf();
+        UserManagerData pSelf = BaseManager<UserManager>.Instance.GetSelf();
 
         if (pSelf.DATA_SET.m_bLastPacketSuccess == true)
         {
