@@ -35,10 +35,10 @@ public class GameStage_UI_MasterSKillButtonInfo : GameStage_UI_SkillButtonInfo
             {
                 // One handler per button state, indexed by the state's integer value, so the array
                 // must be long enough for every state used here.
-                m_SkillFireFunction[(int)SkillButton.eSkillButtonInfo.eEMPTY] = _SkillNone;
-                m_SkillFireFunction[(int)SkillButton.eSkillButtonInfo.eIMMIDIATE] = _SkillImmediateFire;
-                m_SkillFireFunction[(int)SkillButton.eSkillButtonInfo.eDRAG] = _SkillDragFire;
-                m_SkillFireFunction[(int)SkillButton.eSkillButtonInfo.eCANCEL] = _SkillCancel;
+                m_SkillFireFunction[(int)eSkillMode.E_SKILL_MODE_NONE] = _SkillNone;
+                m_SkillFireFunction[(int)eSkillMode.E_SKILL_MODE_IMMEDIATE] = _SkillImmediateFire;
+                m_SkillFireFunction[(int)eSkillMode.E_SKILL_MODE_DRAG] = _SkillDragFire;
+                m_SkillFireFunction[(int)eSkillMode.E_SKILL_MODE_CANCEL] = _SkillCancel;
                  
                 Skill_TemplateData td = m_SkillInstance.GetSkillTemplate();
                 nSkillType = td.GetInteger(eSkillTemplateProperty.TYPE);
@@ -50,8 +50,8 @@ public class GameStage_UI_MasterSKillButtonInfo : GameStage_UI_SkillButtonInfo
                 m_SkillReady = (eSkillReady)nSkillType;
 
                 // 기술 범위가 필요한 경우, 
-                if ((int)eSkillRangeType.Radius_From_Target == m_nSkillRangeType ||
-                    (int)eSkillRangeType.Radius_From_Entity == m_nSkillRangeType)
+                if ((int)eSkillTemplateRangeType.E_RANGE_TYPE_TARGET_CIRCLE == m_nSkillRangeType ||
+                    (int)eSkillTemplateRangeType.E_RANGE_TYPE_SELF_CIRCLE == m_nSkillRangeType)
                 {
                     // Only the two radius range types read this value; for other types it keeps
                     // whatever it held before.

@@ -2,7 +2,6 @@ using uLink;
 using uZone;
 using uLobby;
 using SimpleJSON;
-using DigitalOpus.MB.Core;
 
 /// <summary>
 /// Display strings for one item, each stored under the enum value whose name is also the JSON field

@@ -397,8 +397,8 @@ public class MissionInstanceData : BaseData
 				break;
 			case eMissionTemplateType.E_MISSION_TEMPLATE_TYPE_MISSION:
 				{
-					stMissionTemplateMission stMissionData = missionTemplateData.MISSION_DATA;
-					_ApplyMission(ref applyData, ref stMissionData, database);
+					stMissionTemplateMission stMissionTemplateData = missionTemplateData.MISSION_DATA;
+					_ApplyMission(ref applyData, ref stMissionTemplateData, database);
 				}
 				break;
 			case eMissionTemplateType.E_MISSION_TEMPLATE_TYPE_SHOP:

@@ -178,6 +178,7 @@ public enum eRepresentOperation {
     SET = 0,
     GET = 1,
     MGET = 2,
+    OPERATION_NONE = -1,
 }
 /// <summary>
 /// No member has the value 1. RESERVE_1_0 is 2, so values are not consecutive and can't be used as

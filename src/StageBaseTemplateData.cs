@@ -279,7 +279,7 @@ public class StageBaseTemplateData {
 			//-----------------------------------------------------------------------
 
 			// 유니크 보상 뽑기
-			if (STAGE_FIRST_REWARD_SEND_TYPE == eStageRewardSendType.ITEM_PACKAGE)
+			if (STAGE_FIRST_REWARD_SEND_TYPE == eStageRewardSendType.E_STAGE_REWARD_SEND_TYPE_INVENTORY)
 			{
 				// The first-clear reward is rolled once, while the normal reward below is rolled
 				// STAGE_REWARD_ID_COUNT times.
@@ -288,7 +288,7 @@ public class StageBaseTemplateData {
 				foreach (ItemPackageInstance itemPackageInstance in listItemPackageInstance)
 				{
 					// Non-item package entries take no inventory slot, so only items are counted.
-					if (itemPackageInstance.TYPE != eItemPackageDataType.ITEM)
+					if (itemPackageInstance.TYPE != eItemPackageType.E_ITEM_PACKAGE_ITEM)
 						continue;
 
 					BaseItemTemplate itemTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(itemPackageInstance.DATA_ID_INT);
@@ -301,7 +301,7 @@ public class StageBaseTemplateData {
 				}
 			}
 			// 일반 보상 뽑기
-			if (REWARD_SEND_TYPE == eStageRewardSendType.ITEM_PACKAGE)
+			if (REWARD_SEND_TYPE == eStageRewardSendType.E_STAGE_REWARD_SEND_TYPE_INVENTORY)
 			{
 				// Both reward rolls add into the same per-category totals, so a first-clear item
 				// and a normal item of one category need two slots together.
@@ -309,7 +309,7 @@ public class StageBaseTemplateData {
 
 				foreach (ItemPackageInstance itemPackageInstance in listItemPackageInstance)
 				{
-					if (itemPackageInstance.TYPE != eItemPackageDataType.ITEM)
+					if (itemPackageInstance.TYPE != eItemPackageType.E_ITEM_PACKAGE_ITEM)
 						continue;
 
 					BaseItemTemplate itemTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(itemPackageInstance.DATA_ID_INT);

@@ -159,6 +159,41 @@ public class SydeRex_Log_WriteCnRLog : SydeRexBase
 	}
 
 	/// <summary>
+	/// Sub-reasons of a reward sent by post, named after the post reason; each is the number of its
+	/// eA_*_SubReason member, so it passes as the subReason of that eAddReason.
+	/// </summary>
+	public enum eAddReason_Detail
+	{
+		A_BUY_WEALTH_SHOP = (int)eA_BUY_WEALTH_SubReason.PackageShop,
+		A_BUY_WEALTH_SECRET = (int)eA_BUY_WEALTH_SubReason.SecretShop,
+		A_PLAY_STAGE = (int)eA_PLAY_SubReason.Stage,
+		A_PLAY_PLAY_ARENA = (int)eA_PLAY_SubReason.Arena,
+		A_PLAY_PLAY_WORLDBOSS = (int)eA_PLAY_SubReason.Worldboss,
+		A_PLAY_PLAY_MASTERPRISON = (int)eA_PLAY_SubReason.MasterPrison,
+		A_PLAY_PLAY_RUNEWAREHOUSE = (int)eA_PLAY_SubReason.RuneWarehouse,
+		A_PLAY_PLAY_GOLDGOBLIN = (int)eA_PLAY_SubReason.GoldGoblin,
+		A_PLAY_PLAY_TRIAL_DUNGEON = (int)eA_PLAY_SubReason.TrialDungeon,
+		A_REWARD_PVP = (int)eA_REWARD_SubReason.ArenaSeasonReward,
+		A_REWARD_WORLDBOSS = (int)eA_REWARD_SubReason.WorldBossSeasonReward,
+		A_REWARD_EMERGENCERAID_DISCOVERER = (int)eA_REWARD_SubReason.StageDiscovererReward,
+		A_REWARD_EMERGENCERAID = (int)eA_REWARD_SubReason.ClearContributionReward,
+		A_QUEST_DAILY = (int)eA_QUEST_SubReason.DailyMission,
+		A_QUEST_WEEKLY = (int)eA_QUEST_SubReason.WeeklyMission,
+		A_QUEST_MAIN = (int)eA_QUEST_SubReason.Quest,
+		A_QUEST_ACHIEVEMENT = (int)eA_QUEST_SubReason.Achievement,
+		A_QUEST_STAR = (int)eA_QUEST_SubReason.EpisodeStarMission,
+		A_QUEST_MILEAGE = (int)eA_QUEST_SubReason.GachaMileage,
+		A_EVENT_PUSH = (int)eA_EVENT_SubReason.PushEvent,
+		A_EVENT_MISSION = (int)eA_EVENT_SubReason.SpecialMission,
+		A_EVENT_ATTENDANCE = (int)eA_EVENT_SubReason.Attendance,
+		A_FRIEND_POINT = (int)eA_FRIEND_SubReason.ReceiveTicket,
+		A_GUILD_SHRINE = (int)eA_GUILD_SubReason.Shrine,
+		A_KAKAOSOCIAL_INVITE = (int)eA_KAKAOSOCIAL_SubReason.InviteReward,
+		A_KAKAOSOCIAL_ACCUMULATE = (int)eA_KAKAOSOCIAL_SubReason.AccumulateInviteReward,
+		A_KAKAOSOCIAL_JOIN = (int)eA_KAKAOSOCIAL_SubReason.JoinReward,
+	}
+
+	/// <summary>
 	/// Spending reasons. These pair with the eS_*_SubReason enums in the same way the eAddReason
 	/// members pair with the eA_* enums.
 	/// </summary>

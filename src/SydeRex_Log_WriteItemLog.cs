@@ -109,6 +109,38 @@ public class SydeRex_Log_WriteItemLog : SydeRexBase
 	}
 
 	/// <summary>
+	/// Sub-reasons of a reward sent by post, named after the post reason; each is the number of its
+	/// eA_*_SubReason member, so it passes as the subReason of that eAddReason.
+	/// </summary>
+	public enum eAddReason_Detail
+	{
+		A_BUY_ITEM_SHOP = (int)eA_BUY_ITEM_SubReason.CommonShop,
+		A_BUY_ITEM_ARENA = (int)eA_BUY_ITEM_SubReason.ArenaShop,
+		A_BUY_ITEM_GUILD = (int)eA_BUY_ITEM_SubReason.GuildShop,
+		A_BUY_ITEM_PACK = (int)eA_BUY_ITEM_SubReason.PackageShop,
+		A_BUY_ITEM_SECRET = (int)eA_BUY_ITEM_SubReason.SecretShop,
+		A_REWARD_WORLDBOSS = (int)eA_REWARD_SubReason.WorldbossSeasonReward,
+		A_REWARD_EMERGENCERAID_DISCOVERER = (int)eA_REWARD_SubReason.StageDiscovererReward,
+		A_REWARD_EMERGENCERAID = (int)eA_REWARD_SubReason.ClearContributionReward,
+		A_PLAY_STAGE = (int)eA_PLAY_SubReason.Stage,
+		A_PLAY_PLAY_WORLDBOSS = (int)eA_PLAY_SubReason.Worldboss,
+		A_PLAY_PLAY_MASTERPRISON = (int)eA_PLAY_SubReason.MasterPrison,
+		A_PLAY_PLAY_RUNEWAREHOUSE = (int)eA_PLAY_SubReason.RuneWarehouse,
+		A_PLAY_PLAY_TRIAL_DUNGEON = (int)eA_PLAY_SubReason.TrialDungeon,
+		A_QUEST_DAILY = (int)eA_QUEST_SubReason.DailyMission,
+		A_QUEST_WEEKLY = (int)eA_QUEST_SubReason.WeeklyMission,
+		A_QUEST_MAIN = (int)eA_QUEST_SubReason.Quest,
+		A_QUEST_ACHIEVEMENT = (int)eA_QUEST_SubReason.Achievement,
+		A_QUEST_STAR = (int)eA_QUEST_SubReason.EpisodeStarMission,
+		A_QUEST_MILEAGE = (int)eA_QUEST_SubReason.GachaMileage,
+		A_EVENT_PUSH = (int)eA_EVENT_SubReason.PushEvent,
+		A_EVENT_MISSION = (int)eA_EVENT_SubReason.SpecialMission,
+		A_EVENT_ATTENDANCE = (int)eA_EVENT_SubReason.Attendance,
+		A_GUILD_SHRINE = (int)eA_GUILD_SubReason.Shrine,
+		A_KAKAOSOCIAL_ACCUMULATE = (int)eA_KAKAOSOCIAL_SubReason.AccumulateInviteReward,
+	}
+
+	/// <summary>
 	/// Reasons for spending an item. These are sent with modType "sub", while eAddReason is sent
 	/// with "add".
 	/// </summary>

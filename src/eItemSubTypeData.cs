@@ -103,6 +103,7 @@ public enum eItemSubTypeData
     E_ITEM_SUB_TYPE_EQUIP_FLAG = 3006,			//! 깃발  
     E_ITEM_SUB_TYPE_EQUIP_ACCESSORY_4 = 3007,			//! 기타장비 1
     E_ITEM_SUB_TYPE_EQUIP_ACCESSORY_5 = 3008,			//! 기타장비 2
+    E_ITEM_SUB_TYPE_EQUIP_CHARM_GLASSES = 3009,			//! 참 안경: 착용 장비 구간(무기~)의 끝
 
     E_ITEM_SUB_TYPE_EQUIP_HAVANASTONE = 3010,	//! 하바나 스톤
 

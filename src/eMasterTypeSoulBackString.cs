@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public enum eMasterTypeSoulBackString
 {
-    [SpriteAttribute("Commons_Icons", string.Empty)]
+    [SpriteAttribute("Commons_Icons", "")]
     None = 0,
     [SpriteAttribute("Commons_Icons", "Ui_Icon_Item_Stone_Fire")]
     Ui_Icon_Item_Stone_Fire = 1,

@@ -4,7 +4,6 @@ using uLink;
 using uZone;
 using uLobby;
 using SimpleJSON;
-using DigitalOpus.MB.Core;
 
 /// <summary>
 /// Holds one template's enhancement table, keyed by the enhance level and the extra enhance level

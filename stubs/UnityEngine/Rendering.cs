@@ -284,6 +284,11 @@ namespace UnityEngine
         internal override void ResetForClone() { base.ResetForClone(); m_instanced = false; }
     }
     public class MeshRenderer : Renderer { }
+    /// <summary>Text drawn in the world: keeps the text it is given.</summary>
+    public sealed class TextMesh : Component
+    {
+        public string text { get; set; }
+    }
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
