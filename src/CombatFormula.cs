@@ -83,10 +83,10 @@ public class CombatFormula : BaseFormula
         _CalSkillPropertyAdvanFun[(int)eSkillProperty.ICE] = _PropertyIce;
         _CalSkillPropertyAdvanFun[(int)eSkillProperty.NATURE] = _PropertyNature;
 
-        _CalcAccSetOptionFun[(int)eCharacterProperty.NONE] = _AttackerPropertyNone;
-        _CalcAccSetOptionFun[(int)eCharacterProperty.FIRE] = _AttackerPropertyFire;
-        _CalcAccSetOptionFun[(int)eCharacterProperty.WATER] = _AttackerPropertyWater;
-        _CalcAccSetOptionFun[(int)eCharacterProperty.NATURE] = _AttackerPropertyNature;
+        _CalcAccSetOptionFun[(int)eCharacterProperty.E_CHARACTER_PROPERTY_NONE] = _AttackerPropertyNone;
+        _CalcAccSetOptionFun[(int)eCharacterProperty.E_CHARACTER_PROPERTY_FIRE] = _AttackerPropertyFire;
+        _CalcAccSetOptionFun[(int)eCharacterProperty.E_CHARACTER_PROPERTY_WATER] = _AttackerPropertyWater;
+        _CalcAccSetOptionFun[(int)eCharacterProperty.E_CHARACTER_PROPERTY_NATURE] = _AttackerPropertyNature;
     }
 
     float TableData(int key, int subKey)
@@ -866,7 +866,7 @@ public class CombatFormula : BaseFormula
 
     delegate float CalcAccSetOption(CharacterFactorTable _dst);
 
-    CalcAccSetOption[] _CalcAccSetOptionFun = new CalcAccSetOption[(int)eCharacterProperty.NATURE + 1];
+    CalcAccSetOption[] _CalcAccSetOptionFun = new CalcAccSetOption[(int)eCharacterProperty.E_CHARACTER_PROPERTY_NATURE + 1];
 
     // 무속성 스킬 - 모든 적
     float _AttackerPropertyNone(CharacterFactorTable _dst)

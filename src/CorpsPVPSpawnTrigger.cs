@@ -8,7 +8,7 @@ using System.Collections.Generic;
 public class CorpsPVPSpawnTrigger : HavanaTrigger
 {
     [SerializeField]
-    public eCorpsPVPType m_CorpsType = eCorpsPVPType.CORPS_PVP_PLAYER;
+    public eCorpsPVPType m_CorpsType = eCorpsPVPType.CORPS_PVP_SELF;
 
     [SerializeField]
     public Transform m_TowerPos;
@@ -123,7 +123,7 @@ public class CorpsPVPSpawnTrigger : HavanaTrigger
 
         // Waits until the squad's formation has loaded, since spawning reads formation offsets and
         // sub characters from it.
-        if (m_CorpsType == eCorpsPVPType.CORPS_PVP_PLAYER)
+        if (m_CorpsType == eCorpsPVPType.CORPS_PVP_SELF)
         {
             BaseSwapCharacter targetSwapCharacter = BaseManager<SwapCharacterManager>.Instance.GetMainSwap(BaseManager<UserManager>.Instance.SELF_LOGIN_ID);
             if (targetSwapCharacter == null || targetSwapCharacter.IS_LOAD_FORMATION == false)
@@ -211,7 +211,7 @@ public class CorpsPVPSpawnTrigger : HavanaTrigger
         string strNickName = string.Empty;
         bool bCharacterBehaviorState = false;
 
-        if (m_CorpsType == eCorpsPVPType.CORPS_PVP_PLAYER)
+        if (m_CorpsType == eCorpsPVPType.CORPS_PVP_SELF)
         {
             strNickName = BaseManager<UserManager>.Instance.SELF_LOGIN_ID;
             bCharacterBehaviorState = true;
@@ -266,7 +266,7 @@ public class CorpsPVPSpawnTrigger : HavanaTrigger
         string strNickName = string.Empty;
         bool bCharacterBehaviorState = false;
 
-        if (m_CorpsType == eCorpsPVPType.CORPS_PVP_PLAYER)
+        if (m_CorpsType == eCorpsPVPType.CORPS_PVP_SELF)
         {
             strNickName = BaseManager<UserManager>.Instance.SELF_LOGIN_ID;
             bCharacterBehaviorState = true;
@@ -393,7 +393,7 @@ public class CorpsPVPSpawnTrigger : HavanaTrigger
             }
         }
 
-        if (m_CorpsType == eCorpsPVPType.CORPS_PVP_PLAYER)
+        if (m_CorpsType == eCorpsPVPType.CORPS_PVP_SELF)
         {
             BaseManager<AutoSkillManager>.Instance.CURRENT_PLAYER.SetPlay(true);
         }
@@ -417,7 +417,7 @@ public class CorpsPVPSpawnTrigger : HavanaTrigger
     /// </summary>
     private void SpawnGameCamera(HaObject targetCharacter)
     {
-        if (m_CorpsType != eCorpsPVPType.CORPS_PVP_PLAYER)
+        if (m_CorpsType != eCorpsPVPType.CORPS_PVP_SELF)
             return;
 
         if (targetCharacter == null)

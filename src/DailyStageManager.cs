@@ -494,7 +494,7 @@ public class DailyItemInitManager
 		{
 			_LoadItemInit("DAILY_ITEM_INIT");
 		}
-		else if( (int)BaseManager<NetworkManager>.Instance.NETWORK_MODE == (int)eNetworkMode.eNetworkMode_Client)
+		else if( (int)BaseManager<NetworkManager>.Instance.NETWORK_MODE == (int)eNetworkMode.E_NETWORK_MODE_REAL)
 		{
 			ManagerManager.LoadDataFile(eLoadDataPriority.NORMAL, "DAILY_ITEM_INIT", new DataFileLoaderFunc(_LoadTemplateData));
 		}

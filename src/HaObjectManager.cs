@@ -732,7 +732,7 @@ public class HaObjectManager : BaseManager<HaObjectManager> {
             if(chaObject != null)
             {
                 if (chaObject.ObjectData.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_BOSS
-                 || chaObject.ObjectData.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_ELIET)
+                 || chaObject.ObjectData.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_ELITE)
                 {
                     listEnemyHaObjcet.Add(chaObject);
                 }
@@ -953,7 +953,7 @@ public class HaObjectManager : BaseManager<HaObjectManager> {
                 continue;
 
             GameCharacter chaObject = haObject.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_CHARACTER_OBJECT, null, null, null) as GameCharacter;
-            if (chaObject != null && chaObject.ObjectData.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_ELIET) 
+            if (chaObject != null && chaObject.ObjectData.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_ELITE) 
             {
                 listHaObject.Add(haObject);
             }

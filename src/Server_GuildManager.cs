@@ -49,7 +49,7 @@ public class Server_GuildManager : ServerBaseManager<Server_GuildManager>, IGame
             var bucket = BaseManager<GameDatabaseManager>.Instance.GetGuildInfoAll(pageOffset, pageCount);
             yield return bucket;
 
-            eDBErrorCode eErrorCode = eDBErrorCode.Fail;
+            eDBErrorCode eErrorCode = eDBErrorCode.Failed;
             bucket.TryGetError(out eErrorCode);
             if (eDBErrorCode.Success != eErrorCode)
             {
@@ -86,7 +86,7 @@ public class Server_GuildManager : ServerBaseManager<Server_GuildManager>, IGame
             var bucket = BaseManager<GameDatabaseManager>.Instance.GetGuildMemberAll(pageOffset, pageCount);
             yield return bucket;
 
-            eDBErrorCode eErrorCode = eDBErrorCode.Fail;
+            eDBErrorCode eErrorCode = eDBErrorCode.Failed;
             bucket.TryGetError(out eErrorCode);
             if (eDBErrorCode.Success != eErrorCode)
             {
@@ -125,7 +125,7 @@ public class Server_GuildManager : ServerBaseManager<Server_GuildManager>, IGame
             var bucket = BaseManager<GameDatabaseManager>.Instance.GetGuildJournalAll(pageOffset, pageCount);
             yield return bucket;
             
-            eDBErrorCode eErrorCode = eDBErrorCode.Fail;
+            eDBErrorCode eErrorCode = eDBErrorCode.Failed;
             bucket.TryGetError(out eErrorCode);
             if (eDBErrorCode.Success != eErrorCode)
             {
@@ -157,7 +157,7 @@ public class Server_GuildManager : ServerBaseManager<Server_GuildManager>, IGame
             var bucket = BaseManager<GameDatabaseManager>.Instance.GetGuildSkillAll(pageOffset, pageCount);
             yield return bucket;
 
-            eDBErrorCode eErrorCode = eDBErrorCode.Fail;
+            eDBErrorCode eErrorCode = eDBErrorCode.Failed;
             bucket.TryGetError(out eErrorCode);
             if (eDBErrorCode.Success != eErrorCode)
             {

@@ -343,7 +343,7 @@ public class UI_ModeList_EventHandler : CacheObject
     {
         // Arena needs a server connection, so local network mode shows a notice instead of opening
         // the screen.
-        if((int)BaseManager<NetworkManager>.Instance.NETWORK_MODE == (int)eNetworkMode.eNetworkMode_LOCAL)
+        if((int)BaseManager<NetworkManager>.Instance.NETWORK_MODE == (int)eNetworkMode.E_NETWORK_MODE_VIRTUAL)
         {
             string szTxt = "Join Only RealMode";
             BaseManager<UIManager>.Instance.ShowVolatilePopup(szTxt);
@@ -404,7 +404,7 @@ public class UI_ModeList_EventHandler : CacheObject
         if(stageTemplate == null)
             return;
 
-        if ((int)BaseManager<NetworkManager>.Instance.NETWORK_MODE == (int)eNetworkMode.eNetworkMode_LOCAL)
+        if ((int)BaseManager<NetworkManager>.Instance.NETWORK_MODE == (int)eNetworkMode.E_NETWORK_MODE_VIRTUAL)
         {
             string szTxt = "Join Only RealMode";
             BaseManager<UIManager>.Instance.ShowVolatilePopup(szTxt);

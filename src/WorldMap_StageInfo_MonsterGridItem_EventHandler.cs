@@ -108,7 +108,7 @@ public class WorldMap_StageInfo_MonsterGridItem_EventHandler : BaseScrollItem
 
         if (m_Sprite_Grade != null)
         {
-            if (nGradeType == eMonsterGradeSprieName.NONE)
+            if (nGradeType == eMonsterGradeSprieName.E_MONSTER_GRADE_NORMAL)
             {
                 m_Sprite_Grade.spriteName = string.Empty;
             }
@@ -144,7 +144,7 @@ public class WorldMap_StageInfo_MonsterGridItem_EventHandler : BaseScrollItem
             m_uiMessage.SetPopupCharacterInfo(_Monsterinfo);
             int nTemplate = m_charTemplateData.GetInteger(eCharacterTemplateDataType.TYPE_GRADE);
 
-            if (nTemplate == (int)eMonsterGradeSprieName.NONE)
+            if (nTemplate == (int)eMonsterGradeSprieName.E_MONSTER_GRADE_NORMAL)
                 BaseManager<PopupManager>.Instance.MakePopupObject(eUIName.Pf_Popup_Monster_Info, m_uiMessage);
             else if (nTemplate == (int)eMonsterGradeSprieName.E_MONSTER_GRADE_ELITE
                 || nTemplate == (int)eMonsterGradeSprieName.E_MONSTER_GRADE_BOSS)

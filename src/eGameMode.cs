@@ -19,4 +19,5 @@ public enum eGameMode
 	E_GAME_MODE_FRIEND,
 	E_GAME_MODE_MASTER_LOBBY,
 	E_GAME_MODE_BOT,
+	E_GAME_MODE_END,	// 마지막 모드 다음 (범위 끝)
 }

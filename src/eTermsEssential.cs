@@ -1,9 +1,9 @@
 public enum eTermsEssential
 {
 	/// <summary>
-	/// COUNT is two, the number of required terms.
+	/// MAX is two, the number of required terms.
 	/// </summary>
 	Term_Essential_1,
 	Term_Essential_2,
-	COUNT
+	MAX
 }

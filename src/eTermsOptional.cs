@@ -1,7 +1,7 @@
 public enum eTermsOptional
 {
 	/// <summary>
-	/// COUNT is zero, so there are no optional terms.
+	/// MAX is zero, so there are no optional terms.
 	/// </summary>
-	COUNT
+	MAX
 }
