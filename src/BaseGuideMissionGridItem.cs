@@ -77,7 +77,7 @@ public class BaseGuideMissionGridItem : BaseScrollItem {
 		if (!m_missionInstaceData.MISSION_DATA.GetMissionData(GetMissionLevel(), ref tData))
 			return;
 
-		List<ItemPackageInstance> listItemPackage = BaseManager<ItemPackageManager>.Instance.GetAllItemAtPackage(tData.m_PackageID);
+		List<ItemPackageInstance> listItemPackage = BaseManager<ItemPackageManager>.Instance.GetAllItemAtPackage(tData.m_PackageID, null);
 		if (listItemPackage != null && listItemPackage.Count > 0 && m_ItemGrid != null)
 		{
 			ItemPackageInstance packageInstance = listItemPackage[0];
@@ -172,7 +172,7 @@ public class BaseGuideMissionGridItem : BaseScrollItem {
 
 			if( eType == eMissionGridButtonType.E_BUTTON_SHORT_CUT && m_missionInstaceData != null && m_missionInstaceData.MISSION_DATA != null )
 			{
-				int nShortCutGroupID = m_missionInstaceData.GetMissionShortIDbyLevel(GetMissionLevel());
+				string nShortCutGroupID = m_missionInstaceData.GetMissionShortIDbyLevel(GetMissionLevel());
 				bool isConditionCheck = BaseManager<ShortCutManager>.Instance.IsConditionCheck(nShortCutGroupID);
 				
 				UIButton pUIButton = m_ShortCutButton.GetComponentInChildren<UIButton>();
@@ -271,7 +271,7 @@ public class BaseGuideMissionGridItem : BaseScrollItem {
 	void OnReceivedMission(object recvData)
 	{
 		ePacketResult eResult = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-		if( eResult != ePacketResult.E_RESULT_SUCCESS )	{
+		if( eResult != ePacketResult.PACKET_RESULT_SUCCESSED )	{
 			// Any failed result shows the shortcut-condition message, and input is restored.
 			BaseManager<UIManager>.Instance.ShowVolatilePopup(BaseManager<StringTable>.Instance.GetString("STRING_SHORTCUT_NOT_ENOUGH_CONDITION"));
 			

@@ -51,7 +51,7 @@ public class BaseMasterList_EventHandler : CacheObject
         }
     }
 
-    protected eCampIndexType m_eCampIndex = eCampIndexType.CAMP1;
+    protected eCampIndexType m_eCampIndex = eCampIndexType.CAMP_INDEX_STORY_1;
 
     public eCampIndexType CAMP_INDEX
     {
@@ -86,7 +86,7 @@ public class BaseMasterList_EventHandler : CacheObject
     /// Indexed by sort type. Entries not filled in InitSortFunction stay null and are skipped in
     /// the fallback loop.
     /// </summary>
-    private SortFunction[] m_SortFunction = new SortFunction[(int)eMasterGridItemSortType.E_MASTER_SORT_TYPE_END];
+    private SortFunction[] m_SortFunction = new SortFunction[(int)eMasterGridItemSortType.E_MASTER_SORT_TYPE_MAX_COUNT];
 
     public eMasterGridItemSortType SORT_TYPE
     {
@@ -116,8 +116,8 @@ public class BaseMasterList_EventHandler : CacheObject
         m_SortFunction[(int)eMasterGridItemSortType.E_MASTER_SORT_TYPE_PROPERTY] = _SortProperty;
         m_SortFunction[(int)eMasterGridItemSortType.E_MASTER_SORT_TYPE_RANK] = _SortRANK;
         m_SortFunction[(int)eMasterGridItemSortType.E_MASTER_SORT_TYPE_RARITY] = _SortRarity;
-        m_SortFunction[(int)eMasterGridItemSortType.E_MASTER_SORT_TYPE_SOLDERTYPE] = _SortSolderType;
-        m_SortFunction[(int)eMasterGridItemSortType.E_MASTER_SORT_TYPE_TOTALDAMAGE] = _SortTotalDamage;
+        m_SortFunction[(int)eMasterGridItemSortType.E_MASTER_SORT_TYPE_SOLDIER] = _SortSolderType;
+        m_SortFunction[(int)eMasterGridItemSortType.E_MASTER_SORT_TYPE_TOTAL_DAMAGE] = _SortTotalDamage;
 
         m_dicSortType.Clear();
 
@@ -164,7 +164,7 @@ public class BaseMasterList_EventHandler : CacheObject
                 continue;
 
             // Characters of category BARN are left out of the list.
-            if (instanceData.CharacterTemplate.GetInteger(eCharacterTemplateDataType.TYPE_CATEGORY) == (int)eCharacterType.BARN)
+            if (instanceData.CharacterTemplate.GetInteger(eCharacterTemplateDataType.TYPE_CATEGORY) == (int)eCharacterCategory.E_CHARACTER_CATEGORY_TOWER)
                 continue;
 
             if (instanceData.FACTOR_TABLE != null)

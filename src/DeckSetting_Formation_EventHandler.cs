@@ -622,7 +622,7 @@ public class DeckSetting_Formation_EventHandler : CacheObject
 		{
 			int skillId = 0;
 			int.TryParse(arrayOtherSkill[i], out skillId);
-			SkillDataSet TM = null;
+			SkillDataSet TM;
 			// A skill id missing from the skill table ends that group; any remaining entries are
 			// not counted.
 			if (BaseManager<SkillManager>.Instance.TryGetSkillDataSet(skillId, out TM) == false)
@@ -659,7 +659,7 @@ public class DeckSetting_Formation_EventHandler : CacheObject
 		{
 			int skillId = 0;
 			int.TryParse(arrayActiveSkill[i], out skillId);
-			SkillDataSet TM = null;
+			SkillDataSet TM;
 			if (BaseManager<SkillManager>.Instance.TryGetSkillDataSet(skillId, out TM) == false)
 			{
 				break;
@@ -692,7 +692,7 @@ public class DeckSetting_Formation_EventHandler : CacheObject
 		{
 			int skillId = 0;
 			int.TryParse(arrayPassiveSkill[i], out skillId);
-			SkillDataSet TM = null;
+			SkillDataSet TM;
 			if (BaseManager<SkillManager>.Instance.TryGetSkillDataSet(skillId, out TM) == false)
 			{
 				break;

@@ -796,7 +796,7 @@ public class FirstUI_EventHandler : MonoBehaviour
     void complateCheckPermission(PermissionChecker.ePermissionResultGrantedType grantedType, params object[] arrParams)
     {
         // 체크의 결과 입니다.
-        if (grantedType == PermissionChecker.ePermissionResultGrantedType.GRANTED)
+        if (grantedType == PermissionChecker.ePermissionResultGrantedType.SUCCESS)
         {
             // 모두 권한이 습득된 상태입니다.
             EndPermissionChecker();
@@ -836,7 +836,7 @@ public class FirstUI_EventHandler : MonoBehaviour
 
     void complateRequestPermissions(PermissionChecker.ePermissionResultGrantedType grantedType, params object[] arrParams)
     {
-        if (grantedType == PermissionChecker.ePermissionResultGrantedType.GRANTED)
+        if (grantedType == PermissionChecker.ePermissionResultGrantedType.SUCCESS)
         {
             EndPermissionChecker();
         }
@@ -864,7 +864,7 @@ public class FirstUI_EventHandler : MonoBehaviour
 
     void PermissionDenied(PermissionChecker.ePermissionResultGrantedType grantedType, params object[] arrParams)
     {
-        if (grantedType == PermissionChecker.ePermissionResultGrantedType.GRANTED)
+        if (grantedType == PermissionChecker.ePermissionResultGrantedType.SUCCESS)
         {
             EndPermissionChecker();
         }

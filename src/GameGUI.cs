@@ -366,7 +366,7 @@ public class GameGUI : CacheObject
     public float LIGHTINTENSITY { get { return m_fLightIntensity; } }
     public float BRIGHTVALUE { get { return m_fBright; } }
 
-    SkillDataSet m_HavanaSkillNode = null;
+    SkillDataSet m_HavanaSkillNode;
 
     stStageOptionSetting m_stOption;
     public stStageOptionSetting STAGE_OPTION { get { return m_stOption; } set { m_stOption = value; } }

@@ -76,7 +76,7 @@ public class GameResult_Arena_EventHandler : GameResult_Base_EventHandler
     {
         // An arena reset-time reply still counts as a finished battle; any other failure is logged
         // and exits automatically after 2 seconds.
-        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.SUCCESS
+        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_SUCCESSED
             || BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_ARENA_RESET_TIME)
         {
             base.PacketComplete(recvBody);
@@ -103,7 +103,7 @@ public class GameResult_Arena_EventHandler : GameResult_Base_EventHandler
         BaseManager<SkillManager>.Instance.ClearSkill();
         BaseManager<PathManager>.Instance.ClearPath();
         BaseManager<TriggerManager>.Instance.RemoveTriggerAll();
-        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.SUCCESS)
+        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             StageBaseTemplateData stageInfo = BaseManager<UserManager>.Instance.PlayStageInfo.m_playStageTemplate;
 
@@ -130,7 +130,7 @@ public class GameResult_Arena_EventHandler : GameResult_Base_EventHandler
         BaseManager<SkillManager>.Instance.ClearSkill();
         BaseManager<PathManager>.Instance.ClearPath();
         BaseManager<TriggerManager>.Instance.RemoveTriggerAll();
-        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.SUCCESS)
+        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             StageBaseTemplateData stageInfo = BaseManager<UserManager>.Instance.PlayStageInfo.m_playStageTemplate;
             BaseManager<StateManager>.Instance.ChangeState(eStateType.E_STATE_TYPE_MODE_LIST, eModeListParamType.PVP_MODE, stageInfo);

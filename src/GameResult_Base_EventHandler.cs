@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class GameResult_Base_EventHandler : CacheObject
 {
-    [SerializeField] protected eGameResultType m_ResultType = eGameResultType.E_GAME_RESULT_TYPE_LOSE;
+    [SerializeField] protected eGameResultType m_ResultType = eGameResultType.E_GAME_RESULT_TYPE_NONE;
     [SerializeField] protected UI_GameResult_Base_EventHandler m_ResultEventHandler = null;
     [SerializeField] protected ResultRevival_EventHandler m_RevivalEventHandler;
 
@@ -243,19 +243,10 @@ public class GameResult_Base_EventHandler : CacheObject
         // state manager to retry.
         switch (stageInfo.STAGE_TYPE)
         {
-            case eStageTemplateTypeData.STAGE_TYPE_FORCE_ATTACK:
-                BaseManager<StateManager>.Instance.NotifyUIEvent(eUIEvent.E_UI_GAME_RETRY);
-                break;
             case eStageTemplateTypeData.STAGE_TYPE_NORMAL:
                 BaseManager<StateManager>.Instance.ChangeState(eStateType.E_STATE_TYPE_WORLD_MAP, eWorldMapParamType.STAGE_TEMPLATE, stageInfo, true);
                 break;
             case eStageTemplateTypeData.STAGE_TYPE_RAID:
-                BaseManager<StateManager>.Instance.NotifyUIEvent(eUIEvent.E_UI_GAME_RETRY);
-                break;
-            case eStageTemplateTypeData.STAGE_TYPE_STORY_PORTAL:
-                BaseManager<StateManager>.Instance.NotifyUIEvent(eUIEvent.E_UI_GAME_RETRY);
-                break;
-            case eStageTemplateTypeData.STAGE_TYPE_STORY_EVENT:
                 BaseManager<StateManager>.Instance.NotifyUIEvent(eUIEvent.E_UI_GAME_RETRY);
                 break;
             case eStageTemplateTypeData.STAGE_TYPE_WORLD_BOSS:
@@ -299,28 +290,16 @@ public class GameResult_Base_EventHandler : CacheObject
             // already been destroyed and spawns cleared with no state change.
             switch (stageInfo.STAGE_TYPE)
             {
-                case eStageTemplateTypeData.STAGE_TYPE_FORCE_ATTACK:
-                    break;
                 case eStageTemplateTypeData.STAGE_TYPE_NORMAL:
                     BaseManager<StateManager>.Instance.ChangeState(eStateType.E_STATE_TYPE_WORLD_MAP, eWorldMapParamType.STAGE_TEMPLATE, nextStageInfo);
                     break;
                 case eStageTemplateTypeData.STAGE_TYPE_RAID:
-                    break;
-                case eStageTemplateTypeData.STAGE_TYPE_CLASS_CHANGE:
-                    break;
-                case eStageTemplateTypeData.STAGE_TYPE_ARENA:
-                    break;
-                case eStageTemplateTypeData.STAGE_TYPE_SKILL_TRAINING:
                     break;
                 case eStageTemplateTypeData.STAGE_TYPE_WORLD_BOSS:
                     {
                         bool bIsLast = true;
                         BaseManager<StateManager>.Instance.NotifyUIEvent(eUIEvent.E_UI_GAME_BACK, nextStageInfo, bIsLast);
                     }
-                    break;
-                case eStageTemplateTypeData.STAGE_TYPE_STORY_PORTAL:
-                    break;
-                case eStageTemplateTypeData.STAGE_TYPE_STORY_EVENT:
                     break;
                 default:
                     break;

@@ -1070,7 +1070,7 @@ public class HaObjectManager : BaseManager<HaObjectManager> {
         }
     }
 
-    public void SetRestoreAllForceState(List<HaObject> listExceptHaObject) {
+    public void SetRestoreAllForceState(List<HaObject> listExceptHaObject = null) {
         foreach (HaObject haObject in m_hashObjects) {
             if (haObject == null || haObject.AI == null)
                 continue;

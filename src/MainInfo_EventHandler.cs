@@ -22,7 +22,7 @@ public class MainInfo_EventHandler : MonoBehaviour
 	private UILabel m_labelCool;
 
 	[SerializeField]
-	private eSelectSwapCharacterType m_SwapCharacterType = eSelectSwapCharacterType.Own;
+	private eSelectSwapCharacterType m_SwapCharacterType = eSelectSwapCharacterType.SELF_LOGIN_ID;
 
     [SerializeField]
     private int m_nIndex = -1;
@@ -57,7 +57,7 @@ public class MainInfo_EventHandler : MonoBehaviour
     {
         string strLoginId = string.Empty;
 
-        if (m_SwapCharacterType == eSelectSwapCharacterType.Own)
+        if (m_SwapCharacterType == eSelectSwapCharacterType.SELF_LOGIN_ID)
             strLoginId = BaseManager<UserManager>.Instance.SELF_LOGIN_ID;
         else
             strLoginId = BaseManager<UserManager>.Instance.ENEMY_LAST_ADD_LOGIN_ID;

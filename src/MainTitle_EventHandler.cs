@@ -83,7 +83,7 @@ public class MainTitle_EventHandler : MonoBehaviour
     [SerializeField]
     private eMainTitle_WaitingType m_waitTouch = eMainTitle_WaitingType.NONE;
 
-    private eLoginMode m_LoginMode = eLoginMode.E_LOGIN__USER_MODE;
+    private eLoginMode m_LoginMode = eLoginMode.LOGIN_MODE_GOOGLE;
 
     /// <summary>
     /// Sub-state of the lobby connection; the lobby coroutine loops until this reaches FINISH.
@@ -394,7 +394,7 @@ public class MainTitle_EventHandler : MonoBehaviour
         {
             // In virtual mode a game login is sent directly; otherwise the game server is
             // connected, and the callback goes to NotifyNext either way.
-            if (NetworkManager.Instance.NETWORK_MODE == eNetworkMode.E_NETWORK_VIRTUAL)
+            if (NetworkManager.Instance.NETWORK_MODE == eNetworkMode.E_NETWORK_MODE_VIRTUAL)
             {
                 PublisherManager _publisher = PublisherManager.Instance;
                 NetworkManager.Instance.SendLoginGame(_publisher.GetPlayerID(), _publisher.GetNickName(), 
@@ -602,7 +602,7 @@ public class MainTitle_EventHandler : MonoBehaviour
         // Advances one condition per frame; in real mode SERVER_CONNECTING waits for the socket.
         while (m_eCondition != eMainTitleCondition.FINISH)
         {
-            if (NetworkManager.Instance.NETWORK_MODE == eNetworkMode.E_NETWORK_VIRTUAL)
+            if (NetworkManager.Instance.NETWORK_MODE == eNetworkMode.E_NETWORK_MODE_VIRTUAL)
             {
                 UpdateVirtual();
             }

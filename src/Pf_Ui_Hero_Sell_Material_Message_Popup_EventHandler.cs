@@ -94,7 +94,7 @@ public class Pf_Ui_Hero_Sell_Material_Message_Popup_EventHandler : CacheObject
         
         ePacketResult lastPacketResult =
                 BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (lastPacketResult != ePacketResult.PACKET_RESULT_SUCCESS)
+        if (lastPacketResult != ePacketResult.PACKET_RESULT_SUCCESSED)
             return;
 
         // Re-reads the item by UUID so the detail view shows the count left after the sale.

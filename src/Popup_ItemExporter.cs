@@ -85,6 +85,11 @@ public class Popup_ItemExporter : iUpdatable
 	{
 	}
 
+	public override CharacterInstanceData GetCharacterInstance()
+	{
+		return m_characterInstanceData;
+	}
+
 	/// <summary>
 	/// Only id 0 stores the item; other ids ignore it.
 	/// </summary>

@@ -628,7 +628,7 @@ public class Popup_PVP_Enemy_DefenceDeckInfo_EventHandler : MessageBox_EventHand
             return;
 
         // A tower slot of 0 means no tower is set, and the tower item is left unchanged.
-        m_EnemyDefenceTowerID = m_EnemyCampInfo.GetTowerSlot();
+        m_EnemyDefenceTowerID = m_EnemyCampInfo.GetTowerSlot(0);
         if (m_EnemyDefenceTowerID == 0)
             return;
 

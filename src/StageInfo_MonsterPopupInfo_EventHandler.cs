@@ -134,7 +134,7 @@ public class StageInfo_MonsterPopupInfo_EventHandler : BasePopup
 		{
 			// Normal grade shows no badge; only boss and elite look up a grade image. Other grade
 			// values leave the sprite empty from Init.
-			if (gradeSpriteName == eMonsterGradeSprieName.E_MONSTER_GRADE_SPRITE_NORMAL)
+			if (gradeSpriteName == eMonsterGradeSprieName.E_MONSTER_GRADE_NORMAL)
 			{
 				m_GradeSprite.spriteName = string.Empty;
 			}

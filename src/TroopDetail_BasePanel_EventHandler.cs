@@ -61,7 +61,7 @@ public class TroopDetail_BasePanel_EventHandler : iUIBase
     /// </summary>
     public override bool HasBackableComponent()
     {
-        if (UIWindows.WindowIsActive((int)E_TroopWindow.E_TROOPWINDOW_MAIN, DIC_TROOP_WINDOWS))
+        if (UIWindows.WindowIsActive((int)eTroopWindowType.TROOP_SELECTION, DIC_TROOP_WINDOWS))
         {
             OnClick_BackButton();
             return true;

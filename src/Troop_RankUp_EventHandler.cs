@@ -332,7 +332,7 @@ public class Troop_RankUp_EventHandler : MonoBehaviour
             CUR_HEXASET.gameObject.SetActive(true);
 
             //동일 랭크의 해당그룹들
-            System.Collections.Generic.SortedDictionary<int, System.Collections.Generic.SortedDictionary<int, CharacterEnhanceTemplate.stReinforceRequire>> curTable = ENHANCE_TEMPLATE.GetRankDict(CHAR_INST_DATA.Rank);
+            System.Collections.Generic.Dictionary<int, System.Collections.Generic.SortedDictionary<int, CharacterEnhanceTemplate.stReinforceRequire>> curTable = ENHANCE_TEMPLATE.GetRankDict(CHAR_INST_DATA.Rank);
             foreach (System.Collections.Generic.KeyValuePair<int, System.Collections.Generic.SortedDictionary<int, CharacterEnhanceTemplate.stReinforceRequire>> Kvp in curTable)
             {
                 int group = Kvp.Key;

@@ -62,7 +62,7 @@ public class Troop_Route_GridItem : BaseScrollItem
             m_Description.text = BaseManager<StringTable>.Instance.GetString(scTooltip);
 
         // 바로가기 버튼의 요구사항이 없거나 시즌 데이터(SHORT_CUT_TYPE 0)면 활성화 비활성화 정상적으로 출력
-        if (isConditionOk == false || scData.SHORT_CUT_TYPE.Equals(eShortCutType.Season))
+        if (isConditionOk == false || scData.SHORT_CUT_TYPE.Equals(eShortCutType.E_SHORT_CUT_TYPE_NONE))
         {
             int requiredLevel = 0;
             bool isLevelSatisfied = BaseManager<ShortCutManager>.Instance.IsLevelSatisfied(scData, out requiredLevel);

@@ -507,7 +507,7 @@ public class Troop_SkillGridItem : SkillGridItem
 	void _OnReceivedUpgrade(object body)
     {
 		ePacketResult lastPacketResult = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-		if (lastPacketResult != ePacketResult.SUCCESS)
+		if (lastPacketResult != ePacketResult.PACKET_RESULT_SUCCESSED)
 		{
 			return;
 		}

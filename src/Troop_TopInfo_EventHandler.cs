@@ -301,7 +301,7 @@ public class Troop_TopInfo_EventHandler : MonoBehaviour
 			string solderTypeName = soldierInfo.GetString(eCharacterSoldierInfo.SOLDIER_TYPENAME);
 			// A NONE property adds no text, leaving only a leading space before the soldier type
 			// name.
-			string masterTypeName = master != eCharacterProperty.NONE ? BaseManager<StringTable>.Instance.GetString(((eMasterPropertyStrKey) master).ToString()) : string.Empty;
+			string masterTypeName = master != eCharacterProperty.E_CHARACTER_PROPERTY_NONE ? BaseManager<StringTable>.Instance.GetString(((eMasterPropertyStrKey) master).ToString()) : string.Empty;
 			m_PropertyLabel.text = StringUtils.Append(masterTypeName, " ", BaseManager<StringTable>.Instance.GetString(solderTypeName));
 		}
 	}
@@ -406,7 +406,7 @@ public class Troop_TopInfo_EventHandler : MonoBehaviour
             return;
         }
 
-        if (result != ePacketResult.SUCCESS)
+        if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
             return;
 
         //내 트리인덱스에 있는 녀석을 찾아서 갱신한다.

@@ -213,7 +213,7 @@ public class SkillNode : MonoBehaviour
             return;
 
         // Nodes with any other type, including the serialized default COUNT, are not updated.
-        if (m_skillNodeType == eSkillNodeType.MAIN_OPEN_SKILL)
+        if (m_skillNodeType == eSkillNodeType.OPEN_SKILL)
             UpdateOpenSkill(skillData);
         else if (m_skillNodeType == eSkillNodeType.NORMAL_SKILL)
             UpdateNormalSkill(skillData, listSkillInstData);
@@ -347,7 +347,7 @@ public class SkillNode : MonoBehaviour
     {
         // Refresh only after a successful packet, so a failed upgrade leaves the shown level and
         // cost as they were.
-        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult != PacketError.SUCCESS)
+        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult != ePacketResult.PACKET_RESULT_SUCCESSED)
             return;
 
         this.RefreshSkill();

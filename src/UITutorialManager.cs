@@ -385,7 +385,7 @@ public class UITutorialManager : BaseManager<UITutorialManager>
         BranovikUser.LogCompletedTutorialEvent(tutorialState.ToString(), true);
 
         // The review popup is considered only when the last packet result was RESULT_OK.
-        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == (int)eTxResultCode.RESULT_OK)
+        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             BaseManager<MarketReviewManager>.Instance.SavedMakePopup(eConditionType.CONDITION_REVIEW_END_TUTORIAL, tutorialState);
             if (BaseManager<MarketReviewManager>.Instance.SAVEDKEY == true)

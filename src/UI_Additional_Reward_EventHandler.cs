@@ -263,7 +263,7 @@ public class UI_Additional_Reward_EventHandler : CacheObject
 
     bool _GetItemList(ItemPackageInstance packageInstance, List<ItemInstanceInfo> _listItem)
     {
-        if (packageInstance == null || packageInstance.TYPE != ePackageDataType.E_ITEM_PACKAGE_DATA_ITEM)
+        if (packageInstance == null || packageInstance.TYPE != eItemPackageType.E_ITEM_PACKAGE_ITEM)
         {
             return false;
         }

@@ -151,7 +151,7 @@ public class UI_Additional_Reward_GridItem_EventHandler : CacheObject
         ePacketResult result = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
         UIGateKeeper.SuperOpen();
 
-        if (result != ePacketResult.SUCCESS)
+        if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             return;
         }

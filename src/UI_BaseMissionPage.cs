@@ -166,7 +166,7 @@ public class UI_BaseMissionPage : CacheObject
 	public void OnReciveComplate( object body )
 	{
 		ePacketResult eResult = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-		if ( eResult != ePacketResult.E_PACKET_RESULT_SUCCESS )
+		if ( eResult != ePacketResult.PACKET_RESULT_SUCCESSED )
 			return;
 
 		List< ItemInstanceInfo > listImmediatelyReceiveReward = BaseManager< UserManager >.Instance.GetSelf().DATA_SET.m_listMissionImmediatelyReceiveReward;

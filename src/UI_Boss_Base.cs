@@ -39,7 +39,7 @@ public class UI_Boss_Base : CacheObject {
 			return;
 		
 		// Looks the template up through Parent's template id, so Parent must be set.
-		CharacterTemplateData ctd = BaseManager<CharacterManager>.Instance.GetTemplate(m_Gamecharacter.Parent.CharacterTemplateID);
+		CharacterTemplateData ctd = BaseManager<CharacterManager>.Instance.GetTemplate((m_Gamecharacter.Parent as HaObject).CharacterTemplateID);
 		if( ctd != null)
 		{
 			string strName = BaseManager<CharacterManager>.Instance.GetCharacterInfo( ctd , eCharacterInfoDataType.NAME );

@@ -36,7 +36,7 @@ public class UI_Boss_GoldDungeon : UI_Boss_Base {
 		if(m_Gamecharacter == null)
 			return;
 
-		if(m_HitAnitType == eBossHitUIAnimationType.E_BOSS_ANI_ANGERGAGE_NONE)
+		if(m_HitAnitType == eBossHitUIAnimationType.E_BOSS_HIT_UI_ANI_TYPE_NONE)
 			return;
 
 

@@ -196,7 +196,7 @@ public class UI_Buy_ItemSlot_PopupHandler : CacheObject
 	private void _OnReceiveSlotChange( object recvBody )
 	{
 		ePacketResult eResult = BaseManager< UserManager >.Instance.GetSelf().DATA_SET.LastPacketResult;
-		if ( eResult != ePacketResult.E_PACKET_RESULT_SUCCESS )
+		if ( eResult != ePacketResult.PACKET_RESULT_SUCCESSED )
 		{
 			OnClickExit();
 			return;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using ch.sycoforge.Decal.Projectors.Geometry;
 
 /// <summary>
 /// Popup that shows newly unlocked features one at a time, then offers the last one's shortcut.

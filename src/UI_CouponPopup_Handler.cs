@@ -31,7 +31,7 @@ public class UI_CouponPopup_Handler : BasePopup
 	void OnReciveCoupon( object recvbody )
 	{
 		// On failure the popup stays open and the server result is shown.
-		if ( BaseManager< UserManager >.Instance.GetSelf().DATA_SET.LastPacketResult != ePacketResult.E_PACKET_RESULT_SUCCESS )
+		if ( BaseManager< UserManager >.Instance.GetSelf().DATA_SET.LastPacketResult != ePacketResult.PACKET_RESULT_SUCCESSED )
 		{
 			BaseManager<PacketResultDataManager>.Instance.ShowPopup(BaseManager< UserManager >.Instance.GetSelf().DATA_SET.LastPacketResult);
 			return;		

@@ -254,8 +254,8 @@ public class UI_DailyDungeon_Stage_EventHandler : MonoBehaviour
             return;
         }
         deckSetting.STAGE_TEMPLATE = templateData;
-        // Any camp other than none, story 2 or story 3 is reset to story 1.
-        if (deckSetting.CAMP_INDEX != eCampIndexType.NONE
+        // Any camp other than story 1, 2 or 3 is reset to story 1.
+        if (deckSetting.CAMP_INDEX != eCampIndexType.CAMP_INDEX_STORY_1
             && deckSetting.CAMP_INDEX != eCampIndexType.CAMP_INDEX_STORY_2
             && deckSetting.CAMP_INDEX != eCampIndexType.CAMP_INDEX_STORY_3)
         {
@@ -292,7 +292,7 @@ public class UI_DailyDungeon_Stage_EventHandler : MonoBehaviour
     private void OnReciveBuyTicket(object recvBody)
     {
         ePacketResult result = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (result != ePacketResult.SUCCESS)
+        if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             return;
         }

@@ -275,7 +275,7 @@ public class UI_Daily_Week_Mission_EventHandler : UI_BaseMissionPage
             return;
         }
         ePacketResult result = (ePacketResult)HavanaGlobal.GetInteger(body, "PACKET_RESULT");
-        if (result != ePacketResult.SUCCESS)
+        if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             return;
         }
@@ -289,7 +289,7 @@ public class UI_Daily_Week_Mission_EventHandler : UI_BaseMissionPage
 
     public void OnClickMaxClear()
     {
-        MyUserInstance mySelf = BaseManager<UserManager>.Instance.GetSelf();
+        UserManagerData mySelf = BaseManager<UserManager>.Instance.GetSelf();
         // Sends the request only when every mission of the current type is complete; otherwise the
         // click does nothing.
         if (mySelf.Mission_Instance.IsCurrentComplateMaxClear(this.m_eMissionInfoType))
@@ -303,7 +303,7 @@ public class UI_Daily_Week_Mission_EventHandler : UI_BaseMissionPage
     private void OnReciveMaxClear(object recvData)
     {
         ePacketResult result = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (result != ePacketResult.SUCCESS)
+        if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             return;
         }

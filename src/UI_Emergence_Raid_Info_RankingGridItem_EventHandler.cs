@@ -49,9 +49,9 @@ public class UI_Emergence_Raid_Info_RankingGridItem_EventHandler : BaseScrollIte
             {
                 strGuildName = string.Empty;
             }
-            // Guild name is read only when user info reports HAVE_DATA, and an empty result falls
+            // Guild name is read only for the user's own info (BASE_USER), and an empty result falls
             // back to the no-guild text.
-            if (data.GetUserInfoType() == eUserInfoDataType.HAVE_DATA)
+            if (data.GetUserInfoType() == eUserInstanceType.BASE_USER)
                 strGuildName = BaseManager<ClientGuildManager>.Instance.MyGuildData.Name;
             if (string.IsNullOrEmpty(strGuildName))
             {

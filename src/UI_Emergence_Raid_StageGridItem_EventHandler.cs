@@ -188,7 +188,7 @@ public class UI_Emergence_Raid_StageGridItem_EventHandler : BaseScrollItem
                     {
                         strGuildName = string.Empty;
                     }
-                    if (data.GetUserInfoType() == eUserInfoDataType.HAVE_DATA)
+                    if (data.GetUserInfoType() == eUserInstanceType.BASE_USER)
                         strGuildName = BaseManager<ClientGuildManager>.Instance.MyGuildData.Name;
                     if (string.IsNullOrEmpty(strGuildName))
                     {

@@ -670,7 +670,7 @@ public class UI_GachaBuyButton_EventHandler : BaseGachaGridItem
 	void OnReciveBuy (object recvBody)
 	{
 		// On a failed purchase the touch blocker is released and no scene change happens.
-		if ( BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult != SCPacketResult.PACKET_SUCCESS )
+		if ( BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult != ePacketResult.PACKET_RESULT_SUCCESSED )
 		{
 			//TouchDisable 끄기
 			if ( PARENT != null && PARENT.TouchDisableArea != null )

@@ -520,7 +520,7 @@ public class UI_GachaGridItem_EventHandler : BaseGachaGridItem
 	void OnReciveBuy( System.Object recvBody )
 	{
 		// On failure only the touch blocker is released; the entry keeps its current state.
-		if( BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult != User.DATA_RESULT.SUCCESS )
+		if( BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult != ePacketResult.PACKET_RESULT_SUCCESSED )
 		{
 			if( PARENT != null && PARENT.TouchDisableArea != null )
 				PARENT.TouchDisableArea.SetActive( false );

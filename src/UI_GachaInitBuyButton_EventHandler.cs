@@ -287,7 +287,7 @@ public class UI_GachaInitBuyButton_EventHandler : MonoBehaviour
 	void OnReciveBuy(object recvBody)
 	{
 		ePacketResult ePacketError = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-		if (ePacketError != ePacketResult.OK)
+		if (ePacketError != ePacketResult.PACKET_RESULT_SUCCESSED)
 		{
 			// On a failed purchase the touch blocker is cleared so the shop stays usable.
 			if (this.PARENT != null && this.PARENT.TouchDisableArea != null)

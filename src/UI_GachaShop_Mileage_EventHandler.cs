@@ -174,7 +174,7 @@ public class UI_GachaShop_Mileage_EventHandler : CacheObject
 		UIGateKeeper.SuperOpen();
 
 		ePacketResult result = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-		if (result != ePacketResult.OK)
+		if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
 		{
 			return;
 		}

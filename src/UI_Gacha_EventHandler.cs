@@ -1469,7 +1469,7 @@ public class UI_Gacha_EventHandler : CacheObject
     /// </summary>
     private void OnReciveBuy(object recvBody)
     {
-        if (eP_RESULT.SUCCESS != BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult)
+        if (ePacketResult.PACKET_RESULT_SUCCESSED != BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult)
         {
             return;
         }

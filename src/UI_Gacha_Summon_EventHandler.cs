@@ -198,7 +198,7 @@ public class UI_Gacha_Summon_EventHandler : UI_Summon_Base
 		}
 
 		ePacketResult packetResult = (ePacketResult)HavanaGlobal.GetInteger(dicResult, "PACKET_RESULT");
-		if (packetResult != ePacketResult.SUCCESS)
+		if (packetResult != ePacketResult.PACKET_RESULT_SUCCESSED)
 		{
 			return;
 		}

@@ -97,7 +97,7 @@ public class UI_GameResult_Base_EventHandler : CacheObject
     List<ItemInstanceInfo> m_listHavanaStoneItemInstanceInfo = new List<ItemInstanceInfo>();
     List<ItemInstanceInfo> m_listEquipedItemInstanceInfo = new List<ItemInstanceInfo>();
     protected int OrderValue = -1;
-    private eAutoEquipSortType m_eAutoEquipSortType = eAutoEquipSortType.E_AUTO_EQUIP_SORT_TYPE_NONE;
+    private eAutoEquipSortType m_eAutoEquipSortType = eAutoEquipSortType.E_AUTO_EQUIP_SORT_TYPE_DPS;
     #endregion
 
     CharacterInstanceData maincharinstData;
@@ -191,7 +191,7 @@ public class UI_GameResult_Base_EventHandler : CacheObject
         // and ShowAutoEquip read item.Template.
         foreach (ItemInstanceInfo item in BaseManager<UserManager>.Instance.PlayStageInfo.m_listStageitem)
         {
-            if (item.ItemState != eItemInstanceState.E_ITEM_INSTANCE_STATE_PENDING)
+            if (item.ItemState != eItemInstanceState.E_ITEM_INSTANCE_STATE_NONE)
                 continue;
 
             item.Template = BaseManager<ItemManager>.Instance.GetItemTemplate(item.TemplateID);
@@ -202,14 +202,14 @@ public class UI_GameResult_Base_EventHandler : CacheObject
         // obtained items. They are shown by FirstRewardPopUp.
         foreach (ItemInstanceInfo item in BaseManager<UserManager>.Instance.GetSelf().DATA_SET.m_listStageFirstReward)
         {
-            if (item.ItemState != eItemInstanceState.E_ITEM_INSTANCE_STATE_PENDING)
+            if (item.ItemState != eItemInstanceState.E_ITEM_INSTANCE_STATE_NONE)
                 continue;
             m_FirstRewardItemList.Add(item);
         }
 
         foreach (ItemInstanceInfo item in BaseManager<UserManager>.Instance.GetSelf().DATA_SET.m_listGoblinReward)
         {
-            if (item.ItemState != eItemInstanceState.E_ITEM_INSTANCE_STATE_PENDING)
+            if (item.ItemState != eItemInstanceState.E_ITEM_INSTANCE_STATE_NONE)
                 continue;
 
             item.Template = BaseManager<ItemManager>.Instance.GetItemTemplate(item.TemplateID);
@@ -219,7 +219,7 @@ public class UI_GameResult_Base_EventHandler : CacheObject
 
         foreach (ItemInstanceInfo item in BaseManager<UserManager>.Instance.GetSelf().DATA_SET.m_listStageReward)
         {
-            if (item.ItemState != eItemInstanceState.E_ITEM_INSTANCE_STATE_PENDING)
+            if (item.ItemState != eItemInstanceState.E_ITEM_INSTANCE_STATE_NONE)
                 continue;
 
             item.Template = BaseManager<ItemManager>.Instance.GetItemTemplate(item.TemplateID);
@@ -669,7 +669,7 @@ public class UI_GameResult_Base_EventHandler : CacheObject
             return;
 
         ePacketResult result = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (result != ePacketResult.E_PACKET_RESULT_SUCCEESS)
+        if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
             return;
 
         JSONObject updateList = JSONDataStruct.GetDataObject(jsonData, "ITEM_MANY_UPDATE") as JSONObject;
@@ -1377,7 +1377,7 @@ public class UI_GameResult_Base_EventHandler : CacheObject
                     List<stHotTimeEffectInfo> listHotTimeData = new List<stHotTimeEffectInfo>();
                     BaseManager<HotTimeManager>.Instance.IsHotTimeStage(m_StageTemplate, ref listHotTimeData);
 
-                    int nFindIndex = listHotTimeData.FindIndex(hotTimeEffect => hotTimeEffect.HOT_TIME_TYPE == (int)eHotTimeResultType.E_HOTTIME_RESULT_TYPE_EXP);
+                    int nFindIndex = listHotTimeData.FindIndex(hotTimeEffect => hotTimeEffect.HOT_TIME_TYPE == (int)eHotTimeEffectType.EXP);
                     if (nFindIndex == -1)
                     {
                         // Booster is a percentage applied to the base package exp, and 0.49 rounds
@@ -1528,7 +1528,7 @@ public class UI_GameResult_Base_EventHandler : CacheObject
                 List<stHotTimeEffectInfo> listHotTimeData = new List<stHotTimeEffectInfo>();
                 BaseManager<HotTimeManager>.Instance.IsHotTimeStage(m_StageTemplate, ref listHotTimeData);
 
-                int nFindIndex = listHotTimeData.FindIndex(hotTimeEffect => hotTimeEffect.HOT_TIME_TYPE == (int)eHotTimeResultType.E_HOTTIME_RESULT_TYPE_EXP);
+                int nFindIndex = listHotTimeData.FindIndex(hotTimeEffect => hotTimeEffect.HOT_TIME_TYPE == (int)eHotTimeEffectType.EXP);
                 if (nFindIndex == -1)
                 {
                     nGetTotalExp = (int)(expItemPackageInfo.DATA_ID_INT * (1 + (boosterValue * 0.01f)) + 0.49f) + nGetGuildSkillExp;

@@ -345,7 +345,7 @@ public class UI_GameResult_Stage_EventHandler : UI_GameResult_Base_EventHandler
     {
         ePacketResult lastPacket = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
 
-        if (lastPacket != ePacketResult.RESULT_OK)
+        if (lastPacket != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             if (PARENT_RESULT_UI != null)
                 PARENT_RESULT_UI.RepeatCountWait = false;

@@ -127,7 +127,7 @@ public class Ui_GuildDonation_GridItem : BaseScrollItem
 
     void OnReceiveDonateResult(ePacketResult result)
     {
-        if (ePacketResult.SUCCESS == result)
+        if (ePacketResult.PACKET_RESULT_SUCCESSED == result)
         {
             BaseManager<UIManager>.Instance.ShowVolatilePopup(HavanaString.GetCommonString(eHavanaStringKey.STRING_KEY_GUILD_DONATE_SUCCESSED), null);
             // Refreshing before the callback lets the row update first; the callback then

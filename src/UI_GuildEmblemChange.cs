@@ -216,7 +216,7 @@ public class Ui_GuildEmblemChange : CacheObject
 
     void OnReceiveEditEmblemResult(ePacketResult result)
     {
-        if (ePacketResult.SUCCESS == result)
+        if (ePacketResult.PACKET_RESULT_SUCCESSED == result)
         {
             // 문장 변경 완료
             if (null != OnSuccessEditEmblemMethod)

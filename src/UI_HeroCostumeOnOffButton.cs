@@ -70,7 +70,7 @@ public class UI_HeroCostumeOnOffButton : CacheObject
             return;
 
         var result = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (result != ePacketResult.Success) 
+        if (result != ePacketResult.PACKET_RESULT_SUCCESSED) 
         {
             return;
         }

@@ -814,7 +814,7 @@ public class UI_Hero_AutoEquipItem_Popup_EventHandler : CacheObject
 		}
 		
 		ePacketResult packetResult = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-		if(packetResult != ePacketResult.SUCCESS)
+		if(packetResult != ePacketResult.PACKET_RESULT_SUCCESSED)
 		{
 			return;
 		}

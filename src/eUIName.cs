@@ -1,5 +1,5 @@
 /// <summary>
-/// Values are implicit, from pf_Gui_Pause_pop = 0 up to Pf_Ui_Troop_RuneEquip_Popup = 135. An unset
+/// Values are implicit, from pf_Gui_Pause_pop = 0 up to Pf_Ui_MainEvent_Popup_a = 138. An unset
 /// field reads as 0, which is pf_Gui_Pause_pop rather than an empty screen. The prefixes mix case
 /// (pf_Gui, Pf_Gui, Pf_UI, Pf_Ui). Enum.ToString returns them exactly so, and Enum.Parse matches
 /// case by default.
@@ -142,8 +142,11 @@ public enum eUIName
 	Pf_Popup_FastClearCheck,
 	Pf_Ui_Total_Attendance,
 	Pf_Ui_Troop_RuneEquip_Popup,
+	Pf_Reward_result_a,
+	Pf_Reward_All_Recive_result,
+	Pf_Ui_MainEvent_Popup_a,
 	/// <summary>
-	/// MAX_eUIName is 136, the number of screens, so it can size an array with one slot per screen.
+	/// MAX_eUIName is 139, the number of screens, so it can size an array with one slot per screen.
 	/// New screens belong just before it. Inserting one earlier shifts every later value by one,
 	/// and any value stored as a number then names a different screen.
 	/// </summary>
