@@ -202,7 +202,7 @@ public class GameResult_Base_EventHandler : CacheObject
             StageBaseTemplateData nextEpisodeData = BaseManager<StageTemplateManager>.Instance.GetNextEpisode(stageInfo);
             if (nextEpisodeData != null)
             {
-                bool isStageClear = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.IsStageClear(nextEpisodeData);
+                bool isStageClear = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.IsStageClear(nextEpisodeData, BaseManager<UserManager>.Instance.GetSelf().User_Instance.SelectTreeIndex);
                 if(isStageClear == false)
                 {
                     BaseManager<StateManager>.Instance.ChangeState(eStateType.E_STATE_TYPE_LOBBY, eLobbyStateParamType.LOBBY_PARAM_TYPE_SET_NEXTEPSOIDE, nextEpisodeData.EPISODE_ID - 1);

@@ -717,7 +717,7 @@ public class UITutorialManager : BaseManager<UITutorialManager>
         {
             case eUITutorialState.ADVENTURE_START:
                 #region ADVENTURE
-                StageInfoData stageAdventure = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetLastClearEpisodeStage(eStageTemplateTypeData.STAGE_TYPE_NORMAL);
+                StageInfoData stageAdventure = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetLastClearEpisodeStage(BaseManager<UserManager>.Instance.GetSelf().User_Instance.SelectTreeIndex);
                 if (stageAdventure != null)
                 {
                     return false;
@@ -915,7 +915,7 @@ public class UITutorialManager : BaseManager<UITutorialManager>
                 }
                 break;
             case eUITutorialState.MASTER_1:
-                StageInfoData STORY_1_1ClearData = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetLastClearEpisodeStage(eStageTemplateTypeData.STAGE_TYPE_NORMAL);
+                StageInfoData STORY_1_1ClearData = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetLastClearEpisodeStage(BaseManager<UserManager>.Instance.GetSelf().User_Instance.SelectTreeIndex);
                 if (STORY_1_1ClearData == null)
                 {
                     return false;
