@@ -83,7 +83,7 @@ public class MainTitle_EventHandler : MonoBehaviour
     [SerializeField]
     private eMainTitle_WaitingType m_waitTouch = eMainTitle_WaitingType.NONE;
 
-    private eLoginMode m_LoginMode = eLoginMode.E_LOGIN__USER_MODE;
+    private eLoginMode m_LoginMode = eLoginMode.LOGIN_MODE_GOOGLE;
 
     /// <summary>
     /// Sub-state of the lobby connection; the lobby coroutine loops until this reaches FINISH.

@@ -406,7 +406,7 @@ public class Troop_TopInfo_EventHandler : MonoBehaviour
             return;
         }
 
-        if (result != ePacketResult.SUCCESS)
+        if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
             return;
 
         //내 트리인덱스에 있는 녀석을 찾아서 갱신한다.
