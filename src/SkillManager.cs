@@ -626,7 +626,7 @@ public class SkillManager : BaseManager<SkillManager> {
 	/// the skill's own index. Without a valid client row the instance is built from server data
 	/// alone, so ClientDataSet stays empty and later effect steps are skipped.
 	/// </summary>
-	public SkillInstance MakeInstanceSkill(int nSkillDataIndex, GameCharacter Owner, bool bAddConditionSkill = false) {
+	public SkillInstance MakeInstanceSkill(int nSkillDataIndex, GameCharacter Owner = null, bool bAddConditionSkill = false) {
 		SkillDataSet tempDataSet;
 		if (!BaseManager<SkillManager>.Instance.TryGetSkillDataSet(nSkillDataIndex, out tempDataSet)) { return null; }
 		int nClientDataIndex = tempDataSet.CLIENT_DATA_INDEX;

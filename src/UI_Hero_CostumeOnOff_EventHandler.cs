@@ -87,7 +87,7 @@ public class UI_Hero_CostumeOnOff_EventHandler : CacheObject
 
                 // Sent separately to each model returned for the hero, so every instance of the
                 // same character refreshes together.
-                BaseObject.ThrowObject(pCharacter, eThrowEventType.E_THROW_EVENT_TYPE_REFRESH_COSTUME_PARTS, param as object);
+                BaseObject.ThrowObject(pCharacter, eThrowEventType.E_THROW_EVENT_TYPE_REFRESH_COSTUME_PARTS, param);
             }
         }
     }

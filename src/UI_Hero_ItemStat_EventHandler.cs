@@ -19,7 +19,7 @@ public class UI_Hero_ItemStat_EventHandler : CacheObject
 	private GameObject[] m_arrHavanaBubbleObject = null;
 
 	private eItemStatModeType m_StatModeType = eItemStatModeType.GROW_STATUS_TYPE;
-	private eGrowStatusType m_statusType = eGrowStatusType.AP;
+	private eGrowStatusType m_statusType = eGrowStatusType.LVL;
 	private ItemInstanceInfo m_ItemInstanceInfo = null;
 	private float m_statusValue = 0f;
 

@@ -143,7 +143,7 @@ public class UI_Hero_Item_SelectResolution_EventHandler : UI_Hero_Item_Select_Ev
     {
         // On a failed result the panel stays open with its selection kept.
         ePacketResult result = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (result != ePacketResult.OK)
+        if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
             return;
 
         List<ItemInstanceInfo> resultItemInfo = new List<ItemInstanceInfo>();

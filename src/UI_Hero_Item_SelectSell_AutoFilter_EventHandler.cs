@@ -446,4 +446,7 @@ public class UI_Hero_Item_SelectSell_AutoFilter_EventHandler : BasePopup
 
         return false;
     }
+    protected override void Refresh()
+    {
+    }
 }

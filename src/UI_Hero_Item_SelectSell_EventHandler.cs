@@ -177,7 +177,7 @@ public class UI_Hero_Item_SelectSell_EventHandler : UI_Hero_Item_Select_EventHan
         ePacketResult result = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
 
         // On failure the window stays open with the selection unchanged.
-        if (result == ePacketResult.SUCCESS)
+        if (result == ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             BaseManager<UIManager>.Instance.ShowVolatilePopup(BaseManager<StringTable>.Instance.GetString("STRING_UI_ITEM_SELL_COMPLETION"), null);
 

@@ -213,7 +213,7 @@ public abstract class UI_Hero_Item_Select_EventHandler : CacheObject
 
                 for (int i = 0; i < arrSubType.Count; ++i)
                 {
-                    listItemSubType.Add((eItemSubTypeData)arrSubType[i].GetInteger());
+                    listItemSubType.Add((eItemSubTypeData)HavanaGlobal.GetInteger(arrSubType[i]));
                 }
             }
 

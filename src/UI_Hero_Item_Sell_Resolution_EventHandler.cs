@@ -405,4 +405,7 @@ public class UI_Hero_Item_Sell_Resolution_EventHandler : BasePopup
         base.DeleteSelfObject();
     }
 
+    protected override void Refresh()
+    {
+    }
 }

@@ -177,7 +177,7 @@ public class UI_Hero_Levelup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Even
     {
         // Only the active mode's grid is shown; slots without an item are left in their current
         // state rather than hidden here.
-        if (GRID_MODE == eItemGridMode.SIMPLE)
+        if (GRID_MODE == eEquipGridMode.SIMPLE)
         {
             m_Left_SimpleGridView.gameObject.SetActive(true);
             m_Left_DetailGridView.gameObject.SetActive(false);
@@ -727,7 +727,7 @@ public class UI_Hero_Levelup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Even
     {
         float delayTime = 0.1f;
 
-        if (GRID_MODE == eItemGridMode.SIMPLE)
+        if (GRID_MODE == eEquipGridMode.SIMPLE)
         {
             if (m_GridEffectPrefab != null)
             {

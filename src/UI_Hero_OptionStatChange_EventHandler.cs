@@ -247,7 +247,7 @@ public class UI_Hero_OptionStatChange_EventHandler : UI_Hero_OptionChange_EventH
     {
         // Before a change has been made there is no "after" state, so the next column is left as
         // it is.
-        if (m_mode == eOptionChangeMode.PREPARE)
+        if (m_mode == eOptionChangeMode.NORMAL)
             return;
 
         ItemInstanceInfo changeInfo = m_itemInstanceInfo;

@@ -74,11 +74,11 @@ public class UI_Hero_PopupList_EventHandler : CacheObject
             return;
 
         // The chosen criterion is saved per player and per tab, under the player ID followed by
-        // the tab name. A stored value of NONE, meaning nothing saved yet, takes the tab's first
+        // the tab name. A stored value of DEFAULT, meaning nothing saved yet, takes the tab's first
         // shown criterion and saves it.
         m_eSelectPopupListType = (ePopupListType)CryptedPlayerPref.GetInt(StringUtils.Append(BaseManager<PublisherManager>.Instance.GetPlayerID(), selectTab.ToString()));
 
-        if (m_eSelectPopupListType == ePopupListType.NONE && m_dicPopupInfo.ContainsKey(selectTab))
+        if (m_eSelectPopupListType == ePopupListType.DEFAULT && m_dicPopupInfo.ContainsKey(selectTab))
         {
             // This assumes the tab's showPopupList is not empty.
             m_eSelectPopupListType = m_dicPopupInfo[selectTab].showPopupList[0];

@@ -155,8 +155,8 @@ public class UI_Hero_RankOptionChange_EventHandler : UI_Hero_OptionChange_EventH
 
 	protected override void _RefreshNextStat()
 	{
-		// In ORIGINAL mode no reroll has happened yet, so the result panel is left untouched.
-		if( m_mode == eOptionChangeMode.ORIGINAL)
+		// In NORMAL mode no reroll has happened yet, so the result panel is left untouched.
+		if( m_mode == eOptionChangeMode.NORMAL)
 		{
 			return;
 		}

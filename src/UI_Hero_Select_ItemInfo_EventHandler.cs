@@ -124,7 +124,7 @@ public class UI_Hero_Select_ItemInfo_EventHandler : CacheObject
 
         if (m_equippage_eventhandler == null)
         {
-            if(m_CharacterType == eCharacterType.HERO)
+            if(m_CharacterType == eCharacterType.E_HERO)
                 m_equippage_eventhandler = GameObject.FindObjectOfType<UI_Hero_EquipPage_EventHandler>();
         }
     }
@@ -231,7 +231,7 @@ public class UI_Hero_Select_ItemInfo_EventHandler : CacheObject
     public virtual void CloseWindow(UI_Hero_ItemInfo_EventHandler eventHandler)
     {
         // Only HERO panels react. For other types this does nothing, and subclasses override it.
-        if(m_CharacterType == eCharacterType.HERO)
+        if(m_CharacterType == eCharacterType.E_HERO)
         {
             if (m_Left_ItemInfo_EventHandler == eventHandler)
             {

@@ -156,7 +156,7 @@ public class UI_Hero_SkillTree_SkillDesc : CacheObject
 
 		if(_SkillTreeTemplate == null) return;
 
-		SkillDataSet _skill_data_set = null;
+		SkillDataSet _skill_data_set;
 		if(false == BaseManager<SkillManager>.Instance.TryGetSkillDataSet(_SkillTreeTemplate.SKILL_DATA_ID, out _skill_data_set)) return;
 
 		int cur_skill_level = 0;

@@ -258,8 +258,8 @@ public class UI_Hero_StatOptionChange_EventHandler : UI_Hero_OptionChange_EventH
 
 	protected override void _RefreshNextStat()
 	{
-        // CONFIRM mode shows only one column, so the next-stat column is left as it is.
-        if(m_mode == eOptionChangeMode.CONFIRM)
+        // NORMAL mode shows only one column, so the next-stat column is left as it is.
+        if(m_mode == eOptionChangeMode.NORMAL)
             return;
 
         ItemInstanceInfo comparisonItem = m_itemInstanceInfo;

@@ -75,13 +75,13 @@ public class UI_InGame_Master : CacheObject {
 					}
                 }
 
-				m_ActiveSkill = m_SubCharacter.GetSkillInstance((int)eSkillSlotIndex.ACTIVE_SKILL);
+				m_ActiveSkill = m_SubCharacter.GetSkillInstance(1);
 				maxHP = m_SubCharacter.Parent.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_MAX_HP);
                 m_gamecharacter = BaseManager<SwapCharacterManager>.Instance.GetCurrentMainCharacter(BaseManager<UserManager>.Instance.SELF_LOGIN_ID);
 
 				// Only a live character clears the death flag; assigning a dead one keeps whatever
 				// flag was set before.
-				if (m_SubCharacter.ObjectState == eObjectState.E_OBJECT_ALIVE) {
+				if (m_SubCharacter.ObjectState != eBaseObjectState.E_OBJECT_STATE_DIE) {
 					Master_Die = false;
 				}
 			}

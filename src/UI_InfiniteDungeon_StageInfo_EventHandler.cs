@@ -130,7 +130,7 @@ public class UI_InfiniteDungeon_StageInfo_EventHandler : CacheObject
 		else
 		{
 
-            List<ItemPackageInstance> list = BaseManager<ItemPackageManager>.Instance.GetPackageItem(m_StageTemplate.STAGE_FIRST_REWARD_ID);
+            List<ItemPackageInstance> list = BaseManager<ItemPackageManager>.Instance.GetPackageItem(m_StageTemplate.STAGE_FIRST_REWARD_ID, null);
 			string rewardIconName = string.Empty;
 			string rewardTooltipText = string.Empty;
 			// Only the first entry of the package is shown; if it is empty or its item is unknown,
@@ -246,7 +246,7 @@ public class UI_InfiniteDungeon_StageInfo_EventHandler : CacheObject
 
 			// 보상 수령
 			if (m_GetRewardCheckSprite != null)
-				m_GetRewardCheckSprite.SetActive(BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.IsStageClear(m_StageTemplate, REWARD_GROUP.NONE));
+				m_GetRewardCheckSprite.SetActive(BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.IsStageClear(m_StageTemplate, BaseManager<UserManager>.Instance.GetSelf().User_Instance.SelectTreeIndex));
 		}
 
 		// '파멸의 감옥 1' [1/10]
@@ -624,7 +624,7 @@ public class UI_InfiniteDungeon_StageInfo_EventHandler : CacheObject
 	private void OnReciveBuyTicket(object recvBody)
 	{
 		ePacketResult result = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-		if (result != ePacketResult.SUCCESS)
+		if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
 			return;
 
 		_Refresh();

@@ -41,7 +41,7 @@ public class UI_LanlefenSkillInfo_Popup_EventHandler : CacheObject
 		
 		_SkillInstance.CalcSkill();
 
-		SkillDataSet _skill_data_set = null;
+		SkillDataSet _skill_data_set;
 
 		// If either the instance or the data set is missing, the method returns early and the
 		// labels keep their previous content.

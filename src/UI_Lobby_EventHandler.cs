@@ -847,7 +847,7 @@ public class UI_Lobby_EventHandler : MonoBehaviour
 
     public void OnClickBuffIcon()
     {
-        BaseManager<PopupManager>.Instance.MakePopupObject(eUIName.Pf_Ui_BuffInfo_Popup, null);
+        BaseManager<PopupManager>.Instance.MakePopupObject(eUIName.Pf_Ui_BuffInfo_Popup);
     }
 
     public void SetBuffObjectActive(bool bActive)

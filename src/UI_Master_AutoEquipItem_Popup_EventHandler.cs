@@ -717,7 +717,7 @@ public class UI_Master_AutoEquipItem_Popup_EventHandler : CacheObject
         // The result code is read from the last packet state held by the user, not from the reply
         // object itself.
         ePacketResult nResult = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (ePacketResult.SUCCESS != nResult)
+        if (ePacketResult.PACKET_RESULT_SUCCESSED != nResult)
         {
             return;
         }

@@ -37,8 +37,8 @@ public class UI_Master_Equip_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Ba
 
 	void Awake()
 	{
-		if(GetPageDescToolTip != null) {
-			GetPageDescToolTip.text = BaseManager<StringTable>.Instance.GetString(eHavanaStringKey.STRING_ITEM_EX_ENHANCE_TOOLTIP.ToString("F"));
+		if(m_PageDescToolTip != null) {
+			m_PageDescToolTip.text = BaseManager<StringTable>.Instance.GetString(eHavanaStringKey.STRING_ITEM_EX_ENHANCE_TOOLTIP.ToString("F"));
 		}
 
 		if(m_SelectedGridItem != null) {
@@ -328,7 +328,7 @@ public class UI_Master_Equip_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Ba
 	{
 		// On failure the window closes and the parent is told the result was unsuccessful, with no
 		// item.
-		if(BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult != eResult.OK)
+		if(BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult != ePacketResult.PACKET_RESULT_SUCCESSED)
 		{
             RestoreCameraEventMask();
 			CloseWindow();

@@ -202,7 +202,7 @@ public class UI_Master_Item_SelectSell_EventHandler : UI_Hero_Item_Select_EventH
         // The result is read from the shared last-packet state, not from objectData. On any result
         // other than COMPLETE, the window stays open with its selection intact.
         var packetResult = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (packetResult == ePacketResult.COMPLETE)
+        if (packetResult == ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             BaseManager<UIManager>.Instance.ShowVolatilePopup(BaseManager<StringTable>.Instance.GetString("STRING_UI_ITEM_SELL_COMPLETION"), null);
             HavanaSound.PlaySoundEvent("UI_Sound", UI_Sound_KeyName.Item_Sell.ToString());

@@ -166,7 +166,7 @@ public class UI_MissionGridItem_EventHandler : BaseMissionGridSell
         // stored on the user's data set.
         ePacketResult eResult   = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
 
-        if (eResult != ePacketResult.RESULT_SUCCEEDED)
+        if (eResult != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             return;
         }
@@ -261,7 +261,7 @@ public class UI_MissionGridItem_EventHandler : BaseMissionGridSell
         foreach (ItemPackageInstance instance in listItemPackageInstanceData)
         {
             // Package entries of any other type are skipped and shown in no slot.
-            if (instance.TYPE == eItemPackageType.E_ITEM_PACKAGE_ITEM_TEM)
+            if (instance.TYPE == eItemPackageType.E_ITEM_PACKAGE_ITEM)
             {
                 BaseItemTemplate    item = BaseManager<ItemManager>.Instance.GetItemTemplate (instance.DATA_ID_INT);
 

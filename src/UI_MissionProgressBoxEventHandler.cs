@@ -241,7 +241,7 @@ public class UI_MissionProgressBoxEventHandler : CacheObject
 		// The outcome is read from the last packet result in the user's data set, not from
 		// recvData.
 		ePacketResult eResult = (ePacketResult)BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-		if ( eResult != ePacketResult.SUCCESS )
+		if ( eResult != ePacketResult.PACKET_RESULT_SUCCESSED )
 			return;
 
 		// The reward popup opens only when some reward was given, either at once or through the

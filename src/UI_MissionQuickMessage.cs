@@ -161,7 +161,7 @@ public class UI_MissionQuickMessage : CacheObject
             return;
 
         // 구글 업적일떈 구글 로그인 되어 있을 때만.
-        if (missionData.INFO_TYPE == (int)eMissionInfoType.E_MISSION_INFO_TYPE_GOOGLE_ARCHIEVE)
+        if (missionData.INFO_TYPE == (int)eMissionInfoType.E_MISSION_INFO_TYPE_GOOGLE_FEATURED)
         {
             if(BaseManager<PublisherManager>.Instance.IsGooglePlayLogin() == false)
             {

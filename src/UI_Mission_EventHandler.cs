@@ -31,7 +31,7 @@ public class UI_Mission_EventHandler : CacheObject
             m_MissionTab = SelfObject.GetComponentInChildren<UI_MissionTab>();
         }
 
-        for (int i = 0; i < (int)eMissionTabType.E_MISSION_TAB_MAX; ++i)
+        for (int i = 0; i < (int)eMissionTabType.E_MISSION_TAB_COUNT; ++i)
         {
             RedPointConvenience redPoint = null;
             if (m_dicRedPoint.TryGetValue((eMissionTabType)i, out redPoint) == false)

@@ -609,7 +609,7 @@ public class UI_ModeList_EventHandler : CacheObject
     /// </summary>
     IEnumerator BackButtonExcute()
     {
-        yield return Coroutiner.StartCoroutine(BaseManager<FadeManager>.Instance.FadeOutCoroutine(fFadeTime: 0.5f));
+        yield return Coroutiner.StartCoroutine(BaseManager<FadeManager>.Instance.FadeOutCoroutine(0.0f, 0.5f));
         
         // With only this screen on the stack, the stack is advanced first and then the lobby state
         // is entered.

@@ -48,9 +48,8 @@ public class UI_OwnMissionGridItem : BaseMissionInfoGridItem
 
 		switch(eMissionState)
 		{
-		case eMissionGridItemStateType.E_CURRENT_MISSION:
-		case eMissionGridItemStateType.E_VALID_MISSION:
-		case eMissionGridItemStateType.E_DISPLAY_ALL:
+		case eMissionGridItemStateType.E_DOING:
+		case eMissionGridItemStateType.E_CLOSE:
 		// Any state other than clear is shown as still in progress.
 		default:
 			{
@@ -133,7 +132,7 @@ public class UI_OwnMissionGridItem : BaseMissionInfoGridItem
 
 		eMissionGridItemStateType eMissionState = GetMissionState();
 
-		if(eMissionState != eMissionGridItemStateType.E_CURRENT_MISSION)
+		if(eMissionState != eMissionGridItemStateType.E_DOING)
 		{
 			return;
 		}
@@ -153,7 +152,7 @@ public class UI_OwnMissionGridItem : BaseMissionInfoGridItem
 	{
 		// A failed packet leaves the row as it was.
 		ePacketResult ePacketResult = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-		if(ePacketResult != ePacketResult.OK)
+		if(ePacketResult != ePacketResult.PACKET_RESULT_SUCCESSED)
 		{
 			return;
 		}

@@ -148,7 +148,7 @@ public class UI_PVP_RankingRewardInfo_EventHandler : BaseScrollItem
             }
 
             // Only plain item entries become icons. Other package entry types are skipped.
-            if ((eItemPackageDataType)m_listRewardPakage[i].TYPE == eItemPackageDataType.E_ITEM_PACKAGE_DATA_ITEM)
+            if (m_listRewardPakage[i].TYPE == eItemPackageType.E_ITEM_PACKAGE_ITEM)
             {
                 int nID = HavanaGlobal.GetInteger(m_listRewardPakage[i].DATA_ID);
 

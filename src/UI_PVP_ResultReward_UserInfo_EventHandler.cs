@@ -124,7 +124,7 @@ public class UI_PVP_ResultReward_UserInfo_EventHandler : CacheObject
         {
             m_guildName = string.Empty;
         }
-        else if (getUserInfo.GetUserInfoType() == eUSER_INFO_TYPE.Self)
+        else if (getUserInfo.GetUserInfoType() == eUserInstanceType.BASE_USER)
         {
             m_guildName = BaseManager<ClientGuildManager>.Instance.MyGuildData.Name;
         }

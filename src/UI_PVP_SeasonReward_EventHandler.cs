@@ -119,7 +119,7 @@ public class UI_PVP_SeasonReward_EventHandler : CacheObject
 		{
 			if(this.m_listRewardPakage[i] == null) continue;
 			// Only entries of the item type become rows.
-			if(this.m_listRewardPakage[i].TYPE != eItemPackageDataType.E_ITEM_PACKAGE_DATA_ITEM) continue;	// 아이템이 아닌 경우
+			if(this.m_listRewardPakage[i].TYPE != eItemPackageType.E_ITEM_PACKAGE_ITEM) continue;	// 아이템이 아닌 경우
 
 			int ItemID									= HavanaGlobal.GetInteger(this.m_listRewardPakage[i].DATA_ID);
 			BaseItemTemplate ItemTemplate				= BaseManager<ItemManager>.Instance.GetItemTemplate(ItemID);

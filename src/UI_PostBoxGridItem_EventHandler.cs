@@ -86,7 +86,7 @@ public class UI_PostBoxGridItem_EventHandler : BaseScrollItem
         {
             // A string-table key is resolved through the table, while custom text is shown as it
             // stands; any other type keeps the previous label text.
-            if (POSTBOX_INSTANCE_DATA.POSTBOX_TITLE_STRING_TYPE == ePostBoxStringType.E_POST_BOX_STRING)
+            if (POSTBOX_INSTANCE_DATA.POSTBOX_TITLE_STRING_TYPE == ePostBoxStringType.E_POST_BOX_STRING_TABLE)
             {
                 m_TitleLabel.text = BaseManager<StringTable>.Instance.GetString(POSTBOX_INSTANCE_DATA.TITLE);
             }
@@ -98,7 +98,7 @@ public class UI_PostBoxGridItem_EventHandler : BaseScrollItem
         }
         if (m_TextLabel != null)
         {
-            if (POSTBOX_INSTANCE_DATA.POSTBOX_TEXT_STRING_TYPE == ePostBoxStringType.E_POST_BOX_STRING)
+            if (POSTBOX_INSTANCE_DATA.POSTBOX_TEXT_STRING_TYPE == ePostBoxStringType.E_POST_BOX_STRING_TABLE)
             {
                 m_TextLabel.text = BaseManager<StringTable>.Instance.GetString(POSTBOX_INSTANCE_DATA.TEXT);
             }
@@ -307,7 +307,7 @@ public class UI_PostBoxGridItem_EventHandler : BaseScrollItem
     void OnReceivedPostBox(object recvData)
     {
         ePacketResult lastResult = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (lastResult != ePacketResult.E_OK)
+        if (lastResult != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             UIGateKeeper.SuperOpen();
             // On failure both locks are reopened and the mail list is left unchanged.

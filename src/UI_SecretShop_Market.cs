@@ -590,7 +590,7 @@ public class UI_SecretShop_Market : MonoBehaviour
 		BaseManager<NetworkManager>.Instance.SendSecretShopReset(
 			new OnCBMethod((recvObj) =>
 			{
-				if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_OK)
+				if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_SUCCESSED)
 				{
 					// The refresh runs on this screen's next Update after a successful reset. On
 					// failure nothing changes.
@@ -616,7 +616,7 @@ public class UI_SecretShop_Market : MonoBehaviour
 	{
 		int lastSlotCount = BaseManager<UserManager>.Instance.GetSelf().Shop_Instance.GetSecretShopRecentBuy();
 
-		if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_OK)
+		if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_SUCCESSED)
 		{
 			OnUIOpened = RefreshMadeUI;
 		}
@@ -639,7 +639,7 @@ public class UI_SecretShop_Market : MonoBehaviour
 	}
 	private static void OnReceiveEnterResult(object recvObj)
 	{
-		if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_OK)
+		if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_SUCCESSED)
 		{
 			OnUIOpened = RefreshMadeUI;
 		}

@@ -255,7 +255,7 @@ public class UI_SecretShop_SlotGrid : BaseScrollItem
 			BaseManager<NetworkManager>.Instance.SendBuySecretShop((object result) =>
 	        {
 				// The reply is checked through the last packet result, not the callback argument.
-				if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_SUCCESS)
+				if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_SUCCESSED)
 				{
 					try
 					{

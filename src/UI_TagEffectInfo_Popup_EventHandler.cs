@@ -162,8 +162,8 @@ public class UI_TagEffectInfo_Popup_EventHandler : CacheObject
                 {
                     // 타입 확인
                     int type = Convert.ToInt32(listType[k]);
-                    // Any type other than TypeCount rejects the whole skill.
-                    if (type != (int)eConditionType.TypeCount)
+                    // Any type other than the tag condition (20) rejects the whole skill.
+                    if (type != (int)eConditionSkillCheckData.E_CONDITION_SKILL_TAG)
                         return false;
 
                     // 조건 확인

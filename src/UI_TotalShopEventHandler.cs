@@ -400,7 +400,7 @@ public class UI_TotalShopEventHandler : CacheObject
 
         eShopPageType pageType = BaseManager<ShopDataManager>.Instance.ConvertViewlistToShopPage(m_eCurrentShopType);
         bool bRet = false;
-        if(pageType == eShopPageType.NONE)
+        if(pageType == eShopPageType.SHOP_COMMON)
         {
             bRet = BaseManager<ShopDataManager>.Instance.GetShopData_InViewlist(m_eCurrentShopType.ToString(), out stCurrentShopData);
         }
@@ -1555,7 +1555,7 @@ public class UI_TotalShopEventHandler : CacheObject
     private void OnReceivedMission(object recvData)
     {
         ePacketResult lastpacket = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (lastpacket != ePacketResult.SUCCESS)
+        if (lastpacket != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             return;
         }
@@ -1573,7 +1573,7 @@ public class UI_TotalShopEventHandler : CacheObject
 
     private void ReciveBuyGeneralItem()
     {
-        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.SUCCESS)
+        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             stMessageBoxDataInfo stDataInfo;
 
@@ -1591,7 +1591,7 @@ public class UI_TotalShopEventHandler : CacheObject
 
     private void ReciveBuyItem(object recvBody)
     {
-        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.SUCCESS)
+        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             stMessageBoxDataInfo stDataInfo;
 
@@ -1610,7 +1610,7 @@ public class UI_TotalShopEventHandler : CacheObject
 
     private void ReciveBuyItem1st(object recvBody)
     {
-        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.SUCCESS)
+        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             stMessageBoxDataInfo stDataInfo;
 

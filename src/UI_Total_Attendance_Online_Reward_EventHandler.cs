@@ -429,7 +429,7 @@ public class UI_Total_Attendance_Online_Reward_EventHandler : UI_Total_Attendanc
     {
         var user_self = BaseManager<UserManager>.Instance.GetSelf();
 
-        if (user_self.DATA_SET.LastPacketResult != eCannotUsePacketResult.SUCCESS)
+        if (user_self.DATA_SET.LastPacketResult != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             return;
         }

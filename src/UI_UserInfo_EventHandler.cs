@@ -140,7 +140,7 @@ public class UI_UserInfo_EventHandler : MonoBehaviour {
             return string.Empty;
         }
 
-        if(m_SelfInstance.GetUserInfoType() == eUserInfoType.TYPE_SELF){
+        if(m_SelfInstance.GetUserInfoType() == eUserInstanceType.BASE_USER){
             return BaseManager<ClientGuildManager>.Instance.MyGuildData.Name;
         }
         else {
@@ -166,7 +166,7 @@ public class UI_UserInfo_EventHandler : MonoBehaviour {
             //Hero level
             string CharacterName = BaseManager<CharacterManager>.Instance.GetCharacterInfo(m_HeroLevelList[i].TreeIndex, eCharacterInfoDataType.NAME);
             if (m_HeroLevelList[i].HeroLevel != null) {
-                if (m_SelfInstance.GetUserInfoType() == eUserInfoType.TYPE_SELF) {
+                if (m_SelfInstance.GetUserInfoType() == eUserInstanceType.BASE_USER) {
                     CharacterInstanceData heroInstance = BaseManager<UserManager>.Instance.GetSelf().Character_Instance.GetCharacterData(m_HeroLevelList[i].TreeIndex);
 
                     string strName = StringUtils.Append(BaseManager<StringTable>.Instance.GetString(CharacterName), " : ");
@@ -233,7 +233,7 @@ public class UI_UserInfo_EventHandler : MonoBehaviour {
     }
 
     public void OnClickChangeRepresent() {
-        if (m_SelfInstance != null && m_SelfInstance.GetUserInfoType() == eUserInfoType.TYPE_SELF) {
+        if (m_SelfInstance != null && m_SelfInstance.GetUserInfoType() == eUserInstanceType.BASE_USER) {
             BaseManager<UIManager>.Instance.ShowStackUI(eUIName.Pf_Ui_Represent_Change, eUIPriority.Pf_Ui_Priority_2, new CB_UILoadComplete(_OnRepresentUI), new object[] {});
         }
     }

@@ -404,7 +404,7 @@ public class UI_WeeklyWorldBoss_StageInfo_EventHandler : CacheObject
     void OnReciveBuyTicket(object recvBody)
     {
         ePacketResult TemporaryResult = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (TemporaryResult != ePacketResult.PACKET_RESULT_SUCCESS)
+        if (TemporaryResult != ePacketResult.PACKET_RESULT_SUCCESSED)
             return;
 
         // Only the labels are redrawn so the new ticket count shows.
@@ -421,7 +421,7 @@ public class UI_WeeklyWorldBoss_StageInfo_EventHandler : CacheObject
         }
 
         // Offline mode shows an empty ranking.
-        if (BaseManager<NetworkManager>.Instance.NETWORK_MODE == eNETWORK_MODE.NETWORK_OFF)
+        if (BaseManager<NetworkManager>.Instance.NETWORK_MODE == eNetworkMode.E_NETWORK_MODE_VIRTUAL)
         {
             m_Grid.ClearData(true, false);
             return;

@@ -338,7 +338,7 @@ public class UI_WorldBoss_InfinityMode_UserInfo_EventHandler : BaseScrollItem {
 
         // A Self user takes the guild name from the guild manager; any other user type has to be a
         // RepresentInstance, or an empty name is returned.
-        if (UserInfoInstance.EUserInfoType.Self == userInstance.GetUserInfoType())
+        if (eUserInstanceType.BASE_USER == userInstance.GetUserInfoType())
         {
             returnname = BaseManager<ClientGuildManager>.Instance.MyGuildData.Name;
         }

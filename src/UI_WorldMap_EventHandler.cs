@@ -523,7 +523,7 @@ public class UI_WorldMap_EventHandler : MonoBehaviour
         eStateType PrevState = BaseManager<StateManager>.Instance.GetPrevState();
         if (PrevState == eStateType.E_STATE_TYPE_LOBBY || PrevState == eStateType.E_STATE_TYPE_STAGE)
         {
-            yield return Coroutiner.StartCoroutine(BaseManager<FadeManager>.Instance.FadeOutCoroutine());
+            yield return Coroutiner.StartCoroutine(BaseManager<FadeManager>.Instance.FadeOutCoroutine(0.0f, 0.5f));
 
             BaseManager<StateManager>.Instance.ChangeState(eStateType.E_STATE_TYPE_LOBBY);
 

@@ -71,7 +71,7 @@ public class Ui_Goods_Shop_Mileage_Grid_Item_Eventhandler : BaseShopGridItem
 			// 업적은 완료상태에서 가장큰 레벨을 못 받은 경우 아직 미달성을 보여준다
 			if (m_nLevel == m_MissionInstanceData.MISSION_DATA.MAX_LEVEL)
 			{
-				if (m_MissionInstanceData.COMPLETE != (int)eMISSION_COMPLETE_TYPE.MISSION_CLEAR_REWARD )
+				if (m_MissionInstanceData.COMPLETE != 1 )
 				{
 					bGetReward = false;
 				}

@@ -242,7 +242,7 @@ public class Ui_GuildInfoPage : Ui_GuildMemberBasePage
         BaseManager<ClientGuildManager>.Instance.Action_QuitGuild(
             (ePacketResult result) =>
             {
-                if (result == ePacketResult.PACKET_RESULT_OK)
+                if (result == ePacketResult.PACKET_RESULT_SUCCESSED)
                 {
                     Ui_GuildEventHandler.Instance.CloseUI();                                         
                     BaseManager<UIManager>.Instance.ShowVolatilePopup(HavanaString.GetCommonString(eHavanaStringKey.STRING_POPUP_DROPOUT_COMPLETE));                                       
@@ -287,7 +287,7 @@ public class Ui_GuildInfoPage : Ui_GuildMemberBasePage
     /// </summary>
     void OnReceiveEditNotice(ePacketResult result)
     {
-        if (result == ePacketResult.PACKET_RESULT_OK)
+        if (result == ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             BaseManager<UIManager>.Instance.ShowVolatilePopup(HavanaString.GetCommonString(eHavanaStringKey.STRING_KEY_GUILD_EDIT_NOTICE_SUCCESSED));
             Refresh();
@@ -336,7 +336,7 @@ public class Ui_GuildInfoPage : Ui_GuildMemberBasePage
         BaseManager<ClientGuildManager>.Instance.Action_DisperseGuild(
             (ePacketResult result) =>
             {
-                if (result == ePacketResult.PACKET_RESULT_OK)
+                if (result == ePacketResult.PACKET_RESULT_SUCCESSED)
                 {
                     CloseConfirmDisperse();
                     OpenNoticeDisperse();

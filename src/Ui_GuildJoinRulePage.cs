@@ -274,7 +274,7 @@ public class Ui_GuildJoinRulePage : Ui_GuildMemberBasePage
 
     private void OnReceiveJoinRuleChangeResult(ePacketResult result)
     {
-        if (result == ePacketResult.PACKET_RESULT_OK)
+        if (result == ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             BaseManager<UIManager>.Instance.ShowVolatilePopup(HavanaString.GetCommonString(eHavanaStringKey.STRING_KEY_GUILD_CHANGE_JOIN_RULE_SUCCESSED));
               
@@ -473,7 +473,7 @@ public class Ui_GuildJoinRulePage : Ui_GuildMemberBasePage
 
     void OnReceiveAcceptResult(ePacketResult result)
     {
-        if (result == ePacketResult.PACKET_RESULT_OK)
+        if (result == ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             _RefreshGridUI();
         }
@@ -492,7 +492,7 @@ public class Ui_GuildJoinRulePage : Ui_GuildMemberBasePage
 
     void OnReceiveDenyResult(ePacketResult result)
     {
-        if (result == ePacketResult.PACKET_RESULT_OK)
+        if (result == ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             _RefreshGridUI();
         }

@@ -270,7 +270,7 @@ public class Ui_GuildMemberDetailAction : CacheObject
 
 	private void OnReceiveEditRankResult(ePacketResult result)
 	{
-		if (result != ePacketResult.PACKET_RESULT_SUCCESS)
+		if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
 		{
 			BaseManager<ClientGuildManager>.Instance.ShowGuildResultUI(result);
 		}
@@ -320,7 +320,7 @@ public class Ui_GuildMemberDetailAction : CacheObject
 		string memName = MemData.RepresentInfo.VIEW_NICKNAME;
 
 		BaseManager<ClientGuildManager>.Instance.Action_ChangeGuildMaster(MemData, (ePacketResult result) => {
-			if (result != ePacketResult.PACKET_RESULT_SUCCESS)
+			if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
 			{
 				BaseManager<ClientGuildManager>.Instance.ShowGuildResultUI(result);
 			}
@@ -376,7 +376,7 @@ public class Ui_GuildMemberDetailAction : CacheObject
 		string memName = MemData.RepresentInfo.VIEW_NICKNAME;
 
 		BaseManager<ClientGuildManager>.Instance.Action_BanishMember(MemData, (ePacketResult result) => {
-			if (result != ePacketResult.PACKET_RESULT_SUCCESS)
+			if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
 			{
 				BaseManager<ClientGuildManager>.Instance.ShowGuildResultUI(result);
 			}

@@ -351,7 +351,7 @@ public class Ui_GuildRecommendListPage : CacheObject
     private void OnReceiveSearch(ePacketResult result)
     {
         // Failed searches keep the current list and tab; only success refreshes.
-        if(result != ePacketResult.Success)
+        if(result != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             // error 처리
             BaseManager<ClientGuildManager>.Instance.ShowGuildResultUI(result);
@@ -385,7 +385,7 @@ public class Ui_GuildRecommendListPage : CacheObject
 
     private void OnReceiveApplyResult(ePacketResult result)
     {
-        if(result != ePacketResult.Success)
+        if(result != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             // error popup!
             BaseManager<ClientGuildManager>.Instance.ShowGuildResultUI(result);
@@ -421,7 +421,7 @@ public class Ui_GuildRecommendListPage : CacheObject
     private void OnReceiveCancelResult(ePacketResult result)
     {
         // A failed cancel shows nothing and leaves the list unchanged.
-        if(result == ePacketResult.Success)
+        if(result == ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             BaseManager<UIManager>.Instance.ShowVolatilePopup(HavanaString.GetCommonString(eHavanaStringKey.STRING_KEY_GUILD_APPLY_CANCEL_SUCCESSED));
 

@@ -87,7 +87,7 @@ public class Ui_GuildShrineRewardUnit : CacheObject
         BaseManager<ClientGuildManager>.Instance.Action_SendClaimShrineReward(m_DataTemplate.Index, delegate (ePacketResult result)
         {
             // 성공
-            if (result == ePacketResult.E_PACKET_RESULT_SUCCESS)
+            if (result == ePacketResult.PACKET_RESULT_SUCCESSED)
             {
                 if (m_OnSuccessCB != null) { m_OnSuccessCB(m_DataTemplate, m_MyNumber); }
                 return;

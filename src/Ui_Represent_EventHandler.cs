@@ -286,7 +286,7 @@ public class Ui_Represent_EventHandler : MonoBehaviour
     /// </summary>
     private void OnReceiveChange(object recvBody)
     {
-        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == eErrorCode.SUCCESS)
+        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             if (m_OnConfirmMethod != null)
                 m_OnConfirmMethod.Invoke();

@@ -467,7 +467,7 @@ public class Ui_Roulette_EventHandler : CacheObject
     void OnReciveBuy(object recvBody)
     {
         // On a failed purchase the reward display is cleared and no spin starts.
-        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult != ePACKET_RESULT.OK)
+        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             _InitSetting();
 
@@ -667,7 +667,7 @@ public class Ui_Roulette_EventHandler : CacheObject
 
     void OnReciveChangeTicket(object recvBody)
     {
-        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult != ePACKET_RESULT.OK)
+        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             return;
         }

@@ -16,9 +16,9 @@ public class RuneGridItemData
     public ITroopRune m_Parent = null;
     public ItemInstanceInfo m_ItemInstanceInfo;//Grid 형태로 보여질 Item
     /// <summary>
-    /// Starts as None unless the constructor is given another state.
+    /// Starts as EQUIP_OUT_SLOT (0) unless the constructor is given another state.
     /// </summary>
-    public eRuneGridItemState m_eRuneGridItemState = eRuneGridItemState.None;//Grid Item이 그려지는 모습(Troop or Lock or Unlock)
+    public eRuneGridItemState m_eRuneGridItemState = eRuneGridItemState.EQUIP_OUT_SLOT;//Grid Item이 그려지는 모습(Troop or Lock or Unlock)
 
     public RuneGridItemData(ITroopRune Parent , ItemInstanceInfo ItemInstanceInfo, eRuneGridItemState _eRuneGridItemState)
     {

@@ -158,7 +158,7 @@ public class Ui_Shop_NonPopupShopInfo_EventHandler : CacheObject
 
         // The limit row is shown only for templates with a buy condition type; without instance
         // data or a shop template it reads 0 of 0.
-        if (m_PackagePopupTemplate.MAX_BUY_CONDITION_TYPE != eMAX_BUY_CONDITION_TYPE.NONE)
+        if (m_PackagePopupTemplate.MAX_BUY_CONDITION_TYPE != 0)
         {
             string szCount = HavanaString.GetCommonString(eHavanaStringKey.STRING_PACKAGE_POPUP_POSSIBLE_PURCHASE_COUNT);
             int currentBuyCount = 0;

@@ -90,7 +90,7 @@ public class Ui_Troop_RuneInventory_EventHandler : CacheObject, ITroopRune
 			// The label key is the prefix plus the enum name, for example SORT_ALL gives
 			// "STRING_RUNE_TAB_SORT_ALL".
 			string key = this.RuneTabName + this.PARENT_HANDLER.RuneSortType.ToString("F");
-			string sortTypeText = BaseManager<StringTable>.Instance.GetString(key, new object[0]);
+			string sortTypeText = BaseManager<StringTable>.Instance.GetString(key);
 			this.RuneSortTypeLabel.text = sortTypeText;
 		}
 		// The panel first opens in the equip state over all runes.
@@ -209,7 +209,6 @@ public class Ui_Troop_RuneInventory_EventHandler : CacheObject, ITroopRune
 		{
 		case eRuneGridItemState.COMPOUND_OUT_SLOT_UN_SELECTED:
 		case eRuneGridItemState.EQUIP_OUT_SLOT:
-		case eRuneGridItemState.UPGRADE_OUT_SLOT:
 		case eRuneGridItemState.RANKUP_OUT_SLOT_UN_SELECTED:
 			this.m_SelectedSellButton.Refresh(RuneButton.eButtonState.ENABLE, false);
 			break;
@@ -251,7 +250,7 @@ public class Ui_Troop_RuneInventory_EventHandler : CacheObject, ITroopRune
 						{
 							component.SelfObject.SetActive(false);
 						}
-						if (this.RuneSlotType != eRuneSlot.RUNE_SLOT_NONE && !this.bActiveRune(runeItemInstanceInfoList[i].Template.ItemSubType))
+						if (this.RuneSlotType != eRuneSlot.NONE && !this.bActiveRune(runeItemInstanceInfoList[i].Template.ItemSubType))
 						{
 							component.SelfObject.SetActive(false);
 						}
@@ -336,7 +335,7 @@ public class Ui_Troop_RuneInventory_EventHandler : CacheObject, ITroopRune
 	/// </summary>
 	private bool bActiveRune(eItemSubTypeData _SubType)
 	{
-		if (this.RuneSlotType == eRuneSlot.RUNE_SLOT_NONE)
+		if (this.RuneSlotType == eRuneSlot.NONE)
 		{
 			return true;
 		}
@@ -448,7 +447,7 @@ public class Ui_Troop_RuneInventory_EventHandler : CacheObject, ITroopRune
 			if (this.RuneSortTypeLabel != null)
 			{
 				string key = this.RuneTabName + this.PARENT_HANDLER.RuneSortType.ToString("F");
-				string sortTypeText = BaseManager<StringTable>.Instance.GetString(key, new object[0]);
+				string sortTypeText = BaseManager<StringTable>.Instance.GetString(key);
 				this.RuneSortTypeLabel.text = sortTypeText;
 			}
 			// Rebuilds from the stored list, so the filter changes without fetching the inventory
@@ -483,7 +482,7 @@ public class Ui_Troop_RuneInventory_EventHandler : CacheObject, ITroopRune
 			if (this.RuneSortTypeLabel != null)
 			{
 				string key = this.RuneTabName + this.PARENT_HANDLER.RuneSortType.ToString("F");
-				string sortTypeText = BaseManager<StringTable>.Instance.GetString(key, new object[0]);
+				string sortTypeText = BaseManager<StringTable>.Instance.GetString(key);
 				this.RuneSortTypeLabel.text = sortTypeText;
 			}
 			this.Init_RuneGridItem(this.m_listRuneItemInstanceInfo, this.m_RuneGridItemState);
@@ -506,7 +505,7 @@ public class Ui_Troop_RuneInventory_EventHandler : CacheObject, ITroopRune
 			if (this.RuneSortTypeLabel != null)
 			{
 				string key = this.RuneTabName + this.PARENT_HANDLER.RuneSortType.ToString("F");
-				string sortTypeText = BaseManager<StringTable>.Instance.GetString(key, new object[0]);
+				string sortTypeText = BaseManager<StringTable>.Instance.GetString(key);
 				this.RuneSortTypeLabel.text = sortTypeText;
 			}
 			this.Init_RuneGridItem(this.m_listRuneItemInstanceInfo, this.m_RuneGridItemState);
@@ -530,7 +529,7 @@ public class Ui_Troop_RuneInventory_EventHandler : CacheObject, ITroopRune
 			if (this.RuneSortTypeLabel != null)
 			{
 				string key = this.RuneTabName + this.PARENT_HANDLER.RuneSortType.ToString("F");
-				string sortTypeText = BaseManager<StringTable>.Instance.GetString(key, new object[0]);
+				string sortTypeText = BaseManager<StringTable>.Instance.GetString(key);
 				this.RuneSortTypeLabel.text = sortTypeText;
 			}
 			this.Init_RuneGridItem(this.m_listRuneItemInstanceInfo, this.m_RuneGridItemState);

@@ -103,7 +103,7 @@ public class WorldBoss_DeckSetting_MasterGridItem_EventHandler : DeckSetting_Mas
 		// 캐릭터 각성 표시
 		if( m_Grid != null )
 		{
-			BaseManager<UIManager>.Instance.SetCharacterStarRank( nCharRank, nCharAwakeningRank, m_Grid, m_RankIcon, isWhite:true );
+			BaseManager<UIManager>.Instance.SetCharacterStarRank( nCharRank, nCharAwakeningRank, m_Grid, m_RankIcon, true );
 		}
    		
 		SetSelect( true );

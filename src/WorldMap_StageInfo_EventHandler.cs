@@ -1239,7 +1239,7 @@ public class WorldMap_StageInfo_EventHandler : MonoBehaviour
 
     private void OnReceivedFastClear(object recvBody)
     {
-        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKETRESULT_SUCCESS)
+        if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             // The stage is marked as begun before the result UI opens, so _FastClearResultInit and
             // the result screen see this stage as current.
@@ -1356,7 +1356,7 @@ public class WorldMap_StageInfo_EventHandler : MonoBehaviour
     private void OnReciveBuyTicket(object recvBody)
     {
         ePacketResult eResult = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (eResult != ePacketResult.PACKETRESULT_SUCCESS)
+        if (eResult != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             return;
         }

@@ -198,6 +198,27 @@ namespace UnityEngine
         public Color GetPixel(int x, int y) { return m_pixels.Length == 0 ? Color.clear : m_pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_pixels[y * width + x] = color; }
         public Color[] GetPixels() { return (Color[])m_pixels.Clone(); }
+        /// <summary>The pixels of a mip level: level n is the texture halved n times (at least 1x1), each pixel the mean of the block it covers.</summary>
+        public Color[] GetPixels(int miplevel)
+        {
+            if (miplevel <= 0) return GetPixels();
+            int w = Math.Max(1, width >> miplevel), h = Math.Max(1, height >> miplevel);
+            int bw = Math.Max(1, width / w), bh = Math.Max(1, height / h);
+            var result = new Color[w * h];
+            for (int y = 0; y < h; y++)
+                for (int x = 0; x < w; x++)
+                {
+                    float r = 0f, g = 0f, b = 0f, a = 0f; int n = 0;
+                    for (int sy = y * bh; sy < Math.Min(height, (y + 1) * bh); sy++)
+                        for (int sx = x * bw; sx < Math.Min(width, (x + 1) * bw); sx++)
+                        {
+                            Color c = m_pixels[sy * width + sx];
+                            r += c.r; g += c.g; b += c.b; a += c.a; n++;
+                        }
+                    result[y * w + x] = n == 0 ? Color.clear : new Color(r / n, g / n, b / n, a / n);
+                }
+            return result;
+        }
         public void SetPixels(Color[] colors) { if (colors != null) Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length)); }
         public Color32[] GetPixels32() { return m_pixels.Select(c => (Color32)c).ToArray(); }
         public void SetPixels32(Color32[] colors) { if (colors != null) SetPixels(colors.Select(c => (Color)c).ToArray()); }

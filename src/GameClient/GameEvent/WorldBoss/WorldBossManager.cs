@@ -1,5 +1,3 @@
-namespace GameClient.GameEvent.WorldBoss
-{
     #region namespace
 
     using System;
@@ -483,4 +481,3 @@ namespace GameClient.GameEvent.WorldBoss
 
         #endregion Public method
     }
-}

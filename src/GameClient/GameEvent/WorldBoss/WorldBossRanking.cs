@@ -1,5 +1,3 @@
-namespace GameClient.GameEvent.WorldBoss
-{
     #region namespace
 
     using System;
@@ -478,4 +476,3 @@ namespace GameClient.GameEvent.WorldBoss
     }
 
     #endregion Extensions 'WorldBossRankingClientProcess'
-}
