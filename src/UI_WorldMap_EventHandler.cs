@@ -235,7 +235,7 @@ public class UI_WorldMap_EventHandler : MonoBehaviour
         // keep the episode and grade the player last viewed.
         if (!BaseManager<StageTemplateManager>.Instance.FIRST_INIT_WORLDMAP)
         {
-            StageInfoData lastStageData = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetLastClearEpisodeStage(eStageTemplateTypeData.STAGE_TYPE_NORMAL);
+            StageInfoData lastStageData = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetLastClearEpisodeStage(eStageTemplateTypeData.STAGE_TYPE_NORMAL, BaseManager<StageTemplateManager>.Instance.GetShareType(eStageTemplateTypeData.STAGE_TYPE_NORMAL) ? BaseManager<UserManager>.Instance.GetSelf().User_Instance.SelectTreeIndex : 0);
             if (lastStageData != null)
             {
                 CURRENT_GRADE_INDEX = lastStageData.GRADE;
@@ -1059,7 +1059,7 @@ public class UI_WorldMap_EventHandler : MonoBehaviour
         // rules as _InitCurrentEpisodeIndex, so later clears in this instance are not picked up.
         if (nLastStageGrade == -1 || nLastStageEpisodeId == -1)
         {
-            StageInfoData lastStageData = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetLastClearEpisodeStage(eStageTemplateTypeData.STAGE_TYPE_NORMAL);
+            StageInfoData lastStageData = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetLastClearEpisodeStage(eStageTemplateTypeData.STAGE_TYPE_NORMAL, BaseManager<StageTemplateManager>.Instance.GetShareType(eStageTemplateTypeData.STAGE_TYPE_NORMAL) ? BaseManager<UserManager>.Instance.GetSelf().User_Instance.SelectTreeIndex : 0);
             if (lastStageData != null)
             {
                 nLastStageGrade = lastStageData.GRADE;
