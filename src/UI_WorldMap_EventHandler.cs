@@ -235,7 +235,7 @@ public class UI_WorldMap_EventHandler : MonoBehaviour
         // keep the episode and grade the player last viewed.
         if (!BaseManager<StageTemplateManager>.Instance.FIRST_INIT_WORLDMAP)
         {
-            StageInfoData lastStageData = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetLastClearEpisodeStage(eStageTemplateTypeData.STAGE_TYPE_NORMAL);
+            StageInfoData lastStageData = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetLastClearEpisodeStage(eStageTemplateTypeData.STAGE_TYPE_NORMAL, BaseManager<StageTemplateManager>.Instance.GetShareType(eStageTemplateTypeData.STAGE_TYPE_NORMAL) ? BaseManager<UserManager>.Instance.GetSelf().User_Instance.SelectTreeIndex : 0);
             if (lastStageData != null)
             {
                 CURRENT_GRADE_INDEX = lastStageData.GRADE;
@@ -523,7 +523,7 @@ public class UI_WorldMap_EventHandler : MonoBehaviour
         eStateType PrevState = BaseManager<StateManager>.Instance.GetPrevState();
         if (PrevState == eStateType.E_STATE_TYPE_LOBBY || PrevState == eStateType.E_STATE_TYPE_STAGE)
         {
-            yield return Coroutiner.StartCoroutine(BaseManager<FadeManager>.Instance.FadeOutCoroutine());
+            yield return Coroutiner.StartCoroutine(BaseManager<FadeManager>.Instance.FadeOutCoroutine(0.0f, 0.5f));
 
             BaseManager<StateManager>.Instance.ChangeState(eStateType.E_STATE_TYPE_LOBBY);
 
@@ -1059,7 +1059,7 @@ public class UI_WorldMap_EventHandler : MonoBehaviour
         // rules as _InitCurrentEpisodeIndex, so later clears in this instance are not picked up.
         if (nLastStageGrade == -1 || nLastStageEpisodeId == -1)
         {
-            StageInfoData lastStageData = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetLastClearEpisodeStage(eStageTemplateTypeData.STAGE_TYPE_NORMAL);
+            StageInfoData lastStageData = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetLastClearEpisodeStage(eStageTemplateTypeData.STAGE_TYPE_NORMAL, BaseManager<StageTemplateManager>.Instance.GetShareType(eStageTemplateTypeData.STAGE_TYPE_NORMAL) ? BaseManager<UserManager>.Instance.GetSelf().User_Instance.SelectTreeIndex : 0);
             if (lastStageData != null)
             {
                 nLastStageGrade = lastStageData.GRADE;
