@@ -21,6 +21,7 @@ public class BaseBoard : BaseObject
     {
         E_BOARD_TARGET_TYPE_TRANSFORM = 0,      // Transform
         E_BOARD_TARGET_TYPE_POSITION,           // Position
+        E_BOARD_TARGET_TYPE_ANIMATION,          // Bone of the owner's animated model
     }
 
 

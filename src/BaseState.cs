@@ -161,7 +161,7 @@ public abstract class BaseState
 	public IEnumerator SceneLoadCheckAndStartState()
 	{
 		BaseManager<StateManager>.Instance.IS_SCENE_CHANING = true;
-		SelviniaWatch nSw = SelviniaWatch.GetWatch("LoadTimer", DebugColor.yellow);
+		HavanaWatch nSw = HavanaWatch.GetWatch("LoadTimer", DebugColor.yellow);
 		nSw.Check(1);
 		
 		// If UIManager is missing, the method stops with IS_SCENE_CHANING still true.

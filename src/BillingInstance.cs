@@ -14,7 +14,7 @@ public class BillingInstance : BaseData
     [SerializeField]
     private long m_purchaseDateTick = 0;
     [SerializeField]
-    private InAppPurchaseInfoDataSet.eProductMarketType m_storeType = InAppPurchaseInfoDataSet.eProductMarketType.eProductMarketType_None;
+    private InAppPurchaseInfoDataSet.eProductMarketType m_storeType = InAppPurchaseInfoDataSet.eProductMarketType.None;
     [SerializeField]
     private string m_productName = string.Empty;
     [SerializeField]

@@ -387,7 +387,7 @@ public class BoardManager : BaseManager<BoardManager>
                 {
                     // Animation-targeted boards are only toggled while their target is active in
                     // the hierarchy, so a hidden target's board is not made visible.
-                    if (board.TARGET_TYPE == BaseBoard.eBoardTargetType.E_BOARD_TARGET_TYPE_ANIMATION)
+                    if (board.TARGET_TYPE == BaseBoard.eBoardTargetPositionType.E_BOARD_TARGET_TYPE_ANIMATION)
                     {
                         if (board.Target != null)
                         {

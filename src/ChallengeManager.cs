@@ -33,7 +33,7 @@ public class ChallengeManager : BaseManager<ChallengeManager>
 
 			switch( type )
 			{
-				case eChallengeSettingType.CHALLENGE_INFORMATION:
+				case eChallengeSettingType.CHALLENGE_INFO_TABLE:
 					{
 						_Load_Challenge_Info_Table( challenge.Value );
 						break;

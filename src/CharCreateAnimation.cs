@@ -10,9 +10,9 @@ public class CharCreateAnimation : StateMachineBehaviour
         {
 			int stateHash = HavanaGlobal.GetAnimatorStringToHash("State");
 			int state = animator.GetInteger(stateHash);
-			if( state != (int)eHavanaCharControlState.IDLE )
+			if( state != (int)eCharacterCreateStateType.IDLE )
 			{
-				animator.SetInteger(stateHash, (int)eHavanaCharControlState.IDLE);
+				animator.SetInteger(stateHash, (int)eCharacterCreateStateType.IDLE);
 			}
 		}
 	}

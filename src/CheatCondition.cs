@@ -129,6 +129,29 @@ public partial class CheatCondition
 
 	private static string AdminUUID = "Adm";
 
+	/// <summary>Every live condition, so a cheat given only a user's UUID finds that user's database.</summary>
+	private static List<System.WeakReference> s_listCondition = new List<System.WeakReference>();
+
+	public CheatCondition()
+	{
+		s_listCondition.Add(new System.WeakReference(this));
+	}
+
+	/// <summary>The live condition whose database belongs to the user, or null.</summary>
+	private static CheatCondition FindCheatCondition(string userUUID)
+	{
+		s_listCondition.RemoveAll(reference => reference.IsAlive == false);
+		foreach (System.WeakReference reference in s_listCondition)
+		{
+			CheatCondition condition = reference.Target as CheatCondition;
+			if (condition != null && condition.Database != null && condition.Database.USER_UUID == userUUID)
+			{
+				return condition;
+			}
+		}
+		return null;
+	}
+
 	// 치트 사용
 	public static bool UseCheatCode { get; set; }
 
@@ -640,7 +663,7 @@ public partial class CheatCondition
 			string deviceID = database.PLAYER_ID;
 			string nickName = database.User_Instance.VIEW_NICKNAME;
 			database.DeleteAll(deviceID);
-			IEnumerator iter = database.Load(deviceID, nickName);
+			IEnumerator iter = database.Load(deviceID, nickName, null);
 			// Drains the load coroutine synchronously so the data is ready before returning.
 			while (iter.MoveNext())
 			{

@@ -307,7 +307,7 @@ public class ClientGuildManager : BaseManager<ClientGuildManager>
             m_MyMemberData.Init();
         }
 
-        m_MyMemberData.ParseData(memberData, isStatusReset: false);
+        m_MyMemberData.ParseData(memberData, false);
 
         // MemberType None after the server update means the player is no longer in any guild. Both
         // the guild and the pending application are cleared before the member list is touched.

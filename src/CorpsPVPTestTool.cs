@@ -135,7 +135,7 @@ public class CorpsPVPTestTool : MonoBehaviour
 
 		// Spawning needs the item, char tree and stage tables, so nothing past this loop may run
 		// until every manager reports its data loaded.
-		while( !	ManagerController.IsInitDataComplete() )
+		while( !	ManagerManager.IsLoadingProcessEnd() )
 		{
 			yield return new WaitForEndOfFrame();
 		}

@@ -494,7 +494,7 @@ public class DailyItemInitManager
 		{
 			_LoadItemInit("DAILY_ITEM_INIT");
 		}
-		else if( (int)BaseManager<NetworkManager>.Instance.NETWORK_MODE == (int)eNetworkMode.eNetworkMode_Client)
+		else if( (int)BaseManager<NetworkManager>.Instance.NETWORK_MODE == (int)eNetworkMode.E_NETWORK_MODE_VIRTUAL)
 		{
 			ManagerManager.LoadDataFile(eLoadDataPriority.NORMAL, "DAILY_ITEM_INIT", new DataFileLoaderFunc(_LoadTemplateData));
 		}
@@ -668,7 +668,7 @@ public class DailyItemInitManager
 					if (bInitCheckResult == true)
 					{
 						itemInstanceInfo.INIT_TIME = nextInitTick;
-						if(initData.DailyType == eDailyType.GOODS)
+						if(initData.DailyType == eDailyType.ITEM)
 						{
                             //무한던전 지정 갯수 이하면 초기화 합니다.
                             if (itemInstanceInfo.Count < initData.GetGrowAppliedCount(dataBase))

@@ -34,4 +34,6 @@ public enum eHTTP_SubMessageType
 	CHARACTER_ALL, CHARACTER_UPDATE, CHARACTER_BUY,
 	//게임 관련
 	GAME_START, GAME_END,
+	//로그인: a new user (appended, so no value moves)
+	CREATE_USER,
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Spine.Unity;
 
 /// <summary>
 /// Ticks an effect's lifetime and, once deadTime passes, resets it and returns it to a pool or

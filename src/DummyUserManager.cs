@@ -151,11 +151,11 @@ public class DummyUserManager : BaseManager<DummyUserManager>
         List<int> listDummyTowerTreeIndex = new List<int>();
         foreach (var treeIndexNData in CharTree)
         {
-            if (treeIndexNData.Value.m_nCharacterType == (int)eCharacterType.NORMAL)
+            if (treeIndexNData.Value.m_nCharacterType == (int)eCHARACTER_TYPE.eCHARACTER_TYPE_UNIT)
             {
 			    listDummysNormalTreeIndex.Add(treeIndexNData.Key);
             }
-            else if (treeIndexNData.Value.m_nCharacterType == (int)eCharacterType.TOWER)
+            else if (treeIndexNData.Value.m_nCharacterType == (int)eCHARACTER_TYPE.eCHARACTER_TYPE_TOWER)
             {
 			    listDummyTowerTreeIndex.Add(treeIndexNData.Key);
             }
@@ -309,7 +309,7 @@ public class DummyUserManager : BaseManager<DummyUserManager>
         List<int> listDummyNormalTreeIndex = new List<int>();
         foreach (var treeIndexNData in CharTree)
         {
-            if (treeIndexNData.Value.m_nCharacterType != (int)eCharacterType.NORMAL)
+            if (treeIndexNData.Value.m_nCharacterType != (int)eCHARACTER_TYPE.eCHARACTER_TYPE_UNIT)
             {
                 continue;
             }
@@ -453,7 +453,7 @@ public class DummyUserManager : BaseManager<DummyUserManager>
         List<int> listDummyVentiraTreeIndex = new List<int>();
         foreach (var treeIndexNData in CharTree)
         {
-            if (treeIndexNData.Value.m_nCharacterType != (int)eCharacterType.NORMAL)
+            if (treeIndexNData.Value.m_nCharacterType != (int)eCHARACTER_TYPE.eCHARACTER_TYPE_UNIT)
             {
                 continue;
             }

@@ -149,7 +149,7 @@ public static class FriendSettings
 			var node = dataArray[0];
 			// Each enum value's "F" name is used as the column key, so renaming an enum member
 			// silently changes which column it reads; a missing column reads as 0 through AsInt.
-			for (int i = 0; i < (int)eFriendSettingDataType.FRIEND_TYPE_MAX; ++i)
+			for (int i = 0; i < (int)eFriendSettingDataType.COUNT; ++i)
 			{
 				m_Dic_enum_int[(eFriendSettingDataType)i] = node[((eFriendSettingDataType)i).ToString("F")].AsInt;
 			}

@@ -152,7 +152,7 @@ public class GameTestTool : MonoBehaviour
 		data = BaseManager<GuideMissionDataManager>.Instance; 
 		data = BaseManager<UiInfoManager>.Instance; 
 	
-		while( !	ManagerController.IsInitDataComplete() )
+		while( !	ManagerManager.IsLoadingProcessEnd() )
 		{
 			yield return new WaitForEndOfFrame();
 		}

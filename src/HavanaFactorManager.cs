@@ -86,7 +86,7 @@ public class HavanaFactorManager : BaseManager<HavanaFactorManager>
         int             heroLevel       = m_main_GameChar.CHAR_INSTANCE_DATA.LEVEL;
         eFactorHavana_Hero heroKey      = (eFactorHavana_Hero)m_main_GameChar.CHAR_INSTANCE_DATA.TreeIndex;
         eFactorHavana_AttackType attackKey = eFactorHavana_AttackType.NONE;
-        eFactorHavana_Crit factorCrit   = (isCrit == true ? eFactorHavana_Crit.CRITICAL : eFactorHavana_Crit.NONE);
+        eFactorHavana_Crit factorCrit   = (isCrit == true ? eFactorHavana_Crit.CRIT : eFactorHavana_Crit.NONE);
 
         #region Hero 타입 설정
         if (Attacker.CategoryType == eCharacterCategory.E_CHARACTER_CATEGORY_MAIN)

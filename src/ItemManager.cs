@@ -612,7 +612,7 @@ public class ItemManager : BaseManager<ItemManager>
         return itemTmplate;
     }
 
-    public BaseItemTemplate GetGroupRandomItemTemplate(string strGroupID, int[] charClass, bool bExclusive)
+    public BaseItemTemplate GetGroupRandomItemTemplate(string strGroupID, int[] charClass, bool bExclusive = false)
     {
         List<BaseItemTemplate> list = GetGroupItemTemplate(strGroupID, charClass, bExclusive);
         BaseItemTemplate itemTmplate = null;

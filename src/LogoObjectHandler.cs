@@ -64,7 +64,7 @@ public class LogoObjectHandler : MonoBehaviour
 				yield return new WaitForSeconds(0.3f);
 			}
 		}
-		else if (m_PlayType == eLogoPlayType.UNITY_AUDIO)
+		else if (m_PlayType == eLogoPlayType.SPRITE_AND_AUDIO)
 		{
 			if (m_AudioSrc != null && m_AudioClip != null)
 			{

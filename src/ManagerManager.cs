@@ -83,6 +83,60 @@ public class ManagerManager : BaseManager<ManagerManager>
     {
         new Havana.DisableSystemUI().DisableNavUI();
     }
+
+    /// <summary>The cameras that Blind(true) turned off; Blind(false) turns them on again.</summary>
+    private static List<Camera> s_listBlindCamera = new List<Camera>();
+
+    /// <summary>Hides the game's picture (every camera that draws is turned off) or shows it again.</summary>
+    public static void Blind(bool bBlind)
+    {
+        if (bBlind)
+        {
+            foreach (Camera cam in Camera.allCameras)
+            {
+                if (cam.enabled && !s_listBlindCamera.Contains(cam))
+                {
+                    cam.enabled = false;
+                    s_listBlindCamera.Add(cam);
+                }
+            }
+        }
+        else
+        {
+            foreach (Camera cam in s_listBlindCamera)
+            {
+                if (cam != null)
+                    cam.enabled = true;
+            }
+            s_listBlindCamera.Clear();
+        }
+    }
+    #endregion
+
+    // =========================================================================
+    #region Safe Area
+    /// <summary>The part of the screen clear of notches and rounded corners, in viewport units.</summary>
+    private Rect m_rectSafeArea = new Rect(0f, 0f, 1f, 1f);
+
+    /// <summary>Reads the device's safe area.</summary>
+    public void InitSafeArea()
+    {
+        Rect safeArea = Screen.safeArea;
+        if (Screen.width <= 0 || Screen.height <= 0)
+            return;
+
+        m_rectSafeArea = new Rect(safeArea.x / Screen.width, safeArea.y / Screen.height,
+                                  safeArea.width / Screen.width, safeArea.height / Screen.height);
+    }
+
+    /// <summary>Fits every camera's view into the safe area.</summary>
+    public void ApplySafeArea()
+    {
+        foreach (Camera cam in Camera.allCameras)
+        {
+            cam.rect = m_rectSafeArea;
+        }
+    }
     #endregion
 
     // =========================================================================

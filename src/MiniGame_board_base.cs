@@ -130,7 +130,7 @@ public class MiniGame_board_base : BaseObject
 	/// </summary>
 	public virtual void SetData(eBoardDataType boardDataType, stGetCustomData stSetData = default(stGetCustomData))
 	{
-		if (boardDataType == eBoardDataType.E_BOARD_DATA_SET_TARGET)
+		if (boardDataType == eBoardDataType.E_BOARD_DATA_SET_TARGET_TRANSFORM)
 		{
 			Target = stSetData.Temp_Object1 as Transform;
 			UpdateBoard();

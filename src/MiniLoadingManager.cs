@@ -115,7 +115,7 @@ public class MiniLoadingManager : BaseManager<MiniLoadingManager>
     public void Show_Object_MiniLoading(string objectName)
 	{
 		var m_keyName = objectName.ToString();
-        MiniLoading loading = m_arr_Miniloading[(int)eMiniLoadingType.OBJECT];
+        MiniLoading loading = m_arr_Miniloading[(int)eMiniLoadingType.Packet];
         if (loading == null)
             return;
         if (!loading.isTurnedOn)
@@ -131,7 +131,7 @@ public class MiniLoadingManager : BaseManager<MiniLoadingManager>
 	public void Show_Packet_MiniLoading(eTCP_MessageType tcp_Type)
 	{
 		var m_keyName = tcp_Type.ToString();
-        MiniLoading loading = m_arr_Miniloading[(int)eMiniLoadingType.OBJECT];
+        MiniLoading loading = m_arr_Miniloading[(int)eMiniLoadingType.Packet];
         if (loading == null)
             return;
         if (!loading.isTurnedOn)

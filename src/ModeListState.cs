@@ -117,7 +117,7 @@ public class ModeListState : BaseState
 
 	void							_TopMenuLoad(GameObject uiObject, object[] paramData)
 	{
-		BaseManager<UIManager>.Instance.SetBackButtonMode();
+		BaseManager<UIManager>.Instance.SetBackButtonMode(null);
 	}
 
 	public	void					StageOpenEvent(GameObject uiObject, object[] paramData)

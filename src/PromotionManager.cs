@@ -272,7 +272,7 @@ public class PromotionManager : BaseManager<PromotionManager>
 	/// </summary>
 	void ReciveBuyItem(object recvBody)
 	{
-		if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == GAME_RESULT.SUCCESS)
+		if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_SUCCESSED)
 		{
 			stMessageBoxDataInfo stInfo = new stMessageBoxDataInfo();
 			stInfo.strTitle = BaseManager<StringTable>.Instance.GetString("STRING_NOTICE_TITLE"); ;

@@ -90,7 +90,7 @@ public class RedPointConvenience : BaseConvenience
             listAll.Remove(targetMasterInstance.TreeIndex);
 
             if (targetMasterInstance == null) continue;
-            if (targetMasterInstance.CharacterTemplate.GetInteger(eCharacterTemplateDataType.TYPE_CATEGORY) == (int)eCharacterCategory.NON) continue;
+            if (targetMasterInstance.CharacterTemplate.GetInteger(eCharacterTemplateDataType.TYPE_CATEGORY) == (int)eCharacterCategory.E_CHARACTER_CATEGORY_NONE) continue;
             // Guards against the same tree index appearing twice in the owned list.
             if (m_listMasterTreeIndex.Contains(targetMasterInstance.TreeIndex) == true) continue;
 
@@ -558,7 +558,7 @@ public class RedPointConvenience : BaseConvenience
     private bool CheckGachaShopDataList()
     {
         List<GachaShopData> listGachaData = null;
-        for (int i = 0; i < (int)eGachaDataType.DATA_TYPE_MAX; i++)
+        for (int i = 0; i < (int)eGachaDataType.MAX; i++)
         {
             BaseManager<GachaShopManager>.Instance.GetGachaDataList(((eGachaDataType)i).ToString("F"), ref listGachaData, true);
 

@@ -365,12 +365,12 @@ public class SequenceSwapCharacter : BaseSwapCharacter
 				SkillTreeTemplate skilltreetemplate = BaseManager<SkillTreeTemplateManager>.Instance.GetSkillTreeTemplate(_listmaincharacterskill[i].SKILL_DATA_ID);
                 // skilltreetemplate is used without a null check, so every SKILL_DATA_ID passed in
                 // must have a template.
-                SkillTreeTemplate.eMODE_TYPE eModeType = skilltreetemplate.MODE_TYPE;
+                eSkillTreeTemplateDataModeType eModeType = skilltreetemplate.MODE_TYPE;
                 int nGroup = skilltreetemplate.GROUP_ID;
 
                 switch( eModeType )
                 {
-                    case SkillTreeTemplate.eMODE_TYPE.E_MODE_TYPE_ADDSKILL:
+                    case eSkillTreeTemplateDataModeType.ADD:
                         // Groups 1 to 3 map to slots 0 to 2. Any other group is skipped without
                         // notice.
                         if( nGroup == 1 )
@@ -397,7 +397,7 @@ public class SequenceSwapCharacter : BaseSwapCharacter
                         
                         break;
 
-                    case SkillTreeTemplate.eMODE_TYPE.E_MODE_TYPE_NORMAL:
+                    case eSkillTreeTemplateDataModeType.USE:
                         if( nGroup == 1 )
                         {
                             temp.gameCharacter.SetSkillTreeUse(
@@ -425,7 +425,7 @@ public class SequenceSwapCharacter : BaseSwapCharacter
                     // Passive and passive-max skills each fill slots in turn, with separate
                     // counters. Both call SetSkillTreePassive, so the second kind writes over
                     // slots the first kind already filled.
-                    case SkillTreeTemplate.eMODE_TYPE.E_MODE_TYPE_PASSIVE:
+                    case eSkillTreeTemplateDataModeType.PASSIVE:
                         temp.gameCharacter.SetSkillTreePassive(
                             nPassiveIndex0,
                             _listmaincharacterskill[i].SKILL_DATA_ID,
@@ -435,7 +435,7 @@ public class SequenceSwapCharacter : BaseSwapCharacter
                         
                         break;
 
-                    case SkillTreeTemplate.eMODE_TYPE.E_MODE_TYPE_PASSIVE_MAX:
+                    case eSkillTreeTemplateDataModeType.TEAM_PASSIVE:
                         temp.gameCharacter.SetSkillTreePassive(
                             nPassiveIndex1,
                             _listmaincharacterskill[i].SKILL_DATA_ID,
@@ -953,7 +953,7 @@ public class SequenceSwapCharacter : BaseSwapCharacter
 		BaseObject.ThrowObject(character.Parent, eThrowEventType.E_THROW_EVENT_TYPE_INIT_HP);
 		
 		// 대기/메인메뉴.
-		if(modeType == eSwapCharacterModeType.E_SWAP_CHARACTER_MODE_WAIT)
+		if(modeType == eSwapCharacterModeType.E_SWAP_CHARACTER_MODE_LOBBY)
 		{
 			// 비활성화
 			customdata = new stGetCustomData();

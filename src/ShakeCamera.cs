@@ -35,7 +35,7 @@ public class ShakeCamera : MonoBehaviour
 	
 	public void NormalShaking()
 	{
-		if(m_ShakeInvoke == eShakeInvoke.SHAKE_INVOKE_NORMAL)
+		if(m_ShakeInvoke == eShakeInvoke.SHAKE_INVOKE_TIME)
 		{
 			Shaking();
 		}

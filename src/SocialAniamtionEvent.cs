@@ -54,7 +54,7 @@ public class SocialAniamtionEvent : StateMachineBehaviour
                 continue;
 
             int parsingtype = System.Convert.ToInt32(info[0]);
-            if (parsingtype != (int)eAnimationEffect.EFFECT_ANIMATION)
+            if (parsingtype != (int)eHavanaAnimationEffect.HAVANA_ANI_EFFECT_TIME_CONTROL)
                 continue;
 
             stSocialAnimationEffectInfo effectinfo = new stSocialAnimationEffectInfo();

@@ -21,7 +21,7 @@ public class SocialSKillChatAnimation : StateMachineBehaviour
 		// was completed.
 		if (stateInfo.normalizedTime >= 1.0f)
         {
-			animator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("State"), (int)eHavanaSocialSkillState.SOCIAL_SKILL_STATE_HIDE);
+			animator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("State"), (int)eSocialSkillChatBalloonAnimation.NONE);
 			if (this.m_eventhandler != null )
 			{
 				this.m_eventhandler.SelfObject.SetActive(false);
@@ -38,7 +38,7 @@ public class SocialSKillChatAnimation : StateMachineBehaviour
     {
 		if(stateInfo.normalizedTime >= 1.0f)
         {
-			animator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("State"), (int)eHavanaSocialSkillState.SOCIAL_SKILL_STATE_HIDE);
+			animator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("State"), (int)eSocialSkillChatBalloonAnimation.NONE);
 			if (this.m_eventhandler != null )
 			{
 				this.m_eventhandler.SelfObject.SetActive(false);

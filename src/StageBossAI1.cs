@@ -329,7 +329,7 @@ public class StageBossAI1 : DefaultAI
 						if (skillInstance.SkillAction == eSkillAction.E_SKILL_ACTION_FIRST)
 						{
 							stGetCustomData nextAiData = default(stGetCustomData);
-							if (skillInstance.SkillInstanceType == eSkillType.ACTIVE_SKILL)
+							if (skillInstance.SkillInstanceType == eSkillInstanceType.E_SKILL_INSTANCE_SKILL)
 							{
 								nextAiData.Temp_Object1 = Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET) as BaseObject;
 								nextAiData.Temp_Int1 = 0;
@@ -564,7 +564,7 @@ public class StageBossAI1 : DefaultAI
 					{
 						if (base.m_baseObject != null)
 						{
-							baseObject = BaseManager<CharacterManager>.Instance.GetNearRangeAllyCharacter(base.m_baseObject);
+							baseObject = BaseManager<CharacterManager>.Instance.GetNearRangeAllyCharacter(base.m_baseObject, 9999f);
 						}
 					}
 					else if (integer == 0 && base.m_baseObject != null)

@@ -173,7 +173,7 @@ public class StageState : BaseState
 	/// </summary>
 	protected override IEnumerator _SceneLoadComplete()
 	{
-        SelviniaWatch nSw = SelviniaWatch.GetWatch("StageStateSceneLoad", DebugColor.green);
+        HavanaWatch nSw = HavanaWatch.GetWatch("StageStateSceneLoad", DebugColor.green);
         nSw.Check(1);
 
         BaseManager<UIManager>.Instance.SetLoadingMessage("StatWeight");
@@ -390,7 +390,7 @@ public class StageState : BaseState
 	/// </summary>
 	IEnumerator _LoadSpawn(string strSpawnID, string strBundleID)
 	{
-		SelviniaWatch nSw = SelviniaWatch.GetWatch("_LoadSpawn", DebugColor.red);
+		HavanaWatch nSw = HavanaWatch.GetWatch("_LoadSpawn", DebugColor.red);
 
 		nSw.Check(1);
 
@@ -813,8 +813,8 @@ public class StageState : BaseState
 			}
 			else
 			{
-				eSelviniaTeamType eTeam = (eSelviniaTeamType)hitHaObject.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TEAM);
-				if (eTeam == eSelviniaTeamType.E_TEAM_PLAYER)
+				eHavanaTeamType eTeam = (eHavanaTeamType)hitHaObject.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TEAM);
+				if (eTeam == eHavanaTeamType.E_TEAM_PLAYER)
 				{
 					eventData = new stTouchEventData();
 					eventData.SELECT_OBJECT = hitHaObject.SelfObject;
@@ -955,7 +955,7 @@ public class StageState : BaseState
 
 							if (obj.CategoryType == eCharacterCategory.E_CHARACTER_CATEGORY_MAIN)
 							{
-								mainSwap.MainCharacterDie(obj);
+								mainSwap.MainCharacterDie(obj, false);
 								mainSwap.ResetBubbleCount();
 							}
 

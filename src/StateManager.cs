@@ -216,7 +216,7 @@ public class StateManager : BaseManager<StateManager>
                 if (nextState != null)
                 {
                     m_CurrentState = nextState;
-                    m_CurrentState.READY = true;
+                    nextState.READY = true;
                 }
             }
             else
@@ -1173,7 +1173,7 @@ public class StateManager : BaseManager<StateManager>
 			return null;
 		}
 
-		CharTreeTemplateData chartemplate = null;
+		CharTreeTemplateData chartemplate;
 		if (dicChartree.TryGetValue (nTreeindex, out chartemplate) == false)
 		{
 			return null;

@@ -43,7 +43,7 @@ public class SwapCharacterManager : BaseManager<SwapCharacterManager> {
 	/// <summary>
 	/// Swap Character 리스트에 추가 
 	/// </summary>
-	public BaseSwapCharacter AddSwapCharacter(string strName, eSwapType swapType, GameCharacter baseObject1, GameCharacter baseObject2 = null, GameCharacter baseObject3 = null) {
+	public BaseSwapCharacter AddSwapCharacter(string strName, eSwapType swapType, GameCharacter baseObject1 = null, GameCharacter baseObject2 = null, GameCharacter baseObject3 = null) {
 		// Swap Character 생성 
 		BaseSwapCharacter baseSwap = _CreateSwap(strName, swapType);
 		// The first character starts as the visible leader. The others are sent a disable event so

@@ -67,7 +67,7 @@ public class TestCase : MonoBehaviour
 	void OnDisable()
 	{
 		// A test that hasn't started skips its disable work.
-		if (m_testState != TestState.Wait)
+		if (m_testState != TestState.NotStarted)
 			WorkDisable();
 	}
 

@@ -132,7 +132,7 @@ public class TitleState : BaseState
 
 		// A touch that arrives before the login reply has set a next state is kept. The transition
 		// happens on the frame the reply lands.
-		if (m_NextStateType == eStateType.E_STATE_TYPE_NULL)
+		if (m_NextStateType == eStateType.E_STATE_TYPE_NONE)
 			return true;
 
 		switch (m_NextStateType)

@@ -28,11 +28,11 @@ public class TutorialManager : BaseManager<TutorialManager>
 		_LoadJsonToFile("template");
 
 		// 상태별 함수 매칭
-		m_TutorialStateAction[(int)eTutorialStateType.NONE]					= null;
-		m_TutorialStateAction[(int)eTutorialStateType.WAIT]					= new ResultAction(_UpdateWait);
-		m_TutorialStateAction[(int)eTutorialStateType.PLAY]					= new ResultAction(_UpdatePlay);
-		m_TutorialStateAction[(int)eTutorialStateType.NEXT_TUTORIAL_PLAY]	= new ResultAction(_UpdateNextTutorialPlay);
-		m_TutorialStateAction[(int)eTutorialStateType.END]					= new ResultAction(_UpdateEnd);
+		m_TutorialStateAction[(int)eTutorialStateType.E_TUTORIAL_NONE]					= null;
+		m_TutorialStateAction[(int)eTutorialStateType.E_TUTORIAL_WAIT]					= new ResultAction(_UpdateWait);
+		m_TutorialStateAction[(int)eTutorialStateType.E_TUTORIAL_PLAY]					= new ResultAction(_UpdatePlay);
+		m_TutorialStateAction[(int)eTutorialStateType.E_TUTORIAL_NEXT_TUTORIAL_PLAY]	= new ResultAction(_UpdateNextTutorialPlay);
+		m_TutorialStateAction[(int)eTutorialStateType.E_TUTORIAL_END]					= new ResultAction(_UpdateEnd);
 	}
 
 	/// <summary>

@@ -260,7 +260,7 @@ public class WorldBossAI_Infinity : BaseAI
             }
 
             stGetCustomData data = new stGetCustomData();
-            data.Temp_Int1 = (int)eActorStateType.E_STATE_DOT_FORCE_IDLE;
+            data.Temp_Int1 = (int)eCharacterState.E_CHARACTER_STATE_SILENCE;
             if (m_baseObject.Parent.GetCustomDataBool(eCustomDataType.E_CUSTOM_DATA_TYPE_DOT_STATE, data) == true)
             {
                 instance.BEGIN_SKILL = false;

@@ -193,7 +193,7 @@ public class WorldBossAI_Normal : BaseAI {
             }
 
             stGetCustomData getData = new stGetCustomData();
-            getData.Temp_Int1 = (int)eBuffType.E_BUFF_TYPE_DOT;
+            getData.Temp_Int1 = (int)eCharacterState.E_CHARACTER_STATE_SILENCE;
             // A damage-over-time state aborts the cast back to idle.
             bool bDot = m_baseObject.Parent.GetCustomDataBool(eCustomDataType.E_CUSTOM_DATA_TYPE_DOT_STATE, getData);
             if (bDot == true) {

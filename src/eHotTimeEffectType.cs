@@ -8,4 +8,9 @@ public enum eHotTimeEffectType
 	ITEM_COUNT = 2,
 	ACTION_POINT = 3,
 	GOLD = 4,
+	TINY_BUBBLE_COUNT = 5,
+	TINY_BUBBLE_SINGLE = 6,
+	DROP_COIN = 7,
+	NORMAL_BUBBLE = 8,
+	REWARD_STAGE_RANK_EXP = 9,
 }

@@ -16,4 +16,5 @@ public enum eItemPackageMode
     /// is added.
     /// </summary>
     E_ITEM_PACKAGE_MODE_GROUP_SAME_CHECK_END,
+    E_ITEM_PACKAGE_MODE_MAX_2,		///up to 2 picks per group id (the next value 3, ...)
 }

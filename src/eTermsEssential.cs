@@ -5,5 +5,6 @@ public enum eTermsEssential
 	/// </summary>
 	Term_Essential_1,
 	Term_Essential_2,
-	COUNT
+	COUNT,
+	MAX = COUNT
 }

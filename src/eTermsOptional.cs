@@ -3,5 +3,6 @@ public enum eTermsOptional
 	/// <summary>
 	/// COUNT is zero, so there are no optional terms.
 	/// </summary>
-	COUNT
+	COUNT,
+	MAX = COUNT
 }

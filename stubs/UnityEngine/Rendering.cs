@@ -140,6 +140,7 @@ namespace UnityEngine
         public void SetInt(string name, int value) { m_props[name] = (float)value; }
         public void SetInt(int id, int value) { SetInt(Shader.NameOf(id), value); }
         public int GetInt(string name) { return (int)GetFloat(name); }
+        public int GetInt(int id) { return GetInt(Shader.NameOf(id)); }
         public void SetVector(string name, Vector4 value) { m_props[name] = value; }
         public void SetVector(int id, Vector4 value) { SetVector(Shader.NameOf(id), value); }
         public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }

@@ -354,4 +354,21 @@ namespace UnityEngine.UI
         }
         public void Dispose() { Clear(); }
     }
+
+    /// <summary>Scales a canvas to the screen: keeps its settings (the renderer does the scaling).</summary>
+    public class CanvasScaler : UIBehaviour
+    {
+        public float matchWidthOrHeight { get; set; }
+    }
+
+    /// <summary>Lays out its children in a column: keeps the settings of how children are sized.</summary>
+    public abstract class HorizontalOrVerticalLayoutGroup : UIBehaviour
+    {
+        public bool childControlWidth { get; set; }
+        public bool childControlHeight { get; set; }
+        public bool childForceExpandWidth { get; set; } = true;
+        public bool childForceExpandHeight { get; set; } = true;
+    }
+
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 }

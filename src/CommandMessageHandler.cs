@@ -1,0 +1,4 @@
+using SimpleJSON;
+
+/// <summary>Handles one operation command (OperationCommandManager); true when it was carried out.</summary>
+public delegate bool CommandMessageHandler(JSONNode body);
