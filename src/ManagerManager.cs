@@ -59,6 +59,12 @@ public class ManagerManager : BaseManager<ManagerManager>
             manager.ReleaseManager();
     }
 
+    /// <summary>Blinds the client to input (true) or lets it see input again (false): NGUI's events are ignored while blinded.</summary>
+    public static void Blind(bool bBlind)
+    {
+        UICamera.ignoreAllEvents = bBlind;
+    }
+
     /// <summary>
     /// The client starts over: every manager cleans up (OnCleanManager), and those whose data is
     /// VOLATILE reset it (OnResetManager); STABLE data is kept. A pause ends with it.
@@ -82,34 +88,6 @@ public class ManagerManager : BaseManager<ManagerManager>
     public void AwakeDisalbeNavUI()
     {
         new Havana.DisableSystemUI().DisableNavUI();
-    }
-
-    /// <summary>The cameras that Blind(true) turned off; Blind(false) turns them on again.</summary>
-    private static List<Camera> s_listBlindCamera = new List<Camera>();
-
-    /// <summary>Hides the game's picture (every camera that draws is turned off) or shows it again.</summary>
-    public static void Blind(bool bBlind)
-    {
-        if (bBlind)
-        {
-            foreach (Camera cam in Camera.allCameras)
-            {
-                if (cam.enabled && !s_listBlindCamera.Contains(cam))
-                {
-                    cam.enabled = false;
-                    s_listBlindCamera.Add(cam);
-                }
-            }
-        }
-        else
-        {
-            foreach (Camera cam in s_listBlindCamera)
-            {
-                if (cam != null)
-                    cam.enabled = true;
-            }
-            s_listBlindCamera.Clear();
-        }
     }
     #endregion
 
