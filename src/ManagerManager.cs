@@ -92,6 +92,32 @@ public class ManagerManager : BaseManager<ManagerManager>
     #endregion
 
     // =========================================================================
+    #region Safe Area
+    /// <summary>The part of the screen clear of notches and rounded corners, in viewport units.</summary>
+    private Rect m_rectSafeArea = new Rect(0f, 0f, 1f, 1f);
+
+    /// <summary>Reads the device's safe area.</summary>
+    public void InitSafeArea()
+    {
+        Rect safeArea = Screen.safeArea;
+        if (Screen.width <= 0 || Screen.height <= 0)
+            return;
+
+        m_rectSafeArea = new Rect(safeArea.x / Screen.width, safeArea.y / Screen.height,
+                                  safeArea.width / Screen.width, safeArea.height / Screen.height);
+    }
+
+    /// <summary>Fits every camera's view into the safe area.</summary>
+    public void ApplySafeArea()
+    {
+        foreach (Camera cam in Camera.allCameras)
+        {
+            cam.rect = m_rectSafeArea;
+        }
+    }
+    #endregion
+
+    // =========================================================================
     #region Data File Load
     private static eDataLoadMode s_eDataLoadMode = eDataLoadMode.MultiThread;
 
