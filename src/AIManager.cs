@@ -47,7 +47,7 @@ public class AIManager : BaseManager<AIManager>
 			if (ai.m_bCollisionMove)
 				continue;
 
-			if (ai.CurrentStatus == eAIStatus.E_AI_STATUS_MOVE || ai.ObjectState != eObjectState.OBJECT_NORMAL)
+			if (ai.CurrentStatus == eAIStatus.E_AI_STATUS_MOVE || ai.ObjectState != eBaseObjectState.E_OBJECT_STATE_ACTIVE)
 				continue;
 
 			// 예외리스트에 있으면 패스
@@ -244,7 +244,7 @@ public class AIManager : BaseManager<AIManager>
 			if (targetAI.m_bCollisionMove)
 				continue;
 
-			if (targetAI.CurrentStatus == eAIStatus.E_AI_STATUS_MOVE || targetAI.ObjectState != eObjectState.OBJECT_NORMAL)
+			if (targetAI.CurrentStatus == eAIStatus.E_AI_STATUS_MOVE || targetAI.ObjectState != eBaseObjectState.E_OBJECT_STATE_ACTIVE)
 				continue;
 
 			// A unit already queued to move is ignored, since it is about to leave its current

@@ -180,7 +180,7 @@ public class AllySpawnTrigger : HavanaTrigger {
           BaseObject.ThrowObject(haObj, eThrowEventType.E_THROW_EVENT_TYPE_GAME_MODE, new stGetCustomData { Temp_Object1 = m_SpawnAnimationShow });
 
 		  	  int iBossEvent = data.GetInteger(eCharacterTemplateDataType.BOSS_EVENT);
-          if(iBossEvent !=  (int)eCharacterBossEventPlayType.NONE && BaseManager<UIManager>.Instance.HasBossEvent() == true) {       	        
+          if(iBossEvent !=  (int)eCharacterBossEventPlayType.E_BOSS_EVENT_NONE && BaseManager<UIManager>.Instance.HasBossEvent() == true) {       	        
 			      BaseManager<UIManager>.Instance.ShowBossEvent(haObj.OBJECT_DATA, (eCharacterBossEventPlayType)iBossEvent );
 		      }
 

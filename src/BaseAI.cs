@@ -442,7 +442,7 @@ public class BaseAI : BaseObject
     protected virtual void ProcessSkill(int nSkill, BaseObject baseObject, bool bSkillID = false, bool bForceSkill = false, Vector3 position = default(Vector3))
     {
         stGetCustomData stGetSkill = new stGetCustomData();
-        stGetSkill.Temp_Int1 = (int)eSkillType.E_SKILL_DOT_ATTACK;
+        stGetSkill.Temp_Int1 = (int)eCharacterState.E_CHARACTER_STATE_SILENCE;
         // A damage-over-time state of this type blocks every skill. The reservation is cleared and
         // IDLE is queued, not forced.
         bool dotNoAttackType = m_baseObject.Parent.GetCustomDataBool(eCustomDataType.E_CUSTOM_DATA_TYPE_DOT_STATE, stGetSkill);
@@ -1632,7 +1632,7 @@ public class BaseAI : BaseObject
         {
             targetObject = foundedTo as GameCharacter;
         }
-        else if (AutoSerachEnemy == eAIAutoSearchEnemyType.E_AUTO_SERACH_ENEMY_NONE)
+        else if (AutoSerachEnemy == eAIAutoSearchEnemyType.E_AI_AUTO_SEARCH_ENEMY_ENABLE)
         {
             targetObject = BaseManager<CharacterManager>.Instance.GetNearRangeCharacter(m_baseObject, fSearchRange);
         }
@@ -2224,7 +2224,7 @@ public class BaseAI : BaseObject
                         skillInstance.SkillAction = eSkillAction.E_SKILL_ACTION_SKILL;
 
                         stGetCustomData stNextData = new stGetCustomData();
-                        if (skillInstance.SkillInstanceType == eSkillInstanceType.E_SKILL_INSTANCE_TYPE_NORMAL)
+                        if (skillInstance.SkillInstanceType == eSkillInstanceType.E_SKILL_INSTANCE_NORMAL)
                         {
                             stNextData.Temp_Object1 = Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET) as BaseObject;
                             stNextData.Temp_Int1 = 0;
@@ -2249,7 +2249,7 @@ public class BaseAI : BaseObject
                         LockMove = false;
 
                         stGetCustomData stNextData = new stGetCustomData();
-                        if (skillInstance.SkillInstanceType == eSkillInstanceType.E_SKILL_INSTANCE_TYPE_NORMAL)
+                        if (skillInstance.SkillInstanceType == eSkillInstanceType.E_SKILL_INSTANCE_NORMAL)
                         {
                             stNextData.Temp_Object1 = Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET) as BaseObject;
                             stNextData.Temp_Int1 = 0;

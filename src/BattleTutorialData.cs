@@ -52,7 +52,7 @@ public class BattleTutorialCharacterMoveState : BaseBattleTutorialTriggerState
 		}
 
 
-		BaseManager<BattleTutorialManager>.Instance.RegistCharacterStatus(BaseManager<CharacterManager>.Instance.MainCharacter, eAIStatus.E_AI_STATUS_MOVE);
+		BaseManager<BattleTutorialManager>.Instance.RegistCharacterStatus(BaseManager<CharacterManager>.Instance.MainCharacter.OBJECT_DATA, eAIStatus.E_AI_STATUS_MOVE);
 		m_nRegistCharacter++;
 
 		// Ending here means that with unlock at start the step finishes on its first update and
@@ -181,7 +181,7 @@ public class BattleTutorialMainSkillControlState : BaseBattleTutorialTriggerStat
 			BaseManager<BattleTutorialManager>.Instance.RegistCharacterStatus(target, eAIStatus.E_AI_STATUS_SKILL);
 
 			//타겟의 스킬 등록
-			BaseManager<BattleTutorialManager>.Instance.RegistCharacterTarget(BaseManager<CharacterManager>.Instance.MainCharacter, target, m_listSkillControlData[i].nSkillIndex);
+			BaseManager<BattleTutorialManager>.Instance.RegistCharacterTarget(BaseManager<CharacterManager>.Instance.MainCharacter.OBJECT_DATA, target, m_listSkillControlData[i].nSkillIndex);
 		}
 
 		//잠글 캐릭의 예외 처리

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using uLink;
 using SimpleJSON;
-using BestHTTP.JSON;
 using UnityEngine;
 using System.Collections;
 
@@ -59,7 +58,7 @@ public class BattleTutorialState : BaseState
         BaseManager<DebugManager>.Instance.EndTimer("RandomRewardSetting", 0);
 
         // POPUP LOCK
-        BaseManager<UIManager>.Instance.ClearStackUI(show_lobby: true);
+        BaseManager<UIManager>.Instance.ClearStackUI(true);
 
 
         // The tutorial always runs with skill cool times on.

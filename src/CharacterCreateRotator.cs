@@ -139,7 +139,7 @@ public class CharacterCreateRotator : CacheObject
         if(eState != eCharacterCreateStateType.IDLE)
             return;
 
-        m_CurrentCharacterAnimator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("State") ,(int)eCharacterCreateStateType.CLICK);
+        m_CurrentCharacterAnimator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("State") ,(int)eCharacterCreateStateType.TOUCH);
     }
 	
 	public void SetLookAt(Vector3 target)

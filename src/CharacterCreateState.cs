@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using uLink;
 using SimpleJSON;
-using BestHTTP.JSON;
 using UnityEngine;
 using System.Collections;
 
@@ -87,7 +86,7 @@ public class CharacterCreateState : BaseState
     public override void EndState()
     {
         // POPUP UNLOCK
-        BaseManager<UIManager>.Instance.ClearStackUI(show_lobby: true);
+        BaseManager<UIManager>.Instance.ClearStackUI(true);
 
         BaseManager<EffectPoolManager>.Instance.POOL_ON = true;
 

@@ -854,7 +854,7 @@ public class CharacterFactorTable
             return;
         }
 
-        SkillDataSet _SkillDataSet = null;
+        SkillDataSet _SkillDataSet = new SkillDataSet();
         if (!BaseManager<SkillManager>.Instance.TryGetSkillDataSet(nSkillDataid, out _SkillDataSet))
         {
             return;
@@ -906,7 +906,7 @@ public class CharacterFactorTable
             return;
         }
 
-        SkillDataSet _SkillDataSet = null;
+        SkillDataSet _SkillDataSet = new SkillDataSet();
         if (!BaseManager<SkillManager>.Instance.TryGetSkillDataSet(nSkillDataid, out _SkillDataSet))
         {
             return;
@@ -982,7 +982,7 @@ public class CharacterFactorTable
             }
             int nSkillDataid = Convert.ToInt32(listPassiveSkillIndex[i]);
 
-            SkillDataSet _SkillDataSet = null;
+            SkillDataSet _SkillDataSet = new SkillDataSet();
             if (!BaseManager<SkillManager>.Instance.TryGetSkillDataSet(nSkillDataid, out _SkillDataSet))
             {
                 continue;

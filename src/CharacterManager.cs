@@ -735,9 +735,9 @@ public class CharacterManager : BaseManager<CharacterManager>
             foreach (var node in check_array)
             {
                 CharacterAbilityData data = new CharacterAbilityData();
-                data.ABILITY_ID = node.Value[eCharacterAbilityProperty.INDEX.ToString("F")].AsInt;
-                data.TYPE = node.Value[eCharacterAbilityProperty.TYPE.ToString("F")].AsInt;
-                data.VALUE = node.Value[eCharacterAbilityProperty.VALUE.ToString("F")].AsFloat;
+                data.ABILITY_ID = node[eCharacterAbilityProperty.INDEX.ToString("F")].AsInt;
+                data.TYPE = node[eCharacterAbilityProperty.TYPE.ToString("F")].AsInt;
+                data.VALUE = node[eCharacterAbilityProperty.VALUE.ToString("F")].AsFloat;
 
                 // For duplicate ability IDs, the first entry is kept and later ones are ignored.
                 if (m_dicCharacterAbilityData.ContainsKey(data.ABILITY_ID) == false)

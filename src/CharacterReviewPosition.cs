@@ -42,10 +42,10 @@ public class CharacterReviewPosition : MonoBehaviour
 
         string GROW_factor_table_id = characterTemplateData.GetString(eCharacterTemplateDataType.GROW_TEMPLATE_ID);
 
-        CharacterFactorTable mainFactorCharacter = new CharacterFactorTable(GROW_factor_table_id, m_MonsterHaObject.MonsterLevel, enhance_level: 0, enchant_level: 1, right_hand_weapon_enhance_List: null,
-            chara_weapon_enhance_List: null, monsterGrade: m_MonsterHaObject.MonsterDifficulty);
+        CharacterFactorTable mainFactorCharacter = new CharacterFactorTable(GROW_factor_table_id, m_MonsterHaObject.MonsterLevel, nReinforce: 0, nRank: 1, groupList: null,
+            exGroupList: null, difficulty: m_MonsterHaObject.MonsterDifficulty);
 
-        m_MonsterHaObject.InitObject(mainFactorCharacter, m_MonsterHaObject.CharacterTemplateID, eSelviniaTeamType.E_TEAM_MONSTER, eLanlefenObjectType.E_OBJECT_TYPE_MONSTER, eAIType.E_AI_TYPE_CREATE_MAIN, true);
+        m_MonsterHaObject.InitObject(mainFactorCharacter, m_MonsterHaObject.CharacterTemplateID, eHavanaTeamType.E_TEAM_MONSTER, eLanlefenObjectType.E_OBJECT_TYPE_MONSTER, eAIType.E_AI_TYPE_CREATE_MAIN, true);
 
         // With avoidance disabled, the hero's agent cannot push the practice monster around.
         m_MonsterHaObject.GetComponent<NavMeshAgent>().obstacleAvoidanceType = ObstacleAvoidanceType.NoObstacleAvoidance;

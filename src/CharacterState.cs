@@ -1,6 +1,5 @@
 using uLink;
 using SimpleJSON;
-using BestHTTP.JSON;
 using UnityEngine;
 
 

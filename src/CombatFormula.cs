@@ -491,7 +491,7 @@ public class CombatFormula : BaseFormula
 
         int attackType = m_SkillData.Value.TYPE;
 
-        if (attackType == (int)eSkillType.NORMAL_ATTACK)
+        if (attackType == (int)eSkillUseType.E_SKILL_USE_TYPE_NORMAL)
         {
             float f_avoid = 1 - ((1 - (dst.GetValue(eGrowStatusType.CHA_PER_EVADE) * 0.01f))
                  * (1 - (dst.GetValue(eGrowStatusType.ITEM_OPTION_PER_EVADE) * 0.01f))
@@ -770,12 +770,12 @@ public class CombatFormula : BaseFormula
         float damagePer = 1.0f;
 
         // 스킬 타입
-        if (attackType == (int)eSkillType.NORMAL_ATTACK)
+        if (attackType == (int)eSkillUseType.E_SKILL_USE_TYPE_NORMAL)
         {
             damagePer = 1.0f + ((src.GetValue(eGrowStatusType.ITEM_OPTION_PER_COMMON_DAMAGE) +
                 src.GetValue(eGrowStatusType.SKILL_PER_PASSIVE_COMMON_DAMAGE)) * 0.01f);
         }
-        else if (attackType == (int)eSkillType.SKILL)
+        else if (attackType == (int)eSkillUseType.E_SKILL_USE_TYPE_ACTIVE)
         {
             damagePer = 1.0f + ((src.GetValue(eGrowStatusType.ITEM_OPTION_PER_SKILL_DAMAGE) +
                 src.GetValue(eGrowStatusType.SKILL_PER_PASSIVE_SKILL_DAMAGE)) * 0.01f);
@@ -791,8 +791,8 @@ public class CombatFormula : BaseFormula
 
         /*******************************계수표*************************/
         // 특정 캐릭터 타입 정수 추가 대미지 계수
-        if (nTargetGrade == (int)eCharacterType.BOSS ||
-            nTargetGrade == (int)eCharacterType.ELETE)
+        if (nTargetGrade == (int)eCharacterGrade.E_CHARACTER_GRADE_BOSS ||
+            nTargetGrade == (int)eCharacterGrade.E_CHARACTER_GRADE_ELITE)
         {
             dmg = dmg * (1 + ((src.GetValue(eGrowStatusType.ITEM_OPTION_PER_ELITE_DAMAGE) +
                 src.GetValue(eGrowStatusType.SKILL_PER_PASSIVE_ELITE_DAMAGE)) * 0.01f));
@@ -801,15 +801,15 @@ public class CombatFormula : BaseFormula
         // 적 캐릭터 타입 정수 추가 방어 계수
         float f_SolderType = 1.0f;
 
-        if (nSolderType == (int)eSoldierType.Warrior ||
-            nSolderType == (int)eSoldierType.Knight
+        if (nSolderType == (int)eCharacterSoldier.E_CHARACTER_SOLDIER_ATTACK ||
+            nSolderType == (int)eCharacterSoldier.E_CHARACTER_SOLDIER_DEFENCE
             )
         {
             f_SolderType = 1 - ((dst.GetValue(eGrowStatusType.ITEM_OPTION_PER_MELEE_DEFENSE) +
                 dst.GetValue(eGrowStatusType.SKILL_PER_PASSIVE_MELEE_DEFENSE)) * 0.01f);
         }
-        else if (nSolderType == (int)eSoldierType.Fencing ||
-            nSolderType == (int)eSoldierType.Archer
+        else if (nSolderType == (int)eCharacterSoldier.E_CHARACTER_SOLDIER_RANGE ||
+            nSolderType == (int)eCharacterSoldier.E_CHARACTER_SOLDIER_SUPPORT
             )
         {
             f_SolderType = 1 - ((dst.GetValue(eGrowStatusType.ITEM_OPTION_PER_RANGE_DEFENSE) +
@@ -819,8 +819,8 @@ public class CombatFormula : BaseFormula
         // 공격자 캐릭터 타입에 따른 추가 방어 계수
         float f_bossGradeValue = 1.0f;
 
-        if (nAttackerGrade == (int)eCharacterType.BOSS ||
-            nAttackerGrade == (int)eCharacterType.ELETE)
+        if (nAttackerGrade == (int)eCharacterGrade.E_CHARACTER_GRADE_BOSS ||
+            nAttackerGrade == (int)eCharacterGrade.E_CHARACTER_GRADE_ELITE)
         {
             f_bossGradeValue = 1 - ((dst.GetValue(eGrowStatusType.ITEM_OPTION_PER_ELITE_DEFENSE) +
                                     dst.GetValue(eGrowStatusType.SKILL_PER_PASSIVE_ELITE_DEFENSE)) * 0.01f);
@@ -1010,15 +1010,15 @@ public class CombatFormula : BaseFormula
     {
         float fValue = 0.0f;
 
-        if (m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterType.ELETE ||
-            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterType.BOSS ||
-            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterType.NPC ||
-            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterType.BANGMU)
+        if (m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_ELITE ||
+            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_BOSS ||
+            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_NONE ||
+            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_TOWER)
         {
             fValue = TableData(m_dstNode.GetInteger(eCharacterTemplateDataType.PROPERTY_RESIST_ID), 
                 (int)eAttributesType.RESIST_FIRE) * 0.01f;
         }
-        else if (m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterType.CHARACTER)
+        else if (m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_PLAYER)
         {
             float def = dst.GetValue(eGrowStatusType.SKILL_PASSIVE_FIRE_DEFENSE);
             float lvl = TableData((int)dst.GetValue(eGrowStatusType.LVL), (int)eAttributesType.LEVEL_RESIST_FIRE);
@@ -1035,15 +1035,15 @@ public class CombatFormula : BaseFormula
     {
         float fValue = 0.0f;
 
-        if (m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterType.ELETE ||
-            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterType.BOSS ||
-            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterType.NPC ||
-            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterType.BANGMU)
+        if (m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_ELITE ||
+            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_BOSS ||
+            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_NONE ||
+            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_TOWER)
         {
             fValue = TableData(m_dstNode.GetInteger(eCharacterTemplateDataType.PROPERTY_RESIST_ID), 
                 (int)eAttributesType.RESIST_ICE) * 0.01f;
         }
-        else if (m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterType.CHARACTER)
+        else if (m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_PLAYER)
         {
             float def = dst.GetValue(eGrowStatusType.SKILL_PASSIVE_ICE_DEFENSE);
             float lvl = TableData((int)dst.GetValue(eGrowStatusType.LVL), (int)eAttributesType.LEVEL_RESIST_FIRE);
@@ -1061,15 +1061,15 @@ public class CombatFormula : BaseFormula
     {
         float fValue = 0.0f;
 
-        if (m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterType.ELETE ||
-            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterType.BOSS ||
-            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterType.NPC ||
-            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterType.BANGMU)
+        if (m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_ELITE ||
+            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_BOSS ||
+            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_NONE ||
+            m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_TOWER)
         {
             fValue = TableData(m_dstNode.GetInteger(eCharacterTemplateDataType.PROPERTY_RESIST_ID), 
                 (int)eAttributesType.RESIST_NATURE) * 0.01f;
         }
-        else if (m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterType.CHARACTER)
+        else if (m_dstNode.GetInteger(eCharacterTemplateDataType.TYPE_GRADE) == (int)eCharacterGrade.E_CHARACTER_GRADE_PLAYER)
         {
             float def = dst.GetValue(eGrowStatusType.SKILL_PASSIVE_NATURE_DEFENSE);
             float lvl = TableData((int)dst.GetValue(eGrowStatusType.LVL), (int)eAttributesType.LEVEL_RESIST_FIRE);
@@ -1093,7 +1093,7 @@ public class CombatFormula : BaseFormula
 
         int attackType = m_SkillData.Value.TYPE;
 
-        if (attackType == (int)eSkillType.NORMAL_ATTACK)
+        if (attackType == (int)eSkillUseType.E_SKILL_USE_TYPE_NORMAL)
         {
             fNormalCooltime *= 1 + ((src.GetValue(eGrowStatusType.ITEM_BASE_PER_ATTACK_SPEED) +
                                      src.GetValue(eGrowStatusType.ITEM_OPTION_PER_ATTACK_SPEED) +

@@ -198,7 +198,7 @@ public class CombatUISystem : CacheObject
 			return;
 
 		// Enemies are chosen relative to the team of the currently swapped-in character.
-		eHavanaTeamType selfTeamType = selfCharacter.GetParent<HaObject>().TeamType;
+		eHavanaTeamType selfTeamType = (selfCharacter.Parent as HaObject).TeamType;
 
 		// 내가 상대로 체크해야될 리스트 땡겨오기
 		BaseManager<HaObjectManager>.Instance.GetEnemy(selfTeamType, ref s_ListHaObjectTemp);
@@ -214,7 +214,7 @@ public class CombatUISystem : CacheObject
 			// Collects the distinct enemy states into s_ListTemp; these are compared later with a
 			// skill's INVOKE_TYPE.
 			eHavanaObjectState nState = haObject.GetHavanaState();
-			if( eHavanaObjectState.E_HAVANA_OBJECT_STATE_NONE != nState )
+			if( eHavanaObjectState.E_HAVANA_STATE_NONE != nState )
 			{
 				if( !s_ListTemp.Contains((int)nState) )
 					s_ListTemp.Add((int)nState);

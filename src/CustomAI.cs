@@ -154,7 +154,7 @@ public class CustomAI : DefaultAI
 
     public IEnumerator SocialProcess()
     {
-        if (m_socialType == eSocialType.E_SOCIAL_TYPE_NONE)
+        if (m_socialType == eSocialType.E_SOCIAL_TYPE_NORMAL)
         {
             AddNextAI(eAIStatus.E_AI_STATUS_IDLE);
         }
@@ -288,7 +288,7 @@ public class CustomAI : DefaultAI
                         yield return new WaitForSeconds(fTime);
                     }
 
-                    if (m_socialType == eSocialType.E_SOCIAL_TYPE_NONE)
+                    if (m_socialType == eSocialType.E_SOCIAL_TYPE_NORMAL)
                     {
                         AddNextAI(eAIStatus.E_AI_STATUS_IDLE);
                     }
@@ -299,7 +299,7 @@ public class CustomAI : DefaultAI
                         // after the last step the object goes idle.
                         if (skillInstance.SkillAction == eSkillAction.E_SKILL_ACTION_FIRST)
                         {
-                            if (skillInstance.SkillInstanceType == eSkillInstanceType.NORMAL_SKILL_ATTACK)
+                            if (skillInstance.SkillInstanceType == eSkillInstanceType.E_SKILL_INSTANCE_NORMAL)
                             {
                                 stGetCustomData kData = new stGetCustomData();
                                 kData.Temp_Object1 = Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET) as BaseObject;

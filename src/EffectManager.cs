@@ -1,6 +1,5 @@
 using UnityEngine;
 using PathologicalGames;
-using ch.sycoforge.Decal;
 
 /// <summary>
 /// All members are empty; calling them has no effect.

@@ -127,7 +127,7 @@ public class GameCharacter : BaseObject
 		{
 			int useEffectType = _cooltimeInfo.nMainActiveType;
 
-			if( useEffectType != (int)eSkillInstanceCooltimeType.NONE )
+			if( useEffectType != (int)eSkillCoolTimeDecreaseType.TYPE_NONE )
 			{
 				// Skill-tree-use skills are looked up by SkillTagNumber 0, 1 and 2, which is the
 				// nIndex passed to SetSkillTreeUse.
@@ -144,7 +144,7 @@ public class GameCharacter : BaseObject
 
 			useEffectType = _cooltimeInfo.nMainHavanaActiveType;
 
-			if( useEffectType != (int)eSkillInstanceCooltimeType.NONE )
+			if( useEffectType != (int)eSkillCoolTimeDecreaseType.TYPE_NONE )
 			{
 				// CHAR_INSTANCE_DATA must be set when a havana cooldown type is given, because it
 				// is read here without a null check.
@@ -173,7 +173,7 @@ public class GameCharacter : BaseObject
 		{
 			int useEffectType = _cooltimeInfo.nMasterActiveType;
 
-			if( useEffectType != (int)eSkillInstanceCooltimeType.NONE )
+			if( useEffectType != (int)eSkillCoolTimeDecreaseType.TYPE_NONE )
 			{
 				// GetSkillsBySkillTag always returns a list, which is empty when nothing matches,
 				// so the null check below never fires.
@@ -196,7 +196,7 @@ public class GameCharacter : BaseObject
 
 			useEffectType = _cooltimeInfo.nMasterSocialActiveType;
 
-			if( useEffectType != (int)eSkillInstanceCooltimeType.NONE )
+			if( useEffectType != (int)eSkillCoolTimeDecreaseType.TYPE_NONE )
 			{
 				List<SkillInstance> instanceList = GetSkillsBySkillTag( eSkillInstanceType.E_SKILL_INSTANCE_SOCIAL_SKILL );
 
@@ -308,9 +308,9 @@ public class GameCharacter : BaseObject
 	/// </summary>
 	void InitSkillCoolDecreaseDelegate()
 	{
-		m_CalcSkillCoolTime_Decrease[(int)eSkillInstanceCooltimeType.NONE] = CalcSkillCoolTimeDecrease_None;
-		m_CalcSkillCoolTime_Decrease[(int)eSkillInstanceCooltimeType.VALUE] = CalcSkillCoolTimeDecrease_Value;
-		m_CalcSkillCoolTime_Decrease[(int)eSkillInstanceCooltimeType.PERCENT] = CalcSkillCoolTimeDecrease_Per;
+		m_CalcSkillCoolTime_Decrease[(int)eSkillCoolTimeDecreaseType.TYPE_NONE] = CalcSkillCoolTimeDecrease_None;
+		m_CalcSkillCoolTime_Decrease[(int)eSkillCoolTimeDecreaseType.TYPE_VALUE] = CalcSkillCoolTimeDecrease_Value;
+		m_CalcSkillCoolTime_Decrease[(int)eSkillCoolTimeDecreaseType.TYPE_PER] = CalcSkillCoolTimeDecrease_Per;
 	}
 
 	public void InitCharacter( CharacterTemplateData templateData, CharacterSkillData characterSkillData, bool bCheckSkillCondition = true )
@@ -393,6 +393,16 @@ public class GameCharacter : BaseObject
 
 	public int		GetSkillCount() { return m_nSkillDataCount; }
 	public int		GetAttackCount() { return m_nAttackDataCount; }
+
+	/// <summary>Health left in percent of the maximum health (0 when the maximum is 0).</summary>
+	public float GetHPPercent()
+	{
+		int nMaxHP = Parent.GetCustomDataInt( eCustomDataType.E_CUSTOM_DATA_TYPE_MAX_HP );
+		if( nMaxHP <= 0 )
+			return 0f;
+
+		return Parent.GetCustomDataInt( eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP ) * 100f / nMaxHP;
+	}
 
 	public SkillInstance GetRushSkill()
 	{

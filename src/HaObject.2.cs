@@ -4,7 +4,7 @@ using UnityEngine;
 public partial class HaObject : BaseObject {
     void Update() {
         // A None mode leaves isFrozen at its last value.
-        if (HaObjectManager.Instance.FrozenMode != eCharacterFrozenMode.None) {
+        if (HaObjectManager.Instance.FrozenMode != eFrozenMode.e_FREE) {
             isFrozen = HaObjectManager.Instance.FrozenMode;
         }
 

@@ -127,7 +127,7 @@ public partial class HaObject : BaseObject {
                         // Heal totals for the results view are only counted when the receiver is
                         // on the player team. The healer's total is credited based on the
                         // receiver's team, not the healer's.
-                        bool isPlayerTeam = base.TeamType == eHavanaTeamType.E_TEAM_PLAYER;
+                        bool isPlayerTeam = this.TeamType == eHavanaTeamType.E_TEAM_PLAYER;
                         if (isPlayerTeam)
                         {
                             bool hasHealer = healer != null;
@@ -171,7 +171,7 @@ public partial class HaObject : BaseObject {
                     // The rush runs on the skill of the character object that m_Object refers to.
                     // It also needs a live AI, or the event is ignored.
                     GameCharacter rushOwner = this.m_Object;
-                    BaseAI ai = base.GetAI();
+                    BaseAI ai = this.GetAI();
                     bool canRush = ai != null && rushOwner != null;
                     if (canRush)
                     {
@@ -287,7 +287,7 @@ public partial class HaObject : BaseObject {
                                         // the skill's NormalIndex. Every other type goes to the
                                         // SKILL state with the target's character object as the
                                         // fixed target.
-                                        bool isNotNormalAttack = targetSkill.SkillInstanceType != eSkillInstanceType.E_SKILL_INSTANCE_NORMAL_ATTACK;
+                                        bool isNotNormalAttack = targetSkill.SkillInstanceType != eSkillInstanceType.E_SKILL_INSTANCE_NORMAL;
                                         if (isNotNormalAttack)
                                         {
                                             // m_Target is set only for the skill path. A normal
@@ -1368,7 +1368,7 @@ public partial class HaObject : BaseObject {
                 }
             case eThrowEventType.E_THROW_EVENT_TYPE_SPECIAL_ATTACK:
                 {
-                    BaseAI ai = base.GetAI();
+                    BaseAI ai = this.GetAI();
                     bool hasAI = ai != null;
                     if (hasAI)
                     {
@@ -1677,7 +1677,7 @@ public partial class HaObject : BaseObject {
                     GameCharacter target = stThrowData.Temp_Object3 as GameCharacter;
                     // Only a success result goes on. Any value above the success member of
                     // eSkillSuccessCheck is treated as a failure and skipped.
-                    bool isFailed = info.successCheck > eSkillSuccessCheck.E_SKILL_SUCCESS_CHECK_SUCCESS;
+                    bool isFailed = info.successCheck > eAttackSuccessCheck.SUCCESS;
                     if (!isFailed)
                     {
                         bool noObjectData = this.OBJECT_DATA == null;
@@ -1706,7 +1706,7 @@ public partial class HaObject : BaseObject {
                 {
                     stDamageInfo info = (stDamageInfo)stThrowData.Temp_Object1;
                     GameCharacter attacker = stThrowData.Temp_Object3 as GameCharacter;
-                    bool isFailed = info.successCheck > eSkillSuccessCheck.E_SKILL_SUCCESS_CHECK_SUCCESS;
+                    bool isFailed = info.successCheck > eAttackSuccessCheck.SUCCESS;
                     if (!isFailed)
                     {
                         bool noObjectData = this.OBJECT_DATA == null;
@@ -1735,12 +1735,12 @@ public partial class HaObject : BaseObject {
                 {
                     stDamageInfo info = (stDamageInfo)stThrowData.Temp_Object1;
                     GameCharacter target = stThrowData.Temp_Object3 as GameCharacter;
-                    bool isFailed = info.successCheck > eSkillSuccessCheck.E_SKILL_SUCCESS_CHECK_SUCCESS;
+                    bool isFailed = info.successCheck > eAttackSuccessCheck.SUCCESS;
                     if (!isFailed)
                     {
                         // This goes on only when the attack-type check is at or below the pass
                         // value. The before-attack passives are then checked against the target.
-                        bool isNotAttackType = info.attackTypeCheck > eSkillTypeCheck.E_SKILLTYPE_TYPE_CHECK_PASS;
+                        bool isNotAttackType = info.attackTypeCheck > eAttackType.NORMAL;
                         if (!isNotAttackType)
                         {
                             bool noObjectData = this.OBJECT_DATA == null;

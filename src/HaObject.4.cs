@@ -115,7 +115,7 @@ public partial class HaObject : BaseObject
                     int iDotState = stgetCustomData.Temp_Int1;
                     // Indices at or past the default state are not damage-over-time states, so
                     // they read as false instead of indexing out of range.
-                    if (iDotState >= (int)eCharacterState.E_CHARACTER_STATE_DEFAULT)
+                    if (iDotState >= (int)eCharacterState.E_CHARACTER_DOT_STATE_COUNT)
                     {
                         return false;
                     }
@@ -129,7 +129,7 @@ public partial class HaObject : BaseObject
                     // and any non-default whole-body state also reports true.
                     for (int i = 0; i < m_arrDotState.Length; i++)
                     {
-                        if (i == (int)eCharacterState.E_CHARACTER_STATE_DEFAULT)
+                        if (i == (int)eCharacterState.E_CHARACTER_DOT_STATE_COUNT)
                         {
                             break;
                         }
@@ -141,7 +141,7 @@ public partial class HaObject : BaseObject
                         }
                     }
 
-                    if (m_HavanaState != eHavanaObjectState.E_HAVANA_STATE_DEFAULT)
+                    if (m_HavanaState != eHavanaObjectState.E_HAVANA_STATE_NONE)
                     {
                         bDotState = true;
                     }
@@ -339,7 +339,7 @@ public partial class HaObject : BaseObject
             case eCustomDataType.E_CUSTOM_DATA_TYPE_DOT_STATE:
                 {
                     int iDotState = (int)TempData1;
-                    if (iDotState >= (int)eCharacterState.E_CHARACTER_STATE_DEFAULT)
+                    if (iDotState >= (int)eCharacterState.E_CHARACTER_DOT_STATE_COUNT)
                     {
                         return false;
                     }
@@ -483,7 +483,7 @@ public partial class HaObject : BaseObject
 
             // Leaving the state, or entering paralysis, puts the animator back to the AI's current
             // status, or 0 when there is no AI.
-            if (m_HavanaState == eHavanaObjectState.E_HAVANA_STATE_DEFAULT || m_HavanaState == eHavanaObjectState.E_HAVANA_STATE_PARALYSIS) //end하우나
+            if (m_HavanaState == eHavanaObjectState.E_HAVANA_STATE_NONE || m_HavanaState == eHavanaObjectState.E_HAVANA_STATE_PARALYSIS) //end하우나
             {
                 int nDefaultAniType = 0;
                 if (AI != null)
@@ -518,7 +518,7 @@ public partial class HaObject : BaseObject
 
             // Visuals are only applied for a non-default state with a real life time; a state set
             // with -1 changes the state value but shows nothing.
-            if (m_HavanaState != eHavanaObjectState.E_HAVANA_STATE_DEFAULT && m_havanaStateLifeTime != -1)
+            if (m_HavanaState != eHavanaObjectState.E_HAVANA_STATE_NONE && m_havanaStateLifeTime != -1)
             {
                 m_stateMaterial = BaseManager<SkillManager>.Instance.STATE_SETTING.Apply(SelfObject, (int)state);
                 m_listStateEffectObject = dotStateEffect.Apply(this, (int)state);
@@ -546,7 +546,7 @@ public partial class HaObject : BaseObject
 
     void _InitPrevDotState(CharacterStateEffect stateEffect)
     {
-        for (int iDotStateType = 0; iDotStateType < (int)eCharacterState.E_CHARACTER_STATE_DEFAULT; ++iDotStateType)
+        for (int iDotStateType = 0; iDotStateType < (int)eCharacterState.E_CHARACTER_DOT_STATE_COUNT; ++iDotStateType)
         {
             if (m_arrDotStateMaterial[iDotStateType] != null)
             {
@@ -778,8 +778,8 @@ public partial class HaObject : BaseObject
                     oTransCameraPosition,
                     oTransCameraTarget,
                     fCameraFOV,
-                    bUseDestoryFinish: true,
-                    bForceMode: true);
+                    bDisableRnderTerrain: true,
+                    bStartBeforeRestore: true);
 
                 if (m_bRunHavanaCameraSet)
                 {

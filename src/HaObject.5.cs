@@ -4,7 +4,6 @@ using UnityEngine.AI;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using ch.sycoforge.Decal;
 using SimpleJSON;
 
 public partial class HaObject : BaseObject

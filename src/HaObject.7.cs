@@ -447,7 +447,7 @@ public partial class HaObject : BaseObject
 
         // A paralyzed character standing still is frozen by animator speed 0, and the requested
         // state is not applied.
-        if(ObjectState == BaseObject.eCharacterState.E_CHARACTER_STATE_STAY && GetHavanaState() == eHavanaObjectState.E_HAVANA_STATE_PARALYSIS)
+        if(ObjectState == eBaseObjectState.E_OBJECT_STATE_ACTIVE && GetHavanaState() == eHavanaObjectState.E_HAVANA_STATE_PARALYSIS)
         {
             animator.speed = 0f;
             return;
@@ -455,15 +455,14 @@ public partial class HaObject : BaseObject
         animator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("State"), nState);
 
         // 죽는 애니가 한대 맞아서 전조행위로 가는중에 공격 애니가 나오는문제로 공격상태는 1타가 넘어가면 속도가 절대 1로 올라가지 않게 수정
-        if (nState == (int)eHavanaObjectState.E_HAVANA_STATE_CHARGE ||
-            nState == (int)eHavanaObjectState.E_HAVANA_STATE_SKILL)
+        if (nState == (int)eAIStatus.E_AI_STATUS_SKILL)
         {
             SkillInstance skillInstance = GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_SELECT_SKILL) as SkillInstance;
 
             stGetCustomData info = new stGetCustomData();
             info.Temp_Object1 = skillInstance;
 
-            // A charge or skill plays at the skill's attack speed, and 0 from the table falls back
+            // A skill plays at the skill's attack speed, and 0 from the table falls back
             // to 1.
             float speed = GetCustomDataFloat(eCustomDataType.E_CUSTOM_DATA_TYPE_ATTACK_SPEED, info);
 
@@ -472,7 +471,7 @@ public partial class HaObject : BaseObject
 
             animator.speed = speed;
         }
-        else if((int)eHavanaObjectState.E_HAVANA_STATE_ATTACK == nState)
+        else if((int)eAIStatus.E_AI_STATUS_ATTACK == nState)
         {
             // 공격 모드면 데이터 테이블에 값이 0일것이다...
             animator.speed = 1.0f;
@@ -491,7 +490,7 @@ public partial class HaObject : BaseObject
 
 
         int hash = HavanaGlobal.GetAnimatorStringToHash("SocialNumber");
-        if(socialType == eSocialType.E_SOCIAL_TYPE_SOCIAL)
+        if(socialType == eSocialType.E_SOCIAL_TYPE_NORMAL)
         {
             // Social and action gestures share the SocialNumber float parameter. Action gestures
             // choose the first or last number from the selected skill's client data.

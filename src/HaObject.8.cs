@@ -81,7 +81,7 @@ public partial class HaObject : BaseObject
             stGetCustomData sgcd = new stGetCustomData();
             if (successCheck == eAttackSuccessCheck.SUCCESS)
             {
-                if (Attacker != null && damageInfo.attackTypeCheck == eAttackType.DEFAULT)
+                if (Attacker != null && damageInfo.attackTypeCheck == eAttackType.NORMAL)
                 {
                     sgcd.Temp_Object1 = damageInfo;
                     sgcd.Temp_Object3 = OBJECT_DATA;
@@ -706,7 +706,7 @@ public partial class HaObject : BaseObject
                 MOVE_COMPONENT.SetSpeed(runSpeed);
                 MOVE_COMPONENT.MoveTo(changeData.prevPosition);
             }
-            if (changeData.aiStatus != eAIStatus.E_AI_STATUS_DEFAULT)
+            if (changeData.aiStatus != eAIStatus.E_AI_STATUS_NONE)
                 CharacterAnimator.SetInteger(paramID, (int)changeData.aiStatus);
         }
         else if (changeData.aiStatus == eAIStatus.E_AI_STATUS_SKILL ||
@@ -758,7 +758,7 @@ public partial class HaObject : BaseObject
                 ThrowObject(this, eThrowEventType.E_THROW_EVENT_TYPE_SET_TARGET, sgcd);
             }
 
-            if (changeData.aiStatus != eAIStatus.E_AI_STATUS_DEFAULT)
+            if (changeData.aiStatus != eAIStatus.E_AI_STATUS_NONE)
                 CharacterAnimator.SetInteger(paramID, (int)changeData.aiStatus);
 
             // -1 marks a field that was not sent; only sent values overwrite the animator
@@ -784,7 +784,7 @@ public partial class HaObject : BaseObject
                 base.SelfTransform.rotation = rotation;
             }
 
-            if (changeData.aiStatus != eAIStatus.E_AI_STATUS_DEFAULT)
+            if (changeData.aiStatus != eAIStatus.E_AI_STATUS_NONE)
                 CharacterAnimator.SetInteger(paramID, (int)changeData.aiStatus);
 
             if (changeData.fPrevSocialNumber != -1)
@@ -826,7 +826,7 @@ public partial class HaObject : BaseObject
             // HasBossEvent is checked again inside; the event is shown only for characters whose
             // template sets a boss event type.
             eCharacterBossEventPlayType playType = (eCharacterBossEventPlayType)ObjectData.GetInteger(eCharacterTemplateDataType.BOSS_EVENT);
-            if (playType != eCharacterBossEventPlayType.eBOSS_EVENT_TYPE_NONE
+            if (playType != eCharacterBossEventPlayType.E_BOSS_EVENT_NONE
                 && BaseManager<UIManager>.Instance.HasBossEvent())
             {
                 BaseManager<UIManager>.Instance.ShowBossEvent(this.OBJECT_DATA, playType, fLimitTime);

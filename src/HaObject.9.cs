@@ -17,7 +17,7 @@ public partial class HaObject : BaseObject
         m_HavanaState = state;
         m_havanaStateLifeTime = fLifeTime;
 
-        if ( eHavanaObjectState.E_HAVANA_STATE_IDLE == state ||
+        if ( eHavanaObjectState.E_HAVANA_STATE_NONE == state ||
              eHavanaObjectState.E_HAVANA_STATE_PARALYSIS == state )
         {
             int iState = 0;
@@ -54,7 +54,7 @@ public partial class HaObject : BaseObject
 
         // Checks the stored fields, which were just assigned from the arguments. A timed non-idle
         // state gets visuals, and a -1 lifetime gets none.
-        if ( eHavanaObjectState.E_HAVANA_STATE_IDLE != m_HavanaState && -1f != m_havanaStateLifeTime )
+        if ( eHavanaObjectState.E_HAVANA_STATE_NONE != m_HavanaState && -1f != m_havanaStateLifeTime )
         {
             m_stateMaterial = SkillManager.Instance.STATE_SETTING.Apply( SelfObject, ( int )state );
             m_listStateEffectObject = charStatEffect.Apply( this, ( int )state );
@@ -154,6 +154,141 @@ public partial class HaObject : BaseObject
     void _DestroyDecal()
     {
         DestroyImmediate( m_TargetingObject );	
+    }
+
+    #region Summon circle and dynamic trap decals
+    /// <summary>Decal prefab of the circle laid under the character when it is enabled; empty for none.</summary>
+    [SerializeField]
+    protected string m_SummonCircleDecalName = string.Empty;
+    [SerializeField]
+    protected float m_SummonCircleDecalSize = 0f;
+    /// <summary>Height of the circle above the character's feet.</summary>
+    [SerializeField]
+    protected float m_SummonCircleDecalOffset = 0.05f;
+    /// <summary>Seconds the circle stays before it fades; 0 keeps it until the character is disabled.</summary>
+    [SerializeField]
+    protected float m_SummonCircleDecalLifetime = 0f;
+
+    /// <summary>The character is a trap that lays its range decal when enabled.</summary>
+    [SerializeField]
+    protected bool m_bDynamicTrap = false;
+    [SerializeField]
+    protected string DynamicRangeSkillRenderDecalName = string.Empty;
+    [SerializeField]
+    protected float m_DynamicTrapSize = 1f;
+    [SerializeField]
+    protected float m_DynamicTrapDecalOffset = 0.05f;
+    /// <summary>Seconds the trap's range decal stays before it fades; 0 keeps it until the character is disabled.</summary>
+    [SerializeField]
+    protected float m_DynamicTrapDecalLifetime = 0f;
+
+    /// <summary>Fade time of a summon circle removed with its character.</summary>
+    const float SUMMON_CIRCLE_REMOVE_FADE_TIME = 0.5f;
+
+    public CharacterDecal SUMMON_CIRCLE_DECAL { get; set; }
+
+    protected CharacterDecal dynamicRangeSkillRenderDecal = null;
+
+    /// <summary>
+    /// Lays the summon circle (fSize wide, fOffset above the feet) unless one is already laid or
+    /// the character has none.
+    /// </summary>
+    void _CreateDecal(float fSize, float fOffset, CharacterDecal currentDecal)
+    {
+        if (currentDecal != null || fSize <= 0f || OBJECT_DATA == null)
+            return;
+
+        Vector3 position = OBJECT_DATA.SelfTransform.position;
+        position.y += fOffset;
+
+        SUMMON_CIRCLE_DECAL = BaseManager<CharacterDecalManager>.Instance.SummonCircle.AddDecal(m_SummonCircleDecalName, position, Vector3.zero, fSize);
+    }
+
+    /// <summary>Waits fLifeTime seconds (0: for ever), then fades the decal out over fFadeTime seconds and removes it.</summary>
+    IEnumerator CoroutineDestroySummonCircle(CharacterDecal decal, float fLifeTime, float fFadeTime)
+    {
+        if (fLifeTime <= 0f)
+            yield break;
+
+        yield return new WaitForSeconds(fLifeTime);
+
+        yield return StartCoroutine(_FadeDecal(decal, fFadeTime));
+        _RemoveDecal(decal);
+    }
+
+    /// <summary>Fades the trap's range decal out over fTime seconds; the decal stays laid.</summary>
+    IEnumerator CoroutineRangeSkillDecalFadeOut(CharacterDecal decal, float fTime)
+    {
+        yield return StartCoroutine(_FadeDecal(decal, fTime));
+    }
+
+    /// <summary>Fades the trap's range decal out over fTime seconds, then removes it.</summary>
+    IEnumerator CoroutineRangeSkillDecalFadeOut_RemoveAfter(CharacterDecal decal, float fTime)
+    {
+        yield return StartCoroutine(_FadeDecal(decal, fTime));
+        _RemoveDecal(decal);
+    }
+
+    IEnumerator CoroutineSummonDecalFadeOut_RemoveAfter(CharacterDecal decal)
+    {
+        yield return StartCoroutine(_FadeDecal(decal, SUMMON_CIRCLE_REMOVE_FADE_TIME));
+        _RemoveDecal(decal);
+    }
+
+    /// <summary>Keeps the armed trap's range decal under the character while both are there.</summary>
+    IEnumerator RangeSkillActiveProcess()
+    {
+        while (dynamicRangeSkillRenderDecal != null && OBJECT_DATA != null && m_bActive)
+        {
+            Vector3 position = OBJECT_DATA.SelfTransform.position;
+            position.y += m_DynamicTrapDecalOffset;
+            dynamicRangeSkillRenderDecal.transform.position = position;
+
+            yield return null;
+        }
+    }
+
+    IEnumerator _FadeDecal(CharacterDecal decal, float fTime)
+    {
+        if (decal == null)
+            yield break;
+
+        float fStartAlpha = decal.Alpha;
+        float fElapsed = 0f;
+        while (fElapsed < fTime)
+        {
+            if (decal == null)
+                yield break;
+
+            fElapsed += Time.deltaTime;
+            decal.Alpha = Mathf.Lerp(fStartAlpha, 0f, fElapsed / fTime);
+            yield return null;
+        }
+
+        if (decal != null)
+            decal.Alpha = 0f;
+    }
+
+    void _RemoveDecal(CharacterDecal decal)
+    {
+        if (decal == null)
+            return;
+
+        if (SUMMON_CIRCLE_DECAL == decal)
+            SUMMON_CIRCLE_DECAL = null;
+        if (dynamicRangeSkillRenderDecal == decal)
+            dynamicRangeSkillRenderDecal = null;
+
+        BaseManager<CharacterDecalManager>.Instance.RemoveDecal(decal);
+    }
+    #endregion
+
+    [SerializeField]
+    private HaObjectFeverGauge m_FeverGauge = new HaObjectFeverGauge();
+
+    public HaObjectFeverGauge FeverGauge
+    {
+        get { return m_FeverGauge; }
     }
 
     //-------------------------------------------------------
@@ -395,7 +530,7 @@ public partial class HaObject : BaseObject
             if ( havanaCharacter == null )
                 continue;
 
-            BoardManager.Instance.ShowBoard( havanaCharacter.OBJECT_DATA );
+            BoardManager.Instance.ShowBoard( havanaCharacter.OBJECT_DATA, true );
 
             // This character was never frozen, so it only gets its board back.
             if ( havanaCharacter.OBJECT_DATA == this.OBJECT_DATA )

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ch.sycoforge.Decal;
 
 
 using Ionic.Zlib;
@@ -79,6 +78,12 @@ public partial class HaObject : BaseObject
     private string m_strTutorialKey;
     public string TUTORIAL_KEY { get { return m_strTutorialKey; } }
 
+    /// <summary>True while the character's AI is attacking (a battle tutorial step waits for it).</summary>
+    public bool IsTutorialAttact()
+    {
+        return AI != null && AI.CurrentStatus == eAIStatus.E_AI_STATUS_ATTACK;
+    }
+
     public string ORIGINAL_PREFAB
     {
         get { return m_OriginalPrefab; }
@@ -88,8 +93,8 @@ public partial class HaObject : BaseObject
     // Effect 와 애니메이션이 서로 다른 경우
     // Effect,HITBOX를 애니메이션에 바인드
     // 사운드,PROPERTIES를 상태에 바인드
-    protected eHavanaObjectState m_HavanaState = eHavanaObjectState.E_STATE_NONE;
-    protected eHavanaObjectState m_PrevHavanaState = eHavanaObjectState.E_STATE_NONE;
+    protected eHavanaObjectState m_HavanaState = eHavanaObjectState.E_HAVANA_STATE_NONE;
+    protected eHavanaObjectState m_PrevHavanaState = eHavanaObjectState.E_HAVANA_STATE_NONE;
 
     protected Material m_stateMaterial;
 
@@ -441,7 +446,7 @@ public partial class HaObject : BaseObject
     #region HavanaViewType _ Animation
     protected stChangeData m_lastChangeData = new stChangeData();
 
-    HavanaViewTypeFunc[] m_HavanaViewFunc = new HavanaViewTypeFunc[(int)eHavanaViewType.E_VIEW_MAX];
+    HavanaViewTypeFunc[] m_HavanaViewFunc = new HavanaViewTypeFunc[(int)eHavanaSkillViewType.COUNT];
 
     protected bool m_bFirstChangeDataCheck = true;
 
@@ -646,9 +651,9 @@ public partial class HaObject : BaseObject
         {
             if (InstanceData.IsMain)
             {
-                m_HavanaViewFunc[(int)eHavanaViewType.E_VIEW_NONE] = _ViewTypeNone;
-                m_HavanaViewFunc[(int)eHavanaViewType.E_VIEW_ONETARGET] = _ViewTypeOneTarget;
-                m_HavanaViewFunc[(int)eHavanaViewType.E_VIEW_AREAIN] = _ViewTypeAreaIn;
+                m_HavanaViewFunc[(int)eHavanaSkillViewType.VIEW_TYPE_NONE] = _ViewTypeNone;
+                m_HavanaViewFunc[(int)eHavanaSkillViewType.VIEW_TYPE_ONE_TARGET] = _ViewTypeOneTarget;
+                m_HavanaViewFunc[(int)eHavanaSkillViewType.VIEW_TYPE_AREA_IN] = _ViewTypeAreaIn;
             }
             else
             {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using SimpleJSON;
-using ch.sycoforge.Decal;
 /// <summary>
 /// A body part that fights as its own HaObject but shares its owner's team and health; hits on it
 /// are applied to m_TargetHaObject.
@@ -176,7 +175,7 @@ public class HaObjectLink : HaObject
 
 			eFormulaResultDataType eFormulaResult = eFormulaResultDataType.E_FORMULA_RESULT_DATA_NONE;
 			eAttackSuccessCheck eCheckSuccess = damageInfo.successCheck;
-			if(eCheckSuccess == eAttackSuccessCheck.ATTACK)
+			if(eCheckSuccess == eAttackSuccessCheck.SUCCESS)
 			{
 				nDamage = damageInfo.nDamage;
 				BaseManager<HavanaFactorManager>.Instance.Charge_By_Hit(Attacker, skillTemplate, skillInstance, damageInfo);
@@ -190,7 +189,7 @@ public class HaObjectLink : HaObject
 				hpMulti.Add("UUID", UUID);
 				hpMulti.Add("RESULT_DATA", (int)eFormulaResult);
 				hpMulti.Add("ATTACK_CHECK", (int)eCheckSuccess);
-				if(eCheckSuccess == eAttackSuccessCheck.ATTACK)
+				if(eCheckSuccess == eAttackSuccessCheck.SUCCESS)
 				{
 					hpMulti.Add("DAMAGE_TYPE", (int)damageInfo.damageTypeCheck);
 					hpMulti.Add("DAMAGE", nDamage);
@@ -247,7 +246,7 @@ public class HaObjectLink : HaObject
 				{
 					// 정예 혹은 보스를 잡았을 경우.
 					int nGradeID = ObjectData.GetInteger(eCharacterTemplateDataType.TYPE_GRADE);
-					if( nGradeID == (int)eCharacterGrayType.ELITE || nGradeID == (int)eCharacterGrayType.BOSS )
+					if( nGradeID == (int)eCharacterGrade.E_CHARACTER_GRADE_ELITE || nGradeID == (int)eCharacterGrade.E_CHARACTER_GRADE_BOSS )
 						BaseManager<HavanaStoneOptionManager>.Instance.CheckRankOptionCondition(eHavanaStoneRankOptionType.HAVANA_OPTION_BUBBLE_PER_ELITE_BOSS_DIE, new object[]{Attacker, OBJECT_DATA});
 				}
 				else
@@ -273,7 +272,7 @@ public class HaObjectLink : HaObject
 	public override bool HitProcess(eAttackSuccessCheck successCheck, eAttackDamageTypeCheck damageResult, int nDamage,  int nDamageState)
 	{
 		// Not attack, 회피
-		if(successCheck != eAttackSuccessCheck.ATTACK)
+		if(successCheck != eAttackSuccessCheck.SUCCESS)
 		{
 			BaseManager<BoardManager>.Instance.AddBoard(OBJECT_DATA, eBoardType.E_BOARD_TYPE_EVADE, Vector3.zero);
 			BaseAI ai = GetAI();

@@ -973,7 +973,7 @@ public class HaObjectManager : BaseManager<HaObjectManager> {
                 continue;
 
             stGetCustomData data = new stGetCustomData();
-            data.Temp_Bool1 = (eType == eAIAutoSearchEnemyType.SET_OPEN_SEARCH) == true;
+            data.Temp_Bool1 = (eType == eAIAutoSearchEnemyType.E_AI_AUTO_SEARCH_ENEMY_ENABLE) == true;
             BaseObject.ThrowObject(haObject, eThrowEventType.E_THROW_EVENT_TYPE_AUTO_ENEMY_SEARCH_MODE, data);
         }
     }
@@ -996,7 +996,7 @@ public class HaObjectManager : BaseManager<HaObjectManager> {
                 continue;
 
             stGetCustomData data = new stGetCustomData();
-            data.Temp_Bool1 = (eType == eAIAutoSearchEnemyType.SET_OPEN_SEARCH) == true;
+            data.Temp_Bool1 = (eType == eAIAutoSearchEnemyType.E_AI_AUTO_SEARCH_ENEMY_ENABLE) == true;
             BaseObject.ThrowObject(haObject, eThrowEventType.E_THROW_EVENT_TYPE_AUTO_ENEMY_SEARCH_MODE, data);
         }
     }
@@ -1070,7 +1070,7 @@ public class HaObjectManager : BaseManager<HaObjectManager> {
         }
     }
 
-    public void SetRestoreAllForceState(List<HaObject> listExceptHaObject) {
+    public void SetRestoreAllForceState(List<HaObject> listExceptHaObject = null) {
         foreach (HaObject haObject in m_hashObjects) {
             if (haObject == null || haObject.AI == null)
                 continue;

@@ -170,7 +170,7 @@ public class HaObjectWBLink : HaObject
 			characterFactorTable.RemoveGrowTemplateData(eThrowEventType.E_THROW_EVENT_TYPE_SKILL_HIT.ToString("F"));
 			eFormulaResultDataType resultDataType = eFormulaResultDataType.E_FORMULA_RESULT_DATA_NONE;
 			eAttackSuccessCheck successCheck = damageInfo.successCheck;
-			if (successCheck == eAttackSuccessCheck.HIT)
+			if (successCheck == eAttackSuccessCheck.SUCCESS)
 			{
 				damage = damageInfo.nDamage;
 				BaseManager<HavanaFactorManager>.Instance.Charge_By_Hit(Attacker, skillTemplate, skillInstance, damageInfo);
@@ -184,7 +184,7 @@ public class HaObjectWBLink : HaObject
 				jsonobject.Add("UUID", this.UUID);
 				jsonobject.Add("RESULT_DATA", (int)resultDataType);
 				jsonobject.Add("ATTACK_CHECK", (int)successCheck);
-				if (successCheck == eAttackSuccessCheck.HIT)
+				if (successCheck == eAttackSuccessCheck.SUCCESS)
 				{
 					jsonobject.Add("DAMAGE_TYPE", (int)damageInfo.damageTypeCheck);
 					jsonobject.Add("DAMAGE", damage);
@@ -240,7 +240,7 @@ public class HaObjectWBLink : HaObject
 	public override bool HitProcess(eAttackSuccessCheck successCheck, eAttackDamageTypeCheck damageResult, int nDamage, int nDamageState)
 	{
 		// Any result other than a hit shows an evade board and restarts the AI's Evade coroutine.
-		if (successCheck != eAttackSuccessCheck.HIT)
+		if (successCheck != eAttackSuccessCheck.SUCCESS)
 		{
 			BaseManager<BoardManager>.Instance.AddBoard(this.OBJECT_DATA, eBoardType.E_BOARD_TYPE_EVADE, default(Vector3));
 			BaseAI ai = this.GetAI();

@@ -16,6 +16,7 @@ public enum eLanlefenObjectType
 	E_OBJECT_TYPE_MAIN,
 	E_OBJECT_TYPE_CHARACTER,
 	E_OBJECT_TYPE_MONSTER,
+	E_OBJECT_TYPE_NONE,	// no lanlefen type (HaObjectManager.GetMasterAlly leaves it out)
 }
 //이펙트 종류 5가지
 public enum eHavanaAnimationEffect

@@ -346,7 +346,7 @@ public class HavanaTrigger : BaseObject
 		if(triggerData == null)
 			return 0;
 
-		if(triggerData.m_CallType == eHavanaTriggerCallType.E_HAVANA_TRIGGER_CALL_NONE)
+		if(triggerData.m_CallType == eHavanaTriggerCallType.E_HAVANA_TRIGGER_CALL_COMPLETE)
 			return 0;
 				
 		switch(triggerData.m_CallType)
@@ -436,7 +436,7 @@ public class HavanaTrigger : BaseObject
 				if(cData.m_CallTrigger == null)
 					continue;
 					
-				if(cData.m_CallType == eHavanaTriggerCallType.E_HAVANA_TRIGGER_CALL_NONE)					// 실행
+				if(cData.m_CallType == eHavanaTriggerCallType.E_HAVANA_TRIGGER_CALL_COMPLETE)					// 실행
 				{
 					// Targets that are already spent are skipped: a ONCE target whose event is
 					// complete, or a COUNT target with no plays left. This stops chains from

@@ -133,7 +133,7 @@ public class LineUpTrigger : HavanaTrigger
 			ai.SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
 		}
 		
-        swapCharacter.WarpActiveSubCharacter();
+        swapCharacter.WarpActiveSubCharacter(false);
 	}
 	
 	public override eHavanaTriggerUpdateResult	UpdateTrigger()

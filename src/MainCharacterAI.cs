@@ -898,7 +898,7 @@ public class MainCharacterAI : BaseAI
 		{
 			return;
 		}
-		if (this.m_autoType == eAIAutoType.E_AI_AUTO_ENABLE && this.AutoSerachEnemy == eAIAutoSearchEnemyType.E_AI_AUTO_SEARCH)
+		if (this.m_autoType == eAIAutoType.E_AI_AUTO_ENABLE && this.AutoSerachEnemy == eAIAutoSearchEnemyType.E_AI_AUTO_SEARCH_ENEMY_ENABLE)
 		{
 			BaseObject baseObject = this.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET, null, null, null) as BaseObject;
 			if (baseObject != null && !this.CheckInvalidTarget(baseObject))

@@ -132,7 +132,7 @@ public class MainCharacterSpawnTrigger : HavanaTrigger
             mainCharacter.SelfTransform.forward = SelfTransform.forward;
             // Called after the main character is warped, so companions are placed relative to its
             // new position.
-            mainSwap.WarpActiveSubCharacter();
+            mainSwap.WarpActiveSubCharacter(false);
             BaseManager<CharacterManager>.Instance.SetDefaultMaterialColor(mainCharacter);
             return mainCharacter.Parent as HaObject;
         }

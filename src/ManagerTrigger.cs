@@ -46,10 +46,10 @@ public class ManagerTrigger : HavanaTrigger
 		if( EventComplete )
 		{
 			bool bCheckHavanaRankOption = true;
-			// Only the wave type gates on the list; any other type ends on the second update.
+			// Only the complete type gates on the list; any other type ends on the second update.
 			switch( m_ManagerEventType )
 			{
-			case eManagerEventTriggerType.E_MANAGER_EVENT_TRIGGER_TYPE_WAVE:
+			case eManagerEventTriggerType.COMPLETE:
 				{
 					foreach(ManagerEventData managerData in m_listHavanaTrigger)
 					{

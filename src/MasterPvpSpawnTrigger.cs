@@ -7,7 +7,7 @@ using UnityEngine.AI;
 public class MasterPvpSpawnTrigger : HavanaTrigger
 {
 	[SerializeField]
-	public eCorpsPVPType m_CorpsType = eCorpsPVPType.E_PVP_COPRS_TOP_EXPLORE;//Set In Unity
+	public eCorpsPVPType m_CorpsType = eCorpsPVPType.CORPS_PVP_SELF;//Set In Unity
 
 	bool m_bEnemiesPositioned;
 	bool m_bFriendliesPositioned;
@@ -94,7 +94,7 @@ public class MasterPvpSpawnTrigger : HavanaTrigger
 
 	void InitFriendlies()
 	{
-		if (m_CorpsType != eCorpsPVPType.E_PVP_COPRS_TOP_EXPLORE)
+		if (m_CorpsType != eCorpsPVPType.CORPS_PVP_SELF)
 			return;
 		
 		CampDataInfo campInfo = BaseManager<UserManager>.Instance.GetSelf().SwapDataInfo.GetCamp(eCampIndexType.CAMP_INDEX_EXPLORE_MODE_1, true);
@@ -129,7 +129,7 @@ public class MasterPvpSpawnTrigger : HavanaTrigger
 
 	void PositionFriendlies()
 	{
-		if (m_CorpsType != eCorpsPVPType.E_PVP_COPRS_TOP_EXPLORE)
+		if (m_CorpsType != eCorpsPVPType.CORPS_PVP_SELF)
 			return;
 
 		// Guard flag: after one successful pass this returns at once on every later update.

@@ -55,7 +55,7 @@ public class MovieAction_CAMERA_ACTION : MovieAction_Base
 		yield return new WaitForSeconds(this.m_Delay);
 		eCameraAction cameraAction = this.m_eCameraAction;
 		// Only Shake does anything; other actions just wait.
-		if (cameraAction == eCameraAction.Shake)
+		if (cameraAction == eCameraAction.SHAKE)
 		{
 			if (CameraController.Instance != null)
 			{

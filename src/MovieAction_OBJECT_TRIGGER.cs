@@ -11,7 +11,7 @@ public class MovieAction_OBJECT_TRIGGER : MovieAction_Base
     /// <summary>
     /// 실행할 트리거
     /// </summary>
-    public SelviniaTrigger m_SelviniaTrigger;
+    public HavanaTrigger m_SelviniaTrigger;
 
     public override IEnumerator StartMoiveAction()
     {

@@ -480,7 +480,7 @@ public class MovieActorAI : MainCharacterAI
 
             // Four frames pass before polling so the animator has entered the social state.
             // Without them, the previous state could satisfy the exit test.
-            if (m_socialType == eSocialType.E_SOCIAL_TYPE_LOOK)
+            if (m_socialType == eSocialType.E_SOCIAL_TYPE_NORMAL)
             {
                 yield return new WaitForEndOfFrame();
                 yield return new WaitForEndOfFrame();
@@ -652,7 +652,7 @@ public class MovieActorAI : MainCharacterAI
                         {
                             skillInstance.SkillAction = eSkillAction.E_SKILL_ACTION_SKILL;
 
-                            if (skillInstance.SkillInstanceType == eAISkillType.E_AI_SKILL_TYPE_NORMAL)
+                            if (skillInstance.SkillInstanceType == eSkillInstanceType.E_SKILL_INSTANCE_NORMAL)
                             {                                
                                 AddNextAI(eAIStatus.E_AI_STATUS_ATTACK, new stGetCustomData() { Temp_Object1 = Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET) as BaseObject, Temp_Int1 = 0, Temp_Bool1 = false });
                             }

@@ -42,7 +42,7 @@ public class NetworkAI : BaseAI
 	{
 		StopDestination(true);
 
-		if (m_socialType == eSocialType.E_SOCIAL_TYPE_ANIMATION)
+		if (m_socialType == eSocialType.E_SOCIAL_TYPE_NORMAL)
 		{
 			// Four end-of-frame waits give the animator time to enter the social state before it
 			// is polled; polling sooner could read the previous state.
@@ -232,7 +232,7 @@ public class NetworkAI : BaseAI
 		Animator	animator	= Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_ANIMATOR) as Animator;
 		if(animator != null)
 		{
-			animator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("State"), (int)ePlayerAnimationType.E_PLAYER_ANIMATION_TYPE_DIE);
+			animator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("State"), (int)eAIStatus.E_AI_STATUS_DIE);
 		}
 
 		// Time builds up once per Die call; after more than 5 seconds of accumulated smooth delta

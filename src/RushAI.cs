@@ -138,7 +138,7 @@ public class RushAI : BaseAI
 	{
 		if(CheckInvalidSelf(m_baseObject) == eAiStateType.E_AI_STATE_TYPE_DIE)
 		{
-			AddNextAI(Global.eAIStatus.E_AI_STATUS_DIE);
+			AddNextAI(eAIStatus.E_AI_STATUS_DIE);
 			m_bUpdate = false;
 			yield break;
 		}
@@ -209,13 +209,13 @@ public class RushAI : BaseAI
 			eAiStateType stateType = CheckInvalidSelf(m_baseObject);
 			if(stateType == eAiStateType.E_AI_STATE_TYPE_DIE)
 			{
-				AddNextAI(Global.eAIStatus.E_AI_STATUS_DIE);
+				AddNextAI(eAIStatus.E_AI_STATUS_DIE);
 				m_bUpdate = false;
 				yield break;
 			}
 			else if(stateType == eAiStateType.E_AI_STATE_TYPE_CROWD)
 			{
-				AddNextAI(Global.eAIStatus.E_AI_STATUS_CROWD_CONTROL);
+				AddNextAI(eAIStatus.E_AI_STATUS_CROWD_CONTROL);
 				m_bUpdate = false;
 				yield break;
 			}
@@ -259,7 +259,7 @@ public class RushAI : BaseAI
 	{
 		if(CheckInvalidSelf(m_baseObject) == eAiStateType.E_AI_STATE_TYPE_DIE)
 		{
-			AddNextAI(Global.eAIStatus.E_AI_STATUS_DIE);
+			AddNextAI(eAIStatus.E_AI_STATUS_DIE);
 			m_bUpdate = false;
 			yield break;
 		}
@@ -273,13 +273,13 @@ public class RushAI : BaseAI
 			eAiStateType stateType = CheckInvalidSelf(m_baseObject);
 			if(stateType == eAiStateType.E_AI_STATE_TYPE_DIE)
 			{
-				AddNextAI(Global.eAIStatus.E_AI_STATUS_DIE);
+				AddNextAI(eAIStatus.E_AI_STATUS_DIE);
 				m_bUpdate = false;
 				yield break;
 			}
 			else if(stateType == eAiStateType.E_AI_STATE_TYPE_CROWD)
 			{
-				AddNextAI(Global.eAIStatus.E_AI_STATUS_CROWD_CONTROL);
+				AddNextAI(eAIStatus.E_AI_STATUS_CROWD_CONTROL);
 				m_bUpdate = false;
 				yield break;
 			}
@@ -480,7 +480,7 @@ public class RushAI : BaseAI
 	/// </summary>
 	public override IEnumerator Social()
 	{
-		if(m_socialType == eSocialType.E_SOCIAL_TYPE_NONE)
+		if(m_socialType == eSocialType.E_SOCIAL_TYPE_NORMAL)
 		{
 			AddNextAI(eAIStatus.E_AI_STATUS_IDLE);
 		}
@@ -642,7 +642,7 @@ public class RushAI : BaseAI
 						// target; others re-queue the reserved skill with Temp_Bool2 true, which
 						// reaches ProcessSkill as bForceSkill and skips the first action so it is
 						// not played twice.
-						if(skillInstance.SkillInstanceType == eSkillInstanceType.E_SKILL_NONE)
+						if(skillInstance.SkillInstanceType == eSkillInstanceType.E_SKILL_INSTANCE_NORMAL)
 						{
 							stNextData.Temp_Object1 = Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET) as BaseObject;
 							stNextData.Temp_Int1 = 0;
@@ -656,7 +656,7 @@ public class RushAI : BaseAI
 							stNextData.Temp_Bool1 = m_bSkillID;
 							stNextData.Temp_Bool2 = true;
 							stNextData.Temp_Object2 = null;
-							AddNextAI(Global.eAIStatus.E_AI_STATUS_SKILL, stNextData);
+							AddNextAI(eAIStatus.E_AI_STATUS_SKILL, stNextData);
 						}
 					}
 					else
@@ -665,7 +665,7 @@ public class RushAI : BaseAI
 						{
 							skillInstance.SkillAction = eSkillAction.E_SKILL_ACTION_NONE;
 						}
-						AddNextAI(Global.eAIStatus.E_AI_STATUS_IDLE);
+						AddNextAI(eAIStatus.E_AI_STATUS_IDLE);
 						BaseObject.ThrowObject(Parent, eThrowEventType.E_THROW_EVENT_TYPE_RUSH_END, new stGetCustomData());
 						// Set directly as well as queued so the status already reads Idle before
 						// the queued change is handled.

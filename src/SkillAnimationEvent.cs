@@ -37,8 +37,8 @@ public class SkillAnimationEvent : StateMachineBehaviour
                     m_fEndTime = Time.time + m_fEndConditionTime;
 
 
-                    // Inclusive up to SCDP_MAX, so SCDP_MAX itself is queried.
-                    for (int i = (int)eSkillClientDataProperty.SCDP_EFFECT; i <= (int)eSkillClientDataProperty.SCDP_MAX; i++)
+                    // Inclusive up to EFFECT_SPAWN, so EFFECT_SPAWN itself is queried.
+                    for (int i = (int)eSkillClientDataProperty.EFFECT_SKILL_1; i <= (int)eSkillClientDataProperty.EFFECT_SPAWN; i++)
                     {
                         stEffectArray? data = skillInstance.ClientDataSet.Value.GetIndexedSkillEffect((eSkillClientDataProperty)i);
 
@@ -54,7 +54,7 @@ public class SkillAnimationEvent : StateMachineBehaviour
                         float invoketime = data.Value.InvokeTime;
 
                         // 인덱스 서비스 값에서 Client 값으로 변환
-                        int effectIndex = i - (int)eSkillClientDataProperty.SCDP_EFFECT;
+                        int effectIndex = i - (int)eSkillClientDataProperty.EFFECT_SKILL_1;
 
                         // 캐싱
                         m_dicEffectInvokeTime.Add((eHavanaSkillEffect)effectIndex, invoketime);

@@ -33,7 +33,7 @@ public class SkillAttackAreaRender : BaseObject
     [SerializeField]
     Material m_bossSkillsphereMaterail = null;
 
-    eSkillTemplateDestType m_destType = eSkillTemplateDestType.E_DEST_TYPE_WORLD;
+    eSkillTemplateDestType m_destType = eSkillTemplateDestType.E_DEST_TYPE_SELF;
     int m_nSkillIndex = 0;
     GameCharacter m_Owner;
     Renderer m_AreaRender;

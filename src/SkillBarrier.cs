@@ -52,7 +52,7 @@ public class SkillBarrier : SkillBase
         // A zero lifetime only raises a warning; the barrier is still created and ends on its
         // first update.
         if (m_fLifeTime == 0)
-            printWarning(string.Format("SkillLifeTime is 0. SkillID={0}", Skill_Instance.SkillID));
+            printWarning(string.Format("SkillLifeTime is 0. SkillID={0}", Skill_Instance.SkillDataIndex));
 
         // spawn effect
         if (Skill_Instance.ClientDataSet.HasValue == false)

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using ch.sycoforge.Decal;
 
 public class SkillBase : BaseObject
 {
@@ -139,7 +138,7 @@ public class SkillBase : BaseObject
     /// Queues the effect; it is spawned on a later UpdateSkill, once its prefab is pooled or its
     /// asset load has finished.
     /// </summary>
-    public void MakeEffect(stSkillEffectData skillEffectData, BaseObject targetObject )
+    public void MakeEffect(stSkillEffectData skillEffectData, BaseObject targetObject = null )
     {
 
 
@@ -1321,19 +1320,19 @@ public class SkillBase : BaseObject
 
         List<int> listTargetGrade = null;
         listTargetGrade = m_instance.DataSet.Value.TARGET_GRADE;
-        int targetGradeValue = (int)TABLE_VALUE.eGrade.ALL;
+        int targetGradeValue = (int)eCharacterGrade.E_CHARACTER_GRADE_ALL;
         
         if( listTargetGrade == null ) return false;
         for (int i = 0; i < listTargetGrade.Count; ++i )
         {
             targetGradeValue = listTargetGrade[i];
-            if ((int)TABLE_VALUE.eGrade.ALL == targetGradeValue )
+            if ((int)eCharacterGrade.E_CHARACTER_GRADE_ALL == targetGradeValue )
             {
                 return true;
             }
         }
 
-        if (baseObject.GradeType == (eGrade)targetGradeValue)
+        if (baseObject.GradeType == (eCharacterGrade)targetGradeValue)
             return true;
         return false;
     }

@@ -194,10 +194,10 @@ public struct SkillClientDataSet
         EFFECT_BUFF = new List<stSkillEffectData?>();
 
         // The array gets one slot for every enum value from EFFECT_SKILL_1 through
-        // EFFECT_SKILL_20_INVOKE_TIME, so slot = property - EFFECT_SKILL_1. Adding, removing or
+        // EFFECT_SPAWN, so slot = property - EFFECT_SKILL_1. Adding, removing or
         // reordering members in that enum range changes both the size and the meaning of each
         // slot.
-        Effect_Skill = new stEffectArray[(int)eSkillClientDataProperty.EFFECT_SKILL_20_INVOKE_TIME - (int)eSkillClientDataProperty.EFFECT_SKILL_1 + 1];
+        Effect_Skill = new stEffectArray[(int)eSkillClientDataProperty.EFFECT_SPAWN - (int)eSkillClientDataProperty.EFFECT_SKILL_1 + 1];
     }
 
     /// <summary>
@@ -247,7 +247,7 @@ public struct SkillClientDataSet
     /// </summary>
     public stEffectArray? GetIndexedSkillEffect(eSkillClientDataProperty effectProperty)
     {
-        if (effectProperty < eSkillClientDataProperty.EFFECT_SKILL_1 || effectProperty > eSkillClientDataProperty.EFFECT_SKILL_20_INVOKE_TIME)
+        if (effectProperty < eSkillClientDataProperty.EFFECT_SKILL_1 || effectProperty > eSkillClientDataProperty.EFFECT_SPAWN)
             return null;
 
         int index = effectProperty - eSkillClientDataProperty.EFFECT_SKILL_1;
@@ -373,7 +373,7 @@ public struct SkillClientDataSet
             int TimeOffestValue1 = 22;
             int TimeOffestValue2 = 21;
 
-            for (int i = (int)eSkillClientDataProperty.EFFECT_SKILL_1; i <= (int)eSkillClientDataProperty.EFFECT_SKILL_20_INVOKE_TIME; ++i)
+            for (int i = (int)eSkillClientDataProperty.EFFECT_SKILL_1; i <= (int)eSkillClientDataProperty.EFFECT_SPAWN; ++i)
             {
                 eSkillClientDataProperty indexedPropertyBase = (eSkillClientDataProperty)i;
 

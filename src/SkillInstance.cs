@@ -110,7 +110,7 @@ public class SkillInstance : BaseData
     /// With a null DataSet only the two data sets are stored; use type, radius, conditions,
     /// cooldown and the multi-target flag keep their defaults.
     /// </summary>
-    public SkillInstance(Nullable<SkillDataSet> skillDataSet, Nullable<SkillClientDataSet> clientDataSet)
+    public SkillInstance(Nullable<SkillDataSet> skillDataSet, Nullable<SkillClientDataSet> clientDataSet = null)
     {
         m_DataSet = skillDataSet;
         m_ClientDataSet = clientDataSet;

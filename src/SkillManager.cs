@@ -626,7 +626,7 @@ public class SkillManager : BaseManager<SkillManager> {
 	/// the skill's own index. Without a valid client row the instance is built from server data
 	/// alone, so ClientDataSet stays empty and later effect steps are skipped.
 	/// </summary>
-	public SkillInstance MakeInstanceSkill(int nSkillDataIndex, GameCharacter Owner, bool bAddConditionSkill = false) {
+	public SkillInstance MakeInstanceSkill(int nSkillDataIndex, GameCharacter Owner = null, bool bAddConditionSkill = false) {
 		SkillDataSet tempDataSet;
 		if (!BaseManager<SkillManager>.Instance.TryGetSkillDataSet(nSkillDataIndex, out tempDataSet)) { return null; }
 		int nClientDataIndex = tempDataSet.CLIENT_DATA_INDEX;
@@ -907,7 +907,7 @@ public class SkillManager : BaseManager<SkillManager> {
 		instance.Combo(comboType);
 		// The combo type is an offset from START in the data-property enum, so the combo enum must
 		// stay aligned with that block.
-		Enum enumValue = (eSkillDataProperty)((int)eSkillDataProperty.START + (int)comboType);
+		Enum enumValue = (eSkillDataProperty)((int)eSkillDataProperty.SKILL_START + (int)comboType);
 		List<Skill_TemplateData> skillTemplateList = instance.GetSkillTemplateList(enumValue.ToString("F"));
 
 		//Multi Target Array
@@ -1035,7 +1035,7 @@ public class SkillManager : BaseManager<SkillManager> {
 			return;
 		}
 		instance.Combo(comboType);
-		Enum enumValue = (eSkillDataProperty)((int)eSkillDataProperty.START + (int)comboType);
+		Enum enumValue = (eSkillDataProperty)((int)eSkillDataProperty.SKILL_START + (int)comboType);
 		List<Skill_TemplateData> skillTemplateList = instance.GetSkillTemplateList(enumValue.ToString("F"));
 
 		if (instance.Owner == null) { return; }
@@ -1100,7 +1100,7 @@ public class SkillManager : BaseManager<SkillManager> {
 			return;
 		}
 		instance.Combo(comboType);
-		Enum enumValue = (eSkillDataProperty)((int)eSkillDataProperty.START + (int)comboType);
+		Enum enumValue = (eSkillDataProperty)((int)eSkillDataProperty.SKILL_START + (int)comboType);
 		List<Skill_TemplateData> skillTemplateList = instance.GetSkillTemplateList(enumValue.ToString("F"));
 		for( int i = 0; i < skillTemplateList.Count; i++) {
 			if (skillTemplateList[i] != null) {
@@ -3040,7 +3040,7 @@ public class SkillManager : BaseManager<SkillManager> {
 
 		stGetCustomData customData;
 		customData = new stGetCustomData();
-		customData.Temp_Int1 = (int)eDotType.DOT_DELAY_SKILL;
+		customData.Temp_Int1 = (int)eCharacterState.E_CHARACTER_STATE_SILENCE;
 		if (HCharacter.Parent.GetCustomDataBool(eCustomDataType.E_CUSTOM_DATA_TYPE_DOT_STATE, customData)) {
 			return;
 		}

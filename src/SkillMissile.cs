@@ -263,7 +263,7 @@ public class SkillMissile : SkillBase
 					continue;
 				
 				stSkillEffectData Effect = new stSkillEffectData();
-				eSkillErrorCode errCode = BaseManager<SkillManager>.Instance.FindBoneTrans(effectDataNullable.Value, target, out Effect);
+				BaseManager<SkillManager>.Instance.FindBoneTrans(effectDataNullable.Value, target, out Effect);
 				
 				int comboType = Effect.nComboType;
 				if (comboType != -1 && comboType != (int)ComboType)
@@ -449,7 +449,7 @@ public class SkillMissile : SkillBase
 							continue;
 						
 						stSkillEffectData Effect = new stSkillEffectData();
-						eSkillErrorCode errCode = BaseManager<SkillManager>.Instance.FindBoneTrans(effectDataNullable.Value, null, out Effect);
+						BaseManager<SkillManager>.Instance.FindBoneTrans(effectDataNullable.Value, null, out Effect);
 						
 						int comboType = Effect.nComboType;
 						if (comboType != -1 && comboType != (int)ComboType)

@@ -263,7 +263,7 @@ public class SkillMissileTarget : SkillBase
 				continue;
 			
 			stSkillEffectData Effect = new stSkillEffectData();
-			eSkillErrorCode errCode = BaseManager<SkillManager>.Instance.FindBoneTrans(effectDataNullable.Value, target, out Effect);
+			BaseManager<SkillManager>.Instance.FindBoneTrans(effectDataNullable.Value, target, out Effect);
 			
 			int comboType = Effect.nComboType;
 			if (comboType != -1 && comboType != (int)ComboType)

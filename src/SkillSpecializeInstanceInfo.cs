@@ -42,7 +42,7 @@ public class SkillSpecializeInstanceInfo : BaseData
 		int nTierSelectCount = m_specializeTemplate.GetTierSelectCount( nTier );
 
 		// 조건
-		SkillSpecializeTemplate.stInfo specializeData = m_specializeTemplate.GetSpecializeData( nTier, nLine );
+		SkillSpecializeTemplate.stSpecializeData specializeData = m_specializeTemplate.GetSpecializeData( nTier, nLine );
 
 		List<int> listRequire = specializeData.listRequire;
 		for( int i = 0; i < listRequire.Count; ++i )

@@ -12,7 +12,7 @@ public class SkillStat_AddDamage_State_By_Attack : SkillStat
 			return;
 		}
 
-		if (_damageInfo.successCheck != eSuccessType.SUCCESS) {
+		if (_damageInfo.successCheck != eAttackSuccessCheck.SUCCESS) {
 			return;
 		}
 

@@ -18,12 +18,12 @@ using UnityEngine;
 
 		nPassiveCondition = Template.GetInteger (eSkillTemplateProperty.PASSIVE_CONDITION);
 		// Any other passive condition turns the drain off.
-		if (nPassiveCondition != (int)eSkillPassiveConditionType.NORMAL_ATTACK
-		    && nPassiveCondition != (int)eSkillPassiveConditionType.ANY) {
+		if (nPassiveCondition != (int)ePassiveApplyType.E_SKILL_STAT_APPLY_TYPE_PASSIVE_USE_BY_ATTACK
+		    && nPassiveCondition != (int)ePassiveApplyType.E_SKILL_STAT_APPLY_TYPE_PASSIVE_USE_BY_ATTACK_SKILL) {
 			return;
 		}
 
-		if (nPassiveCondition == (int)eSkillPassiveConditionType.NORMAL_ATTACK) {
+		if (nPassiveCondition == (int)ePassiveApplyType.E_SKILL_STAT_APPLY_TYPE_PASSIVE_USE_BY_ATTACK) {
 			if(_damageInfo.attackTypeCheck == eAttackType.SKILL)
 				return;
 		}

@@ -489,7 +489,7 @@ public class SkillTestAI : MainCharacterAI
     {
         StopDestination(true);
 
-        if (m_socialType == eSocialType.E_SOCIAL_TYPE_DAMAGE)
+        if (m_socialType == eSocialType.E_SOCIAL_TYPE_NORMAL)
         {
             // Waits four frames so the Animator has entered the social state before it is polled.
             yield return new WaitForEndOfFrame();
@@ -558,7 +558,7 @@ public class SkillTestAI : MainCharacterAI
                     // type raises it once its own wait condition is met.
                     bSocialEnd = false;
 
-                    if (nMoveType == (int)eSocialMoveType.E_SOCIAL_MOVE_BACK)
+                    if (nMoveType == (int)eSkillActionMoveStart.SKILL_ACTION_MOVE_SELF)
                     {
                         // Self-moves of magnitude 1 or less are ignored and no movement coroutine
                         // starts.
@@ -568,7 +568,7 @@ public class SkillTestAI : MainCharacterAI
                             StartCoroutine(SocialSelfMoveStart((eSkillActionEndType)nType, movePosition, fMoveSpeed, fMoveDelay));
                         }
                     }
-                    else if (nMoveType == (int)eSocialMoveType.E_SOCIAL_MOVE_TARGET)
+                    else if (nMoveType == (int)eSkillActionMoveStart.SKILL_ACTION_MOVE_TARGET)
                     {
                         if (m_socialTarget != null)
                         {
@@ -577,7 +577,7 @@ public class SkillTestAI : MainCharacterAI
                         }
                     }
 
-                    if (nType == (int)eSkillActionEndType.E_SKILL_ACTION_END_ANITIME)
+                    if (nType == (int)eSkillActionEndType.SKILL_ACTION_END_TYPE_ANI_END)
                     {
                         yield return new WaitForEndOfFrame();
                         yield return new WaitForEndOfFrame();
@@ -602,7 +602,7 @@ public class SkillTestAI : MainCharacterAI
                         }
                         bSocialEnd = true;
                     }
-                    else if (nType == (int)eSkillActionEndType.E_SKILL_ACTION_END_MOVE_END)
+                    else if (nType == (int)eSkillActionEndType.SKILL_ACTION_END_TYPE_MOVE_END)
                     {
                         // MOVE_END finishes when the movement coroutine releases LockMove. If
                         // LockMove was never set because no move started, this exits at once.
@@ -618,7 +618,7 @@ public class SkillTestAI : MainCharacterAI
                         bSocialEnd = true;
                         StopDestination(true);
                     }
-                    else if (nType == (int)eSkillActionEndType.E_SKILL_ACTION_END_TIME)
+                    else if (nType == (int)eSkillActionEndType.SKILL_ACTION_END_TYPE_TIME_END)
                     {
                         float fTime = 0.0f;
                         if (eAction == eSkillAction.E_SKILL_ACTION_FIRST)
@@ -642,7 +642,7 @@ public class SkillTestAI : MainCharacterAI
 
                         stGetCustomData stData = new stGetCustomData();
 
-                        if (instance.SkillInstanceType == eSkillInstanceType.E_TYPE_INSTANCE_ATTACK)
+                        if (instance.SkillInstanceType == eSkillInstanceType.E_SKILL_INSTANCE_NORMAL)
                         {
                             stData.Temp_Object1 = Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET) as BaseObject;
                             stData.Temp_Int1 = 0;

@@ -449,7 +449,7 @@ public class SkillTreeInstanceManager : BaseInstanceManager
 			if ( null == skillTemplate )
 				continue;
 
-			if ( skillTemplate.MODE_TYPE == eSkillTreeTemplateDataModeType.ACTIVE )
+			if ( skillTemplate.MODE_TYPE == eSkillTreeTemplateDataModeType.ADD )
 			{
 				// 캐릭터가 배운 스킬인지 판단한다.
 				SkillTreeInstance treeInstance = GetSkillTreeData( strCharUUID, skillTemplate.SKILL_DATA_ID );

@@ -311,7 +311,7 @@ public class SpawnGroupTrigger : HavanaTrigger
 							// Saved progress replaces the spawn level with the highest cleared
 							// wave. A value of 0 means nothing is saved and the template level is
 							// kept.
-							temp_Character.FactorTable.ChangeLevel(topWave, 0, 1, null);
+							temp_Character.FactorTable.ChangeLevel(topWave, 0, 1, null, null);
 						}
 
 						// 보스 HP 세팅

@@ -202,7 +202,7 @@ public class SubCharacterAI : BaseAI
             {
                 // Rush type 2 prefers the once-target, then the owner's target, then the nearest
                 // character within the search range.
-                if (BaseManager<UserManager>.Instance.GetSelf().RushAIType == (int)eAIRushType.E_AI_TYPE2)
+                if (BaseManager<UserManager>.Instance.GetSelf().RushAIType == (int)eRushAIType.E_RUSH_AI_ATTACK)
                 {
                     BaseObject onceTargetObject = null;
                     GameCharacter onceTargetObject2 = m_baseObject.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_ONCE_TARGET, null, null, null) as GameCharacter;
@@ -861,7 +861,7 @@ public class SubCharacterAI : BaseAI
         }
 
         stGetCustomData stData = new stGetCustomData();
-        stData.Temp_Int1 = (int)eOverlapBuffType.E_OVERLAP_BUFF_TYPE_FLAGE;
+        stData.Temp_Int1 = (int)eCharacterState.E_CHARACTER_STATE_SILENCE;
         // An active overlap buff of the FLAGE type cancels the skill and raises the skill-cancel
         // board.
         if (m_baseObject.Parent.GetCustomDataBool(eCustomDataType.E_CUSTOM_DATA_TYPE_DOT_STATE, stData) == true)
@@ -894,7 +894,7 @@ public class SubCharacterAI : BaseAI
             // Detects a DIE-tagged animator state while the object state is still NONE. The skill
             // ends to Idle so the animator does not stay locked in the death clip.
             int dieHash = Animator.StringToHash("DIE");
-            if (dieHash == animator.GetCurrentAnimatorStateInfo(0).tagHash && m_baseObject.Parent.ObjectState == eBaseObjectState.E_OBJECT_STATE_NONE)
+            if (dieHash == animator.GetCurrentAnimatorStateInfo(0).tagHash && m_baseObject.Parent.ObjectState == eBaseObjectState.E_OBJECT_STATE_ACTIVE)
             {
                 _RestoreCameraSet(instance);
 
@@ -1130,7 +1130,7 @@ public class SubCharacterAI : BaseAI
                         stGetCustomData stData = new stGetCustomData();
 
                         eSkillInstanceType type = skillInstance.SkillInstanceType;
-                        if (type == eSkillInstanceType.E_SKILL_INSTANCE_NORMAL_SKILL)
+                        if (type == eSkillInstanceType.E_SKILL_INSTANCE_NORMAL)
                         {
                             stData.Temp_Object1 = Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET, null, null, null) as BaseObject;
                             stData.Temp_Int1 = 0;
@@ -1156,7 +1156,7 @@ public class SubCharacterAI : BaseAI
 
                         stGetCustomData stData = new stGetCustomData();
                         eSkillInstanceType type = skillInstance.SkillInstanceType;
-                        if (type == eSkillInstanceType.E_SKILL_INSTANCE_NORMAL_SKILL)
+                        if (type == eSkillInstanceType.E_SKILL_INSTANCE_NORMAL)
                         {
                             stData.Temp_Object1 = Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET, null, null, null) as BaseObject;
                             stData.Temp_Int1 = 0;
@@ -1366,7 +1366,7 @@ public class SubCharacterAI : BaseAI
 
                 // Rush type 2 either chases or attacks the owner's target, or searches for an
                 // enemy. Each path returns before the formation logic.
-                if (BaseManager<UserManager>.Instance.GetSelf().RushAIType == (int)eAIRushType.E_AI_TYPE2)
+                if (BaseManager<UserManager>.Instance.GetSelf().RushAIType == (int)eRushAIType.E_RUSH_AI_ATTACK)
                 {
                     if (targetObject)
                     {
@@ -1585,7 +1585,7 @@ public class SubCharacterAI : BaseAI
 
         switch (eventType)
         {
-            case eAI_ThrowEventType.E_AI_THROW_EVENT_TYPE_DIE_REVIVE:
+            case eAI_ThrowEventType.E_THROW_REVIVE_SET_POSITION:
                 {
                     WarpRevive();
                 }

@@ -304,8 +304,8 @@ public class SubCharacterCustomAI : SubCharacterAI
 
     public override IEnumerator CrowdControl()
     {
-        if (m_statusAI[(int)eAIStatus.E_AI_STATUS_CC].UpdateDelegate != null)
-            m_statusAI[(int)eAIStatus.E_AI_STATUS_CC].UpdateDelegate();
+        if (m_statusAI[(int)eAIStatus.E_AI_STATUS_CROWD_CONTROL].UpdateDelegate != null)
+            m_statusAI[(int)eAIStatus.E_AI_STATUS_CROWD_CONTROL].UpdateDelegate();
 
         yield return StartCoroutine( base.CrowdControl() );
 
@@ -424,7 +424,7 @@ public class SubCharacterCustomAI : SubCharacterAI
             {
                 stGetCustomData stData;
                 stData = new stGetCustomData();
-                stData.Temp_Int1 = (int)eHavanaDotStateMessageType.E_HAVANA_DOT_STATE_MESSAGE_INACTIVE;
+                stData.Temp_Int1 = (int)eCharacterState.E_CHARACTER_STATE_SILENCE;
 
                 bool bInactive = m_baseObject.Parent.GetCustomDataBool(eCustomDataType.E_CUSTOM_DATA_TYPE_DOT_STATE, stData);
                 if (bInactive == true)
@@ -559,7 +559,7 @@ public class SubCharacterCustomAI : SubCharacterAI
 
             stGetCustomData stData;
             stData = new stGetCustomData();
-            stData.Temp_Int1 = (int)eHavanaDotStateMessageType.E_HAVANA_DOT_STATE_MESSAGE_INACTIVE;
+            stData.Temp_Int1 = (int)eCharacterState.E_CHARACTER_STATE_SILENCE;
 
             bool bInactive = m_baseObject.Parent.GetCustomDataBool(eCustomDataType.E_CUSTOM_DATA_TYPE_DOT_STATE, stData);
             if (bInactive == true)

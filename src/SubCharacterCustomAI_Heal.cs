@@ -30,7 +30,7 @@ public class SubCharacterCustomAI_Heal : SubCharacterAI
 	/// One slot per eAIStatus value, indexed by the enum cast to int; empty slots are skipped by
 	/// the null checks.
 	/// </summary>
-	public stAIStatusDelegate[] m_statusAI = new stAIStatusDelegate[(int)eAIStatus.E_AI_STATUS_NUM];
+	public stAIStatusDelegate[] m_statusAI = new stAIStatusDelegate[(int)eAIStatus.E_AI_STATUS_MAX];
 	public int m_nPageStep = 1;
 
 	public override void PreUpdateAI()

@@ -70,8 +70,8 @@ public class SubCharacterCustomAI_OnceHeal : SubCharacterAI {
         if (Parent_AI != null)
             character = Parent_AI.AI_TARGET;
 
-        int currentHp = character.Parent.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP).Value;
-        int maxHp = character.Parent.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_MAX_HP).Value;
+        int currentHp = character.Parent.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP);
+        int maxHp = character.Parent.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_MAX_HP);
 
         // Percent is truncated toward zero: 99 of 100 HP gives 99, and 199 of 200 gives 99 rather
         // than 100, so any missing HP counts as hurt.
@@ -330,8 +330,8 @@ public class SubCharacterCustomAI_OnceHeal : SubCharacterAI {
     }
 
     public override System.Collections.IEnumerator CrowdControl() {
-        if (m_statusAI[(int)eAIStatus.E_AI_STATUS_CROWDCONTROL].UpdateDelegate != null) {
-            m_statusAI[(int)eAIStatus.E_AI_STATUS_CROWDCONTROL].UpdateDelegate();
+        if (m_statusAI[(int)eAIStatus.E_AI_STATUS_CROWD_CONTROL].UpdateDelegate != null) {
+            m_statusAI[(int)eAIStatus.E_AI_STATUS_CROWD_CONTROL].UpdateDelegate();
         }
 
         yield return StartCoroutine(base.CrowdControl());

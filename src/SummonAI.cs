@@ -185,15 +185,15 @@ public class SummonAI : SubCharacterAI
 					int nType = 0;
 					if ( skillAction == eSkillAction.E_SKILL_ACTION_FIRST )
 					{
-						nType = stDataSet.FIRST_SOCIAL_END_TYPE;
-						nMoveType = stDataSet.FIRST_SOCIAL_MOVE_TYPE;
+						nType = (int)stDataSet.FIRST_SOCIAL_END_TYPE;
+						nMoveType = (int)stDataSet.FIRST_SOCIAL_MOVE_TYPE;
 						fMoveSpeed = stDataSet.FIRST_SOCIAL_MOVE_SPEED;
 						movePosition = stDataSet.FIRST_SOCIAL_MOVE_POS;
 					}
 					else if ( skillAction == eSkillAction.E_SKILL_ACTION_LAST )
 					{
-						nType = stDataSet.LAST_SOCIAL_END_TYPE;
-						nMoveType = stDataSet.LAST_SOCIAL_MOVE_TYPE;
+						nType = (int)stDataSet.LAST_SOCIAL_END_TYPE;
+						nMoveType = (int)stDataSet.LAST_SOCIAL_MOVE_TYPE;
 						fMoveSpeed = stDataSet.LAST_SOCIAL_MOVE_SPEED;
 						movePosition = stDataSet.LAST_SOCIAL_MOVE_POS;
 					}

@@ -249,7 +249,7 @@ public class SwapCharacterManager : BaseManager<SwapCharacterManager> {
 
 		BaseSwapCharacter swapCharacter = baseObject as BaseSwapCharacter;
 		if (swapCharacter) {
-			GameCharacter[] characterArray = swapCharacter.GetCharacterArray();
+			System.Collections.Generic.List<GameCharacter> characterArray = swapCharacter.GetCharacterArray();
 			foreach (GameCharacter testCharacter in characterArray) {
 				// 특수 상태는 스왑 하지 않음 
 				if (testCharacter.ObjectState == eBaseObjectState.E_OBJECT_STATE_RUSH) {

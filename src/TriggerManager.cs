@@ -418,7 +418,7 @@ public class TriggerManager : BaseManager<TriggerManager>
     /// Turns the sub characters from their starting rotation toward _toQuat, stopping when any of
     /// them gets a target, leaves idle, or progress passes 0.95.
     /// </summary>
-    public IEnumerator RotateMaster_to_Forward(BaseObject[] arrSubCharacters, Quaternion _toQuat, float _rotateTime)
+    public IEnumerator RotateMaster_to_Forward(BaseObject[] arrSubCharacters, Quaternion _toQuat, float _rotateTime = 0.5f)
     {
         if (arrSubCharacters == null || arrSubCharacters.Length == 0) yield break;
         Quaternion[] _originQuat = new Quaternion[arrSubCharacters.Length];

@@ -192,7 +192,7 @@ public class TroopManager : BaseManager<TroopManager>
     private void _OnReceivedExpItemUse(object body)
     {
         ePacketResult result = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (result != ePacketResult.OK)
+        if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             if (m_backupInfo != null)
             {
@@ -346,7 +346,7 @@ public class TroopManager : BaseManager<TroopManager>
     private void _OnReceivedGroupExEnhance(object body)
     {
         ePacketResult result = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (result != ePacketResult.OK)
+        if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             if (m_backupInfo != null)
             {
@@ -392,7 +392,7 @@ public class TroopManager : BaseManager<TroopManager>
         if (!CHARACTER_INST_DATA.ContainsGroup(nGroup)) //그룹이 없을떈 완전히 잘못된 값이 온다.
             return;
 
-        if (nGroup == (int)eEnhanceCommon.EnhanceCommon_RankUp)
+        if (nGroup == CharacterEnhanceTemplate.BIT_MAX)
         {
             if (!CHARACTER_INST_DATA.ENHANCE_TEMPLATE.IsRankUpSatisfied(CHARACTER_INST_DATA.Rank, CHARACTER_INST_DATA.ENHANCE_GROUP))
             {
@@ -496,7 +496,7 @@ public class TroopManager : BaseManager<TroopManager>
 
         bool IsLimitedBreak = false;
         ePacketResult result = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (result != ePacketResult.OK)
+        if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             if (m_backupInfo != null)
             {
@@ -569,7 +569,7 @@ public class TroopManager : BaseManager<TroopManager>
     private void _OnReceivedAwakeningRankUp(object body)
     {
         ePacketResult result = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-        if (result != ePacketResult.OK)
+        if (result != ePacketResult.PACKET_RESULT_SUCCESSED)
         {
             return;
         }
@@ -1183,7 +1183,7 @@ public class TroopManager : BaseManager<TroopManager>
 		if (dicNodeTable == null)
 			return null;
 
-		CharTreeTemplateData nodeData = null;
+		CharTreeTemplateData nodeData = new CharTreeTemplateData();
 		if (!dicNodeTable.TryGetValue (nTreeindex, out nodeData))
 			return null;
 

@@ -64,7 +64,7 @@ public class TroopProgress : MonoBehaviour
             return;
 
         // Only this type takes m_DefaultColor; every other sprite is tinted white.
-        if (eMasterGaugeString.Ui_Flow_Etc_Bar_f == type)
+        if (eMasterGaugeString.Ui_Flow_Etc_Bar_f_a == type)
             m_FillBar.color = m_DefaultColor;
         else
             m_FillBar.color = Color.white;

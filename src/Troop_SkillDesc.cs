@@ -397,6 +397,12 @@ public class Troop_SkillDesc : BasePopup
 		m_LevelSlider.value += 1f / (m_LevelSlider.numberOfSteps - 1);
 	}
 
+	protected override void Refresh()
+	{
+		RefreshInfo();
+		RefreshDesc();
+	}
+
 	#region Inner Module - RefreshInfo
 	public void RefreshInfo()
 	{
@@ -563,7 +569,7 @@ public class Troop_SkillDesc : BasePopup
 		ePacketResult result = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
 
 		// Any non-OK result leaves the popup as it was.
-		if ((int)result != (int)ePacketResult.PACKET_RESULT_OK)
+		if ((int)result != (int)ePacketResult.PACKET_RESULT_SUCCESSED)
 		{
 			return;
 		}

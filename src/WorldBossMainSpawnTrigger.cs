@@ -145,11 +145,11 @@ public class WorldBossMainSpawnTrigger : HavanaTrigger
 			string sub6 = string.Empty;
 			string main = string.Empty;
 
-			// Only WB_CHAR_0 sets the link names; any other type leaves main empty, so no main
+			// Only WB_MAIN_CHAR_1 sets the link names; any other type leaves main empty, so no main
 			// link is found.
 			switch (m_MainChar)
 			{
-			case eWorldBossMainType.WB_CHAR_0:
+			case eWorldBossMainType.WB_MAIN_CHAR_1:
 				{
 					sub1 = "WB_LINK_1";
 					sub2 = "WB_LINK_2";

@@ -1,0 +1,10 @@
+/// <summary>
+/// Element of a skill (SkillDataSet.SKILL_PROPERTY); CombatFormula sizes its advantage table by NATURE.
+/// </summary>
+public enum eSkillProperty
+{
+    NONE = 0,
+    FIRE = 1,
+    ICE = 2,
+    NATURE = 3,
+}
