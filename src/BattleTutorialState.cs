@@ -191,8 +191,8 @@ public class BattleTutorialState : BaseState
         {
             BaseManager<UIManager>.Instance.SetLoadingMessage("LoadAssetAsync " + strBundleName);
             operation = AssetBundleManager.LoadAssetAsync(
-            bundleName: strBundleName,
-            assetName: strSpawnID,
+            strAssetBundleName: strBundleName,
+            strAssetName: strSpawnID,
             type: typeof(GameObject)
             );
             // Counts successful load requests so the bundle is unloaded once per load below.

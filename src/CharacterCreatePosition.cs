@@ -145,7 +145,7 @@ public class CharacterCreatePosition : MonoBehaviour
 
         // Records the tree indices of main characters the player already owns, in the order the
         // sorted list returns them.
-        List<CharacterInstanceData> listMainCharacter = BaseManager<UserManager>.Instance.GetSelf().Character_Instance.GetMainCharacterList(bSortUseCharacter:true);
+        List<CharacterInstanceData> listMainCharacter = BaseManager<UserManager>.Instance.GetSelf().Character_Instance.GetMainCharacterList(true);
 
         if (listMainCharacter != null)
         {
