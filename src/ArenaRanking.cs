@@ -146,7 +146,7 @@ public class ArenaRanking : BaseManager<ArenaRanking>
         // A result of None is rejected along with empty teams, so a battle with no outcome is
         // never reported.
         if (String.IsNullOrEmpty(arenaUUID) || String.IsNullOrEmpty(enemyArenaUUID) || attackTeam == null || attackTeam.IsEmpty
-            || defenceTeam == null || defenceTeam.IsEmpty || result == eArenaBattleResult.None) 
+            || defenceTeam == null || defenceTeam.IsEmpty || result == eArenaBattleResult.NONE) 
         {
             return false; 
         }

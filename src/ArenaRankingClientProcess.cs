@@ -1,4 +1,3 @@
-#if NET_CLIENT
 using System;
 using SimpleJSON;
 
@@ -261,4 +260,3 @@ public static class ArenaRankingClientProcess
         return true;
     }
 }
-#endif

@@ -564,19 +564,19 @@ public class CommonAgentDatabaseManager : BaseManager<CommonAgentDatabaseManager
         return JsonString;
     }
 
-	public GameDBBucket GetAccountInfoByNickName(string strNickName, Action<GameDBBucket> completeFunc)
+	public GameDBBucket GetAccountInfoByNickName(string strNickName, Action<GameDBBucket> completeFunc = null)
 	{
 		GameDBBucket bucket = GetRDB("AccountInfoByNickName",CommonDBIndex, strNickName, string.Empty, completeFunc);
 		return bucket;
 	}
 
-	public GameDBBucket GetAccountInfoByPlayerID(string strPlayerID, Action<GameDBBucket> completeFunc)
+	public GameDBBucket GetAccountInfoByPlayerID(string strPlayerID, Action<GameDBBucket> completeFunc = null)
 	{
 		GameDBBucket bucket = GetRDB("AccountInfoByPlayerID",CommonDBIndex, strPlayerID, string.Empty, completeFunc);
 		return bucket;
 	}
 
-	public GameDBBucket SetAccountData(AccountInfoBucket accountInfoBucket, Action<GameDBBucket> resultAction)
+	public GameDBBucket SetAccountData(AccountInfoBucket accountInfoBucket, Action<GameDBBucket> resultAction = null)
 	{
 		AccountInfoData dat = accountInfoBucket.AccountInfo;
 		JSONObject jsonObjAccount = JSONDataStruct.MakeDictionary();
@@ -591,7 +591,7 @@ public class CommonAgentDatabaseManager : BaseManager<CommonAgentDatabaseManager
 		return Set("AccountInfo",CommonDBIndex, string.Empty, jsonObjAccount.ToString(), string.Empty, eRedisStoreType.String, resultAction);
 	}
 	
-	public GameDBBucket UpdateLastLoginTime(string playerId, Action<GameDBBucket> resultAction)
+	public GameDBBucket UpdateLastLoginTime(string playerId, Action<GameDBBucket> resultAction = null)
 	{
 		if(string.IsNullOrEmpty(playerId))
 		{

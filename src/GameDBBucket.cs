@@ -142,7 +142,7 @@ public class GameDBBucket : CustomYieldInstruction
 	{
 		return Send(direction, MakeValue(eGameDBQueryDirection.GetAll, dbIndex, key, userUUID, "\"\"", storeType));
 	}
-	public GameDBBucket Set(int dbIndex, string key, string value, string userUUID, eRedisStoreType storeType, StringBuilder stringBuilder, BucketResultNotifyCallback resultCallback)
+	public GameDBBucket Set(int dbIndex, string key, string value, string userUUID, eRedisStoreType storeType, StringBuilder stringBuilder = null, BucketResultNotifyCallback resultCallback = null)
 	{
 		if (stringBuilder == null)
 		{
@@ -158,7 +158,7 @@ public class GameDBBucket : CustomYieldInstruction
 			return null;
 		}
 	}
-	public GameDBBucket Delete(int dbIndex, string key, string value, string userUUID, eRedisStoreType storeType, StringBuilder stringBuilder, BucketResultNotifyCallback resultCallback)
+	public GameDBBucket Delete(int dbIndex, string key, string value, string userUUID, eRedisStoreType storeType, StringBuilder stringBuilder = null, BucketResultNotifyCallback resultCallback = null)
 	{
 		if (stringBuilder == null)
 		{

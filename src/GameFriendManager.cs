@@ -492,7 +492,7 @@ public class GameFriendManager : BaseManager<GameFriendManager>
             // (3-2) 수락 처리.
             gameFriendInstanceManager.AcceptRequestAllResult = gameFriendInstanceManager.SwitchReceivedRequestToRegisted( targetData );
             // Targets already switched stay accepted; the ones remaining are not processed.
-            if (PROCESS_RESULT.SUCCESS != gameFriendInstanceManager.AcceptRequestAllResult) { break; } //여기가 실패
+            if (ePacketResult.PACKET_RESULT_SUCCESSED != gameFriendInstanceManager.AcceptRequestAllResult) { break; } //여기가 실패
 
             // (3-3) 최대 추가 가능한 친구 갯수 계산.
             targetData.FriendCount++;

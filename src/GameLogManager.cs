@@ -401,7 +401,7 @@ public partial class GameLogManager : BaseManager<GameLogManager>, IGameLogManag
 			return string.Empty;
 		}
 		
-		SkillDataSet skillDataSet = null;
+		SkillDataSet skillDataSet = default(SkillDataSet);
 		if (BaseManager<SkillManager>.Instance.TryGetSkillDataSet(skillTree.SKILL_DATA_ID, out skillDataSet) == false)
 		{
 			return string.Empty;
@@ -457,7 +457,7 @@ public partial class GameLogManager : BaseManager<GameLogManager>, IGameLogManag
 			return string.Empty;
 		}
 
-		SkillDataSet skillDataSet = null;
+		SkillDataSet skillDataSet = default(SkillDataSet);
 		if (BaseManager<SkillManager>.Instance.TryGetSkillDataSet(skillData.SKILL_DATA_INDEX, out skillDataSet) == false)
 		{
 			return string.Empty;

@@ -451,7 +451,7 @@ public class GuildMemberInstanceInfo : BaseData
     public void InitMemberInfo()
     {
         // 초기화
-        GUILD_RANK = (int)eGuildMemberRank.TYPE_MEMBER;
+        GUILD_RANK = (int)eGuildMemberRank.TYPE_RANK_4;
         DONATION_EXP = 0;
         GUILD_QUIT_REASON = eGuildQuitReason.None;
         QUIT_TIME_STAMP = 0;
@@ -464,7 +464,7 @@ public class GuildMemberInstanceInfo : BaseData
     /// </summary>
     public void DisperseInit()
     {
-        GUILD_RANK = (int)eGuildMemberRank.TYPE_MEMBER;
+        GUILD_RANK = (int)eGuildMemberRank.TYPE_RANK_4;
         GUILD_QUIT_REASON = eGuildQuitReason.Guild_Disperse;
         DONATION_EXP = 0;
         // Ticks from local time, 100 ns units since 0001-01-01; leaving as banished below stores 0
@@ -479,7 +479,7 @@ public class GuildMemberInstanceInfo : BaseData
     /// </summary>
     public void BanashiInit()
     {
-        GUILD_RANK = (int)eGuildMemberRank.TYPE_BAN;
+        GUILD_RANK = (int)eGuildMemberRank.TYPE_APPLICATION_BANISH;
         GUILD_QUIT_REASON = eGuildQuitReason.Banished;
         DONATION_EXP = 0;
         // Zero means no quit time, so banishment records no timestamp, unlike quit and disperse.
@@ -493,7 +493,7 @@ public class GuildMemberInstanceInfo : BaseData
     /// </summary>
     public void QuitInit()
     {
-        GUILD_RANK = (int)eGuildMemberRank.TYPE_QUIT;
+        GUILD_RANK = (int)eGuildMemberRank.TYPE_NORMAL_QUIT;
         GUILD_QUIT_REASON = eGuildQuitReason.Normal_Quit;
         DONATION_EXP = 0;
         QUIT_TIME_STAMP = System.DateTime.Now.Ticks;

@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections;
 using System.Linq;
 using UnityEngine.Networking;
-using ch.sycoforge.Decal;
 using SimpleJSON;
 
 /// <summary>
@@ -556,7 +555,7 @@ public static class KakaoGameProcessor
 
         SydeRex_Log_WriteCnRLog.eCurrency currency = SydeRex_Log_WriteCnRLog.GetCurrency(templateData);
         // Items that map to no CnR currency, or calls with no add reason, are not logged.
-        if (currency == SydeRex_Log_WriteCnRLog.eCurrency.NONE || reason == SydeRex_Log_WriteCnRLog.eAddReason.NONE)
+        if (currency == SydeRex_Log_WriteCnRLog.eCurrency.None || reason == SydeRex_Log_WriteCnRLog.eAddReason.None)
         {
             return; // CnR 타입이 아니다.
         }
@@ -591,7 +590,7 @@ public static class KakaoGameProcessor
 
             // Subtraction logs never pass a paid flag and never split cash into paid and free.
             if (!request.SetHeaderData(playerId) ||
-                !request.SetBody_CurrencyData(currency, delta, currentAmount) ||
+                !request.SetBody_CurrencyData(currency, delta, currentAmount, null) ||
                 !request.SetBody_SubReason(reason, subReason))
             {
                 yield break;
@@ -622,7 +621,7 @@ public static class KakaoGameProcessor
         SydeRex_Log_WriteCnRLog.eCurrency currency = SydeRex_Log_WriteCnRLog.GetCurrency(templateData);
         // Unlike AddCurrency, a NONE currency is not filtered here. Only a NONE reason stops the
         // log.
-        if (reason == SydeRex_Log_WriteCnRLog.eSubReason.NONE)
+        if (reason == SydeRex_Log_WriteCnRLog.eSubReason.None)
         {
             return; // CnR 타입이 아니다.
         }
@@ -689,7 +688,7 @@ public static class KakaoGameProcessor
 
         SydeRex_Log_WriteItemLog.ePermanence permanence = SydeRex_Log_WriteItemLog.GetPermanence(templateData);
         // Items whose permanence is NONE are not tracked by the item log.
-        if (permanence == SydeRex_Log_WriteItemLog.ePermanence.NONE)
+        if (permanence == SydeRex_Log_WriteItemLog.ePermanence.None)
         {
             return; // item log에서 추적하지 않는 item
         }
@@ -759,7 +758,7 @@ public static class KakaoGameProcessor
         }
 
         SydeRex_Log_WriteItemLog.ePermanence permanence = SydeRex_Log_WriteItemLog.GetPermanence(templateData);
-        if (permanence == SydeRex_Log_WriteItemLog.ePermanence.NONE)
+        if (permanence == SydeRex_Log_WriteItemLog.ePermanence.None)
         {
             return; // item log에서 추적하지 않는 item
         }

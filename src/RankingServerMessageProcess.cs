@@ -789,7 +789,7 @@ public static class RankingServerMessageProcess
 			return eRankingMessageResult.Invalid_Packet;
 
 		JSONArray	listRaidInfo	= JSONDataStruct.MakeArray();
-		List<EmergenceRaidInfo>	gettingRaidList	= EmergenceRaidRankingManager.GetRaidList(nickName, uuidList);
+		IEnumerable<EmergenceRaidInfo>	gettingRaidList	= EmergenceRaidRankingManager.GetRaidList(nickName, uuidList);
 		foreach(EmergenceRaidInfo raidInfo in gettingRaidList)
 		{
 			if(null == raidInfo)

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
+using System.Linq;
 
 using SimpleJSON;
 
@@ -418,7 +419,7 @@ public class RealDatabase : VirtualDatabase
         {
             JSONObject sendData = JSONDataStruct.MakeDictionary();
             JSONObject subSendData = JSONDataStruct.MakeDictionary();
-            subSendData.Add(ePacket_BodyType_Server.PACKET_RESULT.ToString("F"), 10000);
+            subSendData.Add("PACKET_RESULT", 10000);
             sendData.Add(ePacket_BodyType_Server.RESULT.ToString("F"), subSendData);
 
             NetworkPlayer peer;
@@ -631,7 +632,7 @@ public class RealDatabase : VirtualDatabase
             }
         }
 
-        List<string> deleteKeyArray = m_swapCharacterDataInfo.DBDeleteDataToArray();
+        List<string> deleteKeyArray = m_swapCharacterDataInfo.DBDeleteDataToArray().ToList();
 
         for (int i = 0; i < deleteKeyArray.Count; i++)
         {
@@ -719,7 +720,7 @@ public class RealDatabase : VirtualDatabase
 
     public override void SaveItemInstance()
     {
-        List<ItemInstanceInfo> itemList = m_ItemInstance.GetItemAll();
+        List<ItemInstanceInfo> itemList = m_ItemInstance.GetItemAll().ToList();
 
         foreach (ItemInstanceInfo item in itemList)
         {
@@ -731,7 +732,7 @@ public class RealDatabase : VirtualDatabase
             }
         }
 
-        List<string> deleteKeyArray = m_ItemInstance.DBDeleteDataToArray();
+        List<string> deleteKeyArray = m_ItemInstance.DBDeleteDataToArray().ToList();
 
         for (int i = 0; i < deleteKeyArray.Count; i++)
         {
@@ -762,7 +763,7 @@ public class RealDatabase : VirtualDatabase
             }
         }
 
-        List<string> deleteKeyArray = m_stageInfo.DBDeleteDataToArray();
+        List<string> deleteKeyArray = m_stageInfo.DBDeleteDataToArray().ToList();
 
         for (int i = 0; i < deleteKeyArray.Count; i++)
         {
@@ -814,7 +815,7 @@ public class RealDatabase : VirtualDatabase
             }
         }
 
-        List<string> deleteKeyArray = m_SkillTreeInstanceManager.DBDeleteDataToArray();
+        List<string> deleteKeyArray = m_SkillTreeInstanceManager.DBDeleteDataToArray().ToList();
 
         for (int i = 0; i < deleteKeyArray.Count; i++)
         {
@@ -849,7 +850,7 @@ public class RealDatabase : VirtualDatabase
             }
         }
 
-        List<string> deleteKeyArray = m_postBoxInstance.DBDeleteDataToArray();
+        List<string> deleteKeyArray = m_postBoxInstance.DBDeleteDataToArray().ToList();
 
         for (int i = 0; i < deleteKeyArray.Count; i++)
         {
@@ -888,7 +889,7 @@ public class RealDatabase : VirtualDatabase
             }
         }
 
-        List<string> deleteKeyArray = m_missionInstance.DBDeleteDataToArray();
+        List<string> deleteKeyArray = m_missionInstance.DBDeleteDataToArray().ToList();
 
         for (int i = 0; i < deleteKeyArray.Count; i++)
         {
@@ -1105,7 +1106,7 @@ public class RealDatabase : VirtualDatabase
 
     public override void SavePaymentReceiptData(ReceiptValidationData rValData, ePacketResult result, params object[] paramObj)
     {
-        if (null == rValData && result == ePacketResult.GLOBAL_NOT_ENOUGH_ARGUMENT)
+        if (null == rValData && result == ePacketResult.PACKET_RESULT_INVALID_PACKET)
             return;
         
         JSONObject jsonObj = rValData.ToDictionary();

@@ -2,6 +2,7 @@ using SimpleJSON;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
+using System.Linq;
 using UnityEngine;
 // 실시간 친구관리 매니저
 public class RealFriendManager : VirtualFriendManager
@@ -164,7 +165,7 @@ public class RealFriendManager : VirtualFriendManager
 
             friendData.FreshData = false;
         }
-        string[] sDeleteKeyArray = saveManager.DBDeleteDataToArray();
+        string[] sDeleteKeyArray = saveManager.DBDeleteDataToArray().ToArray();
         for (int i = 0; i < sDeleteKeyArray.Length; ++i)
         {
             BaseManager<GameDatabaseManager>.Instance.DeleteData(GameDatabaseManager.CommunityDBIndex,

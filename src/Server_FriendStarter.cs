@@ -20,7 +20,7 @@ public class Server_FriendStarter : CacheObject
 		yield return StartCoroutine(JSONDataStruct.LoadTextAssets());
 		InstanceControlManager.Type = InstanceControlManager.eInstanceControlType.INSTANCE;
 		// Touching Instance creates the manager after its Type is set above.
-		var tempInstanceControlManager = Common.Game.Managers.BaseManager<InstanceControlManager>.Instance;
+		var tempInstanceControlManager = BaseManager<InstanceControlManager>.Instance;
 		yield return null;
 
 		StateManager.GameMode = eGameMode.E_GAME_MODE_FRIEND;
@@ -28,12 +28,12 @@ public class Server_FriendStarter : CacheObject
 		// touched on the next line, since that manager's Initialize depends on the loaded server
 		// info.
 		ServerInfoManager.LoadJSONFile(); // GameDatabaseManager의 Initialize보다 먼저 호출돼야 함
-        var gameDBManager = Common.Game.Managers.BaseManager<GameDatabaseManager>.Instance;
+        var gameDBManager = BaseManager<GameDatabaseManager>.Instance;
         ServerBaseManager<Server_FriendManager>.Instance.Init();
 
         // Ready is only set once both the friend manager reports ready and the game database is
         // connected; this waits a frame per check with no timeout.
-        while (!ServerBaseManager<Server_FriendManager>.Instance.IsReady || !Common.Game.Managers.BaseManager<GameDatabaseManager>.Instance.IsConnected)
+        while (!ServerBaseManager<Server_FriendManager>.Instance.IsReady || !BaseManager<GameDatabaseManager>.Instance.IsConnected)
 			yield return null;
 
 		yield return null;
@@ -68,7 +68,7 @@ public class Server_FriendStarter : CacheObject
             return;
         }
 
-        var tempInstanceControlManager = Common.Game.Managers.BaseManager<InstanceControlManager>.Instance;
+        var tempInstanceControlManager = BaseManager<InstanceControlManager>.Instance;
         tempInstanceControlManager.StartInstance(targetNode, eGameMode.E_GAME_MODE_GAME, 1);        
     }
 

@@ -439,7 +439,7 @@ public class Server_GameManager : ServerBaseManager<Server_GameManager>, IServer
 				// 나가라
 				JSONObject sendedBody	= JSONDataStruct.MakeDictionary();
 				JSONObject resultBody	= JSONDataStruct.MakeDictionary();
-				resultBody.Add("PACKET_RESULT", (int)ePacketResult.PACKET_RESULT_LOGIN_FAIL_ANOTHER_USER);
+				resultBody.Add("PACKET_RESULT", (int)ePacketResult.PACKET_RESULT_FORCE_QUIT);
 				sendedBody.Add(ePacket_BodyType_Server.RESULT.ToString("F"), resultBody);
 				ServerBaseManager<Server_GameManager>.Instance.SendGameMessage(player, 0, eTCP_MessageType.ECHO, sendedBody.ToString());
 

@@ -259,7 +259,7 @@ public class Server_GameProcess : MonoBehaviour
 
 		if (!string.IsNullOrEmpty(userUUID))
 		{
-			BaseManager<Client_FriendManager>.Instance.Send_OutUser(userInfo.NICKNAME);
+			BaseManager<Client_FriendManager>.Instance.Send_OutUser(userInfo.NICKNAME, null);
 			BaseManager<GuildManager>.Instance.Send_OutUser(userInfo.UUID);
 			RankingServerMessage.Instance.SendRankingServerWithdraw(userInfo.UUID);
 		}
@@ -269,7 +269,7 @@ public class Server_GameProcess : MonoBehaviour
 
 	public void ProcessWithdraw(ServerUserInfo serverUserInfo)
 	{
-		BaseManager<Client_FriendManager>.Instance.Send_OutUser(serverUserInfo.DATA_BASE.NICK_NAME);
+		BaseManager<Client_FriendManager>.Instance.Send_OutUser(serverUserInfo.DATA_BASE.NICK_NAME, null);
 		BaseManager<GuildManager>.Instance.Send_OutUser(serverUserInfo.USER_UUID);
 		RankingServerMessage.Instance.SendRankingServerWithdraw(serverUserInfo.USER_UUID);
 
@@ -286,7 +286,7 @@ public class Server_GameProcess : MonoBehaviour
 		if (serverUserInfo == null)
 			return;
 		
-		if (rewardType != (int)eEmergenceRaidRewardType.Discoverer)
+		if (rewardType != (int)eEmergenceRaid_RewardType.DiscovererReward)
 			return;
 
 		VirtualDatabase virtualDatabase = serverUserInfo.DATA_BASE;
@@ -298,7 +298,7 @@ public class Server_GameProcess : MonoBehaviour
 
 	public IEnumerator ProcessEmergenceDiscoverer(string playerID, int nDBIndex, int stageID, int rewardType)
 	{
-		if (rewardType != (int)eEmergenceRaidRewardType.Discoverer)
+		if (rewardType != (int)eEmergenceRaid_RewardType.DiscovererReward)
 			yield break;
 
 		//유저 DB에서 정보를 뽑아온다.

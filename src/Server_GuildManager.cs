@@ -49,7 +49,7 @@ public class Server_GuildManager : ServerBaseManager<Server_GuildManager>, IGame
             var bucket = BaseManager<GameDatabaseManager>.Instance.GetGuildInfoAll(pageOffset, pageCount);
             yield return bucket;
 
-            eDBErrorCode eErrorCode = eDBErrorCode.Fail;
+            eDBErrorCode eErrorCode = eDBErrorCode.Failed;
             bucket.TryGetError(out eErrorCode);
             if (eDBErrorCode.Success != eErrorCode)
             {
@@ -86,7 +86,7 @@ public class Server_GuildManager : ServerBaseManager<Server_GuildManager>, IGame
             var bucket = BaseManager<GameDatabaseManager>.Instance.GetGuildMemberAll(pageOffset, pageCount);
             yield return bucket;
 
-            eDBErrorCode eErrorCode = eDBErrorCode.Fail;
+            eDBErrorCode eErrorCode = eDBErrorCode.Failed;
             bucket.TryGetError(out eErrorCode);
             if (eDBErrorCode.Success != eErrorCode)
             {
@@ -125,7 +125,7 @@ public class Server_GuildManager : ServerBaseManager<Server_GuildManager>, IGame
             var bucket = BaseManager<GameDatabaseManager>.Instance.GetGuildJournalAll(pageOffset, pageCount);
             yield return bucket;
             
-            eDBErrorCode eErrorCode = eDBErrorCode.Fail;
+            eDBErrorCode eErrorCode = eDBErrorCode.Failed;
             bucket.TryGetError(out eErrorCode);
             if (eDBErrorCode.Success != eErrorCode)
             {
@@ -157,7 +157,7 @@ public class Server_GuildManager : ServerBaseManager<Server_GuildManager>, IGame
             var bucket = BaseManager<GameDatabaseManager>.Instance.GetGuildSkillAll(pageOffset, pageCount);
             yield return bucket;
 
-            eDBErrorCode eErrorCode = eDBErrorCode.Fail;
+            eDBErrorCode eErrorCode = eDBErrorCode.Failed;
             bucket.TryGetError(out eErrorCode);
             if (eDBErrorCode.Success != eErrorCode)
             {
@@ -267,9 +267,9 @@ public class Server_GuildManager : ServerBaseManager<Server_GuildManager>, IGame
     {
         if (string.IsNullOrEmpty(userUUID) || string.IsNullOrEmpty(userPlayerID) || messageType != eGuildMessageType.TYPE_GUILD_FOUNDATION || null == packet)
         {
-            JSONObject dicBody = JSONDataStruct.MakeDictionary();
-            m_packetGenerator.SetPacketResult(dicBody, ePacketResult.PACKET_RESULT_GUILDNAME_INVALID);//만들때 이상한 애가 들어왔다. 그럼 에러를 보낸다
-            Server_GuildMessage.Instance.SendGuildMessageToPeer(sender, userUUID, userPlayerID, eGuildMessageType.TYPE_GUILD_RETURN_FOUNDATION, dicBody.ToString());
+            JSONObject dicError = JSONDataStruct.MakeDictionary();
+            m_packetGenerator.SetPacketResult(dicError, ePacketResult.PACKET_RESULT_GUILDNAME_INVALID);//만들때 이상한 애가 들어왔다. 그럼 에러를 보낸다
+            Server_GuildMessage.Instance.SendGuildMessageToPeer(sender, userUUID, userPlayerID, eGuildMessageType.TYPE_GUILD_RETURN_FOUNDATION, dicError.ToString());
             return;
         }
 
@@ -578,7 +578,7 @@ public class Server_GuildManager : ServerBaseManager<Server_GuildManager>, IGame
                 bool IsdisperseResult = BaseManager<GuildManager>.Instance.ProcessGuildDisperse(userUUID, out eResult);
                 if(IsdisperseResult)
                 {
-                    m_packetGenerator.SetGuildQuitReason(dicMiddle, (int)eGuildQuitReason.TYPE_MASTER_DISMISS);
+                    m_packetGenerator.SetGuildQuitReason(dicMiddle, (int)eGuildQuitReason.Guild_Disperse);
                 }
             }
 

@@ -149,8 +149,10 @@ namespace UnityEngine
         public Texture GetTexture(string name) { return Get<Texture>(name, null); }
         public Texture GetTexture(int id) { return GetTexture(Shader.NameOf(id)); }
         public void SetTextureOffset(string name, Vector2 value) { m_props[name + "_ST.offset"] = value; }
+        public void SetTextureOffset(int id, Vector2 value) { SetTextureOffset(Shader.NameOf(id), value); }
         public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
         public void SetTextureScale(string name, Vector2 value) { m_props[name + "_ST.scale"] = value; }
+        public void SetTextureScale(int id, Vector2 value) { SetTextureScale(Shader.NameOf(id), value); }
         public Vector2 GetTextureScale(string name) { return Get(name + "_ST.scale", Vector2.one); }
         public void EnableKeyword(string keyword) { if (!IsKeywordEnabled(keyword)) shaderKeywords = shaderKeywords.Concat(new[] { keyword }).ToArray(); }
         public void DisableKeyword(string keyword) { shaderKeywords = shaderKeywords.Where(k => k != keyword).ToArray(); }

@@ -19,6 +19,8 @@ namespace uLink
         internal NetworkPeer(NetworkEndPoint endpoint) { this.endpoint = endpoint; }
         /// <summary>Where the peer listens (for a peer this side connected to: the address connected to).</summary>
         public NetworkEndPoint endpoint { get; private set; }
+        /// <summary>The port of <see cref="endpoint"/>.</summary>
+        public int port { get { return endpoint != null ? endpoint.port : 0; } }
         public override string ToString() { return endpoint != null ? endpoint.ToString() : "peer"; }
     }
 

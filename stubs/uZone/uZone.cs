@@ -21,6 +21,10 @@ namespace uZone
         readonly long m_value;
         internal InstanceID(long value) { m_value = value; }
         public override string ToString() { return m_value.ToString(); }
+        public override bool Equals(object obj) { return obj is InstanceID && ((InstanceID)obj).m_value == m_value; }
+        public override int GetHashCode() { return m_value.GetHashCode(); }
+        public static bool operator ==(InstanceID a, InstanceID b) { return a.m_value == b.m_value; }
+        public static bool operator !=(InstanceID a, InstanceID b) { return a.m_value != b.m_value; }
     }
 
     /// <summary>What to start: the instance type configured on the master.</summary>

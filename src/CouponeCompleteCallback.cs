@@ -1,0 +1,4 @@
+/// <summary>
+/// Told how a coupon use ended.
+/// </summary>
+public delegate void CouponeCompleteCallback(KGRespones_Coupon_Use.CouponResponeStausCode statusCode);
