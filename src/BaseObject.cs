@@ -15,6 +15,7 @@ public class BaseObject : CacheObject
 
 	protected BaseObject m_Parent = null;
 	protected eBaseObjectState m_objectState = eBaseObjectState.E_OBJECT_STATE_ACTIVE;
+	protected CharacterTemplateData m_objectData = null;
 
 	private Dictionary<string, object> m_dicUserData = new Dictionary<string, object>();
 
@@ -29,6 +30,12 @@ public class BaseObject : CacheObject
 	{
 		get { return m_objectState; }
 		set { m_objectState = value; }
+	}
+
+	/// <summary>The template row of the character this object is (null for objects that are none).</summary>
+	public CharacterTemplateData ObjectData
+	{
+		get { return m_objectData; }
 	}
 
 	public string UUID { get; set; } = string.Empty;

@@ -522,7 +522,7 @@ public class CampDataInfo : BaseData
     /// </summary>
     public IEnumerator Apply(bool bNetworkSync = false, bool bOther = false)
     {
-        SelviniaWatch nSw = SelviniaWatch.GetWatch("SwapCharacterData_Apply", DebugColor.aqua);
+        HavanaWatch nSw = HavanaWatch.GetWatch("SwapCharacterData_Apply", DebugColor.aqua);
 
         nSw.Check(1);
         var strSwapID = MakeName(this.CampIndex);
@@ -565,7 +565,7 @@ public class CampDataInfo : BaseData
 
     private IEnumerator ApplyDefaultCamp(string strSwapID, bool bNetworkSync, eAIType aiType)
     {
-        var nSw = SelviniaWatch.GetWatch("SwapCharacterData_ApplyDefaultCamp", DebugColor.silver);
+        var nSw = HavanaWatch.GetWatch("SwapCharacterData_ApplyDefaultCamp", DebugColor.silver);
         nSw.Check(1);
         BaseSwapCharacter swapCharacter = BaseManager<SwapCharacterManager>.Instance.GetSwapCharacterByName(strSwapID);
         if (swapCharacter == null)

@@ -668,7 +668,7 @@ public class DailyItemInitManager
 					if (bInitCheckResult == true)
 					{
 						itemInstanceInfo.INIT_TIME = nextInitTick;
-						if(initData.DailyType == eDailyType.GOODS)
+						if(initData.DailyType == eDailyType.ITEM)
 						{
                             //무한던전 지정 갯수 이하면 초기화 합니다.
                             if (itemInstanceInfo.Count < initData.GetGrowAppliedCount(dataBase))

@@ -306,8 +306,8 @@ public partial class GameLogManager
 	/// 게임로그 - 마스터 로그.
 	/// </summary>
 	public void AddMasterLog(VirtualDatabase database, eMasterLogType logType, CharacterInstanceData masterData, eMasterLogReasonCode reasonCode, int beforeGrade, long getExp, int beforeLevel, int beforeSLevel
-		, int useGold, int useSoulStone, ItemInstanceInfo soulStoneItem, string[] essenceName, int[] useEssence, int[] afterEssence, string[] potion, int[] usePotion, int[] afterPotion, long getPotionExp
-		, SkillInstanceData skillInstanceData, int skillLevelUp, string etc = "")
+		, int useGold = 0, int useSoulStone = 0, ItemInstanceInfo soulStoneItem = null, string[] essenceName = null, int[] useEssence = null, int[] afterEssence = null, string[] potion = null, int[] usePotion = null, int[] afterPotion = null, long getPotionExp = 0
+		, SkillInstanceData skillInstanceData = null, int skillLevelUp = 0, string etc = "")
 	{
 		if(null == database)
 		{

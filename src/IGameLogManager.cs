@@ -16,8 +16,8 @@ public interface IGameLogManager
 	void AddEnchantLog_OptionValueChange(VirtualDatabase database, string characterUuid, string targetItemUuid, string useItemUuid, int useItemCount, string beforeOption, string etc = "");
 	void AddHeroLog(VirtualDatabase database, eHeroLogType logType, string skillUuid, int beforeSkillLevel, long getExp = 0L, string etc = "");
 	void AddMasterLog(VirtualDatabase database, eMasterLogType logType, CharacterInstanceData masterData, eMasterLogReasonCode reasonCode, int beforeGrade, long getExp, int beforeLevel, int beforeSLevel
-		, int useGold, int useSoulStone, ItemInstanceInfo soulStoneItem, string[] essenceName, int[] useEssence, int[] afterEssence, string[] potion, int[] usePotion, int[] afterPotion, long getPotionExp
-		, SkillInstanceData skillInstanceData, int skillLevelUp, string etc = "");
+		, int useGold = 0, int useSoulStone = 0, ItemInstanceInfo soulStoneItem = null, string[] essenceName = null, int[] useEssence = null, int[] afterEssence = null, string[] potion = null, int[] usePotion = null, int[] afterPotion = null, long getPotionExp = 0
+		, SkillInstanceData skillInstanceData = null, int skillLevelUp = 0, string etc = "");
 	void AddMailLog(VirtualDatabase database, eMailLogType logType, string mailSubject, int itemTemplateId, int itemAmount, string itemUuid = "", string etc = "");
 	void AddQuestLog(VirtualDatabase database, eQuestLogType logType, MissionInstanceData instanceData, string etc = "");
 	void AddSocialLog(VirtualDatabase database, eSocialLogType logType, eSocialLogStateFriend stateFriend, string targetNickName, string etc = "");

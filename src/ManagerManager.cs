@@ -349,30 +349,4 @@ public class ManagerManager : BaseManager<ManagerManager>
             threadData.m_EndFunc();
     }
     #endregion
-
-    // =========================================================================
-    #region Safe Area
-    private Rect m_SafeArea;
-
-    /// <summary>Reads the part of the screen that is not under a notch or a rounded corner.</summary>
-    public void InitSafeArea()
-    {
-        m_SafeArea = Screen.safeArea;
-    }
-
-    /// <summary>
-    /// Fits every camera's viewport to the safe area that InitSafeArea read (to the screen's own
-    /// safe area before that).
-    /// </summary>
-    public void ApplySafeArea()
-    {
-        Rect area = (m_SafeArea.width > 0f && m_SafeArea.height > 0f) ? m_SafeArea : Screen.safeArea;
-        if (Screen.width <= 0 || Screen.height <= 0)
-            return;
-
-        Rect viewport = new Rect(area.x / Screen.width, area.y / Screen.height, area.width / Screen.width, area.height / Screen.height);
-        foreach (Camera camera in Camera.allCameras)
-            camera.rect = viewport;
-    }
-    #endregion
 }

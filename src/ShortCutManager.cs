@@ -469,7 +469,7 @@ public class ShortCutManager : BaseManager<ShortCutManager>
 		{
 			if( nGrade == 0 && nEpisode == 0 )
 			{
-				StageInfoData lastClearEpSideStage = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetLastClearEpisodeStage( eStageTemplateTypeData.STAGE_TYPE_NORMAL );
+				StageInfoData lastClearEpSideStage = BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetLastClearEpisodeStage( BaseManager<UserManager>.Instance.GetSelf().User_Instance.SelectTreeIndex );
 				if( lastClearEpSideStage == null )
 				{
 					template = BaseManager<StageTemplateManager>.Instance.GetFirstStage( 1, 1 );

@@ -210,6 +210,12 @@ public class StageBaseTemplateData {
         get { return BaseManager<StageTemplateManager>.Instance.GetShareType(STAGE_TYPE); }
     }
 
+    /// <summary>The stage's type as the publisher's stage log names it.</summary>
+    public string GetLogString()
+    {
+        return STAGE_TYPE.ToString();
+    }
+
     private int m_nWaveCount;
     private int m_nStageFirstRewardDir;
 

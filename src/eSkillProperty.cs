@@ -7,4 +7,10 @@ public enum eSkillProperty
     FIRE = 1,
     ICE = 2,
     NATURE = 3,
+
+    // The weekly world boss screen sorts the same three properties into its attack, defence and
+    // utility panels.
+    Attack = FIRE,
+    Physical = ICE,
+    Utility = NATURE,
 }
