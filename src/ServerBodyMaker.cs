@@ -1322,8 +1322,8 @@ public class ServerBodyMaker
 	public void SetStageRevival(JSONNode body)
 	{
 		JSONObject param = JSONDataStruct.MakeDictionary();
-		// The cast throws if the packet data is missing or is not a bool.
-		bool bRevival = (bool)DataSet.GetPacketData(eDataSetPacketData.E_PACKET_DATA_REVIVAL);
+		// The revival result is kept as a JSON bool; a missing value reads as false.
+		bool bRevival = DataSet.GetPacketData(eDataSetPacketData.E_PACKET_DATA_REVIVAL) as JSONNode;
 		param.Add("REVIVAL", bRevival);
 
 		body.Add(ePacket_BodyType_Server.STAGE_REVIVAL_RESULT.ToString("F"), param);
