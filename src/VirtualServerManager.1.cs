@@ -457,6 +457,9 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 
         StageBaseTemplateData templateData = m_DataSet.m_BaseTemplateData;
         JSONNode endInfo = m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.STAGE_END_INFO) as JSONNode;
+        // ServerPacketProcess._WorldBossEndState stores true when the HP sent does not match the
+        // camp's sub characters.
+        bool bInvalidSubCharacter = m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.WORLD_BOSS_END_STATE) as JSONNode;
         StageInfoData stageInfo = _GetEndStageInfo(messageType, templateData, endInfo);
         if (stageInfo == null)
         {
@@ -472,9 +475,7 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
                 return true;
             }
 
-            // ServerPacketProcess._WorldBossEndState stores true when the HP sent does not match
-            // the camp's sub characters.
-            if (m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.WORLD_BOSS_END_STATE) as JSONNode)
+            if (bInvalidSubCharacter)
             {
                 m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_INVALID_SUBCHARACTER);
                 m_TcpPublicHandler.Invoke(messageType, DicBody);
@@ -633,10 +634,13 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 
     /// <summary>
     /// The stage record of the stage being ended (GAME_START made it). On a refusal the reply is
-    /// sent here and null comes back.
+    /// sent here and null comes back. The end message's packet data is dropped here, so one end
+    /// info is never used for a second game.
     /// </summary>
     private StageInfoData _GetEndStageInfo(eTCP_MessageType messageType, StageBaseTemplateData templateData, JSONNode endInfo)
     {
+        m_DataSet.ClearPacketData(messageType);
+
         ePacketResult result = ePacketResult.PACKET_RESULT_SUCCESSED;
         StageInfoData stageInfo = null;
         if (templateData == null)
