@@ -23,7 +23,9 @@ public interface IGameLogManager
 	void AddSocialLog(VirtualDatabase database, eSocialLogType logType, eSocialLogStateFriend stateFriend, string targetNickName, string etc = "");
 	void AddBillingLog(VirtualDatabase database, eBillingLogType logType, DateTime purchaseDate, eBillingLogStore store, string orderID, string product, string price, string etc = "");
 	void AddStoryStart(VirtualDatabase database, StageBaseTemplateData stageTemplate, int useAP, string etc = "");
+	void AddStoryEnd(VirtualDatabase database, StageBaseTemplateData stageTemplate, long getHExp, bool result, int star, SimpleJSON.JSONObject stageRewardDic, SimpleJSON.JSONObject goblinKilledRewardDic = null, StageBaseTemplateData emergenceTemplate = null, string etc = "");
 	void AddChallengeStart(VirtualDatabase database, StageBaseTemplateData stageTemplate, int useAP, string etc = "");
+	void AddChallengeEnd(VirtualDatabase database, StageBaseTemplateData stageTemplate, long getHExp, bool result, SimpleJSON.JSONObject stageRewardDic, int goblinGold = 0, string etc = "");
 	void AddArenaStart(VirtualDatabase database, StageBaseTemplateData arenaStageTemplate, string etc = "");
 	void AddArenaEnd(VirtualDatabase database, StageBaseTemplateData arenaStageTemplate, int getACrystal, string etc = "");
 	void AddRaidStart(VirtualDatabase database, EmergenceRaidInfo emergenceRaidInfo, int useAP, string etc = "");
