@@ -539,7 +539,7 @@ public class DefaultPublisher : IPublisher
 		if(string.IsNullOrEmpty(respData))
 		{
 			// Default content address, used only when no response text was obtained.
-			respData = "http://cdn.publisher.example/0.0.12";
+			respData = ClientSetting.CDN_ADDRESS;
 		}
 		return respData;
 	}

@@ -10,7 +10,7 @@ using System.IO;
 /// </summary>
 public class ErrorReporter : BaseManager<ErrorReporter>
 {
-    string m_postURL = "ftp://203.0.113.10:2121/dump/";
+    string m_postURL = ClientSetting.ERROR_REPORT_URL;
 
     LogFile m_logFile = new LogFile();
 

@@ -133,6 +133,7 @@ public class FirstUI_EventHandler : MonoBehaviour
 
         // Set before anything else runs, so callers reached from Awake already see this instance.
         m_Instance = this;
+        WebServerAddress = ClientSetting.WEB_SERVER_ADDRESS;
         // Seeded from the current second, so there are only 60 possible seeds; two launches in the
         // same second get the same sequence.
         UnityEngine.Random.InitState(System.DateTime.Now.Second);
@@ -386,6 +387,10 @@ public class FirstUI_EventHandler : MonoBehaviour
             // Has no null check, unlike the SetActive(true) above; m_TestButton must be assigned
             // when the virtual mode is shown.
             m_TestButton.SetActive(false);
+        }
+        else if (ClientSetting.NETWORK_MODE == eNetworkMode.E_NETWORK_MODE_VIRTUAL)
+        {
+            OnClickVirtual();
         }
         else
         {

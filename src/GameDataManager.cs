@@ -31,9 +31,9 @@ using Assets.SimpleZip;
 		string m_ResultString = string.Empty;
 		System.Object lockObject = new System.Object();
 
-		string _GetCheckFile() { return StringUtils.Append("http://cdn.example/", "CHECK/", Application.version, ".json"); }
-	    string _GetFtpCRCPath() { return StringUtils.Append("http://cdn.example/", Application.version, "/", string.Empty); }
-	    string _GetFtpDATAPath() { return StringUtils.Append("http://cdn.example/", Application.version, "/", string.Empty); }
+		string _GetCheckFile() { return StringUtils.Append(ClientSetting.CDN_ADDRESS, "CHECK/", Application.version, ".json"); }
+	    string _GetFtpCRCPath() { return StringUtils.Append(ClientSetting.CDN_ADDRESS, Application.version, "/", string.Empty); }
+	    string _GetFtpDATAPath() { return StringUtils.Append(ClientSetting.CDN_ADDRESS, Application.version, "/", string.Empty); }
 	    string _GetFileDataPath()
 	    {
 	        string strData = StringUtils.Append(Application.persistentDataPath, "/", string.Empty);
