@@ -1,10 +1,12 @@
 // Stand-in for the Unity engine's animation: Animator keeps its parameters and the state it is told
-// to play (a state with no clip lasts one second of its own time); Animation keeps its clips and
-// what plays; curves and gradients evaluate for real.
+// to play (a state with no clip lasts one second of its own time) and runs its controller's states
+// (entered by their integer parameter conditions, with their state machine behaviours and animation
+// events); Animation keeps its clips and what plays; curves and gradients evaluate for real.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -40,18 +42,98 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+        /// <summary>The controller's states; the first is the entry state.</summary>
+        internal readonly List<ControllerState> m_states = new List<ControllerState>();
     }
 
-    public class Animator : Behaviour
+    /// <summary>
+    /// One state of a controller: it is entered when all its integer parameter conditions hold; it goes
+    /// back to the entry state when its clip has played once or its conditions stop holding. Its
+    /// behaviours get OnStateEnter/Update/Exit, and its animation events call the object's scripts
+    /// when the clip passes their normalized time.
+    /// </summary>
+    internal sealed class ControllerState
+    {
+        internal string name;
+        internal readonly List<KeyValuePair<int, int>> conditions = new List<KeyValuePair<int, int>>();
+        internal readonly List<Type> behaviours = new List<Type>();
+        internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+    }
+
+    public class Animator : Behaviour, IFrameUpdate
     {
         sealed class LayerState { public string name = ""; public int hash; public float start; public float offset; }
         Dictionary<int, object> m_params = new Dictionary<int, object>();
         Dictionary<int, LayerState> m_layers = new Dictionary<int, LayerState>();
+        ControllerState m_state;
+        StateMachineBehaviour[] m_stateBehaviours = new StateMachineBehaviour[0];
+        float m_lastNormalizedTime;
         internal override void ResetForClone()
         {
             base.ResetForClone();
             m_params = new Dictionary<int, object>(m_params);
             m_layers = m_layers.ToDictionary(p => p.Key, p => new LayerState { name = p.Value.name, hash = p.Value.hash, start = p.Value.start, offset = p.Value.offset });
+            m_state = null;
+            m_stateBehaviours = new StateMachineBehaviour[0];
+        }
+
+        bool Holds(ControllerState s) { return s.conditions.All(c => Get<int>(c.Key) == c.Value); }
+
+        /// <summary>Each frame: the controller's transitions, then the current state's events and behaviours.</summary>
+        void IFrameUpdate.FrameUpdate()
+        {
+            RuntimeAnimatorController controller = runtimeAnimatorController;
+            if (controller == null || controller.m_states.Count == 0) return;
+            ControllerState entry = controller.m_states[0];
+            if (m_state == null) { EnterState(entry); return; }
+            ControllerState next = controller.m_states.FirstOrDefault(s => s != m_state && s.conditions.Count > 0 && Holds(s));
+            if (next == null && m_state != entry && (GetCurrentAnimatorStateInfo(0).normalizedTime >= 1f || !Holds(m_state))) next = entry;
+            if (next != null)
+            {
+                AnimatorStateInfo left = GetCurrentAnimatorStateInfo(0);
+                foreach (StateMachineBehaviour b in m_stateBehaviours) Run(() => b.OnStateExit(this, left, 0));
+                EnterState(next);
+                return;
+            }
+            AnimatorStateInfo info = GetCurrentAnimatorStateInfo(0);
+            foreach (AnimationEvent e in m_state.events)
+                if (e.time > m_lastNormalizedTime && e.time <= info.normalizedTime) FireEvent(e);
+            m_lastNormalizedTime = info.normalizedTime;
+            foreach (StateMachineBehaviour b in m_stateBehaviours) Run(() => b.OnStateUpdate(this, info, 0));
+        }
+
+        void EnterState(ControllerState state)
+        {
+            m_state = state;
+            Play(state.name, 0, 0f);
+            m_lastNormalizedTime = -1f;
+            m_stateBehaviours = state.behaviours.Select(t => (StateMachineBehaviour)ScriptableObject.CreateInstance(t)).ToArray();
+            AnimatorStateInfo info = GetCurrentAnimatorStateInfo(0);
+            foreach (StateMachineBehaviour b in m_stateBehaviours) Run(() => b.OnStateEnter(this, info, 0));
+        }
+
+        /// <summary>An animation event calls the method of that name on the object's scripts, with the event's int as its one argument if it takes one.</summary>
+        void FireEvent(AnimationEvent e)
+        {
+            foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+            {
+                MethodInfo m = null;
+                for (Type t = mb.GetType(); t != null && m == null; t = t.BaseType)
+                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .FirstOrDefault(x => x.Name == e.functionName && x.GetParameters().Length <= 1);
+                if (m == null) continue;
+                ParameterInfo[] ps = m.GetParameters();
+                object[] args = ps.Length == 0 ? null : new[] { ps[0].ParameterType.IsEnum ? Enum.ToObject(ps[0].ParameterType, e.intParameter)
+                    : ps[0].ParameterType == typeof(string) ? e.stringParameter : ps[0].ParameterType == typeof(float) ? (object)e.floatParameter : e.intParameter };
+                Run(() => m.Invoke(mb, args));
+            }
+        }
+
+        static void Run(Action a)
+        {
+            try { a(); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+            catch (Exception e) { Debug.LogException(e); }
         }
 
         public static int StringToHash(string name)
