@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The battle of a stage: characters made from their templates (CHARACTER_TEMPLATE, GROW_TEMPLATE,
+/// CHARACTER_TEMPLATE_SKILL), their AI finding the enemy and attacking with its skill (SKILL_DATA,
+/// SKILL_TEMPLATE) through the animator (data/AssetBundles/character), CombatFormula's damage, death,
+/// and a spawn group trigger spawning its wave. Time runs faster (Time.timeScale) so that a fight takes
+/// a second or two.
+/// </summary>
+public class BattleTests : IDisposable
+{
+    readonly List<GameObject> m_made = new List<GameObject>();
+
+    public BattleTests()
+    {
+        // The skill objects are pooled once the skill manager has loaded its prefabs (a few frames).
+        Run(() => BaseManager<SkillManager>.Instance.INIT_LOADED, 5);
+        BaseManager<FormulaTableManager>.Instance.MakeDamage0 = false;
+    }
+
+    public void Dispose()
+    {
+        Time.timeScale = 1f;
+        BaseManager<TriggerManager>.Instance.RemoveTriggerAll();
+        BaseManager<SkillManager>.Instance.ClearSkill();
+        foreach (GameObject go in m_made)
+            if (go != null) UnityEngine.Object.Destroy(go);
+        EngineLoop.RunFrame();
+        BaseManager<CharacterManager>.Instance.ClearCharacter();
+    }
+
+    /// <summary>The character's prefab, placed as a stage scene places it.</summary>
+    GameObject Place(string prefab, Vector3 position, Transform parent = null)
+    {
+        GameObject asset = AssetBundleManager.LoadAssetAsync("character", prefab, typeof(GameObject)).GetAsset<GameObject>();
+        GameObject go = UnityEngine.Object.Instantiate(asset, position, Quaternion.identity);
+        if (parent != null) go.transform.SetParent(parent, true);
+        else m_made.Add(go);
+        return go;
+    }
+
+    /// <summary>Made from its template at level 1, as HaObjectManager makes a character from its prefab.</summary>
+    HaObject Make(string prefab, Vector3 position, eHavanaTeamType team, eAIType ai)
+    {
+        HaObject haObject = Place(prefab, position).GetComponent<HaObject>();
+        CharacterFactorTable factorTable = BaseManager<CharacterManager>.Instance.GetGrowFactor(haObject.CharacterTemplateID, 1);
+        haObject.InitObject(factorTable, haObject.CharacterTemplateID, team,
+            team == eHavanaTeamType.E_TEAM_PLAYER ? eLanlefenObjectType.E_OBJECT_TYPE_CHARACTER : eLanlefenObjectType.E_OBJECT_TYPE_MONSTER, ai);
+        BaseManager<HaObjectManager>.Instance.AddObject(haObject);
+        return haObject;
+    }
+
+    static int HP(HaObject haObject) { return haObject.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP); }
+
+    /// <summary>Runs frames (about 100 a second) until the condition holds or the seconds run out.</summary>
+    static bool Run(Func<bool> until, float seconds)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < seconds)
+        {
+            if (until()) return true;
+            EngineLoop.RunFrame();
+            Thread.Sleep(10);
+        }
+        return until();
+    }
+
+    /// <summary>One hit of the attacker's normal attack on the target; the HP it took.</summary>
+    static int Hit(HaObject attacker, HaObject target)
+    {
+        SkillInstance attack = attacker.OBJECT_DATA.GetNormalAttackSkill(1);
+        stGetCustomData hit = new stGetCustomData();
+        hit.Temp_Object1 = attacker.OBJECT_DATA;
+        hit.Temp_Object2 = BaseManager<SkillManager>.Instance.GetTemplateData(attack.DataSet.Value.SKILL_START[0]);
+        hit.Temp_Object3 = attack;
+        int before = HP(target);
+        BaseObject.ThrowObject(target, eThrowEventType.E_THROW_EVENT_TYPE_SKILL_HIT, hit);
+        return before - HP(target);
+    }
+
+    static GrowTemplateData Stat(eGrowStatusType type, float value)
+    {
+        GrowTemplateData data = new GrowTemplateData();
+        data.SetValue(type, value);
+        return data;
+    }
+
+    [Fact]
+    public void AHeroAndAMonsterFightUntilTheMonsterDies()
+    {
+        HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
+        HaObject monster = Make("pf_monster", new Vector3(4f, 0f, 0f), eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_DEFAULT);
+        Assert.Equal(1000, HP(hero));
+        Assert.Equal(300, HP(monster));
+
+        // The player's hero fights by itself once auto battle is on; the monster's AI always does.
+        hero.GetAI().SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
+        Time.timeScale = 4f;
+        Assert.True(Run(() => monster.ObjectState == eBaseObjectState.E_OBJECT_STATE_DIE, 20f), "the monster did not die; its HP is " + HP(monster));
+
+        // Three hits of 100 kill the monster; the hero took the monster's hits of 50 meanwhile.
+        Assert.Equal(0, HP(monster));
+        Assert.Equal(eBaseObjectState.E_OBJECT_STATE_ACTIVE, hero.ObjectState);
+        Assert.InRange(HP(hero), 1, 999);
+        Assert.Equal(0, (1000 - HP(hero)) % 50);
+        Assert.True(Vector3.Distance(hero.SelfTransform.position, new Vector3(4f, 0f, 0f)) < 4f, "the hero did not close in on the monster");
+    }
+
+    [Fact]
+    public void ASpawnGroupTriggerSpawnsItsWaveAndEndsWhenTheWaveIsDead()
+    {
+        HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
+        int monstersBefore = BaseManager<HaObjectManager>.Instance.GetMonster().Count;
+
+        // The stage's spawn group: the trigger with its monster beneath it, spawned at once.
+        GameObject group = new GameObject("SpawnGroup");
+        m_made.Add(group);
+        group.transform.position = new Vector3(0f, 0f, 10f);
+        SpawnGroupTrigger trigger = group.AddComponent<SpawnGroupTrigger>();
+        trigger.InvokeType = eHavanaTriggerInvokeType.E_HAVANA_TRIGGER_INVOKE_IMMEDIATELY;
+        HaObject monster = Place("pf_monster", new Vector3(0f, 0f, 10f), group.transform).GetComponent<HaObject>();
+        m_made.Add(monster.SelfObject);
+
+        Assert.True(Run(() => monster.OBJECT_DATA != null, 5f), "the spawn group did not spawn its monster");
+        Assert.Equal(eHavanaTeamType.E_TEAM_MONSTER, monster.TeamType);
+        Assert.Equal(300, HP(monster));
+        Assert.IsType<DefaultAI>(monster.GetAI());    // MONSTER_TEMPLATE's AI_INDEX 1
+        Assert.Contains(monster, BaseManager<HaObjectManager>.Instance.GetMonster());
+        Assert.Equal(monstersBefore + 1, BaseManager<HaObjectManager>.Instance.GetMonster().Count);
+        Assert.True(group.activeInHierarchy);
+
+        // The trigger waits while its wave lives and ends (destroying itself) once it is dead.
+        Run(() => false, 0.3f);
+        Assert.True(trigger != null);
+        while (monster.ObjectState != eBaseObjectState.E_OBJECT_STATE_DIE)
+            Hit(hero, monster);
+        Assert.True(Run(() => trigger == null, 5f), "the spawn group did not end after its wave died");
+    }
+
+    [Fact]
+    public void ASkillHitTakesTheDamageOfCombatFormula()
+    {
+        HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_NONE);
+        // (Its AI is what dies when the HP runs out; no frame runs here, so it does nothing else.)
+        HaObject monster = Make("pf_monster", new Vector3(1f, 0f, 0f), eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_DEFAULT);
+
+        // Attack 100 x the skill's 100 % / 1 combo, against a defence of 1000 (1000 / 1000 = 1).
+        Assert.Equal(100, Hit(hero, monster));
+        Assert.Equal(50, Hit(monster, hero));
+
+        // Defence: twice the defence halves the damage.
+        CharacterFactorTable monsterStats = monster.FactorTable;
+        monsterStats.AddGrowTemplateData("TEST", Stat(eGrowStatusType.CHA_DEFENSE, 1000f));
+        Assert.Equal(50, Hit(hero, monster));
+        monsterStats.RemoveGrowTemplateData("TEST");
+
+        // A sure evade makes a normal attack miss: no damage.
+        monsterStats.AddGrowTemplateData("TEST", Stat(eGrowStatusType.CHA_PER_EVADE, 100f));
+        Assert.Equal(0, Hit(hero, monster));
+        monsterStats.RemoveGrowTemplateData("TEST");
+
+        // Critical: a sure critical multiplies the damage by 1 + the critical damage percent; the
+        // 150 left go with it and the monster dies.
+        CharacterFactorTable heroStats = hero.FactorTable;
+        GrowTemplateData critical = Stat(eGrowStatusType.CHA_PER_CRITICAL, 100f);
+        critical.SetValue(eGrowStatusType.CHA_PER_CRITICAL_DAMAGE, 50f);
+        heroStats.AddGrowTemplateData("TEST", critical);
+        Assert.Equal(150, HP(monster));
+        Assert.Equal(150, Hit(hero, monster));
+        heroStats.RemoveGrowTemplateData("TEST");
+        Assert.Equal(eBaseObjectState.E_OBJECT_STATE_DIE, monster.ObjectState);
+    }
+
+    [Fact]
+    public void AFireSkillDoesMoreDamageToANatureCharacter()
+    {
+        HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_NONE);
+        HaObject monster = Make("pf_monster", new Vector3(1f, 0f, 0f), eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_NONE);
+        HaObject natureMonster = Make("pf_nature_monster", new Vector3(-1f, 0f, 0f), eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_NONE);
+
+        // The hero's attack is of fire: plain against a character with no property, x1.5 against
+        // nature; the monster's attack has no property, so it does the same to anyone.
+        Assert.Equal(100, Hit(hero, monster));
+        Assert.Equal(150, Hit(hero, natureMonster));
+        Assert.Equal(50, Hit(natureMonster, hero));
+    }
+}
