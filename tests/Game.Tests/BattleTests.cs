@@ -9,7 +9,7 @@ using Xunit;
 /// The battle of a stage: characters made from their templates (CHARACTER_TEMPLATE, GROW_TEMPLATE,
 /// CHARACTER_TEMPLATE_SKILL), their AI finding the enemy and attacking with its skill (SKILL_DATA,
 /// SKILL_TEMPLATE) through the animator (data/AssetBundles/character), CombatFormula's damage, death,
-/// and a spawn group trigger spawning its wave. Time runs faster (Time.timeScale) so that a fight takes
+/// a spawn group trigger spawning its wave, and the game trigger clearing the stage. Time runs faster (Time.timeScale) so that a fight takes
 /// a second or two.
 /// </summary>
 public class BattleTests : IDisposable
@@ -188,5 +188,37 @@ public class BattleTests : IDisposable
         Assert.Equal(100, Hit(hero, monster));
         Assert.Equal(150, Hit(hero, natureMonster));
         Assert.Equal(50, Hit(natureMonster, hero));
+    }
+
+    [Fact]
+    public void TheStageIsWonWhenTheMonsterItMustClearIsDead()
+    {
+        HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
+        HaObject monster = Make("pf_monster", new Vector3(4f, 0f, 0f), eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_DEFAULT);
+
+        // The stage scene's game camera rig and its game trigger: cleared once the monster is dead.
+        GameObject camera = new GameObject("GameCamera");
+        m_made.Add(camera);
+        foreach (string part in new[] { "ShakePosition", "OffsetFromTarget", "TargetPosition" })
+            new GameObject(part).transform.SetParent(camera.transform, false);
+        new GameObject("Camera", typeof(Camera)).transform.SetParent(camera.transform.Find("ShakePosition"), false);
+        camera.AddComponent<CameraController>();
+        GameObject game = new GameObject("GameTrigger");
+        m_made.Add(game);
+        GameTrigger trigger = game.AddComponent<GameTrigger>();
+        trigger.InvokeType = eHavanaTriggerInvokeType.E_HAVANA_TRIGGER_INVOKE_IMMEDIATELY;
+        trigger.m_listGameClearData.Add(new GameTrigger.GameClearData { m_GameClearType = eGameClearType.E_GAME_CLEAR_TYPE_MONSTER_CLEAR, m_ClearDataObject = monster.SelfObject });
+        BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear = false;
+
+        hero.GetAI().SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
+        Time.timeScale = 4f;
+        Run(() => false, 0.3f);
+        Assert.False(BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear);
+        Assert.True(Run(() => BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear, 20f), "the stage was not cleared; the monster's HP is " + HP(monster));
+        Assert.Equal(eBaseObjectState.E_OBJECT_STATE_DIE, monster.ObjectState);
+        Assert.False(BaseManager<UserManager>.Instance.PlayStageInfo.m_bCountTime);
+        // As the stage's end leaves the play info for the next stage.
+        BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear = false;
+        BaseManager<UserManager>.Instance.PlayStageInfo.m_bCountTime = true;
     }
 }
