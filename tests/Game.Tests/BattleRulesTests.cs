@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The rest of a stage's battle: a monster's aggro (AGGRO_TEMPLATE), a buff skill (SKILL_ALONE_BUFF),
+/// a master's skill and its cool time (SKILL_COOLTIME_INFO_DATA), death and revival, the swap team
+/// built from the camp data and the stage lost when its last main character dies, and the auto
+/// battle switch. Characters are placed as in BattleTests; time runs faster where a fight is waited for.
+/// </summary>
+public class BattleRulesTests : IDisposable
+{
+    readonly List<GameObject> m_made = new List<GameObject>();
+
+    public BattleRulesTests()
+    {
+        // The skill objects are pooled and the boards' data set is loaded a few frames after the start.
+        Run(() => BaseManager<SkillManager>.Instance.INIT_LOADED && BaseManager<BoardManager>.Instance.INIT_LOADED, 5);
+        BaseManager<FormulaTableManager>.Instance.MakeDamage0 = false;
+    }
+
+    public void Dispose()
+    {
+        Time.timeScale = 1f;
+        BaseManager<TriggerManager>.Instance.RemoveTriggerAll();
+        BaseManager<SkillManager>.Instance.ClearSkill();
+        BaseManager<SkillManager>.Instance.ClearSkillStat();
+        foreach (GameObject go in m_made)
+            if (go != null) UnityEngine.Object.Destroy(go);
+        EngineLoop.RunFrame();
+        BaseManager<CharacterManager>.Instance.ClearCharacter();
+    }
+
+    GameObject Place(string prefab, Vector3 position)
+    {
+        GameObject asset = AssetBundleManager.LoadAssetAsync("character", prefab, typeof(GameObject)).GetAsset<GameObject>();
+        GameObject go = UnityEngine.Object.Instantiate(asset, position, Quaternion.identity);
+        m_made.Add(go);
+        return go;
+    }
+
+    /// <summary>Made from its template at level 1, as HaObjectManager makes a character from its prefab.</summary>
+    HaObject Make(string prefab, Vector3 position, eHavanaTeamType team, eAIType ai)
+    {
+        HaObject haObject = Place(prefab, position).GetComponent<HaObject>();
+        CharacterFactorTable factorTable = BaseManager<CharacterManager>.Instance.GetGrowFactor(haObject.CharacterTemplateID, 1);
+        haObject.InitObject(factorTable, haObject.CharacterTemplateID, team,
+            team == eHavanaTeamType.E_TEAM_PLAYER ? eLanlefenObjectType.E_OBJECT_TYPE_CHARACTER : eLanlefenObjectType.E_OBJECT_TYPE_MONSTER, ai);
+        BaseManager<HaObjectManager>.Instance.AddObject(haObject);
+        return haObject;
+    }
+
+    /// <summary>The stage scene's game camera rig.</summary>
+    void CameraRig()
+    {
+        GameObject camera = new GameObject("GameCamera");
+        m_made.Add(camera);
+        foreach (string part in new[] { "ShakePosition", "OffsetFromTarget", "TargetPosition" })
+            new GameObject(part).transform.SetParent(camera.transform, false);
+        new GameObject("Camera", typeof(Camera)).transform.SetParent(camera.transform.Find("ShakePosition"), false);
+        camera.AddComponent<CameraController>();
+    }
+
+    static int HP(HaObject haObject) { return haObject.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP); }
+
+    /// <summary>Runs frames (about 100 a second) until the condition holds or the seconds run out.</summary>
+    static bool Run(Func<bool> until, float seconds)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < seconds)
+        {
+            if (until()) return true;
+            EngineLoop.RunFrame();
+            Thread.Sleep(10);
+        }
+        return until();
+    }
+
+    /// <summary>One hit of the attacker's normal attack on the target, as the skill that hits throws it.</summary>
+    static void Hit(HaObject attacker, HaObject target)
+    {
+        SkillInstance attack = attacker.OBJECT_DATA.GetNormalAttackSkill(1);
+        stGetCustomData hit = new stGetCustomData();
+        hit.Temp_Object1 = attacker.OBJECT_DATA;
+        hit.Temp_Object2 = BaseManager<SkillManager>.Instance.GetTemplateData(attack.DataSet.Value.SKILL_START[0]);
+        hit.Temp_Object3 = attack;
+        BaseObject.ThrowObject(target, eThrowEventType.E_THROW_EVENT_TYPE_SKILL_HIT, hit);
+    }
+
+    static GrowTemplateData Stat(eGrowStatusType type, float value)
+    {
+        GrowTemplateData data = new GrowTemplateData();
+        data.SetValue(type, value);
+        return data;
+    }
+
+    static GameCharacter AggroTarget(HaObject monster) { return BaseManager<CharacterManager>.Instance.GetAggroTargetCharacter(monster.OBJECT_DATA); }
+
+    static AggroInfo AggroOf(HaObject monster, HaObject player) { return monster.OBJECT_DATA.GetGameCharacterComponent<Aggro>().m_dicAggroInfo[player.OBJECT_DATA]; }
+
+    // ---------------------------------------------------------------- aggro
+
+    [Fact]
+    public void AMonsterGoesForTheNearestAndTurnsToTheKnightThatHitsIt()
+    {
+        HaObject hero = Make("pf_hero", new Vector3(2f, 0f, 0f), eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
+        HaObject knight = Make("pf_knight", new Vector3(-4f, 0f, 0f), eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
+        HaObject monster = Make("pf_monster", Vector3.zero, eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_DEFAULT);
+        // A monster that takes 10 a hit lives long enough to change its mind.
+        monster.FactorTable.AddGrowTemplateData("TEST", Stat(eGrowStatusType.CHA_DEFENSE, 9000f));
+        Time.timeScale = 4f;
+
+        // Before its first blow the monster goes for the nearest player: the hero, and hits it.
+        Assert.True(Run(() => HP(hero) < 1000, 10f), "the monster did not hit the hero");
+        Assert.Same(hero.OBJECT_DATA, AggroTarget(monster));
+        Assert.Equal(1000, HP(knight));
+
+        // The knight comes in and hits it: a defence master's hit takes the monster's aggro, and its
+        // blows now fall on the knight.
+        hero.GetAI().SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
+        knight.GetAI().SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
+        Assert.True(Run(() => AggroTarget(monster) == knight.OBJECT_DATA, 10f), "the monster did not turn to the knight");
+        int heroHP = HP(hero);
+        Assert.True(Run(() => HP(knight) <= 900, 10f), "the monster did not hit the knight");
+        Assert.Equal(heroHP, HP(hero));
+    }
+
+    [Fact]
+    public void AggroStartsFromTheTablesShareAndMovesOnlyAsItsRulesSay()
+    {
+        // (The players' AI stands still until auto battle is on; it is what dies when the HP runs out.)
+        HaObject hero = Make("pf_hero", new Vector3(1f, 0f, 0f), eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
+        HaObject knight = Make("pf_knight", new Vector3(-3f, 0f, 0f), eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
+        HaObject monster = Make("pf_monster", Vector3.zero, eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_DEFAULT);
+        monster.FactorTable.AddGrowTemplateData("TEST", Stat(eGrowStatusType.CHA_DEFENSE, 9000f));
+
+        // The row of an attack monster: an attack master 3, a defence master 1, so 10 x 3/4 and 10 x 1/4.
+        Assert.Equal(7.5f, AggroOf(monster, hero).aggro);
+        Assert.Equal(2.5f, AggroOf(monster, knight).aggro);
+
+        // Its first blow falls on the nearest, which then leads by one.
+        Assert.True(Run(() => HP(hero) < 1000, 5f), "the monster did not hit the hero");
+        Assert.Equal(8.5f, AggroOf(monster, hero).aggro);
+
+        // The hits of a player that is not aiming at the monster count for nothing.
+        Hit(knight, monster);
+        Assert.Equal(0f, AggroOf(monster, knight).behitdamage);
+        Assert.Equal(2.5f, AggroOf(monster, knight).aggro);
+
+        // Aimed at it, a hit is counted; only a knight's (a defence master's) also takes the lead.
+        BaseObject.ThrowObject(hero, eThrowEventType.E_THROW_EVENT_TYPE_SET_TARGET, new stGetCustomData { Temp_Object1 = monster.OBJECT_DATA });
+        BaseObject.ThrowObject(knight, eThrowEventType.E_THROW_EVENT_TYPE_SET_TARGET, new stGetCustomData { Temp_Object1 = monster.OBJECT_DATA });
+        Hit(hero, monster);
+        Assert.Equal(10f, AggroOf(monster, hero).behitdamage);
+        Assert.Equal(8.5f, AggroOf(monster, hero).aggro);
+        Run(() => false, 0.7f);
+        Assert.Same(hero.OBJECT_DATA, AggroTarget(monster));
+        Hit(knight, monster);
+        Run(() => false, 0.7f);
+        Assert.Same(knight.OBJECT_DATA, AggroTarget(monster));
+
+        // A dead target is dropped for the living one of most aggro.
+        BaseObject.ThrowObject(knight, eThrowEventType.E_THROW_EVENT_TYPE_SET_HP, new stGetCustomData { Temp_Int1 = 0 });
+        Assert.True(Run(() => knight.ObjectState == eBaseObjectState.E_OBJECT_STATE_DIE, 2f), "the knight did not die");
+        Assert.True(Run(() => AggroTarget(monster) == hero.OBJECT_DATA, 2f), "the monster kept its dead target");
+    }
+
+    // ---------------------------------------------------------------- buffs and master skills
+
+    [Fact]
+    public void AMastersBuffSkillRaisesItsStatUntilItsTimeEndsAndGoesOnCoolTime()
+    {
+        CameraRig();
+        HaObject knight = Make("pf_knight", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
+        SkillInstance buff = knight.OBJECT_DATA.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL, 1);
+        Assert.Equal(0f, buff.GetRestCooltime());
+        Assert.Equal(100f, knight.FactorTable.GetValue(eGrowStatusType.CHA_DAMAGE));
+
+        // Fired as its skill button fires it: the knight casts it on itself, and its attack gains the
+        // buff's 100 for the buff's 2 seconds.
+        BaseManager<SkillManager>.Instance.SkillImmediateFire(buff);
+        Assert.True(Run(() => knight.FactorTable.GetValue(eGrowStatusType.CHA_DAMAGE) == 200f, 3f), "the buff did not raise the attack");
+        Assert.Equal(eSkillStatType.E_SKILL_STAT_TYPE_BUFF, BaseManager<SkillManager>.Instance.GetSkillStat(knight.OBJECT_DATA)[0].Skill_Stat_Type);
+        Assert.True(buff.GetRestCooltime() > 8.5f && buff.GetRestCooltime() <= 10f, "cool time " + buff.GetRestCooltime());
+        Stopwatch clock = Stopwatch.StartNew();
+        Assert.True(Run(() => knight.FactorTable.GetValue(eGrowStatusType.CHA_DAMAGE) == 100f, 4f), "the buff did not end");
+        Assert.True(clock.Elapsed.TotalSeconds > 1.5 && clock.Elapsed.TotalSeconds < 2.5, "the buff lasted " + clock.Elapsed.TotalSeconds);
+        Assert.Empty(BaseManager<SkillManager>.Instance.GetSkillStat(knight.OBJECT_DATA));
+        Assert.InRange(buff.GetRestCooltime(), 7f, 9f);
+    }
+
+    [Fact]
+    public void ACoolTimeIsShortenedByPassivesAndByTheHitsItsTableRowNames()
+    {
+        HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_NONE);
+        HaObject knight = Make("pf_knight", new Vector3(1f, 0f, 0f), eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_NONE);
+        HaObject monster = Make("pf_monster", new Vector3(-1f, 0f, 0f), eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_NONE);
+        SkillInstance knightSkill = knight.OBJECT_DATA.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL, 1);
+        SkillInstance heroSkill = hero.OBJECT_DATA.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL, 1);
+
+        // A passive that cuts cool times by 20 % makes the 10 seconds 8.
+        Assert.Equal(10f, knightSkill.GetCooltime());
+        knight.FactorTable.AddGrowTemplateData("TEST", Stat(eGrowStatusType.SKILL_PER_PASSIVE_COOLTIME_REDUCE, 20f));
+        Assert.Equal(8f, knightSkill.GetCooltime());
+        knight.FactorTable.RemoveGrowTemplateData("TEST");
+
+        // The monster's attack names a cool time row: each of its hits takes 2 seconds off a
+        // master's skills, and nothing off a main character's.
+        knightSkill.UseSkill();
+        heroSkill.UseSkill();
+        SkillInstance attack = monster.OBJECT_DATA.GetNormalAttackSkill(1);
+        stGetCustomData decrease = new stGetCustomData { Temp_Object1 = BaseManager<SkillManager>.Instance.GetTemplateData(attack.DataSet.Value.SKILL_START[0]) };
+        BaseObject.ThrowObject(knight, eThrowEventType.E_THROW_EVENT_TYPE_DECREASE_SKILL_COOLTIME, decrease);
+        BaseObject.ThrowObject(hero, eThrowEventType.E_THROW_EVENT_TYPE_DECREASE_SKILL_COOLTIME, decrease);
+        Assert.InRange(knightSkill.GetRestCooltime(), 7.9f, 8f);
+        Assert.InRange(heroSkill.GetRestCooltime(), 9.9f, 10f);
+
+        // A row of a skill that is not listed decreases nothing.
+        decrease.Temp_Object1 = BaseManager<SkillManager>.Instance.GetTemplateData(1001);
+        BaseObject.ThrowObject(knight, eThrowEventType.E_THROW_EVENT_TYPE_DECREASE_SKILL_COOLTIME, decrease);
+        Assert.InRange(knightSkill.GetRestCooltime(), 7.9f, 8f);
+    }
+}
