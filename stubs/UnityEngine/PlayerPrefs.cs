@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's PlayerPrefs: keys kept in one file (playerprefs.txt under
-// Application.persistentDataPath), written at every change.
+// Application.persistentDataPath), written at every change; a null key is no key (its default).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -60,7 +60,7 @@ namespace UnityEngine
         }
 
         static void Set(string key, object value) { lock (s_lock) { Values[key] = value; Write(); } }
-        static T Get<T>(string key, T defaultValue) { lock (s_lock) return Values.TryGetValue(key, out object v) && v is T t ? t : defaultValue; }
+        static T Get<T>(string key, T defaultValue) { lock (s_lock) return key != null && Values.TryGetValue(key, out object v) && v is T t ? t : defaultValue; }
 
         public static void SetInt(string key, int value) { Set(key, value); }
         public static int GetInt(string key) { return Get(key, 0); }

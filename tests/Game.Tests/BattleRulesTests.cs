@@ -223,4 +223,69 @@ public class BattleRulesTests : IDisposable
         BaseObject.ThrowObject(knight, eThrowEventType.E_THROW_EVENT_TYPE_DECREASE_SKILL_COOLTIME, decrease);
         Assert.InRange(knightSkill.GetRestCooltime(), 7.9f, 8f);
     }
+
+    // ---------------------------------------------------------------- the swap team, death and the stage lost
+
+    /// <summary>The player's team as the camp data builds it (CampDataInfo.Apply): its main characters, then its formation.</summary>
+    BaseSwapCharacter Team(params HaObject[] mains)
+    {
+        BaseSwapCharacter swap = BaseManager<SwapCharacterManager>.Instance.AddSwapCharacter(BaseManager<UserManager>.Instance.SELF_LOGIN_ID, eSwapType.E_SWAP_TYPE_RANDOM);
+        foreach (HaObject main in mains)
+            swap.AddSwapCharacter(main.OBJECT_DATA);
+        BaseManager<StateManager>.Instance.StartCoroutine(swap.ApplySwapPrefab());
+        Run(() => false, 0.1f);
+        return swap;
+    }
+
+    [Fact]
+    public void WhenTheMainCharacterDiesTheNextComesInAndWithNoneLeftTheStageIsLost()
+    {
+        CameraRig();
+        HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
+        HaObject hero2 = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
+        HaObject monster = Make("pf_monster", new Vector3(10f, 0f, 0f), eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_NONE);
+        stPlayStageInfo stage = BaseManager<UserManager>.Instance.PlayStageInfo;
+        try
+        {
+            BaseSwapCharacter team = Team(hero, hero2);
+            Assert.Same(hero.OBJECT_DATA, team.GetCurrentSwapCharacter());
+            Assert.Same(team, hero.OBJECT_DATA.SwapObject);
+
+            // The stage's game trigger: won when the monster dies, lost when the main character dies.
+            GameObject game = new GameObject("GameTrigger");
+            m_made.Add(game);
+            GameTrigger trigger = game.AddComponent<GameTrigger>();
+            trigger.InvokeType = eHavanaTriggerInvokeType.E_HAVANA_TRIGGER_INVOKE_IMMEDIATELY;
+            trigger.m_listGameClearData.Add(new GameTrigger.GameClearData { m_GameClearType = eGameClearType.E_GAME_CLEAR_TYPE_MONSTER_CLEAR, m_ClearDataObject = monster.SelfObject });
+            trigger.m_listGameFailData.Add(new GameTrigger.GameFailData { m_GameFailType = eGameFailType.E_GAME_FAIL_TYPE_CHARACTER_DIE });
+            stage.m_bStageClear = false;
+            stage.m_bCountTime = true;
+            Run(() => false, 0.2f);
+
+            // The main character dies: the team marks it dead, the next living one comes in (the
+            // death handler's swap to the team's first living index) and the stage goes on.
+            BaseObject.ThrowObject(hero, eThrowEventType.E_THROW_EVENT_TYPE_SET_HP, new stGetCustomData { Temp_Int1 = 0 });
+            Assert.True(Run(() => team.IsDieCheck(hero.OBJECT_DATA), 2f), "the team did not mark its main character dead");
+            Assert.Equal(eBaseObjectState.E_OBJECT_STATE_DIE, hero.ObjectState);
+            Assert.False(team.IsMainAllDie());
+            BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(team, team.GetValidCharacterIndex());
+            Assert.Same(hero2.OBJECT_DATA, team.GetCurrentSwapCharacter());
+            Assert.Same(hero2, BaseManager<CharacterManager>.Instance.MainCharacter);
+            Run(() => false, 0.3f);
+            Assert.True(stage.m_bCountTime);
+
+            // The last one dies: none is left and the stage is lost.
+            BaseObject.ThrowObject(hero2, eThrowEventType.E_THROW_EVENT_TYPE_SET_HP, new stGetCustomData { Temp_Int1 = 0 });
+            Assert.True(Run(() => !stage.m_bCountTime, 3f), "the stage was not lost");
+            Assert.True(team.IsMainAllDie());
+            Assert.False(stage.m_bStageClear);
+            Assert.Equal(eBaseObjectState.E_OBJECT_STATE_ACTIVE, monster.ObjectState);
+        }
+        finally
+        {
+            BaseManager<SwapCharacterManager>.Instance.Clear();
+            BaseManager<CharacterManager>.Instance.MainCharacter = null;
+            stage.m_bCountTime = true;
+        }
+    }
 }
