@@ -6,10 +6,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rest of a stage's battle: a monster's aggro (AGGRO_TEMPLATE), a buff skill (SKILL_ALONE_BUFF),
-/// a master's skill and its cool time (SKILL_COOLTIME_INFO_DATA), death and revival, the swap team
-/// built from the camp data and the stage lost when its last main character dies, and the auto
-/// battle switch. Characters are placed as in BattleTests; time runs faster where a fight is waited for.
+/// The rest of a stage's battle: a monster's aggro (AGGRO_TEMPLATE), a master's buff skill
+/// (SKILL_ALONE_BUFF) and its cool time (SKILL_COOLTIME_INFO_DATA), the swap team: its main character's
+/// death, the next one coming in and the stage lost when none is left, and the auto switch. Characters
+/// are placed as in BattleTests; time runs faster where a fight is waited for.
 /// </summary>
 public class BattleRulesTests : IDisposable
 {
@@ -226,7 +226,7 @@ public class BattleRulesTests : IDisposable
 
     // ---------------------------------------------------------------- the swap team, death and the stage lost
 
-    /// <summary>The player's team as the camp data builds it (CampDataInfo.Apply): its main characters, then its formation.</summary>
+    /// <summary>The player's team, with the calls CampDataInfo.Apply makes: the team by the player's name, its main characters, then its formation.</summary>
     BaseSwapCharacter Team(params HaObject[] mains)
     {
         BaseSwapCharacter swap = BaseManager<SwapCharacterManager>.Instance.AddSwapCharacter(BaseManager<UserManager>.Instance.SELF_LOGIN_ID, eSwapType.E_SWAP_TYPE_RANDOM);
@@ -286,6 +286,42 @@ public class BattleRulesTests : IDisposable
             BaseManager<SwapCharacterManager>.Instance.Clear();
             BaseManager<CharacterManager>.Instance.MainCharacter = null;
             stage.m_bCountTime = true;
+        }
+    }
+
+    // ---------------------------------------------------------------- the auto battle switch
+
+    [Fact]
+    public void TheAutoSwitchTurnsTheMainCharactersOwnSkillUseOnAndOff()
+    {
+        CameraRig();
+        HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
+        HaObject hero2 = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
+        AutoSkillManager auto = BaseManager<AutoSkillManager>.Instance;
+        try
+        {
+            BaseSwapCharacter team = Team(hero, hero2);
+            MainCharacterAI ai = (MainCharacterAI)hero2.GetAI();
+            ai.SetAutoSkill(true);
+
+            // A main character coming in takes the saved auto option: none is saved, so auto is off.
+            BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(team, 0);
+            Assert.Same(hero2, BaseManager<CharacterManager>.Instance.MainCharacter);
+            Assert.False(ai.IsAuto);
+            Assert.False(auto.IsUsingAuto());
+
+            // The hero's auto switch turns the main character's own skill use on and off.
+            auto.HeroAuto = true;
+            Assert.True(ai.IsAuto);
+            Assert.True(auto.IsUsingAuto());
+            auto.HeroAuto = false;
+            Assert.False(ai.IsAuto);
+            Assert.False(auto.IsUsingAuto());
+        }
+        finally
+        {
+            BaseManager<SwapCharacterManager>.Instance.Clear();
+            BaseManager<CharacterManager>.Instance.MainCharacter = null;
         }
     }
 }
