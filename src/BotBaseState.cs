@@ -194,7 +194,7 @@ public abstract class BotBaseState : MonoBehaviour
         // OptionalParamBinding lets trailing optional parameters be left out.
         typeof(NetworkManager).InvokeMember(
             m_actionInfoDic[action].DelegateName, 
-            BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.OptionalParamBinding,
+            BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance | BindingFlags.OptionalParamBinding,
             null, 
             m_networkManager, 
             args);

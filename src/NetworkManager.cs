@@ -407,7 +407,8 @@ public class NetworkManager : BaseManager<NetworkManager>
     {
         get
         {
-            return "https://config.example/client/" + "QA.json";
+            // The client info (the lobby's address) is a setting file of the data folder.
+            return "file://" + Application.streamingAssetsPath + "/client/" + "QA.json";
         }
     }
 

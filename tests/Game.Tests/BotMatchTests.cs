@@ -1,0 +1,285 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The bot program (BotStarter: bots through BotStateManager's states) and the match program
+/// (MatchStarter and RealServerManager: GameRoomManager's rooms). Each program, the lobby and each
+/// player runs in an AppDomain of its own, as in a process of its own: the engine loop, uLink and
+/// uLobby are process-wide, and they talk over loopback sockets.
+/// </summary>
+public class BotMatchTests
+{
+    /// <summary>One program or player in its own AppDomain; the test calls it across the domain.</summary>
+    public class Process : MarshalByRefObject
+    {
+        readonly List<string> m_received = new List<string>();
+        GameObject m_player;
+
+        public override object InitializeLifetimeService() { return null; }
+
+        /// <summary>Ends the program as the engine does at quit (its connections close).</summary>
+        public void Quit() { EngineLoop.Quit(); }
+
+        /// <summary>The first scene of a host program, as Host.exe loads it.</summary>
+        public void Load(string scene)
+        {
+            Host.RegisterScenes();
+            EngineLoop.LoadSceneNow(scene);
+        }
+
+        public void Frame() { EngineLoop.RunFrame(); }
+
+        // ---- the bot ----
+        public eBot_StateType BotState { get { return UnityEngine.Object.FindObjectOfType<BotStateManager>().CurrentStateType; } }
+
+        public uLobby.LobbyConnectionStatus LobbyStatus { get { return uLobby.Lobby.connectionStatus; } }
+
+        public void BotReceives(eTCP_MessageType messageType, string body)
+        {
+            UnityEngine.Object.FindObjectOfType<BotStateManager>().OnRecvTCPMessage(messageType, JSON.Parse(body));
+        }
+
+        /// <summary>Only the replies the test gives reach the bot: its lobby connect is not made.</summary>
+        public void CancelLobbyConnect() { BaseManager<NetworkManager>.Instance.StopAllCoroutines(); }
+
+        // ---- the lobby the bot joins ----
+        public bool HostLobby(int port) { return uLobby.Lobby.InitializeLobby(10, port) == uLobby.LobbyConnectionError.NoError; }
+
+        // ---- a player of the match server, as GameServerMessage connects and calls it ----
+        public class Player : UnityEngine.MonoBehaviour
+        {
+            public Process process;
+
+            void Awake() { gameObject.AddComponent<uLinkNetworkView>().SetManualViewID(486); }
+
+            [uLink.RPC]
+            public void ReceivedCombatMessage(string messageData) { process.m_received.Add(messageData); }
+        }
+
+        public void Join(string uuid, int grade, int episode, int stage)
+        {
+            m_player = new GameObject("Player");
+            m_player.AddComponent<Player>().process = this;
+            uLink.Network.Connect("127.0.0.1", 8350, string.Empty, grade, episode, stage, uuid, uuid, "{\"LOGIN_ID\":\"" + uuid + "\"}");
+        }
+
+        public void Ready(string uuid) { m_player.GetComponent<uLinkNetworkView>().RPC<string>("ReceivedCombatReady", uLink.RPCMode.Server, uuid); }
+
+        public void Sync(string uuid, string messageData) { m_player.GetComponent<uLinkNetworkView>().RPC("ReceivedCombatSyncMessage", uLink.RPCMode.Server, uuid, messageData); }
+
+        public void Leave() { uLink.Network.Disconnect(); }
+
+        public string[] Received { get { return m_received.ToArray(); } }
+
+        // ---- the match maker's rooms, the players taken in as RealServerManager takes them ----
+        static uLink.NetworkPlayer NetworkPlayer(int id)
+        {
+            return (uLink.NetworkPlayer)Activator.CreateInstance(typeof(uLink.NetworkPlayer), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { id }, null);
+        }
+
+        public void Arrive(int id, string uuid, int grade, int episode, int stage)
+        {
+            StageBaseTemplateData templateData = StageTemplateManager.Instance.GetStage(grade, episode, stage);
+            GameRoomManager.Instance.JoinGameRoom(string.Empty, uuid, uuid, string.Empty, NetworkPlayer(id), templateData);
+            GameRoomManager.Instance.SearchRoom(NetworkPlayer(id), templateData);
+        }
+
+        public void Depart(int id) { GameRoomManager.Instance.LeaveGameRoom(NetworkPlayer(id)); }
+
+        public string[] RoomOf(int id)
+        {
+            GameRoom room = GameRoomManager.Instance.GetPlayerGameRoom(NetworkPlayer(id));
+            return room == null ? null : room.LIST_JOIN_USER.Select(u => u.USER_UUID).ToArray();
+        }
+    }
+
+    readonly List<KeyValuePair<AppDomain, Process>> m_processes = new List<KeyValuePair<AppDomain, Process>>();
+
+    Process Start(string name)
+    {
+        AppDomain domain = AppDomain.CreateDomain(name, null, AppDomain.CurrentDomain.SetupInformation);
+        var process = (Process)domain.CreateInstanceAndUnwrap(typeof(Process).Assembly.FullName, typeof(Process).FullName);
+        m_processes.Add(new KeyValuePair<AppDomain, Process>(domain, process));
+        return process;
+    }
+
+    /// <summary>Quits every process, the last started first, and unloads its domain.</summary>
+    void StopAll()
+    {
+        for (int i = m_processes.Count - 1; i >= 0; --i)
+        {
+            m_processes[i].Value.Quit();
+            AppDomain.Unload(m_processes[i].Key);
+        }
+        m_processes.Clear();
+    }
+
+    /// <summary>Runs a frame in every process until the condition holds (at most about five seconds).</summary>
+    static bool RunUntil(Func<bool> condition, params Process[] processes)
+    {
+        for (int i = 0; i < 500; ++i)
+        {
+            if (condition()) return true;
+            foreach (Process p in processes) p.Frame();
+            Thread.Sleep(10);
+        }
+        return condition();
+    }
+
+    static void Frames(int count, params Process[] processes)
+    {
+        for (int i = 0; i < count; ++i) { foreach (Process p in processes) p.Frame(); Thread.Sleep(10); }
+    }
+
+    static string[] RoomUsers(string roomInfo)
+    {
+        JSONNode room = JSON.Parse(roomInfo)["ROOM_INFO"];
+        return room["USER"].AsArray.Children.Select(u => (string)u["UUID"]).ToArray();
+    }
+
+    static string LastRoomInfo(Process player) { return player.Received.LastOrDefault(m => m.Contains("ROOM_INFO")); }
+
+    [Fact]
+    public void ABotConnectsToTheLobbyOfItsSettingAndGoesFromLoginToLobbyWhenConnected()
+    {
+        try
+        {
+            // The lobby of data/StreamingAssets/client/QA.json (the client info the bot reads).
+            Process lobby = Start("lobby");
+            Assert.True(lobby.HostLobby(7100));
+
+            Process bot = Start("bot");
+            bot.Load("BotScene");
+            bot.Frame();
+            Assert.Equal(eBot_StateType.Login, bot.BotState);
+
+            // Login's ECHO connects to the lobby; the lobby's welcome is its reply and Login goes on to Lobby.
+            Assert.True(RunUntil(() => bot.BotState == eBot_StateType.Lobby, bot, lobby));
+            Assert.Equal(uLobby.LobbyConnectionStatus.Connected, bot.LobbyStatus);
+        }
+        finally
+        {
+            StopAll();
+        }
+    }
+
+    [Fact]
+    public void OnlyTheSaveResultOfTheRequestInFlightMovesTheBotOnFailedOrNot()
+    {
+        try
+        {
+            Process bot = Start("bot");
+            bot.Load("BotScene");
+            bot.Frame();
+            bot.CancelLobbyConnect();
+            Assert.Equal(eBot_StateType.Login, bot.BotState);
+
+            // A save result of another request than the one in flight (ECHO), and a message that is
+            // no save result, leave the bot where it is.
+            bot.BotReceives(eTCP_MessageType.DB_SAVE_COMPLETE, "{\"DB_SAVE_RESULT\":{\"RESULT\":true,\"MESSAGE_TYPE\":\"LOGIN_LOBBY\"}}");
+            bot.BotReceives(eTCP_MessageType.LOGIN_LOBBY, "{\"RESULT\":true}");
+            Frames(3, bot);
+            Assert.Equal(eBot_StateType.Login, bot.BotState);
+
+            // The request's own result moves it on even when the save failed.
+            bot.BotReceives(eTCP_MessageType.DB_SAVE_COMPLETE, "{\"DB_SAVE_RESULT\":{\"RESULT\":false,\"MESSAGE_TYPE\":\"ECHO\"}}");
+            Frames(3, bot);
+            Assert.Equal(eBot_StateType.Lobby, bot.BotState);
+        }
+        finally
+        {
+            StopAll();
+        }
+    }
+
+    [Fact]
+    public void TwoPlayersOfAStageAreMatchedIntoOneRoomThatStartsWhenBothAreReadyAndRelaysTheirSync()
+    {
+        try
+        {
+            Process server = Start("match");
+            server.Load("MatchScene");
+            Process a = Start("player A");
+            Process b = Start("player B");
+            a.Join("AAA", 1, 1, 1);
+            Frames(5, server, a);
+            b.Join("BBB", 1, 1, 1);
+
+            // Both get the room: stage 1-1-1, the first to come is host, both are in it.
+            Assert.True(RunUntil(() => LastRoomInfo(a) != null && LastRoomInfo(b) != null, server, a, b));
+            Assert.Equal(LastRoomInfo(a), LastRoomInfo(b));
+            JSONNode room = JSON.Parse(LastRoomInfo(a))["ROOM_INFO"];
+            Assert.Equal(new[] { 1, 1, 1 }, new[] { room["GRADE"].AsInt, room["EPISODE"].AsInt, room["STAGE"].AsInt });
+            Assert.Equal("AAA", (string)room["HOST"]);
+            Assert.Equal(new[] { "AAA", "BBB" }, RoomUsers(LastRoomInfo(a)));
+
+            // The room starts only when everyone in it is ready.
+            a.Ready("AAA");
+            Frames(10, server, a, b);
+            Assert.DoesNotContain("READY", a.Received);
+            b.Ready("BBB");
+            Assert.True(RunUntil(() => a.Received.Contains("READY") && b.Received.Contains("READY"), server, a, b));
+
+            // Once started, a player's sync goes to the others, not back to the sender.
+            a.Sync("AAA", "{\"ROOM_MANY_SYNC\":{\"OPERATION\":\"ATTACK\"}}");
+            Assert.True(RunUntil(() => b.Received.Any(m => m.Contains("ROOM_MANY_SYNC")), server, a, b));
+            JSONNode sync = JSON.Parse(b.Received.First(m => m.Contains("ROOM_MANY_SYNC")))["ROOM_MANY_SYNC"];
+            JSONNode packet = sync.AsObject.Children.Single()[0];
+            Assert.Equal("ATTACK", (string)packet["OPERATION"]);
+            Assert.Equal("AAA", (string)packet["LOGIN_ID"]);
+            Assert.DoesNotContain(a.Received, m => m.Contains("ROOM_MANY_SYNC"));
+
+            // The host leaves: the one left is told the room with itself as host.
+            a.Leave();
+            Assert.True(RunUntil(() => RoomUsers(LastRoomInfo(b)).Length == 1, server, b));
+            Assert.Equal("BBB", (string)JSON.Parse(LastRoomInfo(b))["ROOM_INFO"]["HOST"]);
+        }
+        finally
+        {
+            StopAll();
+        }
+    }
+
+    [Fact]
+    public void PlayersArePairedInTheOrderTheyCamePerStageTheOddOneWaitsAndOneWhoLeftIsOutOfTheQueue()
+    {
+        try
+        {
+            Process server = Start("match");
+            server.Load("MatchScene");
+
+            server.Arrive(101, "A", 1, 1, 1);
+            server.Arrive(102, "X", 1, 1, 2);
+            server.Arrive(103, "B", 1, 1, 1);
+            server.Arrive(104, "C", 1, 1, 1);
+            server.Frame();
+            Assert.Equal(new[] { "A", "B" }, server.RoomOf(103));
+            Assert.Equal(new[] { "X" }, server.RoomOf(102));
+            Assert.Equal(new[] { "C" }, server.RoomOf(104));
+
+            // The one left waiting is paired with the next of its stage.
+            server.Arrive(105, "D", 1, 1, 1);
+            server.Frame();
+            Assert.Equal(new[] { "C", "D" }, server.RoomOf(105));
+
+            // One who leaves while waiting is no longer matched; the next two of that stage are.
+            server.Depart(102);
+            Assert.Null(server.RoomOf(102));
+            server.Arrive(106, "Y", 1, 1, 2);
+            server.Arrive(107, "Z", 1, 1, 2);
+            server.Frame();
+            Assert.Equal(new[] { "Y", "Z" }, server.RoomOf(107));
+            Assert.Equal(new[] { "A", "B" }, server.RoomOf(101));
+        }
+        finally
+        {
+            StopAll();
+        }
+    }
+}
