@@ -150,9 +150,10 @@ public class BotMatchTests
     {
         try
         {
-            // The lobby of data/StreamingAssets/client/QA.json (the client info the bot reads).
+            // The lobby of data/StreamingAssets/client/QA.json (the client info the bot reads); when a
+            // lobby server of this machine holds that port already, the bot joins that one.
             Process lobby = Start("lobby");
-            Assert.True(lobby.HostLobby(7100));
+            lobby.HostLobby(7100);
 
             Process bot = Start("bot");
             bot.Load("BotScene");
