@@ -157,6 +157,7 @@ public class VirtualDatabase : MonoBehaviour
 		m_worldBossInstanceManager = new WorldBossInstanceManager();
 		m_worldBossInstanceManager.Init(this);
 		m_worldBossInstanceInfoManager = new WorldBossInstanceInfoManager();
+		m_RepresentInfoInstance = new RepresentInstance();
 		m_emergenceRaidInstance = new EmergenceRaidInstance();
 		m_DisposableItemRewardInstance = new DisposableItemRewardInstance();
 		m_operateManager = new OperateManager();

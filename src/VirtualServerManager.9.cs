@@ -166,7 +166,7 @@ public partial class VirtualServerManager : MonoBehaviour
 		DicBody.Clear();
 
 		// 캐쉬 부족하면 리턴
-		if (DATA_BASE.Item_Instance.GetItem(GuildSettings.SkillResetReq_TemplateID).Count < GuildSettings.SkillResetReq_ItemAmount)
+		if (DATA_BASE.Item_Instance.GetItemCount(GuildSettings.SkillResetReq_TemplateID) < GuildSettings.SkillResetReq_ItemAmount)
 		{
 			m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_NOT_ENOUGH_CASH);
 			m_TcpPublicHandler.Invoke(messageType, DicBody);

@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Generic;
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The client's packets of the lobby's contents in the default virtual network mode: each Send*
+/// method of NetworkManager goes to VirtualServerManager's registered handler, VirtualDatabase keeps
+/// the user's data, and the reply comes back through StateManager and ClientPacketProcess into
+/// UserManager.GetSelf() before the caller's callback runs.
+/// </summary>
+public class VirtualContentTests
+{
+    const string PlayerID = "vjobs2";
+    const int Crystal = 1001;
+    static bool s_bCreated;
+
+    /// <summary>
+    /// The virtual server as the client brings it up: a client game mode, the tables the jobs read
+    /// loaded by their managers, the network manager in virtual mode with the state manager taking
+    /// the replies, and a user logged in through the lobby, account and game login packets (the
+    /// first time on a fresh account, whose INIT_INFO gives it crystals).
+    /// </summary>
+    static NetworkManager Net
+    {
+        get
+        {
+            NetworkManager net = BaseManager<NetworkManager>.Instance;
+            if (net.NETWORK_MODE == eNetworkMode.E_NETWORK_MODE_VIRTUAL && net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == PlayerID)
+                return net;
+
+            StateManager.GameMode = eGameMode.E_GAME_MODE_CLIENT;
+            object manager = BaseManager<StateManager>.Instance;
+            manager = BaseManager<ItemManager>.Instance;
+            manager = BaseManager<ShopDataManager>.Instance;
+            manager = BaseManager<WorldBossManager>.Instance;
+            manager = BaseManager<MarketReviewManager>.Instance;
+            LogInRewardTemplate.LoadTemplateData();
+            GuildSettings.LoadTemplateData();
+
+            net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
+            net.RegisterTcp(eTCP_MessageType.NONE, BaseManager<StateManager>.Instance._OnReceivedTCPMessage);
+            if (!s_bCreated)
+                net.VIRTUAL_SERVER.DATA_BASE.DeleteAll(PlayerID);
+
+            net.SendLoginLobby(PlayerID, "token", null, string.Empty);
+            Frames(3);
+            if (!s_bCreated)
+            {
+                net.SendCreateAccount(PlayerID, "token", "VContent", null, string.Empty);
+                Frames(3);
+                s_bCreated = true;
+            }
+            net.SendLoginGame(PlayerID, "VContent", 0, false, null, string.Empty);
+            Frames(5);
+            Assert.Equal(PlayerID, net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID);
+            return net;
+        }
+    }
+
+    static UserManagerData Self { get { return BaseManager<UserManager>.Instance.GetSelf(); } }
+    static VirtualDatabase Database { get { return Net.VIRTUAL_SERVER.DATA_BASE; } }
+
+    static void Frames(int count)
+    {
+        for (int i = 0; i < count; ++i)
+            EngineLoop.RunFrame();
+    }
+
+    /// <summary>Sends one packet and runs frames until its callback has the reply (null when none came).</summary>
+    static JSONNode Send(Action<NetworkManager, OnCBMethod> send)
+    {
+        NetworkManager net = Net;
+        JSONNode reply = null;
+        send(net, body => reply = body as JSONNode);
+        for (int i = 0; i < 100 && reply == null; ++i)
+        {
+            Frames(1);
+            if (i > 5)
+                System.Threading.Thread.Sleep(5);
+        }
+        return reply;
+    }
+
+    static ePacketResult Result(JSONNode reply)
+    {
+        Assert.NotNull(reply);
+        Assert.Equal(Self.DATA_SET.LastPacketResult, (ePacketResult)reply["RESULT"]["PACKET_RESULT"].AsInt);
+        return Self.DATA_SET.LastPacketResult;
+    }
+
+    [Fact]
+    public void ATutorialStepIsSavedForTheUserAndTheClientMarksItPlayed()
+    {
+        eUITutorialState step = eUITutorialState.GOTO_GUIDE;
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Send((n, cb) => n.SendUiTutorialSave((int)step, cb))));
+
+        Assert.True(BaseManager<UITutorialManager>.Instance.CheckPlayedTutorial(step));
+        Assert.True(new System.Collections.BitArray(Database.User_Instance.TUTORIAL_SAVED_DATA).Get((int)step));
+    }
+
+    [Fact]
+    public void PostBoxAndLobbyRefreshAnswerWhenTheGiftServerDoesNotAnswer()
+    {
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Send((n, cb) => n.SendPostRefresh(cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Send((n, cb) => n.SendLobbyRefresh(cb))));
+    }
+
+    [Fact]
+    public void TheReviewPopupIsMarkedVisitedAndAReviewKeyIsKeptForTheUser()
+    {
+        BaseManager<MarketReviewManager>.Instance.IsVisitReviewPopup = false;
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Send((n, cb) => n.SendSaveVisitReviewPopup(cb))));
+        Assert.True(BaseManager<MarketReviewManager>.Instance.IsVisitReviewPopup);
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Send((n, cb) => n.SendSaveReviewUsed("REVIEW", true, cb))));
+        Assert.True(Database.Operate_Manager.marketReviewManager.MarketReviewUsedDictionary["REVIEW"]);
+        // The client's copy of the user's reviews comes with the reply.
+        Assert.True(BaseManager<MarketReviewManager>.Instance.MarketReviewUsedDictionary["REVIEW"]);
+    }
+
+    [Fact]
+    public void TheWorldBossSeasonAndItsRankingComeFromTheVirtualRankingServer()
+    {
+        JSONNode info = Send((n, cb) => n.SendWorldBossInfo(0, 0, cb));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(info));
+        Assert.Equal(info["WORLD_BOSS_SEASON_INFO"]["STAGE_GRADE"].AsInt, BaseManager<WorldBossManager>.Instance.SeasonStageGrade);
+
+        JSONNode ranking = Send((n, cb) => n.SendWorldBossTotalRankingRefresh(0, 0, cb));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(ranking));
+        Assert.NotNull(ranking["WORLD_BOSS_RANKING_LIST"] as JSONArray);
+
+        // The friends' ranking is not released.
+        Assert.Equal(ePacketResult.PACKET_RESULT_FUTURE_RELEASED, Result(Send((n, cb) => n.SendWorldBossFriendRankingRefresh(cb))));
+    }
+
+    [Fact]
+    public void TheArenaRankingListComesFromTheVirtualRankingServer()
+    {
+        JSONNode ranking = Send((n, cb) => n.SendArenaRankingList(cb));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(ranking));
+        Assert.NotNull(ranking["ARENA_RANKING_LIST"] as JSONArray);
+    }
+
+    [Fact]
+    public void InventorySlotsAreBoughtWithTheCategorysCostAndAPurchaseBeyondTheCrystalsIsRefused()
+    {
+        eItemRestrictCategory category = eItemRestrictCategory.COMMON_MATERIAL;
+        int crystals = Database.Item_Instance.GetItemCount(Crystal);
+        int slots = Database.Item_Instance.GetRestrictCount(category);
+        Assert.True(crystals >= 20);
+
+        // Each slot of the category costs 10 crystals.
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Send((n, cb) => n.SendItemSlotIncrease((int)category, 2, cb))));
+        Assert.Equal(crystals - 20, Self.Item_Instance.GetItemCount(Crystal));
+        Assert.Equal(slots + 2, Self.Item_Instance.GetRestrictCount(category));
+        Assert.Equal(crystals - 20, Database.Item_Instance.GetItemCount(Crystal));
+
+        int more = (crystals - 20) / 10 + 1;
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_COST, Result(Send((n, cb) => n.SendItemSlotIncrease((int)category, more, cb))));
+        Assert.Equal(crystals - 20, Database.Item_Instance.GetItemCount(Crystal));
+        Assert.Equal(slots + 2, Database.Item_Instance.GetRestrictCount(category));
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, Result(Send((n, cb) => n.SendItemSlotIncrease((int)category, 0, cb))));
+        // A category with no row in the restrict setting.
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_ITEM_RESTRICTINFO, Result(Send((n, cb) => n.SendItemSlotIncrease((int)eItemRestrictCategory.ONLY_KEI, 1, cb))));
+    }
+
+    [Fact]
+    public void AnEmblemTheUserHasNotAchievedCannotRepresentHim()
+    {
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, Result(Send((n, cb) => n.SendChangeRepresentCharacter(7, 0, cb))));
+        Assert.NotEqual(7, Database.User_Instance.EmblemIconIndex);
+    }
+
+    [Fact]
+    public void FriendsAreNotSupportedInVirtualModeAndTheCallerIsToldSo()
+    {
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_SUPPORTED_VIRTUAL, Result(Send((n, cb) => n.SendGameFriend_Refresh(cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_SUPPORTED_VIRTUAL, Result(Send((n, cb) => n.SendGameFriend_SendRequest("Someone", cb))));
+    }
+
+    [Fact]
+    public void GuildRequestsThatFailTheirOwnChecksAreRefusedBeforeTheGuildServer()
+    {
+        Assert.Equal(ePacketResult.PACKET_RESULT_EMBLEM_INVALID, Result(Send((n, cb) => n.SendGuildEmblemChange(99, cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_GUILD_NOTICE_TOO_LONG,
+            Result(Send((n, cb) => n.SendGuildNoticeChange(new string('a', GuildSettings.GuildNoticeStringLengthRestriction), cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_COUPON_INVALID_CODE, Result(Send((n, cb) => n.SendCouponCodeUse(string.Empty, cb))));
+    }
+}
