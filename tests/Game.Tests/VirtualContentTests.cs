@@ -13,14 +13,14 @@ using Xunit;
 public class VirtualContentTests
 {
     const string PlayerID = "vjobs2";
-    const int Crystal = 1001;
+    const int CostItem = 1001;
     static bool s_bCreated;
 
     /// <summary>
     /// The virtual server as the client brings it up: a client game mode, the tables the jobs read
     /// loaded by their managers, the network manager in virtual mode with the state manager taking
     /// the replies, and a user logged in through the lobby, account and game login packets (the
-    /// first time on a fresh account, whose INIT_INFO gives it crystals).
+    /// first time on a fresh account, whose INIT_INFO gives it owned).
     /// </summary>
     static NetworkManager Net
     {
@@ -144,22 +144,22 @@ public class VirtualContentTests
     }
 
     [Fact]
-    public void InventorySlotsAreBoughtWithTheCategorysCostAndAPurchaseBeyondTheCrystalsIsRefused()
+    public void InventorySlotsAreBoughtWithTheCategorysCostAndAPurchaseBeyondWhatTheUserOwnsIsRefused()
     {
         eItemRestrictCategory category = eItemRestrictCategory.COMMON_MATERIAL;
-        int crystals = Database.Item_Instance.GetItemCount(Crystal);
+        int owned = Database.Item_Instance.GetItemCount(CostItem);
         int slots = Database.Item_Instance.GetRestrictCount(category);
-        Assert.True(crystals >= 20);
+        Assert.True(owned >= 20);
 
-        // Each slot of the category costs 10 crystals.
+        // Each slot of the category costs 10 of the cost item (INIT_INFO gives 100).
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Send((n, cb) => n.SendItemSlotIncrease((int)category, 2, cb))));
-        Assert.Equal(crystals - 20, Self.Item_Instance.GetItemCount(Crystal));
+        Assert.Equal(owned - 20, Self.Item_Instance.GetItemCount(CostItem));
         Assert.Equal(slots + 2, Self.Item_Instance.GetRestrictCount(category));
-        Assert.Equal(crystals - 20, Database.Item_Instance.GetItemCount(Crystal));
+        Assert.Equal(owned - 20, Database.Item_Instance.GetItemCount(CostItem));
 
-        int more = (crystals - 20) / 10 + 1;
+        int more = (owned - 20) / 10 + 1;
         Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_COST, Result(Send((n, cb) => n.SendItemSlotIncrease((int)category, more, cb))));
-        Assert.Equal(crystals - 20, Database.Item_Instance.GetItemCount(Crystal));
+        Assert.Equal(owned - 20, Database.Item_Instance.GetItemCount(CostItem));
         Assert.Equal(slots + 2, Database.Item_Instance.GetRestrictCount(category));
 
         Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, Result(Send((n, cb) => n.SendItemSlotIncrease((int)category, 0, cb))));
