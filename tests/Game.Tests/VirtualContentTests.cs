@@ -20,7 +20,7 @@ public class VirtualContentTests
     /// The virtual server as the client brings it up: a client game mode, the tables the jobs read
     /// loaded by their managers, the network manager in virtual mode with the state manager taking
     /// the replies, and a user logged in through the lobby, account and game login packets (the
-    /// first time on a fresh account, whose INIT_INFO gives it owned).
+    /// first time on a fresh account, whose INIT_INFO gives it 100 of the cost item 1001).
     /// </summary>
     static NetworkManager Net
     {
