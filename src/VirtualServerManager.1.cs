@@ -634,13 +634,10 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 
     /// <summary>
     /// The stage record of the stage being ended (GAME_START made it). On a refusal the reply is
-    /// sent here and null comes back. The end message's packet data is dropped here, so one end
-    /// info is never used for a second game.
+    /// sent here and null comes back.
     /// </summary>
     private StageInfoData _GetEndStageInfo(eTCP_MessageType messageType, StageBaseTemplateData templateData, JSONNode endInfo)
     {
-        m_DataSet.ClearPacketData(messageType);
-
         ePacketResult result = ePacketResult.PACKET_RESULT_SUCCESSED;
         StageInfoData stageInfo = null;
         if (templateData == null)

@@ -442,7 +442,9 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
         m_CurrProcessPacketSequence = packetSequence;
         
         // ProcessBody runs before the handler, for every message type, including types with no
-        // handler.
+        // handler. What an earlier message of this type left is dropped first, so a key this body
+        // leaves out is not read from the last one.
+        m_DataSet.ClearPacketData(messageType);
         m_PacketProcess.ProcessBody(messageType, recvBody);
 
         bool bSaving = false;

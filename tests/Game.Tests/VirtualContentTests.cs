@@ -118,6 +118,9 @@ public class VirtualContentTests
         Assert.True(Database.Operate_Manager.marketReviewManager.MarketReviewUsedDictionary["REVIEW"]);
         // The client's copy of the user's reviews comes with the reply.
         Assert.True(BaseManager<MarketReviewManager>.Instance.MarketReviewUsedDictionary["REVIEW"]);
+
+        // The next request's empty key is its own, not the key the last request left behind.
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_MARKETREVIEW_KEY, Result(Send((n, cb) => n.SendSaveReviewUsed(string.Empty, true, cb))));
     }
 
     [Fact]
