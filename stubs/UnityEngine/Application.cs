@@ -14,10 +14,15 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
+        /// <summary>Runs each log callback; as in the engine, an exception a callback throws goes no further than here.</summary>
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
-            logMessageReceived?.Invoke(condition, stackTrace, type);
-            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
+            foreach (LogCallback callbacks in new[] { logMessageReceived, logMessageReceivedThreaded })
+                foreach (Delegate handler in callbacks?.GetInvocationList() ?? new Delegate[0])
+                {
+                    try { ((LogCallback)handler)(condition, stackTrace, type); }
+                    catch (Exception e) { Console.Error.WriteLine("Exception in a log callback: " + e.GetType().Name + ": " + e.Message); }
+                }
         }
         public static void RegisterLogCallback(LogCallback handler) { logMessageReceived += handler; }
 

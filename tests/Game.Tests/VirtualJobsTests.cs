@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The client's packets in the virtual network mode: each NetworkManager.Send* call reaches the handler
+/// that VirtualServerManager.InitHandler registered, the virtual database keeps the user's data, and the
+/// reply comes back through StateManager and ClientPacketProcess into UserManager.GetSelf() before the
+/// caller's callback runs. The fixture starts as the client does (tables loaded, NetworkManager in
+/// virtual mode, the public handler registered as MainTitle_EventHandler does) and logs one user in
+/// through the login packets; the tests build the rest of their state through packets too.
+/// </summary>
+public class VirtualJobsTests
+{
+    const string PlayerID = "vjobs1-player";
+    const int Hero = 1, Gold = 1001, Sword = 3001;
+
+    /// <summary>A reply target, as the screens are: the packet's callback is sent to OnReply.</summary>
+    public class Receiver : MonoBehaviour
+    {
+        public JSONNode Body;
+        public void OnReply(JSONNode body) { Body = body; }
+    }
+
+    static Receiver s_receiver;
+    static NetworkManager Net { get { return BaseManager<NetworkManager>.Instance; } }
+    static UserManagerData Self { get { return BaseManager<UserManager>.Instance.GetSelf(); } }
+    static CharacterInstanceData HeroData { get { return Self.Character_Instance.GetCharacterData(Hero); } }
+
+    /// <summary>Sends through a Send* method with a reply target and runs frames until the reply.</summary>
+    static JSONNode Call(Action<MonoBehaviour, string> send)
+    {
+        s_receiver.Body = null;
+        send(s_receiver, "OnReply");
+        for (int i = 0; i < 10 && s_receiver.Body == null; ++i) EngineLoop.RunFrame();
+        Assert.NotNull(s_receiver.Body);
+        return s_receiver.Body;
+    }
+
+    /// <summary>Sends through a Send* method that takes a callback method and runs frames until the reply.</summary>
+    static JSONNode CallBack(Action<OnCBMethod> send)
+    {
+        JSONNode reply = null;
+        send(body => reply = (JSONNode)body);
+        for (int i = 0; i < 10 && reply == null; ++i) EngineLoop.RunFrame();
+        Assert.NotNull(reply);
+        return reply;
+    }
+
+    static ePacketResult Result(JSONNode reply)
+    {
+        return (ePacketResult)reply["RESULT"]["PACKET_RESULT"].AsInt;
+    }
+
+    /// <summary>
+    /// The client's start in virtual mode, once per process: the tables, the network mode, the public
+    /// handler; then a fresh account of PlayerID logs in and creates its hero. A test run after another
+    /// user logged in (another test class) logs this one in again.
+    /// </summary>
+    static void LoggedIn()
+    {
+        if (s_receiver == null)
+        {
+            IEnumeratorRun(JSONDataStruct.LoadTextAssets());
+            LogInRewardTemplate.LoadTemplateData();
+            GameEventTemplate.LoadTemplateData();
+            Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
+            s_receiver = new GameObject("VirtualJobsTests").AddComponent<Receiver>();
+            Net.VIRTUAL_SERVER.DATA_BASE.DeleteAll(PlayerID);
+        }
+        if (Net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == PlayerID && HeroData != null)
+            return;
+
+        Net.RegisterTcp(eTCP_MessageType.NONE, BaseManager<StateManager>.Instance._OnReceivedTCPMessage);
+        if (Result(Call((t, m) => Net.SendLoginLobby(PlayerID, string.Empty, t, m))) == ePacketResult.PACKET_RESULT_NEW_ACCOUNT)
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendCreateAccount(PlayerID, string.Empty, "Tester", t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendLoginGame(PlayerID, "Tester", 0, false, t, m))));
+        if (HeroData == null)
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendCharacterCreate(Hero, "Tester", cb))));
+    }
+
+    static void IEnumeratorRun(System.Collections.IEnumerator routine)
+    {
+        while (routine.MoveNext()) { }
+    }
+
+    /// <summary>Makes items through the admin packet and gives the new instances of the template.</summary>
+    static List<ItemInstanceInfo> Make(int templateID, int count)
+    {
+        var before = new HashSet<string>(Owned(templateID).Select(i => i.UUID));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED,
+            Result(Call((t, m) => Net.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } }, t, m))));
+        return Owned(templateID).Where(i => !before.Contains(i.UUID)).ToList();
+    }
+
+    static List<ItemInstanceInfo> Owned(int templateID)
+    {
+        return Self.Item_Instance.GetItemAll(templateID) ?? new List<ItemInstanceInfo>();
+    }
+
+    // ---- account ----------------------------------------------------------------------------------
+
+    [Fact]
+    public void AnAccountIsCreatedOnceAndLogsInToTheLobbyAndTheGame()
+    {
+        LoggedIn();
+        Assert.Equal("Tester", Self.User_Instance.VIEW_NICKNAME);
+
+        // The account was saved: the lobby now knows it and sends the game server to go to.
+        JSONNode lobby = Call((t, m) => Net.SendLoginLobby(PlayerID, string.Empty, t, m));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(lobby));
+        Assert.Equal(PlayerID, (string)lobby["ACCOUNT_INFO"]["PlayerId"]);
+
+        // A login without a player is refused; an unknown player is a new account.
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, Result(Call((t, m) => Net.SendLoginLobby(string.Empty, string.Empty, t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, Result(Call((t, m) => Net.SendLoginLobby("vjobs1-nobody", string.Empty, t, m))));
+    }
+
+    // ---- characters -------------------------------------------------------------------------------
+
+    [Fact]
+    public void ACharacterIsCreatedOnlyOnce()
+    {
+        LoggedIn();
+        Assert.True(HeroData.IsMain);
+        Assert.Equal(ePacketResult.PACKET_RESULT_ALREADY_CHARACTER, Result(CallBack(cb => Net.SendCharacterCreate(Hero, "Tester", cb))));
+        Assert.Single(Self.Character_Instance.GetMainCharacterList());
+    }
+
+    // ---- items ------------------------------------------------------------------------------------
+
+    [Fact]
+    public void ItemsAreMadeSoldAndTheSellPriceIsPaidInGold()
+    {
+        LoggedIn();
+        Make(Gold, 1000);
+        List<ItemInstanceInfo> swords = Make(Sword, 3);
+        int gold = Self.Item_Instance.GetItemCount(Gold);
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendSellItem(swords[0], 1, t, m))));
+        Assert.Null(Self.Item_Instance.GetItem(swords[0].UUID));
+        Assert.Equal(gold + 100, Self.Item_Instance.GetItemCount(Gold));
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendSellItemList(swords.Skip(1).ToList(), t, m))));
+        Assert.Null(Self.Item_Instance.GetItem(swords[2].UUID));
+        Assert.Equal(gold + 300, Self.Item_Instance.GetItemCount(Gold));
+
+        // A sold item is no longer there to sell.
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_ITEM, Result(Call((t, m) => Net.SendSellItem(swords[0], 1, t, m))));
+    }
+
+    [Fact]
+    public void AnItemIsEquippedAndUnequippedAndAnEquippedItemCannotBeSold()
+    {
+        LoggedIn();
+        List<ItemInstanceInfo> swords = Make(Sword, 2);
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendEquipItem(HeroData, swords[0], t, m))));
+        Assert.Contains(HeroData.ListItemInfo, i => i.UUID == swords[0].UUID);
+        Assert.Null(Self.Item_Instance.GetItem(swords[0].UUID));
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_ITEM, Result(Call((t, m) => Net.SendSellItem(swords[0], 1, t, m))));
+
+        // Equipping the other sword in the same slot takes the first one off.
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendEquipItemList(HeroData, new List<ItemInstanceInfo> { swords[1] }, t, m))));
+        Assert.Contains(HeroData.ListItemInfo, i => i.UUID == swords[1].UUID);
+        Assert.DoesNotContain(HeroData.ListItemInfo, i => i.UUID == swords[0].UUID);
+        Assert.NotNull(Self.Item_Instance.GetItem(swords[0].UUID));
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendUnEquipItem(HeroData, swords[1], t, m))));
+        Assert.DoesNotContain(HeroData.ListItemInfo, i => i.UUID == swords[1].UUID);
+        Assert.NotNull(Self.Item_Instance.GetItem(swords[1].UUID));
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_ITEM, Result(Call((t, m) => Net.SendUnEquipItem(HeroData, swords[1], t, m))));
+    }
+}
