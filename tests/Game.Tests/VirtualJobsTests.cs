@@ -16,7 +16,7 @@ using Xunit;
 public class VirtualJobsTests
 {
     const string PlayerID = "vjobs1-player";
-    const int Hero = 1, Gold = 1001, Sword = 3001;
+    const int Hero = 1, Mate = 2, Gold = 1001, Sword = 3001, MateStone = 5001;
 
     /// <summary>A reply target, as the screens are: the packet's callback is sent to OnReply.</summary>
     public class Receiver : MonoBehaviour
@@ -128,6 +128,66 @@ public class VirtualJobsTests
         Assert.True(HeroData.IsMain);
         Assert.Equal(ePacketResult.PACKET_RESULT_ALREADY_CHARACTER, Result(CallBack(cb => Net.SendCharacterCreate(Hero, "Tester", cb))));
         Assert.Single(Self.Character_Instance.GetMainCharacterList());
+    }
+
+    [Fact]
+    public void ASubCharacterIsSummonedWithItsStonesAndCanBeTheSelectedOne()
+    {
+        LoggedIn();
+        if (Self.Character_Instance.GetCharacterData(Mate) == null)
+        {
+            // Without the ten stones the summon is refused and nothing is made.
+            foreach (ItemInstanceInfo stones in Owned(MateStone).ToList())
+                Call((t, m) => Net.SendSellItem(stones, stones.Count, t, m));
+            Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_SOULSTONE, Result(CallBack(cb => Net.SendCharacterCreate(Mate, "Tester", cb))));
+            Assert.Null(Self.Character_Instance.GetCharacterData(Mate));
+
+            Make(MateStone, 12);
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendCharacterCreate(Mate, "Tester", cb))));
+            Assert.Equal(2, Self.Item_Instance.GetItemCount(MateStone));
+        }
+        CharacterInstanceData mate = Self.Character_Instance.GetCharacterData(Mate);
+        Assert.False(mate.IsMain);
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendMainCharacterChange(Mate, t, m))));
+        Assert.Equal(Mate, Self.User_Instance.SelectTreeIndex);
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendMainCharacterChange(Hero, t, m))));
+        Assert.Equal(Hero, Self.User_Instance.SelectTreeIndex);
+    }
+
+    [Fact]
+    public void AHeroIsEnhancedExEnhancedAwakenedAndRankedUpWithinItsTable()
+    {
+        LoggedIn();
+        Make(Gold, 1000);
+        int gold = Self.Item_Instance.GetItemCount(Gold);
+        Func<int, int, ePacketResult> enhance = (group, count) => Result(Call((t, m) => Net.SendEnhanceCharacter(HeroData, group, count, t, m)));
+
+        // The table has group 1 with two levels at rank 1, each for 100 gold.
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_ENHANCE_GROUP_NUM, enhance(7, 1));
+        Assert.Equal(ePacketResult.PACKET_RESULT_ENHANCE_INVALID_GROUP_COUNT, enhance(1, 0));
+        Assert.Equal(ePacketResult.PACKET_RESULT_ENHANCE_GROUP_LEVEL_MAX, enhance(1, 3));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, enhance(1, 2));
+        int level;
+        Assert.True(HeroData.TryGetGroupLevel(1, out level));
+        Assert.Equal(2, level);
+        Assert.Equal(gold - 200, Self.Item_Instance.GetItemCount(Gold));
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendExEnhanceCharacter(HeroData, 1, 1, t, m))));
+        Assert.True(HeroData.TryGetExGroupLevel(1, out level));
+        Assert.Equal(1, level);
+        Assert.Equal(gold - 300, Self.Item_Instance.GetItemCount(Gold));
+
+        // Awakening is bounded by the rank: one step at rank 1.
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendAwakeningRankUpCharacter(HeroData, t, m))));
+        Assert.Equal(1, HeroData.AwakeningRank);
+        Assert.Equal(gold - 500, Self.Item_Instance.GetItemCount(Gold));
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_CHARACTER_AWAKENING, Result(Call((t, m) => Net.SendAwakeningRankUpCharacter(HeroData, t, m))));
+
+        // The table's last rank-up node is at rank 1: rank 2 is the top.
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendRankUpCharacter(HeroData, t, m))));
+        Assert.Equal(2, HeroData.Rank);
+        Assert.Equal(ePacketResult.PACKET_RESULT_ENHANCE_MAX, Result(Call((t, m) => Net.SendRankUpCharacter(HeroData, t, m))));
     }
 
     // ---- items ------------------------------------------------------------------------------------
