@@ -16,7 +16,7 @@ using Xunit;
 public class VirtualJobsTests
 {
     const string PlayerID = "vjobs1-player";
-    const int Hero = 1, Mate = 2, Gold = 1001, Sword = 3001, MateStone = 5001;
+    const int Hero = 1, Mate = 2, Gold = 1001, Sword = 3001, LevelStone = 4001, MateStone = 5001;
 
     /// <summary>A reply target, as the screens are: the packet's callback is sent to OnReply.</summary>
     public class Receiver : MonoBehaviour
@@ -233,5 +233,46 @@ public class VirtualJobsTests
         Assert.DoesNotContain(HeroData.ListItemInfo, i => i.UUID == swords[1].UUID);
         Assert.NotNull(Self.Item_Instance.GetItem(swords[1].UUID));
         Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_ITEM, Result(Call((t, m) => Net.SendUnEquipItem(HeroData, swords[1], t, m))));
+    }
+
+    [Fact]
+    public void AnItemLevelsUpOnAnotherItemForGoldAndAStoneBeyondTheGoldIsRefused()
+    {
+        LoggedIn();
+        Make(Gold, 1000);
+        List<ItemInstanceInfo> swords = Make(Sword, 2);
+        var none = new List<ItemInstanceInfo>();
+        int gold = Self.Item_Instance.GetItemCount(Gold);
+
+        // A sword of the same kind gives twice its exp (20): level 2, for its level-up cost of 50 gold.
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED,
+            Result(Call((t, m) => Net.SendLevelUpItem(HeroData, swords[0], new List<ItemInstanceInfo> { swords[1] }, none, t, m))));
+        Assert.Equal(2, Self.Item_Instance.GetItem(swords[0].UUID).ItemLevel);
+        Assert.Null(Self.Item_Instance.GetItem(swords[1].UUID));
+        Assert.Equal(gold - 50, Self.Item_Instance.GetItemCount(Gold));
+
+        // The level-up stone costs more gold than there is: refused, the stone is kept.
+        Make(LevelStone, 1);
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_MONEY,
+            Result(Call((t, m) => Net.SendLevelUpItem(HeroData, swords[0], none, Owned(LevelStone), t, m))));
+        Assert.Equal(2, Self.Item_Instance.GetItem(swords[0].UUID).ItemLevel);
+        Assert.Equal(1, Self.Item_Instance.GetItemCount(LevelStone));
+    }
+
+    [Fact]
+    public void AnItemIsLockedAndUnlockedAndBrokenDownForItsPrice()
+    {
+        LoggedIn();
+        Make(Gold, 1000);
+        ItemInstanceInfo sword = Make(Sword, 1)[0];
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendChangeLockItem(HeroData, sword, t, m))));
+        Assert.True(Self.Item_Instance.GetItem(sword.UUID).ITEM_LOCK);
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendChangeLockItem(HeroData, sword, t, m))));
+        Assert.False(Self.Item_Instance.GetItem(sword.UUID).ITEM_LOCK);
+
+        int gold = Self.Item_Instance.GetItemCount(Gold);
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendResolutionItem(new List<ItemInstanceInfo> { sword }, t, m))));
+        Assert.Null(Self.Item_Instance.GetItem(sword.UUID));
+        Assert.Equal(gold - 10, Self.Item_Instance.GetItemCount(Gold));
     }
 }
