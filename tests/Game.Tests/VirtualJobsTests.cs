@@ -190,6 +190,30 @@ public class VirtualJobsTests
         Assert.Equal(ePacketResult.PACKET_RESULT_ENHANCE_MAX, Result(Call((t, m) => Net.SendRankUpCharacter(HeroData, t, m))));
     }
 
+    [Fact]
+    public void APartOfTheCostumeIsHiddenAndShownAgain()
+    {
+        LoggedIn();
+        string head = eMainCharacterCostumeViewType.E_MAIN_COSTUME_HEAD.ToString();
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendCostuimeViewChange(HeroData, head, false, t, m))));
+        Assert.False(HeroData.IsCostumeView(eMainCharacterCostumeViewType.E_MAIN_COSTUME_HEAD));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendCostuimeViewChange(HeroData, head, true, t, m))));
+        Assert.True(HeroData.IsCostumeView(eMainCharacterCostumeViewType.E_MAIN_COSTUME_HEAD));
+    }
+
+    [Fact]
+    public void ACampTakesTheHeroAndTheServerSendsTheCampBack()
+    {
+        LoggedIn();
+        CampDataInfo camp = Self.SwapDataInfo.GetCamp(eCampIndexType.CAMP_INDEX_STORY_1, true);
+        camp.ChangeMainCharacter(HeroData.UUID);
+        JSONNode reply = Call((t, m) => Net.SendCampData(camp, true, t, m));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(reply));
+        JSONNode sent = reply["CAMP_INFO_MANY_UPDATE"].AsArray.Children.First(c => c["CAMP_INDEX"].AsInt == (int)eCampIndexType.CAMP_INDEX_STORY_1);
+        Assert.Equal(HeroData.UUID, (string)sent["ARRAY_MAIN"][0]);
+        Assert.Contains(HeroData.UUID, Self.SwapDataInfo.GetCamp(eCampIndexType.CAMP_INDEX_STORY_1, false).GetMainCharacter());
+    }
+
     // ---- items ------------------------------------------------------------------------------------
 
     [Fact]
