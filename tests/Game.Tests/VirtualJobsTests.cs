@@ -74,6 +74,9 @@ public class VirtualJobsTests
         if (Net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == PlayerID && HeroData != null)
             return;
 
+        // The client starts over before this user logs in, as it does on a logout.
+        ManagerManager.ApplicationReset();
+        Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
         Net.RegisterTcp(eTCP_MessageType.NONE, BaseManager<StateManager>.Instance._OnReceivedTCPMessage);
         if (Result(Call((t, m) => Net.SendLoginLobby(PlayerID, string.Empty, t, m))) == ePacketResult.PACKET_RESULT_NEW_ACCOUNT)
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendCreateAccount(PlayerID, string.Empty, "Tester", t, m))));
