@@ -185,7 +185,9 @@ namespace UnityEngine.Networking
         {
             try
             {
-                if (string.IsNullOrEmpty(url) || !Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) throw new UriFormatException("Cannot resolve destination host");
+                if (string.IsNullOrEmpty(url)) throw new UriFormatException("Cannot resolve destination host");
+                // A relative URL names a file of the game's own, under its data folder.
+                if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) uri = new Uri(new Uri(Application.dataPath + "/"), url);
                 if (uri.IsFile) { RunFile(uri); return; }
                 if (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps) throw new NotSupportedException("Unsupported protocol");
                 var http = (HttpWebRequest)WebRequest.Create(uri);

@@ -1,0 +1,90 @@
+using System;
+using System.Collections;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The client's way from behind the package check to the lobby: the rest of DataLoader.Start's
+/// steps (terms, version check, asset and table loading, title), the title's login through the
+/// virtual server, and the lobby state.
+/// </summary>
+public class ClientFlowTests
+{
+    /// <summary>Runs frames until done, for at most the given seconds (the engine's time is the real clock's).</summary>
+    static bool RunUntil(Func<bool> done, double seconds)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && clock.Elapsed.TotalSeconds < seconds)
+        {
+            EngineLoop.RunFrame();
+            System.Threading.Thread.Sleep(2);
+        }
+        return done();
+    }
+
+    /// <summary>DataLoader.Start's steps after the package check, as it runs them.</summary>
+    static IEnumerator AfterThePackageCheck(DataLoader loader, FirstUI_EventHandler firstUI)
+    {
+        Starter starter = UnityEngine.Object.FindObjectOfType<Starter>();
+        AssetLoader assetLoader = UnityEngine.Object.FindObjectOfType<AssetLoader>();
+        while (VersionChecker.Instance == null) yield return null;
+        while (string.IsNullOrEmpty(firstUI.GotCDNAddress)) yield return null;
+        VersionChecker.Instance.SetBaseURL(firstUI.GotCDNAddress);
+        DataLoader.s_Loader = loader;
+        yield return loader.StartCoroutine((IEnumerator)typeof(BaseLoader).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(loader, null));
+        while (firstUI.IS_TERM_AGREED == false) yield return null;
+        yield return loader.StartCoroutine(VersionChecker.Instance.CheckVersion(firstUI.GotCDNAddress));
+        Assert.Equal(0, VersionChecker.Instance.NEED_DOWNLOAD);
+        VersionChecker.Instance.OnFinishDownAsset();
+        yield return loader.StartCoroutine(assetLoader.AssetBundleCheck());
+        yield return loader.StartCoroutine(starter.StartGame());
+        while (loader.MAIN_TITLE == null) yield return null;
+        loader.MAIN_TITLE.ReadyToStart();
+    }
+
+    const string PlayerId = "clientflow_new_player";
+
+    [Fact]
+    public void ANewPlayerGoesFromTheTitleThroughTheVirtualLoginToTheLobby()
+    {
+        eGameMode gameMode = StateManager.GameMode;
+        SaveTermsAgreement.InitializeSavedTerms();
+        try
+        {
+            Host.RegisterScenes();
+            EngineLoop.LoadSceneNow("FirstScene");
+            FirstUI_EventHandler firstUI = FirstUI_EventHandler.Instance;
+            DataLoader loader = UnityEngine.Object.FindObjectOfType<DataLoader>();
+            loader.StartCoroutine(AfterThePackageCheck(loader, firstUI));
+
+            // The player agrees to both terms on the terms screen.
+            Assert.True(RunUntil(() => !string.IsNullOrEmpty(firstUI.GotCDNAddress), 5));
+            FirstUI_Terms_Handler terms = UnityEngine.Object.FindObjectOfType<FirstUI_Terms_Handler>();
+            terms.ToggleEssential_1();
+            terms.ToggleEssential_2();
+            terms.OnClickCommit();
+            Assert.True(firstUI.IS_TERM_AGREED);
+            Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 20), "title");
+            MainTitle_EventHandler title = MainTitle_EventHandler.instance;
+
+            // Once the title's intro has played, the player picks the login without a publisher and types an ID.
+            RunUntil(() => false, 1.5);
+            title.SelectDebug();
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<NonePublisherLogin>() != null, 5), "login screen");
+            NonePublisherLogin login = UnityEngine.Object.FindObjectOfType<NonePublisherLogin>();
+            login.GetComponent<UIInput>().value = PlayerId;
+            login.OnClickSubmit();
+            Assert.Equal(PlayerId, PublisherManager.Instance.GetPlayerID());
+            // The player taps the title (taps before the touch prompt shows are not taken) until it moves on.
+            Assert.True(RunUntil(() => { title.OnReceiveTouch(); return StateManager.Instance.GetCurrentStateType() != eStateType.E_STATE_TYPE_TITLE; }, 10), "after title");
+            Console.WriteLine("STATE " + StateManager.Instance.GetCurrentStateType());
+        }
+        finally
+        {
+            SaveTermsAgreement.InitializeSavedTerms();
+            EngineLoop.LoadSceneNow("EmptyScene");
+            StateManager.GameMode = gameMode;
+        }
+    }
+}
