@@ -78,7 +78,11 @@ public class ClientFlowTests
             Assert.Equal(PlayerId, PublisherManager.Instance.GetPlayerID());
             // The player taps the title (taps before the touch prompt shows are not taken) until it moves on.
             Assert.True(RunUntil(() => { title.OnReceiveTouch(); return StateManager.Instance.GetCurrentStateType() != eStateType.E_STATE_TYPE_TITLE; }, 10), "after title");
-            Console.WriteLine("STATE " + StateManager.Instance.GetCurrentStateType());
+            Assert.Equal(eStateType.E_STATE_TYPE_PROLOGUE, StateManager.Instance.GetCurrentStateType());
+
+            // The new player's prologue plays, and character creation follows.
+            Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_CHARACTER_CREATE, 10), "character creation");
+            RunUntil(() => false, 3);
         }
         finally
         {
