@@ -46,10 +46,13 @@ public class ClientFlowTests
     const string PlayerId = "clientflow_new_player";
 
     [Fact]
-    public void ANewPlayerGoesFromTheTitleThroughTheVirtualLoginToTheLobby()
+    public void ANewPlayerGoesFromTheTitleThroughTheVirtualLobbyLoginAndThePrologueToCharacterCreation()
     {
         eGameMode gameMode = StateManager.GameMode;
+        string savedId = PlayerPrefs.HasKey("ID") ? PlayerPrefs.GetString("ID") : null;
+        string nicknameKey = null;
         SaveTermsAgreement.InitializeSavedTerms();
+        PlayerPrefs.DeleteKey(PlayerId + "AccountInfo");
         try
         {
             Host.RegisterScenes();
@@ -58,7 +61,7 @@ public class ClientFlowTests
             DataLoader loader = UnityEngine.Object.FindObjectOfType<DataLoader>();
             loader.StartCoroutine(AfterThePackageCheck(loader, firstUI));
 
-            // The player agrees to both terms on the terms screen.
+            // The player agrees to both terms on the terms screen; the loading goes on to the title.
             Assert.True(RunUntil(() => !string.IsNullOrEmpty(firstUI.GotCDNAddress), 5));
             FirstUI_Terms_Handler terms = UnityEngine.Object.FindObjectOfType<FirstUI_Terms_Handler>();
             terms.ToggleEssential_1();
@@ -66,6 +69,7 @@ public class ClientFlowTests
             terms.OnClickCommit();
             Assert.True(firstUI.IS_TERM_AGREED);
             Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 20), "title");
+            Assert.Equal(eStateType.E_STATE_TYPE_TITLE, StateManager.Instance.GetCurrentStateType());
             MainTitle_EventHandler title = MainTitle_EventHandler.instance;
 
             // Once the title's intro has played, the player picks the login without a publisher and types an ID.
@@ -76,19 +80,67 @@ public class ClientFlowTests
             login.GetComponent<UIInput>().value = PlayerId;
             login.OnClickSubmit();
             Assert.Equal(PlayerId, PublisherManager.Instance.GetPlayerID());
-            // The player taps the title (taps before the touch prompt shows are not taken) until it moves on.
-            Assert.True(RunUntil(() => { title.OnReceiveTouch(); return StateManager.Instance.GetCurrentStateType() != eStateType.E_STATE_TYPE_TITLE; }, 10), "after title");
-            Assert.Equal(eStateType.E_STATE_TYPE_PROLOGUE, StateManager.Instance.GetCurrentStateType());
 
-            // The new player's prologue plays, and character creation follows.
+            // The virtual lobby login knows no such account: the player taps the title (taps before the
+            // touch prompt are not taken) and goes to the prologue, then to character creation.
+            Assert.True(RunUntil(() => { title.OnReceiveTouch(); return StateManager.Instance.GetCurrentStateType() != eStateType.E_STATE_TYPE_TITLE; }, 10), "after title");
+            Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, UserManager.Instance.GetSelf().DATA_SET.LastPacketResult);
+            Assert.Equal(eStateType.E_STATE_TYPE_PROLOGUE, StateManager.Instance.GetCurrentStateType());
             Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_CHARACTER_CREATE, 10), "character creation");
-            RunUntil(() => false, 3);
+
+            // The player without a nickname who makes a character is asked for one first.
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<UI_CharCreate_EventHandler>() != null, 10), "character creation screen");
+            Assert.Equal(eCharacterCreateSelectType.KEI, CharacterCreateEventHandler.INSTANCE.SELECT_TYPE);
+            nicknameKey = UserManager.Instance.GetSelf().User_Instance.PLAYER_ID + "NICKNAME";
+            UnityEngine.Object.FindObjectOfType<UI_CharCreate_EventHandler>().OnClickMake();
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<UI_NickName_EventHandler>());
+        }
+        finally
+        {
+            // The loader (kept across scenes with the managers under it) goes, as at a new start.
+            if (DataLoader.s_Loader != null) UnityEngine.Object.DestroyImmediate(DataLoader.s_Loader.gameObject);
+            DataLoader.s_Loader = null;
+            SaveTermsAgreement.InitializeSavedTerms();
+            if (savedId != null) PlayerPrefs.SetString("ID", savedId); else PlayerPrefs.DeleteKey("ID");
+            if (nicknameKey != null) PlayerPrefs.DeleteKey(nicknameKey);
+            EngineLoop.LoadSceneNow("EmptyScene");
+            StateManager.GameMode = gameMode;
+        }
+    }
+
+    [Fact]
+    public void TheTermsAreCommittedOnlyWithBothEssentialTermsAndOnceSavedAreNotAskedAgain()
+    {
+        var go = new GameObject("terms");
+        FirstUI_Terms_Handler terms = go.AddComponent<FirstUI_Terms_Handler>();
+        SaveTermsAgreement.InitializeSavedTerms();
+        try
+        {
+            // Not agreed before: the screen shows.
+            Assert.False(terms.CheckTermsAgreed());
+            Assert.True(go.activeSelf);
+
+            // One essential term is not enough: the commit saves nothing.
+            terms.ToggleEssential_1();
+            terms.OnClickCommit();
+            Assert.False(SaveTermsAgreement.LoadSavedTerms());
+            Assert.True(go.activeSelf);
+
+            // Ticking a term twice takes it back.
+            terms.ToggleEssential_2();
+            terms.ToggleEssential_2();
+            terms.OnClickCommit();
+            Assert.False(SaveTermsAgreement.LoadSavedTerms());
+
+            terms.ToggleEssential_2();
+            terms.OnClickCommit();
+            Assert.False(go.activeSelf);
+            Assert.True(terms.CheckTermsAgreed());
         }
         finally
         {
             SaveTermsAgreement.InitializeSavedTerms();
-            EngineLoop.LoadSceneNow("EmptyScene");
-            StateManager.GameMode = gameMode;
+            UnityEngine.Object.DestroyImmediate(go);
         }
     }
 }
