@@ -53,6 +53,8 @@ public class ClientFlowTests
         string nicknameKey = null;
         SaveTermsAgreement.InitializeSavedTerms();
         PlayerPrefs.DeleteKey(PlayerId + "AccountInfo");
+        // A new start: no user is known yet (as after the user manager's own reset).
+        ((IManagerEntity)UserManager.Instance).ResetManager();
         try
         {
             Host.RegisterScenes();
