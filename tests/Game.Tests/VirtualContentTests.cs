@@ -30,9 +30,9 @@ public class VirtualContentTests
             if (net.NETWORK_MODE == eNetworkMode.E_NETWORK_MODE_VIRTUAL && net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == PlayerID)
                 return net;
 
-            // Another test's user was logged in: the client starts over before this one logs in,
+            // Another test's user was logged in: the client forgets that user before this one logs in,
             // as it does on a logout.
-            ManagerManager.ApplicationReset();
+            ((IManagerEntity)BaseManager<UserManager>.Instance).ResetManager();
             StateManager.GameMode = eGameMode.E_GAME_MODE_CLIENT;
             object manager = BaseManager<StateManager>.Instance;
             manager = BaseManager<ItemManager>.Instance;

@@ -74,8 +74,8 @@ public class VirtualJobsTests
         if (Net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == PlayerID && HeroData != null)
             return;
 
-        // The client starts over before this user logs in, as it does on a logout.
-        ManagerManager.ApplicationReset();
+        // The client forgets the last user before this one logs in, as a logout does.
+        ((IManagerEntity)BaseManager<UserManager>.Instance).ResetManager();
         Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
         Net.RegisterTcp(eTCP_MessageType.NONE, BaseManager<StateManager>.Instance._OnReceivedTCPMessage);
         if (Result(Call((t, m) => Net.SendLoginLobby(PlayerID, string.Empty, t, m))) == ePacketResult.PACKET_RESULT_NEW_ACCOUNT)
