@@ -226,6 +226,8 @@ namespace UnityEngine
         internal static bool Invoke(MonoBehaviour mb, string name, object value, bool withArgument)
         {
             MethodInfo m = FindMethod(mb.GetType(), name, withArgument && value != null);
+            // An overload whose parameter cannot take the value gives way to the one without a parameter.
+            if (m != null && m.GetParameters().Length == 1 && !m.GetParameters()[0].ParameterType.IsInstanceOfType(value)) m = FindMethod(mb.GetType(), name, false) ?? m;
             if (m == null) return false;
             try
             {

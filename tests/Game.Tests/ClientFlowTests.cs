@@ -44,17 +44,34 @@ public class ClientFlowTests
     }
 
     const string PlayerId = "clientflow_new_player";
+    const string Nickname = "NewPlayer";
+    /// <summary>The first main character to choose (Kei), as CharacterCreateEventHandler keys it.</summary>
+    const int KeiTreeIndex = 1;
+
+    /// <summary>
+    /// The virtual server forgets the player (what it saved of him, and the user it holds), as on a new install;
+    /// the lobby scene the player's options chose goes too.
+    /// </summary>
+    static void ForgetPlayer()
+    {
+        BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.DeleteAll(PlayerId);
+        PlayerPrefs.DeleteKey(PlayerId + OptionManager.LobbySceneNameKey);
+        PlayerPrefs.DeleteKey(PlayerId + OptionManager.ForceChangeUse);
+    }
 
     [Fact]
-    public void ANewPlayerGoesFromTheTitleThroughTheVirtualLobbyLoginAndThePrologueToCharacterCreation()
+    public void ANewPlayerGoesFromTheTitleThroughThePrologueAndCharacterCreationToTheLobby()
     {
         eGameMode gameMode = StateManager.GameMode;
         string savedId = PlayerPrefs.HasKey("ID") ? PlayerPrefs.GetString("ID") : null;
         string nicknameKey = null;
         SaveTermsAgreement.InitializeSavedTerms();
-        PlayerPrefs.DeleteKey(PlayerId + "AccountInfo");
-        // A new start: no user is known yet (as after the user manager's own reset).
+        ForgetPlayer();
+        // A new start: no user is known yet (as after the user manager's own reset), and the state manager is the
+        // first scene's own, made in client mode (not one that another test made in its mode).
         ((IManagerEntity)UserManager.Instance).ResetManager();
+        StateManager made = UnityEngine.Object.FindObjectOfType<StateManager>();
+        if (made != null) UnityEngine.Object.DestroyImmediate(made.gameObject);
         try
         {
             Host.RegisterScenes();
@@ -95,7 +112,30 @@ public class ClientFlowTests
             Assert.Equal(eCharacterCreateSelectType.KEI, CharacterCreateEventHandler.INSTANCE.SELECT_TYPE);
             nicknameKey = UserManager.Instance.GetSelf().User_Instance.PLAYER_ID + "NICKNAME";
             UnityEngine.Object.FindObjectOfType<UI_CharCreate_EventHandler>().OnClickMake();
-            Assert.NotNull(UnityEngine.Object.FindObjectOfType<UI_NickName_EventHandler>());
+            UI_NickName_EventHandler nickname = UnityEngine.Object.FindObjectOfType<UI_NickName_EventHandler>();
+            Assert.NotNull(nickname);
+
+            // The player types a nickname and commits it; the confirm box's OK makes the account, logs into the
+            // game, creates the chosen character and goes to the lobby.
+            nickname.GetComponent<UIInput>().value = Nickname;
+            nickname.OnNicknameInput();
+            nickname.OnClickCommit();
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<MessageBox_EventHandler>() != null, 5), "confirm box");
+            UnityEngine.Object.FindObjectOfType<MessageBox_EventHandler>().transform.Find("OK").SendMessage("OnClick");
+            Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_LOBBY, 10), "lobby");
+            UserManagerData self = UserManager.Instance.GetSelf();
+            Assert.Equal(Nickname, self.User_Instance.VIEW_NICKNAME);
+            Assert.Equal(Nickname, PublisherManager.Instance.GetNickName());
+            CharacterInstanceData main = Assert.Single(self.Character_Instance.GetMainCharacterList());
+            Assert.Equal(KeiTreeIndex, main.TreeIndex);
+            Assert.Equal(KeiTreeIndex, self.User_Instance.SelectTreeIndex);
+
+            // The lobby's scene loads: its screen opens and its stage shows the main character.
+            Assert.True(RunUntil(() => !StateManager.Instance.IS_SCENE_CHANING && UI_Lobby_EventHandler.UI_LOBBY_EVENT != null, 10), "lobby screen");
+            Assert.True(UI_Lobby_EventHandler.UI_LOBBY_EVENT.gameObject.activeInHierarchy);
+            HaObject shown = LobbyCharacterTrigger.LOBBY_CHARACTER_TRIGGER.GetComponentInChildren<HaObject>();
+            Assert.NotNull(shown);
+            Assert.Same(main, shown.InstanceData);
         }
         finally
         {
@@ -105,6 +145,7 @@ public class ClientFlowTests
             SaveTermsAgreement.InitializeSavedTerms();
             if (savedId != null) PlayerPrefs.SetString("ID", savedId); else PlayerPrefs.DeleteKey("ID");
             if (nicknameKey != null) PlayerPrefs.DeleteKey(nicknameKey);
+            ForgetPlayer();
             EngineLoop.LoadSceneNow("EmptyScene");
             StateManager.GameMode = gameMode;
         }
