@@ -136,6 +136,16 @@ public class ClientFlowTests
             HaObject shown = LobbyCharacterTrigger.LOBBY_CHARACTER_TRIGGER.GetComponentInChildren<HaObject>();
             Assert.NotNull(shown);
             Assert.Same(main, shown.InstanceData);
+
+            // The top menu over the lobby shows the player; its user button opens the user info screen.
+            UI_TopMenu_EventHandler topMenu = UI_TopMenu_EventHandler.TOP_MENU_EVENT;
+            Assert.Equal(Nickname, topMenu.transform.Find("Nickname").GetComponent<UILabel>().text);
+            Assert.Equal(main.LEVEL.ToString(), topMenu.transform.Find("Level").GetComponent<UILabel>().text);
+            topMenu.OnClickUserInfo();
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<UI_UserInfo_EventHandler>() != null, 5), "user info");
+            UI_UserInfo_EventHandler userInfo = UnityEngine.Object.FindObjectOfType<UI_UserInfo_EventHandler>();
+            Assert.Equal(Nickname, userInfo.transform.Find("Nickname").GetComponent<UILabel>().text);
+            Assert.Equal("Lv. " + self.User_Instance.GetAccountLevel(), userInfo.transform.Find("Level").GetComponent<UILabel>().text);
         }
         finally
         {
