@@ -162,6 +162,46 @@ public class ClientFlowTests
     }
 
     [Fact]
+    public void ANicknameTakesFourToTwelveLettersOrDigitsCountedWithoutThaiMarks()
+    {
+        StringFilteringManager filter = BaseManager<StringFilteringManager>.Instance;
+        Assert.True(filter.Check_Validation_NicknameString(Nickname));
+        Assert.True(filter.Check_Validation_NicknameString("abc1"));
+        Assert.True(filter.Check_Validation_NicknameString("abcdefghij12"));
+        Assert.False(filter.Check_Validation_NicknameString(""));
+        Assert.False(filter.Check_Validation_NicknameString("abc"));
+        Assert.False(filter.Check_Validation_NicknameString("abcdefghij123"));
+        Assert.False(filter.Check_Validation_NicknameString("new player"));
+        Assert.False(filter.Check_Validation_NicknameString("player_1"));
+        // A Thai tone mark is not a letter of its own: three letters and a mark are too short.
+        Assert.True(filter.Check_Validation_NicknameString("\u0e01\u0e01\u0e01\u0e01"));
+        Assert.False(filter.Check_Validation_NicknameString("\u0e01\u0e01\u0e01\u0e48"));
+    }
+
+    [Fact]
+    public void TheNicknamesConfirmBoxCancelClearsTheNicknameAndClosesTheBox()
+    {
+        GameObject screen = NGUITools.AddChild(null, Resources.Load<GameObject>("CharacterCreate/Pf_Ui_NickName"));
+        try
+        {
+            UI_NickName_EventHandler nickname = screen.GetComponent<UI_NickName_EventHandler>();
+            nickname.GetComponent<UIInput>().value = Nickname;
+            nickname.OnClickCommit();
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<MessageBox_EventHandler>() != null, 5), "confirm box");
+            MessageBox_EventHandler box = UnityEngine.Object.FindObjectOfType<MessageBox_EventHandler>();
+            box.transform.Find("Cancel").SendMessage("OnClick");
+            EngineLoop.RunFrame();
+            Assert.Equal(string.Empty, screen.GetComponent<UILabel>().text);
+            Assert.True(box == null);
+            Assert.True(screen != null);
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(screen);
+        }
+    }
+
+    [Fact]
     public void TheTermsAreCommittedOnlyWithBothEssentialTermsAndOnceSavedAreNotAskedAgain()
     {
         var go = new GameObject("terms");
