@@ -306,7 +306,7 @@ public class ServerInfoManager : ServerBaseManager<ServerInfoManager>
 	/// </summary>
 	public static string GetPublicIP()
 	{
-		string url = "http://checkip.dyndns.org/";
+		Uri url = PublicIPUrl();
 
 		// 실시간 IP 정보를 읽어온다.
 		// using System.Net; 필수
@@ -327,8 +327,23 @@ public class ServerInfoManager : ServerBaseManager<ServerInfoManager>
 	{
 		WebClient client = new WebClient();
 		client.DownloadStringCompleted += CompletedEventHandler;
-		client.DownloadStringAsync(new Uri("http://checkip.dyndns.org/"));
+		client.DownloadStringAsync(PublicIPUrl());
 		return client;
+	}
+
+	/// <summary>
+	/// Where this machine's public IP is read: "PublicIPUrl" of the game mode's general info (a URL,
+	/// or a file under the data folder), else checkip.dyndns.org.
+	/// </summary>
+	static Uri PublicIPUrl()
+	{
+		JSONObject info;
+		string url = m_generalServerTemplateDic.TryGetValue(eGameMode.E_GAME_MODE_GAME, out info) ? info["PublicIPUrl"].Value : null;
+		if (string.IsNullOrEmpty(url))
+			return new Uri("http://checkip.dyndns.org/");
+
+		Uri uri;
+		return Uri.TryCreate(url, UriKind.Absolute, out uri) ? uri : new Uri(System.IO.Path.Combine(Application.dataPath, url));
 	}
 
 	public static string GetPublicIP(string data)

@@ -854,7 +854,7 @@ public class Server_GameManager : ServerBaseManager<Server_GameManager>, IServer
         if (null == templateData)
             yield break;
 
-		IPAddress instanceServerAddress = IPAddress.Parse("192.168.0.60");
+		IPAddress instanceServerAddress = IPAddress.Parse(ServerInfoManager.GetInitIPAddress(eGameMode.E_GAME_MODE_GAME));
 		IPEndPoint instanceServerEndPoint = new IPEndPoint(instanceServerAddress, 8350);
 
 		Lobby.RPC("ReceivedFindInstanceServer", messageInfo.sender, instanceServerEndPoint);

@@ -31,9 +31,8 @@ public class Server_LogFile : Singleton<Server_LogFile>
 	private Server_LogFile()
 	{
 		string path = Directory.GetCurrentDirectory();
-		// The default folder is Log under the working directory, built with Windows-style
-		// separators.
-		m_directory = path + "\\Log\\";
+		// The default folder is Log under the working directory.
+		m_directory = Path.Combine(path, "Log") + Path.DirectorySeparatorChar;
 	}
 
 	public string LogDirectory

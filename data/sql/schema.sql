@@ -102,6 +102,18 @@ END //
 
 DELIMITER ;
 
+-- ---------------------------------------------------------------- the database relay's values
+-- the values that the relay stand-in (stubs/DatabaseRelay) keeps for GameDatabaseManager's and
+-- CommonAgentDatabaseManager's requests: by database index, message type (bucket name), user and key
+CREATE TABLE IF NOT EXISTS `RelayData` (
+  `DatabaseIndex` INT NOT NULL,
+  `MessageType` VARCHAR(64) NOT NULL,
+  `UserUUID` VARCHAR(128) NOT NULL,
+  `UUID` VARCHAR(191) NOT NULL,
+  `Value` MEDIUMTEXT NOT NULL,
+  PRIMARY KEY (`DatabaseIndex`, `MessageType`, `UserUUID`, `UUID`)
+) DEFAULT CHARSET=utf8mb4;
+
 -- ---------------------------------------------------------------- game logs
 CREATE TABLE IF NOT EXISTS `ConnectLog` (
   `Id` BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the player loop that Unity runs around the scripts. It keeps the
 // live objects, sends the MonoBehaviour messages (Awake, OnEnable, Start, Update, LateUpdate,
-// OnDisable, OnDestroy, OnApplicationQuit), steps coroutines, runs Invoke, destroys at the end of
+// OnDisable, OnDestroy, OnApplicationQuit, FixedUpdate once a frame), steps coroutines, runs Invoke, destroys at the end of
 // the frame, and loads the scenes that a host registers by name.
 using System;
 using System.Collections;
@@ -125,6 +125,8 @@ namespace UnityEngine
                 op.Complete();
             }
             foreach (MonoBehaviour mb in Behaviours()) StartIfNeeded(mb);
+            // one fixed step a frame, before Update (the frame loop runs near the fixed rate)
+            foreach (MonoBehaviour mb in Behaviours()) if (mb.m_started && Runs(mb)) Message(mb, "FixedUpdate");
             foreach (MonoBehaviour mb in Behaviours()) if (mb.m_started && Runs(mb)) Message(mb, "Update");
             foreach (GameObject go in LiveObjects())
                 if (go.activeInHierarchy)

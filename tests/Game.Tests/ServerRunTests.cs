@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using MySql.Data.MySqlClient;
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The server programs as they run: a server process started from the host (Host.exe server word),
+/// on MariaDB and the database relay stand-in, and this process on the other end of the
+/// connection, as the client or as the other server.
+/// </summary>
+public class ServerRunTests
+{
+    // ---------------------------------------------------------------- the lobby
+
+    [Fact]
+    public void TheLobbyTakesAClientLoginCreatesItsAccountInMySqlAndSendsItToTheGameServerThatRegistered()
+    {
+        Servers.Database();
+        string playerID = "player-" + Guid.NewGuid().ToString("N").Substring(0, 12);
+        string nickName = "N" + playerID.Substring(7, 10);
+        long accounts = Servers.Scalar("SELECT UserCount FROM GameDBInfo WHERE DBIndex = @p", "1");
+        using (Servers.Start("lobby"))
+        using (Servers.Start("game"))
+        {
+            LobbyClient client = LobbyClient.Connect();
+            try
+            {
+                // An unknown player: the lobby looks the account up in MySQL and finds none.
+                client.Send(eTCP_MessageType.LOGIN_LOBBY, Identifier(playerID, null));
+                Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, Result(client.WaitFor(eTCP_MessageType.LOGIN_LOBBY)));
+
+                // The player picks a nickname (a moment, in which the game server registers with the lobby),
+                // and the client makes the account: it is written to MySQL with the game database the lobby
+                // gave it, and the client is sent to the game server.
+                Servers.Wait(2);
+                client.Send(eTCP_MessageType.ACCOUNT_CREATE, Identifier(playerID, nickName));
+                JSONObject created = client.WaitFor(eTCP_MessageType.ACCOUNT_CREATE);
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(created));
+                Assert.Equal(nickName, created["ACCOUNT_INFO"]["NickName"].Value);
+                Assert.Equal(ServerInfoPort("E_GAME_MODE_GAME", "1"), created["GAME_SERVER_INFO"]["GAME_SERVER_PORT"].AsInt);
+                Assert.Equal(nickName, Servers.Text("SELECT NickName FROM AccountInfo WHERE PlayerId = @p", playerID));
+                Assert.Equal(1L, Servers.Scalar("SELECT ShardingIndex FROM AccountInfo WHERE PlayerId = @p", playerID));
+                Servers.Pump(() => Servers.Scalar("SELECT UserCount FROM GameDBInfo WHERE DBIndex = @p", "1") == accounts + 1, 10);
+            }
+            finally { client.Close(); }
+
+            // The player comes back on the same device: the lobby knows the account.
+            client = LobbyClient.Connect();
+            try
+            {
+                client.Send(eTCP_MessageType.LOGIN_LOBBY, Identifier(playerID, null));
+                JSONObject login = client.WaitFor(eTCP_MessageType.LOGIN_LOBBY);
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(login));
+                Assert.Equal(nickName, login["ACCOUNT_INFO"]["NickName"].Value);
+            }
+            finally { client.Close(); }
+
+            // Another player may not take a nickname that an account holds.
+            string otherID = playerID + "-2";
+            client = LobbyClient.Connect();
+            try
+            {
+                client.Send(eTCP_MessageType.LOGIN_LOBBY, Identifier(otherID, null));
+                Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, Result(client.WaitFor(eTCP_MessageType.LOGIN_LOBBY)));
+                client.Send(eTCP_MessageType.ACCOUNT_CREATE, Identifier(otherID, nickName));
+                Assert.Equal(ePacketResult.PACKET_RESULT_EXIST_NICKNAME, Result(client.WaitFor(eTCP_MessageType.ACCOUNT_CREATE)));
+                Assert.Equal(0L, Servers.Scalar("SELECT COUNT(*) FROM AccountInfo WHERE PlayerId = @p", otherID));
+            }
+            finally { client.Close(); }
+        }
+    }
+
+    static JSONObject Identifier(string playerID, string nickName)
+    {
+        JSONObject identifier = JSONDataStruct.MakeDictionary();
+        identifier.Add("VERSION", "1.0.0");
+        identifier.Add("PLAYERID", playerID);
+        identifier.Add("ZAT", "");
+        identifier.Add("DEVICE", "device-1");
+        if (nickName != null) identifier.Add("NICKNAME", nickName);
+        JSONObject body = JSONDataStruct.MakeDictionary();
+        body.Add("PLAYER_IDENTIFIER", identifier);
+        return body;
+    }
+
+    static ePacketResult Result(JSONObject answer)
+    {
+        return (ePacketResult)answer["RESULT"]["PACKET_RESULT"].AsInt;
+    }
+
+    /// <summary>This process as a client of the lobby, as NetworkManager joins it: the lobby's answers
+    /// arrive as ReceivedGameMessage.</summary>
+    public class LobbyClient : UnityEngine.MonoBehaviour
+    {
+        readonly List<KeyValuePair<eTCP_MessageType, JSONObject>> m_received = new List<KeyValuePair<eTCP_MessageType, JSONObject>>();
+
+        public static LobbyClient Connect()
+        {
+            LobbyClient client = new GameObject("LobbyClient").AddComponent<LobbyClient>();
+            uLobby.Lobby.AddListener(client);
+            Assert.Equal(uLobby.LobbyConnectionError.NoError,
+                uLobby.Lobby.ConnectAsClient("127.0.0.1", ServerInfoPort("E_GAME_MODE_LOBBY")));
+            Servers.Pump(() => uLobby.Lobby.isConnected, 30);
+            return client;
+        }
+
+        [uLink.RPC]
+        void ReceivedGameMessage(uint sequence, eTCP_MessageType messageType, string messageData)
+        {
+            m_received.Add(new KeyValuePair<eTCP_MessageType, JSONObject>(messageType, JSON.Parse(messageData) as JSONObject));
+        }
+
+        public void Send(eTCP_MessageType messageType, JSONObject body)
+        {
+            uLobby.Lobby.RPC("ReceivedLobbyMessageFromClient", uLobby.Lobby.lobby, messageType, body.ToString());
+        }
+
+        public JSONObject WaitFor(eTCP_MessageType messageType)
+        {
+            Servers.Pump(() => m_received.Any(m => m.Key == messageType), 20);
+            var found = m_received.First(m => m.Key == messageType);
+            m_received.Remove(found);
+            return found.Value;
+        }
+
+        public void Close()
+        {
+            uLobby.Lobby.DisconnectImmediate();
+            uLobby.Lobby.RemoveListener(this);
+            UnityEngine.Object.Destroy(gameObject);
+            EngineLoop.RunFrame();
+        }
+    }
+
+    /// <summary>A server's port in the general server info (of the server index, where it has several).</summary>
+    static int ServerInfoPort(string mode, string index = null)
+    {
+        JSONNode port = JSON.Parse(File.ReadAllText(Path.Combine(Servers.Root, "data/Resources/Datas/Templates/GENERAL_SERVER_INFO.json")))[mode]["Port"];
+        return index == null ? port.AsInt : port.AsArray.Children.First(p => p[index] != null)[index].AsInt;
+    }
+
+    /// <summary>MariaDB (host/mariadb.sh), the database relay stand-in (in this process unless one
+    /// runs already), and server processes started as the start command does.</summary>
+    static class Servers
+    {
+        static bool s_database;
+        static DatabaseRelay s_relay;
+        public static readonly string Root = FindRoot();
+        const string Connection = "Server=127.0.0.1;Port=3306;Database=game;Uid=game;Pwd=game;SslMode=None";
+
+        static string FindRoot()
+        {
+            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
+                if (Directory.Exists(Path.Combine(dir.FullName, "data")) && Directory.Exists(Path.Combine(dir.FullName, "host"))) return dir.FullName;
+            throw new InvalidOperationException("no game folder above " + AppDomain.CurrentDomain.BaseDirectory);
+        }
+
+        public static void Database()
+        {
+            if (s_database) return;
+            var start = new ProcessStartInfo("bash", "host/mariadb.sh") { WorkingDirectory = Root, UseShellExecute = false };
+            using (Process p = Process.Start(start)) { p.WaitForExit(); Assert.Equal(0, p.ExitCode); }
+            if (!Listening(DatabaseRelay.DefaultPort)) s_relay = DatabaseRelay.Start(DatabaseRelay.DefaultPort, DatabaseRelay.DefaultConnection);
+            s_database = true;
+        }
+
+        static bool Listening(int port)
+        {
+            try { using (var c = new TcpClient()) { c.Connect("127.0.0.1", port); return true; } }
+            catch (SocketException) { return false; }
+        }
+
+        /// <summary>Host.exe server <paramref name="word"/>, for at most a minute; its output goes to run/test-<word>.log.</summary>
+        public static Process Start(string word)
+        {
+            Directory.CreateDirectory(Path.Combine(Root, "run"));
+            string host = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Host.exe");
+            string log = Path.Combine(Root, "run", "test-" + word + ".log");
+            var start = new ProcessStartInfo("bash", "-c \"exec mono --debug '" + host + "' server " + word + " 1800 >'" + log + "' 2>&1\"")
+            { WorkingDirectory = Root, UseShellExecute = false };
+            return new ServerProcess(Process.Start(start));
+        }
+
+        /// <summary>Runs frames of this process until <paramref name="done"/> or the time is up (then the test fails).</summary>
+        public static void Pump(Func<bool> done, double seconds)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
+                EngineLoop.RunFrame();
+                System.Threading.Thread.Sleep(15);
+            }
+        }
+
+        public static void Wait(double seconds)
+        {
+            var clock = Stopwatch.StartNew();
+            Pump(() => clock.Elapsed.TotalSeconds >= seconds, seconds + 1);
+        }
+
+        public static long Scalar(string sql, string p)
+        {
+            object value = Query(sql, p);
+            return value == null || value is DBNull ? -1 : Convert.ToInt64(value);
+        }
+
+        public static string Text(string sql, string p) { return Convert.ToString(Query(sql, p)); }
+
+        static object Query(string sql, string p)
+        {
+            using (var db = new MySqlConnection(Connection))
+            {
+                db.Open();
+                using (var command = new MySqlCommand(sql, db))
+                {
+                    command.Parameters.AddWithValue("@p", p);
+                    return command.ExecuteScalar();
+                }
+            }
+        }
+    }
+
+    /// <summary>A server process that ends with the test.</summary>
+    sealed class ServerProcess : Process
+    {
+        readonly Process m_process;
+        public ServerProcess(Process process) { m_process = process; }
+        protected override void Dispose(bool disposing)
+        {
+            try { if (!m_process.HasExited) { m_process.Kill(); m_process.WaitForExit(5000); } } catch (InvalidOperationException) { }
+            m_process.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+}
