@@ -76,6 +76,107 @@ public class ServerRunTests
         }
     }
 
+    // ---------------------------------------------------------------- the chat server
+
+    [Fact]
+    public void TheChatServerPassesAMessageToTheClientsOfTheSendersChannelAndKeepsChannelsToTheirSize()
+    {
+        // The chat server's settings, with room for two users a channel.
+        Assert.True(ServerInfoManager.LoadJSONFile());
+        JSONNode chatInfo = ServerInfoManager.GetSpecificInfo(eGameMode.E_GAME_MODE_CHAT, "Chat");
+        int channelSize = chatInfo["MaxChannelUserCount"].AsInt;
+        chatInfo["MaxChannelUserCount"] = 2;
+        bool serverMode = HavanaGlobal.SERVER_MODE;
+        eGameMode gameMode = StateManager.GameMode;
+        GameObject starter = new GameObject("ChatStarter");
+        var clients = new List<ChatClient>();
+        try
+        {
+            starter.AddComponent<ChatStarter>();
+            Servers.Pump(() => ChatServerMessage.Instance.GetComponent<uLink.NetworkP2P>() != null, 10);
+
+            for (int i = 0; i < 3; i++) clients.Add(ChatClient.Connect("player" + i, "Nick" + i));
+            // Each enters the first channel with room: two in channel 1, the third in channel 2.
+            foreach (ChatClient client in clients) client.Send(eChatMessageType.TYPE_CHAT_ENTER_CHANNEL, "{}");
+            Assert.Equal(new[] { 1, 1, 2 }, clients.Select(c => c.WaitFor(eChatMessageType.TYPE_CHAT_USER_ENTERED)["INDEX"].AsInt).ToArray());
+
+            // A chat reaches the users of the sender's channel (the sender too), with the sender's nickname.
+            clients[0].Send(eChatMessageType.TYPE_CHAT_NORMAL_CHAT, "{\"MESSAGE\":\"hello\"}");
+            foreach (ChatClient client in clients.Take(2))
+            {
+                KeyValuePair<string, JSONNode> chat = client.WaitForFrom(eChatMessageType.TYPE_CHAT_RECEIVE_NORMAL_CHAT);
+                Assert.Equal("Nick0", chat.Key);
+                Assert.Equal("hello", chat.Value["MESSAGE"].Value);
+            }
+            Servers.Wait(0.5);
+            Assert.False(clients[2].Has(eChatMessageType.TYPE_CHAT_RECEIVE_NORMAL_CHAT));
+
+            // A full channel takes nobody more: the third stays in channel 2; once one leaves channel 1 it may move.
+            clients[2].Send(eChatMessageType.TYPE_CHAT_CHANGE_CHANNEL, "{\"INDEX\":1}");
+            Assert.Equal(2, clients[2].WaitFor(eChatMessageType.TYPE_CHAT_RECEIVE_CHANGE_CHANNEL_RESULT)["INDEX"].AsInt);
+            clients[1].Send(eChatMessageType.TYPE_CHAT_LEAVE_CHANNEL, "{}");
+            clients[2].Send(eChatMessageType.TYPE_CHAT_CHANGE_CHANNEL, "{\"INDEX\":1}");
+            Assert.Equal(1, clients[2].WaitFor(eChatMessageType.TYPE_CHAT_RECEIVE_CHANGE_CHANNEL_RESULT)["INDEX"].AsInt);
+            clients[2].Send(eChatMessageType.TYPE_CHAT_NORMAL_CHAT, "{\"MESSAGE\":\"moved\"}");
+            Assert.Equal("moved", clients[0].WaitForFrom(eChatMessageType.TYPE_CHAT_RECEIVE_NORMAL_CHAT).Value["MESSAGE"].Value);
+        }
+        finally
+        {
+            foreach (ChatClient client in clients) UnityEngine.Object.Destroy(client.gameObject);
+            UnityEngine.Object.Destroy(ChatServerMessage.Instance.gameObject);
+            UnityEngine.Object.Destroy(starter);
+            EngineLoop.RunFrame();
+            chatInfo["MaxChannelUserCount"] = channelSize;
+            HavanaGlobal.SERVER_MODE = serverMode;
+            StateManager.GameMode = gameMode;
+        }
+    }
+
+    /// <summary>A chat client as ChatServerConnector links it: its P2P connector reaches the chat server,
+    /// whose answers arrive as ReceivedChatMessage.</summary>
+    public class ChatClient : UnityEngine.MonoBehaviour
+    {
+        string m_playerID, m_nickName;
+        readonly List<KeyValuePair<eChatMessageType, KeyValuePair<string, JSONNode>>> m_received = new List<KeyValuePair<eChatMessageType, KeyValuePair<string, JSONNode>>>();
+
+        public static ChatClient Connect(string playerID, string nickName)
+        {
+            var go = new GameObject("ChatClient " + playerID);
+            uLinkP2PConnector connector = go.AddComponent<uLinkP2PConnector>();
+            connector.host = "127.0.0.1";
+            connector.port = ServerInfoPort("E_GAME_MODE_CHAT");
+            ChatClient client = go.AddComponent<ChatClient>();
+            client.m_playerID = playerID;
+            client.m_nickName = nickName;
+            Servers.Pump(() => connector.GetStatus() == uLink.NetworkStatus.Connected, 10);
+            return client;
+        }
+
+        public void Send(eChatMessageType messageType, string packet)
+        {
+            GetComponent<uLink.NetworkP2P>().RPC("ReceivedChatMessage", uLink.PeerMode.Server, m_playerID, m_nickName, "", messageType, packet);
+        }
+
+        [uLink.RPC]
+        void ReceivedChatMessage(string playerID, string nickName, string guildName, eChatMessageType messageType, string packet)
+        {
+            m_received.Add(new KeyValuePair<eChatMessageType, KeyValuePair<string, JSONNode>>(messageType, new KeyValuePair<string, JSONNode>(nickName, JSON.Parse(packet))));
+        }
+
+        public bool Has(eChatMessageType messageType) { return m_received.Any(m => m.Key == messageType); }
+
+        public JSONNode WaitFor(eChatMessageType messageType) { return WaitForFrom(messageType).Value; }
+
+        /// <summary>The next message of the type: the sender's nickname and the packet.</summary>
+        public KeyValuePair<string, JSONNode> WaitForFrom(eChatMessageType messageType)
+        {
+            Servers.Pump(() => Has(messageType), 10);
+            var found = m_received.First(m => m.Key == messageType);
+            m_received.Remove(found);
+            return found.Value;
+        }
+    }
+
     static JSONObject Identifier(string playerID, string nickName)
     {
         JSONObject identifier = JSONDataStruct.MakeDictionary();
