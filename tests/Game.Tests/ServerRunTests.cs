@@ -76,6 +76,104 @@ public class ServerRunTests
         }
     }
 
+    // ---------------------------------------------------------------- the ranking server
+
+    [Fact]
+    public void TheRankingServerGivesAGameServerItsOwnPortAndAnswersAWorldBossRankingRequest()
+    {
+        Servers.Database();
+        using (Servers.Start("ranking"))
+        {
+            AsGameServer(() =>
+            {
+                RankingServerMessage.Instance.Init();
+                // The first link only hands out the port of this game server's own link, on which the
+                // ranking server is ready.
+                Servers.Pump(() => ServerBaseManager<Server_GameManager>.Instance.IsRankReady, 30);
+
+                bool answered = false;
+                Servers.Ask(() => RankingServerMessage.Instance.SendRankingMessage("player-1", eRankingMessageType.worldBossGetRanking, "[1,3]", () => answered = true), () => answered);
+                // The answer is the ranking of season 3, episode 1 (nobody has played it).
+                Assert.NotNull(BaseManager<WorldBossRanking>.Instance.GetHighRankerList("31"));
+                Assert.Empty(BaseManager<WorldBossRanking>.Instance.GetHighRankerList("31"));
+            });
+        }
+    }
+
+    // ---------------------------------------------------------------- the friend server
+
+    [Fact]
+    public void TheFriendServerGivesAGameServerItsOwnPortAndAnswersAPlayersFriendListRequest()
+    {
+        Servers.Database();
+        using (Servers.Start("friend"))
+        {
+            AsGameServer(() =>
+            {
+                FriendServerMessage.Instance.Init();
+                // The first link only hands out the port of this game server's own link.
+                uLinkP2PConnector connector = FriendServerMessage.Instance.GetComponent<uLinkP2PConnector>();
+                int firstPort = connector.port;
+                Servers.Pump(() => connector.port != firstPort && connector.GetStatus() == uLink.NetworkStatus.Connected, 30);
+
+                // A player's friend list (a new player: an empty one), asked for until the friend server has its data loaded.
+                JSONObject answer = null;
+                string nickName = "Nick" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                Servers.Ask(() => FriendServerMessage.Instance.SendFriendMessage(nickName, eFriendMessageType.GET_USER_FRIEND,
+                    "{\"OWNER\":\"" + nickName + "\"}", (requester, type, message) => answer = message), () => answer != null);
+                Assert.Equal((int)ePacketResult.PACKET_RESULT_SUCCESSED, answer["FRIEND_RESULT"].AsInt);
+            });
+        }
+    }
+
+    // ---------------------------------------------------------------- the guild server
+
+    [Fact]
+    public void TheGuildServerFoundsAGuildForAGameServerKeepsItInMySqlAndTellsTheGameServers()
+    {
+        Servers.Database();
+        string guildName = "G" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        using (Servers.Start("guild"))
+        {
+            AsGameServer(() =>
+            {
+                // Client_GuildMessage (internal to the game's assembly) links a game server with the guild server.
+                Type linkType = typeof(IGuildMessageManager).Assembly.GetType("Client_GuildMessage");
+                var link = (UnityEngine.MonoBehaviour)linkType.GetProperty("Instance").GetValue(null);
+                linkType.GetMethod("Init").Invoke(link, null);
+                Servers.Pump(() => ServerBaseManager<Server_GameManager>.Instance.IsGuildReady, 30);
+
+                Servers.Ask(() => ((IGuildMessageManager)link).SendMessageToGuildServer("user-" + guildName, "player-" + guildName, "", eGuildMessageType.TYPE_GUILD_FOUNDATION,
+                    "{\"E_I\":1,\"G_N\":\"" + guildName + "\",\"R_I\":{\"NICKNAME\":\"Nick" + guildName + "\"}}"),
+                    () => BaseManager<GuildManager>.Instance.GetGuildInfoByName(guildName) != null);
+                Servers.Pump(() => Servers.Scalar("SELECT COUNT(*) FROM RelayData WHERE MessageType = 'guild' AND Value LIKE CONCAT('%', @p, '%')", guildName) == 1, 10);
+            });
+        }
+    }
+
+    /// <summary>Runs <paramref name="body"/> with this process as game server 1 (as Server_GameStarter makes a game server).</summary>
+    static void AsGameServer(Action body)
+    {
+        Assert.True(ServerInfoManager.LoadJSONFile());
+        bool serverMode = HavanaGlobal.SERVER_MODE;
+        eGameMode gameMode = StateManager.GameMode;
+        try
+        {
+            HavanaGlobal.SERVER_MODE = true;
+            StateManager.GameMode = eGameMode.E_GAME_MODE_GAME;
+            ServerBaseManager<Server_GameManager>.Instance.SERVER_INDEX = 1;
+            body();
+        }
+        finally
+        {
+            foreach (string linked in new[] { "RankingServerMessage", "FriendServerMessage", "Client_GuildMessage", "Server_GameManager" })
+                UnityEngine.Object.Destroy(GameObject.Find(linked));
+            EngineLoop.RunFrame();
+            HavanaGlobal.SERVER_MODE = serverMode;
+            StateManager.GameMode = gameMode;
+        }
+    }
+
     // ---------------------------------------------------------------- the chat server
 
     [Fact]
@@ -174,6 +272,53 @@ public class ServerRunTests
             var found = m_received.First(m => m.Key == messageType);
             m_received.Remove(found);
             return found.Value;
+        }
+    }
+
+    // ---------------------------------------------------------------- the master lobby
+
+    [Fact]
+    public void TheMasterLobbyLinksALobbyOnAPortOfItsOwnAndPassesAnotherLobbysChatToItsClients()
+    {
+        Servers.Database();
+        bool serverMode = HavanaGlobal.SERVER_MODE;
+        eGameMode gameMode = StateManager.GameMode;
+        GameObject starter = new GameObject("Server_MasterLobbyStarter");
+        LobbyClient client = null;
+        try
+        {
+            // This process is the master lobby.
+            starter.AddComponent<Server_MasterLobbyStarter>();
+            Servers.Pump(() => UnityEngine.Object.FindObjectOfType<Server_MasterLobbyManager>() is Server_MasterLobbyManager master && master.IsReady, 10);
+            using (Servers.Start("lobby"))
+            {
+                // The lobby is handed a port of its own and links with the master on it.
+                int masterPort = ServerInfoPort("E_GAME_MODE_MASTER_LOBBY");
+                uLink.NetworkEndPoint lobby = null;
+                Servers.Pump(() => UnityEngine.Object.FindObjectsOfType<Lobby_P2P_Message>().Any(m => m.GetConnectEndPoint(out lobby)), 30);
+                Assert.True(UnityEngine.Object.FindObjectsOfType<uLink.NetworkP2P>().Any(p => p.listenPort > masterPort + 2 && p.connections.Length == 1));
+
+                // A chat of another lobby goes through the master to the lobby's clients.
+                client = LobbyClient.Connect();
+                client.Send(eTCP_MessageType.LOGIN_LOBBY, Identifier("player-" + Guid.NewGuid().ToString("N").Substring(0, 12), null));
+                client.WaitFor(eTCP_MessageType.LOGIN_LOBBY);
+                JSONObject chat = JSONDataStruct.MakeDictionary();
+                new ServerBodyMaker().SetChannelChatting(chat, "Elsewhere", "from another lobby");
+                Assert.Equal(1, ServerBaseManager<Server_MasterLobbyManager>.Instance.SendResultAll(0, eTCP_MessageType.CHAT_CHANNEL_MESSAGE_OTHER_LOBBY, chat.ToString(), null));
+                JSONNode received = client.WaitFor(eTCP_MessageType.CHAT_CHANNEL_MESSAGE)["CHAT_CHANNEL"];
+                Assert.Equal("Elsewhere", received["SENDER"].Value);
+                Assert.Equal("from another lobby", received["CONTENT"].Value);
+            }
+        }
+        finally
+        {
+            if (client != null) client.Close();
+            foreach (Lobby_P2P_Message link in UnityEngine.Object.FindObjectsOfType<Lobby_P2P_Message>()) UnityEngine.Object.Destroy(link.gameObject);
+            UnityEngine.Object.Destroy(ServerBaseManager<Server_MasterLobbyManager>.Instance.gameObject);
+            UnityEngine.Object.Destroy(starter);
+            EngineLoop.RunFrame();
+            HavanaGlobal.SERVER_MODE = serverMode;
+            StateManager.GameMode = gameMode;
         }
     }
 
@@ -297,6 +442,24 @@ public class ServerRunTests
                 Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
                 EngineLoop.RunFrame();
                 System.Threading.Thread.Sleep(15);
+            }
+        }
+
+        /// <summary>Sends a request, again every two seconds (a server starting up may not answer yet), until it is answered.</summary>
+        public static void Ask(Action send, Func<bool> answered)
+        {
+            var clock = Stopwatch.StartNew();
+            while (true)
+            {
+                send();
+                var attempt = Stopwatch.StartNew();
+                while (!answered() && attempt.Elapsed.TotalSeconds < 2)
+                {
+                    EngineLoop.RunFrame();
+                    System.Threading.Thread.Sleep(15);
+                }
+                if (answered()) return;
+                Assert.True(clock.Elapsed.TotalSeconds < 20, "not answered");
             }
         }
 
