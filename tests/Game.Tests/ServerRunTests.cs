@@ -35,10 +35,11 @@ public class ServerRunTests
                 client.Send(eTCP_MessageType.LOGIN_LOBBY, Identifier(playerID, null));
                 Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, Result(client.WaitFor(eTCP_MessageType.LOGIN_LOBBY)));
 
-                // The player picks a nickname (a moment, in which the game server registers with the lobby),
-                // and the client makes the account: it is written to MySQL with the game database the lobby
-                // gave it, and the client is sent to the game server.
-                Servers.Wait(2);
+                // The player picks a nickname (a moment, in which the game server, listening by now, registers
+                // with the lobby), and the client makes the account: it is written to MySQL with the game
+                // database the lobby gave it, and the client is sent to the game server.
+                Servers.Pump(() => Servers.Listening(ServerInfoPort("E_GAME_MODE_GAME", "1")), 30);
+                Servers.Wait(1.5);
                 client.Send(eTCP_MessageType.ACCOUNT_CREATE, Identifier(playerID, nickName));
                 JSONObject created = client.WaitFor(eTCP_MessageType.ACCOUNT_CREATE);
                 Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(created));
@@ -61,13 +62,19 @@ public class ServerRunTests
             }
             finally { client.Close(); }
 
-            // Another player may not take a nickname that an account holds.
+            // Another player may not take a nickname that an account holds, nor one of fewer than 4 or more
+            // than 12 letters and digits, or with a word the filtering table bans.
             string otherID = playerID + "-2";
             client = LobbyClient.Connect();
             try
             {
                 client.Send(eTCP_MessageType.LOGIN_LOBBY, Identifier(otherID, null));
                 Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, Result(client.WaitFor(eTCP_MessageType.LOGIN_LOBBY)));
+                foreach (string refused in new[] { "abc", "abcdefghijklm", "with space", "mybadword" })
+                {
+                    client.Send(eTCP_MessageType.ACCOUNT_CREATE, Identifier(otherID, refused));
+                    Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_NICKNAME, Result(client.WaitFor(eTCP_MessageType.ACCOUNT_CREATE)));
+                }
                 client.Send(eTCP_MessageType.ACCOUNT_CREATE, Identifier(otherID, nickName));
                 Assert.Equal(ePacketResult.PACKET_RESULT_EXIST_NICKNAME, Result(client.WaitFor(eTCP_MessageType.ACCOUNT_CREATE)));
                 Assert.Equal(0L, Servers.Scalar("SELECT COUNT(*) FROM AccountInfo WHERE PlayerId = @p", otherID));
@@ -82,6 +89,8 @@ public class ServerRunTests
     public void TheRankingServerGivesAGameServerItsOwnPortAndAnswersAWorldBossRankingRequest()
     {
         Servers.Database();
+        // The world boss ranking the answer goes to, made outside server mode (as the client's tests here share it).
+        WorldBossRanking worldBossRanking = BaseManager<WorldBossRanking>.Instance;
         using (Servers.Start("ranking"))
         {
             AsGameServer(() =>
@@ -94,8 +103,8 @@ public class ServerRunTests
                 bool answered = false;
                 Servers.Ask(() => RankingServerMessage.Instance.SendRankingMessage("player-1", eRankingMessageType.worldBossGetRanking, "[1,3]", () => answered = true), () => answered);
                 // The answer is the ranking of season 3, episode 1 (nobody has played it).
-                Assert.NotNull(BaseManager<WorldBossRanking>.Instance.GetHighRankerList("31"));
-                Assert.Empty(BaseManager<WorldBossRanking>.Instance.GetHighRankerList("31"));
+                Assert.NotNull(worldBossRanking.GetHighRankerList("31"));
+                Assert.Empty(worldBossRanking.GetHighRankerList("31"));
             });
         }
     }
@@ -166,8 +175,14 @@ public class ServerRunTests
         }
         finally
         {
-            foreach (string linked in new[] { "RankingServerMessage", "FriendServerMessage", "Client_GuildMessage", "Server_GameManager" })
-                UnityEngine.Object.Destroy(GameObject.Find(linked));
+            // The links end (the messengers themselves stay, as other modes use them too).
+            foreach (string linked in new[] { "RankingServerMessage", "FriendServerMessage", "Client_GuildMessage" })
+            {
+                GameObject messenger = GameObject.Find(linked);
+                if (messenger == null) continue;
+                foreach (uLinkP2PConnector connector in messenger.GetComponents<uLinkP2PConnector>()) UnityEngine.Object.Destroy(connector);
+                foreach (uLink.NetworkP2P p2p in messenger.GetComponents<uLink.NetworkP2P>()) UnityEngine.Object.Destroy(p2p);
+            }
             EngineLoop.RunFrame();
             HavanaGlobal.SERVER_MODE = serverMode;
             StateManager.GameMode = gameMode;
@@ -416,7 +431,7 @@ public class ServerRunTests
             s_database = true;
         }
 
-        static bool Listening(int port)
+        public static bool Listening(int port)
         {
             try { using (var c = new TcpClient()) { c.Connect("127.0.0.1", port); return true; } }
             catch (SocketException) { return false; }

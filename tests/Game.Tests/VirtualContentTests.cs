@@ -27,9 +27,12 @@ public class VirtualContentTests
         get
         {
             NetworkManager net = BaseManager<NetworkManager>.Instance;
-            if (net.NETWORK_MODE == eNetworkMode.E_NETWORK_MODE_VIRTUAL && net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == PlayerID)
+            if (net.NETWORK_MODE == eNetworkMode.E_NETWORK_MODE_VIRTUAL && net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == PlayerID
+                && Self.User_Instance.PLAYER_ID == PlayerID)
                 return net;
 
+            // Another user may be the client's self now: its data goes, as the client resets it before a new login.
+            ((IManagerEntity)BaseManager<UserManager>.Instance).ResetManager();
             StateManager.GameMode = eGameMode.E_GAME_MODE_CLIENT;
             object manager = BaseManager<StateManager>.Instance;
             manager = BaseManager<ItemManager>.Instance;
