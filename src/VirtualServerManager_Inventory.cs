@@ -294,7 +294,7 @@ public partial class VirtualServerManager : MonoBehaviour
         if (materialUUIDList == null || materialUUIDList.Count <= 0)
         {
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM);
-            m_TcpPublicHandler.Invoke(eTCP_MessageType.INVENTORY_RESOLUTION_ITEM, DicBody);
+            m_TcpPublicHandler.Invoke(messageType, DicBody);
             return true;
         }
 
@@ -321,7 +321,7 @@ public partial class VirtualServerManager : MonoBehaviour
         if (string.IsNullOrEmpty(itemUUID))
         {
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM);
-            m_TcpPublicHandler.Invoke(eTCP_MessageType.INVENTORY_RESOLUTION_ITEM, DicBody);
+            m_TcpPublicHandler.Invoke(messageType, DicBody);
             return true;
         }
 
@@ -329,7 +329,7 @@ public partial class VirtualServerManager : MonoBehaviour
         if (rankupItem == null)
         {
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM);
-            m_TcpPublicHandler.Invoke(eTCP_MessageType.INVENTORY_RESOLUTION_ITEM, DicBody);
+            m_TcpPublicHandler.Invoke(messageType, DicBody);
             return true;
         }
 
@@ -337,7 +337,7 @@ public partial class VirtualServerManager : MonoBehaviour
         if (rankupTempplate == null)
         {
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM);
-            m_TcpPublicHandler.Invoke(eTCP_MessageType.INVENTORY_RESOLUTION_ITEM, DicBody);
+            m_TcpPublicHandler.Invoke(messageType, DicBody);
             return true;
         }
 

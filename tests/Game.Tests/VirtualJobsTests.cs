@@ -13,7 +13,7 @@ using Xunit;
 /// virtual mode, the public handler registered as MainTitle_EventHandler does) and logs one user in
 /// through the login packets; the tests build the rest of their state through packets too.
 /// </summary>
-public class VirtualJobsTests
+public partial class VirtualJobsTests
 {
     const string PlayerID = "vjobs1-player";
     const int Hero = 1, Mate = 2, Gold = 1001, Sword = 3001, LevelStone = 4001, MateStone = 5001;

@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SimpleJSON;
+using Xunit;
+
+/// <summary>
+/// Item, rune, destiny, skill and shop jobs through the virtual server, on VirtualJobsTests' fixture:
+/// each test builds what it needs with the admin make-item packet and spends or puts back what it
+/// took, so the others find the user as it was.
+/// </summary>
+public partial class VirtualJobsTests
+{
+    const int AbilityTicket = 1007, OptionTicket = 1008, Armor = 3101, ArmorRank2 = 3102, MateBlade = 3111, MateBladeRank2 = 3112,
+        RedRune = 3201, RedRuneRank2 = 3202, EnhanceStone = 4101, MateRankStone = 4102, Ore = 4103, Ingot = 4104, Crystal = 1002;
+
+    static ItemInstanceInfo Mine(ItemInstanceInfo item) { return Self.Item_Instance.GetItem(item.UUID); }
+
+    static List<ItemInstanceInfo> Runes() { return HeroData.ListItemInfo.Where(i => i.TemplateID == RedRune || i.TemplateID == RedRuneRank2).ToList(); }
+
+    static void TakeOffRunes()
+    {
+        foreach (ItemInstanceInfo rune in Runes())
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendUnEquipItemRune(HeroData, rune, t, m))));
+    }
+
+    // ---- destiny -----------------------------------------------------------------------------------
+
+    [Fact]
+    public void TheHerosDestinyIsCompletedOnce()
+    {
+        LoggedIn();
+        const string main = "HERO_DESTINY_MAIN";
+        if (!HeroData.GetDestinyInstanceData(main).COMPLETE)
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendCharacterDestiny(HeroData.UUID, main, t, m))));
+        Assert.True(HeroData.GetDestinyInstanceData(main).COMPLETE);
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_DESTINY_DATA, Result(Call((t, m) => Net.SendCharacterDestiny(HeroData.UUID, main, t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_DESTINY_DATA, Result(Call((t, m) => Net.SendCharacterDestiny(HeroData.UUID, "NO_DESTINY", t, m))));
+    }
+
+    // ---- equipment ---------------------------------------------------------------------------------
+
+    [Fact]
+    public void AnItemsOptionsAreRerolledForATicketEachAndRefusedWithout()
+    {
+        LoggedIn();
+        ItemInstanceInfo armor = Make(Armor, 1)[0];
+        Assert.Equal(0, Self.Item_Instance.GetItemCount(AbilityTicket));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM, Result(Call((t, m) => Net.SendItemOptionChange(HeroData, armor, t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM, Result(Call((t, m) => Net.SendItemDynamicOptionChange(HeroData, armor, t, m))));
+
+        // The static options are cleared before the new roll: ability 1 stays at its 10.
+        Make(AbilityTicket, 2);
+        Make(OptionTicket, 1);
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendItemOptionChange(HeroData, armor, t, m))));
+        Assert.Equal(10f, Mine(armor).GetStat(eItemGrowType.E_ITEM_GROW_TYPE_NORMAL, 1));
+        Assert.Equal(1, Self.Item_Instance.GetItemCount(AbilityTicket));
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendItemDynamicOptionChange(HeroData, armor, t, m))));
+        Assert.Equal(5f, Mine(armor).GetStat(eItemGrowType.E_ITEM_GROW_TYPE_DYNAMIC_1, 2));
+        Assert.Equal(0, Self.Item_Instance.GetItemCount(OptionTicket));
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendItemDynamicOptionStatChange(HeroData, armor, t, m))));
+        Assert.Equal(5f, Mine(armor).GetStat(eItemGrowType.E_ITEM_GROW_TYPE_DYNAMIC_1, 2));
+        Assert.Equal(0, Self.Item_Instance.GetItemCount(AbilityTicket));
+    }
+
+    [Fact]
+    public void AnItemIsEnhancedWithAStoneAndGoldUpToItsMaximumAndNotWithoutAStone()
+    {
+        LoggedIn();
+        Make(Gold, 1000);
+        ItemInstanceInfo armor = Make(Armor, 1)[0];
+        var noTicket = new ItemInstanceInfo { Count = 0 };
+        Func<ItemInstanceInfo, ePacketResult> enhance = stone => Result(Call((t, m) => Net.SendEnhanceItem(HeroData, armor, stone, noTicket, t, m)));
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_ITEM, enhance(new ItemInstanceInfo()));
+        Assert.Equal(0, Mine(armor).ITEM_ENHANCE_LEVEL);
+
+        // The table's rank-1 stone always succeeds; each grade costs 100 gold.
+        Make(EnhanceStone, 3);
+        ItemInstanceInfo stone = Owned(EnhanceStone)[0];
+        int gold = Self.Item_Instance.GetItemCount(Gold), owned = Self.Item_Instance.GetItemCount(EnhanceStone);
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, enhance(stone));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, enhance(stone));
+        Assert.Equal(2, Mine(armor).ITEM_ENHANCE_LEVEL);
+        Assert.Equal(gold - 200, Self.Item_Instance.GetItemCount(Gold));
+        Assert.Equal(owned - 2, Self.Item_Instance.GetItemCount(EnhanceStone));
+
+        // The armor's maximum is 2: refused before the stone is spent.
+        Assert.Equal(ePacketResult.PACKET_RESULT_ITEM_ENHANCE_MAX, enhance(stone));
+        Assert.Equal(owned - 2, Self.Item_Instance.GetItemCount(EnhanceStone));
+    }
+
+    [Fact]
+    public void AnItemRanksUpOnAnItemOfItsRankAndKeepsItsEnhanceLevel()
+    {
+        LoggedIn();
+        Make(Gold, 1000);
+        List<ItemInstanceInfo> armors = Make(Armor, 2);
+        ItemInstanceInfo rank2 = Make(ArmorRank2, 1)[0];
+        Func<List<ItemInstanceInfo>, ePacketResult> rankup = materials => Result(Call((t, m) => Net.SendRankupItem(HeroData, armors[0], materials, t, m)));
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM, rankup(new List<ItemInstanceInfo>()));
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_ITEM_RANKUP_MATERIAL, rankup(new List<ItemInstanceInfo> { rank2 }));
+        Assert.NotNull(Mine(rank2));
+
+        int gold = Self.Item_Instance.GetItemCount(Gold), before = Owned(ArmorRank2).Count;
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, rankup(new List<ItemInstanceInfo> { armors[1] }));
+        Assert.Null(Mine(armors[0]));
+        Assert.Null(Mine(armors[1]));
+        Assert.Equal(before + 1, Owned(ArmorRank2).Count);
+        Assert.Equal(gold - 100, Self.Item_Instance.GetItemCount(Gold));
+    }
+
+    [Fact]
+    public void AMateEquipmentRanksUpOnlyOnItsOwnRankUpStone()
+    {
+        LoggedIn();
+        Make(Gold, 1000);
+        ItemInstanceInfo blade = Make(MateBlade, 1)[0];
+        Make(EnhanceStone, 1);
+        ItemInstanceInfo wrong = Owned(EnhanceStone)[0];
+        Func<ItemInstanceInfo, ePacketResult> rankup = material => Result(Call((t, m) => Net.SendMasterEquipRankupItem(HeroData, blade, new List<ItemInstanceInfo> { material }, t, m)));
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_ITEM_RANKUP_MATERIAL, rankup(wrong));
+        Assert.NotNull(Mine(blade));
+
+        ItemInstanceInfo stone = Make(MateRankStone, 1)[0];
+        int gold = Self.Item_Instance.GetItemCount(Gold), before = Owned(MateBladeRank2).Count;
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, rankup(stone));
+        Assert.Null(Mine(blade));
+        Assert.Equal(before + 1, Owned(MateBladeRank2).Count);
+        Assert.Equal(0, Self.Item_Instance.GetItemCount(MateRankStone));
+        Assert.Equal(gold - 100, Self.Item_Instance.GetItemCount(Gold));
+    }
+
+    // ---- runes -------------------------------------------------------------------------------------
+
+    [Fact]
+    public void RunesGoIntoTheSlotsOfTheirColourOnlyAndComeOffForTheirPrice()
+    {
+        LoggedIn();
+        TakeOffRunes();
+        Make(Gold, 1000);
+        List<ItemInstanceInfo> runes = Make(RedRune, 3);
+        ItemInstanceInfo sword = Make(Sword, 1)[0];
+
+        // A red rune takes slot 1, then slot 2; the level-1 hero has no other red slot open.
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendEquipItemRune(HeroData, runes[0], t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendEquipItemRune(HeroData, runes[1], t, m))));
+        Assert.Equal(new[] { 1, 2 }, Runes().Select(r => r.RUNE_SLOT).OrderBy(s => s));
+        Assert.Null(Mine(runes[0]));
+        Assert.Equal(ePacketResult.PACKET_RESULT_TRY_INVALID_EQUIP_RUNE, Result(Call((t, m) => Net.SendEquipItemRune(HeroData, runes[2], t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_TRY_INVALID_EQUIP_RUNE, Result(Call((t, m) => Net.SendEquipItemRune(HeroData, sword, t, m))));
+
+        // Off again for 10 gold each.
+        int gold = Self.Item_Instance.GetItemCount(Gold);
+        TakeOffRunes();
+        Assert.Empty(Runes());
+        Assert.NotNull(Mine(runes[1]));
+        Assert.Equal(gold - 20, Self.Item_Instance.GetItemCount(Gold));
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_ITEM, Result(Call((t, m) => Net.SendUnEquipItemRune(HeroData, runes[1], t, m))));
+
+        // The list form puts each rune in the slot it names.
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendEquipItemRuneList(HeroData, new Dictionary<int, string> { { 2, runes[2].UUID } }, t, m))));
+        Assert.Equal(2, Runes().Single().RUNE_SLOT);
+        TakeOffRunes();
+    }
+
+    [Fact]
+    public void RunesAreCompoundedTwoIntoOneOfTheNextGroupAndRankedUpOnARuneOfTheirGroup()
+    {
+        LoggedIn();
+        Make(Gold, 1000);
+        List<ItemInstanceInfo> runes = Make(RedRune, 4);
+        int gold = Self.Item_Instance.GetItemCount(Gold), next = Owned(RedRuneRank2).Count;
+
+        // The compound takes two runes of its group, the first naming the group.
+        ItemInstanceInfo sword = Make(Sword, 1)[0];
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM, Result(Call((t, m) => Net.SendCompoundRune(HeroData, new List<ItemInstanceInfo> { sword, runes[0] }, t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM, Result(Call((t, m) => Net.SendCompoundRune(HeroData, runes.Take(1).ToList(), t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_RUNE_COMPOUND_MATERIAL,
+            Result(Call((t, m) => Net.SendCompoundRune(HeroData, new List<ItemInstanceInfo> { runes[0], runes[0] }, t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendCompoundRune(HeroData, runes.Take(2).ToList(), t, m))));
+        Assert.Null(Mine(runes[0]));
+        Assert.Null(Mine(runes[1]));
+        Assert.Equal(next + 1, Owned(RedRuneRank2).Count);
+
+        // A rank-up takes one rune of the group and becomes the next rune.
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM, Result(Call((t, m) => Net.SendRankupRune(HeroData, runes[2], new List<ItemInstanceInfo>(), t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendRankupRune(HeroData, runes[2], new List<ItemInstanceInfo> { runes[3] }, t, m))));
+        Assert.Null(Mine(runes[2]));
+        Assert.Null(Mine(runes[3]));
+        Assert.Equal(next + 2, Owned(RedRuneRank2).Count);
+        Assert.Equal(gold - 20, Self.Item_Instance.GetItemCount(Gold));
+    }
+
+    // ---- refinery and one-time rewards -------------------------------------------------------------
+
+    [Fact]
+    public void OreIsRefinedTwoIntoOneIngotForGoldAndNotBeyondWhatIsOwned()
+    {
+        LoggedIn();
+        Make(Gold, 1000);
+        Make(Ore, 4);
+        ItemInstanceInfo ore = Owned(Ore)[0];
+        int gold = Self.Item_Instance.GetItemCount(Gold), ingots = Self.Item_Instance.GetItemCount(Ingot);
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_DATA, Result(Call((t, m) => Net.SendRefineryItem("NO_REFINERY", ore, 4, t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM, Result(Call((t, m) => Net.SendRefineryItem("INGOT", ore, 6, t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendRefineryItem("INGOT", ore, 4, t, m))));
+        Assert.Equal(0, Self.Item_Instance.GetItemCount(Ore));
+        Assert.Equal(ingots + 2, Self.Item_Instance.GetItemCount(Ingot));
+        Assert.Equal(gold - 20, Self.Item_Instance.GetItemCount(Gold));
+    }
+
+    [Fact]
+    public void AOneTimeRewardIsGivenOnlyOnce()
+    {
+        LoggedIn();
+        var gift = new stDisposableItemTemplate { KEY = "FIRST_GIFT" };
+        int crystals = Self.Item_Instance.GetItemCount(Crystal);
+        JSONNode first = CallBack(cb => Net.SendDisposableReward(ref gift, cb));
+        if (Result(first) == ePacketResult.PACKET_RESULT_SUCCESSED)
+            Assert.Equal(crystals + 10, Self.Item_Instance.GetItemCount(Crystal));
+        else
+            Assert.Equal(ePacketResult.PACKET_RESULT_DISPOSABLE_REWARD_ITEM_LIMIT, Result(first));
+
+        crystals = Self.Item_Instance.GetItemCount(Crystal);
+        Assert.Equal(ePacketResult.PACKET_RESULT_DISPOSABLE_REWARD_ITEM_LIMIT, Result(CallBack(cb => Net.SendDisposableReward(ref gift, cb))));
+        Assert.Equal(crystals, Self.Item_Instance.GetItemCount(Crystal));
+        var none = new stDisposableItemTemplate { KEY = "NO_GIFT" };
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_DISPOSABLE_REWARD_ITEM, Result(CallBack(cb => Net.SendDisposableReward(ref none, cb))));
+    }
+}
