@@ -12,7 +12,7 @@ using Xunit;
 public partial class VirtualJobsTests
 {
     const int AbilityTicket = 1007, OptionTicket = 1008, Armor = 3101, ArmorRank2 = 3102, MateBlade = 3111, MateBladeRank2 = 3112,
-        RedRune = 3201, RedRuneRank2 = 3202, EnhanceStone = 4101, MateRankStone = 4102, Ore = 4103, Ingot = 4104, Crystal = 1002;
+        RedRune = 3201, Tower = 3, TreeSkill = 1, RedRuneRank2 = 3202, EnhanceStone = 4101, MateRankStone = 4102, Ore = 4103, Ingot = 4104, Crystal = 1002;
 
     static ItemInstanceInfo Mine(ItemInstanceInfo item) { return Self.Item_Instance.GetItem(item.UUID); }
 
@@ -233,5 +233,107 @@ public partial class VirtualJobsTests
         Assert.Equal(crystals, Self.Item_Instance.GetItemCount(Crystal));
         var none = new stDisposableItemTemplate { KEY = "NO_GIFT" };
         Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_DISPOSABLE_REWARD_ITEM, Result(CallBack(cb => Net.SendDisposableReward(ref none, cb))));
+    }
+
+    // ---- skills ------------------------------------------------------------------------------------
+
+    /// <summary>The hero at level 2 at least (the admin exp packet): a skill or a tower goes no higher than the hero.</summary>
+    static void HeroAtLevelTwo()
+    {
+        if (HeroData.LEVEL < 2)
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendAddExp_Admin(100, t, m))));
+        Assert.True(HeroData.LEVEL >= 2);
+    }
+
+    [Fact]
+    public void ASkillIsUpgradedForGoldUpToTheCharactersLevel()
+    {
+        LoggedIn();
+        HeroAtLevelTwo();
+        Make(Gold, 1000);
+        SkillInstanceData attack = Self.Skill_Instance.GetSkillDataBySkillTag(HeroData.UUID, "ATTACK_1");
+        Func<int, ePacketResult> upgrade = count => Result(Call((t, m) => Net.SendSkillUpgrade(HeroData.UUID, "ATTACK_1", count, t, m)));
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_SKILL_TAG, upgrade(-1));
+        int level = attack.SKILL_LEVEL, gold = Self.Item_Instance.GetItemCount(Gold);
+        if (level < HeroData.LEVEL)
+        {
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, upgrade(HeroData.LEVEL - level));
+            Assert.Equal(HeroData.LEVEL, Self.Skill_Instance.GetSkillDataBySkillTag(HeroData.UUID, "ATTACK_1").SKILL_LEVEL);
+            Assert.Equal(gold - 10 * (HeroData.LEVEL - level), Self.Item_Instance.GetItemCount(Gold));
+        }
+        gold = Self.Item_Instance.GetItemCount(Gold);
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_LEVEL, upgrade(1));
+        Assert.Equal(gold, Self.Item_Instance.GetItemCount(Gold));
+    }
+
+    [Fact]
+    public void ADefenceTowerLevelsUpWithItsSkillForGoldButNotAboveTheHero()
+    {
+        LoggedIn();
+        HeroAtLevelTwo();
+        Make(Gold, 1000);
+        if (Self.Character_Instance.GetCharacterData(Tower) == null)
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendCharacterCreate(Tower, "Tester", cb))));
+        CharacterInstanceData tower = Self.Character_Instance.GetCharacterData(Tower);
+        Func<int, int, ePacketResult> levelUp = (index, level) =>
+            Result(CallBack(cb => Net.SendArenaDefenceTowerLevelUp(new List<int> { index }, new List<int> { level }, cb)));
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_CHARACTER, levelUp(9, 2));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_LEVEL, levelUp(Tower, HeroData.LEVEL + 1));
+        if (tower.LEVEL < HeroData.LEVEL)
+        {
+            int gold = Self.Item_Instance.GetItemCount(Gold);
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, levelUp(Tower, HeroData.LEVEL));
+            Assert.Equal(HeroData.LEVEL, Self.Character_Instance.GetCharacterData(Tower).LEVEL);
+            Assert.Equal(HeroData.LEVEL, Self.Skill_Instance.GetSkillDataBySkillTag(tower.UUID, "SKILL_1").SKILL_LEVEL);
+            Assert.True(Self.Item_Instance.GetItemCount(Gold) < gold);
+        }
+        Assert.Equal(ePacketResult.PACKET_RESULT_LEVELUP_ERROR, levelUp(Tower, HeroData.LEVEL));
+    }
+
+    [Fact]
+    public void SkillTreePointsAreBoughtWithCrystalsUpToTheirMaximum()
+    {
+        LoggedIn();
+        Make(Crystal, 100);
+        int max = BaseManager<SkillTreeTemplateManager>.Instance.BUY_MAX_COUNT;
+        Func<int, ePacketResult> buy = count => Result(CallBack(cb => Net.SendSkillTreeBuy(count, cb)));
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, buy(0));
+        if (Self.Skill_Tree_Instance.BUY_SKILL_POINT < max)
+        {
+            int bought = Self.Skill_Tree_Instance.BUY_SKILL_POINT, crystals = Self.Item_Instance.GetItemCount(Crystal);
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, buy(1));
+            Assert.Equal(bought + 1, Self.Skill_Tree_Instance.BUY_SKILL_POINT);
+            Assert.Equal(crystals - 10, Self.Item_Instance.GetItemCount(Crystal));
+        }
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, buy(max - Self.Skill_Tree_Instance.BUY_SKILL_POINT + 1));
+    }
+
+    [Fact]
+    public void ASkillTreeNodeIsUpgradedToItsTopSelectedAndTheTreeIsResetForGold()
+    {
+        LoggedIn();
+        HeroAtLevelTwo();
+        Make(Gold, 1000);
+        string hero = HeroData.UUID;
+        int gold = Self.Item_Instance.GetItemCount(Gold);
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendSkillTreeInit(hero, cb))));
+        Assert.Equal(gold - 100, Self.Item_Instance.GetItemCount(Gold));
+        // The reply clears nothing on the client (the tree screen clears its own copy): the server's tree is empty.
+        Assert.Null(Net.VIRTUAL_SERVER.DATA_BASE.Skill_Tree_Instance_Manager.GetSkillTreeData(hero, TreeSkill));
+
+        // The node has levels 0 to 2: one upgrade, one applied, then it is at its top.
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_SKILL_DATA_ID, Result(Call((t, m) => Net.SendSkillTreeUpgrade(hero, 99, t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendSkillTreeUpgrade(hero, TreeSkill, t, m))));
+        Assert.Equal(1, Self.Skill_Tree_Instance.GetSkillTreeData(hero, TreeSkill).SKILL_LEVEL);
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendSkillTreeApply(hero, new List<int> { TreeSkill }, cb))));
+        Assert.Equal(2, Self.Skill_Tree_Instance.GetSkillTreeData(hero, TreeSkill).SKILL_LEVEL);
+        Assert.Equal(ePacketResult.PACKET_RESULT_SKILL_MAX, Result(CallBack(cb => Net.SendSkillTreeApply(hero, new List<int> { TreeSkill }, cb))));
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendSkillTreeSelect(hero, TreeSkill, 0, t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendSkillTreeInit(hero, cb))));
+        Assert.Null(Net.VIRTUAL_SERVER.DATA_BASE.Skill_Tree_Instance_Manager.GetSkillTreeData(hero, TreeSkill));
     }
 }
