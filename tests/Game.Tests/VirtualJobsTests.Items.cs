@@ -12,7 +12,7 @@ using Xunit;
 public partial class VirtualJobsTests
 {
     const int AbilityTicket = 1007, OptionTicket = 1008, Armor = 3101, ArmorRank2 = 3102, MateBlade = 3111, MateBladeRank2 = 3112,
-        RedRune = 3201, Tower = 3, TreeSkill = 1, RedRuneRank2 = 3202, EnhanceStone = 4101, MateRankStone = 4102, Ore = 4103, Ingot = 4104, Crystal = 1002;
+        RedRune = 3201, Tower = 3, TreeSkill = 1, RedRuneRank2 = 3202, EnhanceStone = 4101, MateRankStone = 4102, Ore = 4103, Ingot = 4104, SummonTicket = 4105, Crystal = 1002;
 
     static ItemInstanceInfo Mine(ItemInstanceInfo item) { return Self.Item_Instance.GetItem(item.UUID); }
 
@@ -335,5 +335,54 @@ public partial class VirtualJobsTests
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendSkillTreeSelect(hero, TreeSkill, 0, t, m))));
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendSkillTreeInit(hero, cb))));
         Assert.Null(Net.VIRTUAL_SERVER.DATA_BASE.Skill_Tree_Instance_Manager.GetSkillTreeData(hero, TreeSkill));
+    }
+
+    // ---- shops -------------------------------------------------------------------------------------
+
+    [Fact]
+    public void TheGachaDrawsItsBoxForATicketAndRefusesWithoutOne()
+    {
+        LoggedIn();
+        Make(SummonTicket, 1);
+        int tickets = Self.Item_Instance.GetItemCount(SummonTicket), ingots = Self.Item_Instance.GetItemCount(Ingot);
+        Func<string, ePacketResult> draw = gacha => Result(Call((t, m) => Net.SendBuyShopUsebleItem(gacha, false, t, m)));
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_SHOP_ITEM, draw("NO_GACHA"));
+        for (int i = 0; i < tickets; ++i)
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, draw("INGOT_GACHA"));
+        Assert.Equal(0, Self.Item_Instance.GetItemCount(SummonTicket));
+        Assert.Equal(ingots + tickets, Self.Item_Instance.GetItemCount(Ingot));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM, draw("INGOT_GACHA"));
+        Assert.Equal(ingots + tickets, Self.Item_Instance.GetItemCount(Ingot));
+    }
+
+    [Fact]
+    public void AShopItemIsBoughtOnceAndTheListIsResetForCrystals()
+    {
+        LoggedIn();
+        Make(Gold, 1000);
+        Make(Crystal, 100);
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendRefreshShopItemList(t, m))));
+        ShopInstanceData slot = Self.Shop_Instance.GetListShopInstanceData("SHOP_COMMON").Single();
+        Assert.Equal("INGOT_FOR_GOLD", slot.TEMPLATE_ID);
+        Func<ePacketResult> buy = () => Result(Call((t, m) => Net.SendBuyShopItem(slot.UUID, t, m)));
+        if (slot.BUY_COUNT == 0)
+        {
+            int gold = Self.Item_Instance.GetItemCount(Gold), ingots = Self.Item_Instance.GetItemCount(Ingot);
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, buy());
+            Assert.Equal(ingots + 1, Self.Item_Instance.GetItemCount(Ingot));
+            Assert.Equal(gold - 10, Self.Item_Instance.GetItemCount(Gold));
+        }
+        // One of each per list.
+        Assert.Equal(ePacketResult.PACKET_RESULT_SHOP_MAX_COUNT_EXCEED, buy());
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_SHOP_ITEM, Result(Call((t, m) => Net.SendBuyShopItem("NO_SLOT", t, m))));
+
+        int crystals = Self.Item_Instance.GetItemCount(Crystal);
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_SHOP_PAGETYPE_NAME, Result(Call((t, m) => Net.SendResetShopItemList("NO_PAGE", t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendResetShopItemList("SHOP_COMMON", t, m))));
+        Assert.Equal(crystals - 10, Self.Item_Instance.GetItemCount(Crystal));
+        slot = Self.Shop_Instance.GetListShopInstanceData("SHOP_COMMON").Single();
+        Assert.Equal(0, slot.BUY_COUNT);
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, buy());
     }
 }
