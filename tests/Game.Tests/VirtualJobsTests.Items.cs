@@ -363,7 +363,9 @@ public partial class VirtualJobsTests
         Make(Gold, 1000);
         Make(Crystal, 100);
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendRefreshShopItemList(t, m))));
-        ShopInstanceData slot = Self.Shop_Instance.GetListShopInstanceData("SHOP_COMMON").Single();
+        // The page's one slot on the server (the client's list also keeps the slots of users logged in before).
+        Func<ShopInstanceData> common = () => Net.VIRTUAL_SERVER.DATA_BASE.Shop_Instance.GetListShopInstanceData("SHOP_COMMON").Single();
+        ShopInstanceData slot = Self.Shop_Instance.GetBuyShopItem(common().UUID);
         Assert.Equal("INGOT_FOR_GOLD", slot.TEMPLATE_ID);
         Func<ePacketResult> buy = () => Result(Call((t, m) => Net.SendBuyShopItem(slot.UUID, t, m)));
         if (slot.BUY_COUNT == 0)
@@ -381,7 +383,7 @@ public partial class VirtualJobsTests
         Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_SHOP_PAGETYPE_NAME, Result(Call((t, m) => Net.SendResetShopItemList("NO_PAGE", t, m))));
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendResetShopItemList("SHOP_COMMON", t, m))));
         Assert.Equal(crystals - 10, Self.Item_Instance.GetItemCount(Crystal));
-        slot = Self.Shop_Instance.GetListShopInstanceData("SHOP_COMMON").Single();
+        slot = Self.Shop_Instance.GetBuyShopItem(common().UUID);
         Assert.Equal(0, slot.BUY_COUNT);
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, buy());
     }
