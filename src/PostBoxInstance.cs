@@ -368,6 +368,8 @@ public class PostBoxInstance : BaseInstanceManager
             return;
         }
 
+        // MAX_POSTBOX_COUNT is POST_TEMPLATE's setting, read when its manager is first made.
+        PostTemplateManager postTemplateManager = BaseManager<PostTemplateManager>.Instance;
         int nRemoveCount = m_listPostBox.Count - PostTemplateManager.MAX_POSTBOX_COUNT;
         if(nRemoveCount <= 0)
         {

@@ -522,6 +522,11 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
                 m_BodyMaker.SetEmergenceRaidDiscovery(DicBody, emergenceTemplate);
             }
         }
+        else
+        {
+            // The stage-failed missions count this (MissionInstanceData reads FAIL_COUNT).
+            stageInfo.FAIL_COUNT++;
+        }
 
         WriteRoundLog_End(templateData, bClear ? SydeRex_Log_WriteRoundLog.eResultTp.Success : SydeRex_Log_WriteRoundLog.eResultTp.Failed, exp);
         _SendGuildShrinePointObtained(DATA_BASE, templateData, bClear);

@@ -222,6 +222,7 @@ public partial class VirtualServerManager : MonoBehaviour
 		eResultTp = SydeRex_Log_WriteRoundLog.eResultTp.Success;
 		_SendGuildShrinePointObtained(DATA_BASE, baseTemplateData);
 		DATA_BASE.Mission_Instance.ApplyStageJoin(DATA_BASE.User_Instance.SelectTreeIndex, baseTemplateData.GRADE_ID, baseTemplateData.EPISODE_ID, baseTemplateData.STAGE_ID, (int)baseTemplateData.STAGE_TYPE, 1, DATA_BASE);
+		m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_SUCCESSED);
 		m_BodyMaker.SetChangeCampData(DicBody);
 		m_BodyMaker.SetStageReward(DicBody, stageReward);
 		m_BodyMaker.SetChangeItem(DicBody);

@@ -44,6 +44,9 @@ public class VirtualContentTests
             if (!s_bCreated)
                 net.VIRTUAL_SERVER.DATA_BASE.DeleteAll(PlayerID);
 
+            // Another test class's user may be the client's self: an account change starts the
+            // client's user over, as the logout's reset does.
+            ((IManagerEntity)BaseManager<UserManager>.Instance).ResetManager();
             net.SendLoginLobby(PlayerID, "token", null, string.Empty);
             Frames(3);
             if (!s_bCreated)

@@ -13,7 +13,7 @@ using Xunit;
 /// virtual mode, the public handler registered as MainTitle_EventHandler does) and logs one user in
 /// through the login packets; the tests build the rest of their state through packets too.
 /// </summary>
-public class VirtualJobsTests
+public partial class VirtualJobsTests
 {
     const string PlayerID = "vjobs1-player";
     const int Hero = 1, Mate = 2, Gold = 1001, Sword = 3001, LevelStone = 4001, MateStone = 5001;
@@ -74,6 +74,9 @@ public class VirtualJobsTests
         if (Net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == PlayerID && HeroData != null)
             return;
 
+        // Another test class's user may be the client's self: an account change starts the client's
+        // user over, as the logout's reset does.
+        ((IManagerEntity)BaseManager<UserManager>.Instance).ResetManager();
         Net.RegisterTcp(eTCP_MessageType.NONE, BaseManager<StateManager>.Instance._OnReceivedTCPMessage);
         if (Result(Call((t, m) => Net.SendLoginLobby(PlayerID, string.Empty, t, m))) == ePacketResult.PACKET_RESULT_NEW_ACCOUNT)
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendCreateAccount(PlayerID, string.Empty, "Tester", t, m))));
