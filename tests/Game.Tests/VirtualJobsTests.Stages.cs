@@ -13,7 +13,7 @@ using Xunit;
 /// </summary>
 public partial class VirtualJobsTests
 {
-    const int Crystal = 1002, Stamina = 1003, GoblinTicket = 1006, FastClearTicket = 1051, DailyResetTicket = 1061,
+    const int Stamina = 1003, GoblinTicket = 1006, FastClearTicket = 1051, DailyResetTicket = 1061,
         RevivalStone = 1071, ExpPotion = 7001;
 
     static StageBaseTemplateData Stage(int grade, int episode, int stage)
