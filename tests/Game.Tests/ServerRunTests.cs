@@ -1,0 +1,521 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using MySql.Data.MySqlClient;
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The server programs as they run: a server process started from the host (Host.exe server word),
+/// on MariaDB and the database relay stand-in, and this process on the other end of the
+/// connection, as the client or as the other server.
+/// </summary>
+public class ServerRunTests
+{
+    // ---------------------------------------------------------------- the lobby
+
+    [Fact]
+    public void TheLobbyTakesAClientLoginCreatesItsAccountInMySqlAndSendsItToTheGameServerThatRegistered()
+    {
+        Servers.Database();
+        string playerID = "player-" + Guid.NewGuid().ToString("N").Substring(0, 12);
+        string nickName = "N" + playerID.Substring(7, 10);
+        long accounts = Servers.Scalar("SELECT UserCount FROM GameDBInfo WHERE DBIndex = @p", "1");
+        using (Servers.Start("lobby"))
+        using (Servers.Start("game"))
+        {
+            LobbyClient client = LobbyClient.Connect();
+            try
+            {
+                // An unknown player: the lobby looks the account up in MySQL and finds none.
+                client.Send(eTCP_MessageType.LOGIN_LOBBY, Identifier(playerID, null));
+                Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, Result(client.WaitFor(eTCP_MessageType.LOGIN_LOBBY)));
+
+                // The player picks a nickname (a moment, in which the game server, listening by now, registers
+                // with the lobby), and the client makes the account: it is written to MySQL with the game
+                // database the lobby gave it, and the client is sent to the game server.
+                Servers.Pump(() => Servers.Listening(ServerInfoPort("E_GAME_MODE_GAME", "1")), 30);
+                Servers.Wait(1.5);
+                client.Send(eTCP_MessageType.ACCOUNT_CREATE, Identifier(playerID, nickName));
+                JSONObject created = client.WaitFor(eTCP_MessageType.ACCOUNT_CREATE);
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(created));
+                Assert.Equal(nickName, created["ACCOUNT_INFO"]["NickName"].Value);
+                Assert.Equal(ServerInfoPort("E_GAME_MODE_GAME", "1"), created["GAME_SERVER_INFO"]["GAME_SERVER_PORT"].AsInt);
+                Assert.Equal(nickName, Servers.Text("SELECT NickName FROM AccountInfo WHERE PlayerId = @p", playerID));
+                Assert.Equal(1L, Servers.Scalar("SELECT ShardingIndex FROM AccountInfo WHERE PlayerId = @p", playerID));
+                Servers.Pump(() => Servers.Scalar("SELECT UserCount FROM GameDBInfo WHERE DBIndex = @p", "1") == accounts + 1, 10);
+            }
+            finally { client.Close(); }
+
+            // The player comes back on the same device: the lobby knows the account.
+            client = LobbyClient.Connect();
+            try
+            {
+                client.Send(eTCP_MessageType.LOGIN_LOBBY, Identifier(playerID, null));
+                JSONObject login = client.WaitFor(eTCP_MessageType.LOGIN_LOBBY);
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(login));
+                Assert.Equal(nickName, login["ACCOUNT_INFO"]["NickName"].Value);
+            }
+            finally { client.Close(); }
+
+            // Another player may not take a nickname that an account holds, nor one of fewer than 4 or more
+            // than 12 letters and digits, or with a word the filtering table bans.
+            string otherID = playerID + "-2";
+            client = LobbyClient.Connect();
+            try
+            {
+                client.Send(eTCP_MessageType.LOGIN_LOBBY, Identifier(otherID, null));
+                Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, Result(client.WaitFor(eTCP_MessageType.LOGIN_LOBBY)));
+                foreach (string refused in new[] { "abc", "abcdefghijklm", "with space", "mybadword" })
+                {
+                    client.Send(eTCP_MessageType.ACCOUNT_CREATE, Identifier(otherID, refused));
+                    Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_NICKNAME, Result(client.WaitFor(eTCP_MessageType.ACCOUNT_CREATE)));
+                }
+                client.Send(eTCP_MessageType.ACCOUNT_CREATE, Identifier(otherID, nickName));
+                Assert.Equal(ePacketResult.PACKET_RESULT_EXIST_NICKNAME, Result(client.WaitFor(eTCP_MessageType.ACCOUNT_CREATE)));
+                Assert.Equal(0L, Servers.Scalar("SELECT COUNT(*) FROM AccountInfo WHERE PlayerId = @p", otherID));
+            }
+            finally { client.Close(); }
+        }
+    }
+
+    // ---------------------------------------------------------------- the ranking server
+
+    [Fact]
+    public void TheRankingServerGivesAGameServerItsOwnPortAndAnswersAWorldBossRankingRequest()
+    {
+        Servers.Database();
+        // The world boss ranking the answer goes to, made outside server mode (as the client's tests here share it).
+        WorldBossRanking worldBossRanking = BaseManager<WorldBossRanking>.Instance;
+        using (Servers.Start("ranking"))
+        {
+            AsGameServer(() =>
+            {
+                RankingServerMessage.Instance.Init();
+                // The first link only hands out the port of this game server's own link, on which the
+                // ranking server is ready.
+                Servers.Pump(() => ServerBaseManager<Server_GameManager>.Instance.IsRankReady, 30);
+
+                bool answered = false;
+                Servers.Ask(() => RankingServerMessage.Instance.SendRankingMessage("player-1", eRankingMessageType.worldBossGetRanking, "[1,3]", () => answered = true), () => answered);
+                // The answer is the ranking of season 3, episode 1 (nobody has played it).
+                Assert.NotNull(worldBossRanking.GetHighRankerList("31"));
+                Assert.Empty(worldBossRanking.GetHighRankerList("31"));
+            });
+        }
+    }
+
+    // ---------------------------------------------------------------- the friend server
+
+    [Fact]
+    public void TheFriendServerGivesAGameServerItsOwnPortAndAnswersAPlayersFriendListRequest()
+    {
+        Servers.Database();
+        using (Servers.Start("friend"))
+        {
+            AsGameServer(() =>
+            {
+                FriendServerMessage.Instance.Init();
+                // The first link only hands out the port of this game server's own link.
+                uLinkP2PConnector connector = FriendServerMessage.Instance.GetComponent<uLinkP2PConnector>();
+                int firstPort = connector.port;
+                Servers.Pump(() => connector.port != firstPort && connector.GetStatus() == uLink.NetworkStatus.Connected, 30);
+
+                // A player's friend list (a new player: an empty one), asked for until the friend server has its data loaded.
+                JSONObject answer = null;
+                string nickName = "Nick" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                Servers.Ask(() => FriendServerMessage.Instance.SendFriendMessage(nickName, eFriendMessageType.GET_USER_FRIEND,
+                    "{\"OWNER\":\"" + nickName + "\"}", (requester, type, message) => answer = message), () => answer != null);
+                Assert.Equal((int)ePacketResult.PACKET_RESULT_SUCCESSED, answer["FRIEND_RESULT"].AsInt);
+            });
+        }
+    }
+
+    // ---------------------------------------------------------------- the guild server
+
+    [Fact]
+    public void TheGuildServerFoundsAGuildForAGameServerKeepsItInMySqlAndTellsTheGameServers()
+    {
+        Servers.Database();
+        string guildName = "G" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        using (Servers.Start("guild"))
+        {
+            AsGameServer(() =>
+            {
+                // Client_GuildMessage (internal to the game's assembly) links a game server with the guild server.
+                Type linkType = typeof(IGuildMessageManager).Assembly.GetType("Client_GuildMessage");
+                var link = (UnityEngine.MonoBehaviour)linkType.GetProperty("Instance").GetValue(null);
+                linkType.GetMethod("Init").Invoke(link, null);
+                Servers.Pump(() => ServerBaseManager<Server_GameManager>.Instance.IsGuildReady, 30);
+
+                Servers.Ask(() => ((IGuildMessageManager)link).SendMessageToGuildServer("user-" + guildName, "player-" + guildName, "", eGuildMessageType.TYPE_GUILD_FOUNDATION,
+                    "{\"E_I\":1,\"G_N\":\"" + guildName + "\",\"R_I\":{\"NICKNAME\":\"Nick" + guildName + "\"}}"),
+                    () => BaseManager<GuildManager>.Instance.GetGuildInfoByName(guildName) != null);
+                Servers.Pump(() => Servers.Scalar("SELECT COUNT(*) FROM RelayData WHERE MessageType = 'guild' AND Value LIKE CONCAT('%', @p, '%')", guildName) == 1, 10);
+            });
+        }
+    }
+
+    /// <summary>Runs <paramref name="body"/> with this process as game server 1 (as Server_GameStarter makes a game server).</summary>
+    static void AsGameServer(Action body)
+    {
+        Assert.True(ServerInfoManager.LoadJSONFile());
+        bool serverMode = HavanaGlobal.SERVER_MODE;
+        eGameMode gameMode = StateManager.GameMode;
+        try
+        {
+            HavanaGlobal.SERVER_MODE = true;
+            StateManager.GameMode = eGameMode.E_GAME_MODE_GAME;
+            ServerBaseManager<Server_GameManager>.Instance.SERVER_INDEX = 1;
+            body();
+        }
+        finally
+        {
+            // The links end (the messengers themselves stay, as other modes use them too).
+            foreach (string linked in new[] { "RankingServerMessage", "FriendServerMessage", "Client_GuildMessage" })
+            {
+                GameObject messenger = GameObject.Find(linked);
+                if (messenger == null) continue;
+                foreach (uLinkP2PConnector connector in messenger.GetComponents<uLinkP2PConnector>()) UnityEngine.Object.Destroy(connector);
+                foreach (uLink.NetworkP2P p2p in messenger.GetComponents<uLink.NetworkP2P>()) UnityEngine.Object.Destroy(p2p);
+            }
+            EngineLoop.RunFrame();
+            HavanaGlobal.SERVER_MODE = serverMode;
+            StateManager.GameMode = gameMode;
+        }
+    }
+
+    // ---------------------------------------------------------------- the chat server
+
+    [Fact]
+    public void TheChatServerPassesAMessageToTheClientsOfTheSendersChannelAndKeepsChannelsToTheirSize()
+    {
+        // The chat server's settings, with room for two users a channel.
+        Assert.True(ServerInfoManager.LoadJSONFile());
+        JSONNode chatInfo = ServerInfoManager.GetSpecificInfo(eGameMode.E_GAME_MODE_CHAT, "Chat");
+        int channelSize = chatInfo["MaxChannelUserCount"].AsInt;
+        chatInfo["MaxChannelUserCount"] = 2;
+        bool serverMode = HavanaGlobal.SERVER_MODE;
+        eGameMode gameMode = StateManager.GameMode;
+        GameObject starter = new GameObject("ChatStarter");
+        var clients = new List<ChatClient>();
+        try
+        {
+            starter.AddComponent<ChatStarter>();
+            Servers.Pump(() => ChatServerMessage.Instance.GetComponent<uLink.NetworkP2P>() != null, 10);
+
+            for (int i = 0; i < 3; i++) clients.Add(ChatClient.Connect("player" + i, "Nick" + i));
+            // Each enters the first channel with room: two in channel 1, the third in channel 2.
+            foreach (ChatClient client in clients) client.Send(eChatMessageType.TYPE_CHAT_ENTER_CHANNEL, "{}");
+            Assert.Equal(new[] { 1, 1, 2 }, clients.Select(c => c.WaitFor(eChatMessageType.TYPE_CHAT_USER_ENTERED)["INDEX"].AsInt).ToArray());
+
+            // A chat reaches the users of the sender's channel (the sender too), with the sender's nickname.
+            clients[0].Send(eChatMessageType.TYPE_CHAT_NORMAL_CHAT, "{\"MESSAGE\":\"hello\"}");
+            foreach (ChatClient client in clients.Take(2))
+            {
+                KeyValuePair<string, JSONNode> chat = client.WaitForFrom(eChatMessageType.TYPE_CHAT_RECEIVE_NORMAL_CHAT);
+                Assert.Equal("Nick0", chat.Key);
+                Assert.Equal("hello", chat.Value["MESSAGE"].Value);
+            }
+            Servers.Wait(0.5);
+            Assert.False(clients[2].Has(eChatMessageType.TYPE_CHAT_RECEIVE_NORMAL_CHAT));
+
+            // A full channel takes nobody more: the third stays in channel 2; once one leaves channel 1 it may move.
+            clients[2].Send(eChatMessageType.TYPE_CHAT_CHANGE_CHANNEL, "{\"INDEX\":1}");
+            Assert.Equal(2, clients[2].WaitFor(eChatMessageType.TYPE_CHAT_RECEIVE_CHANGE_CHANNEL_RESULT)["INDEX"].AsInt);
+            clients[1].Send(eChatMessageType.TYPE_CHAT_LEAVE_CHANNEL, "{}");
+            clients[2].Send(eChatMessageType.TYPE_CHAT_CHANGE_CHANNEL, "{\"INDEX\":1}");
+            Assert.Equal(1, clients[2].WaitFor(eChatMessageType.TYPE_CHAT_RECEIVE_CHANGE_CHANNEL_RESULT)["INDEX"].AsInt);
+            clients[2].Send(eChatMessageType.TYPE_CHAT_NORMAL_CHAT, "{\"MESSAGE\":\"moved\"}");
+            Assert.Equal("moved", clients[0].WaitForFrom(eChatMessageType.TYPE_CHAT_RECEIVE_NORMAL_CHAT).Value["MESSAGE"].Value);
+        }
+        finally
+        {
+            foreach (ChatClient client in clients) UnityEngine.Object.Destroy(client.gameObject);
+            UnityEngine.Object.Destroy(ChatServerMessage.Instance.gameObject);
+            UnityEngine.Object.Destroy(starter);
+            EngineLoop.RunFrame();
+            chatInfo["MaxChannelUserCount"] = channelSize;
+            HavanaGlobal.SERVER_MODE = serverMode;
+            StateManager.GameMode = gameMode;
+        }
+    }
+
+    /// <summary>A chat client as ChatServerConnector links it: its P2P connector reaches the chat server,
+    /// whose answers arrive as ReceivedChatMessage.</summary>
+    public class ChatClient : UnityEngine.MonoBehaviour
+    {
+        string m_playerID, m_nickName;
+        readonly List<KeyValuePair<eChatMessageType, KeyValuePair<string, JSONNode>>> m_received = new List<KeyValuePair<eChatMessageType, KeyValuePair<string, JSONNode>>>();
+
+        public static ChatClient Connect(string playerID, string nickName)
+        {
+            var go = new GameObject("ChatClient " + playerID);
+            uLinkP2PConnector connector = go.AddComponent<uLinkP2PConnector>();
+            connector.host = "127.0.0.1";
+            connector.port = ServerInfoPort("E_GAME_MODE_CHAT");
+            ChatClient client = go.AddComponent<ChatClient>();
+            client.m_playerID = playerID;
+            client.m_nickName = nickName;
+            Servers.Pump(() => connector.GetStatus() == uLink.NetworkStatus.Connected, 10);
+            return client;
+        }
+
+        public void Send(eChatMessageType messageType, string packet)
+        {
+            GetComponent<uLink.NetworkP2P>().RPC("ReceivedChatMessage", uLink.PeerMode.Server, m_playerID, m_nickName, "", messageType, packet);
+        }
+
+        [uLink.RPC]
+        void ReceivedChatMessage(string playerID, string nickName, string guildName, eChatMessageType messageType, string packet)
+        {
+            m_received.Add(new KeyValuePair<eChatMessageType, KeyValuePair<string, JSONNode>>(messageType, new KeyValuePair<string, JSONNode>(nickName, JSON.Parse(packet))));
+        }
+
+        public bool Has(eChatMessageType messageType) { return m_received.Any(m => m.Key == messageType); }
+
+        public JSONNode WaitFor(eChatMessageType messageType) { return WaitForFrom(messageType).Value; }
+
+        /// <summary>The next message of the type: the sender's nickname and the packet.</summary>
+        public KeyValuePair<string, JSONNode> WaitForFrom(eChatMessageType messageType)
+        {
+            Servers.Pump(() => Has(messageType), 10);
+            var found = m_received.First(m => m.Key == messageType);
+            m_received.Remove(found);
+            return found.Value;
+        }
+    }
+
+    // ---------------------------------------------------------------- the master lobby
+
+    [Fact]
+    public void TheMasterLobbyLinksALobbyOnAPortOfItsOwnAndPassesAnotherLobbysChatToItsClients()
+    {
+        Servers.Database();
+        bool serverMode = HavanaGlobal.SERVER_MODE;
+        eGameMode gameMode = StateManager.GameMode;
+        GameObject starter = new GameObject("Server_MasterLobbyStarter");
+        LobbyClient client = null;
+        try
+        {
+            // This process is the master lobby.
+            starter.AddComponent<Server_MasterLobbyStarter>();
+            Servers.Pump(() => UnityEngine.Object.FindObjectOfType<Server_MasterLobbyManager>() is Server_MasterLobbyManager master && master.IsReady, 10);
+            using (Servers.Start("lobby"))
+            {
+                // The lobby is handed a port of its own and links with the master on it.
+                int masterPort = ServerInfoPort("E_GAME_MODE_MASTER_LOBBY");
+                uLink.NetworkEndPoint lobby = null;
+                Servers.Pump(() => UnityEngine.Object.FindObjectsOfType<Lobby_P2P_Message>().Any(m => m.GetConnectEndPoint(out lobby)), 30);
+                Assert.True(UnityEngine.Object.FindObjectsOfType<uLink.NetworkP2P>().Any(p => p.listenPort > masterPort + 2 && p.connections.Length == 1));
+
+                // A chat of another lobby goes through the master to the lobby's clients.
+                client = LobbyClient.Connect();
+                client.Send(eTCP_MessageType.LOGIN_LOBBY, Identifier("player-" + Guid.NewGuid().ToString("N").Substring(0, 12), null));
+                client.WaitFor(eTCP_MessageType.LOGIN_LOBBY);
+                JSONObject chat = JSONDataStruct.MakeDictionary();
+                new ServerBodyMaker().SetChannelChatting(chat, "Elsewhere", "from another lobby");
+                Assert.Equal(1, ServerBaseManager<Server_MasterLobbyManager>.Instance.SendResultAll(0, eTCP_MessageType.CHAT_CHANNEL_MESSAGE_OTHER_LOBBY, chat.ToString(), null));
+                JSONNode received = client.WaitFor(eTCP_MessageType.CHAT_CHANNEL_MESSAGE)["CHAT_CHANNEL"];
+                Assert.Equal("Elsewhere", received["SENDER"].Value);
+                Assert.Equal("from another lobby", received["CONTENT"].Value);
+            }
+        }
+        finally
+        {
+            if (client != null) client.Close();
+            foreach (Lobby_P2P_Message link in UnityEngine.Object.FindObjectsOfType<Lobby_P2P_Message>()) UnityEngine.Object.Destroy(link.gameObject);
+            UnityEngine.Object.Destroy(ServerBaseManager<Server_MasterLobbyManager>.Instance.gameObject);
+            UnityEngine.Object.Destroy(starter);
+            EngineLoop.RunFrame();
+            HavanaGlobal.SERVER_MODE = serverMode;
+            StateManager.GameMode = gameMode;
+        }
+    }
+
+    static JSONObject Identifier(string playerID, string nickName)
+    {
+        JSONObject identifier = JSONDataStruct.MakeDictionary();
+        identifier.Add("VERSION", "1.0.0");
+        identifier.Add("PLAYERID", playerID);
+        identifier.Add("ZAT", "");
+        identifier.Add("DEVICE", "device-1");
+        if (nickName != null) identifier.Add("NICKNAME", nickName);
+        JSONObject body = JSONDataStruct.MakeDictionary();
+        body.Add("PLAYER_IDENTIFIER", identifier);
+        return body;
+    }
+
+    static ePacketResult Result(JSONObject answer)
+    {
+        return (ePacketResult)answer["RESULT"]["PACKET_RESULT"].AsInt;
+    }
+
+    /// <summary>This process as a client of the lobby, as NetworkManager joins it: the lobby's answers
+    /// arrive as ReceivedGameMessage.</summary>
+    public class LobbyClient : UnityEngine.MonoBehaviour
+    {
+        readonly List<KeyValuePair<eTCP_MessageType, JSONObject>> m_received = new List<KeyValuePair<eTCP_MessageType, JSONObject>>();
+
+        public static LobbyClient Connect()
+        {
+            LobbyClient client = new GameObject("LobbyClient").AddComponent<LobbyClient>();
+            uLobby.Lobby.AddListener(client);
+            Assert.Equal(uLobby.LobbyConnectionError.NoError,
+                uLobby.Lobby.ConnectAsClient("127.0.0.1", ServerInfoPort("E_GAME_MODE_LOBBY")));
+            Servers.Pump(() => uLobby.Lobby.isConnected, 30);
+            return client;
+        }
+
+        [uLink.RPC]
+        void ReceivedGameMessage(uint sequence, eTCP_MessageType messageType, string messageData)
+        {
+            m_received.Add(new KeyValuePair<eTCP_MessageType, JSONObject>(messageType, JSON.Parse(messageData) as JSONObject));
+        }
+
+        public void Send(eTCP_MessageType messageType, JSONObject body)
+        {
+            uLobby.Lobby.RPC("ReceivedLobbyMessageFromClient", uLobby.Lobby.lobby, messageType, body.ToString());
+        }
+
+        public JSONObject WaitFor(eTCP_MessageType messageType)
+        {
+            Servers.Pump(() => m_received.Any(m => m.Key == messageType), 20);
+            var found = m_received.First(m => m.Key == messageType);
+            m_received.Remove(found);
+            return found.Value;
+        }
+
+        public void Close()
+        {
+            uLobby.Lobby.DisconnectImmediate();
+            uLobby.Lobby.RemoveListener(this);
+            UnityEngine.Object.Destroy(gameObject);
+            EngineLoop.RunFrame();
+        }
+    }
+
+    /// <summary>A server's port in the general server info (of the server index, where it has several).</summary>
+    static int ServerInfoPort(string mode, string index = null)
+    {
+        JSONNode port = JSON.Parse(File.ReadAllText(Path.Combine(Servers.Root, "data/Resources/Datas/Templates/GENERAL_SERVER_INFO.json")))[mode]["Port"];
+        return index == null ? port.AsInt : port.AsArray.Children.First(p => p[index] != null)[index].AsInt;
+    }
+
+    /// <summary>MariaDB (host/mariadb.sh), the database relay stand-in (in this process unless one
+    /// runs already), and server processes started as the start command does.</summary>
+    static class Servers
+    {
+        static bool s_database;
+        static DatabaseRelay s_relay;
+        public static readonly string Root = FindRoot();
+        const string Connection = "Server=127.0.0.1;Port=3306;Database=game;Uid=game;Pwd=game;SslMode=None";
+
+        static string FindRoot()
+        {
+            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
+                if (Directory.Exists(Path.Combine(dir.FullName, "data")) && Directory.Exists(Path.Combine(dir.FullName, "host"))) return dir.FullName;
+            throw new InvalidOperationException("no game folder above " + AppDomain.CurrentDomain.BaseDirectory);
+        }
+
+        public static void Database()
+        {
+            if (s_database) return;
+            var start = new ProcessStartInfo("bash", "host/mariadb.sh") { WorkingDirectory = Root, UseShellExecute = false };
+            using (Process p = Process.Start(start)) { p.WaitForExit(); Assert.Equal(0, p.ExitCode); }
+            if (!Listening(DatabaseRelay.DefaultPort)) s_relay = DatabaseRelay.Start(DatabaseRelay.DefaultPort, DatabaseRelay.DefaultConnection);
+            s_database = true;
+        }
+
+        public static bool Listening(int port)
+        {
+            try { using (var c = new TcpClient()) { c.Connect("127.0.0.1", port); return true; } }
+            catch (SocketException) { return false; }
+        }
+
+        /// <summary>Host.exe server <paramref name="word"/>, for at most a minute; its output goes to run/test-<word>.log.</summary>
+        public static Process Start(string word)
+        {
+            Directory.CreateDirectory(Path.Combine(Root, "run"));
+            string host = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Host.exe");
+            string log = Path.Combine(Root, "run", "test-" + word + ".log");
+            var start = new ProcessStartInfo("bash", "-c \"exec mono --debug '" + host + "' server " + word + " 1800 >'" + log + "' 2>&1\"")
+            { WorkingDirectory = Root, UseShellExecute = false };
+            return new ServerProcess(Process.Start(start));
+        }
+
+        /// <summary>Runs frames of this process until <paramref name="done"/> or the time is up (then the test fails).</summary>
+        public static void Pump(Func<bool> done, double seconds)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
+                EngineLoop.RunFrame();
+                System.Threading.Thread.Sleep(15);
+            }
+        }
+
+        /// <summary>Sends a request, again every two seconds (a server starting up may not answer yet), until it is answered.</summary>
+        public static void Ask(Action send, Func<bool> answered)
+        {
+            var clock = Stopwatch.StartNew();
+            while (true)
+            {
+                send();
+                var attempt = Stopwatch.StartNew();
+                while (!answered() && attempt.Elapsed.TotalSeconds < 2)
+                {
+                    EngineLoop.RunFrame();
+                    System.Threading.Thread.Sleep(15);
+                }
+                if (answered()) return;
+                Assert.True(clock.Elapsed.TotalSeconds < 20, "not answered");
+            }
+        }
+
+        public static void Wait(double seconds)
+        {
+            var clock = Stopwatch.StartNew();
+            Pump(() => clock.Elapsed.TotalSeconds >= seconds, seconds + 1);
+        }
+
+        public static long Scalar(string sql, string p)
+        {
+            object value = Query(sql, p);
+            return value == null || value is DBNull ? -1 : Convert.ToInt64(value);
+        }
+
+        public static string Text(string sql, string p) { return Convert.ToString(Query(sql, p)); }
+
+        static object Query(string sql, string p)
+        {
+            using (var db = new MySqlConnection(Connection))
+            {
+                db.Open();
+                using (var command = new MySqlCommand(sql, db))
+                {
+                    command.Parameters.AddWithValue("@p", p);
+                    return command.ExecuteScalar();
+                }
+            }
+        }
+    }
+
+    /// <summary>A server process that ends with the test.</summary>
+    sealed class ServerProcess : Process
+    {
+        readonly Process m_process;
+        public ServerProcess(Process process) { m_process = process; }
+        protected override void Dispose(bool disposing)
+        {
+            try { if (!m_process.HasExited) { m_process.Kill(); m_process.WaitForExit(5000); } } catch (InvalidOperationException) { }
+            m_process.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+}
