@@ -162,18 +162,13 @@ public class ClientFlowTests
     }
 
     [Fact]
-    public void ANicknameTakesFourToTwelveLettersOrDigitsCountedWithoutThaiMarks()
+    public void ANicknameOfJustFourOrTwelveLettersIsTakenAndAThaiMarkIsNoLetterOfItsOwn()
     {
+        // (Too short, too long, a space and a banned word are refused through the lobby server in ServerRunTests.)
         StringFilteringManager filter = BaseManager<StringFilteringManager>.Instance;
-        Assert.True(filter.Check_Validation_NicknameString(Nickname));
         Assert.True(filter.Check_Validation_NicknameString("abc1"));
         Assert.True(filter.Check_Validation_NicknameString("abcdefghij12"));
-        Assert.False(filter.Check_Validation_NicknameString(""));
-        Assert.False(filter.Check_Validation_NicknameString("abc"));
-        Assert.False(filter.Check_Validation_NicknameString("abcdefghij123"));
-        Assert.False(filter.Check_Validation_NicknameString("new player"));
         Assert.False(filter.Check_Validation_NicknameString("player_1"));
-        // A Thai tone mark is not a letter of its own: three letters and a mark are too short.
         Assert.True(filter.Check_Validation_NicknameString("\u0e01\u0e01\u0e01\u0e01"));
         Assert.False(filter.Check_Validation_NicknameString("\u0e01\u0e01\u0e01\u0e48"));
     }
