@@ -6,18 +6,23 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
-    MonoBehaviour mTarget;
-    bool mHasTarget;
-    string mMethodName;
+    // A prefab keeps the target, the method and its values; a copy of the prefab calls its own copy of the target.
+    [SerializeField] MonoBehaviour mTarget;
+    [SerializeField] bool mHasTarget;
+    [SerializeField] string mMethodName;
     Callback mCallback;
 
     public EventDelegate() { }
     public EventDelegate(Callback call) { Set(call); }
     public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
+    /// <summary>A delegate that a prefab names (the engine stand-in's file form), with the values its method takes.</summary>
+    EventDelegate(MonoBehaviour target, string methodName, object[] parameters) { Set(target, methodName); mParameters = parameters; }
+    [SerializeField] object[] mParameters;
 
     /// <summary>The behaviour whose method is called (null for a delegate of another object).</summary>
     public MonoBehaviour target { get { return mTarget; } set { mTarget = value; mHasTarget = !ReferenceEquals(value, null); mCallback = null; } }
@@ -57,16 +62,17 @@ public class EventDelegate
             MethodInfo m = null;
             for (Type t = mTarget.GetType(); t != null && m == null; t = t.BaseType)
                 foreach (MethodInfo c in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (c.Name == mMethodName && c.GetParameters().Length == 0) { m = c; break; }
+                    if (c.Name == mMethodName && c.GetParameters().Length == (mParameters?.Length ?? 0)) { m = c; break; }
             if (m == null)
             {
                 Debug.LogError("Could not find method '" + mMethodName + "' on " + mTarget.GetType());
                 return false;
             }
             MonoBehaviour target = mTarget;
+            object[] parameters = mParameters;
             mCallback = () =>
             {
-                try { m.Invoke(target, null); }
+                try { m.Invoke(target, parameters); }
                 catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw(); }
             };
         }

@@ -66,6 +66,7 @@ namespace UnityEngine
                 foreach (Type needed in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
                     if (needed != null && GetComponent(needed) == null) AddComponent(needed);
             var c = (Component)Activator.CreateInstance(type, true);
+            Object.InitSerializedFields(c);
             c.m_gameObject = this;
             m_components.Add(c);
             EngineLoop.ComponentAdded(c);

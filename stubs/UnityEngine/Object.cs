@@ -164,6 +164,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A new script's serialized fields as the engine gives them: an array or list empty, a [Serializable]
+        /// class or struct made, never null.</summary>
+        internal static void InitSerializedFields(Component c)
+        {
+            for (Type t = c.GetType(); t != null && !IsEngineType(t); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (IsSerializedField(f) && !typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null)
+                        f.SetValue(c, CopyValue(null, f.FieldType, null, 0));
+        }
+
         static bool IsSerializedField(FieldInfo f)
         {
             if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
@@ -185,7 +195,8 @@ namespace UnityEngine
         static object CopyValue(object v, Type type, Dictionary<Object, Object> map, int depth)
         {
             if (v is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
-            if (typeof(Object).IsAssignableFrom(type) || type.IsPrimitive || type.IsEnum || type == typeof(string)) return v;
+            // A value kept as an object (a delegate's parameter: a number, a string, an enum) is the same value.
+            if (typeof(Object).IsAssignableFrom(type) || type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(object)) return v;
             if (type.IsArray)
             {
                 if (v == null) return Array.CreateInstance(type.GetElementType(), 0);

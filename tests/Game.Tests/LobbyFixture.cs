@@ -1,0 +1,158 @@
+using System;
+using System.Collections;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A new player in the lobby, reached as a player does, by clicks: the first scene, the steps of DataLoader.Start
+/// behind the package check (which stays in force), the terms, the title's login without a publisher through
+/// the virtual server, the prologue, character creation with a nickname, and the lobby. A screen's test class
+/// takes it once (IClassFixture), and clicks on from the lobby.
+/// </summary>
+public class LobbyFixture : IDisposable
+{
+    public const string PlayerId = "screen_new_player";
+    public const string Nickname = "NewPlayer";
+
+    /// <summary>The login's answer from the virtual lobby, and the states the title went through.</summary>
+    public readonly ePacketResult LoginResult;
+    public readonly eStateType StateAfterTitle;
+
+    readonly eGameMode m_gameMode = StateManager.GameMode;
+    readonly string m_savedId = PlayerPrefs.HasKey("ID") ? PlayerPrefs.GetString("ID") : null;
+    readonly string m_nicknameKey;
+
+    public LobbyFixture()
+    {
+        SaveTermsAgreement.InitializeSavedTerms();
+        ForgetPlayer();
+        // A new start: no user is known yet (as after the user manager's own reset), and the state manager is the
+        // first scene's own, made in client mode (not one that another test made in its mode).
+        ((IManagerEntity)UserManager.Instance).ResetManager();
+        StateManager made = UnityEngine.Object.FindObjectOfType<StateManager>();
+        if (made != null) UnityEngine.Object.DestroyImmediate(made.gameObject);
+
+        Host.RegisterScenes();
+        EngineLoop.LoadSceneNow("FirstScene");
+        FirstUI_EventHandler firstUI = FirstUI_EventHandler.Instance;
+        DataLoader loader = UnityEngine.Object.FindObjectOfType<DataLoader>();
+        loader.StartCoroutine(AfterThePackageCheck(loader, firstUI));
+
+        // The player agrees to both essential terms on the terms screen; the loading goes on to the title.
+        Assert.True(RunUntil(() => !string.IsNullOrEmpty(firstUI.GotCDNAddress), 5));
+        Click(GameObject.Find("Terms/Essential1"));
+        Click(GameObject.Find("Terms/Essential2"));
+        Click(GameObject.Find("Terms/Commit"));
+        Assert.True(firstUI.IS_TERM_AGREED);
+        Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 20), "title");
+        MainTitle_EventHandler title = MainTitle_EventHandler.instance;
+
+        // Once the title's intro has played, the player picks the login without a publisher and types an ID.
+        Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
+        Click(title.transform.Find("PublisherSelect/Debug"));
+        NonePublisherLogin login = WaitFor<NonePublisherLogin>("login screen");
+        login.GetComponent<UIInput>().value = PlayerId;
+        Click(login.transform.Find("Submit"));
+        Assert.Equal(PlayerId, PublisherManager.Instance.GetPlayerID());
+
+        // The virtual lobby login knows no such account: the player taps the title once it asks for a touch,
+        // and goes to the prologue, then to character creation.
+        Assert.True(RunUntil(() => title.transform.Find("Touch").gameObject.activeInHierarchy, 10), "touch prompt");
+        EngineLoop.RunFrame();
+        Click(title.transform.Find("Touch"));
+        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() != eStateType.E_STATE_TYPE_TITLE, 10), "after title");
+        LoginResult = UserManager.Instance.GetSelf().DATA_SET.LastPacketResult;
+        StateAfterTitle = StateManager.Instance.GetCurrentStateType();
+        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_CHARACTER_CREATE, 10), "character creation");
+
+        // The player without a nickname who makes a character is asked for one; the confirm box's OK makes the
+        // account, logs into the game, creates the chosen character and goes to the lobby.
+        UI_CharCreate_EventHandler create = WaitFor<UI_CharCreate_EventHandler>("character creation screen", 10);
+        m_nicknameKey = UserManager.Instance.GetSelf().User_Instance.PLAYER_ID + "NICKNAME";
+        Click(create.transform.Find("FirstMake"));
+        UI_NickName_EventHandler nickname = WaitFor<UI_NickName_EventHandler>("nickname screen");
+        nickname.GetComponent<UIInput>().value = Nickname;
+        Click(nickname.transform.Find("Commit"));
+        Click(WaitFor<MessageBox_EventHandler>("confirm box").transform.Find("OK"));
+        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_LOBBY, 10), "lobby");
+        Assert.True(RunUntil(() => !StateManager.Instance.IS_SCENE_CHANING && UI_Lobby_EventHandler.UI_LOBBY_EVENT != null, 10), "lobby screen");
+    }
+
+    public void Dispose()
+    {
+        // The loader (kept across scenes with the managers under it) goes, as at a new start.
+        if (DataLoader.s_Loader != null) UnityEngine.Object.DestroyImmediate(DataLoader.s_Loader.gameObject);
+        DataLoader.s_Loader = null;
+        SaveTermsAgreement.InitializeSavedTerms();
+        if (m_savedId != null) PlayerPrefs.SetString("ID", m_savedId); else PlayerPrefs.DeleteKey("ID");
+        if (m_nicknameKey != null) PlayerPrefs.DeleteKey(m_nicknameKey);
+        ForgetPlayer();
+        EngineLoop.LoadSceneNow("EmptyScene");
+        StateManager.GameMode = m_gameMode;
+    }
+
+    /// <summary>The player himself, as the client knows him.</summary>
+    public static UserManagerData Self { get { return UserManager.Instance.GetSelf(); } }
+
+    /// <summary>The lobby screen, and the side menu on it.</summary>
+    public static UI_Lobby_EventHandler Lobby { get { return UI_Lobby_EventHandler.UI_LOBBY_EVENT; } }
+
+    /// <summary>A player's click on a shown button: the button object gets OnClick, as NGUI's camera sends it.</summary>
+    public static void Click(Component button) { Click(button.gameObject); }
+    public static void Click(GameObject button)
+    {
+        Assert.True(button.activeInHierarchy, button.name + " is not shown");
+        button.SendMessage("OnClick");
+    }
+
+    /// <summary>Runs frames until the screen with the script is shown.</summary>
+    public static T WaitFor<T>(string what, double seconds = 5) where T : UnityEngine.Object
+    {
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null, seconds), what);
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    /// <summary>Runs frames until done, for at most the given seconds (the engine's time is the real clock's).</summary>
+    public static bool RunUntil(Func<bool> done, double seconds)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && clock.Elapsed.TotalSeconds < seconds)
+        {
+            EngineLoop.RunFrame();
+            System.Threading.Thread.Sleep(2);
+        }
+        return done();
+    }
+
+    /// <summary>DataLoader.Start's steps after the package check, as it runs them.</summary>
+    static IEnumerator AfterThePackageCheck(DataLoader loader, FirstUI_EventHandler firstUI)
+    {
+        Starter starter = UnityEngine.Object.FindObjectOfType<Starter>();
+        AssetLoader assetLoader = UnityEngine.Object.FindObjectOfType<AssetLoader>();
+        while (VersionChecker.Instance == null) yield return null;
+        while (string.IsNullOrEmpty(firstUI.GotCDNAddress)) yield return null;
+        VersionChecker.Instance.SetBaseURL(firstUI.GotCDNAddress);
+        DataLoader.s_Loader = loader;
+        yield return loader.StartCoroutine((IEnumerator)typeof(BaseLoader).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(loader, null));
+        while (firstUI.IS_TERM_AGREED == false) yield return null;
+        yield return loader.StartCoroutine(VersionChecker.Instance.CheckVersion(firstUI.GotCDNAddress));
+        Assert.Equal(0, VersionChecker.Instance.NEED_DOWNLOAD);
+        VersionChecker.Instance.OnFinishDownAsset();
+        yield return loader.StartCoroutine(assetLoader.AssetBundleCheck());
+        yield return loader.StartCoroutine(starter.StartGame());
+        while (loader.MAIN_TITLE == null) yield return null;
+        loader.MAIN_TITLE.ReadyToStart();
+    }
+
+    /// <summary>
+    /// The virtual server forgets the player (what it saved of him, and the user it holds), as on a new install;
+    /// the lobby scene the player's options chose goes too.
+    /// </summary>
+    static void ForgetPlayer()
+    {
+        BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.DeleteAll(PlayerId);
+        PlayerPrefs.DeleteKey(PlayerId + OptionManager.LobbySceneNameKey);
+        PlayerPrefs.DeleteKey(PlayerId + OptionManager.ForceChangeUse);
+    }
+}
