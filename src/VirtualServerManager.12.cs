@@ -315,6 +315,7 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 				}
 				DATA_BASE.Item_Instance.RemoveItem(itemUUID);
 			}
+			_GetItemPackageProcess(resultList, true);
 
 			m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_SUCCESSED);
 			m_BodyMaker.SetChangeItem(DicBody, true);
