@@ -10,7 +10,7 @@ using static LobbyFixture;
 /// </summary>
 public class SmithItemsTests : IClassFixture<LobbyFixture>
 {
-    const int Gold = 1001, SecretArt = 2101, EnhanceStone = 4101;
+    const int Gold = 1001, SecretArt = 2101, EnhanceStone = 4101, Ore = 4103, Ingot = 4104;
 
     public SmithItemsTests(LobbyFixture lobby) { }
 
@@ -55,13 +55,57 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>
         Assert.Equal("0 / 10", Text(smith, "SelectCount"));
         Click(result.transform.Find("Exit"));
         Assert.True(smith.gameObject.activeInHierarchy);
-        Back();
+        BackToLobby();
     }
 
-    /// <summary>The top menu's Back, to the lobby.</summary>
-    static void Back()
+    [Fact]
+    public void TheRefineryRefinesOreIntoAnIngotForGoldAndNotBeyondTheOreOwned()
     {
-        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "lobby");
+        Give(Ore, 3);
+        int gold = Owned(Gold), ingots = Owned(Ingot);
+        Click(Lobby.transform.Find("Refinery"));
+        Click(WaitFor<UI_RefineryEventhandler>("refinery").transform.Find("Complex"));
+        UI_RefineryComplexPage page = WaitFor<UI_RefineryComplexPage>("complex refinery");
+
+        // The abrasive stone tab lists the ingot; picked, it shows its recipe: two ore and ten gold for one.
+        Click(page.transform.Find("Tabs/AbrasiveStone"));
+        RefineryComplexGridSell cell = page.GetComponentInChildren<RefineryComplexGridSell>();
+        Assert.Equal("Ingot", Text(cell, "Name"));
+        Assert.Equal(ingots.ToString(), Text(cell, "Count"));
+        Click(cell);
+        Transform recipe = page.transform.Find("Combination/Info");
+        Assert.True(recipe.gameObject.activeInHierarchy);
+        Assert.Equal("x2", Text(recipe, "RequireCount"));
+        Assert.Equal("x3", Text(recipe, "Require/Count"));
+        Assert.Equal("x1", Text(recipe, "ExtractionCount"));
+        Assert.Equal("x10", Text(recipe, "Cost/Count"));
+        Assert.False(page.transform.Find("Disassemble/Info").gameObject.activeInHierarchy);
+
+        // Apply refines two of the three ore into an ingot for the gold; the page shows what is owned now.
+        Click(recipe.Find("Apply"));
+        Assert.True(RunUntil(() => Owned(Ingot) == ingots + 1, 5), "ingot");
+        Assert.Equal(1, Owned(Ore));
+        Assert.Equal(gold - 10, Owned(Gold));
+        Assert.Equal((ingots + 1).ToString(), Text(cell, "Count"));
+        Assert.Equal("x1", Text(recipe, "Require/Count"));
+
+        // One ore left is less than the recipe takes: refused, nothing changes.
+        Click(recipe.Find("Apply"));
+        RunUntil(() => false, 0.5);
+        Assert.Equal(1, Owned(Ore));
+        Assert.Equal(ingots + 1, Owned(Ingot));
+        Assert.Equal(gold - 10, Owned(Gold));
+        BackToLobby();
+    }
+
+    /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
+    static void BackToLobby()
+    {
+        for (int i = 0; i < 5 && !Lobby.gameObject.activeInHierarchy; ++i)
+        {
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            RunUntil(() => Lobby.gameObject.activeInHierarchy, 1);
+        }
+        Assert.True(Lobby.gameObject.activeInHierarchy, "lobby");
     }
 }
