@@ -175,9 +175,9 @@ public class WorldMap_StageInfo_StageReward_GridItem_Eventhandler : BaseScrollIt
         if (itemInstance == null)
             return;
 
-        // Only m_itemInstanceInfo is stored here, not m_stUIItem, which is what OnItemInfo and
-        // _StageRewardAfterGet read.
+        // The popup payload gets the instance, which OnItemInfo and _StageRewardAfterGet read.
         m_itemInstanceInfo = itemInstance;
+        m_stUIItem.m_itemInstanceInfo = itemInstance;
 
         BaseItemTemplate itemTemplate = itemInstance.Template;
 
