@@ -44,7 +44,8 @@ public class FriendServerMessage : uLink.MonoBehaviour
 		return friendServerMessage;
 	}
 
-	private DelegateReceivedFriendMessage m_ReceivedDelegate;
+	// The friend side's handler; outside server mode (the virtual client) it runs in this process.
+	private DelegateReceivedFriendMessage m_ReceivedDelegate = FriendServerMessageProcess.ReceivedFriendMessage;
 
 	private int m_defaultInitPort;
 
@@ -76,8 +77,7 @@ public class FriendServerMessage : uLink.MonoBehaviour
 
 	/// <summary>
 	/// Registers the callback before sending; an empty requester sends nothing and returns false.
-	/// Without SERVER_MODE and with no delegate set, the message is silently dropped but true is
-	/// still returned.
+	/// Without SERVER_MODE the message goes straight to the local handler.
 	/// </summary>
 	public bool SendFriendMessage(string requester, eFriendMessageType messageType, string strMessage, FriendPacketResult callbackMethod)
 	{

@@ -161,12 +161,23 @@ public class Server_FriendManager : ServerBaseManager<Server_FriendManager>
 	    dicResult.Dispose();
 	}
 
+	void Awake()
+	{
+		// Outside server mode (the virtual client) the friend side runs in the client's process on
+		// the in-memory manager, from its first message on; the servers load theirs in Start.
+		if (HavanaGlobal.SERVER_MODE == false)
+			m_FriendManager = gameObject.AddComponent<VirtualFriendManager>();
+	}
+
 	/// <summary>
 	/// IsReady stays false until the database is connected and both managers report READY. The
 	/// managers are created only after the database connection exists.
 	/// </summary>
 	IEnumerator Start()
 	{
+		if (HavanaGlobal.SERVER_MODE == false)
+			yield break;
+
         while (false == BaseManager<GameDatabaseManager>.Instance.IsConnected)
             yield return null;
 

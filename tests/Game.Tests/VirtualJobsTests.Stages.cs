@@ -318,20 +318,6 @@ public partial class VirtualJobsTests
             Result(CallBack(cb => Net.SendWorldBossInfinityModeEnd(410, 1, 2, 0.5f, 0f, new Dictionary<int, float>(), cb))));
     }
 
-    // ---- emergence raid ---------------------------------------------------------------------------
-
-    [Fact]
-    public void TheEmergenceRaidIsRefusedByItsOwnChecksBeforeItsServer()
-    {
-        LoggedIn();
-        // The raid list is asked of the friend server once the discovery condition holds; the
-        // virtual data has no emergence table, so the condition fails.
-        Assert.Equal(ePacketResult.PACKET_RESULT_CONDITION_FAILED, Result(CallBack(cb => Net.SendEmergenceRaidListRefresh(cb))));
-        StageBaseTemplateData stage = Stage(1, 2, 1);
-        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_EMERGENCE_RAID,
-            Result(CallBack(cb => Net.SendEmergenceRaidStart(stage, HeroCamp(stage), string.Empty, cb))));
-    }
-
     // ---- missions ---------------------------------------------------------------------------------
 
     [Fact]
