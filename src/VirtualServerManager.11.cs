@@ -21,6 +21,7 @@ public partial class VirtualServerManager : MonoBehaviour
             m_TcpPublicHandler.Invoke(messageType, DicBody);
             return true;
         }
+        StartCoroutine(_CheckAndProcessCoupon(couponCode, responeCode => _KakaoConponComplete(responeCode)));
         return true;
     }
 

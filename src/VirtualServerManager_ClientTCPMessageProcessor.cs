@@ -876,6 +876,6 @@ public partial class VirtualServerManager : MonoBehaviour
 
     public System.Collections.IEnumerator _CheckAndProcessCoupon(string strCouponCode, CouponeCompleteCallback completefunc = null)
     {
-        yield break;
+        yield return KakaoGameProcessor.processCoupon(strCouponCode, m_DataBase, completefunc);
     }
 }

@@ -1,0 +1,112 @@
+// Stand-in for the publisher's open API server, the one that KakaoGame_OpenAPIManager's requests
+// (SydeRexBase: a POST of a JSON body to <server url><service string><version><api name>, the player
+// in the "playerId" header) reach; KAKAO_GAME_INFO.json points them at 127.0.0.1. It knows no coupon:
+// "coupon/use" answers every coupon code as the platform answers an unknown one (403), a request
+// without a player or a code is a bad request (400), and any other API is not found (404).
+//   mono PublisherApi.exe [port]   (default 7900)
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+
+public sealed class PublisherApi
+{
+    public const int DefaultPort = 7900;
+
+    const int BadRequest = 400, InvalidCoupon = 403, NotFound = 404;
+
+    readonly HttpListener m_listener;
+    readonly List<string> m_asked = new List<string>();
+
+    PublisherApi(HttpListener listener) { m_listener = listener; }
+
+    /// <summary>The coupon codes asked for so far, each as "player code".</summary>
+    public string[] Asked { get { lock (m_asked) return m_asked.ToArray(); } }
+
+    public static int Main(string[] args)
+    {
+        PublisherApi api = Start(args.Length > 0 ? int.Parse(args[0]) : DefaultPort);
+        Console.WriteLine("[publisher api] on 127.0.0.1:" + (args.Length > 0 ? args[0] : DefaultPort.ToString()));
+        Thread.Sleep(Timeout.Infinite);
+        GC.KeepAlive(api);
+        return 0;
+    }
+
+    /// <summary>Listens on http://127.0.0.1:<paramref name="port"/>/; each request is answered on a pool thread.</summary>
+    public static PublisherApi Start(int port)
+    {
+        var listener = new HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        listener.Start();
+        var api = new PublisherApi(listener);
+        new Thread(api.AcceptLoop) { IsBackground = true, Name = "publisher api" }.Start();
+        return api;
+    }
+
+    public void Stop()
+    {
+        try { m_listener.Stop(); m_listener.Close(); } catch (ObjectDisposedException) { }
+    }
+
+    void AcceptLoop()
+    {
+        while (m_listener.IsListening)
+        {
+            HttpListenerContext context;
+            try { context = m_listener.GetContext(); }
+            catch (Exception) { return; }
+            ThreadPool.QueueUserWorkItem(_ => Answer(context));
+        }
+    }
+
+    void Answer(HttpListenerContext context)
+    {
+        int status;
+        string desc;
+        try
+        {
+            string body;
+            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
+            string path = context.Request.Url.AbsolutePath;
+            if (context.Request.HttpMethod != "POST" || !path.EndsWith("/coupon/use"))
+            {
+                status = NotFound;
+                desc = "no such api";
+            }
+            else
+            {
+                string player = context.Request.Headers["playerId"];
+                Match code = Regex.Match(body, "\"couponCode\"\\s*:\\s*\"((?:[^\"\\\\]|\\\\.)*)\"");
+                if (string.IsNullOrEmpty(player) || !code.Success || code.Groups[1].Value.Length == 0)
+                {
+                    status = BadRequest;
+                    desc = "player and coupon code required";
+                }
+                else
+                {
+                    lock (m_asked) m_asked.Add(player + " " + Regex.Unescape(code.Groups[1].Value));
+                    status = InvalidCoupon;
+                    desc = "invalid coupon";
+                }
+            }
+        }
+        catch (Exception e)
+        {
+            status = 500;
+            desc = e.Message;
+        }
+        try
+        {
+            byte[] answer = Encoding.UTF8.GetBytes("{\"desc\":\"" + desc.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}");
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "application/json";
+            context.Response.ContentLength64 = answer.Length;
+            context.Response.OutputStream.Write(answer, 0, answer.Length);
+            context.Response.Close();
+        }
+        catch (Exception) { }
+    }
+}

@@ -1,0 +1,266 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The shops' and the lobby services' packets in the virtual network mode, sent as their screens send
+/// them (the roulette page, the secret shop market, the attendance page's online reward, the mission
+/// screen, the coupon popup): each reply comes back through StateManager and ClientPacketProcess into
+/// UserManager.GetSelf() before the caller's callback runs. The fixture starts as VirtualJobsTests' does,
+/// with a user of its own.
+/// </summary>
+public class LobbyServicesTests
+{
+    const string PlayerID = "lobby1-player";
+    const int Hero = 1, Crystal = 1002, SecretShopTicket = 1021, LuckyTicket = 1052;
+    const string LuckyWheel = "SHOP_PROMOTION_LUCKY_WHEEL_TH";
+
+    public class Receiver : MonoBehaviour
+    {
+        public JSONNode Body;
+        public void OnReply(JSONNode body) { Body = body; }
+    }
+
+    static Receiver s_receiver;
+    static NetworkManager Net { get { return BaseManager<NetworkManager>.Instance; } }
+    static UserManagerData Self { get { return BaseManager<UserManager>.Instance.GetSelf(); } }
+
+    /// <summary>Runs frames (a few milliseconds apart, as the game's own) until the condition holds or the time is up.</summary>
+    static bool RunUntil(Func<bool> done, double seconds)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done() && clock.Elapsed.TotalSeconds < seconds)
+        {
+            EngineLoop.RunFrame();
+            Thread.Sleep(5);
+        }
+        return done();
+    }
+
+    static JSONNode Call(Action<MonoBehaviour, string> send)
+    {
+        s_receiver.Body = null;
+        send(s_receiver, "OnReply");
+        Assert.True(RunUntil(() => s_receiver.Body != null, 5), "no reply");
+        return s_receiver.Body;
+    }
+
+    static JSONNode CallBack(Action<OnCBMethod> send)
+    {
+        JSONNode reply = null;
+        send(body => reply = (JSONNode)body);
+        Assert.True(RunUntil(() => reply != null, 5), "no reply");
+        return reply;
+    }
+
+    static ePacketResult Result(JSONNode reply)
+    {
+        return (ePacketResult)reply["RESULT"]["PACKET_RESULT"].AsInt;
+    }
+
+    static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
+
+    static void Make(int templateID, int count)
+    {
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED,
+            Result(Call((t, m) => Net.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } }, t, m))));
+    }
+
+    /// <summary>As VirtualJobsTests.LoggedIn: the tables and the virtual mode once, then this fixture's user logged in with its hero.</summary>
+    static void LoggedIn()
+    {
+        if (s_receiver == null)
+        {
+            while (JSONDataStruct.LoadTextAssets().MoveNext()) { }
+            LogInRewardTemplate.LoadTemplateData();
+            GameEventTemplate.LoadTemplateData();
+            Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
+            s_receiver = new GameObject("LobbyServicesTests").AddComponent<Receiver>();
+            Net.VIRTUAL_SERVER.DATA_BASE.DeleteAll(PlayerID);
+        }
+        if (Net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == PlayerID && Self.Character_Instance.GetCharacterData(Hero) != null)
+            return;
+
+        ((IManagerEntity)BaseManager<UserManager>.Instance).ResetManager();
+        Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
+        // The title's end: network updates on (the virtual server's periodic checks among them), the public handler set.
+        Net.RUN_UPDATE = true;
+        Net.RegisterTcp(eTCP_MessageType.NONE, BaseManager<StateManager>.Instance._OnReceivedTCPMessage);
+        if (Result(Call((t, m) => Net.SendLoginLobby(PlayerID, string.Empty, t, m))) == ePacketResult.PACKET_RESULT_NEW_ACCOUNT)
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendCreateAccount(PlayerID, string.Empty, "Lobbyist", t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendLoginGame(PlayerID, "Lobbyist", 0, false, t, m))));
+        if (Self.Character_Instance.GetCharacterData(Hero) == null)
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendCharacterCreate(Hero, "Lobbyist", cb))));
+    }
+
+    // ---- the roulette --------------------------------------------------------------------------------
+
+    [Fact]
+    public void TheLuckyWheelSpinsForATicketWithinItsEventAndPurchasesWithinTheEventEarnTicketsOnce()
+    {
+        LoggedIn();
+        // The roulette page's keys: the wheel's gacha and its event, from the roulette table.
+        stRouletteData wheel = BaseManager<RouletteManager>.Instance.DicRouletteData[LuckyWheel];
+        Func<ePacketResult> spin = () => Result(Call((t, m) => Net.SendBuyRouletteItem(wheel.GACHA_TEMPLATE_ID, LuckyWheel, t, m)));
+
+        Assert.Equal(0, Count(LuckyTicket));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM, spin());
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, Result(Call((t, m) => Net.SendBuyRouletteItem(wheel.GACHA_TEMPLATE_ID, "NO_WHEEL", t, m))));
+
+        // A spin takes the ticket and gives the prize it lands on, straight into the inventory.
+        Make(LuckyTicket, 1);
+        int[] prizes = { 1001, 1002, 1003, 4101, 4103, 4104, 4105, 7001 };
+        Dictionary<int, int> before = prizes.ToDictionary(p => p, Count);
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, spin());
+        Assert.Equal(0, Count(LuckyTicket));
+        ItemInstanceInfo prize = Self.DATA_SET.m_listLotteryReward.Single();
+        Assert.Contains(prize.TemplateID, prizes);
+        Assert.Equal(before[prize.TemplateID] + prize.Count, Count(prize.TemplateID));
+        Assert.Equal(1, Self.GameEvent_Instance_manager.GetGameEvent(wheel.EVENT_ID).CURRNET_JOIN_TIME);
+
+        // The page's ticket change: with nothing bought in the event's time nothing is owed.
+        GameEventTemplate wheelEvent = GameEventTemplate.GetTemplate(wheel.EVENT_ID);
+        Func<ePacketResult> change = () => Result(CallBack(cb => Net.SendChangeRoulette(wheel.EVENT_ID, cb)));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_SUBJECT, change());
+        Assert.Equal(0, Count(LuckyTicket));
+
+        // A purchase of 25,000 (as a validated receipt records it; the billing stand-in validates none)
+        // earns one ticket per 10,000 of the benefit, once; the tickets end with the event.
+        VirtualDatabase db = Net.VIRTUAL_SERVER.DATA_BASE;
+        db.Billing_Instance_Manager.AddBillInstance(new BillingInstance(db.USER_UUID, DateTime.Now.Ticks,
+            InAppPurchaseInfoDataSet.eProductMarketType.GooglePlay, "crystal_pack", 25000, "THB") { UUID = HavanaGlobal.GenerateID() });
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, change());
+        Assert.Equal(2, Count(LuckyTicket));
+        Assert.All(Self.Item_Instance.GetItemAll(LuckyTicket), t => Assert.Equal(wheelEvent.m_eventEndDate.Ticks, t.EXPIRE_TIME));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_SUBJECT, change());
+        Assert.Equal(2, Count(LuckyTicket));
+    }
+
+    // ---- the secret shop -----------------------------------------------------------------------------
+
+    [Fact]
+    public void TheSecretShopOpensForItsTicketIsResetBeforeABuyAndSellsItsSlotsAtARisingPrice()
+    {
+        LoggedIn();
+        Func<ePacketResult> enter = () => Result(CallBack(cb => Net.SendSecretShopEnter(cb)));
+        Func<ePacketResult> reset = () => Result(CallBack(cb => Net.SendSecretShopReset(cb)));
+        Func<ePacketResult> buy = () => Result(CallBack(cb => Net.SendBuySecretShop(cb)));
+
+        Assert.Equal(0, Count(SecretShopTicket));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_COST, enter());
+
+        Make(SecretShopTicket, 1);
+        Make(Crystal, 100);
+        int crystals = Count(Crystal);
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, enter());
+        Assert.Equal(0, Count(SecretShopTicket));
+        // Three slots, each with other goods of the shop's package.
+        SecretShopInstance shop = Self.Shop_Instance.SecretShop;
+        Assert.Equal(3, shop.RemainSlot);
+        Assert.Equal(new[] { 1071, 4101, 4104 }, shop.SlotData.Select(s => s.SelectedPack.DATA_ID_INT).OrderBy(i => i));
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, reset());
+        Assert.Equal(crystals - 5, Count(Crystal));
+        Assert.Equal(3, Self.Shop_Instance.SecretShop.RemainSlot);
+
+        // A buy draws one of the slots for 10 crystals and gives its goods; the next costs 20, and a
+        // shop bought from is not reset.
+        SecretShopInstanceData[] slots = Self.Shop_Instance.SecretShop.SlotData.ToArray();
+        Dictionary<int, int> before = slots.ToDictionary(s => s.SelectedPack.DATA_ID_INT, s => Count(s.SelectedPack.DATA_ID_INT));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, buy());
+        Assert.Equal(crystals - 15, Count(Crystal));
+        SecretShopInstanceData sold = Self.Shop_Instance.SecretShop.SlotData[Self.Shop_Instance.GetSecretShopRecentBuy()];
+        Assert.True(sold.IsSold);
+        Assert.Equal(before[sold.SelectedPack.DATA_ID_INT] + sold.SelectedPack.COUNT, Count(sold.SelectedPack.DATA_ID_INT));
+        Assert.Equal(2, Self.Shop_Instance.SecretShop.RemainSlot);
+        Assert.Equal(20, Self.Shop_Instance.GetCostSecretShop());
+        Assert.Equal(ePacketResult.PACKET_RESULT_SECRET_SHOP_CANNOT_RESET, reset());
+        Assert.Equal(crystals - 15, Count(Crystal));
+    }
+
+    // ---- the online-time event -----------------------------------------------------------------------
+
+    [Fact]
+    public void TheOnlineRewardIsPostedOnceItsTimeIsReached()
+    {
+        LoggedIn();
+        const int online = 1;
+        Func<ePacketResult> take = () => Result(CallBack(cb => Net.SendGetOnLineEventReward(online, cb)));
+
+        // The virtual server's periodic check (every five seconds of play) starts the event's first
+        // step, which needs no time online, and tells the client.
+        Assert.True(RunUntil(() => Self.GameEvent_Instance_manager.GetGameEvent(online)?.DO_TIME > 0, 15), "the event did not start");
+        int posts = Self.PostBox_Instance.GetPostBoxList().Count;
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, take());
+        Assert.True(Self.GameEvent_Instance_manager.GetGameEvent(online).GET_REWARD);
+        // The reward is a post, which the post box's refresh brings.
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendPostRefresh(cb))));
+        PostBoxInstanceData post = Self.PostBox_Instance.GetPostBoxList().Last();
+        Assert.Equal(posts + 1, Self.PostBox_Instance.GetPostBoxList().Count);
+        Assert.Equal(Crystal, post.ITEM_TID);
+        Assert.Equal(10, post.ITEM_COUNT);
+
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, take());
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, Result(CallBack(cb => Net.SendGetOnLineEventReward(99, cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendPostRefresh(cb))));
+        Assert.Equal(posts + 1, Self.PostBox_Instance.GetPostBoxList().Count);
+    }
+
+    // ---- missions ------------------------------------------------------------------------------------
+
+    [Fact]
+    public void AMissionIsReceivedAloneOrWithTheOthersOfItsTabAndEveryTabIsAnswered()
+    {
+        LoggedIn();
+        Func<string, ePacketResult> complete = data => Result(Call((t, m) => Net.SendCheatMessage(new[] { "MISSIONCOMPLETE", data }, t, m)));
+        Func<List<eMissionInfoType>, ePacketResult> receiveTab = types => Result(Call((t, m) => Net.SendMissionGroupRecv(types, t, m)));
+        var achievements = new List<eMissionInfoType> { eMissionInfoType.E_MISSION_INFO_TYPE_HISTORY_COLLECTION,
+            eMissionInfoType.E_MISSION_INFO_TYPE_HISTORY_COMBAT, eMissionInfoType.E_MISSION_INFO_TYPE_HISTORY_CORPS, eMissionInfoType.E_MISSION_INFO_TYPE_HISTORY_SOCIAL };
+        int posts = Self.PostBox_Instance.GetPostBoxList().Count;
+
+        // The daily tab's mission, received alone: its reward goes to the post box.
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, complete("CLEAR_STAGE"));
+        string daily = Self.Mission_Instance.GetMissionByDataId("CLEAR_STAGE").UUID;
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendMissionRecv(daily, t, m))));
+        Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("CLEAR_STAGE").COMPLETE);
+        Assert.Equal(posts + 1, Self.PostBox_Instance.GetPostBoxList().Count);
+
+        // The achievement tab's missions, received together (the tab's first type holds none).
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, complete("HISTORY_CLEAR_STAGE"));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, receiveTab(achievements));
+        Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("HISTORY_CLEAR_STAGE").COMPLETE);
+        Assert.Equal(posts + 2, Self.PostBox_Instance.GetPostBoxList().Count);
+        Assert.Equal(Crystal, Self.DATA_SET.m_listMissionSendPostBoxReceiveReward.Single().TemplateID);
+
+        // Every other tab is answered, with nothing to receive.
+        foreach (eMissionInfoType tab in new[] { eMissionInfoType.E_MISSION_INFO_TYPE_DAILY, eMissionInfoType.E_MISSION_INFO_TYPE_WEEK,
+            eMissionInfoType.E_MISSION_INFO_TYPE_MAIN_QUEST, eMissionInfoType.E_MISSION_INFO_TYPE_EVENT })
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, receiveTab(new List<eMissionInfoType> { tab }));
+        Assert.Equal(posts + 2, Self.PostBox_Instance.GetPostBoxList().Count);
+    }
+
+    // ---- the coupon ----------------------------------------------------------------------------------
+
+    [Fact]
+    public void ACouponIsAskedOfThePublishersPlatformAndAnUnknownOneIsAnsweredAsInvalid()
+    {
+        LoggedIn();
+        PublisherApi platform = PublisherApi.Start(PublisherApi.DefaultPort);
+        try
+        {
+            int posts = Self.PostBox_Instance.GetPostBoxList().Count;
+            Assert.Equal(ePacketResult.PACKET_RESULT_COUPON_INVALID_CODE, Result(CallBack(cb => Net.SendCouponCodeUse("SPRING-GIFT", cb))));
+            Assert.Equal(new[] { PlayerID + " SPRING-GIFT" }, platform.Asked);
+            Assert.Equal(posts, Self.PostBox_Instance.GetPostBoxList().Count);
+        }
+        finally
+        {
+            platform.Stop();
+        }
+    }
+}
