@@ -56,6 +56,11 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>
         Click(result.transform.Find("Exit"));
         Assert.True(smith.gameObject.activeInHierarchy);
         BackToLobby();
+
+        // The side menu's Smith opens the same screen.
+        Click(Lobby.transform.Find("Menu/Smith"));
+        Assert.True(RunUntil(() => smith.gameObject.activeInHierarchy, 5), "smith from the side menu");
+        BackToLobby();
     }
 
     [Fact]
