@@ -21,7 +21,6 @@ namespace UnityEngine.AI
         internal readonly List<Vector3> m_corners = new List<Vector3>();
         public Vector3[] corners { get { return m_corners.ToArray(); } }
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-        public void ClearCorners() { m_corners.Clear(); status = NavMeshPathStatus.PathInvalid; }
     }
 
     public static class NavMesh
@@ -63,23 +62,17 @@ namespace UnityEngine.AI
         public float stoppingDistance { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public float baseOffset { get; set; }
         public bool autoBraking { get; set; } = true;
-        public bool autoRepath { get; set; } = true;
         public bool updatePosition { get; set; } = true;
         public bool updateRotation { get; set; } = true;
         public bool isStopped { get; set; }
         public int areaMask { get; set; } = NavMesh.AllAreas;
-        public int avoidancePriority { get; set; } = 50;
         public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
         public Vector3 velocity { get; set; }
         public bool isOnNavMesh { get { return enabled && gameObject.activeInHierarchy; } }
         public bool pathPending { get { return false; } }
         public bool hasPath { get { Step(); return m_hasPath; } }
-        public NavMeshPathStatus pathStatus { get { return m_hasPath ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid; } }
         public Vector3 destination { get { return m_destination; } set { SetDestination(value); } }
-        public Vector3 nextPosition { get { return transform.position; } set { transform.position = value; } }
-        public Vector3 steeringTarget { get { return m_destination; } }
         public float remainingDistance { get { Step(); return m_hasPath ? Vector3.Distance(transform.position, m_destination) : 0f; } }
         public NavMeshPath path
         {
@@ -100,7 +93,6 @@ namespace UnityEngine.AI
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath p) { return NavMesh.CalculatePath(transform.position, targetPosition, areaMask, p); }
         public void ResetPath() { m_hasPath = false; velocity = Vector3.zero; }
         public void Stop() { isStopped = true; }
-        public void Resume() { isStopped = false; }
         public bool Warp(Vector3 newPosition) { transform.position = newPosition; m_hasPath = false; return true; }
         public void Move(Vector3 offset) { transform.position += offset; }
 

@@ -21,12 +21,10 @@ namespace UnityEngine
         internal float m_NormalizedTime, m_Length, m_Speed;
         public int fullPathHash { get { return m_FullPath; } }
         public int shortNameHash { get { return m_Name; } }
-        public int nameHash { get { return m_FullPath; } }
         public int tagHash { get { return m_Tag; } }
         public float normalizedTime { get { return m_NormalizedTime; } }
         public float length { get { return m_Length; } }
         public float speed { get { return m_Speed; } }
-        public float speedMultiplier { get { return 1f; } }
         /// <summary>A state with no clip does not loop.</summary>
         public bool loop { get { return false; } }
         public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_FullPath || h == m_Name; }
@@ -41,7 +39,6 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object
     {
-        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
         /// <summary>The controller's states; the first is the entry state.</summary>
         internal readonly List<ControllerState> m_states = new List<ControllerState>();
     }
@@ -199,7 +196,6 @@ namespace UnityEngine
         public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer, float.NegativeInfinity); }
         public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
         public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(stateNameHash, layer, normalizedTime); }
-        public void CrossFadeInFixedTime(string stateName, float transitionDuration, int layer = -1) { Play(stateName, layer, float.NegativeInfinity); }
         public void Rebind() { m_params.Clear(); m_layers.Clear(); }
         public void Update(float deltaTime) { }
         public bool IsInTransition(int layerIndex) { return false; }
@@ -223,8 +219,6 @@ namespace UnityEngine
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
     public sealed class AnimationEvent
@@ -242,11 +236,9 @@ namespace UnityEngine
     {
         readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
         public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; }
         public AnimationEvent[] events { get { return m_events.ToArray(); } set { m_events.Clear(); if (value != null) m_events.AddRange(value); } }
-        public void AddEvent(AnimationEvent evt) { m_events.Add(evt); }
     }
 
     public sealed class AnimationState
@@ -277,12 +269,9 @@ namespace UnityEngine
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public AnimatorCullingMode cullingType { get; set; }
 
         public AnimationState this[string name] { get { return m_states.FirstOrDefault(s => s.name == name); } }
         public IEnumerator GetEnumerator() { return m_states.ToArray().GetEnumerator(); }
-        public int GetClipCount() { return m_states.Count; }
-        public AnimationClip GetClip(string name) { return this[name]?.clip; }
         public void AddClip(AnimationClip c, string newName)
         {
             RemoveClip(newName);
@@ -312,7 +301,6 @@ namespace UnityEngine
         public void CrossFade(string animation, float fadeLength) { Play(animation); }
         public void Stop() { if (m_playing != null) m_playing.enabled = false; m_playing = null; }
         public void Stop(string name) { if (m_playing != null && m_playing.name == name) Stop(); }
-        public void Rewind() { if (m_playing != null) m_playing.time = 0f; }
         public void Sample() { }
         public bool IsPlaying(string name) { return isPlaying && m_playing.name == name; }
         public bool isPlaying
@@ -361,7 +349,6 @@ namespace UnityEngine
             m_keys.Add(key); Sort();
             return m_keys.IndexOf(key);
         }
-        public void MoveKey(int index, Keyframe key) { m_keys[index] = key; Sort(); }
         public void RemoveKey(int index) { m_keys.RemoveAt(index); }
         public float Evaluate(float time)
         {
@@ -383,10 +370,6 @@ namespace UnityEngine
         {
             float s = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, s), new Keyframe(timeEnd, valueEnd, s, 0f));
-        }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
     }
 

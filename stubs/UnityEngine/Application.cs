@@ -47,25 +47,18 @@ namespace UnityEngine
         public static string dataPath { get { return Path.Combine(rootPath, "data"); } }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         public static string persistentDataPath { get { return Under("run", "persistent"); } }
-        public static string temporaryCachePath { get { return Under("run", "cache"); } }
 
         public static void Quit() { EngineLoop.QuitRequested = true; }
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static bool isFocused { get { return true; } }
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static string version { get; set; } = "1.0.0";
-        public static string unityVersion { get { return "stand-in"; } }
         public static string identifier { get; set; } = "com.game.client";
         public static string productName { get; set; } = "Game";
-        public static string companyName { get; set; } = "";
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
     }
-
-    public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Icelandic = 19, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
         public float length { get; set; }
         public int samples { get; set; }
         public int channels { get; set; } = 1;
-        public int frequency { get; set; } = 44100;
     }
 
     public class AudioSource : Behaviour
@@ -20,7 +19,6 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
         public int priority { get; set; } = 128;
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
@@ -37,12 +35,10 @@ namespace UnityEngine
         }
         public void Play() { m_startedAt = Time.time; m_paused = false; }
         public void Play(ulong delay) { Play(); }
-        public void PlayDelayed(float delay) { m_startedAt = Time.time + delay; m_paused = false; }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public void Stop() { m_startedAt = -1f; m_paused = false; }
         public void Pause() { m_paused = true; }
-        public void UnPause() { m_paused = false; }
     }
 
     public sealed class AudioListener : Behaviour

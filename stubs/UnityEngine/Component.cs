@@ -74,7 +74,6 @@ namespace UnityEngine
         internal bool m_awoken, m_started, m_onEnabled;
         internal List<Coroutine> m_coroutines = new List<Coroutine>();
         internal List<EngineLoop.PendingInvoke> m_invokes = new List<EngineLoop.PendingInvoke>();
-        public bool useGUILayout { get; set; } = true;
 
         internal override void ResetForClone()
         {
@@ -111,7 +110,6 @@ namespace UnityEngine
             co.m_methodName = methodName;
             return co;
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in m_coroutines.ToArray()) if (c.m_root == routine) c.Stop(); }
         public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
         public void StopCoroutine(string methodName) { foreach (var c in m_coroutines.ToArray()) if (c.m_methodName == methodName) c.Stop(); }

@@ -60,7 +60,6 @@ namespace UnityEngine
         public bool isDone { get { return m_isDone; } internal set { m_isDone = value; } }
         public virtual float progress { get { return isDone ? 1f : 0f; } }
         public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }

@@ -31,21 +31,13 @@ namespace UnityEngine
         /// <summary>The scene a new object belongs to: the one being built, else the active one.</summary>
         internal static int SceneForNewObjects { get { return s_buildingHandle != 0 ? s_buildingHandle : CurrentSceneHandle; } }
         internal static string SceneName(int handle) { return s_loadedScenes.TryGetValue(handle, out string n) ? n : ""; }
-        internal static bool SceneLoaded(int handle) { return s_loadedScenes.ContainsKey(handle); }
-        internal static int LoadedSceneCount { get { return s_loadedScenes.Count; } }
         internal static bool QuitRequested;
 
         /// <summary>Registers a scene by name: <paramref name="build"/> creates its objects.</summary>
         public static void RegisterScene(string name, Action build) { if (!s_scenes.ContainsKey(name)) s_sceneOrder.Add(name); s_scenes[name] = build; }
-        public static bool HasScene(string name) { return s_scenes.ContainsKey(name); }
         internal static string SceneNameAt(int index) { return index >= 0 && index < s_sceneOrder.Count ? s_sceneOrder[index] : null; }
-        internal static int SceneIndex(string name) { return s_sceneOrder.IndexOf(name); }
-
-        /// <summary>True once Application.Quit() was called.</summary>
-        public static bool IsQuitting { get { return QuitRequested; } }
 
         internal static IEnumerable<GameObject> LiveObjects() { return s_objects.Where(g => !g.m_destroyed).ToArray(); }
-        public static GameObject[] RootObjects() { return LiveObjects().Where(g => g.transform.parent == null).ToArray(); }
 
         internal static AsyncOperation RequestScene(string name, bool additive)
         {

@@ -5,7 +5,6 @@ using System;
 namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum DeviceType { Unknown, Handheld, Console, Desktop }
     public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress, NintendoNetworkAccount, Social, Search }
 
     public enum KeyCode
@@ -34,23 +33,15 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
     }
 
     /// <summary>No input device is attached: no key, button or touch is ever down.</summary>
     public static class Input
     {
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
         public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-        public static bool mousePresent { get { return false; } }
-        public static bool touchSupported { get { return false; } }
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
         public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
@@ -67,11 +58,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
-        public static bool GetButton(string buttonName) { return false; }
-        public static bool GetButtonDown(string buttonName) { return false; }
-        public static bool GetButtonUp(string buttonName) { return false; }
         public static float GetAxis(string axisName) { return 0f; }
-        public static float GetAxisRaw(string axisName) { return 0f; }
         public static void ResetInputAxes() { }
     }
 
@@ -80,13 +67,7 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
-        public static float dpi { get { return 96f; } }
-        public static bool fullScreen { get; set; }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
         public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
     }
 
@@ -118,14 +99,8 @@ namespace UnityEngine
         }
         public static string deviceName { get { return Environment.MachineName; } }
         public static string deviceModel { get { return "PC"; } }
-        public static DeviceType deviceType { get { return DeviceType.Desktop; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
         public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static int systemMemorySize { get { return 4096; } }
-        public static int graphicsMemorySize { get { return 0; } }
-        public static string graphicsDeviceName { get { return "Null Device"; } }
         public static UnityEngine.Rendering.GraphicsDeviceType graphicsDeviceType { get { return UnityEngine.Rendering.GraphicsDeviceType.Null; } }
-        public static bool supportsImageEffects { get { return false; } }
     }
 
     public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
@@ -138,14 +113,12 @@ namespace UnityEngine
         public static bool PlayFullScreenMovie(string path, Color bgColor) { return false; }
         public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return false; }
         public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { return false; }
-        public static void Vibrate() { }
     }
 
     /// <summary>The on-screen keyboard: there is no touch screen, so it opens already done with the text it was given.</summary>
     public class TouchScreenKeyboard
     {
         public static bool isSupported { get { return false; } }
-        public static bool hideInput { get; set; }
         public static bool visible { get { return false; } }
         public string text { get; set; }
         public bool active { get; set; }
@@ -162,17 +135,5 @@ namespace UnityEngine
     {
         static byte B(float v) { return (byte)Mathf.Round(Mathf.Clamp01(v) * 255f); }
         public static string ToHtmlStringRGBA(Color c) { return string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", B(c.r), B(c.g), B(c.b), B(c.a)); }
-        public static string ToHtmlStringRGB(Color c) { return string.Format("{0:X2}{1:X2}{2:X2}", B(c.r), B(c.g), B(c.b)); }
-        public static bool TryParseHtmlString(string htmlString, out Color color)
-        {
-            color = Color.white;
-            if (string.IsNullOrEmpty(htmlString)) return false;
-            string h = htmlString.TrimStart('#');
-            if (h.Length == 3 || h.Length == 4) { var sb = new System.Text.StringBuilder(); foreach (char ch in h) sb.Append(ch).Append(ch); h = sb.ToString(); }
-            if ((h.Length != 6 && h.Length != 8) || !uint.TryParse(h, System.Globalization.NumberStyles.HexNumber, null, out uint v)) return false;
-            if (h.Length == 6) v = (v << 8) | 0xFF;
-            color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
-            return true;
-        }
     }
 }

@@ -66,7 +66,6 @@ namespace UnityEngine.Networking
         public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
         public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbCREATE = "CREATE";
         public const string kHttpVerbDELETE = "DELETE";
 
         readonly Dictionary<string, string> m_requestHeaders = new Dictionary<string, string>();
@@ -122,7 +121,6 @@ namespace UnityEngine.Networking
         public string url { get; set; }
         public string method { get; set; }
         public int timeout { get; set; }
-        public bool chunkedTransfer { get; set; }
         public bool useHttpContinue { get; set; } = true;
         public int redirectLimit { get; set; } = 32;
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
@@ -132,7 +130,6 @@ namespace UnityEngine.Networking
 
         public bool isDone { get { return m_done; } }
         public bool isNetworkError { get; private set; }
-        public bool isHttpError { get { return responseCode >= 400; } }
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public ulong downloadedBytes { get { return (ulong)Interlocked.Read(ref m_received); } }
@@ -146,19 +143,11 @@ namespace UnityEngine.Networking
                 return expected > 0 ? Math.Min(1f, (float)Interlocked.Read(ref m_received) / expected) : m_operation == null ? -1f : 0f;
             }
         }
-        public float uploadProgress { get { return m_done || uploadHandler == null ? (m_operation == null ? -1f : 1f) : 0f; } }
 
         public void SetRequestHeader(string name, string value)
         {
             if (string.IsNullOrEmpty(name)) throw new ArgumentException("Cannot set a Request Header with a null or empty name");
             m_requestHeaders[name] = value;
-        }
-        public string GetRequestHeader(string name) { return m_requestHeaders.TryGetValue(name, out string v) ? v : null; }
-        public string GetResponseHeader(string name)
-        {
-            if (m_responseHeaders == null) return null;
-            foreach (var p in m_responseHeaders) if (string.Equals(p.Key, name, StringComparison.OrdinalIgnoreCase)) return p.Value;
-            return null;
         }
         public Dictionary<string, string> GetResponseHeaders() { return m_responseHeaders; }
 
@@ -292,7 +281,6 @@ namespace UnityEngine
         public string error { get { return !isDone ? null : m_request.error; } }
         public string text { get { return isDone ? m_request.downloadHandler.text ?? "" : ""; } }
         public byte[] bytes { get { return isDone ? m_request.downloadHandler.data ?? new byte[0] : new byte[0]; } }
-        public int bytesDownloaded { get { return (int)m_request.downloadedBytes; } }
         public Dictionary<string, string> responseHeaders { get { return m_request.GetResponseHeaders() ?? new Dictionary<string, string>(); } }
         public override bool keepWaiting { get { return !isDone; } }
         public void Dispose() { m_request.Dispose(); }

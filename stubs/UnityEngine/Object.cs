@@ -19,7 +19,6 @@ namespace UnityEngine
 
         public virtual string name { get { return m_name ?? ""; } set { m_name = value; } }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return m_id; }
         public override int GetHashCode() { return m_id; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && !IsAlive(this); }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }

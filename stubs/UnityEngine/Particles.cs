@@ -11,10 +11,10 @@ namespace UnityEngine
     {
         internal sealed class Settings
         {
-            public float duration = 5f, startLifetime = 5f, startSpeed = 5f, startSize = 1f, simulationSpeed = 1f, startDelay;
-            public bool loop = true, playOnAwake = true, emissionEnabled = true, shapeEnabled = true;
+            public float duration = 5f, startLifetime = 5f, startSpeed = 5f, startSize = 1f, startDelay;
+            public bool loop = true, playOnAwake = true, shapeEnabled = true;
             public Color startColor = Color.white;
-            public float rateOverTime = 10f, radius = 1f, angle = 25f;
+            public float radius = 1f, angle = 25f;
             public Vector3 scale = Vector3.one;
             public ParticleSystemShapeType shapeType = ParticleSystemShapeType.Cone;
             public ParticleSystemSimulationSpace simulationSpace;
@@ -55,17 +55,9 @@ namespace UnityEngine
             public MinMaxCurve startSize { get { return s.startSize; } set { s.startSize = value.constant; } }
             public MinMaxCurve startDelay { get { return s.startDelay; } set { s.startDelay = value.constant; } }
             public MinMaxGradient startColor { get { return s.startColor; } set { s.startColor = value.color; } }
-            public float simulationSpeed { get { return s.simulationSpeed; } set { s.simulationSpeed = value; } }
             public ParticleSystemSimulationSpace simulationSpace { get { return s.simulationSpace; } set { s.simulationSpace = value; } }
             public ParticleSystemScalingMode scalingMode { get { return s.scalingMode; } set { s.scalingMode = value; } }
             public int maxParticles { get { return s.maxParticles; } set { s.maxParticles = value; } }
-        }
-        public struct EmissionModule
-        {
-            readonly Settings s;
-            internal EmissionModule(Settings s) { this.s = s; }
-            public bool enabled { get { return s.emissionEnabled; } set { s.emissionEnabled = value; } }
-            public MinMaxCurve rateOverTime { get { return s.rateOverTime; } set { s.rateOverTime = value.constant; } }
         }
         public struct ShapeModule
         {
@@ -81,7 +73,6 @@ namespace UnityEngine
         }
 
         public MainModule main { get { return new MainModule(m_settings); } }
-        public EmissionModule emission { get { return new EmissionModule(m_settings); } }
         public ShapeModule shape { get { return new ShapeModule(m_settings); } }
         public float duration { get { return m_settings.duration; } }
         public bool loop { get { return m_settings.loop; } set { m_settings.loop = value; } }
@@ -89,11 +80,8 @@ namespace UnityEngine
         public float startSize { get { return m_settings.startSize; } set { m_settings.startSize = value; } }
         public float startSpeed { get { return m_settings.startSpeed; } set { m_settings.startSpeed = value; } }
         public Color startColor { get { return m_settings.startColor; } set { m_settings.startColor = value; } }
-        public float playbackSpeed { get { return m_settings.simulationSpeed; } set { m_settings.simulationSpeed = value; } }
-        public int particleCount { get { return isPlaying && m_settings.emissionEnabled ? 1 : 0; } }
         public float time { get { return m_startedAt < 0f ? 0f : Time.time - m_startedAt; } set { m_startedAt = Time.time - value; } }
 
-        public bool isPaused { get { return m_paused; } }
         public bool isStopped { get { return !isPlaying && !m_paused; } }
         public bool isPlaying
         {
@@ -129,7 +117,6 @@ namespace UnityEngine
         public void Simulate(float t) { Simulate(t, true, true); }
         public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
         public void Simulate(float t, bool withChildren, bool restart) { Each(withChildren, p => { p.m_startedAt = Time.time - t; p.m_paused = true; }); }
-        public void Emit(int count) { }
 
         internal override void ResetForClone()
         {
@@ -142,7 +129,6 @@ namespace UnityEngine
     public class ParticleSystemRenderer : Renderer
     {
         public Mesh mesh { get; set; }
-        public float maxParticleSize { get; set; } = 0.5f;
         public float lengthScale { get; set; } = 2f;
         public float velocityScale { get; set; }
     }

@@ -30,8 +30,6 @@ namespace UnityEngine
     {
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
     public class Collision
@@ -60,7 +58,6 @@ namespace UnityEngine
                 return new Bounds(transform.TransformPoint(LocalCenter), new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
             }
         }
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
         public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
         /// <summary>No physics world: a ray meets no collider.</summary>
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
@@ -94,7 +91,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
         internal override Vector3 LocalSize { get { return sharedMesh != null ? sharedMesh.bounds.size : Vector3.zero; } }
         internal override Vector3 LocalCenter { get { return sharedMesh != null ? sharedMesh.bounds.center : Vector3.zero; } }
     }
@@ -116,17 +112,14 @@ namespace UnityEngine
         public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
-        public bool detectCollisions { get; set; } = true;
         public RigidbodyInterpolation interpolation { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
         public RigidbodyConstraints constraints { get; set; }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
         public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
         {
@@ -140,15 +133,11 @@ namespace UnityEngine
             }
         }
         public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { }
     }
 
     /// <summary>Scene queries: there is no physics world, so nothing is hit.</summary>
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
-        public const int IgnoreRaycastLayer = 4;
         static readonly HashSet<int> s_ignored = new HashSet<int>();
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
@@ -171,6 +160,5 @@ namespace UnityEngine
             int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
             if (ignore) s_ignored.Add(key); else s_ignored.Remove(key);
         }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return s_ignored.Contains(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2)); }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing), a billing service: there is no store here, so
-// initialisation fails (PurchasingUnavailable) and nothing is ever bought. Only a test may open a
-// store, with UnityPurchasing.OpenStoreForTest, and it then gives each purchase the receipt it names.
+// initialisation fails (PurchasingUnavailable) and nothing is ever bought.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -43,8 +42,6 @@ namespace UnityEngine.Purchasing
     public class ProductMetadata
     {
         public string localizedPriceString { get; internal set; } = "";
-        public string localizedTitle { get; internal set; } = "";
-        public string localizedDescription { get; internal set; } = "";
         public string isoCurrencyCode { get; internal set; } = "";
         public decimal localizedPrice { get; internal set; }
     }
@@ -56,8 +53,6 @@ namespace UnityEngine.Purchasing
         public ProductMetadata metadata { get; } = new ProductMetadata();
         public bool availableToPurchase { get; internal set; }
         public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
-        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
     }
 
     public class ProductCollection
@@ -65,10 +60,6 @@ namespace UnityEngine.Purchasing
         readonly List<Product> m_products;
         internal ProductCollection(List<Product> products) { m_products = products; }
         public Product WithID(string id) { return m_products.FirstOrDefault(p => p.definition.id == id); }
-        public Product WithStoreSpecificID(string id) { return m_products.FirstOrDefault(p => p.definition.storeSpecificId == id); }
-        public Product[] all { get { return m_products.ToArray(); } }
-        public HashSet<Product> set { get { return new HashSet<Product>(m_products); } }
-        internal void Add(Product p) { m_products.Add(p); }
     }
 
     public class PurchaseEventArgs
@@ -89,11 +80,7 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product, string payload);
-        void InitiatePurchase(string productId, string payload);
-        void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
         void FetchAdditionalProducts(HashSet<ProductDefinition> products, Action successCallback, Action<InitializationFailureReason> failCallback);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreExtension { }
@@ -128,52 +115,10 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        static Func<Product, string> s_testReceipt;
-
-        /// <summary>For tests only: opens a store that sells every configured product and gives each purchase the
-        /// receipt <paramref name="receiptFor"/> returns (a null receipt declines the payment). Nothing outside a
-        /// test calls this, so everywhere else the store is unavailable.</summary>
-        public static void OpenStoreForTest(Func<Product, string> receiptFor) { s_testReceipt = receiptFor; }
-        /// <summary>For tests only: closes the store that OpenStoreForTest opened.</summary>
-        public static void CloseStoreForTest() { s_testReceipt = null; }
-
         /// <summary>Starts the store: with no store it answers OnInitializeFailed(PurchasingUnavailable).</summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            if (s_testReceipt == null) { listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable); return; }
-            var store = new TestStore(listener, s_testReceipt, builder.products);
-            listener.OnInitialized(store, store);
-        }
-
-        sealed class TestStore : IStoreController, IExtensionProvider
-        {
-            readonly IStoreListener m_listener;
-            readonly Func<Product, string> m_receipt;
-            public ProductCollection products { get; }
-            public TestStore(IStoreListener listener, Func<Product, string> receipt, IEnumerable<ProductDefinition> definitions)
-            {
-                m_listener = listener; m_receipt = receipt;
-                products = new ProductCollection(definitions.Select(d => new Product(d) { availableToPurchase = true }).ToList());
-            }
-            public void InitiatePurchase(Product product, string payload)
-            {
-                if (product == null || !product.availableToPurchase) { m_listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable); return; }
-                string receipt = m_receipt(product);
-                if (receipt == null) { m_listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
-                product.receipt = receipt;
-                product.transactionID = Guid.NewGuid().ToString("N");
-                m_listener.ProcessPurchase(new PurchaseEventArgs(product));
-            }
-            public void InitiatePurchase(string productId, string payload) { InitiatePurchase(products.WithID(productId), payload); }
-            public void InitiatePurchase(Product product) { InitiatePurchase(product, ""); }
-            public void InitiatePurchase(string productId) { InitiatePurchase(productId, ""); }
-            public void FetchAdditionalProducts(HashSet<ProductDefinition> add, Action successCallback, Action<InitializationFailureReason> failCallback)
-            {
-                foreach (ProductDefinition d in add) if (products.WithID(d.id) == null) products.Add(new Product(d) { availableToPurchase = true });
-                successCallback?.Invoke();
-            }
-            public void ConfirmPendingPurchase(Product product) { }
-            public T GetExtension<T>() where T : IStoreExtension { return default(T); }
+            listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
         }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
     [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum FilterMode { Point, Bilinear, Trilinear }
 
     public class Camera : Behaviour
     {
@@ -20,7 +19,6 @@ namespace UnityEngine
         }
         public static Camera current { get { return main; } }
         public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>(); } }
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         public float fieldOfView { get; set; } = 60f;
         public bool orthographic { get; set; }
@@ -33,8 +31,6 @@ namespace UnityEngine
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public DepthTextureMode depthTextureMode { get; set; }
         public bool allowMSAA { get; set; } = true;
-        public bool allowHDR { get; set; }
-        public bool useOcclusionCulling { get; set; } = true;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         float m_aspect = -1f;
         public float aspect
@@ -42,7 +38,6 @@ namespace UnityEngine
             get { return m_aspect > 0f ? m_aspect : pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; }
             set { m_aspect = value; }
         }
-        public void ResetAspect() { m_aspect = -1f; }
         public Rect pixelRect { get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); } }
         public int pixelWidth { get { return (int)pixelRect.width; } }
         public int pixelHeight { get { return (int)pixelRect.height; } }
@@ -73,7 +68,6 @@ namespace UnityEngine
             Rect r = pixelRect;
             return new Vector3(r.width != 0 ? (p.x - r.x) / r.width : 0f, r.height != 0 ? (p.y - r.y) / r.height : 0f, p.z);
         }
-        public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
         public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
         public Ray ViewportPointToRay(Vector3 position)
         {
@@ -99,9 +93,6 @@ namespace UnityEngine
         internal static string NameOf(int id) { lock (s_ids) return s_ids.FirstOrDefault(p => p.Value == id).Key; }
         public int renderQueue { get; set; } = 2000;
         public bool isSupported { get { return true; } }
-        public static float globalMaximumLOD { get; set; }
-        public static void SetGlobalFloat(string name, float value) { }
-        public static void SetGlobalColor(string name, Color value) { }
     }
 
     /// <summary>A material keeps its shader and the properties set on it; "_Color" and "_MainTex" back color and mainTexture.</summary>
@@ -115,16 +106,13 @@ namespace UnityEngine
             if (source == null) return;
             shader = source.shader; name = source.name; m_renderQueue = source.m_renderQueue;
             foreach (var p in source.m_props) m_props[p.Key] = p.Value;
-            shaderKeywords = (string[])source.shaderKeywords.Clone();
         }
         internal override Object CloneAsset() { return new Material(this); }
         public Shader shader { get; set; }
         public int renderQueue { get { return m_renderQueue >= 0 ? m_renderQueue : shader != null ? shader.renderQueue : 2000; } set { m_renderQueue = value; } }
-        public string[] shaderKeywords { get; set; } = new string[0];
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         T Get<T>(string name, T none) { return name != null && m_props.TryGetValue(name, out object v) && v is T t ? t : none; }
         public bool HasProperty(string name) { return name != null && m_props.ContainsKey(name); }
@@ -155,9 +143,6 @@ namespace UnityEngine
         public void SetTextureScale(string name, Vector2 value) { m_props[name + "_ST.scale"] = value; }
         public void SetTextureScale(int id, Vector2 value) { SetTextureScale(Shader.NameOf(id), value); }
         public Vector2 GetTextureScale(string name) { return Get(name + "_ST.scale", Vector2.one); }
-        public void EnableKeyword(string keyword) { if (!IsKeywordEnabled(keyword)) shaderKeywords = shaderKeywords.Concat(new[] { keyword }).ToArray(); }
-        public void DisableKeyword(string keyword) { shaderKeywords = shaderKeywords.Where(k => k != keyword).ToArray(); }
-        public bool IsKeywordEnabled(string keyword) { return shaderKeywords.Contains(keyword); }
         public void CopyPropertiesFromMaterial(Material mat) { if (mat != null) foreach (var p in mat.m_props) m_props[p.Key] = p.Value; }
     }
 
@@ -182,8 +167,6 @@ namespace UnityEngine
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public int anisoLevel { get; set; } = 1;
     }
 
     /// <summary>A texture keeps its pixels in memory.</summary>
@@ -198,7 +181,6 @@ namespace UnityEngine
         }
         public TextureFormat format { get; private set; }
         public bool isReadable { get { return true; } }
-        public Color GetPixel(int x, int y) { return m_pixels.Length == 0 ? Color.clear : m_pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_pixels[y * width + x] = color; }
         public Color[] GetPixels() { return (Color[])m_pixels.Clone(); }
         /// <summary>The pixels of a mip level: level n is the texture halved n times (at least 1x1), each pixel the mean of the block it covers.</summary>
@@ -223,8 +205,6 @@ namespace UnityEngine
             return result;
         }
         public void SetPixels(Color[] colors) { if (colors != null) Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length)); }
-        public Color32[] GetPixels32() { return m_pixels.Select(c => (Color32)c).ToArray(); }
-        public void SetPixels32(Color32[] colors) { if (colors != null) SetPixels(colors.Select(c => (Color)c).ToArray()); }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public bool Resize(int width, int height) { base.width = width; base.height = height; m_pixels = new Color[width * height]; return true; }
@@ -276,8 +256,6 @@ namespace UnityEngine
                 foreach (byte v in part) { crc ^= v; for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1; }
             WriteBE(s, ~crc);
         }
-        public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.white, 16).ToArray()); return t; } }
-        public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.black, 16).ToArray()); return t; } }
     }
 
     /// <summary>A renderer keeps its materials (an instance is made on first access of material/materials, as the engine does).</summary>
@@ -287,11 +265,8 @@ namespace UnityEngine
         bool m_instanced;
         MaterialPropertyBlock m_block;
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject != null && gameObject.activeInHierarchy; } }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public bool receiveShadows { get; set; } = true;
         public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
         public Material sharedMaterial { get { return m_shared.Length > 0 ? m_shared[0] : null; } set { m_shared = value != null ? new[] { value } : new Material[0]; m_instanced = false; } }
@@ -318,8 +293,6 @@ namespace UnityEngine
         public Mesh sharedMesh { get; set; }
         public Transform rootBone { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
-        public bool updateWhenOffscreen { get; set; }
-        public Bounds localBounds { get; set; }
     }
     public class TrailRenderer : Renderer
     {
@@ -328,10 +301,7 @@ namespace UnityEngine
         public float endWidth { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
-        public Gradient colorGradient { get; set; } = new Gradient();
-        public AnimationCurve widthCurve { get; set; } = new AnimationCurve();
         public bool autodestruct { get; set; }
-        public bool emitting { get; set; } = true;
         public void Clear() { }
     }
     public class LineRenderer : Renderer
@@ -344,8 +314,6 @@ namespace UnityEngine
         public Vector3 GetPosition(int index) { return m_positions[index]; }
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-        public bool useWorldSpace { get; set; } = true;
     }
 
     /// <summary>A mesh keeps its vertex data.</summary>
@@ -357,12 +325,10 @@ namespace UnityEngine
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector4[] tangents { get; set; } = new Vector4[0];
         public Color[] colors { get; set; } = new Color[0];
-        public Color32[] colors32 { get { return colors.Select(c => (Color32)c).ToArray(); } set { colors = value.Select(c => (Color)c).ToArray(); } }
         public Vector2[] uv { get { return GetUV(0); } set { m_uvs[0] = new List<Vector2>(value ?? new Vector2[0]); } }
         public Vector2[] uv2 { get { return GetUV(1); } set { m_uvs[1] = new List<Vector2>(value ?? new Vector2[0]); } }
         Vector2[] GetUV(int channel) { return m_uvs.TryGetValue(channel, out var l) ? l.ToArray() : new Vector2[0]; }
         public int[] triangles { get { return m_subMeshes.SelectMany(s => s).ToArray(); } set { m_subMeshes.Clear(); m_subMeshes.Add(value ?? new int[0]); } }
-        public int vertexCount { get { return vertices.Length; } }
         public int subMeshCount
         {
             get { return m_subMeshes.Count; }
@@ -374,20 +340,9 @@ namespace UnityEngine
         public int[] GetTriangles(int submesh) { return (int[])m_subMeshes[submesh].Clone(); }
         public void SetTriangles(int[] tris, int submesh) { if (submesh >= m_subMeshes.Count) subMeshCount = submesh + 1; m_subMeshes[submesh] = tris ?? new int[0]; }
         public void SetTriangles(List<int> tris, int submesh) { SetTriangles(tris?.ToArray(), submesh); }
-        public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
-        public void SetColors(List<Color> inColors) { colors = inColors.ToArray(); }
         public void SetUVs(int channel, List<Vector2> uvs) { m_uvs[channel] = new List<Vector2>(uvs); }
         public void GetUVs(int channel, List<Vector2> uvs) { uvs.Clear(); if (m_uvs.TryGetValue(channel, out var l)) uvs.AddRange(l); }
-        public void GetVertices(List<Vector3> result) { result.Clear(); result.AddRange(vertices); }
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0) { bounds = new Bounds(); return; }
-            var b = new Bounds(vertices[0], Vector3.zero);
-            foreach (Vector3 v in vertices) b.Encapsulate(v);
-            bounds = b;
-        }
         public void RecalculateNormals() { if (normals.Length != vertices.Length) normals = new Vector3[vertices.Length]; }
-        public void MarkDynamic() { }
     }
 
     public sealed class MeshFilter : Component
@@ -415,10 +370,7 @@ namespace UnityEngine
     {
         public static Material skybox { get; set; }
         public static float ambientIntensity { get; set; } = 1f;
-        public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
         public static bool fog { get; set; }
-        public static Color fogColor { get; set; } = Color.gray;
-        public static float fogDensity { get; set; } = 0.01f;
     }
 
     public static class QualitySettings
@@ -426,8 +378,6 @@ namespace UnityEngine
         public static int qualityLevel { get; private set; } = 3;
         public static void SetQualityLevel(int index) { qualityLevel = index; }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { qualityLevel = index; }
-        public static int vSyncCount { get; set; }
-        public static int antiAliasing { get; set; }
     }
 
     /// <summary>Gizmos draw in the editor only; the colour is kept.</summary>
@@ -438,8 +388,6 @@ namespace UnityEngine
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }
 

@@ -12,8 +12,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
-        public static float timeSinceLevelLoad { get { return time; } }
-        public static float fixedTime { get { return time; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;

@@ -49,8 +49,6 @@ namespace UnityEngine
             old.m_children.Clear();
             old.m_parent = null;
         }
-        public void DetachChildren() { foreach (Transform c in m_children.ToArray()) c.SetParent(null, true); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
         public int GetSiblingIndex() { return m_parent != null ? m_parent.m_children.IndexOf(this) : 0; }
         public void SetSiblingIndex(int index)
         {
@@ -80,7 +78,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; hasChanged = true; } }
         public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; hasChanged = true; } }
         public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; hasChanged = true; } }
-        public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); } }
 
@@ -108,7 +105,6 @@ namespace UnityEngine
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
         public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(position + v); }
 
         public void Translate(Vector3 t) { Translate(t, Space.Self); }
@@ -129,12 +125,6 @@ namespace UnityEngine
             Quaternion q = Quaternion.AngleAxis(angle, axis);
             if (relativeTo == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
         }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
         public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
         public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
@@ -143,6 +133,5 @@ namespace UnityEngine
             Vector3 d = worldPosition - position;
             if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
         }
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
     }
 }

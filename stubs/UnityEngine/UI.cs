@@ -29,8 +29,6 @@ namespace UnityEngine
             get { return new Vector2(localPosition.x, localPosition.y); }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
-        public Vector2 offsetMin { get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); } }
-        public Vector2 offsetMax { get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); } }
         public Rect rect
         {
             get
@@ -39,21 +37,6 @@ namespace UnityEngine
                 if (parent is RectTransform p) { Vector2 ps = p.rect.size; size += Vector2.Scale(ps, anchorMax - anchorMin); }
                 return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
             }
-        }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 s = sizeDelta;
-            float parentSize = parent is RectTransform p ? p.rect.size[(int)axis] : 0f;
-            s[(int)axis] = size - parentSize * (anchorMax[(int)axis] - anchorMin[(int)axis]);
-            sizeDelta = s;
-        }
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
         }
         public enum Axis { Horizontal, Vertical }
         internal void CopyLayout(RectTransform o) { anchorMin = o.anchorMin; anchorMax = o.anchorMax; pivot = o.pivot; sizeDelta = o.sizeDelta; }
@@ -87,7 +70,6 @@ namespace UnityEngine
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 
     public struct UIVertex
@@ -96,7 +78,7 @@ namespace UnityEngine
         public Vector3 normal;
         public Vector4 tangent;
         public Color32 color;
-        public Vector2 uv0, uv1, uv2, uv3;
+        public Vector2 uv0, uv1, uv2;
         public static UIVertex simpleVert
         {
             get { return new UIVertex { position = Vector3.zero, normal = Vector3.back, tangent = new Vector4(1f, 0f, 0f, -1f), color = (Color32)Color.white }; }
@@ -109,7 +91,6 @@ namespace UnityEngine
     {
         public Texture texture { get; set; }
         public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-        public Rect pixelInset { get; set; }
     }
 
     public sealed class GUISkin : ScriptableObject { }
@@ -143,22 +124,17 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public virtual Material material { get; set; }
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         public virtual Texture mainTexture { get { return null; } }
-        public void SetAllDirty() { SetVerticesDirty(); }
         /// <summary>Marks the mesh for a rebuild: the mesh effects on this object run over it at once.</summary>
         public virtual void SetVerticesDirty()
         {
             var vh = new VertexHelper();
             foreach (IMeshModifier m in GetComponents<IMeshModifier>()) if (!(m is Behaviour b) || b.enabled) m.ModifyMesh(vh);
         }
-        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { color = targetColor; }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { Color c = color; c.a = alpha; color = c; }
     }
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class Text : MaskableGraphic
@@ -168,9 +144,6 @@ namespace UnityEngine.UI
         public int fontSize { get; set; } = 14;
         public TextAnchor alignment { get; set; }
         public bool alignByGeometry { get; set; }
-        public bool supportRichText { get; set; } = true;
-        public bool resizeTextForBestFit { get; set; }
-        public float lineSpacing { get; set; } = 1f;
     }
 
     public class Image : MaskableGraphic
@@ -215,7 +188,6 @@ namespace UnityEngine.UI
     {
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public bool interactable { get; set; } = true;
-        public Graphic targetGraphic { get; set; }
         public virtual bool IsInteractable() { return interactable && isActiveAndEnabled; }
     }
 
@@ -234,7 +206,6 @@ namespace UnityEngine.UI
         bool m_isOn;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         internal override void ResetForClone() { base.ResetForClone(); onValueChanged = new ToggleEvent(); }
-        public bool isOn { get { return m_isOn; } set { if (m_isOn == value) return; m_isOn = value; onValueChanged.Invoke(value); } }
     }
 
     public class Scrollbar : Selectable
@@ -278,13 +249,10 @@ namespace UnityEngine.UI
         public CharacterValidation characterValidation { get; set; }
         public LineType lineType { get; set; }
         public TouchScreenKeyboardType keyboardType { get; set; }
-        public bool readOnly { get; set; }
         public bool isFocused { get { return false; } }
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         internal override void ResetForClone() { base.ResetForClone(); onValueChanged = new OnChangeEvent(); onEndEdit = new SubmitEvent(); }
-        public void ActivateInputField() { }
-        public void DeactivateInputField() { onEndEdit.Invoke(m_text); }
     }
 
     public interface IMeshModifier { void ModifyMesh(VertexHelper verts); }
@@ -329,11 +297,7 @@ namespace UnityEngine.UI
     {
         readonly List<UIVertex> m_vertices = new List<UIVertex>();
         readonly List<int> m_indices = new List<int>();
-        public int currentVertCount { get { return m_vertices.Count; } }
-        public int currentIndexCount { get { return m_indices.Count; } }
         public void Clear() { m_vertices.Clear(); m_indices.Clear(); }
-        public void PopulateUIVertex(ref UIVertex vertex, int i) { vertex = m_vertices[i]; }
-        public void SetUIVertex(UIVertex vertex, int i) { m_vertices[i] = vertex; }
         public void AddVert(UIVertex v) { m_vertices.Add(v); }
         public void AddVert(Vector3 position, Color32 color, Vector2 uv0)
         {

@@ -230,11 +230,11 @@ namespace uLink
 
         Listener(TcpListener listener) { m_listener = listener; Port = ((IPEndPoint)listener.LocalEndpoint).Port; }
 
-        /// <summary>Listens on the port on every address of this machine; null when the port is taken.</summary>
+        /// <summary>Listens on the port on 127.0.0.1, the address the servers' settings give (as the database relay does); null when the port is taken.</summary>
         public static Listener Open(int port)
         {
             if (port < 0 || port > 65535) return null;
-            var listener = new TcpListener(IPAddress.Any, port);
+            var listener = new TcpListener(IPAddress.Loopback, port);
             try { listener.Start(); }
             catch (SocketException) { return null; }
             return new Listener(listener);

@@ -13,10 +13,7 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) { m_handle = handle; }
         public int handle { get { return m_handle; } }
         public string name { get { return EngineLoop.SceneName(m_handle); } }
-        public int buildIndex { get { return EngineLoop.SceneIndex(name); } }
-        public bool isLoaded { get { return EngineLoop.SceneLoaded(m_handle); } }
         public bool IsValid() { return m_handle != 0; }
-        public GameObject[] GetRootGameObjects() { int h = m_handle; return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(EngineLoop.RootObjects(), g => g.m_scene == h)); }
         public static bool operator ==(Scene a, Scene b) { return a.m_handle == b.m_handle; }
         public static bool operator !=(Scene a, Scene b) { return a.m_handle != b.m_handle; }
         public override bool Equals(object o) { return o is Scene s && s.m_handle == m_handle; }
@@ -27,8 +24,6 @@ namespace UnityEngine.SceneManagement
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         internal static void RaiseLoaded(Scene scene, LoadSceneMode mode) { sceneLoaded?.Invoke(scene, mode); }
-        public static Scene GetActiveScene() { return new Scene(EngineLoop.CurrentSceneHandle); }
-        public static int sceneCount { get { return EngineLoop.LoadedSceneCount; } }
         public static void LoadScene(string sceneName) { EngineLoop.RequestScene(sceneName, false); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineLoop.RequestScene(sceneName, mode == LoadSceneMode.Additive); }
         public static void LoadScene(int sceneBuildIndex) { EngineLoop.RequestScene(EngineLoop.SceneNameAt(sceneBuildIndex) ?? ("#" + sceneBuildIndex), false); }
