@@ -6,12 +6,8 @@ using SimpleJSON;
 /// </summary>
 public class CharacterInfoData : BaseTemplateData<eCharacterInfoDataType>
 {
-    public string INFO_INDEX = string.Empty;
-
     public CharacterInfoData(JSONNode node, string InfoIndex)
     {
-        INFO_INDEX = InfoIndex;
-
         foreach (eCharacterInfoDataType dataType in System.Enum.GetValues(typeof(eCharacterInfoDataType)))
         {
             AddString(dataType, JSONDataStruct.GetDataString(node, dataType.ToString()));

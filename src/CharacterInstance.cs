@@ -104,10 +104,9 @@ public class CharacterInstance : BaseInstanceManager
     /// bAddCharacter false the character is built but not stored, CHANGE_DATA is untouched and
     /// GetNewCharacter() still returns the previous one.
     /// </summary>
-    public CharacterInstanceData AddCharacterData(string strUUID, int nTreeIndex, int nLevel = 1, int trialPrefer = 0, int trialCount = 1,
-                                                    List<stEnhanceLevelGroup> upgradeInfo = null, bool bNew = true, int nEnhance = 0)
+    public CharacterInstanceData AddCharacterData(string strUUID, int nTreeIndex, int nLevel = 1, int nReinforce = 0, int nRank = 1,
+                                                    List<stEnhanceLevelGroup> groupList = null, bool bAddCharacter = true, int nAwakeningRank = 0)
     {
-        int nReinforce = trialPrefer, nRank = trialCount, nAwakeningRank = nEnhance; List<stEnhanceLevelGroup> groupList = upgradeInfo; bool bAddCharacter = bNew;
         CharacterInstanceData CData = GetCharacterData(strUUID);
         if (CData != null)
         {

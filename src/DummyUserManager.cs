@@ -83,33 +83,33 @@ public class DummyUserManager : BaseManager<DummyUserManager>
             HavanaGlobal.GenerateID(),
             MAIN_TREE_INDEX_1,
             nUserLevel,
-            trialPrefer: 0,
-            trialCount: 1,
-            upgradeInfo: null,
-            bNew: true,
-            nEnhance: 0
+            nReinforce: 0,
+            nRank: 1,
+            groupList: null,
+            bAddCharacter: true,
+            nAwakeningRank: 0
         );
 
         CharacterInstanceData blauerCharData = userData.Character_Instance.AddCharacterData(
             HavanaGlobal.GenerateID(),
             MAIN_TREE_INDEX_2,
             nUserLevel,
-            trialPrefer: 0,
-            trialCount: 1,
-            upgradeInfo: null,
-            bNew: true,
-            nEnhance: 0
+            nReinforce: 0,
+            nRank: 1,
+            groupList: null,
+            bAddCharacter: true,
+            nAwakeningRank: 0
         );
 
         CharacterInstanceData ventiraCharData = userData.Character_Instance.AddCharacterData(
             HavanaGlobal.GenerateID(),
             MAIN_TREE_INDEX_3,
             nUserLevel,
-            trialPrefer: 0,
-            trialCount: 1,
-            upgradeInfo: null,
-            bNew: true,
-            nEnhance: 0
+            nReinforce: 0,
+            nRank: 1,
+            groupList: null,
+            bAddCharacter: true,
+            nAwakeningRank: 0
         );
 
         // Both arena camps are needed. If either is missing, the user comes back with its three
@@ -210,11 +210,11 @@ public class DummyUserManager : BaseManager<DummyUserManager>
                 HavanaGlobal.GenerateID(),
                 listDummysNormalTreeIndex[nIndex],
                 nUserLevel,
-                trialPrefer: 0,
-                trialCount: 1,
-                upgradeInfo: null,
-                bNew: true,
-                nEnhance: 0
+                nReinforce: 0,
+                nRank: 1,
+                groupList: null,
+                bAddCharacter: true,
+                nAwakeningRank: 0
             );
 
             // 일단 스킬은 원캐 파람으로 무조건 넣는다
@@ -239,11 +239,11 @@ public class DummyUserManager : BaseManager<DummyUserManager>
                 HavanaGlobal.GenerateID(),
                 listDummysNormalTreeIndex[nBaseIndex],
                 nUserLevel,
-                trialPrefer: 0,
-                trialCount: 1,
-                upgradeInfo: null,
-                bNew: true,
-                nEnhance: 0
+                nReinforce: 0,
+                nRank: 1,
+                groupList: null,
+                bAddCharacter: true,
+                nAwakeningRank: 0
             );
 
             // 일단 스킬은 원캐 파람으로 무조건 넣는다
@@ -266,11 +266,11 @@ public class DummyUserManager : BaseManager<DummyUserManager>
                 HavanaGlobal.GenerateID(),
                 listDummyTowerTreeIndex[nIndex],
                 nUserLevel,
-                trialPrefer: 0,
-                trialCount: 1,
-                upgradeInfo: null,
-                bNew: true,
-                nEnhance: 0
+                nReinforce: 0,
+                nRank: 1,
+                groupList: null,
+                bAddCharacter: true,
+                nAwakeningRank: 0
             );
 
             // 일단 스킬은 원캐 파람으로 무조건 넣는다
@@ -338,11 +338,11 @@ public class DummyUserManager : BaseManager<DummyUserManager>
                 HavanaGlobal.GenerateID(),
                 listDummyNormalTreeIndex[nIndex],
                 nUserLevel,
-                trialPrefer: 0,
-                trialCount: 1,
-                upgradeInfo: null,
-                bNew: true,
-                nEnhance: 0
+                nReinforce: 0,
+                nRank: 1,
+                groupList: null,
+                bAddCharacter: true,
+                nAwakeningRank: 0
             );
 
             // The unit is already created before this check, so a skipped unit still stays in the
@@ -402,33 +402,33 @@ public class DummyUserManager : BaseManager<DummyUserManager>
             HavanaGlobal.GenerateID(),
             MAIN_TREE_INDEX_1,
             nUserLevel,
-            trialPrefer: 0,
-            trialCount: 1,
-            upgradeInfo: null,
-            bNew: true,
-            nEnhance: 0
+            nReinforce: 0,
+            nRank: 1,
+            groupList: null,
+            bAddCharacter: true,
+            nAwakeningRank: 0
         );
 
         CharacterInstanceData blauerCharData = userData.Character_Instance.AddCharacterData(
             HavanaGlobal.GenerateID(),
             MAIN_TREE_INDEX_2,
             nUserLevel,
-            trialPrefer: 0,
-            trialCount: 1,
-            upgradeInfo: null,
-            bNew: true,
-            nEnhance: 0
+            nReinforce: 0,
+            nRank: 1,
+            groupList: null,
+            bAddCharacter: true,
+            nAwakeningRank: 0
         );
 
         CharacterInstanceData ventiraCharData = userData.Character_Instance.AddCharacterData(
             HavanaGlobal.GenerateID(),
             MAIN_TREE_INDEX_3,
             nUserLevel,
-            trialPrefer: 0,
-            trialCount: 1,
-            upgradeInfo: null,
-            bNew: true,
-            nEnhance: 0
+            nReinforce: 0,
+            nRank: 1,
+            groupList: null,
+            bAddCharacter: true,
+            nAwakeningRank: 0
         );
 
         CampDataInfo CampInfoDefenceMainTower = userData.SwapDataInfo.GetCamp(eCampIndexType.CAMP_INDEX_ARENA_DEFENCE_TEAM, true);
@@ -485,11 +485,11 @@ public class DummyUserManager : BaseManager<DummyUserManager>
                 HavanaGlobal.GenerateID(),
                 listDummyTrainerTreeIndex[nIndex],
                 nUserLevel,
-                trialPrefer: 0,
-                trialCount: 1,
-                upgradeInfo: null,
-                bNew: true,
-                nEnhance: 0
+                nReinforce: 0,
+                nRank: 1,
+                groupList: null,
+                bAddCharacter: true,
+                nAwakeningRank: 0
             );
             listReturnValue.Add(charData);
         }
@@ -501,11 +501,11 @@ public class DummyUserManager : BaseManager<DummyUserManager>
                 HavanaGlobal.GenerateID(),
                 listDummyBlauerTreeIndex[nIndex],
                 nUserLevel,
-                trialPrefer: 0,
-                trialCount: 1,
-                upgradeInfo: null,
-                bNew: true,
-                nEnhance: 0
+                nReinforce: 0,
+                nRank: 1,
+                groupList: null,
+                bAddCharacter: true,
+                nAwakeningRank: 0
             );
             listReturnValue.Add(charData);
         }
@@ -517,11 +517,11 @@ public class DummyUserManager : BaseManager<DummyUserManager>
                 HavanaGlobal.GenerateID(),
                 listDummyVentiraTreeIndex[nIndex],
                 nUserLevel,
-                trialPrefer: 0,
-                trialCount: 1,
-                upgradeInfo: null,
-                bNew: true,
-                nEnhance: 0
+                nReinforce: 0,
+                nRank: 1,
+                groupList: null,
+                bAddCharacter: true,
+                nAwakeningRank: 0
             );
             listReturnValue.Add(charData);
         }

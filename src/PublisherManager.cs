@@ -264,9 +264,10 @@ public class PublisherManager : BaseManager<PublisherManager>
 		return null;
 	}
 
-	/// <summary>The publishers of this build take every log as it is: there is no log template to load.</summary>
+	/// <summary>Loads the publisher's log template (LOG_TEMPLATE: its web server's, else the table of that name).</summary>
 	public void LoadLogTemplate()
 	{
+		GetTemplateAsset("LOG_TEMPLATE");
 	}
 	#endregion
 

@@ -6,12 +6,7 @@ using System;
 [AttributeUsage(AttributeTargets.Field)]
 public class SpriteAttribute : Attribute
 {
-	public readonly string ATLAS_NAME;
-	public readonly string SPRITE_NAME;
-
 	public SpriteAttribute(string strAtlasName, string strSpriteName)
 	{
-		ATLAS_NAME = strAtlasName;
-		SPRITE_NAME = strSpriteName;
 	}
 }
