@@ -334,8 +334,12 @@ public abstract class BaseEmergenceRaidRankingManager<T> : BaseRankingManager<T,
 	#region ranking
 	public int AddOrGetRankingID(string raidUUID)
 	{
-		// Creates the table on first use, so each raid UUID gets its own ranking id.
-		return m_rankingTree.AddOrGetRankingIdByName(true, raidUUID);
+		// Creates the table on first use, so each raid UUID gets its own ranking id, with the
+		// placeholder member that the counts leave out.
+		int rankingID = m_rankingTree.AddOrGetRankingIdByName(true, raidUUID);
+		if (rankingID != -1 && m_rankingTree.GetUserCount(rankingID) == 0)
+			InitFirstRankingTreeMember(rankingID, raidUUID);
+		return rankingID;
 	}
 
 	public RankingManager<string, int>.ElementInfo GetUserRankingInfo(string raidUUID, string nickName)

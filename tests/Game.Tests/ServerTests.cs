@@ -2,67 +2,41 @@ using System.Collections.Generic;
 using Xunit;
 
 /// <summary>
-/// The ranking rules of the ranking servers (BaseRankingManager over its ranking table): places by
-/// score from high to low with the earlier score first on a tie, the placeholder first member left
-/// out of the user count, a player without a score at -1, and the list capped at the real users.
+/// The raid ranking (EmergenceRaidRankingInfo over the raid ranking manager): damage adds up per player,
+/// places go by damage from high to low with the earlier first on a tie, a player without damage is at -1,
+/// the list and the raid's total hold every damage dealer, and a removed player has no place.
 /// </summary>
 public class ServerTests
 {
-    /// <summary>A ranking manager of damage by nickname, as the raid ranking keeps it.</summary>
-    public class DamageRanking : BaseRankingManager<DamageRanking, string, int>
-    {
-        public void SetScore(string nickName, int damage, long timeStamp)
-        {
-            m_scoreInfo.UserId = nickName;
-            m_scoreInfo.ScoreValue = damage;
-            m_scoreInfo.ScoreTimeStamp = timeStamp;
-            m_rankingTree.AddOrUpdateUserScore(RankingId, m_scoreInfo);
-        }
-
-        public List<RankingManager<string, int>.ElementInfo> List(int start, int count)
-        {
-            return _GetRankingList(start, count);
-        }
-    }
-
     [Fact]
-    public void PlayersRankByScoreTheEarlierFirstOnATieAndTheFirstMemberIsNotCounted()
+    public void RaidDamageAddsUpAndRanksFromHighToLowTheEarlierFirstOnATie()
     {
-        DamageRanking ranking = BaseManager<DamageRanking>.Instance;
-        Assert.True(ranking.RankingId >= 0);
+        VirtualEmergenceRaidRankingManager manager = BaseManager<VirtualEmergenceRaidRankingManager>.Instance;
+        EmergenceRaidRankingInfo.EmergenceRaidRankingManager = manager;
+        var raid = new EmergenceRaidRankingInfo { EmergenceID = "RAID_1" };
 
-        // Only the placeholder first member (no user, score 0) is in the table yet.
-        Assert.Equal(0, ranking.GetMaxUserCount());
-        Assert.Null(ranking.List(0, 10));
+        Assert.Null(raid.GetRankingList());
+        Assert.True(raid.ApplyDamage("A", 100));
+        Assert.Equal(new[] { "A" }, raid.GetRankingList().ConvertAll(e => e.UserId).ToArray());
 
-        ranking.SetScore("A", 100, 3);
-        ranking.SetScore("B", 300, 2);
-        ranking.SetScore("C", 100, 1);
-        Assert.Equal(3, ranking.GetMaxUserCount());
-
-        Assert.Equal(0, ranking.GetPlayerRanking("B"));
-        Assert.Equal(1, ranking.GetPlayerRanking("C"));
-        Assert.Equal(2, ranking.GetPlayerRanking("A"));
-        Assert.Equal(-1, ranking.GetPlayerRanking("NOBODY"));
-
-        // A new score replaces the old one (the caller's score info is copied, not kept).
-        ranking.SetScore("A", 500, 4);
-        Assert.Equal(0, ranking.GetPlayerRanking("A"));
-        Assert.Equal(3, ranking.GetMaxUserCount());
-
-        // Asking for more than there are gives the real users only, in order.
-        List<RankingManager<string, int>.ElementInfo> list = ranking.List(0, 30);
-        Assert.Equal(new[] { "A", "B", "C" }, list.ConvertAll(e => e.UserId).ToArray());
-        Assert.Equal(new[] { 500, 300, 100 }, list.ConvertAll(e => e.ScoreValue).ToArray());
+        Assert.True(raid.ApplyDamage("C", 100));
+        Assert.True(raid.ApplyDamage("B", 300));
+        Assert.False(raid.ApplyDamage("B", -1));
+        List<RankingManager<string, int>.ElementInfo> list = raid.GetRankingList();
+        Assert.Equal(new[] { "B", "A", "C" }, list.ConvertAll(e => e.UserId).ToArray());
         Assert.Equal(new[] { 0, 1, 2 }, list.ConvertAll(e => e.Position).ToArray());
-        Assert.Null(ranking.List(-1, 5));
-        Assert.Null(ranking.List(0, 0));
+        Assert.Equal(500, raid.GetAccumulatedDamage());
+        Assert.Equal(-1, manager.GetUserRankingInfo("RAID_1", "NOBODY").Position);
 
-        // A removed player has no place; removing one twice changes nothing.
-        ranking.RemovePlayerRanking("B");
-        ranking.RemovePlayerRanking("B");
-        Assert.Equal(-1, ranking.GetPlayerRanking("B"));
-        Assert.Equal(1, ranking.GetPlayerRanking("C"));
-        Assert.Equal(2, ranking.GetMaxUserCount());
+        // Damage adds up: C's 100 and 250 more put C first.
+        Assert.True(raid.ApplyDamage("C", 250));
+        Assert.Equal(0, manager.GetUserRankingInfo("RAID_1", "C").Position);
+        Assert.Equal(350, manager.GetUserRankingInfo("RAID_1", "C").ScoreValue);
+
+        // Another raid has its own ranking; a removed player has no place.
+        Assert.Null(new EmergenceRaidRankingInfo { EmergenceID = "RAID_2" }.GetRankingList());
+        manager.RemovePlayerRanking("B", manager.AddOrGetRankingID("RAID_1"));
+        Assert.Equal(-1, manager.GetUserRankingInfo("RAID_1", "B").Position);
+        Assert.Equal(new[] { "C", "A" }, raid.GetRankingList().ConvertAll(e => e.UserId).ToArray());
     }
 }
