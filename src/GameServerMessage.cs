@@ -11,6 +11,7 @@ using uLink;
 public class GameServerMessage : uLink.MonoBehaviour
 {
     private bool m_bBattleConnected;
+    private bool m_bBattleConnecting;
     private IPEndPoint m_CombatServer;
     private StageBaseTemplateData m_StageTemplateData;
     private Dictionary<eTCP_MessageType, Dictionary<uint, GamePacketData>> m_dicSendedPacket = new Dictionary<eTCP_MessageType, Dictionary<uint, GamePacketData>>();
@@ -191,6 +192,19 @@ public class GameServerMessage : uLink.MonoBehaviour
             selfData.User_Instance.UUID,
             strParam
         });
+        m_bBattleConnecting = result == NetworkConnectionError.NoError;
+    }
+
+    /// <summary>The connection that ConnectServer started is up: combat messages may go.</summary>
+    private void uLink_OnConnectedToServer()
+    {
+        m_bBattleConnected = m_bBattleConnecting;
+        m_bBattleConnecting = false;
+    }
+
+    private void uLink_OnDisconnectedFromServer(NetworkDisconnection mode)
+    {
+        m_bBattleConnected = false;
     }
 
     public bool IsBattleConnected()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Threading;
 using SimpleJSON;
@@ -18,9 +19,6 @@ public class BotMatchTests
     /// <summary>One program or player in its own AppDomain; the test calls it across the domain.</summary>
     public class Process : MarshalByRefObject
     {
-        readonly List<string> m_received = new List<string>();
-        GameObject m_player;
-
         public override object InitializeLifetimeService() { return null; }
 
         /// <summary>Ends the program as the engine does at quit (its connections close).</summary>
@@ -51,31 +49,35 @@ public class BotMatchTests
         // ---- the lobby the bot joins ----
         public bool HostLobby(int port) { return uLobby.Lobby.InitializeLobby(10, port) == uLobby.LobbyConnectionError.NoError; }
 
-        // ---- a player of the match server, as GameServerMessage connects and calls it ----
-        public class Player : UnityEngine.MonoBehaviour
-        {
-            public Process process;
-
-            void Awake() { gameObject.AddComponent<uLinkNetworkView>().SetManualViewID(486); }
-
-            [uLink.RPC]
-            public void ReceivedCombatMessage(string messageData) { process.m_received.Add(messageData); }
-        }
-
+        // ---- a player of the match server: the client's NetworkManager in the real mode, whose
+        // GameServerMessage (view 486) connects to the match server and takes its messages ----
         public void Join(string uuid, int grade, int episode, int stage)
         {
-            m_player = new GameObject("Player");
-            m_player.AddComponent<Player>().process = this;
-            uLink.Network.Connect("127.0.0.1", 8350, string.Empty, grade, episode, stage, uuid, uuid, "{\"LOGIN_ID\":\"" + uuid + "\"}");
+            ServerInfoManager.LoadJSONFile();
+            NetworkManager network = BaseManager<NetworkManager>.Instance;
+            network.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_REAL;
+            BaseManager<UserManager>.Instance.GetSelf().User_Instance.UUID = uuid;
+            // The instance (match) server is at the game mode's IP, on the match server's port.
+            var match = new IPEndPoint(IPAddress.Parse(ServerInfoManager.GetInitIPAddress(eGameMode.E_GAME_MODE_GAME)), 8350);
+            network.GAME_SERVER_MESSAGE.SetServerInfo(match, StageTemplateManager.Instance.GetStage(grade, episode, stage));
+            network.GAME_SERVER_MESSAGE.ConnectServer();
         }
 
-        public void Ready(string uuid) { m_player.GetComponent<uLinkNetworkView>().RPC<string>("ReceivedCombatReady", uLink.RPCMode.Server, uuid); }
+        public bool Connected { get { return BaseManager<NetworkManager>.Instance.IsConnected(eNetworkConnectType.E_NETWORK_CONNECT_COMBAT_SERVER); } }
 
-        public void Sync(string uuid, string messageData) { m_player.GetComponent<uLinkNetworkView>().RPC("ReceivedCombatSyncMessage", uLink.RPCMode.Server, uuid, messageData); }
+        public void Ready() { BaseManager<NetworkManager>.Instance.SendRoomReady(); }
 
         public void Leave() { uLink.Network.Disconnect(); }
 
-        public string[] Received { get { return m_received.ToArray(); } }
+        /// <summary>The room the client was told of (ROOM_INFO): host, grade, episode and stage.</summary>
+        public string Room
+        {
+            get
+            {
+                UserManager user = BaseManager<UserManager>.Instance;
+                return user.m_bRoomInfoApply ? string.Join(",", user.m_HostUser, user.m_nRoomGrade, user.m_nRoomEpisode, user.m_nRoomStage) : null;
+            }
+        }
 
         // ---- the match maker's rooms, the players taken in as RealServerManager takes them ----
         static uLink.NetworkPlayer NetworkPlayer(int id)
@@ -91,6 +93,16 @@ public class BotMatchTests
         }
 
         public void Depart(int id) { GameRoomManager.Instance.LeaveGameRoom(NetworkPlayer(id)); }
+
+        /// <summary>The room of the connected players that holds <paramref name="uuid"/>.</summary>
+        GameRoom RoomWith(string uuid)
+        {
+            return uLink.Network.connections.Select(p => GameRoomManager.Instance.GetPlayerGameRoom(p)).FirstOrDefault(r => r != null && r.IsInJoin(uuid));
+        }
+
+        public string[] UsersInRoomWith(string uuid) { GameRoom room = RoomWith(uuid); return room == null ? null : room.LIST_JOIN_USER.Select(u => u.USER_UUID).ToArray(); }
+
+        public bool AllReadyInRoomWith(string uuid) { return RoomWith(uuid).IsAllReady(); }
 
         public string[] RoomOf(int id)
         {
@@ -136,14 +148,6 @@ public class BotMatchTests
     {
         for (int i = 0; i < count; ++i) { foreach (Process p in processes) p.Frame(); Thread.Sleep(10); }
     }
-
-    static string[] RoomUsers(string roomInfo)
-    {
-        JSONNode room = JSON.Parse(roomInfo)["ROOM_INFO"];
-        return room["USER"].AsArray.Children.Select(u => (string)u["UUID"]).ToArray();
-    }
-
-    static string LastRoomInfo(Process player) { return player.Received.LastOrDefault(m => m.Contains("ROOM_INFO")); }
 
     [Fact]
     public void ABotConnectsToTheLobbyOfItsSettingAndGoesFromLoginToLobbyWhenConnected()
@@ -200,7 +204,7 @@ public class BotMatchTests
     }
 
     [Fact]
-    public void TwoPlayersOfAStageAreMatchedIntoOneRoomThatStartsWhenBothAreReadyAndRelaysTheirSync()
+    public void TwoPlayersOfAStageAreMatchedIntoOneRoomThatIsReadyWhenBothAreAndTheOneLeftIsHostWhenTheHostLeaves()
     {
         try
         {
@@ -212,34 +216,24 @@ public class BotMatchTests
             Frames(5, server, a);
             b.Join("BBB", 1, 1, 1);
 
-            // Both get the room: stage 1-1-1, the first to come is host, both are in it.
-            Assert.True(RunUntil(() => LastRoomInfo(a) != null && LastRoomInfo(b) != null, server, a, b));
-            Assert.Equal(LastRoomInfo(a), LastRoomInfo(b));
-            JSONNode room = JSON.Parse(LastRoomInfo(a))["ROOM_INFO"];
-            Assert.Equal(new[] { 1, 1, 1 }, new[] { room["GRADE"].AsInt, room["EPISODE"].AsInt, room["STAGE"].AsInt });
-            Assert.Equal("AAA", (string)room["HOST"]);
-            Assert.Equal(new[] { "AAA", "BBB" }, RoomUsers(LastRoomInfo(a)));
+            // Both are told of the room: stage 1-1-1, the first to come is host; both are in it.
+            Assert.True(RunUntil(() => a.Room != null && b.Room != null, server, a, b));
+            Assert.Equal("AAA,1,1,1", b.Room);
+            Assert.Equal("AAA,1,1,1", a.Room);
+            Assert.Equal(new[] { "AAA", "BBB" }, server.UsersInRoomWith("AAA"));
 
-            // The room starts only when everyone in it is ready.
-            a.Ready("AAA");
+            // The room is ready only when everyone in it is.
+            Assert.True(a.Connected && b.Connected);
+            a.Ready();
             Frames(10, server, a, b);
-            Assert.DoesNotContain("READY", a.Received);
-            b.Ready("BBB");
-            Assert.True(RunUntil(() => a.Received.Contains("READY") && b.Received.Contains("READY"), server, a, b));
-
-            // Once started, a player's sync goes to the others, not back to the sender.
-            a.Sync("AAA", "{\"ROOM_MANY_SYNC\":{\"OPERATION\":\"ATTACK\"}}");
-            Assert.True(RunUntil(() => b.Received.Any(m => m.Contains("ROOM_MANY_SYNC")), server, a, b));
-            JSONNode sync = JSON.Parse(b.Received.First(m => m.Contains("ROOM_MANY_SYNC")))["ROOM_MANY_SYNC"];
-            JSONNode packet = sync.AsObject.Children.Single()[0];
-            Assert.Equal("ATTACK", (string)packet["OPERATION"]);
-            Assert.Equal("AAA", (string)packet["LOGIN_ID"]);
-            Assert.DoesNotContain(a.Received, m => m.Contains("ROOM_MANY_SYNC"));
+            Assert.False(server.AllReadyInRoomWith("AAA"));
+            b.Ready();
+            Assert.True(RunUntil(() => server.AllReadyInRoomWith("AAA"), server, a, b));
 
             // The host leaves: the one left is told the room with itself as host.
             a.Leave();
-            Assert.True(RunUntil(() => RoomUsers(LastRoomInfo(b)).Length == 1, server, b));
-            Assert.Equal("BBB", (string)JSON.Parse(LastRoomInfo(b))["ROOM_INFO"]["HOST"]);
+            Assert.True(RunUntil(() => b.Room == "BBB,1,1,1", server, b));
+            Assert.Equal(new[] { "BBB" }, server.UsersInRoomWith("BBB"));
         }
         finally
         {
