@@ -53,36 +53,42 @@ public class ClientFlowTests
     [Fact]
     public void TheTermsAreCommittedOnlyWithBothEssentialTermsAndOnceSavedAreNotAskedAgain()
     {
-        var go = new GameObject("terms");
-        FirstUI_Terms_Handler terms = go.AddComponent<FirstUI_Terms_Handler>();
+        eGameMode gameMode = StateManager.GameMode;
         SaveTermsAgreement.InitializeSavedTerms();
+        Host.RegisterScenes();
+        EngineLoop.LoadSceneNow("FirstScene");
         try
         {
+            GameObject screen = GameObject.Find("Terms");
+            FirstUI_Terms_Handler terms = screen.GetComponent<FirstUI_Terms_Handler>();
+            Action<string> click = button => LobbyFixture.Click(GameObject.Find("Terms/" + button));
+
             // Not agreed before: the screen shows.
             Assert.False(terms.CheckTermsAgreed());
-            Assert.True(go.activeSelf);
+            Assert.True(screen.activeSelf);
 
             // One essential term is not enough: the commit saves nothing.
-            terms.ToggleEssential_1();
-            terms.OnClickCommit();
+            click("Essential1");
+            click("Commit");
             Assert.False(SaveTermsAgreement.LoadSavedTerms());
-            Assert.True(go.activeSelf);
+            Assert.True(screen.activeSelf);
 
             // Ticking a term twice takes it back.
-            terms.ToggleEssential_2();
-            terms.ToggleEssential_2();
-            terms.OnClickCommit();
+            click("Essential2");
+            click("Essential2");
+            click("Commit");
             Assert.False(SaveTermsAgreement.LoadSavedTerms());
 
-            terms.ToggleEssential_2();
-            terms.OnClickCommit();
-            Assert.False(go.activeSelf);
+            click("Essential2");
+            click("Commit");
+            Assert.False(screen.activeSelf);
             Assert.True(terms.CheckTermsAgreed());
         }
         finally
         {
             SaveTermsAgreement.InitializeSavedTerms();
-            UnityEngine.Object.DestroyImmediate(go);
+            EngineLoop.LoadSceneNow("EmptyScene");
+            StateManager.GameMode = gameMode;
         }
     }
 }
