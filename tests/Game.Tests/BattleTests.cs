@@ -91,27 +91,6 @@ public class BattleTests : IDisposable
     }
 
     [Fact]
-    public void AHeroAndAMonsterFightUntilTheMonsterDies()
-    {
-        HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
-        HaObject monster = Make("pf_monster", new Vector3(4f, 0f, 0f), eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_DEFAULT);
-        Assert.Equal(1000, HP(hero));
-        Assert.Equal(300, HP(monster));
-
-        // The player's hero fights by itself once auto battle is on; the monster's AI always does.
-        hero.GetAI().SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
-        Time.timeScale = 4f;
-        Assert.True(Run(() => monster.ObjectState == eBaseObjectState.E_OBJECT_STATE_DIE, 20f), "the monster did not die; its HP is " + HP(monster));
-
-        // Three hits of 100 kill the monster; the hero took the monster's hits of 50 meanwhile.
-        Assert.Equal(0, HP(monster));
-        Assert.Equal(eBaseObjectState.E_OBJECT_STATE_ACTIVE, hero.ObjectState);
-        Assert.InRange(HP(hero), 1, 999);
-        Assert.Equal(0, (1000 - HP(hero)) % 50);
-        Assert.True(Vector3.Distance(hero.SelfTransform.position, new Vector3(4f, 0f, 0f)) < 4f, "the hero did not close in on the monster");
-    }
-
-    [Fact]
     public void ASpawnGroupTriggerSpawnsItsWaveAndEndsWhenTheWaveIsDead()
     {
         HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
@@ -209,7 +188,10 @@ public class BattleTests : IDisposable
         trigger.InvokeType = eHavanaTriggerInvokeType.E_HAVANA_TRIGGER_INVOKE_IMMEDIATELY;
         trigger.m_listGameClearData.Add(new GameTrigger.GameClearData { m_GameClearType = eGameClearType.E_GAME_CLEAR_TYPE_MONSTER_CLEAR, m_ClearDataObject = monster.SelfObject });
         BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear = false;
+        Assert.Equal(1000, HP(hero));
+        Assert.Equal(300, HP(monster));
 
+        // The player's hero fights by itself once auto battle is on; the monster's AI always does.
         hero.GetAI().SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
         Time.timeScale = 4f;
         Run(() => false, 0.3f);
@@ -217,6 +199,13 @@ public class BattleTests : IDisposable
         Assert.True(Run(() => BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear, 20f), "the stage was not cleared; the monster's HP is " + HP(monster));
         Assert.Equal(eBaseObjectState.E_OBJECT_STATE_DIE, monster.ObjectState);
         Assert.False(BaseManager<UserManager>.Instance.PlayStageInfo.m_bCountTime);
+
+        // Three hits of 100 killed the monster; the hero, who closed in, took the monster's hits of 50 meanwhile.
+        Assert.Equal(0, HP(monster));
+        Assert.Equal(eBaseObjectState.E_OBJECT_STATE_ACTIVE, hero.ObjectState);
+        Assert.InRange(HP(hero), 1, 999);
+        Assert.Equal(0, (1000 - HP(hero)) % 50);
+        Assert.True(Vector3.Distance(hero.SelfTransform.position, new Vector3(4f, 0f, 0f)) < 4f, "the hero did not close in on the monster");
         // As the stage's end leaves the play info for the next stage.
         BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear = false;
         BaseManager<UserManager>.Instance.PlayStageInfo.m_bCountTime = true;

@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules of the client's way to the lobby (the way itself is LobbyFixture's, and LobbyTests'): the nickname's,
-/// the confirm box's and the terms'.
+/// The rules of the client's way to the lobby (the way itself is LobbyFixture's, and LobbyTests'): the nickname's
+/// confirm box and the terms (the nickname's rule is the lobby server's, in ServerRunTests).
 /// </summary>
 public class ClientFlowTests
 {
@@ -14,18 +14,6 @@ public class ClientFlowTests
 
     /// <summary>Runs frames until done, for at most the given seconds (the engine's time is the real clock's).</summary>
     static bool RunUntil(Func<bool> done, double seconds) { return LobbyFixture.RunUntil(done, seconds); }
-
-    [Fact]
-    public void ANicknameOfJustFourOrTwelveLettersIsTakenAndAThaiMarkIsNoLetterOfItsOwn()
-    {
-        // (Too short, too long, a space and a banned word are refused through the lobby server in ServerRunTests.)
-        StringFilteringManager filter = BaseManager<StringFilteringManager>.Instance;
-        Assert.True(filter.Check_Validation_NicknameString("abc1"));
-        Assert.True(filter.Check_Validation_NicknameString("abcdefghij12"));
-        Assert.False(filter.Check_Validation_NicknameString("player_1"));
-        Assert.True(filter.Check_Validation_NicknameString("\u0e01\u0e01\u0e01\u0e01"));
-        Assert.False(filter.Check_Validation_NicknameString("\u0e01\u0e01\u0e01\u0e48"));
-    }
 
     [Fact]
     public void TheNicknamesConfirmBoxCancelClearsTheNicknameAndClosesTheBox()

@@ -23,7 +23,7 @@ public class ServerRunTests
     {
         Servers.Database();
         string playerID = "player-" + Guid.NewGuid().ToString("N").Substring(0, 12);
-        string nickName = "N" + playerID.Substring(7, 10);
+        string nickName = "N" + playerID.Substring(7, 11);
         long accounts = Servers.Scalar("SELECT UserCount FROM GameDBInfo WHERE DBIndex = @p", "1");
         using (Servers.Start("lobby"))
         using (Servers.Start("game"))
@@ -63,14 +63,14 @@ public class ServerRunTests
             finally { client.Close(); }
 
             // Another player may not take a nickname that an account holds, nor one of fewer than 4 or more
-            // than 12 letters and digits, or with a word the filtering table bans.
+            // than 12 letters and digits (a Thai mark is no letter of its own), or with a word the filtering table bans.
             string otherID = playerID + "-2";
             client = LobbyClient.Connect();
             try
             {
                 client.Send(eTCP_MessageType.LOGIN_LOBBY, Identifier(otherID, null));
                 Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, Result(client.WaitFor(eTCP_MessageType.LOGIN_LOBBY)));
-                foreach (string refused in new[] { "abc", "abcdefghijklm", "with space", "mybadword" })
+                foreach (string refused in new[] { "abc", "abcdefghijklm", "\u0e01\u0e01\u0e01\u0e48", "with space", "mybadword" })
                 {
                     client.Send(eTCP_MessageType.ACCOUNT_CREATE, Identifier(otherID, refused));
                     Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_NICKNAME, Result(client.WaitFor(eTCP_MessageType.ACCOUNT_CREATE)));

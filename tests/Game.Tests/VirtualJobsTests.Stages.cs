@@ -388,8 +388,10 @@ public partial class VirtualJobsTests
         Assert.Equal(1, HeroData.LEVEL);
         Assert.Equal(0, HeroData.EXP);
 
-        // CHARACTER_LEVELUP_TABLE: level 2 at 100 exp, 3 at 300.
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendAddExp_Admin(100, t, m))));
+        // CHARACTER_LEVELUP_TABLE: level 2 at 100 exp (99 is still level 1), 3 at 300.
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendAddExp_Admin(99, t, m))));
+        Assert.Equal(1, HeroData.LEVEL);
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendAddExp_Admin(1, t, m))));
         Assert.Equal(100, HeroData.EXP);
         Assert.Equal(2, HeroData.LEVEL);
 
