@@ -107,10 +107,26 @@ public class VirtualContentTests
     }
 
     [Fact]
-    public void PostBoxAndLobbyRefreshAnswerWhenTheGiftServerDoesNotAnswer()
+    public void PostBoxAndLobbyRefreshBringTheUsersNewPostsAndDropTheExpiredWhenTheGiftServerDoesNotAnswer()
     {
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Send((n, cb) => n.SendPostRefresh(cb))));
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Send((n, cb) => n.SendLobbyRefresh(cb))));
+        // Posts the server put in the user's box (as a reward does) that the client does not know of yet:
+        // one that never expires and one already expired.
+        string post = HavanaGlobal.GenerateID(), expired = HavanaGlobal.GenerateID();
+        Database.PostBox_Instance.CreatePostBox(post, -1, default(ePostBoxStringType), default(ePostBoxStringType), "", "", "", CostItem, 5);
+        Database.PostBox_Instance.CreatePostBox(expired, DateTime.Now.Ticks - 1, default(ePostBoxStringType), default(ePostBoxStringType), "", "", "", CostItem, 6);
+        JSONNode reply = Send((n, cb) => n.SendPostRefresh(cb));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(reply));
+        Assert.Contains(post, reply["POST_MANY_UPDATE"].ToString());
+        Assert.Equal(5, Self.PostBox_Instance.GetPostBox(post).ITEM_COUNT);
+        Assert.Null(Database.PostBox_Instance.GetPostBox(expired));
+
+        // The lobby's refresh brings a new post as well, with the hot time's key.
+        string next = HavanaGlobal.GenerateID();
+        Database.PostBox_Instance.CreatePostBox(next, -1, default(ePostBoxStringType), default(ePostBoxStringType), "", "", "", CostItem, 7);
+        reply = Send((n, cb) => n.SendLobbyRefresh(cb));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(reply));
+        Assert.True(reply["HOT_TIME_KEY"] != null);
+        Assert.Equal(7, Self.PostBox_Instance.GetPostBox(next).ITEM_COUNT);
     }
 
     [Fact]
@@ -147,9 +163,13 @@ public class VirtualContentTests
     [Fact]
     public void TheArenaRankingListComesFromTheVirtualRankingServer()
     {
+        // The client's list is rebuilt from the reply: a stale entry goes.
+        var stale = new ArenaTeamInstance();
+        Self.Arena_Instance.AddArenaRankingInstance(stale);
         JSONNode ranking = Send((n, cb) => n.SendArenaRankingList(cb));
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(ranking));
-        Assert.NotNull(ranking["ARENA_RANKING_LIST"] as JSONArray);
+        Assert.Equal(ranking["ARENA_RANKING_LIST"].AsArray.Count, Self.Arena_Instance.ListRanking.Count);
+        Assert.DoesNotContain(stale, Self.Arena_Instance.ListRanking);
     }
 
     [Fact]
