@@ -194,100 +194,95 @@ public class ServerRunTests
     [Fact]
     public void TheChatServerPassesAMessageToTheClientsOfTheSendersChannelAndKeepsChannelsToTheirSize()
     {
-        // The chat server's settings, with room for two users a channel.
+        // The chat server's settings, with room for two users a channel; this process runs its scene.
         Assert.True(ServerInfoManager.LoadJSONFile());
         JSONNode chatInfo = ServerInfoManager.GetSpecificInfo(eGameMode.E_GAME_MODE_CHAT, "Chat");
         int channelSize = chatInfo["MaxChannelUserCount"].AsInt;
         chatInfo["MaxChannelUserCount"] = 2;
         bool serverMode = HavanaGlobal.SERVER_MODE;
         eGameMode gameMode = StateManager.GameMode;
-        GameObject starter = new GameObject("ChatStarter");
-        var clients = new List<ChatClient>();
+        var domains = new List<AppDomain>();
+        var devices = new List<ChatDevice>();
+        Func<Func<bool>, bool> runUntil = done => Servers.PumpWith(done, 10, () => devices.ForEach(d => d.Frame()));
         try
         {
-            starter.AddComponent<ChatStarter>();
+            Host.RegisterScenes();
+            EngineLoop.LoadSceneNow("Server_ChatScene");
             Servers.Pump(() => ChatServerMessage.Instance.GetComponent<uLink.NetworkP2P>() != null, 10);
 
-            for (int i = 0; i < 3; i++) clients.Add(ChatClient.Connect("player" + i, "Nick" + i));
-            // Each enters the first channel with room: two in channel 1, the third in channel 2.
-            foreach (ChatClient client in clients) client.Send(eChatMessageType.TYPE_CHAT_ENTER_CHANNEL, "{}");
-            Assert.Equal(new[] { 1, 1, 2 }, clients.Select(c => c.WaitFor(eChatMessageType.TYPE_CHAT_USER_ENTERED)["INDEX"].AsInt).ToArray());
+            // Each player's client enters the first channel with room as it connects: two in channel 1, the third in channel 2.
+            for (int i = 0; i < 3; i++)
+            {
+                AppDomain domain = AppDomain.CreateDomain("chat device " + i, null, AppDomain.CurrentDomain.SetupInformation);
+                domains.Add(domain);
+                var device = (ChatDevice)domain.CreateInstanceAndUnwrap(typeof(ChatDevice).Assembly.FullName, typeof(ChatDevice).FullName);
+                devices.Add(device);
+                device.Connect("player" + i, "Nick" + i);
+                Assert.True(runUntil(() => device.Channel != 0), "device " + i + " entered no channel");
+            }
+            Assert.Equal(new[] { 1, 1, 2 }, devices.Select(d => d.Channel).ToArray());
 
             // A chat reaches the users of the sender's channel (the sender too), with the sender's nickname.
-            clients[0].Send(eChatMessageType.TYPE_CHAT_NORMAL_CHAT, "{\"MESSAGE\":\"hello\"}");
-            foreach (ChatClient client in clients.Take(2))
-            {
-                KeyValuePair<string, JSONNode> chat = client.WaitForFrom(eChatMessageType.TYPE_CHAT_RECEIVE_NORMAL_CHAT);
-                Assert.Equal("Nick0", chat.Key);
-                Assert.Equal("hello", chat.Value["MESSAGE"].Value);
-            }
-            Servers.Wait(0.5);
-            Assert.False(clients[2].Has(eChatMessageType.TYPE_CHAT_RECEIVE_NORMAL_CHAT));
+            devices[0].Chat("hello");
+            Assert.True(runUntil(() => devices[0].Chats.Length == 1 && devices[1].Chats.Length == 1));
+            Assert.Equal("Nick0: hello", devices[1].Chats[0]);
+            Servers.PumpWith(() => false, 0.5, () => devices.ForEach(d => d.Frame()), false);
+            Assert.Empty(devices[2].Chats);
 
             // A full channel takes nobody more: the third stays in channel 2; once one leaves channel 1 it may move.
-            clients[2].Send(eChatMessageType.TYPE_CHAT_CHANGE_CHANNEL, "{\"INDEX\":1}");
-            Assert.Equal(2, clients[2].WaitFor(eChatMessageType.TYPE_CHAT_RECEIVE_CHANGE_CHANNEL_RESULT)["INDEX"].AsInt);
-            clients[1].Send(eChatMessageType.TYPE_CHAT_LEAVE_CHANNEL, "{}");
-            clients[2].Send(eChatMessageType.TYPE_CHAT_CHANGE_CHANNEL, "{\"INDEX\":1}");
-            Assert.Equal(1, clients[2].WaitFor(eChatMessageType.TYPE_CHAT_RECEIVE_CHANGE_CHANNEL_RESULT)["INDEX"].AsInt);
-            clients[2].Send(eChatMessageType.TYPE_CHAT_NORMAL_CHAT, "{\"MESSAGE\":\"moved\"}");
-            Assert.Equal("moved", clients[0].WaitForFrom(eChatMessageType.TYPE_CHAT_RECEIVE_NORMAL_CHAT).Value["MESSAGE"].Value);
+            devices[2].ChangeChannel(1);
+            Servers.PumpWith(() => false, 0.5, () => devices.ForEach(d => d.Frame()), false);
+            Assert.Equal(2, devices[2].Channel);
+            devices[1].Quit();
+            AppDomain.Unload(domains[1]);
+            devices.RemoveAt(1);
+            domains.RemoveAt(1);
+            for (int attempt = 0; attempt < 10 && devices[1].Channel != 1; attempt++)
+            {
+                devices[1].ChangeChannel(1);
+                Servers.PumpWith(() => devices[1].Channel == 1, 0.5, () => devices.ForEach(d => d.Frame()), false);
+            }
+            Assert.Equal(1, devices[1].Channel);
+            devices[1].Chat("moved");
+            Assert.True(runUntil(() => devices[0].Chats.Contains("Nick2: moved")));
         }
         finally
         {
-            foreach (ChatClient client in clients) UnityEngine.Object.Destroy(client.gameObject);
+            for (int i = devices.Count - 1; i >= 0; --i) { devices[i].Quit(); AppDomain.Unload(domains[i]); }
             UnityEngine.Object.Destroy(ChatServerMessage.Instance.gameObject);
-            UnityEngine.Object.Destroy(starter);
-            EngineLoop.RunFrame();
+            EngineLoop.LoadSceneNow("EmptyScene");
             chatInfo["MaxChannelUserCount"] = channelSize;
             HavanaGlobal.SERVER_MODE = serverMode;
             StateManager.GameMode = gameMode;
         }
     }
 
-    /// <summary>A chat client as ChatServerConnector links it: its P2P connector reaches the chat server,
-    /// whose answers arrive as ReceivedChatMessage.</summary>
-    public class ChatClient : UnityEngine.MonoBehaviour
+    /// <summary>A player's client in an AppDomain of its own, as on a device of its own: NetworkManager's chat
+    /// connector links it with the chat server of the settings (as the game server's CHAT_SERVER_INFO starts it)
+    /// and carries its chats; the client shows its channel and the chat lines it takes in.</summary>
+    public class ChatDevice : MarshalByRefObject
     {
-        string m_playerID, m_nickName;
-        readonly List<KeyValuePair<eChatMessageType, KeyValuePair<string, JSONNode>>> m_received = new List<KeyValuePair<eChatMessageType, KeyValuePair<string, JSONNode>>>();
+        public override object InitializeLifetimeService() { return null; }
 
-        public static ChatClient Connect(string playerID, string nickName)
+        public void Connect(string playerID, string nickName)
         {
-            var go = new GameObject("ChatClient " + playerID);
-            uLinkP2PConnector connector = go.AddComponent<uLinkP2PConnector>();
-            connector.host = "127.0.0.1";
-            connector.port = ServerInfoPort("E_GAME_MODE_CHAT");
-            ChatClient client = go.AddComponent<ChatClient>();
-            client.m_playerID = playerID;
-            client.m_nickName = nickName;
-            Servers.Pump(() => connector.GetStatus() == uLink.NetworkStatus.Connected, 10);
-            return client;
+            PublisherManager.Instance.InitAccountInfo(playerID, string.Empty);
+            PublisherManager.Instance.AccountInfo.NickName = nickName;
+            Assert.True(ServerInfoManager.LoadJSONFile());
+            BaseManager<NetworkManager>.Instance.CHAT_SERVER_CONNECTOR.Init(ServerInfoManager.GetInitIPAddress(eGameMode.E_GAME_MODE_CHAT), ServerInfoManager.GetInitPort(eGameMode.E_GAME_MODE_CHAT));
         }
 
-        public void Send(eChatMessageType messageType, string packet)
-        {
-            GetComponent<uLink.NetworkP2P>().RPC("ReceivedChatMessage", uLink.PeerMode.Server, m_playerID, m_nickName, "", messageType, packet);
-        }
+        public void Frame() { EngineLoop.RunFrame(); }
 
-        [uLink.RPC]
-        void ReceivedChatMessage(string playerID, string nickName, string guildName, eChatMessageType messageType, string packet)
-        {
-            m_received.Add(new KeyValuePair<eChatMessageType, KeyValuePair<string, JSONNode>>(messageType, new KeyValuePair<string, JSONNode>(nickName, JSON.Parse(packet))));
-        }
+        public void Quit() { EngineLoop.Quit(); }
 
-        public bool Has(eChatMessageType messageType) { return m_received.Any(m => m.Key == messageType); }
+        public int Channel { get { return UI_Chat_Total_EventHandler.CUR_CHANNEL; } }
 
-        public JSONNode WaitFor(eChatMessageType messageType) { return WaitForFrom(messageType).Value; }
+        public string[] Chats { get { return BaseManager<StringTable>.Instance.SavedChat.Select(c => c.sender + ": " + c.content).ToArray(); } }
 
-        /// <summary>The next message of the type: the sender's nickname and the packet.</summary>
-        public KeyValuePair<string, JSONNode> WaitForFrom(eChatMessageType messageType)
-        {
-            Servers.Pump(() => Has(messageType), 10);
-            var found = m_received.First(m => m.Key == messageType);
-            m_received.Remove(found);
-            return found.Value;
-        }
+        public void Chat(string message) { BaseManager<NetworkManager>.Instance.SendChatChannelMsg(message); }
+
+        public void ChangeChannel(int index) { BaseManager<NetworkManager>.Instance.SendChatChannelChange(index); }
     }
 
     // ---------------------------------------------------------------- the master lobby
@@ -458,6 +453,21 @@ public class ServerRunTests
                 EngineLoop.RunFrame();
                 System.Threading.Thread.Sleep(15);
             }
+        }
+
+        /// <summary>Runs frames of this process and of <paramref name="others"/> until <paramref name="done"/>; past the time it fails
+        /// the test, or (<paramref name="fail"/> false) gives false.</summary>
+        public static bool PumpWith(Func<bool> done, double seconds, Action others, bool fail = true)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done())
+            {
+                if (clock.Elapsed.TotalSeconds >= seconds) { Assert.False(fail, "timed out"); return false; }
+                EngineLoop.RunFrame();
+                others();
+                System.Threading.Thread.Sleep(15);
+            }
+            return true;
         }
 
         /// <summary>Sends a request, again every two seconds (a server starting up may not answer yet), until it is answered.</summary>
