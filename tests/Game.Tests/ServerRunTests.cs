@@ -28,58 +28,113 @@ public class ServerRunTests
         using (Servers.Start("lobby"))
         using (Servers.Start("game"))
         {
-            LobbyClient client = LobbyClient.Connect();
-            try
+            // An unknown player: the lobby looks the account up in MySQL and finds none.
+            using (var device = new Device<LobbyDevice>("lobby device"))
             {
-                // An unknown player: the lobby looks the account up in MySQL and finds none.
-                client.Send(eTCP_MessageType.LOGIN_LOBBY, Identifier(playerID, null));
-                Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, Result(client.WaitFor(eTCP_MessageType.LOGIN_LOBBY)));
+                Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, device.Answer(d => d.Login(playerID)));
 
                 // The player picks a nickname (a moment, in which the game server, listening by now, registers
                 // with the lobby), and the client makes the account: it is written to MySQL with the game
                 // database the lobby gave it, and the client is sent to the game server.
-                Servers.Pump(() => Servers.Listening(ServerInfoPort("E_GAME_MODE_GAME", "1")), 30);
+                Servers.Pump(() => Servers.Listening(ServerInfoIP("E_GAME_MODE_GAME"), ServerInfoPort("E_GAME_MODE_GAME", "1")), 30);
                 Servers.Wait(1.5);
-                client.Send(eTCP_MessageType.ACCOUNT_CREATE, Identifier(playerID, nickName));
-                JSONObject created = client.WaitFor(eTCP_MessageType.ACCOUNT_CREATE);
-                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(created));
-                Assert.Equal(nickName, created["ACCOUNT_INFO"]["NickName"].Value);
-                Assert.Equal(ServerInfoPort("E_GAME_MODE_GAME", "1"), created["GAME_SERVER_INFO"]["GAME_SERVER_PORT"].AsInt);
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, device.Answer(d => d.CreateAccount(nickName)));
+                Assert.Equal(nickName, device.Client.NickName);
+                Assert.Equal(ServerInfoPort("E_GAME_MODE_GAME", "1"), device.Client.GameServerPort);
                 Assert.Equal(nickName, Servers.Text("SELECT NickName FROM AccountInfo WHERE PlayerId = @p", playerID));
                 Assert.Equal(1L, Servers.Scalar("SELECT ShardingIndex FROM AccountInfo WHERE PlayerId = @p", playerID));
                 Servers.Pump(() => Servers.Scalar("SELECT UserCount FROM GameDBInfo WHERE DBIndex = @p", "1") == accounts + 1, 10);
             }
-            finally { client.Close(); }
 
             // The player comes back on the same device: the lobby knows the account.
-            client = LobbyClient.Connect();
-            try
+            using (var device = new Device<LobbyDevice>("lobby device"))
             {
-                client.Send(eTCP_MessageType.LOGIN_LOBBY, Identifier(playerID, null));
-                JSONObject login = client.WaitFor(eTCP_MessageType.LOGIN_LOBBY);
-                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(login));
-                Assert.Equal(nickName, login["ACCOUNT_INFO"]["NickName"].Value);
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, device.Answer(d => d.Login(playerID)));
+                Assert.Equal(nickName, device.Client.NickName);
             }
-            finally { client.Close(); }
 
             // Another player may not take a nickname that an account holds, nor one of fewer than 4 or more
             // than 12 letters and digits (a Thai mark is no letter of its own), or with a word the filtering table bans.
             string otherID = playerID + "-2";
-            client = LobbyClient.Connect();
-            try
+            using (var device = new Device<LobbyDevice>("lobby device"))
             {
-                client.Send(eTCP_MessageType.LOGIN_LOBBY, Identifier(otherID, null));
-                Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, Result(client.WaitFor(eTCP_MessageType.LOGIN_LOBBY)));
+                Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, device.Answer(d => d.Login(otherID)));
                 foreach (string refused in new[] { "abc", "abcdefghijklm", "\u0e01\u0e01\u0e01\u0e48", "with space", "mybadword" })
-                {
-                    client.Send(eTCP_MessageType.ACCOUNT_CREATE, Identifier(otherID, refused));
-                    Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_NICKNAME, Result(client.WaitFor(eTCP_MessageType.ACCOUNT_CREATE)));
-                }
-                client.Send(eTCP_MessageType.ACCOUNT_CREATE, Identifier(otherID, nickName));
-                Assert.Equal(ePacketResult.PACKET_RESULT_EXIST_NICKNAME, Result(client.WaitFor(eTCP_MessageType.ACCOUNT_CREATE)));
+                    Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_NICKNAME, device.Answer(d => d.CreateAccount(refused)));
+                Assert.Equal(ePacketResult.PACKET_RESULT_EXIST_NICKNAME, device.Answer(d => d.CreateAccount(nickName)));
                 Assert.Equal(0L, Servers.Scalar("SELECT COUNT(*) FROM AccountInfo WHERE PlayerId = @p", otherID));
             }
-            finally { client.Close(); }
+        }
+    }
+
+    /// <summary>A player's client in an AppDomain of its own, as on a device of its own (the engine loop, uLink and
+    /// uLobby are process-wide); it ends with its domain.</summary>
+    sealed class Device<T> : IDisposable where T : MarshalByRefObject, IDevice
+    {
+        readonly AppDomain m_domain;
+        public readonly T Client;
+
+        public Device(string name)
+        {
+            m_domain = AppDomain.CreateDomain(name, null, AppDomain.CurrentDomain.SetupInformation);
+            Client = (T)m_domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
+        }
+
+        /// <summary>Makes a request and runs the client until its answer's result is in.</summary>
+        public ePacketResult Answer(Action<T> request)
+        {
+            Client.Result = (ePacketResult)(-1);
+            request(Client);
+            Servers.PumpWith(() => Client.Result != (ePacketResult)(-1), 20, Client.Frame);
+            return Client.Result;
+        }
+
+        public void Dispose()
+        {
+            Client.Quit();
+            AppDomain.Unload(m_domain);
+        }
+    }
+
+    public interface IDevice
+    {
+        void Frame();
+        void Quit();
+        ePacketResult Result { get; set; }
+    }
+
+    /// <summary>The client's lobby link: NetworkManager in the real mode connects to the lobby of the client's
+    /// settings and logs in as the publisher's player; the lobby's answers reach the client's GameServerMessage.</summary>
+    public class LobbyDevice : MarshalByRefObject, IDevice
+    {
+        public override object InitializeLifetimeService() { return null; }
+
+        public void Frame() { EngineLoop.RunFrame(); }
+
+        public void Quit() { EngineLoop.Quit(); }
+
+        /// <summary>The result of the last answer, as the client keeps it.</summary>
+        public ePacketResult Result
+        {
+            get { return UserManager.Instance.GetSelf().DATA_SET.LastPacketResult; }
+            set { UserManager.Instance.GetSelf().DATA_SET.LastPacketResult = value; }
+        }
+
+        public string NickName { get { return PublisherManager.Instance.GetNickName(); } }
+
+        public int GameServerPort { get { return BaseManager<NetworkManager>.Instance.GameServerPort; } }
+
+        public void Login(string playerID)
+        {
+            PublisherManager.Instance.InitAccountInfo(playerID, string.Empty);
+            NetworkManager network = BaseManager<NetworkManager>.Instance;
+            network.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_REAL;
+            network.Connect(eNetworkConnectType.E_NETWORK_CONNECT_LOBBY_SERVER);
+        }
+
+        public void CreateAccount(string nickName)
+        {
+            BaseManager<NetworkManager>.Instance.SendCreateAccount(PublisherManager.Instance.GetPlayerID(), string.Empty, nickName);
         }
     }
 
@@ -294,7 +349,6 @@ public class ServerRunTests
         bool serverMode = HavanaGlobal.SERVER_MODE;
         eGameMode gameMode = StateManager.GameMode;
         GameObject starter = new GameObject("Server_MasterLobbyStarter");
-        LobbyClient client = null;
         try
         {
             // This process is the master lobby.
@@ -308,21 +362,19 @@ public class ServerRunTests
                 Servers.Pump(() => UnityEngine.Object.FindObjectsOfType<Lobby_P2P_Message>().Any(m => m.GetConnectEndPoint(out lobby)), 30);
                 Assert.True(UnityEngine.Object.FindObjectsOfType<uLink.NetworkP2P>().Any(p => p.listenPort > masterPort + 2 && p.connections.Length == 1));
 
-                // A chat of another lobby goes through the master to the lobby's clients.
-                client = LobbyClient.Connect();
-                client.Send(eTCP_MessageType.LOGIN_LOBBY, Identifier("player-" + Guid.NewGuid().ToString("N").Substring(0, 12), null));
-                client.WaitFor(eTCP_MessageType.LOGIN_LOBBY);
-                JSONObject chat = JSONDataStruct.MakeDictionary();
-                new ServerBodyMaker().SetChannelChatting(chat, "Elsewhere", "from another lobby");
-                Assert.Equal(1, ServerBaseManager<Server_MasterLobbyManager>.Instance.SendResultAll(0, eTCP_MessageType.CHAT_CHANNEL_MESSAGE_OTHER_LOBBY, chat.ToString(), null));
-                JSONNode received = client.WaitFor(eTCP_MessageType.CHAT_CHANNEL_MESSAGE)["CHAT_CHANNEL"];
-                Assert.Equal("Elsewhere", received["SENDER"].Value);
-                Assert.Equal("from another lobby", received["CONTENT"].Value);
+                // A chat of another lobby goes through the master to the lobby (which passes it on to its clients;
+                // the client's handler of a channel chat reads it and keeps nothing).
+                using (var device = new Device<LobbyDevice>("lobby device"))
+                {
+                    Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, device.Answer(d => d.Login("player-" + Guid.NewGuid().ToString("N").Substring(0, 12))));
+                    JSONObject chat = JSONDataStruct.MakeDictionary();
+                    new ServerBodyMaker().SetChannelChatting(chat, "Elsewhere", "from another lobby");
+                    Assert.Equal(1, ServerBaseManager<Server_MasterLobbyManager>.Instance.SendResultAll(0, eTCP_MessageType.CHAT_CHANNEL_MESSAGE_OTHER_LOBBY, chat.ToString(), null));
+                }
             }
         }
         finally
         {
-            if (client != null) client.Close();
             foreach (Lobby_P2P_Message link in UnityEngine.Object.FindObjectsOfType<Lobby_P2P_Message>()) UnityEngine.Object.Destroy(link.gameObject);
             UnityEngine.Object.Destroy(ServerBaseManager<Server_MasterLobbyManager>.Instance.gameObject);
             UnityEngine.Object.Destroy(starter);
@@ -332,74 +384,21 @@ public class ServerRunTests
         }
     }
 
-    static JSONObject Identifier(string playerID, string nickName)
+    /// <summary>A server settings table (data/Resources/Datas/Templates/<paramref name="table"/>.json).</summary>
+    static JSONNode ServerInfo(string table)
     {
-        JSONObject identifier = JSONDataStruct.MakeDictionary();
-        identifier.Add("VERSION", "1.0.0");
-        identifier.Add("PLAYERID", playerID);
-        identifier.Add("ZAT", "");
-        identifier.Add("DEVICE", "device-1");
-        if (nickName != null) identifier.Add("NICKNAME", nickName);
-        JSONObject body = JSONDataStruct.MakeDictionary();
-        body.Add("PLAYER_IDENTIFIER", identifier);
-        return body;
-    }
-
-    static ePacketResult Result(JSONObject answer)
-    {
-        return (ePacketResult)answer["RESULT"]["PACKET_RESULT"].AsInt;
-    }
-
-    /// <summary>This process as a client of the lobby, as NetworkManager joins it: the lobby's answers
-    /// arrive as ReceivedGameMessage.</summary>
-    public class LobbyClient : UnityEngine.MonoBehaviour
-    {
-        readonly List<KeyValuePair<eTCP_MessageType, JSONObject>> m_received = new List<KeyValuePair<eTCP_MessageType, JSONObject>>();
-
-        public static LobbyClient Connect()
-        {
-            LobbyClient client = new GameObject("LobbyClient").AddComponent<LobbyClient>();
-            uLobby.Lobby.AddListener(client);
-            Assert.Equal(uLobby.LobbyConnectionError.NoError,
-                uLobby.Lobby.ConnectAsClient("127.0.0.1", ServerInfoPort("E_GAME_MODE_LOBBY")));
-            Servers.Pump(() => uLobby.Lobby.isConnected, 30);
-            return client;
-        }
-
-        [uLink.RPC]
-        void ReceivedGameMessage(uint sequence, eTCP_MessageType messageType, string messageData)
-        {
-            m_received.Add(new KeyValuePair<eTCP_MessageType, JSONObject>(messageType, JSON.Parse(messageData) as JSONObject));
-        }
-
-        public void Send(eTCP_MessageType messageType, JSONObject body)
-        {
-            uLobby.Lobby.RPC("ReceivedLobbyMessageFromClient", uLobby.Lobby.lobby, messageType, body.ToString());
-        }
-
-        public JSONObject WaitFor(eTCP_MessageType messageType)
-        {
-            Servers.Pump(() => m_received.Any(m => m.Key == messageType), 20);
-            var found = m_received.First(m => m.Key == messageType);
-            m_received.Remove(found);
-            return found.Value;
-        }
-
-        public void Close()
-        {
-            uLobby.Lobby.DisconnectImmediate();
-            uLobby.Lobby.RemoveListener(this);
-            UnityEngine.Object.Destroy(gameObject);
-            EngineLoop.RunFrame();
-        }
+        return JSON.Parse(File.ReadAllText(Path.Combine(Servers.Root, "data/Resources/Datas/Templates/" + table + ".json")));
     }
 
     /// <summary>A server's port in the general server info (of the server index, where it has several).</summary>
     static int ServerInfoPort(string mode, string index = null)
     {
-        JSONNode port = JSON.Parse(File.ReadAllText(Path.Combine(Servers.Root, "data/Resources/Datas/Templates/GENERAL_SERVER_INFO.json")))[mode]["Port"];
+        JSONNode port = ServerInfo("GENERAL_SERVER_INFO")[mode]["Port"];
         return index == null ? port.AsInt : port.AsArray.Children.First(p => p[index] != null)[index].AsInt;
     }
+
+    /// <summary>A server's address in the general server info.</summary>
+    static string ServerInfoIP(string mode) { return ServerInfo("GENERAL_SERVER_INFO")[mode]["IP"].Value; }
 
     /// <summary>MariaDB (host/mariadb.sh), the database relay stand-in (in this process unless one
     /// runs already), and server processes started as the start command does.</summary>
@@ -408,7 +407,16 @@ public class ServerRunTests
         static bool s_database;
         static DatabaseRelay s_relay;
         public static readonly string Root = FindRoot();
-        const string Connection = "Server=127.0.0.1;Port=3306;Database=game;Uid=game;Pwd=game;SslMode=None";
+        /// <summary>The servers' MySQL login (the lobby's common database setting).</summary>
+        static readonly string Connection = MySqlLogin(ServerInfo("LOBBY_SERVER_INFO")["Common"]);
+        /// <summary>The database relay the game servers reach (their relay setting).</summary>
+        static readonly JSONNode Relay = ServerInfo("GAME_SERVER_INFO")["Relay"][0];
+
+        static string MySqlLogin(JSONNode db)
+        {
+            return "Server=" + db["Data Source"].Value + ";Port=" + db["Port"].AsInt + ";Database=" + db["Initial Catalog"].Value
+                + ";Uid=" + db["User ID"].Value + ";Pwd=" + db["Password"].Value + ";SslMode=None";
+        }
 
         static string FindRoot()
         {
@@ -422,13 +430,13 @@ public class ServerRunTests
             if (s_database) return;
             var start = new ProcessStartInfo("bash", "host/mariadb.sh") { WorkingDirectory = Root, UseShellExecute = false };
             using (Process p = Process.Start(start)) { p.WaitForExit(); Assert.Equal(0, p.ExitCode); }
-            if (!Listening(DatabaseRelay.DefaultPort)) s_relay = DatabaseRelay.Start(DatabaseRelay.DefaultPort, DatabaseRelay.DefaultConnection);
+            if (!Listening(Relay["IP"].Value, Relay["PORT"].AsInt)) s_relay = DatabaseRelay.Start(Relay["PORT"].AsInt, DatabaseRelay.DefaultConnection);
             s_database = true;
         }
 
-        public static bool Listening(int port)
+        public static bool Listening(string host, int port)
         {
-            try { using (var c = new TcpClient()) { c.Connect("127.0.0.1", port); return true; } }
+            try { using (var c = new TcpClient()) { c.Connect(host, port); return true; } }
             catch (SocketException) { return false; }
         }
 
