@@ -6,13 +6,15 @@ using static LobbyFixture;
 
 /// <summary>
 /// The smith, the refinery and the item popups, from the lobby a new player reaches (LobbyFixture), by clicks.
-/// Each test goes back to the lobby at its end.
+/// Each test goes back to the lobby at its end (and one that stopped on its way, when it is disposed).
 /// </summary>
-public class SmithItemsTests : IClassFixture<LobbyFixture>
+public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
     const int Gold = 1001, SecretArt = 2101, EnhanceStone = 4101, Ore = 4103, Ingot = 4104;
 
     public SmithItemsTests(LobbyFixture lobby) { }
+
+    public void Dispose() { BackToLobby(false); }
 
     static int Owned(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
 
@@ -104,13 +106,13 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>
     }
 
     /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
-    static void BackToLobby()
+    static void BackToLobby(bool assert = true)
     {
         for (int i = 0; i < 5 && !Lobby.gameObject.activeInHierarchy; ++i)
         {
-            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
             RunUntil(() => Lobby.gameObject.activeInHierarchy, 1);
         }
-        Assert.True(Lobby.gameObject.activeInHierarchy, "lobby");
+        if (assert) Assert.True(Lobby.gameObject.activeInHierarchy, "lobby");
     }
 }
