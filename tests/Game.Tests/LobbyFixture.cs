@@ -14,10 +14,13 @@ public class LobbyFixture : IDisposable
 {
     public const string PlayerId = "screen_new_player";
     public const string Nickname = "NewPlayer";
+    public const string RefusedNickname = "New_Player";
 
     /// <summary>The login's answer from the virtual lobby, and the states the title went through.</summary>
     public readonly ePacketResult LoginResult;
     public readonly eStateType StateAfterTitle;
+    /// <summary>The title and text of the box that refused the nickname with a symbol.</summary>
+    public readonly string[] NicknameRefusal;
 
     readonly eGameMode m_gameMode = StateManager.GameMode;
     readonly string m_savedId = PlayerPrefs.HasKey("ID") ? PlayerPrefs.GetString("ID") : null;
@@ -72,6 +75,15 @@ public class LobbyFixture : IDisposable
         m_nicknameKey = UserManager.Instance.GetSelf().User_Instance.PLAYER_ID + "NICKNAME";
         Click(create.transform.Find("FirstMake"));
         UI_NickName_EventHandler nickname = WaitFor<UI_NickName_EventHandler>("nickname screen");
+        foreach (MessageBox_EventHandler b in UnityEngine.Object.FindObjectsOfType<MessageBox_EventHandler>()) Console.WriteLine("DBG box " + b.name + ": " + b.transform.Find("Title").GetComponent<UILabel>().text + " / " + b.transform.Find("Text").GetComponent<UILabel>().text);
+        // A nickname with a symbol is refused as it is typed: the refusal's box tells why (kept for the tests), and its
+        // OK closes it.
+        nickname.GetComponent<UIInput>().value = RefusedNickname;
+        GameObject refusal = null;
+        Assert.True(RunUntil(() => (refusal = GameObject.Find("Pf_Gui_MessageBox_OK")) != null, 5), "refusal box");
+        NicknameRefusal = new[] { refusal.transform.Find("Title").GetComponent<UILabel>().text, refusal.transform.Find("Text").GetComponent<UILabel>().text };
+        Click(refusal.transform.Find("OK"));
+        Assert.True(RunUntil(() => refusal == null, 5), "refusal box closed");
         nickname.GetComponent<UIInput>().value = Nickname;
         Click(nickname.transform.Find("Commit"));
         Click(WaitFor<MessageBox_EventHandler>("confirm box").transform.Find("OK"));

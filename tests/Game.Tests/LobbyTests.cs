@@ -42,4 +42,13 @@ public class LobbyTests : IClassFixture<LobbyFixture>
         Click(userInfo.transform.Find("Confirm"));
         Assert.True(RunUntil(() => userInfo == null || !userInfo.gameObject.activeInHierarchy, 5), "user info closed");
     }
+
+    [Fact]
+    public void ANicknameTheClientRefusesShowsTheRefusalsTextFromThePacketResultTable()
+    {
+        // PACKET_RESULT_INVALID_NICKNAME's row names the strings and an OK box (PACKET_RESULT_TABLE); the texts are the
+        // packet result strings' (STRING_PACKET_RESULT_TABLE_GLO), not their keys.
+        Assert.Equal(new[] { "Notice", "This nickname cannot be used. Use 4 to 12 letters or digits, with no banned words." },
+            m_lobby.NicknameRefusal);
+    }
 }
