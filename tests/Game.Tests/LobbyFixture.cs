@@ -75,7 +75,6 @@ public class LobbyFixture : IDisposable
         m_nicknameKey = UserManager.Instance.GetSelf().User_Instance.PLAYER_ID + "NICKNAME";
         Click(create.transform.Find("FirstMake"));
         UI_NickName_EventHandler nickname = WaitFor<UI_NickName_EventHandler>("nickname screen");
-        foreach (MessageBox_EventHandler b in UnityEngine.Object.FindObjectsOfType<MessageBox_EventHandler>()) Console.WriteLine("DBG box " + b.name + ": " + b.transform.Find("Title").GetComponent<UILabel>().text + " / " + b.transform.Find("Text").GetComponent<UILabel>().text);
         // A nickname with a symbol is refused as it is typed: the refusal's box tells why (kept for the tests), and its
         // OK closes it.
         nickname.GetComponent<UIInput>().value = RefusedNickname;
