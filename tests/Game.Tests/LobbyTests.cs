@@ -51,4 +51,66 @@ public class LobbyTests : IClassFixture<LobbyFixture>
         Assert.Equal(new[] { "Notice", "This nickname cannot be used. Use 4 to 12 letters or digits, with no banned words." },
             m_lobby.NicknameRefusal);
     }
+
+    /// <summary>
+    /// The lobby's buttons and the side menu's that open a screen over the lobby: the button, the screen (eUIName) and its
+    /// script. A screen whose prefab is not in ui_data yet loads as a blank placeholder of its name.
+    /// </summary>
+    static readonly (string button, string screen, string script)[] LobbyScreens =
+    {
+        ("Hero", "Pf_Ui_Hero_BasePanel_2D", "UI_HeroDetail_EventHandler"), ("SkillTree", "Pf_Ui_Hero_SkillTree", "UI_Hero_SkillTree_EventHandler"),
+        ("Master", "Pf_Ui_TroopDetail_BasePanel", "TroopDetail_BasePanel_EventHandler"), ("Smith", "Pf_Gui_Smith", "UI_Resoluion_EventHandler"),
+        ("Refinery", "Pf_Ui_Refinery", "UI_RefineryEventhandler"), ("Explore", "Pf_Ui_Mission", "UI_Mission_EventHandler"),
+        ("Shop", "Pf_Ui_NormalShop", "UI_CommonShop_EventHandler"), ("GachaShop", "Pf_Ui_GachaShop", "UI_GachaShop_EventHandler"),
+        ("SecretShop", "Pf_Ui_SecretShop_Entrance", "UI_SecretShop_Entrance"), ("Option", "Pf_Ui_Option", "UI_Option_EventHandler"),
+        ("Friend", "Pf_Ui_Friends", "Ui_Friend_EventHandler"), ("Guild", "Pf_Ui_Guild", "Ui_GuildEventHandler"),
+        ("PromotionShop", "Pf_Ui_Promotion_Shop_Thai", "UI_TotalShopEventHandler"), ("PackageShop", "Pf_Ui_GoodsShop_new", "UI_TotalShopEventHandler"),
+        ("Menu/Hero", "Pf_Ui_Equipment_Book", "UI_EquipmentBook_EventHandler"), ("Menu/AttendCheck", "Pf_Ui_Total_Attendance", "UI_Total_Attendance_EventHandler"),
+        ("Menu/Troops", "Pf_Ui_Master_Book", null), ("Menu/Explore", "Pf_Ui_Farm", null), ("Menu/Shop", "Pf_Ui_NormalShop", "UI_CommonShop_EventHandler"),
+        ("Menu/Option", "Pf_Ui_Option", "UI_Option_EventHandler"), ("Menu/PostBox", "Pf_Ui_PostBox", "UI_PostBox_EventHandler"),
+        ("Menu/Mission", "Pf_Ui_Mission", "UI_Mission_EventHandler"), ("Menu/Smith", "Pf_Gui_Smith", "UI_Resoluion_EventHandler"),
+        // Popups over the lobby (not on the screens' stack): the lobby stays, and the test closes them.
+        ("Menu/HotTime", "Pf_Ui_HotTimePopup", "UI_HotTimePopup_Eventhandler"), ("Menu/HelpPage", "Pf_Ui_Popup_Total_Help_Page", "Ui_Help_Page_EventHandler"),
+    };
+
+    [Fact]
+    public void TheLobbysAndTheSideMenusButtonsOpenTheirScreensAndTheTopMenusBackComesBack()
+    {
+        Transform lobby = Lobby.transform;
+        UI_TopMenu_EventHandler topMenu = UI_TopMenu_EventHandler.TOP_MENU_EVENT;
+        GameObject backWidget = lobby.Find("Menu/BackWidget").gameObject;
+        // A new player has no booster, hot time or member card: the buff icon is not shown. The side menu starts closed.
+        Assert.False(lobby.Find("BuffIcon").gameObject.activeInHierarchy);
+        Assert.False(backWidget.activeSelf);
+        foreach (var (button, screen, script) in LobbyScreens)
+        {
+            // The side menu's button opens the menu (and shows the widget behind it) before its items are clicked.
+            if (button.StartsWith("Menu/") && !backWidget.activeSelf)
+            {
+                Click(lobby.Find("Menu/MenuButton"));
+                Assert.True(backWidget.activeSelf, "side menu open");
+            }
+            Click(lobby.Find(button));
+            GameObject opened = null;
+            Assert.True(RunUntil(() => (opened = GameObject.Find(screen)) != null, 5), button + " opens " + screen);
+            if (script != null && System.IO.File.Exists(System.IO.Path.Combine(Application.dataPath, "AssetBundles/ui_data", screen + ".prefab")))
+                Assert.NotNull(opened.GetComponent(typeof(UI_Lobby_EventHandler).Assembly.GetType(script)));
+            // Each menu item but the smith's closes the menu first.
+            if (button.StartsWith("Menu/") && button != "Menu/Smith") Assert.False(backWidget.activeSelf, button + " closes the side menu");
+            if (screen == "Pf_Ui_HotTimePopup" || screen == "Pf_Ui_Popup_Total_Help_Page")
+            {
+                Assert.True(Lobby.gameObject.activeInHierarchy);
+                UnityEngine.Object.Destroy(opened);
+                continue;
+            }
+            // A screen over the lobby hides it; the top menu's back button goes back to it.
+            Assert.False(Lobby.gameObject.activeInHierarchy, screen + " hides the lobby");
+            Click(topMenu.transform.Find("Back"));
+            Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "back from " + screen);
+        }
+        // The side menu's widget behind it closes it, as its button does.
+        Click(lobby.Find("Menu/MenuButton"));
+        Click(backWidget);
+        Assert.False(backWidget.activeSelf);
+    }
 }
