@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules of the client's way to the lobby (the way itself is LobbyFixture's, and LobbyTests'): the nickname's,
-/// the confirm box's and the terms'.
+/// The rules of the client's way to the lobby (the way itself is LobbyFixture's, and LobbyTests'): the nickname's
+/// confirm box and the terms (the nickname's rule is the lobby server's, in ServerRunTests).
 /// </summary>
 public class ClientFlowTests
 {
@@ -14,18 +14,6 @@ public class ClientFlowTests
 
     /// <summary>Runs frames until done, for at most the given seconds (the engine's time is the real clock's).</summary>
     static bool RunUntil(Func<bool> done, double seconds) { return LobbyFixture.RunUntil(done, seconds); }
-
-    [Fact]
-    public void ANicknameOfJustFourOrTwelveLettersIsTakenAndAThaiMarkIsNoLetterOfItsOwn()
-    {
-        // (Too short, too long, a space and a banned word are refused through the lobby server in ServerRunTests.)
-        StringFilteringManager filter = BaseManager<StringFilteringManager>.Instance;
-        Assert.True(filter.Check_Validation_NicknameString("abc1"));
-        Assert.True(filter.Check_Validation_NicknameString("abcdefghij12"));
-        Assert.False(filter.Check_Validation_NicknameString("player_1"));
-        Assert.True(filter.Check_Validation_NicknameString("\u0e01\u0e01\u0e01\u0e01"));
-        Assert.False(filter.Check_Validation_NicknameString("\u0e01\u0e01\u0e01\u0e48"));
-    }
 
     [Fact]
     public void TheNicknamesConfirmBoxCancelClearsTheNicknameAndClosesTheBox()
@@ -53,36 +41,42 @@ public class ClientFlowTests
     [Fact]
     public void TheTermsAreCommittedOnlyWithBothEssentialTermsAndOnceSavedAreNotAskedAgain()
     {
-        var go = new GameObject("terms");
-        FirstUI_Terms_Handler terms = go.AddComponent<FirstUI_Terms_Handler>();
+        eGameMode gameMode = StateManager.GameMode;
         SaveTermsAgreement.InitializeSavedTerms();
+        Host.RegisterScenes();
+        EngineLoop.LoadSceneNow("FirstScene");
         try
         {
+            GameObject screen = GameObject.Find("Terms");
+            FirstUI_Terms_Handler terms = screen.GetComponent<FirstUI_Terms_Handler>();
+            Action<string> click = button => LobbyFixture.Click(GameObject.Find("Terms/" + button));
+
             // Not agreed before: the screen shows.
             Assert.False(terms.CheckTermsAgreed());
-            Assert.True(go.activeSelf);
+            Assert.True(screen.activeSelf);
 
             // One essential term is not enough: the commit saves nothing.
-            terms.ToggleEssential_1();
-            terms.OnClickCommit();
+            click("Essential1");
+            click("Commit");
             Assert.False(SaveTermsAgreement.LoadSavedTerms());
-            Assert.True(go.activeSelf);
+            Assert.True(screen.activeSelf);
 
             // Ticking a term twice takes it back.
-            terms.ToggleEssential_2();
-            terms.ToggleEssential_2();
-            terms.OnClickCommit();
+            click("Essential2");
+            click("Essential2");
+            click("Commit");
             Assert.False(SaveTermsAgreement.LoadSavedTerms());
 
-            terms.ToggleEssential_2();
-            terms.OnClickCommit();
-            Assert.False(go.activeSelf);
+            click("Essential2");
+            click("Commit");
+            Assert.False(screen.activeSelf);
             Assert.True(terms.CheckTermsAgreed());
         }
         finally
         {
             SaveTermsAgreement.InitializeSavedTerms();
-            UnityEngine.Object.DestroyImmediate(go);
+            EngineLoop.LoadSceneNow("EmptyScene");
+            StateManager.GameMode = gameMode;
         }
     }
 }
