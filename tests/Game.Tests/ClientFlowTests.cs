@@ -23,9 +23,7 @@ public class ClientFlowTests
         {
             UI_NickName_EventHandler nickname = screen.GetComponent<UI_NickName_EventHandler>();
             nickname.GetComponent<UIInput>().value = Nickname;
-            nickname.OnClickCommit();
-            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<MessageBox_EventHandler>() != null, 5), "confirm box");
-            MessageBox_EventHandler box = UnityEngine.Object.FindObjectOfType<MessageBox_EventHandler>();
+            MessageBox_EventHandler box = LobbyFixture.BoxAfter(nickname.OnClickCommit, "Pf_Gui_MessageBox_OKCANCEL");
             box.transform.Find("Cancel").SendMessage("OnClick");
             EngineLoop.RunFrame();
             Assert.Equal(string.Empty, screen.GetComponent<UILabel>().text);

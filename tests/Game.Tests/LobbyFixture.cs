@@ -77,15 +77,12 @@ public class LobbyFixture : IDisposable
         UI_NickName_EventHandler nickname = WaitFor<UI_NickName_EventHandler>("nickname screen");
         // A nickname with a symbol is refused as it is typed: the refusal's box tells why (kept for the tests), and its
         // OK closes it.
-        nickname.GetComponent<UIInput>().value = RefusedNickname;
-        GameObject refusal = null;
-        Assert.True(RunUntil(() => (refusal = GameObject.Find("Pf_Gui_MessageBox_OK")) != null, 5), "refusal box");
+        MessageBox_EventHandler refusal = BoxAfter(() => nickname.GetComponent<UIInput>().value = RefusedNickname, "Pf_Gui_MessageBox_OK");
         NicknameRefusal = new[] { refusal.transform.Find("Title").GetComponent<UILabel>().text, refusal.transform.Find("Text").GetComponent<UILabel>().text };
         Click(refusal.transform.Find("OK"));
         Assert.True(RunUntil(() => refusal == null, 5), "refusal box closed");
         nickname.GetComponent<UIInput>().value = Nickname;
-        Click(nickname.transform.Find("Commit"));
-        Click(WaitFor<MessageBox_EventHandler>("confirm box").transform.Find("OK"));
+        Click(BoxAfter(() => Click(nickname.transform.Find("Commit")), "Pf_Gui_MessageBox_OKCANCEL").transform.Find("OK"));
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_LOBBY, 10), "lobby");
         Assert.True(RunUntil(() => !StateManager.Instance.IS_SCENE_CHANING && UI_Lobby_EventHandler.UI_LOBBY_EVENT != null, 10), "lobby screen");
     }
@@ -122,6 +119,16 @@ public class LobbyFixture : IDisposable
     {
         Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null, seconds), what);
         return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    /// <summary>Runs frames after the player's action until a message box of the prefab that was not shown before it is shown.</summary>
+    public static MessageBox_EventHandler BoxAfter(Action action, string prefab)
+    {
+        var shown = UnityEngine.Object.FindObjectsOfType<MessageBox_EventHandler>();
+        action();
+        MessageBox_EventHandler box = null;
+        Assert.True(RunUntil(() => (box = Array.Find(UnityEngine.Object.FindObjectsOfType<MessageBox_EventHandler>(), b => b.name == prefab && Array.IndexOf(shown, b) < 0)) != null, 5), prefab);
+        return box;
     }
 
     /// <summary>Runs frames until done, for at most the given seconds (the engine's time is the real clock's).</summary>
