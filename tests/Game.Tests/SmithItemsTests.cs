@@ -96,9 +96,10 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal((ingots + 1).ToString(), Text(cell, "Count"));
         Assert.Equal("x1", Text(recipe, "Require/Count"));
 
-        // One ore left is less than the recipe takes: refused, nothing changes.
-        Click(recipe.Find("Apply"));
-        RunUntil(() => false, 0.5);
+        // One ore left is less than the recipe takes: refused with its message, nothing changes.
+        MessageBox_EventHandler refusal = BoxAfter(() => Click(recipe.Find("Apply")), "Pf_Gui_MessageBox_OK");
+        Assert.Equal("You do not have enough of the items it takes.", Text(refusal, "Text"));
+        Click(refusal.transform.Find("OK"));
         Assert.Equal(1, Owned(Ore));
         Assert.Equal(ingots + 1, Owned(Ingot));
         Assert.Equal(gold - 10, Owned(Gold));
