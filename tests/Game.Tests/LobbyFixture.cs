@@ -77,6 +77,10 @@ public class LobbyFixture : IDisposable
         Click(WaitFor<MessageBox_EventHandler>("confirm box").transform.Find("OK"));
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_LOBBY, 10), "lobby");
         Assert.True(RunUntil(() => !StateManager.Instance.IS_SCENE_CHANING && UI_Lobby_EventHandler.UI_LOBBY_EVENT != null, 10), "lobby screen");
+
+        // The day's first login shows the attendance book over the lobby (the day's reward); the player closes it.
+        Click(WaitFor<UI_Total_Attendance_EventHandler>("attendance book").transform.Find("Back"));
+        Assert.True(RunUntil(() => UI_Lobby_EventHandler.UI_LOBBY_EVENT.gameObject.activeInHierarchy, 5), "lobby shown");
     }
 
     public void Dispose()

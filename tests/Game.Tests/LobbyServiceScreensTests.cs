@@ -7,7 +7,7 @@ using static LobbyFixture;
 /// the option screen and its coupon, the help pages.</summary>
 public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
 {
-    const int Crystal = 1002;
+    const int Gold = 1001, Crystal = 1002;
 
     static NetworkManager Net { get { return BaseManager<NetworkManager>.Instance; } }
 
@@ -21,7 +21,10 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     [Fact]
     public void APostIsReceivedFromThePostBoxAndThenAllTheRest()
     {
+        // The box holds the day's attendance reward (500 gold) and two posts of crystals.
         int posts = Self.PostBox_Instance.GetPostBoxList().Count;
+        int gold = Self.Item_Instance.GetItemCount(Gold);
+        Assert.Contains(Self.PostBox_Instance.GetPostBoxList(), p => p.ITEM_TID == Gold && p.ITEM_COUNT == 500);
         Cheat(() => Self.PostBox_Instance.GetPostBoxList().Count == posts + 1, "SENDPOST", Crystal.ToString(), "7");
         Cheat(() => Self.PostBox_Instance.GetPostBoxList().Count == posts + 2, "SENDPOST", Crystal.ToString(), "8");
         int crystals = Self.Item_Instance.GetItemCount(Crystal);
@@ -46,6 +49,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Click(box.transform.Find("AllRecv"));
         UI_Reward_All_Recive_Result_EventHandler all = WaitFor<UI_Reward_All_Recive_Result_EventHandler>("receive-all result");
         Assert.Equal(crystals + 7 + rest, Self.Item_Instance.GetItemCount(Crystal));
+        Assert.Equal(gold + 500, Self.Item_Instance.GetItemCount(Gold));
         Assert.Empty(Self.PostBox_Instance.GetPostBoxList());
         Assert.True(RunUntil(() => all.GetComponentsInChildren<UI_Reward_All_Recive_GridItem_EventHandler>().Any(i => i.transform.Find("Count").GetComponent<UILabel>().text == "8"), 3), "8 crystals shown");
         Assert.True(RunUntil(() => box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>().Length == 0, 2), "box emptied");
@@ -55,5 +59,27 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => all == null, 2), "result closed");
         Click(box.transform.Find("Close"));
         Assert.True(RunUntil(() => !box.gameObject.activeInHierarchy, 2), "post box closed");
+    }
+
+    [Fact]
+    public void TheDaysAttendanceRewardIsShownOnTheAttendanceBook()
+    {
+        // The day's first login counted the monthly book's first day (its reward, LOGIN_REWARD_MONTHLY_1's day 1, is posted:
+        // the post box's test receives it), and showed the book over the lobby (LobbyFixture closed it).
+        Assert.Equal(1, Self.Login_Instance.GetLoginRewardInstance(eLogInRewardType.LOGIN_REWARD_TYPE_MONTHLY).ACQUIRE_COUNT);
+
+        // The side menu's attendance button opens the book: day 1 shows its 500 gold, today's line, and once its check has
+        // played, the received mark; day 2 is still to come.
+        Click(Lobby.transform.Find("Menu/MenuButton"));
+        Click(Lobby.transform.Find("Menu/AttendCheck"));
+        UI_Total_Attendance_EventHandler book = WaitFor<UI_Total_Attendance_EventHandler>("attendance");
+        Transform day1 = book.transform.Find("Monthly/Day1"), day2 = book.transform.Find("Monthly/Day2");
+        Assert.Equal("500", day1.Find("Count").GetComponent<UILabel>().text);
+        Assert.Equal("1,000", day2.Find("Count").GetComponent<UILabel>().text);
+        Assert.True(day1.Find("Today").gameObject.activeSelf);
+        Assert.True(RunUntil(() => day1.Find("Acquired").gameObject.activeSelf, 2), "day 1 received");
+        Assert.False(day2.Find("Acquired").gameObject.activeSelf);
+        Click(book.transform.Find("Back"));
+        Assert.True(RunUntil(() => !book.gameObject.activeInHierarchy, 2), "attendance closed");
     }
 }
