@@ -82,4 +82,53 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Click(book.transform.Find("Back"));
         Assert.True(RunUntil(() => !book.gameObject.activeInHierarchy, 2), "attendance closed");
     }
+
+    [Fact]
+    public void AnOptionChangedOnTheOptionScreenIsKeptAcrossARestart()
+    {
+        OptionManager options = BaseManager<OptionManager>.Instance;
+        bool musicWasOn = options.BGM_ON;
+        float effectsWere = options.SFX_VOL;
+        eLanlefenGameQuality qualityWas = options.GetOption();
+        try
+        {
+            // The lobby's option button opens the screen; the player turns the music off (or on), sets the effects' volume and
+            // picks the low graphics, and keeps them with OK.
+            Click(Lobby.transform.Find("Option"));
+            UI_Option_EventHandler screen = WaitFor<UI_Option_EventHandler>("option screen");
+            Click(screen.transform.Find("SoundTab"));
+            Click(screen.transform.Find("Sound/BGM"));
+            Assert.Equal(!musicWasOn, screen.transform.Find("Sound/BGM/On").gameObject.activeSelf);
+            screen.transform.Find("Sound/SFXVolume").GetComponent<UISlider>().value = 0.25f;
+            Click(screen.transform.Find("GraphicsTab"));
+            Click(screen.transform.Find("Graphics/Low"));
+            Assert.True(screen.transform.Find("Graphics/Low/Selected").gameObject.activeSelf);
+            Assert.False(screen.transform.Find("Graphics/High/Selected").gameObject.activeSelf);
+            Click(screen.transform.Find("OK"));
+            Assert.True(RunUntil(() => !screen.gameObject.activeInHierarchy, 2), "option screen closed");
+
+            // A restart: a new option manager reads what was kept, as the start does (its Init, then AssetLoader's SoundInit).
+            UnityEngine.Object.DestroyImmediate(options);
+            options = BaseManager<OptionManager>.Instance;
+            options.SoundInit();
+            Assert.Equal(!musicWasOn, options.BGM_ON);
+            Assert.Equal(0.25f, options.SFX_VOL);
+            Assert.Equal(eLanlefenGameQuality.E_GAME_QUALITY_LOW, options.GetOption());
+
+            // The screen opened again shows them.
+            Click(Lobby.transform.Find("Option"));
+            screen = WaitFor<UI_Option_EventHandler>("option screen again");
+            Assert.Equal(0.25f, screen.transform.Find("Sound/SFXVolume").GetComponent<UISlider>().value);
+            Click(screen.transform.Find("SoundTab"));
+            Assert.Equal(!musicWasOn, screen.transform.Find("Sound/BGM/On").gameObject.activeSelf);
+            Click(screen.transform.Find("Back"));
+            Assert.True(RunUntil(() => !screen.gameObject.activeInHierarchy, 2), "option screen closed again");
+        }
+        finally
+        {
+            options.BGM_ON = musicWasOn;
+            options.SFX_VOL = effectsWere;
+            options.ChangeOption(qualityWas);
+        }
+    }
 }
