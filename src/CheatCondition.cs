@@ -1091,6 +1091,7 @@ public partial class CheatCondition
 			// Completes the mission by setting its count to the required count. Rewards are picked
 			// up by the mission check at sync time.
 			missionInstanceData.COUNT = missionInstanceData.GetRequireCount();
+			missionInstanceData.MODIFIER = true;
 
 			cheatCondition.AddChangedManager(cheatCondition.Database.Mission_Instance);
 		}

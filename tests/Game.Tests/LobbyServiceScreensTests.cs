@@ -18,6 +18,87 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(done, 2), parsed[0]);
     }
 
+    /// <summary>The admin's cheat that completes a mission, run until the client knows it is complete.</summary>
+    static void CompleteMission(string missionDataId)
+    {
+        Net.SendCheatMessage(new[] { "MISSIONCOMPLETE", missionDataId });
+        Assert.True(RunUntil(() => Self.Mission_Instance.GetMissionByDataId(missionDataId).IsCurrentComplete(), 2), missionDataId);
+    }
+
+    /// <summary>The top menu's back button closes the screen, and the lobby shows again.</summary>
+    static void Back(Component screen)
+    {
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+        Assert.True(RunUntil(() => !screen.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 2), screen.name + " closed");
+    }
+
+    /// <summary>Runs the click and waits for the reward's notice that it brings (an earlier one may still be showing).</summary>
+    static UI_Mission_Reward_EventHandler NoticeAfter(Component button)
+    {
+        var shown = new System.Collections.Generic.HashSet<UI_Mission_Reward_EventHandler>(UnityEngine.Object.FindObjectsOfType<UI_Mission_Reward_EventHandler>());
+        Click(button);
+        UI_Mission_Reward_EventHandler notice = null;
+        Assert.True(RunUntil(() => (notice = UnityEngine.Object.FindObjectsOfType<UI_Mission_Reward_EventHandler>().FirstOrDefault(n => !shown.Contains(n))) != null, 2), "reward notice");
+        return notice;
+    }
+
+    static UI_MissionGridItem_EventHandler MissionRow(UI_Mission_EventHandler screen, string missionDataId)
+    {
+        return screen.GetComponentsInChildren<UI_MissionGridItem_EventHandler>().Single(r => r.MISSION_INSTANCE_DATA.MISSION_DATA_ID == missionDataId);
+    }
+
+    [Fact]
+    public void ADailyMissionsRewardAndTheDaysMaxClearRewardAreReceivedOnTheMissionScreen()
+    {
+        CompleteMission("CLEAR_STAGE");
+        int posts = Self.PostBox_Instance.GetPostBoxList().Count;
+
+        // The lobby's button opens the missions on the daily tab: the completed mission's row offers its reward.
+        Click(Lobby.transform.Find("Explore"));
+        UI_Mission_EventHandler screen = WaitFor<UI_Mission_EventHandler>("missions");
+        UI_MissionGridItem_EventHandler row = MissionRow(screen, "CLEAR_STAGE");
+        Assert.Equal("(1 / 1)", row.transform.Find("Progress").GetComponent<UILabel>().text);
+        Assert.Equal("(0/1)", screen.transform.Find("DailyWeek/Rate/Label").GetComponent<UILabel>().text);
+        Assert.False(row.transform.Find("Ing").gameObject.activeSelf);
+
+        // Its receive button takes the reward: it goes to the post box, the notice tells so, and the row is done.
+        UI_Mission_Reward_EventHandler notice = NoticeAfter(row.transform.Find("Recv"));
+        Assert.Equal(UI_Mission_Reward_EventHandler.eRewardType.SendPostBox, notice.LIST_ITEM_INSTANCE_INFO.Single().rewardType);
+        Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("CLEAR_STAGE").COMPLETE);
+        Assert.Equal(posts + 1, Self.PostBox_Instance.GetPostBoxList().Count);
+        Assert.True(MissionRow(screen, "CLEAR_STAGE").transform.Find("Complete").gameObject.activeSelf);
+        Assert.Equal("(1/1)", screen.transform.Find("DailyWeek/Rate/Label").GetComponent<UILabel>().text);
+
+        // Every daily mission is done: the max-clear button takes the day's bonus (MISSION_REWARD, posted), once.
+        Click(screen.transform.Find("DailyWeek/Rate/MaxClear"));
+        Assert.True(RunUntil(() => screen.transform.Find("DailyWeek/Rate/Received").gameObject.activeSelf, 2), "max-clear received");
+        Assert.True(Self.PostBox_Instance.GetPostBoxList().Count > posts + 1);
+        Assert.True(Self.Mission_Instance.IsMaxClearRewardCompalte(eMissionInfoType.E_MISSION_INFO_TYPE_DAILY));
+        Back(screen);
+    }
+
+    [Fact]
+    public void TheAchievementTabsCompletedMissionsAreReceivedTogether()
+    {
+        CompleteMission("HISTORY_CLEAR_STAGE");
+        int posts = Self.PostBox_Instance.GetPostBoxList().Count;
+
+        Click(Lobby.transform.Find("Explore"));
+        UI_Mission_EventHandler screen = WaitFor<UI_Mission_EventHandler>("missions");
+        Click(screen.transform.Find("Tab/Achievement"));
+        Assert.True(screen.transform.Find("AchievementQuest").gameObject.activeSelf);
+        Assert.False(screen.transform.Find("DailyWeek").gameObject.activeSelf);
+        Assert.True(MissionRow(screen, "HISTORY_CLEAR_STAGE").transform.Find("Recv").gameObject.activeSelf);
+
+        // The receive-all button takes every completed mission of the tab's four kinds: the reward is posted and shown.
+        UI_Mission_Reward_EventHandler notice = NoticeAfter(screen.transform.Find("AllRecv"));
+        Assert.Equal(Crystal, notice.LIST_ITEM_INSTANCE_INFO.Single().itemInstanceInfo.TemplateID);
+        Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("HISTORY_CLEAR_STAGE").COMPLETE);
+        Assert.Equal(posts + 1, Self.PostBox_Instance.GetPostBoxList().Count);
+        Assert.True(MissionRow(screen, "HISTORY_CLEAR_STAGE").transform.Find("Complete").gameObject.activeSelf);
+        Back(screen);
+    }
+
     [Fact]
     public void APostIsReceivedFromThePostBoxAndThenAllTheRest()
     {
@@ -38,8 +119,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.Equal("x7", seven.transform.Find("Item/Count").GetComponent<UILabel>().text);
 
         // Its receive button takes the 7 crystals; the reward's notice shows them, and the row goes.
-        Click(seven.transform.Find("Recv"));
-        UI_Mission_Reward_EventHandler notice = WaitFor<UI_Mission_Reward_EventHandler>("reward notice");
+        UI_Mission_Reward_EventHandler notice = NoticeAfter(seven.transform.Find("Recv"));
         Assert.Equal(crystals + 7, Self.Item_Instance.GetItemCount(Crystal));
         Assert.Equal(7, notice.LIST_ITEM_INSTANCE_INFO.Single().itemInstanceInfo.Count);
         Assert.True(RunUntil(() => box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>().Length == posts + 1, 2), "row gone");
