@@ -211,4 +211,39 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
             options.ChangeOption(qualityWas);
         }
     }
+
+    [Fact]
+    public void ACouponEnteredFromTheOptionScreenIsAnsweredByThePublishersPlatform()
+    {
+        PublisherApi platform = PublisherApi.Start(PublisherApi.DefaultPort);
+        try
+        {
+            int posts = Self.PostBox_Instance.GetPostBoxList().Count;
+
+            // The option screen's account tab has the coupon button, which opens the coupon popup; the player types a code.
+            Click(Lobby.transform.Find("Option"));
+            UI_Option_EventHandler options = WaitFor<UI_Option_EventHandler>("option screen");
+            Click(options.transform.Find("AccountTab"));
+            Click(options.transform.Find("Account/Coupon"));
+            UI_CouponPopup_Handler coupon = WaitFor<UI_CouponPopup_Handler>("coupon popup");
+            coupon.transform.Find("Input").GetComponent<UIInput>().value = "SPRING-GIFT";
+
+            // OK asks the platform, which knows no such coupon: the answer is an invalid code, the popup stays for another
+            // try, and nothing is posted.
+            Click(coupon.transform.Find("OK"));
+            Assert.True(RunUntil(() => platform.Asked.Length > 0 && Self.DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_COUPON_INVALID_CODE, 5), "platform's answer");
+            Assert.Equal(new[] { PlayerId + " SPRING-GIFT" }, platform.Asked);
+            Assert.True(coupon.gameObject.activeInHierarchy);
+            Assert.Equal(posts, Self.PostBox_Instance.GetPostBoxList().Count);
+
+            Click(coupon.transform.Find("Cancel"));
+            Assert.True(RunUntil(() => coupon == null, 2), "coupon popup closed");
+            Click(options.transform.Find("Back"));
+            Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 2), "back in the lobby");
+        }
+        finally
+        {
+            platform.Stop();
+        }
+    }
 }
