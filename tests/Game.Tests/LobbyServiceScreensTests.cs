@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -42,6 +43,12 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         return notice;
     }
 
+    /// <summary>The posts of MISSION_REWARD's 20 crystals (other posts, such as the online reward's, may come in the same reply).</summary>
+    static int MissionRewardPosts()
+    {
+        return Self.PostBox_Instance.GetPostBoxList().Count(p => p.ITEM_TID == Crystal && p.ITEM_COUNT == 20);
+    }
+
     static UI_MissionGridItem_EventHandler MissionRow(UI_Mission_EventHandler screen, string missionDataId)
     {
         return screen.GetComponentsInChildren<UI_MissionGridItem_EventHandler>().Single(r => r.MISSION_INSTANCE_DATA.MISSION_DATA_ID == missionDataId);
@@ -51,7 +58,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     public void ADailyMissionsRewardAndTheDaysMaxClearRewardAreReceivedOnTheMissionScreen()
     {
         CompleteMission("CLEAR_STAGE");
-        int posts = Self.PostBox_Instance.GetPostBoxList().Count;
+        int posts = MissionRewardPosts();
 
         // The lobby's button opens the missions on the daily tab: the completed mission's row offers its reward.
         Click(Lobby.transform.Find("Explore"));
@@ -65,14 +72,14 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         UI_Mission_Reward_EventHandler notice = NoticeAfter(row.transform.Find("Recv"));
         Assert.Equal(UI_Mission_Reward_EventHandler.eRewardType.SendPostBox, notice.LIST_ITEM_INSTANCE_INFO.Single().rewardType);
         Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("CLEAR_STAGE").COMPLETE);
-        Assert.Equal(posts + 1, Self.PostBox_Instance.GetPostBoxList().Count);
+        Assert.Equal(posts + 1, MissionRewardPosts());
         Assert.True(MissionRow(screen, "CLEAR_STAGE").transform.Find("Complete").gameObject.activeSelf);
         Assert.Equal("(1/1)", screen.transform.Find("DailyWeek/Rate/Label").GetComponent<UILabel>().text);
 
         // Every daily mission is done: the max-clear button takes the day's bonus (MISSION_REWARD, posted), once.
         Click(screen.transform.Find("DailyWeek/Rate/MaxClear"));
         Assert.True(RunUntil(() => screen.transform.Find("DailyWeek/Rate/Received").gameObject.activeSelf, 2), "max-clear received");
-        Assert.True(Self.PostBox_Instance.GetPostBoxList().Count > posts + 1);
+        Assert.True(MissionRewardPosts() > posts + 1);
         Assert.True(Self.Mission_Instance.IsMaxClearRewardCompalte(eMissionInfoType.E_MISSION_INFO_TYPE_DAILY));
         Back(screen);
     }
@@ -81,7 +88,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     public void TheAchievementTabsCompletedMissionsAreReceivedTogether()
     {
         CompleteMission("HISTORY_CLEAR_STAGE");
-        int posts = Self.PostBox_Instance.GetPostBoxList().Count;
+        int posts = MissionRewardPosts();
 
         Click(Lobby.transform.Find("Explore"));
         UI_Mission_EventHandler screen = WaitFor<UI_Mission_EventHandler>("missions");
@@ -94,7 +101,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         UI_Mission_Reward_EventHandler notice = NoticeAfter(screen.transform.Find("AllRecv"));
         Assert.Equal(Crystal, notice.LIST_ITEM_INSTANCE_INFO.Single().itemInstanceInfo.TemplateID);
         Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("HISTORY_CLEAR_STAGE").COMPLETE);
-        Assert.Equal(posts + 1, Self.PostBox_Instance.GetPostBoxList().Count);
+        Assert.Equal(posts + 1, MissionRewardPosts());
         Assert.True(MissionRow(screen, "HISTORY_CLEAR_STAGE").transform.Find("Complete").gameObject.activeSelf);
         Back(screen);
     }
@@ -103,18 +110,19 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     public void APostIsReceivedFromThePostBoxAndThenAllTheRest()
     {
         // The box holds the day's attendance reward (500 gold) and two posts of crystals.
+        Func<int, bool> posted = count => Self.PostBox_Instance.GetPostBoxList().Any(p => p.ITEM_TID == Crystal && p.ITEM_COUNT == count);
+        Cheat(() => posted(7), "SENDPOST", Crystal.ToString(), "7");
+        Cheat(() => posted(8), "SENDPOST", Crystal.ToString(), "8");
+        Assert.Contains(Self.PostBox_Instance.GetPostBoxList(), p => p.ITEM_TID == Gold && p.ITEM_COUNT == 500);
         int posts = Self.PostBox_Instance.GetPostBoxList().Count;
         int gold = Self.Item_Instance.GetItemCount(Gold);
-        Assert.Contains(Self.PostBox_Instance.GetPostBoxList(), p => p.ITEM_TID == Gold && p.ITEM_COUNT == 500);
-        Cheat(() => Self.PostBox_Instance.GetPostBoxList().Count == posts + 1, "SENDPOST", Crystal.ToString(), "7");
-        Cheat(() => Self.PostBox_Instance.GetPostBoxList().Count == posts + 2, "SENDPOST", Crystal.ToString(), "8");
         int crystals = Self.Item_Instance.GetItemCount(Crystal);
 
         // The top menu's post button opens the box with a row for each post.
         Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("PostBox"));
         UI_PostBox_EventHandler box = WaitFor<UI_PostBox_EventHandler>("post box");
         UI_PostBoxGridItem_EventHandler[] rows = null;
-        Assert.True(RunUntil(() => (rows = box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>()).Length == posts + 2, 2), "a row a post");
+        Assert.True(RunUntil(() => (rows = box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>()).Length == posts, 2), "a row a post");
         UI_PostBoxGridItem_EventHandler seven = rows.First(r => r.POSTBOX_INSTANCE_DATA.ITEM_COUNT == 7);
         Assert.Equal("x7", seven.transform.Find("Item/Count").GetComponent<UILabel>().text);
 
@@ -122,7 +130,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         UI_Mission_Reward_EventHandler notice = NoticeAfter(seven.transform.Find("Recv"));
         Assert.Equal(crystals + 7, Self.Item_Instance.GetItemCount(Crystal));
         Assert.Equal(7, notice.LIST_ITEM_INSTANCE_INFO.Single().itemInstanceInfo.Count);
-        Assert.True(RunUntil(() => box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>().Length == posts + 1, 2), "row gone");
+        Assert.True(RunUntil(() => box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>().Length == posts - 1, 2), "row gone");
 
         // Receive all takes the rest: the result shows their items, and the box is empty.
         int rest = Self.PostBox_Instance.GetPostBoxList().Where(p => p.ITEM_TID == Crystal).Sum(p => p.ITEM_COUNT);
@@ -131,7 +139,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.Equal(crystals + 7 + rest, Self.Item_Instance.GetItemCount(Crystal));
         Assert.Equal(gold + 500, Self.Item_Instance.GetItemCount(Gold));
         Assert.Empty(Self.PostBox_Instance.GetPostBoxList());
-        Assert.True(RunUntil(() => all.GetComponentsInChildren<UI_Reward_All_Recive_GridItem_EventHandler>().Any(i => i.transform.Find("Count").GetComponent<UILabel>().text == "8"), 3), "8 crystals shown");
+        Assert.True(RunUntil(() => all.GetComponentsInChildren<UI_Reward_All_Recive_GridItem_EventHandler>().Any(i => i.transform.Find("Count").GetComponent<UILabel>().text == rest.ToString()), 3), "the crystals shown");
         Assert.True(RunUntil(() => box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>().Length == 0, 2), "box emptied");
         Assert.True(box.transform.Find("Empty").gameObject.activeSelf);
         RunUntil(() => false, 0.6);  // the page has shown its items one by one, and waits for OK
@@ -161,6 +169,32 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.False(day2.Find("Acquired").gameObject.activeSelf);
         Click(book.transform.Find("Back"));
         Assert.True(RunUntil(() => !book.gameObject.activeInHierarchy, 2), "attendance closed");
+    }
+
+    [Fact]
+    public void TheOnlineTimeEventsRewardIsTakenOnTheAttendanceBook()
+    {
+        // The virtual server's periodic check starts the online-time event's first step (EVENT_TEMPLATE 1, no time needed).
+        const int online = 1;
+        Assert.True(RunUntil(() => Self.GameEvent_Instance_manager.GetGameEvent(online)?.DO_TIME > 0, 15), "the event did not start");
+
+        // The attendance book's second tab is the online reward: its first step shows its 10 crystals and the take button.
+        Click(Lobby.transform.Find("Menu/MenuButton"));
+        Click(Lobby.transform.Find("Menu/AttendCheck"));
+        UI_Total_Attendance_EventHandler book = WaitFor<UI_Total_Attendance_EventHandler>("attendance");
+        Click(book.GetComponentsInChildren<UI_Total_Attendance_Menu_EventHandler>()[1]);
+        Transform page = book.transform.Find("Online");
+        Assert.True(page.gameObject.activeSelf);
+        Assert.False(book.transform.Find("Monthly").gameObject.activeSelf);
+        Assert.Equal("x10", page.Find("Step1/Count").GetComponent<UILabel>().text);
+        Assert.False(page.Find("Step1/Received").gameObject.activeSelf);
+
+        // The button takes it: the step is marked received.
+        Click(page.Find("Get"));
+        Assert.True(RunUntil(() => page.Find("Step1/Received").gameObject.activeSelf, 2), "step 1 received");
+        Assert.True(Self.GameEvent_Instance_manager.GetGameEvent(online).GET_REWARD);
+        Click(book.transform.Find("Back"));
+        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 2), "back in the lobby");
     }
 
     [Fact]
