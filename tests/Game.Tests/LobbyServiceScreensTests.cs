@@ -198,6 +198,18 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
+    public void TheSideMenusHelpOpensTheHelpPages()
+    {
+        Click(Lobby.transform.Find("Menu/MenuButton"));
+        Click(Lobby.transform.Find("Menu/HelpPage"));
+        Ui_Help_Page_EventHandler help = WaitFor<Ui_Help_Page_EventHandler>("help pages");
+        Assert.True(help.transform.Find("Main").gameObject.activeSelf);
+        Click(help.transform.Find("Exit"));
+        Assert.True(RunUntil(() => help == null || !help.gameObject.activeInHierarchy, 2), "help closed");
+        Assert.True(Lobby.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
     public void AnOptionChangedOnTheOptionScreenIsKeptAcrossARestart()
     {
         OptionManager options = BaseManager<OptionManager>.Instance;
