@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's animation: Animator keeps its parameters and the state it is told
 // to play (a state with no clip lasts one second of its own time) and runs its controller's states
-// (entered by their integer parameter conditions, with their state machine behaviours and animation
+// (entered by their integer or bool parameter conditions, with their state machine behaviours and animation
 // events); Animation keeps its clips and what plays; curves and gradients evaluate for real.
 using System;
 using System.Collections;
@@ -77,7 +77,8 @@ namespace UnityEngine
             m_stateBehaviours = new StateMachineBehaviour[0];
         }
 
-        bool Holds(ControllerState s) { return s.conditions.All(c => Get<int>(c.Key) == c.Value); }
+        /// <summary>A state's conditions: an integer parameter of the value, or a bool parameter (Param=1 for true).</summary>
+        bool Holds(ControllerState s) { return s.conditions.All(c => (Get<bool>(c.Key) ? 1 : Get<int>(c.Key)) == c.Value); }
 
         /// <summary>Each frame: the controller's transitions, then the current state's events and behaviours.</summary>
         void IFrameUpdate.FrameUpdate()
@@ -91,6 +92,8 @@ namespace UnityEngine
             if (next != null)
             {
                 AnimatorStateInfo left = GetCurrentAnimatorStateInfo(0);
+                // A state that has played through is still updated while it leaves (as in its exit transition).
+                if (left.normalizedTime >= 1f) foreach (StateMachineBehaviour b in m_stateBehaviours) Run(() => b.OnStateUpdate(this, left, 0));
                 foreach (StateMachineBehaviour b in m_stateBehaviours) Run(() => b.OnStateExit(this, left, 0));
                 EnterState(next);
                 return;
