@@ -1,0 +1,186 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using static LobbyFixture;
+
+/// <summary>
+/// The story stage from the lobby, as a player plays it by clicks: the world map, a stage's tile, the stage info, the
+/// deck and its start; the stage's scene (Stage_Field) under auto battle, its result and the lobby again; a lost
+/// stage's revival, a three-star stage's fast clear, repeat battle and the pause. Each test plays its own stage of
+/// episode 1 (one weak monster in one wave).
+/// </summary>
+public class StoryStageTests : IClassFixture<LobbyFixture>
+{
+    const int Gold = 1001, Stamina = 1003, FastClearTicket = 1051, RevivalStone = 1071;
+
+    public StoryStageTests(LobbyFixture lobby)
+    {
+        // TEMP until i18's touch camera lands
+        var tem = BaseManager<TouchEffectManager>.Instance; var fi = typeof(TouchEffectManager).GetField("m_TouchEffectCamera", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance);
+        if (fi.GetValue(tem) == null) { var cam = new GameObject("TouchCam").AddComponent<Camera>(); cam.transform.SetParent(tem.transform); fi.SetValue(tem, cam); }
+    }
+
+    static StageInfoData Played(int stage)
+    {
+        return Self.STAGE_INFO.GetStageInfo(BaseManager<StageTemplateManager>.Instance.GetStage(1, 1, stage), Self.User_Instance.SelectTreeIndex);
+    }
+
+    static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
+
+    /// <summary>What the game's admin tool makes for the player (a stage's tickets, its revival stones).</summary>
+    static void Give(int templateID, int count)
+    {
+        int before = Count(templateID);
+        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } });
+        Assert.True(RunUntil(() => Count(templateID) == before + count, 5), "the item was not made");
+    }
+
+    static bool InState(eStateType state)
+    {
+        return StateManager.Instance.GetCurrentStateType() == state && !StateManager.Instance.IS_SCENE_CHANING;
+    }
+
+    /// <summary>From the lobby (or the world map) to the stage's info: the world map button, then the stage's tile.</summary>
+    static WorldMap_StageInfo_EventHandler OpenStageInfo(int stage)
+    {
+        if (!InState(eStateType.E_STATE_TYPE_WORLD_MAP))
+        {
+            Click(Lobby.transform.Find("WorldMap"));
+            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP) && UI_WorldMap_EventHandler.Instance != null
+                && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "world map");
+        }
+        Click(WorldMapManager.Instance.transform.Find("Episode1/Stage" + stage));
+        WorldMap_StageInfo_EventHandler info = WaitFor<WorldMap_StageInfo_EventHandler>("stage info");
+        Assert.True(RunUntil(() => info.IsLoadBossImageEnd(), 5), "the stage info did not open");
+        return info;
+    }
+
+    static WorldMapDeckSetting_EventHandler OpenDeck(int stage)
+    {
+        Click(OpenStageInfo(stage).transform.Find("Panel/DeckSetting"));
+        return WaitFor<WorldMapDeckSetting_EventHandler>("deck");
+    }
+
+    /// <summary>The stage's scene is up and its play has begun; the player turns on the hero's auto battle.</summary>
+    static GameGUI Playing()
+    {
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation
+            && BaseManager<CharacterManager>.Instance.MainCharacter != null, 10), "the stage's play did not begin");
+        return Object.FindObjectOfType<GameGUI>();
+    }
+
+    static void AutoBattle(GameGUI gui)
+    {
+        Click(gui.transform.Find(gui.transform.Find("AutoOn").gameObject.activeInHierarchy ? "AutoOn" : "AutoOff"));
+        if (!gui.transform.Find("Auto/HeroOn").gameObject.activeInHierarchy)
+            Click(gui.transform.Find("Auto/Hero"));
+        Click(gui.transform.Find("Auto/Confirm"));
+        Assert.True(BaseManager<AutoSkillManager>.Instance.HeroAuto);
+    }
+
+    /// <summary>The result the game trigger added, once its screen shows (won or lost).</summary>
+    static GameResult_Stage_EventHandler Result()
+    {
+        GameResult_Stage_EventHandler result = WaitFor<GameResult_Stage_EventHandler>("result", 20);
+        Assert.True(RunUntil(() => result.transform.Find("Result/Panel").gameObject.activeInHierarchy, 10), "the result was not shown");
+        return result;
+    }
+
+    [Fact]
+    public void AStoryStageFromTheWorldMapIsPlayedUnderAutoBattleClearedAndPaidAndOnceItHasThreeStarsFastCleared()
+    {
+        int stamina = Count(Stamina), gold = Count(Gold);
+        WorldMapDeckSetting_EventHandler deck = OpenDeck(1);
+        Assert.Equal("-5", deck.transform.Find("Start/Cost").GetComponent<UILabel>().text);
+        Click(deck.transform.Find("Start"));
+        AutoBattle(Playing());
+        Assert.Equal(stamina - 5, Count(Stamina));
+
+        // The monster falls; the result shows the stage won and the gold it paid.
+        GameResult_Stage_EventHandler result = Result();
+        Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
+        Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Gold").GetComponent<UILabel>().text == "100", 5), "the result's gold");
+        Assert.Equal(1, Played(1).CLEAR_COUNT);
+        Assert.Equal(3, Played(1).STAR_COUNT);
+        Assert.Equal(gold + 100, Count(Gold));
+        Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
+
+        // Three stars: the stage info offers the fast clear, which takes a ticket and pays the stage at once.
+        Give(FastClearTicket, 1);
+        gold = Count(Gold);
+        WorldMap_StageInfo_EventHandler info = OpenStageInfo(1);
+        Assert.Equal("3 / 3", info.transform.Find("Panel/FastClear/Count").GetComponent<UILabel>().text);
+        Click(info.transform.Find("Panel/FastClear"));
+        Click(WaitFor<Popup_FastClearCheck>("fast clear's confirm").transform.Find("OK"));
+        UI_FastClear_Result_EventHandler fastClear = WaitFor<UI_FastClear_Result_EventHandler>("fast clear's result");
+        Assert.Equal("100", fastClear.transform.Find("Gold").GetComponent<UILabel>().text);
+        Assert.Equal(0, Count(FastClearTicket));
+        Assert.Equal(gold + 100, Count(Gold));
+        Assert.Equal(1, Played(1).FAST_CLEAR_USE_COUNT);
+        Assert.Equal("2 / 3", info.transform.Find("Panel/FastClear/Count").GetComponent<UILabel>().text);
+        Click(fastClear.transform.Find("OK"));
+    }
+
+    [Fact]
+    public void ALostStageOffersTheRevivalWhichTakesItsStoneAndThePlayGoesOn()
+    {
+        Give(RevivalStone, 1);
+        Click(OpenDeck(2).transform.Find("Start"));
+        GameGUI gui = Playing();
+
+        // The hero falls before the monster: the play is lost and the result offers the revival for a stone.
+        HaObject hero = BaseManager<CharacterManager>.Instance.MainCharacter;
+        BaseObject.ThrowObject(hero, eThrowEventType.E_THROW_EVENT_TYPE_SET_HP, new stGetCustomData { Temp_Int1 = 0 });
+        GameResult_Stage_EventHandler lost = WaitFor<GameResult_Stage_EventHandler>("result", 10);
+        Transform revival = lost.transform.Find("Revival");
+        Assert.True(RunUntil(() => revival.gameObject.activeInHierarchy, 5), "the revival was not offered");
+        Assert.Equal("1", revival.Find("Held").GetComponent<UILabel>().text);
+
+        // Revived, the hero is back with its HP and the play goes on to the clear.
+        Click(revival.Find("Revive"));
+        Assert.True(RunUntil(() => lost == null, 5), "the lost result stayed");
+        Assert.Equal(0, Count(RevivalStone));
+        Assert.Equal(eBaseObjectState.E_OBJECT_STATE_ACTIVE, hero.ObjectState);
+        Assert.Equal(1000, hero.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP));
+        Assert.Equal(1, BaseManager<UserManager>.Instance.PlayStageInfo.m_nRevivalCount);
+        AutoBattle(gui);
+        GameResult_Stage_EventHandler won = Result();
+        Assert.True(won.transform.Find("Result/Success").gameObject.activeSelf);
+        Assert.Equal(1, Played(2).CLEAR_COUNT);
+        Click(won.transform.Find("Result/Panel/Buttons/Lobby"));
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY), 10), "the lobby again");
+    }
+
+    [Fact]
+    public void RepeatBattlePlaysTheStageAgainUntilItIsTurnedOffAndThePauseLeavesTheStage()
+    {
+        // The deck's repeat switch asks for the exit conditions; confirmed, the repeat is on.
+        int stamina = Count(Stamina);
+        WorldMapDeckSetting_EventHandler deck = OpenDeck(3);
+        Click(deck.transform.Find("RepeatOff"));
+        Click(WaitFor<Ui_Repeat_EventHandler>("repeat's exit conditions").transform.Find("Confirm"));
+        Assert.True(deck.transform.Find("RepeatOn").gameObject.activeSelf);
+        Click(deck.transform.Find("Start"));
+        GameGUI firstPlay = Playing();
+        AutoBattle(firstPlay);
+
+        // Won, the result counts down and the stage is played a second time.
+        Result();
+        Assert.Equal(1, Played(3).CLEAR_COUNT);
+        Assert.True(RunUntil(() => firstPlay == null && Object.FindObjectOfType<GameGUI>() != null, 15), "the stage was not played again");
+        GameGUI gui = Playing();
+        Assert.Equal(stamina - 10, Count(Stamina));
+
+        // The game GUI's switch turns the repeat off; the pause leaves the second play for the world map.
+        Click(gui.transform.Find("Repeat/On"));
+        Assert.False(RepeatBattle.IsRepeatBattle_enabled(eStageTemplateTypeData.STAGE_TYPE_NORMAL));
+        Click(gui.transform.Find("Pause"));
+        Pause_Handler pause = WaitFor<Pause_Handler>("pause");
+        Assert.Equal(0f, Time.timeScale);
+        Click(pause.transform.Find("Exit"));
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10), "the world map again");
+        Assert.False(RepeatBattle.IsRepeatingBattle());
+        Assert.Equal(1, Played(3).CLEAR_COUNT);
+    }
+}
