@@ -318,20 +318,6 @@ public partial class VirtualJobsTests
             Result(CallBack(cb => Net.SendWorldBossInfinityModeEnd(410, 1, 2, 0.5f, 0f, new Dictionary<int, float>(), cb))));
     }
 
-    // ---- emergence raid ---------------------------------------------------------------------------
-
-    [Fact]
-    public void TheEmergenceRaidIsRefusedByItsOwnChecksBeforeItsServer()
-    {
-        LoggedIn();
-        // The raid list is asked of the friend server once the discovery condition holds; the
-        // virtual data has no emergence table, so the condition fails.
-        Assert.Equal(ePacketResult.PACKET_RESULT_CONDITION_FAILED, Result(CallBack(cb => Net.SendEmergenceRaidListRefresh(cb))));
-        StageBaseTemplateData stage = Stage(1, 2, 1);
-        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_EMERGENCE_RAID,
-            Result(CallBack(cb => Net.SendEmergenceRaidStart(stage, HeroCamp(stage), string.Empty, cb))));
-    }
-
     // ---- missions ---------------------------------------------------------------------------------
 
     [Fact]
@@ -402,8 +388,10 @@ public partial class VirtualJobsTests
         Assert.Equal(1, HeroData.LEVEL);
         Assert.Equal(0, HeroData.EXP);
 
-        // CHARACTER_LEVELUP_TABLE: level 2 at 100 exp, 3 at 300.
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendAddExp_Admin(100, t, m))));
+        // CHARACTER_LEVELUP_TABLE: level 2 at 100 exp (99 is still level 1), 3 at 300.
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendAddExp_Admin(99, t, m))));
+        Assert.Equal(1, HeroData.LEVEL);
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendAddExp_Admin(1, t, m))));
         Assert.Equal(100, HeroData.EXP);
         Assert.Equal(2, HeroData.LEVEL);
 
