@@ -13,12 +13,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
 {
     const int Gold = 1001, Stamina = 1003, FastClearTicket = 1051, RevivalStone = 1071;
 
-    public StoryStageTests(LobbyFixture lobby)
-    {
-        // TEMP until i18's touch camera lands
-        var tem = BaseManager<TouchEffectManager>.Instance; var fi = typeof(TouchEffectManager).GetField("m_TouchEffectCamera", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance);
-        if (fi.GetValue(tem) == null) { var cam = new GameObject("TouchCam").AddComponent<Camera>(); cam.transform.SetParent(tem.transform); fi.SetValue(tem, cam); }
-    }
+    public StoryStageTests(LobbyFixture lobby) { }
 
     static StageInfoData Played(int stage)
     {
