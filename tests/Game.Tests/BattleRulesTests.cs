@@ -25,6 +25,7 @@ public class BattleRulesTests : IDisposable
     public void Dispose()
     {
         Time.timeScale = 1f;
+        StageScene.Unload();
         BaseManager<TriggerManager>.Instance.RemoveTriggerAll();
         BaseManager<SkillManager>.Instance.ClearSkill();
         BaseManager<SkillManager>.Instance.ClearSkillStat();
@@ -53,16 +54,8 @@ public class BattleRulesTests : IDisposable
         return haObject;
     }
 
-    /// <summary>The stage scene's game camera rig.</summary>
-    void CameraRig()
-    {
-        GameObject camera = new GameObject("GameCamera");
-        m_made.Add(camera);
-        foreach (string part in new[] { "ShakePosition", "OffsetFromTarget", "TargetPosition" })
-            new GameObject(part).transform.SetParent(camera.transform, false);
-        new GameObject("Camera", typeof(Camera)).transform.SetParent(camera.transform.Find("ShakePosition"), false);
-        camera.AddComponent<CameraController>();
-    }
+    /// <summary>The stage's scene, with its game camera rig.</summary>
+    static void CameraRig() { StageScene.LoadScene(); }
 
     static int HP(HaObject haObject) { return haObject.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP); }
 
@@ -240,27 +233,20 @@ public class BattleRulesTests : IDisposable
     [Fact]
     public void WhenTheMainCharacterDiesTheNextComesInAndWithNoneLeftTheStageIsLost()
     {
-        CameraRig();
+        // The stage's scene and its spawn: the game trigger, won when the wave is done, lost when the team is dead.
+        GameObject spawn = StageScene.Load();
+        m_made.Add(spawn);
+        HaObject monster = spawn.transform.Find("Wave1/Monster").GetComponent<HaObject>();
         HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
         HaObject hero2 = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
-        HaObject monster = Make("pf_monster", new Vector3(10f, 0f, 0f), eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_NONE);
         stPlayStageInfo stage = BaseManager<UserManager>.Instance.PlayStageInfo;
         try
         {
             BaseSwapCharacter team = Team(hero, hero2);
             Assert.Same(hero.OBJECT_DATA, team.GetCurrentSwapCharacter());
             Assert.Same(team, hero.OBJECT_DATA.SwapObject);
-
-            // The stage's game trigger: won when the monster dies, lost when the main character dies.
-            GameObject game = new GameObject("GameTrigger");
-            m_made.Add(game);
-            GameTrigger trigger = game.AddComponent<GameTrigger>();
-            trigger.InvokeType = eHavanaTriggerInvokeType.E_HAVANA_TRIGGER_INVOKE_IMMEDIATELY;
-            trigger.m_listGameClearData.Add(new GameTrigger.GameClearData { m_GameClearType = eGameClearType.E_GAME_CLEAR_TYPE_MONSTER_CLEAR, m_ClearDataObject = monster.SelfObject });
-            trigger.m_listGameFailData.Add(new GameTrigger.GameFailData { m_GameFailType = eGameFailType.E_GAME_FAIL_TYPE_CHARACTER_DIE });
-            stage.m_bStageClear = false;
-            stage.m_bCountTime = true;
             Run(() => false, 0.2f);
+            Assert.True(stage.m_bCountTime);
 
             // The main character dies: the team marks it dead, the next living one comes in (the
             // death handler's swap to the team's first living index) and the stage goes on.
@@ -285,7 +271,6 @@ public class BattleRulesTests : IDisposable
         {
             BaseManager<SwapCharacterManager>.Instance.Clear();
             BaseManager<CharacterManager>.Instance.MainCharacter = null;
-            stage.m_bCountTime = true;
         }
     }
 

@@ -26,6 +26,7 @@ public class BattleTests : IDisposable
     public void Dispose()
     {
         Time.timeScale = 1f;
+        StageScene.Unload();
         BaseManager<TriggerManager>.Instance.RemoveTriggerAll();
         BaseManager<SkillManager>.Instance.ClearSkill();
         foreach (GameObject go in m_made)
@@ -93,17 +94,14 @@ public class BattleTests : IDisposable
     [Fact]
     public void ASpawnGroupTriggerSpawnsItsWaveAndEndsWhenTheWaveIsDead()
     {
-        HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
+        // The stage's spawn group (its scene's spawn prefab): the trigger with its monster beneath it, spawned at once.
         int monstersBefore = BaseManager<HaObjectManager>.Instance.GetMonster().Count;
-
-        // The stage's spawn group: the trigger with its monster beneath it, spawned at once.
-        GameObject group = new GameObject("SpawnGroup");
-        m_made.Add(group);
-        group.transform.position = new Vector3(0f, 0f, 10f);
-        SpawnGroupTrigger trigger = group.AddComponent<SpawnGroupTrigger>();
-        trigger.InvokeType = eHavanaTriggerInvokeType.E_HAVANA_TRIGGER_INVOKE_IMMEDIATELY;
-        HaObject monster = Place("pf_monster", new Vector3(0f, 0f, 10f), group.transform).GetComponent<HaObject>();
-        m_made.Add(monster.SelfObject);
+        GameObject spawn = StageScene.Load();
+        m_made.Add(spawn);
+        HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
+        GameObject group = spawn.transform.Find("Wave1").gameObject;
+        SpawnGroupTrigger trigger = group.GetComponent<SpawnGroupTrigger>();
+        HaObject monster = group.transform.Find("Monster").GetComponent<HaObject>();
 
         Assert.True(Run(() => monster.OBJECT_DATA != null, 5f), "the spawn group did not spawn its monster");
         Assert.Equal(eHavanaTeamType.E_TEAM_MONSTER, monster.TeamType);
@@ -172,22 +170,12 @@ public class BattleTests : IDisposable
     [Fact]
     public void TheStageIsWonWhenTheMonsterItMustClearIsDead()
     {
+        // The stage's scene with its game camera rig, and its spawn: the wave and the game trigger, cleared once the wave is done.
+        GameObject spawn = StageScene.Load();
+        m_made.Add(spawn);
         HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
-        HaObject monster = Make("pf_monster", new Vector3(4f, 0f, 0f), eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_DEFAULT);
-
-        // The stage scene's game camera rig and its game trigger: cleared once the monster is dead.
-        GameObject camera = new GameObject("GameCamera");
-        m_made.Add(camera);
-        foreach (string part in new[] { "ShakePosition", "OffsetFromTarget", "TargetPosition" })
-            new GameObject(part).transform.SetParent(camera.transform, false);
-        new GameObject("Camera", typeof(Camera)).transform.SetParent(camera.transform.Find("ShakePosition"), false);
-        camera.AddComponent<CameraController>();
-        GameObject game = new GameObject("GameTrigger");
-        m_made.Add(game);
-        GameTrigger trigger = game.AddComponent<GameTrigger>();
-        trigger.InvokeType = eHavanaTriggerInvokeType.E_HAVANA_TRIGGER_INVOKE_IMMEDIATELY;
-        trigger.m_listGameClearData.Add(new GameTrigger.GameClearData { m_GameClearType = eGameClearType.E_GAME_CLEAR_TYPE_MONSTER_CLEAR, m_ClearDataObject = monster.SelfObject });
-        BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear = false;
+        HaObject monster = spawn.transform.Find("Wave1/Monster").GetComponent<HaObject>();
+        Assert.True(Run(() => monster.OBJECT_DATA != null, 5f), "the wave was not spawned");
         Assert.Equal(1000, HP(hero));
         Assert.Equal(300, HP(monster));
 
@@ -205,9 +193,43 @@ public class BattleTests : IDisposable
         Assert.Equal(eBaseObjectState.E_OBJECT_STATE_ACTIVE, hero.ObjectState);
         Assert.InRange(HP(hero), 1, 999);
         Assert.Equal(0, (1000 - HP(hero)) % 50);
-        Assert.True(Vector3.Distance(hero.SelfTransform.position, new Vector3(4f, 0f, 0f)) < 4f, "the hero did not close in on the monster");
-        // As the stage's end leaves the play info for the next stage.
-        BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear = false;
-        BaseManager<UserManager>.Instance.PlayStageInfo.m_bCountTime = true;
+        Assert.True(Vector3.Distance(hero.SelfTransform.position, monster.SelfTransform.position) < 4f, "the hero did not close in on the monster");
+    }
+}
+
+/// <summary>
+/// A story stage's own scene as the stage state loads it: the row (1-1-1) begun, the scene its TERRAIN_NAME names (the
+/// game camera rig, the main character's spawn, the game GUI) and its spawn prefab (SPAWN_ID in SPAWN_BUNDLE_ID: the
+/// wave with its monster and the game trigger, cleared once the wave is done and lost once the team is dead).
+/// </summary>
+static class StageScene
+{
+    static StageBaseTemplateData Stage { get { return BaseManager<StageTemplateManager>.Instance.GetStage(1, 1, 1); } }
+
+    /// <summary>The row begun and its scene loaded.</summary>
+    public static void LoadScene()
+    {
+        BaseManager<UserManager>.Instance.BeginStage(Stage);
+        Host.RegisterScenes();
+        EngineLoop.LoadSceneNow(Stage.TERRAIN_NAME);
+    }
+
+    /// <summary>The scene with the row's spawn in it.</summary>
+    public static GameObject Load()
+    {
+        LoadScene();
+        StageBaseTemplateData stage = Stage;
+        GameObject spawn = AssetBundleManager.LoadAssetAsync(stage.SPAWN_BUNDLE_ID, stage.SPAWN_ID, typeof(GameObject)).GetAsset<GameObject>();
+        return UnityEngine.Object.Instantiate(spawn);
+    }
+
+    /// <summary>The stage's end: its result (added by the game trigger) goes, the play info is left for the next stage, the scene is emptied.</summary>
+    public static void Unload()
+    {
+        foreach (GameResult_Base_EventHandler result in UnityEngine.Object.FindObjectsOfType<GameResult_Base_EventHandler>())
+            UnityEngine.Object.Destroy(result.gameObject);
+        BaseManager<UserManager>.Instance.BeginStage(null);
+        Host.RegisterScenes();
+        EngineLoop.LoadSceneNow("EmptyScene");
     }
 }
