@@ -1,0 +1,295 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static LobbyFixture;
+
+/// <summary>The lobby's services as a player clicks them (LobbyFixture): the post box, missions, attendance, events,
+/// the option screen and its coupon, the help pages.</summary>
+public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
+{
+    const int Gold = 1001, Crystal = 1002;
+
+    static NetworkManager Net { get { return BaseManager<NetworkManager>.Instance; } }
+
+    /// <summary>The admin's cheat packet (what an operator sends), run until the virtual server has answered.</summary>
+    static void Cheat(System.Func<bool> done, params string[] parsed)
+    {
+        Net.SendCheatMessage(parsed);
+        Assert.True(RunUntil(done, 2), parsed[0]);
+    }
+
+    /// <summary>The admin's cheat that completes a mission, run until the client knows it is complete.</summary>
+    static void CompleteMission(string missionDataId)
+    {
+        Net.SendCheatMessage(new[] { "MISSIONCOMPLETE", missionDataId });
+        Assert.True(RunUntil(() => Self.Mission_Instance.GetMissionByDataId(missionDataId).IsCurrentComplete(), 2), missionDataId);
+    }
+
+    /// <summary>The top menu's back button closes the screen, and the lobby shows again.</summary>
+    static void Back(Component screen)
+    {
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+        Assert.True(RunUntil(() => !screen.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 2), screen.name + " closed");
+    }
+
+    /// <summary>Runs the click and waits for the reward's notice that it brings (an earlier one may still be showing).</summary>
+    static UI_Mission_Reward_EventHandler NoticeAfter(Component button)
+    {
+        var shown = new System.Collections.Generic.HashSet<UI_Mission_Reward_EventHandler>(UnityEngine.Object.FindObjectsOfType<UI_Mission_Reward_EventHandler>());
+        Click(button);
+        UI_Mission_Reward_EventHandler notice = null;
+        Assert.True(RunUntil(() => (notice = UnityEngine.Object.FindObjectsOfType<UI_Mission_Reward_EventHandler>().FirstOrDefault(n => !shown.Contains(n))) != null, 2), "reward notice");
+        return notice;
+    }
+
+    /// <summary>The posts of MISSION_REWARD's 20 crystals (other posts, such as the online reward's, may come in the same reply).</summary>
+    static int MissionRewardPosts()
+    {
+        return Self.PostBox_Instance.GetPostBoxList().Count(p => p.ITEM_TID == Crystal && p.ITEM_COUNT == 20);
+    }
+
+    static UI_MissionGridItem_EventHandler MissionRow(UI_Mission_EventHandler screen, string missionDataId)
+    {
+        return screen.GetComponentsInChildren<UI_MissionGridItem_EventHandler>().Single(r => r.MISSION_INSTANCE_DATA.MISSION_DATA_ID == missionDataId);
+    }
+
+    [Fact]
+    public void ADailyMissionsRewardAndTheDaysMaxClearRewardAreReceivedOnTheMissionScreen()
+    {
+        CompleteMission("CLEAR_STAGE");
+        int posts = MissionRewardPosts();
+
+        // The lobby's button opens the missions on the daily tab: the completed mission's row offers its reward.
+        Click(Lobby.transform.Find("Explore"));
+        UI_Mission_EventHandler screen = WaitFor<UI_Mission_EventHandler>("missions");
+        UI_MissionGridItem_EventHandler row = MissionRow(screen, "CLEAR_STAGE");
+        Assert.Equal("(1 / 1)", row.transform.Find("Progress").GetComponent<UILabel>().text);
+        Assert.Equal("(0/1)", screen.transform.Find("DailyWeek/Rate/Label").GetComponent<UILabel>().text);
+        Assert.False(row.transform.Find("Ing").gameObject.activeSelf);
+
+        // Its receive button takes the reward: it goes to the post box, the notice tells so, and the row is done.
+        UI_Mission_Reward_EventHandler notice = NoticeAfter(row.transform.Find("Recv"));
+        Assert.Equal(UI_Mission_Reward_EventHandler.eRewardType.SendPostBox, notice.LIST_ITEM_INSTANCE_INFO.Single().rewardType);
+        Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("CLEAR_STAGE").COMPLETE);
+        Assert.Equal(posts + 1, MissionRewardPosts());
+        Assert.True(MissionRow(screen, "CLEAR_STAGE").transform.Find("Complete").gameObject.activeSelf);
+        Assert.Equal("(1/1)", screen.transform.Find("DailyWeek/Rate/Label").GetComponent<UILabel>().text);
+
+        // Every daily mission is done: the max-clear button takes the day's bonus (MISSION_REWARD, posted), once.
+        Click(screen.transform.Find("DailyWeek/Rate/MaxClear"));
+        Assert.True(RunUntil(() => screen.transform.Find("DailyWeek/Rate/Received").gameObject.activeSelf, 2), "max-clear received");
+        Assert.True(MissionRewardPosts() > posts + 1);
+        Assert.True(Self.Mission_Instance.IsMaxClearRewardCompalte(eMissionInfoType.E_MISSION_INFO_TYPE_DAILY));
+        Back(screen);
+    }
+
+    [Fact]
+    public void TheAchievementTabsCompletedMissionsAreReceivedTogether()
+    {
+        CompleteMission("HISTORY_CLEAR_STAGE");
+        int posts = MissionRewardPosts();
+
+        Click(Lobby.transform.Find("Explore"));
+        UI_Mission_EventHandler screen = WaitFor<UI_Mission_EventHandler>("missions");
+        Click(screen.transform.Find("Tab/Achievement"));
+        Assert.True(screen.transform.Find("AchievementQuest").gameObject.activeSelf);
+        Assert.False(screen.transform.Find("DailyWeek").gameObject.activeSelf);
+        Assert.True(MissionRow(screen, "HISTORY_CLEAR_STAGE").transform.Find("Recv").gameObject.activeSelf);
+
+        // The receive-all button takes every completed mission of the tab's four kinds: the reward is posted and shown.
+        UI_Mission_Reward_EventHandler notice = NoticeAfter(screen.transform.Find("AllRecv"));
+        Assert.Equal(Crystal, notice.LIST_ITEM_INSTANCE_INFO.Single().itemInstanceInfo.TemplateID);
+        Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("HISTORY_CLEAR_STAGE").COMPLETE);
+        Assert.Equal(posts + 1, MissionRewardPosts());
+        Assert.True(MissionRow(screen, "HISTORY_CLEAR_STAGE").transform.Find("Complete").gameObject.activeSelf);
+        Back(screen);
+    }
+
+    [Fact]
+    public void APostIsReceivedFromThePostBoxAndThenAllTheRest()
+    {
+        // The box holds the day's attendance reward (500 gold) and two posts of crystals.
+        Func<int, bool> posted = count => Self.PostBox_Instance.GetPostBoxList().Any(p => p.ITEM_TID == Crystal && p.ITEM_COUNT == count);
+        Cheat(() => posted(7), "SENDPOST", Crystal.ToString(), "7");
+        Cheat(() => posted(8), "SENDPOST", Crystal.ToString(), "8");
+        Assert.Contains(Self.PostBox_Instance.GetPostBoxList(), p => p.ITEM_TID == Gold && p.ITEM_COUNT == 500);
+        int posts = Self.PostBox_Instance.GetPostBoxList().Count;
+        int gold = Self.Item_Instance.GetItemCount(Gold);
+        int crystals = Self.Item_Instance.GetItemCount(Crystal);
+
+        // The top menu's post button opens the box with a row for each post.
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("PostBox"));
+        UI_PostBox_EventHandler box = WaitFor<UI_PostBox_EventHandler>("post box");
+        UI_PostBoxGridItem_EventHandler[] rows = null;
+        Assert.True(RunUntil(() => (rows = box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>()).Length == posts, 2), "a row a post");
+        UI_PostBoxGridItem_EventHandler seven = rows.First(r => r.POSTBOX_INSTANCE_DATA.ITEM_COUNT == 7);
+        Assert.Equal("x7", seven.transform.Find("Item/Count").GetComponent<UILabel>().text);
+
+        // Its receive button takes the 7 crystals; the reward's notice shows them, and the row goes.
+        UI_Mission_Reward_EventHandler notice = NoticeAfter(seven.transform.Find("Recv"));
+        Assert.Equal(crystals + 7, Self.Item_Instance.GetItemCount(Crystal));
+        Assert.Equal(7, notice.LIST_ITEM_INSTANCE_INFO.Single().itemInstanceInfo.Count);
+        Assert.True(RunUntil(() => box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>().Length == posts - 1, 2), "row gone");
+
+        // Receive all takes the rest: the result shows their items, and the box is empty.
+        int rest = Self.PostBox_Instance.GetPostBoxList().Where(p => p.ITEM_TID == Crystal).Sum(p => p.ITEM_COUNT);
+        Click(box.transform.Find("AllRecv"));
+        UI_Reward_All_Recive_Result_EventHandler all = WaitFor<UI_Reward_All_Recive_Result_EventHandler>("receive-all result");
+        Assert.Equal(crystals + 7 + rest, Self.Item_Instance.GetItemCount(Crystal));
+        Assert.Equal(gold + 500, Self.Item_Instance.GetItemCount(Gold));
+        Assert.Empty(Self.PostBox_Instance.GetPostBoxList());
+        Assert.True(RunUntil(() => all.GetComponentsInChildren<UI_Reward_All_Recive_GridItem_EventHandler>().Any(i => i.transform.Find("Count").GetComponent<UILabel>().text == rest.ToString()), 3), "the crystals shown");
+        Assert.True(RunUntil(() => box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>().Length == 0, 2), "box emptied");
+        Assert.True(box.transform.Find("Empty").gameObject.activeSelf);
+        RunUntil(() => false, 0.6);  // the page has shown its items one by one, and waits for OK
+        Click(all.transform.Find("OK"));
+        Assert.True(RunUntil(() => all == null, 2), "result closed");
+        Click(box.transform.Find("Close"));
+        Assert.True(RunUntil(() => !box.gameObject.activeInHierarchy, 2), "post box closed");
+    }
+
+    [Fact]
+    public void TheDaysAttendanceRewardIsShownOnTheAttendanceBook()
+    {
+        // The day's first login counted the monthly book's first day (its reward, LOGIN_REWARD_MONTHLY_1's day 1, is posted:
+        // the post box's test receives it), and showed the book over the lobby (LobbyFixture closed it).
+        Assert.Equal(1, Self.Login_Instance.GetLoginRewardInstance(eLogInRewardType.LOGIN_REWARD_TYPE_MONTHLY).ACQUIRE_COUNT);
+
+        // The side menu's attendance button opens the book: day 1 shows its 500 gold, today's line, and once its check has
+        // played, the received mark; day 2 is still to come.
+        Click(Lobby.transform.Find("Menu/MenuButton"));
+        Click(Lobby.transform.Find("Menu/AttendCheck"));
+        UI_Total_Attendance_EventHandler book = WaitFor<UI_Total_Attendance_EventHandler>("attendance");
+        Transform day1 = book.transform.Find("Monthly/Day1"), day2 = book.transform.Find("Monthly/Day2");
+        Assert.Equal("500", day1.Find("Count").GetComponent<UILabel>().text);
+        Assert.Equal("1,000", day2.Find("Count").GetComponent<UILabel>().text);
+        Assert.True(day1.Find("Today").gameObject.activeSelf);
+        Assert.True(RunUntil(() => day1.Find("Acquired").gameObject.activeSelf, 2), "day 1 received");
+        Assert.False(day2.Find("Acquired").gameObject.activeSelf);
+        Click(book.transform.Find("Back"));
+        Assert.True(RunUntil(() => !book.gameObject.activeInHierarchy, 2), "attendance closed");
+    }
+
+    [Fact]
+    public void TheOnlineTimeEventsRewardIsTakenOnTheAttendanceBook()
+    {
+        // The virtual server's periodic check starts the online-time event's first step (EVENT_TEMPLATE 1, no time needed).
+        const int online = 1;
+        Assert.True(RunUntil(() => Self.GameEvent_Instance_manager.GetGameEvent(online)?.DO_TIME > 0, 15), "the event did not start");
+
+        // The attendance book's second tab is the online reward: its first step shows its 10 crystals and the take button.
+        Click(Lobby.transform.Find("Menu/MenuButton"));
+        Click(Lobby.transform.Find("Menu/AttendCheck"));
+        UI_Total_Attendance_EventHandler book = WaitFor<UI_Total_Attendance_EventHandler>("attendance");
+        Click(book.GetComponentsInChildren<UI_Total_Attendance_Menu_EventHandler>()[1]);
+        Transform page = book.transform.Find("Online");
+        Assert.True(page.gameObject.activeSelf);
+        Assert.False(book.transform.Find("Monthly").gameObject.activeSelf);
+        Assert.Equal("x10", page.Find("Step1/Count").GetComponent<UILabel>().text);
+        Assert.False(page.Find("Step1/Received").gameObject.activeSelf);
+
+        // The button takes it: the step is marked received.
+        Click(page.Find("Get"));
+        Assert.True(RunUntil(() => page.Find("Step1/Received").gameObject.activeSelf, 2), "step 1 received");
+        Assert.True(Self.GameEvent_Instance_manager.GetGameEvent(online).GET_REWARD);
+        Click(book.transform.Find("Back"));
+        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 2), "back in the lobby");
+    }
+
+    [Fact]
+    public void TheSideMenusHelpOpensTheHelpPages()
+    {
+        Click(Lobby.transform.Find("Menu/MenuButton"));
+        Click(Lobby.transform.Find("Menu/HelpPage"));
+        Ui_Help_Page_EventHandler help = WaitFor<Ui_Help_Page_EventHandler>("help pages");
+        Assert.True(help.transform.Find("Main").gameObject.activeSelf);
+        Click(help.transform.Find("Exit"));
+        Assert.True(RunUntil(() => help == null || !help.gameObject.activeInHierarchy, 2), "help closed");
+        Assert.True(Lobby.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void AnOptionChangedOnTheOptionScreenIsKeptAcrossARestart()
+    {
+        OptionManager options = BaseManager<OptionManager>.Instance;
+        bool musicWasOn = options.BGM_ON;
+        float effectsWere = options.SFX_VOL;
+        eLanlefenGameQuality qualityWas = options.GetOption();
+        try
+        {
+            // The lobby's option button opens the screen; the player turns the music off (or on), sets the effects' volume and
+            // picks the low graphics, and keeps them with OK.
+            Click(Lobby.transform.Find("Option"));
+            UI_Option_EventHandler screen = WaitFor<UI_Option_EventHandler>("option screen");
+            Click(screen.transform.Find("SoundTab"));
+            Click(screen.transform.Find("Sound/BGM"));
+            Assert.Equal(!musicWasOn, screen.transform.Find("Sound/BGM/On").gameObject.activeSelf);
+            screen.transform.Find("Sound/SFXVolume").GetComponent<UISlider>().value = 0.25f;
+            Click(screen.transform.Find("GraphicsTab"));
+            Click(screen.transform.Find("Graphics/Low"));
+            Assert.True(screen.transform.Find("Graphics/Low/Selected").gameObject.activeSelf);
+            Assert.False(screen.transform.Find("Graphics/High/Selected").gameObject.activeSelf);
+            Click(screen.transform.Find("OK"));
+            Assert.True(RunUntil(() => !screen.gameObject.activeInHierarchy, 2), "option screen closed");
+
+            // A restart: a new option manager reads what was kept, as the start does (its Init, then AssetLoader's SoundInit).
+            UnityEngine.Object.DestroyImmediate(options);
+            options = BaseManager<OptionManager>.Instance;
+            options.SoundInit();
+            Assert.Equal(!musicWasOn, options.BGM_ON);
+            Assert.Equal(0.25f, options.SFX_VOL);
+            Assert.Equal(eLanlefenGameQuality.E_GAME_QUALITY_LOW, options.GetOption());
+
+            // The screen opened again shows them.
+            Click(Lobby.transform.Find("Option"));
+            screen = WaitFor<UI_Option_EventHandler>("option screen again");
+            Assert.Equal(0.25f, screen.transform.Find("Sound/SFXVolume").GetComponent<UISlider>().value);
+            Click(screen.transform.Find("SoundTab"));
+            Assert.Equal(!musicWasOn, screen.transform.Find("Sound/BGM/On").gameObject.activeSelf);
+            Click(screen.transform.Find("Back"));
+            Assert.True(RunUntil(() => !screen.gameObject.activeInHierarchy, 2), "option screen closed again");
+        }
+        finally
+        {
+            options.BGM_ON = musicWasOn;
+            options.SFX_VOL = effectsWere;
+            options.ChangeOption(qualityWas);
+        }
+    }
+
+    [Fact]
+    public void ACouponEnteredFromTheOptionScreenIsAnsweredByThePublishersPlatform()
+    {
+        PublisherApi platform = PublisherApi.Start(PublisherApi.DefaultPort);
+        try
+        {
+            int posts = Self.PostBox_Instance.GetPostBoxList().Count;
+
+            // The option screen's account tab has the coupon button, which opens the coupon popup; the player types a code.
+            Click(Lobby.transform.Find("Option"));
+            UI_Option_EventHandler options = WaitFor<UI_Option_EventHandler>("option screen");
+            Click(options.transform.Find("AccountTab"));
+            Click(options.transform.Find("Account/Coupon"));
+            UI_CouponPopup_Handler coupon = WaitFor<UI_CouponPopup_Handler>("coupon popup");
+            coupon.transform.Find("Input").GetComponent<UIInput>().value = "SPRING-GIFT";
+
+            // OK asks the platform, which knows no such coupon: the answer is an invalid code, the popup stays for another
+            // try, and nothing is posted.
+            Click(coupon.transform.Find("OK"));
+            Assert.True(RunUntil(() => platform.Asked.Length > 0 && Self.DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_COUPON_INVALID_CODE, 5), "platform's answer");
+            Assert.Equal(new[] { PlayerId + " SPRING-GIFT" }, platform.Asked);
+            Assert.True(coupon.gameObject.activeInHierarchy);
+            Assert.Equal(posts, Self.PostBox_Instance.GetPostBoxList().Count);
+
+            Click(coupon.transform.Find("Cancel"));
+            Assert.True(RunUntil(() => coupon == null, 2), "coupon popup closed");
+            Click(options.transform.Find("Back"));
+            Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 2), "back in the lobby");
+        }
+        finally
+        {
+            platform.Stop();
+        }
+    }
+}
