@@ -98,6 +98,11 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Assert.Equal(1, Played(1).CLEAR_COUNT);
         Assert.Equal(3, Played(1).STAR_COUNT);
         Assert.Equal(gold + 100, Count(Gold));
+        // The first clear's reward shows first (its crystals wait in the post box), then the additional reward's choice.
+        Popup_FirstRewardItem_EventHandler firstReward = WaitFor<Popup_FirstRewardItem_EventHandler>("first clear's reward", 10);
+        Assert.Single(firstReward.GetComponentsInChildren<FirstRewardGridItem>());
+        Click(firstReward.transform.Find("OK"));
+        WaitFor<UI_Additional_Reward_EventHandler>("additional reward");
         Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
 
