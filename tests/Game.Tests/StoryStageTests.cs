@@ -35,15 +35,19 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         return StateManager.Instance.GetCurrentStateType() == state && !StateManager.Instance.IS_SCENE_CHANING;
     }
 
+    static UI_WorldMap_EventHandler OpenWorldMap()
+    {
+        Click(Lobby.transform.Find("WorldMap"));
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP) && UI_WorldMap_EventHandler.Instance != null
+            && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "world map");
+        return UI_WorldMap_EventHandler.Instance;
+    }
+
     /// <summary>From the lobby (or the world map) to the stage's info: the world map button, then the stage's tile.</summary>
     static WorldMap_StageInfo_EventHandler OpenStageInfo(int stage)
     {
         if (!InState(eStateType.E_STATE_TYPE_WORLD_MAP))
-        {
-            Click(Lobby.transform.Find("WorldMap"));
-            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP) && UI_WorldMap_EventHandler.Instance != null
-                && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "world map");
-        }
+            OpenWorldMap();
         Click(WorldMapManager.Instance.transform.Find("Episode1/Stage" + stage));
         WorldMap_StageInfo_EventHandler info = WaitFor<WorldMap_StageInfo_EventHandler>("stage info");
         Assert.True(RunUntil(() => info.IsLoadBossImageEnd(), 5), "the stage info did not open");
@@ -182,5 +186,29 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10), "the world map again");
         Assert.False(RepeatBattle.IsRepeatingBattle());
         Assert.Equal(1, Played(3).CLEAR_COUNT);
+    }
+
+    [Fact]
+    public void TheWholeWorldMapOpensUnderItsCloudsWithEachEpisodesStarsAndGoesBack()
+    {
+        // From the lobby, or on the world map with its stage info closed.
+        WorldMap_StageInfo_EventHandler info = Object.FindObjectOfType<WorldMap_StageInfo_EventHandler>();
+        if (info != null && info.gameObject.activeInHierarchy)
+            Click(info.transform.Find("Panel/Close"));
+        UI_WorldMap_EventHandler map = InState(eStateType.E_STATE_TYPE_WORLD_MAP) ? UI_WorldMap_EventHandler.Instance : OpenWorldMap();
+        Click(map.transform.Find("WholeMap"));
+        UI_World_AllMap_EventHandler whole = WaitFor<UI_World_AllMap_EventHandler>("whole world map");
+        UI_FadeOut_Handler clouds = WaitFor<UI_FadeOut_Handler>("clouds");
+        Assert.True(RunUntil(() => clouds == null, 5), "the clouds did not clear");
+
+        // Episode 1: its three stages' nine stars, and what the player won of them; open.
+        Transform episode = whole.transform.Find("Episode1");
+        Assert.Equal("/09", episode.Find("StarMax").GetComponent<UILabel>().text);
+        int stars = Self.STAGE_INFO.CountClearStar(1, 1, 0);
+        Assert.Equal(stars.ToString("00"), episode.Find("Stars").GetComponent<UILabel>().text);
+        Assert.False(episode.Find("Lock").gameObject.activeSelf);
+        Click(whole.transform.Find("Back"));
+        Assert.True(RunUntil(() => whole == null || !whole.gameObject.activeInHierarchy, 5), "the whole map stayed");
+        Assert.True(UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy);
     }
 }
