@@ -36,12 +36,11 @@ public class BattleTests : IDisposable
     }
 
     /// <summary>The character's prefab, placed as a stage scene places it.</summary>
-    GameObject Place(string prefab, Vector3 position, Transform parent = null)
+    GameObject Place(string prefab, Vector3 position)
     {
         GameObject asset = AssetBundleManager.LoadAssetAsync("character", prefab, typeof(GameObject)).GetAsset<GameObject>();
         GameObject go = UnityEngine.Object.Instantiate(asset, position, Quaternion.identity);
-        if (parent != null) go.transform.SetParent(parent, true);
-        else m_made.Add(go);
+        m_made.Add(go);
         return go;
     }
 

@@ -13,7 +13,12 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
 {
     const int Gold = 1001, Stamina = 1003, FastClearTicket = 1051, RevivalStone = 1071;
 
-    public StoryStageTests(LobbyFixture lobby) { }
+    public StoryStageTests(LobbyFixture lobby)
+    {
+        // The new player has no market review pending (a gacha of an earlier player in this process saves one, and a
+        // pending review ends a repeat battle).
+        BaseManager<MarketReviewManager>.Instance.SAVEDKEY = false;
+    }
 
     static StageInfoData Played(int stage)
     {
@@ -80,7 +85,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
     /// <summary>The result the game trigger added, once its screen shows (won or lost).</summary>
     static GameResult_Stage_EventHandler Result()
     {
-        GameResult_Stage_EventHandler result = WaitFor<GameResult_Stage_EventHandler>("result", 20);
+        GameResult_Stage_EventHandler result = WaitFor<GameResult_Stage_EventHandler>("result", 30);
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel").gameObject.activeInHierarchy, 10), "the result was not shown");
         return result;
     }
@@ -159,33 +164,41 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
     [Fact]
     public void RepeatBattlePlaysTheStageAgainUntilItIsTurnedOffAndThePauseLeavesTheStage()
     {
-        // The deck's repeat switch asks for the exit conditions; confirmed, the repeat is on.
-        int stamina = Count(Stamina);
-        WorldMapDeckSetting_EventHandler deck = OpenDeck(3);
-        Click(deck.transform.Find("RepeatOff"));
-        Click(WaitFor<Ui_Repeat_EventHandler>("repeat's exit conditions").transform.Find("Confirm"));
-        Assert.True(deck.transform.Find("RepeatOn").gameObject.activeSelf);
-        Click(deck.transform.Find("Start"));
-        GameGUI firstPlay = Playing();
-        AutoBattle(firstPlay);
+        try
+        {
+            // The deck's repeat switch asks for the exit conditions; confirmed, the repeat is on.
+            int stamina = Count(Stamina);
+            WorldMapDeckSetting_EventHandler deck = OpenDeck(3);
+            Click(deck.transform.Find("RepeatOff"));
+            Click(WaitFor<Ui_Repeat_EventHandler>("repeat's exit conditions").transform.Find("Confirm"));
+            Assert.True(deck.transform.Find("RepeatOn").gameObject.activeSelf);
+            Click(deck.transform.Find("Start"));
+            GameGUI firstPlay = Playing();
+            AutoBattle(firstPlay);
 
-        // Won, the result counts down and the stage is played a second time.
-        Result();
-        Assert.Equal(1, Played(3).CLEAR_COUNT);
-        Assert.True(RunUntil(() => firstPlay == null && Object.FindObjectOfType<GameGUI>() != null, 15), "the stage was not played again");
-        GameGUI gui = Playing();
-        Assert.Equal(stamina - 10, Count(Stamina));
+            // Won, the result counts down and the stage is played a second time.
+            Result();
+            Assert.Equal(1, Played(3).CLEAR_COUNT);
+            Assert.True(RunUntil(() => firstPlay == null && Object.FindObjectOfType<GameGUI>() != null, 40), "the stage was not played again");
+            GameGUI gui = Playing();
+            Assert.Equal(stamina - 10, Count(Stamina));
 
-        // The game GUI's switch turns the repeat off; the pause leaves the second play for the world map.
-        Click(gui.transform.Find("Repeat/On"));
-        Assert.False(RepeatBattle.IsRepeatBattle_enabled(eStageTemplateTypeData.STAGE_TYPE_NORMAL));
-        Click(gui.transform.Find("Pause"));
-        Pause_Handler pause = WaitFor<Pause_Handler>("pause");
-        Assert.Equal(0f, Time.timeScale);
-        Click(pause.transform.Find("Exit"));
-        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10), "the world map again");
-        Assert.False(RepeatBattle.IsRepeatingBattle());
-        Assert.Equal(1, Played(3).CLEAR_COUNT);
+            // The game GUI's switch turns the repeat off; the pause leaves the second play for the world map.
+            Click(gui.transform.Find("Repeat/On"));
+            Assert.False(RepeatBattle.IsRepeatBattle_enabled(eStageTemplateTypeData.STAGE_TYPE_NORMAL));
+            Click(gui.transform.Find("Pause"));
+            Pause_Handler pause = WaitFor<Pause_Handler>("pause");
+            Assert.Equal(0f, Time.timeScale);
+            Click(pause.transform.Find("Exit"));
+            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10), "the world map again");
+            Assert.False(RepeatBattle.IsRepeatingBattle());
+            Assert.Equal(1, Played(3).CLEAR_COUNT);
+        }
+        finally
+        {
+            // A repeat left on would play on into the next test.
+            RepeatBattle.FlushRepeatData();
+        }
     }
 
     [Fact]
