@@ -10,7 +10,7 @@ using static LobbyFixture;
 /// </summary>
 public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
-    const int Gold = 1001, SecretArt = 2101, EnhanceStone = 4101, Ore = 4103, Ingot = 4104;
+    const int Gold = 1001, SecretArt = 2101, Armor = 3101, EnhanceStone = 4101, Ore = 4103, Ingot = 4104;
 
     public SmithItemsTests(LobbyFixture lobby) { }
 
@@ -103,6 +103,33 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal(1, Owned(Ore));
         Assert.Equal(ingots + 1, Owned(Ingot));
         Assert.Equal(gold - 10, Owned(Gold));
+        BackToLobby();
+    }
+
+    [Fact]
+    public void AStagesRewardGridOpensAnItemsInfoWithItsNameAndStats()
+    {
+        // The world map, and the first stage's info: its reward grid shows the gold and the armor it can give.
+        Click(Lobby.transform.Find("WorldMap"));
+        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_WORLD_MAP && !StateManager.Instance.IS_SCENE_CHANING
+            && UI_WorldMap_EventHandler.Instance != null && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "world map");
+        Click(WorldMapManager.Instance.transform.Find("Episode1/Stage1"));
+        WorldMap_StageInfo_EventHandler info = WaitFor<WorldMap_StageInfo_EventHandler>("stage info");
+        Assert.True(RunUntil(() => info.IsLoadBossImageEnd(), 5), "stage info shown");
+        Transform armor = info.transform.Find("Panel/Rewards").Cast<Transform>()
+            .Single(t => t.GetComponent<WorldMap_StageInfo_StageReward_GridItem_Eventhandler>().ITEM_TEMPLATE.ItemTemplateID == Armor);
+
+        // The armor's click opens the equipment info: its name, how many the player owns, and its stats.
+        Click(armor);
+        StageInfo_ItemPopupInfo_EventHandler popup = WaitFor<StageInfo_ItemPopupInfo_EventHandler>("item info");
+        Assert.Equal("Armor", Text(popup, "Name"));
+        Assert.Equal("0", Text(popup, "Owned"));
+        Assert.Equal("HP", Text(popup, "MinSubStat/1/Name"));
+        Assert.Equal("10", Text(popup, "MinSubStat/1/Value"));
+        Assert.Equal("10", Text(popup, "MaxSubStat/1/Value"));
+        Click(popup.transform.Find("Close"));
+        Assert.True(RunUntil(() => popup == null, 5), "item info closed");
+        Click(info.transform.Find("Panel/Close"));
         BackToLobby();
     }
 
