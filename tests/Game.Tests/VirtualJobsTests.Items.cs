@@ -12,7 +12,8 @@ using Xunit;
 public partial class VirtualJobsTests
 {
     const int AbilityTicket = 1007, OptionTicket = 1008, Armor = 3101, ArmorRank2 = 3102, MateBlade = 3111, MateBladeRank2 = 3112,
-        RedRune = 3201, Tower = 3, TreeSkill = 1, RedRuneRank2 = 3202, EnhanceStone = 4101, MateRankStone = 4102, Ore = 4103, Ingot = 4104, SummonTicket = 4105, Crystal = 1002;
+        RedRune = 3201, Tower = 3, TreeSkill = 1, RedRuneRank2 = 3202, EnhanceStone = 4101, MateRankStone = 4102, Ore = 4103, Ingot = 4104, SummonTicket = 4105, Crystal = 1002,
+        ShopResetTicket = 1023;
 
     static ItemInstanceInfo Mine(ItemInstanceInfo item) { return Self.Item_Instance.GetItem(item.UUID); }
 
@@ -356,35 +357,30 @@ public partial class VirtualJobsTests
         Assert.Equal(ingots + tickets, Self.Item_Instance.GetItemCount(Ingot));
     }
 
+    /// <summary>
+    /// The packets' refusals that the normal shop's screen does not send (ShopsTests buys, refreshes and resets
+    /// through it): a slot bought beyond its count, a slot or page unknown, a reset without the page's ticket.
+    /// </summary>
     [Fact]
-    public void AShopItemIsBoughtOnceAndTheListIsResetForCrystals()
+    public void AShopSlotIsNotBoughtBeyondItsCountAndAListIsNotResetWithoutItsTicket()
     {
         LoggedIn();
         Make(Gold, 1000);
         Make(Crystal, 100);
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendRefreshShopItemList(t, m))));
         // The page's one slot on the server (the client's list also keeps the slots of users logged in before).
-        Func<ShopInstanceData> common = () => Net.VIRTUAL_SERVER.DATA_BASE.Shop_Instance.GetListShopInstanceData("SHOP_COMMON").Single();
-        ShopInstanceData slot = Self.Shop_Instance.GetBuyShopItem(common().UUID);
-        Assert.Equal("INGOT_FOR_GOLD", slot.TEMPLATE_ID);
+        ShopInstanceData slot = Self.Shop_Instance.GetBuyShopItem(Net.VIRTUAL_SERVER.DATA_BASE.Shop_Instance.GetListShopInstanceData("SHOP_COMMON").Single().UUID);
         Func<ePacketResult> buy = () => Result(Call((t, m) => Net.SendBuyShopItem(slot.UUID, t, m)));
         if (slot.BUY_COUNT == 0)
-        {
-            int gold = Self.Item_Instance.GetItemCount(Gold), ingots = Self.Item_Instance.GetItemCount(Ingot);
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, buy());
-            Assert.Equal(ingots + 1, Self.Item_Instance.GetItemCount(Ingot));
-            Assert.Equal(gold - 10, Self.Item_Instance.GetItemCount(Gold));
-        }
-        // One of each per list.
         Assert.Equal(ePacketResult.PACKET_RESULT_SHOP_MAX_COUNT_EXCEED, buy());
         Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_SHOP_ITEM, Result(Call((t, m) => Net.SendBuyShopItem("NO_SLOT", t, m))));
 
         int crystals = Self.Item_Instance.GetItemCount(Crystal);
         Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_SHOP_PAGETYPE_NAME, Result(Call((t, m) => Net.SendResetShopItemList("NO_PAGE", t, m))));
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendResetShopItemList("SHOP_COMMON", t, m))));
-        Assert.Equal(crystals - 10, Self.Item_Instance.GetItemCount(Crystal));
-        slot = Self.Shop_Instance.GetBuyShopItem(common().UUID);
-        Assert.Equal(0, slot.BUY_COUNT);
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, buy());
+        Assert.Equal(0, Self.Item_Instance.GetItemCount(ShopResetTicket));
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_SHOP_RESET, Result(Call((t, m) => Net.SendResetShopItemList("SHOP_COMMON", t, m))));
+        Assert.Equal(crystals, Self.Item_Instance.GetItemCount(Crystal));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SHOP_MAX_COUNT_EXCEED, buy());
     }
 }

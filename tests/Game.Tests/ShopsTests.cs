@@ -1,0 +1,100 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static LobbyFixture;
+
+/// <summary>
+/// The shops as a player in the lobby uses them (LobbyFixture): the normal shop, the total shop of the top menu,
+/// the gacha shop and its show, the secret shop, the own packages and the in-app purchase, by clicks.
+/// </summary>
+public class ShopsTests : IClassFixture<LobbyFixture>
+{
+    const int Gold = 1001, Crystal = 1002, Ingot = 4104, ShopResetTicket = 1023;
+
+    public ShopsTests(LobbyFixture lobby) { }
+
+    static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
+
+    /// <summary>What the player is given by the virtual server's admin make (as a reward would), before he clicks.</summary>
+    static void Given(int templateID, int count)
+    {
+        Receiver receiver = new GameObject("Given").AddComponent<Receiver>();
+        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } }, receiver, "OnReply");
+        Assert.True(RunUntil(() => receiver.Body != null, 5), "no reply");
+        Object.Destroy(receiver.gameObject);
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, (ePacketResult)receiver.Body["RESULT"]["PACKET_RESULT"].AsInt);
+    }
+
+    public class Receiver : MonoBehaviour
+    {
+        public SimpleJSON.JSONNode Body;
+        public void OnReply(SimpleJSON.JSONNode body) { Body = body; }
+    }
+
+    static T Child<T>(Component screen, string path) where T : Component
+    {
+        Transform child = screen.transform.Find(path);
+        Assert.True(child != null, path);
+        return child.GetComponent<T>();
+    }
+
+    static void Close(Component screen)
+    {
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+        Assert.True(RunUntil(() => screen == null || !screen.gameObject.activeInHierarchy, 5), screen.name + " closed");
+    }
+
+    [Fact]
+    public void TheNormalShopSellsASlotOnceAndItsListIsRefreshedAtItsHourAndResetForCrystalsAndATicket()
+    {
+        Given(Crystal, 10);
+        Given(ShopResetTicket, 1);
+
+        // The lobby's shop button opens the normal shop on its common page.
+        Click(Lobby.transform.Find("Shop"));
+        UI_CommonShop_EventHandler shop = WaitFor<UI_CommonShop_EventHandler>("normal shop");
+        Transform grid = shop.transform.Find("Grid");
+        System.Func<UI_CommonShopGridItem> slot = () => grid.GetComponentInChildren<UI_CommonShopGridItem>();
+        System.Func<bool> soldOut = () => slot().transform.Find("SoldOut").gameObject.activeSelf;
+        Assert.True(RunUntil(() => grid.childCount == 1, 5), "the common page's slot");
+        Assert.Equal("Ingot", Child<UILabel>(slot(), "Name").text);
+        Assert.Equal("10", Child<UILabel>(slot(), "Cost").text);
+        Assert.False(soldOut());
+
+        // The slot's buy button asks, and OK buys: the ingot is owned, its price in gold taken, and the slot sold out.
+        int gold = Count(Gold), ingots = Count(Ingot);
+        System.Action buy = () =>
+        {
+            Click(slot().transform.Find("Buy"));
+            UI_ShopBuyPopup_EventHandler popup = WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup");
+            Assert.Equal("Ingotx1", Child<UILabel>(popup, "Info").text);
+            Click(popup.transform.Find("OK"));
+            Assert.True(RunUntil(soldOut, 5), "sold out");
+        };
+        buy();
+        Assert.Equal(ingots + 1, Count(Ingot));
+        Assert.Equal(gold - 10, Count(Gold));
+        Close(shop);
+
+        // Once the page's reset hour has come (on the server and the client alike), the shop opened again asks for
+        // a new list, and the slot is for sale again.
+        BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Shop_Instance.SetNextInitTime("SHOP_COMMON", System.DateTime.Now.Ticks - 1);
+        Self.Shop_Instance.SetNextInitTime("SHOP_COMMON", System.DateTime.Now.Ticks - 1);
+        Click(Lobby.transform.Find("Shop"));
+        Assert.True(RunUntil(() => Self.Shop_Instance.GetNextInitTime("SHOP_COMMON") > System.DateTime.Now.Ticks, 5), "the list refreshed");
+        Assert.True(RunUntil(() => !soldOut(), 5), "for sale after the refresh");
+        buy();
+
+        // The list's reset takes its ticket and its crystals, and the slot is for sale again.
+        Click(shop.transform.Find("ListReset"));
+        UI_ShopResetPopupEventHandler reset = WaitFor<UI_ShopResetPopupEventHandler>("reset popup");
+        Assert.Equal("10", Child<UILabel>(reset, "WealthCount").text);
+        Click(reset.transform.Find("OK"));
+        Assert.True(RunUntil(() => !soldOut(), 5), "for sale after the reset");
+        Assert.Equal(0, Count(ShopResetTicket));
+        Assert.Equal(0, Count(Crystal));
+        Assert.Equal(ingots + 2, Count(Ingot));
+        Close(shop);
+    }
+}
