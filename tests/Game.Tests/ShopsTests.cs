@@ -10,7 +10,7 @@ using static LobbyFixture;
 /// </summary>
 public class ShopsTests : IClassFixture<LobbyFixture>
 {
-    const int Gold = 1001, Crystal = 1002, Ingot = 4104, ShopResetTicket = 1023;
+    const int Gold = 1001, Crystal = 1002, Ingot = 4104, ShopResetTicket = 1023, SummonTicket = 4105;
 
     public ShopsTests(LobbyFixture lobby) { }
 
@@ -95,6 +95,39 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Assert.Equal(0, Count(ShopResetTicket));
         Assert.Equal(0, Count(Crystal));
         Assert.Equal(ingots + 2, Count(Ingot));
+        Close(shop);
+    }
+
+    [Fact]
+    public void AGachaDrawTakesItsTicketAndItsShowTurnsTheDrawnItemWhichIsOwned()
+    {
+        Given(SummonTicket, 1);
+
+        // The lobby's gacha button opens the gacha shop, whose gold gacha costs a summon ticket.
+        Click(Lobby.transform.Find("GachaShop"));
+        UI_GachaShop_EventHandler shop = WaitFor<UI_GachaShop_EventHandler>("gacha shop");
+        Assert.Equal("Ingot box", Child<UILabel>(shop, "Gold/Name").text);
+        Assert.Equal("X1", Child<UILabel>(shop, "Gold/Cost").text);
+
+        // Its buy button asks, and OK draws: the ticket is taken and the show begins in the scene "Gacha".
+        int ingots = Count(Ingot);
+        Click(shop.transform.Find("Gold/Buy"));
+        Click(WaitFor<UI_GachaBuy_Popup_EventHandler>("gacha buy popup").transform.Find("OK"));
+        UI_Gacha_EventHandler show = WaitFor<UI_Gacha_EventHandler>("the gacha's show");
+        Assert.Equal(0, Count(SummonTicket));
+        Assert.True(shop.TouchDisableArea.activeSelf);
+        Animator deal = show.transform.Find("Cards").GetComponent<Animator>();
+        Assert.True(RunUntil(() => deal.enabled && deal.GetInteger("State") == 1, 5), "one card dealt");
+
+        // OK turns the card: it shows the drawn item, which the player owns; OK again ends the show.
+        Click(show.transform.Find("OK"));
+        Hero_Item_GridItem item = show.transform.Find("Cards/Card1/Item").GetComponent<Hero_Item_GridItem>();
+        Assert.True(RunUntil(() => item.gameObject.activeInHierarchy, 5), "the drawn item shown");
+        Assert.Equal(Ingot, item.ITEM_INSTANCE.TemplateID);
+        Assert.Equal(ingots + 1, Count(Ingot));
+        Assert.True(RunUntil(() => { if (show != null) LobbyFixture.Click(show.transform.Find("OK")); return show == null; }, 5), "the show ended");
+        Assert.Null(Object.FindObjectOfType<Gacha_EventHandler>());
+        Assert.False(shop.TouchDisableArea.activeSelf);
         Close(shop);
     }
 }
