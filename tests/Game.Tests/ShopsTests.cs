@@ -10,7 +10,7 @@ using static LobbyFixture;
 /// </summary>
 public class ShopsTests : IClassFixture<LobbyFixture>
 {
-    const int Gold = 1001, Crystal = 1002, Ingot = 4104, ShopResetTicket = 1023, SummonTicket = 4105;
+    const int Gold = 1001, Crystal = 1002, Ingot = 4104, ShopResetTicket = 1023, SummonTicket = 4105, SecretShopTicket = 1021;
 
     public ShopsTests(LobbyFixture lobby) { }
 
@@ -129,5 +129,58 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Assert.Null(Object.FindObjectOfType<Gacha_EventHandler>());
         Assert.False(shop.TouchDisableArea.activeSelf);
         Close(shop);
+    }
+
+    [Fact]
+    public void TheSecretShopIsEnteredForItsTicketResetForCrystalsAndSellsACardTurnedFaceDown()
+    {
+        Given(SecretShopTicket, 1);
+        Given(Crystal, 15);
+
+        // The lobby's secret shop button opens the entrance, which shows the ticket held; Enter takes it and opens
+        // the market with its three slots.
+        Click(Lobby.transform.Find("SecretShop"));
+        UI_SecretShop_Entrance entrance = WaitFor<UI_SecretShop_Entrance>("secret shop entrance");
+        Assert.False(entrance.transform.Find("Denied").gameObject.activeSelf);
+        Assert.Equal("1", Child<UILabel>(entrance, "Basic/Amount").text);
+        Click(entrance.transform.Find("Basic/Enter"));
+        UI_SecretShop_Market market = WaitFor<UI_SecretShop_Market>("secret shop market");
+        Transform grid = market.transform.Find("Grid");
+        System.Func<UI_SecretShop_SlotGrid[]> cards = () => grid.GetComponentsInChildren<UI_SecretShop_SlotGrid>();
+        Assert.True(RunUntil(() => cards().Length == 3 && !UIGateKeeper.IsClosed, 5), "the market's three cards");
+        Assert.Equal(0, Count(SecretShopTicket));
+        string[] dealt = cards().Select(c => Child<UILabel>(c, "Title").text).ToArray();
+        Assert.Equal(new[] { "Enhance stone", "Ingot", "Revival stone" }, dealt.OrderBy(n => n));
+
+        // Reset, in its popup, takes its crystals and deals the slots anew.
+        Click(market.transform.Find("Reset"));
+        Assert.True(market.transform.Find("ResetPopup").gameObject.activeSelf);
+        Assert.Equal("5", Child<UILabel>(market, "ResetPopup/Cost").text);
+        Click(market.transform.Find("ResetPopup/OK"));
+        Assert.True(RunUntil(() => Count(Crystal) == 10, 5), "the reset");
+        EngineLoop.RunFrame();
+        Assert.True(RunUntil(() => cards().All(c => c.gameObject.activeSelf) && !UIGateKeeper.IsClosed, 5), "dealt anew");
+        Assert.Equal(3, cards().Length);
+
+        // Purchase, in its popup, turns the cards face down; the card clicked is bought for 10 crystals and shows its
+        // goods, which are owned.
+        Click(market.transform.Find("Purchase"));
+        Click(market.transform.Find("PurchasePopup/OK"));
+        Assert.True(RunUntil(() => cards().All(c => c.transform.Find("Mask").gameObject.activeSelf) && !UIGateKeeper.IsClosed, 5), "face down");
+        SecretShopInstance shop = Self.Shop_Instance.SecretShop;
+        Dictionary<int, int> before = shop.SlotData.ToDictionary(d => d.SelectedPack.DATA_ID_INT, d => Count(d.SelectedPack.DATA_ID_INT));
+        UI_SecretShop_SlotGrid card = cards()[0];
+        Click(card.transform.Find("Card"));
+        Assert.True(RunUntil(() => !card.transform.Find("Mask").gameObject.activeSelf, 5), "the bought card turned");
+        Assert.Equal(0, Count(Crystal));
+        SecretShopInstanceData sold = shop.SlotData[Self.Shop_Instance.GetSecretShopRecentBuy()];
+        Assert.True(sold.IsSold);
+        Assert.Equal(before[sold.SelectedPack.DATA_ID_INT] + sold.SelectedPack.COUNT, Count(sold.SelectedPack.DATA_ID_INT));
+        Assert.Equal(Child<UILabel>(card, "Title").text, BaseManager<ItemManager>.Instance.GetItemInfo(sold.SelectedPack.DATA_ID_INT, eItemInfoDataType.NAME));
+
+        // Exit, with goods left, asks first.
+        Click(market.transform.Find("Exit"));
+        Click(market.transform.Find("ExitPopup/OK"));
+        Assert.True(RunUntil(() => market == null || !market.gameObject.activeInHierarchy, 5), "the market left");
     }
 }
