@@ -182,5 +182,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Click(market.transform.Find("Exit"));
         Click(market.transform.Find("ExitPopup/OK"));
         Assert.True(RunUntil(() => market == null || !market.gameObject.activeInHierarchy, 5), "the market left");
+        Click(WaitFor<UI_SecretShop_Entrance>("back at the entrance").transform.Find("Exit"));
+        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "back in the lobby");
     }
 }
