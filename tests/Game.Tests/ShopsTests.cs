@@ -10,7 +10,7 @@ using static LobbyFixture;
 /// </summary>
 public class ShopsTests : IClassFixture<LobbyFixture>
 {
-    const int Gold = 1001, Crystal = 1002, Ingot = 4104, ShopResetTicket = 1023, SummonTicket = 4105, SecretShopTicket = 1021;
+    const int Gold = 1001, Crystal = 1002, Ingot = 4104, ShopResetTicket = 1023, SummonTicket = 4105, SecretShopTicket = 1021, LuckyTicket = 1052;
 
     public ShopsTests(LobbyFixture lobby) { }
 
@@ -184,5 +184,81 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => market == null || !market.gameObject.activeInHierarchy, 5), "the market left");
         Click(WaitFor<UI_SecretShop_Entrance>("back at the entrance").transform.Find("Exit"));
         Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "back in the lobby");
+    }
+
+    /// <summary>The top menu's cash button opens the total shop on its crystal page; its menu shows the other pages.</summary>
+    static UI_TotalShopEventHandler OpenTotalShop()
+    {
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("CashShop"));
+        UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("total shop");
+        Assert.True(RunUntil(() => shop.GetComponentsInChildren<UI_WealthShopGridItem>().Length > 0, 5), "the crystal page's goods");
+        return shop;
+    }
+
+    static void Page(UI_TotalShopEventHandler shop, string page)
+    {
+        string name = BaseManager<StringTable>.Instance.GetString("STRING_" + page);
+        System.Func<UI_TotalShopMenuGridItem[]> buttons = () => shop.transform.Find("Menu").GetComponentsInChildren<UI_TotalShopMenuGridItem>()
+            .Where(b => Child<UILabel>(b, "Name").text == name).ToArray();
+        Assert.True(RunUntil(() => buttons().Length == 1, 5), page);
+        Click(buttons()[0]);
+    }
+
+    static UI_WealthShopGridItem Goods(UI_TotalShopEventHandler shop, string name)
+    {
+        UI_WealthShopGridItem goods = null;
+        Assert.True(RunUntil(() => (goods = shop.GetComponentsInChildren<UI_WealthShopGridItem>().FirstOrDefault(g => Child<UILabel>(g, "Name").text == name)) != null, 5), name);
+        return goods;
+    }
+
+    [Fact]
+    public void TheTotalShopSellsGoldForCrystalsOnItsGoldPage()
+    {
+        Given(Crystal, 10);
+        UI_TotalShopEventHandler shop = OpenTotalShop();
+        Page(shop, "SHOP_PROMOTION_WEALTH_GOLD_TH");
+        UI_WealthShopGridItem goods = Goods(shop, "Gold");
+        Assert.Equal("10", Child<UILabel>(goods, "Cost").text);
+
+        int gold = Count(Gold);
+        Click(goods.transform.Find("Buy"));
+        UI_ShopBuyPopup_EventHandler popup = WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup");
+        Assert.Equal("Gold", Child<UILabel>(popup, "Info").text);
+        Click(popup.transform.Find("OK"));
+        Assert.True(RunUntil(() => Count(Gold) == gold + 1000, 5), "the gold bought");
+        Assert.Equal(0, Count(Crystal));
+        Close(shop);
+    }
+
+    [Fact]
+    public void ACashItemsPurchaseFailsAtTheStoreAndGivesNothing()
+    {
+        UI_TotalShopEventHandler shop = OpenTotalShop();
+        UI_WealthShopGridItem pack = Goods(shop, "Crystal");
+        int crystals = Count(Crystal);
+        Click(pack.transform.Find("Buy"));
+        for (int i = 0; i < 100; ++i) EngineLoop.RunFrame();
+        Assert.Equal(crystals, Count(Crystal));
+        Close(shop);
+    }
+
+    [Fact]
+    public void TheLuckyWheelSpinsForATicketAndShowsThePrizeWon()
+    {
+        Given(LuckyTicket, 1);
+        UI_TotalShopEventHandler shop = OpenTotalShop();
+        Page(shop, "SHOP_PROMOTION_LUCKY_WHEEL_TH");
+        Ui_Roulette_EventHandler wheel = WaitFor<Ui_Roulette_EventHandler>("the lucky wheel");
+        Assert.Equal("x500", Child<UILabel>(wheel, "Prizes/Prize1/Count").text);
+        Assert.Equal("1", Child<UILabel>(wheel, "Ticket/Count").text);
+
+        Click(wheel.transform.Find("Buy"));
+        Assert.True(RunUntil(() => wheel.transform.Find("Skip").gameObject.activeSelf, 5), "the wheel spinning");
+        Assert.Equal(0, Count(LuckyTicket));
+        Click(wheel.transform.Find("Skip"));
+        ItemInstanceInfo prize = Self.DATA_SET.m_listLotteryReward.Single();
+        Assert.Equal(BaseManager<ItemManager>.Instance.GetItemInfo(prize.TemplateID, eItemInfoDataType.NAME), Child<UILabel>(wheel, "Reward").text);
+        Assert.Equal("1/10", Child<UILabel>(wheel, "Limit").text);
+        Close(shop);
     }
 }
