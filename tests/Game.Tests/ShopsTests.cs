@@ -261,4 +261,32 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Assert.Equal("1/10", Child<UILabel>(wheel, "Limit").text);
         Close(shop);
     }
+
+    [Fact]
+    public void ABoughtLoginPackageShowsInTheLobbyAndOpensItsRewardPopup()
+    {
+        // The total shop's member package page sells the weekly login package for crystals.
+        Given(Crystal, 10);
+        UI_TotalShopEventHandler shop = OpenTotalShop();
+        Page(shop, "SHOP_MEMBER_PACKAGE_TH");
+        Assert.False(Self.Login_Instance.HasLoginRewardInstance(eLogInRewardType.LOGIN_REWARD_WEEKLY_FLAT_RATE_1));
+        Click(Goods(shop, "Weekly package").transform.Find("Buy"));
+        Click(WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup").transform.Find("OK"));
+        Assert.True(RunUntil(() => Count(Crystal) == 0, 5), "the package paid");
+        Assert.True(Self.Login_Instance.HasLoginRewardInstance(eLogInRewardType.LOGIN_REWARD_WEEKLY_FLAT_RATE_1), "the package owned");
+        Close(shop);
+
+        // Back in the lobby, the owned packages' slot shows it; a click opens its 7-day reward popup.
+        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "back in the lobby");
+        UI_OwnPackageLoginRewardGriditem owned = null;
+        Assert.True(RunUntil(() => (owned = Lobby.transform.Find("OwnPackage/Login").GetComponentInChildren<UI_OwnPackageLoginRewardGriditem>()) != null, 5), "the package in the lobby");
+        Assert.Equal("Weekly package", Child<UILabel>(owned, "Name").text);
+        Click(owned);
+        UI_PremiumLoginReward_EventHandler popup = WaitFor<UI_PremiumLoginReward_EventHandler>("the package's reward popup");
+        Assert.Equal("Pf_Popup_PackageReward_7day", popup.name.Replace("(Clone)", ""));
+        Assert.Equal("Weekly package", Child<UILabel>(popup, "Title").text);
+        Assert.Equal("10", Child<UILabel>(popup, "FirstBonusCount").text);
+        Click(popup.transform.Find("Exit"));
+        Assert.True(RunUntil(() => popup == null || !popup.gameObject.activeInHierarchy, 5), "the popup closed");
+    }
 }
