@@ -279,7 +279,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         // Back in the lobby, the owned packages' slot shows it; a click opens its 7-day reward popup.
         Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "back in the lobby");
         UI_OwnPackageLoginRewardGriditem owned = null;
-        Assert.True(RunUntil(() => (owned = Lobby.transform.Find("OwnPackage/Login").GetComponentInChildren<UI_OwnPackageLoginRewardGriditem>()) != null, 5), "the package in the lobby");
+        Assert.True(RunUntil(() => (owned = Lobby.transform.Find("OwnPackage/LoginGrid").GetComponentInChildren<UI_OwnPackageLoginRewardGriditem>()) != null, 5), "the package in the lobby");
         Assert.Equal("Weekly package", Child<UILabel>(owned, "Name").text);
         Click(owned);
         UI_PremiumLoginReward_EventHandler popup = WaitFor<UI_PremiumLoginReward_EventHandler>("the package's reward popup");
