@@ -224,8 +224,9 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Click(goods.transform.Find("Buy"));
         UI_ShopBuyPopup_EventHandler popup = WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup");
         Assert.Equal("Gold", Child<UILabel>(popup, "Info").text);
-        Click(popup.transform.Find("OK"));
-        Assert.True(RunUntil(() => Count(Gold) == gold + 1000, 5), "the gold bought");
+        // The purchase is told in a box, and the gold is owned for its price.
+        Click(BoxAfter(() => Click(popup.transform.Find("OK")), "Pf_Gui_MessageBox_OK").transform.Find("OK"));
+        Assert.Equal(gold + 1000, Count(Gold));
         Assert.Equal(0, Count(Crystal));
         Close(shop);
     }
@@ -233,31 +234,44 @@ public class ShopsTests : IClassFixture<LobbyFixture>
     [Fact]
     public void ACashItemsPurchaseFailsAtTheStoreAndGivesNothing()
     {
+        // The crystal page's in-app pack: the server hands the purchase to the store, which is not open here.
         UI_TotalShopEventHandler shop = OpenTotalShop();
         UI_WealthShopGridItem pack = Goods(shop, "Crystal");
         int crystals = Count(Crystal);
-        Click(pack.transform.Find("Buy"));
-        for (int i = 0; i < 100; ++i) EngineLoop.RunFrame();
+        MessageBox_EventHandler failed = BoxAfter(() => Click(pack.transform.Find("Buy")), "Pf_Gui_MessageBox_OK");
+        Assert.Equal("The purchase failed.", Child<UILabel>(failed, "Text").text);
+        Click(failed.transform.Find("OK"));
         Assert.Equal(crystals, Count(Crystal));
+        Assert.Equal(0, Self.Shop_Instance.GetBuyShopItem(pack.SHOP_INSTANCE_DATA.UUID).BUY_COUNT);
         Close(shop);
     }
 
     [Fact]
-    public void TheLuckyWheelSpinsForATicketAndShowsThePrizeWon()
+    public void TheLuckyWheelSpinsForATicketAndShowsThePrizeWonAndRefusesASpinWithoutOne()
     {
-        Given(LuckyTicket, 1);
         UI_TotalShopEventHandler shop = OpenTotalShop();
         Page(shop, "SHOP_PROMOTION_LUCKY_WHEEL_TH");
         Ui_Roulette_EventHandler wheel = WaitFor<Ui_Roulette_EventHandler>("the lucky wheel");
         Assert.Equal("x500", Child<UILabel>(wheel, "Prizes/Prize1/Count").text);
-        Assert.Equal("1", Child<UILabel>(wheel, "Ticket/Count").text);
+        Assert.Equal("0", Child<UILabel>(wheel, "Ticket/Count").text);
 
+        // A spin beyond the tickets held is refused with its message.
+        MessageBox_EventHandler refused = BoxAfter(() => Click(wheel.transform.Find("Buy")), "Pf_Gui_MessageBox_OK");
+        Assert.Equal("You do not have enough items.", Child<UILabel>(refused, "Text").text);
+        Click(refused.transform.Find("OK"));
+        Assert.False(wheel.transform.Find("Skip").gameObject.activeSelf);
+
+        // With a ticket, the wheel spins (Skip stops it at once) and shows the prize won, which is owned; the event
+        // counts the spin.
+        Given(LuckyTicket, 1);
+        Dictionary<int, int> before = new[] { 1001, 1002, 1003, 4101, 4103, 4104, 4105, 7001 }.ToDictionary(p => p, Count);
         Click(wheel.transform.Find("Buy"));
         Assert.True(RunUntil(() => wheel.transform.Find("Skip").gameObject.activeSelf, 5), "the wheel spinning");
         Assert.Equal(0, Count(LuckyTicket));
         Click(wheel.transform.Find("Skip"));
         ItemInstanceInfo prize = Self.DATA_SET.m_listLotteryReward.Single();
         Assert.Equal(BaseManager<ItemManager>.Instance.GetItemInfo(prize.TemplateID, eItemInfoDataType.NAME), Child<UILabel>(wheel, "Reward").text);
+        Assert.Equal(before[prize.TemplateID] + prize.Count, Count(prize.TemplateID));
         Assert.Equal("1/10", Child<UILabel>(wheel, "Limit").text);
         Close(shop);
     }
@@ -271,8 +285,9 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Page(shop, "SHOP_MEMBER_PACKAGE_TH");
         Assert.False(Self.Login_Instance.HasLoginRewardInstance(eLogInRewardType.LOGIN_REWARD_WEEKLY_FLAT_RATE_1));
         Click(Goods(shop, "Weekly package").transform.Find("Buy"));
-        Click(WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup").transform.Find("OK"));
-        Assert.True(RunUntil(() => Count(Crystal) == 0, 5), "the package paid");
+        UI_ShopBuyPopup_EventHandler buy = WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup");
+        Click(BoxAfter(() => Click(buy.transform.Find("OK")), "Pf_Gui_MessageBox_OK").transform.Find("OK"));
+        Assert.Equal(0, Count(Crystal));
         Assert.True(Self.Login_Instance.HasLoginRewardInstance(eLogInRewardType.LOGIN_REWARD_WEEKLY_FLAT_RATE_1), "the package owned");
         Close(shop);
 
