@@ -128,6 +128,21 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => { if (show != null) LobbyFixture.Click(show.transform.Find("OK")); return show == null; }, 5), "the show ended");
         Assert.Null(Object.FindObjectOfType<Gacha_EventHandler>());
         Assert.False(shop.TouchDisableArea.activeSelf);
+
+        // The draw's ticket filled the mileage's first box; its help popup lists the box, and its reward (asked in a
+        // box) is posted.
+        Assert.True(shop.transform.Find("Mileage/Box1/On").gameObject.activeSelf);
+        Click(shop.transform.Find("Mileage/Help"));
+        BaseUIMissionRewardPopup help = WaitFor<BaseUIMissionRewardPopup>("the mileage's help");
+        Assert.True(RunUntil(() => help.GetComponentInChildren<GachaMileageRewardInfoGridItem>() != null, 5), "the mileage's box listed");
+        Assert.Equal("First mileage box", Child<UILabel>(help.GetComponentInChildren<GachaMileageRewardInfoGridItem>(), "Title").text);
+        Click(help.transform.Find("Exit"));
+        Assert.True(RunUntil(() => help == null || !help.gameObject.activeInHierarchy, 5), "the help closed");
+        MissionInstanceData mileage = Self.Mission_Instance.GetMissionByDataId("GACHA_MILEAGE");
+        int posts = Self.PostBox_Instance.GetPostBoxList().Count;
+        Click(BoxAfter(() => Click(shop.transform.Find("Mileage/Reward")), "Pf_Gui_MessageBox_OKCANCEL").transform.Find("OK"));
+        Assert.True(RunUntil(() => Self.PostBox_Instance.GetPostBoxList().Count == posts + 1, 5), "the mileage's reward posted");
+        Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("GACHA_MILEAGE").COMPLETE);
         Close(shop);
     }
 
