@@ -50,6 +50,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>
     {
         Given(Crystal, 10);
         Given(ShopResetTicket, 1);
+        int crystals = Count(Crystal);
 
         // The lobby's shop button opens the normal shop on its common page.
         Click(Lobby.transform.Find("Shop"));
@@ -93,7 +94,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Click(reset.transform.Find("OK"));
         Assert.True(RunUntil(() => !soldOut(), 5), "for sale after the reset");
         Assert.Equal(0, Count(ShopResetTicket));
-        Assert.Equal(0, Count(Crystal));
+        Assert.Equal(crystals - 10, Count(Crystal));
         Assert.Equal(ingots + 2, Count(Ingot));
         Close(shop);
     }
@@ -110,11 +111,11 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Assert.Equal("X1", Child<UILabel>(shop, "Gold/Cost").text);
 
         // Its buy button asks, and OK draws: the ticket is taken and the show begins in the scene "Gacha".
-        int ingots = Count(Ingot);
+        int ingots = Count(Ingot), tickets = Count(SummonTicket);
         Click(shop.transform.Find("Gold/Buy"));
         Click(WaitFor<UI_GachaBuy_Popup_EventHandler>("gacha buy popup").transform.Find("OK"));
         UI_Gacha_EventHandler show = WaitFor<UI_Gacha_EventHandler>("the gacha's show");
-        Assert.Equal(0, Count(SummonTicket));
+        Assert.Equal(tickets - 1, Count(SummonTicket));
         Assert.True(shop.TouchDisableArea.activeSelf);
         Animator deal = show.transform.Find("Cards").GetComponent<Animator>();
         Assert.True(RunUntil(() => deal.enabled && deal.GetInteger("State") == 1, 5), "one card dealt");
@@ -151,6 +152,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>
     {
         Given(SecretShopTicket, 1);
         Given(Crystal, 15);
+        int crystals = Count(Crystal);
 
         // The lobby's secret shop button opens the entrance, which shows the ticket held; Enter takes it and opens
         // the market with its three slots.
@@ -162,32 +164,33 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         UI_SecretShop_Market market = WaitFor<UI_SecretShop_Market>("secret shop market");
         Transform grid = market.transform.Find("Grid");
         System.Func<UI_SecretShop_SlotGrid[]> cards = () => grid.GetComponentsInChildren<UI_SecretShop_SlotGrid>();
-        Assert.True(RunUntil(() => cards().Length == 3 && !UIGateKeeper.IsClosed, 5), "the market's three cards");
+        System.Func<bool> dealt = () => cards().All(c => c.gameObject.activeSelf) && market.iSemaphore == 0;
+        Assert.True(RunUntil(() => cards().Length == 3 && dealt(), 5), "the market's three cards");
         Assert.Equal(0, Count(SecretShopTicket));
-        string[] dealt = cards().Select(c => Child<UILabel>(c, "Title").text).ToArray();
-        Assert.Equal(new[] { "Enhance stone", "Ingot", "Revival stone" }, dealt.OrderBy(n => n));
+        string[] goods = cards().Select(c => Child<UILabel>(c, "Title").text).ToArray();
+        Assert.Equal(new[] { "Enhance stone", "Ingot", "Revival stone" }, goods.OrderBy(n => n));
 
         // Reset, in its popup, takes its crystals and deals the slots anew.
         Click(market.transform.Find("Reset"));
         Assert.True(market.transform.Find("ResetPopup").gameObject.activeSelf);
         Assert.Equal("5", Child<UILabel>(market, "ResetPopup/Cost").text);
         Click(market.transform.Find("ResetPopup/OK"));
-        Assert.True(RunUntil(() => Count(Crystal) == 10, 5), "the reset");
+        Assert.True(RunUntil(() => Count(Crystal) == crystals - 5, 5), "the reset");
         EngineLoop.RunFrame();
-        Assert.True(RunUntil(() => cards().All(c => c.gameObject.activeSelf) && !UIGateKeeper.IsClosed, 5), "dealt anew");
+        Assert.True(RunUntil(dealt, 5), "dealt anew");
         Assert.Equal(3, cards().Length);
 
         // Purchase, in its popup, turns the cards face down; the card clicked is bought for 10 crystals and shows its
         // goods, which are owned.
         Click(market.transform.Find("Purchase"));
         Click(market.transform.Find("PurchasePopup/OK"));
-        Assert.True(RunUntil(() => cards().All(c => c.transform.Find("Mask").gameObject.activeSelf) && !UIGateKeeper.IsClosed, 5), "face down");
+        Assert.True(RunUntil(() => cards().All(c => c.transform.Find("Mask").gameObject.activeSelf) && market.iSemaphore == 0, 5), "face down");
         SecretShopInstance shop = Self.Shop_Instance.SecretShop;
         Dictionary<int, int> before = shop.SlotData.ToDictionary(d => d.SelectedPack.DATA_ID_INT, d => Count(d.SelectedPack.DATA_ID_INT));
         UI_SecretShop_SlotGrid card = cards()[0];
         Click(card.transform.Find("Card"));
         Assert.True(RunUntil(() => !card.transform.Find("Mask").gameObject.activeSelf, 5), "the bought card turned");
-        Assert.Equal(0, Count(Crystal));
+        Assert.Equal(crystals - 15, Count(Crystal));
         SecretShopInstanceData sold = shop.SlotData[Self.Shop_Instance.GetSecretShopRecentBuy()];
         Assert.True(sold.IsSold);
         Assert.Equal(before[sold.SelectedPack.DATA_ID_INT] + sold.SelectedPack.COUNT, Count(sold.SelectedPack.DATA_ID_INT));
@@ -230,6 +233,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>
     public void TheTotalShopSellsGoldForCrystalsOnItsGoldPage()
     {
         Given(Crystal, 10);
+        int crystals = Count(Crystal);
         UI_TotalShopEventHandler shop = OpenTotalShop();
         Page(shop, "SHOP_PROMOTION_WEALTH_GOLD_TH");
         UI_WealthShopGridItem goods = Goods(shop, "Gold");
@@ -242,7 +246,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         // The purchase is told in a box, and the gold is owned for its price.
         Click(BoxAfter(() => Click(popup.transform.Find("OK")), "Pf_Gui_MessageBox_OK").transform.Find("OK"));
         Assert.Equal(gold + 1000, Count(Gold));
-        Assert.Equal(0, Count(Crystal));
+        Assert.Equal(crystals - 10, Count(Crystal));
         Close(shop);
     }
 
@@ -296,13 +300,14 @@ public class ShopsTests : IClassFixture<LobbyFixture>
     {
         // The total shop's member package page sells the weekly login package for crystals.
         Given(Crystal, 10);
+        int crystals = Count(Crystal);
         UI_TotalShopEventHandler shop = OpenTotalShop();
         Page(shop, "SHOP_MEMBER_PACKAGE_TH");
         Assert.False(Self.Login_Instance.HasLoginRewardInstance(eLogInRewardType.LOGIN_REWARD_WEEKLY_FLAT_RATE_1));
         Click(Goods(shop, "Weekly package").transform.Find("Buy"));
         UI_ShopBuyPopup_EventHandler buy = WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup");
         Click(BoxAfter(() => Click(buy.transform.Find("OK")), "Pf_Gui_MessageBox_OK").transform.Find("OK"));
-        Assert.Equal(0, Count(Crystal));
+        Assert.Equal(crystals - 10, Count(Crystal));
         Assert.True(Self.Login_Instance.HasLoginRewardInstance(eLogInRewardType.LOGIN_REWARD_WEEKLY_FLAT_RATE_1), "the package owned");
         Close(shop);
 
@@ -318,5 +323,27 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Assert.Equal("10", Child<UILabel>(popup, "FirstBonusCount").text);
         Click(popup.transform.Find("Exit"));
         Assert.True(RunUntil(() => popup == null || !popup.gameObject.activeInHierarchy, 5), "the popup closed");
+    }
+
+    [Fact]
+    public void OverTheGachaShopTheTopMenusGoldButtonOpensTheGoodsShopThatSellsSummonTickets()
+    {
+        // Over the gacha shop the top menu shows the gacha's tickets, and its gold button opens the goods shop.
+        Given(Crystal, 10);
+        int crystals = Count(Crystal);
+        Click(Lobby.transform.Find("GachaShop"));
+        UI_GachaShop_EventHandler gacha = WaitFor<UI_GachaShop_EventHandler>("gacha shop");
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("GoldShop"));
+        UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("goods shop");
+        Assert.Equal("Pf_Ui_GoodsShop_new", shop.name.Replace("(Clone)", ""));
+        UI_WealthShopGridItem goods = Goods(shop, "Summon ticket");
+        int tickets = Count(SummonTicket);
+        Click(goods.transform.Find("Buy"));
+        UI_ShopBuyPopup_EventHandler buy = WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup");
+        Click(BoxAfter(() => Click(buy.transform.Find("OK")), "Pf_Gui_MessageBox_OK").transform.Find("OK"));
+        Assert.Equal(tickets + 1, Count(SummonTicket));
+        Assert.Equal(crystals - 10, Count(Crystal));
+        Close(shop);
+        Close(gacha);
     }
 }
