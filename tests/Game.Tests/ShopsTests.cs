@@ -346,4 +346,31 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Close(shop);
         Close(gacha);
     }
+
+    [Fact]
+    public void ABoughtGrowthPackageShowsInTheLobbyAndOpensItsMissions()
+    {
+        // The total shop's growth package page sells the growth package for crystals, which makes its missions.
+        Given(Crystal, 10);
+        UI_TotalShopEventHandler shop = OpenTotalShop();
+        Page(shop, "SHOP_GROWTH_PACKAGE_TH");
+        Click(Goods(shop, "Growth package").transform.Find("Buy"));
+        UI_ShopBuyPopup_EventHandler buy = WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup");
+        Click(BoxAfter(() => Click(buy.transform.Find("OK")), "Pf_Gui_MessageBox_OK").transform.Find("OK"));
+        Assert.Single(Self.Mission_Instance.GetMissionList(eMissionInfoType.E_MISSION_INFO_TYPE_GROWTH_PACKAGE_1));
+        Close(shop);
+
+        // Back in the lobby, the owned packages' slot shows it; a click opens its missions' popup.
+        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "back in the lobby");
+        UI_OwnPackageMissionGriditem owned = null;
+        Assert.True(RunUntil(() => (owned = Lobby.transform.Find("OwnPackage/MissionGrid").GetComponentInChildren<UI_OwnPackageMissionGriditem>()) != null, 5), "the package in the lobby");
+        Assert.Equal("Growth package", Child<UILabel>(owned, "Name").text);
+        Click(owned);
+        UI_PackageMission_EventHandler popup = WaitFor<UI_PackageMission_EventHandler>("the package's missions");
+        UI_OwnMissionGridItem mission = null;
+        Assert.True(RunUntil(() => (mission = popup.GetComponentInChildren<UI_OwnMissionGridItem>()) != null, 5), "the package's mission");
+        Assert.Equal("Clear stage 1-2-3", Child<UILabel>(mission, "Title").text);
+        Click(popup.transform.Find("Exit"));
+        Assert.True(RunUntil(() => popup == null || !popup.gameObject.activeInHierarchy, 5), "the popup closed");
+    }
 }
