@@ -1208,7 +1208,7 @@ public class MissionInstance : BaseInstanceManager
     {
         global::stMissionApplyData applyData = new global::stMissionApplyData();
         applyData.InitData();
-        applyData.type = eMissionTemplateType.E_MISSION_TEMPLATE_TYPE_MISSION;
+        applyData.type = eMissionTemplateType.E_MISSION_TEMPLATE_TYPE_SHOP;
         applyData.subType = eMissionTemplateSubType.E_MISSION_TEMPLATE_SUB_TYPE_SHOP_BUY_ITEM;
         applyData.dicConData.Add(eMissionTemplateDataType.CON_TREEINDEX, nTreeIndex);
         applyData.dicConData.Add(eMissionTemplateDataType.CON_SHOP_TYPE, shopPageType);

@@ -230,7 +230,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
-    public void TheTotalShopSellsGoldForCrystalsOnItsGoldPage()
+    public void TheTotalShopSellsGoldForCrystalsAndItsCrystalMileageBoxIsTakenAfter()
     {
         Given(Crystal, 10);
         int crystals = Count(Crystal);
@@ -247,6 +247,21 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Click(BoxAfter(() => Click(popup.transform.Find("OK")), "Pf_Gui_MessageBox_OK").transform.Find("OK"));
         Assert.Equal(gold + 1000, Count(Gold));
         Assert.Equal(crystals - 10, Count(Crystal));
+
+        // The buy on the gold page fills the crystal mileage's first box; the mileage page's box opens its package
+        // popup, whose OK takes the box's reward (posted).
+        Page(shop, "SHOP_PROMOTION_CRYSTAL_MILEAGE_TH");
+        Ui_Goods_Shop_Mileage_Grid_Item_Eventhandler box = null;
+        Assert.True(RunUntil(() => (box = shop.GetComponentInChildren<Ui_Goods_Shop_Mileage_Grid_Item_Eventhandler>()) != null, 5), "the mileage's box");
+        Assert.Equal("First mileage box", Child<UILabel>(box, "Name").text);
+        Assert.Equal("(1 / 1)", Child<UILabel>(box, "Value").text);
+        int posts = Self.PostBox_Instance.GetPostBoxList().Count;
+        Click(box.transform.Find("Button"));
+        UI_PackageBuy_Popup_EventHandler package = WaitFor<UI_PackageBuy_Popup_EventHandler>("the box's package popup");
+        Assert.True(RunUntil(() => Child<UILabel>(package, "OnlyList/Title").text == "First mileage box", 5), "the box's package");
+        Click(package.transform.Find("OK"));
+        Assert.True(RunUntil(() => Self.PostBox_Instance.GetPostBoxList().Count == posts + 1, 5), "the box's reward posted");
+        Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("CRYSTAL_MILEAGE_1").COMPLETE);
         Close(shop);
     }
 
