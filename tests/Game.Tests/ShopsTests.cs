@@ -10,7 +10,7 @@ using static LobbyFixture;
 /// </summary>
 public class ShopsTests : IClassFixture<LobbyFixture>
 {
-    const int Gold = 1001, Crystal = 1002, Ingot = 4104, ShopResetTicket = 1023, SummonTicket = 4105, SecretShopTicket = 1021, LuckyTicket = 1052;
+    const int Gold = 1001, Crystal = 1002, Ingot = 4104, ShopResetTicket = 1023, SummonTicket = 4105, SecretShopTicket = 1021, LuckyTicket = 1052, Stamina = 1003;
 
     public ShopsTests(LobbyFixture lobby) { }
 
@@ -232,10 +232,12 @@ public class ShopsTests : IClassFixture<LobbyFixture>
     [Fact]
     public void TheTotalShopSellsGoldForCrystalsAndItsCrystalMileageBoxIsTakenAfter()
     {
+        // The top menu's gold button opens the total shop on its gold page.
         Given(Crystal, 10);
         int crystals = Count(Crystal);
-        UI_TotalShopEventHandler shop = OpenTotalShop();
-        Page(shop, "SHOP_PROMOTION_WEALTH_GOLD_TH");
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("GoldShop"));
+        UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("total shop");
+        Assert.Equal("Pf_Ui_Promotion_Shop_Thai", shop.name.Replace("(Clone)", ""));
         UI_WealthShopGridItem goods = Goods(shop, "Gold");
         Assert.Equal("10", Child<UILabel>(goods, "Cost").text);
 
@@ -387,5 +389,20 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Assert.Equal("Clear stage 1-2-3", Child<UILabel>(mission, "Title").text);
         Click(popup.transform.Find("Exit"));
         Assert.True(RunUntil(() => popup == null || !popup.gameObject.activeInHierarchy, 5), "the popup closed");
+    }
+
+    [Fact]
+    public void TheTopMenusStaminaButtonOpensTheStaminaPageThatSellsStaminaForCrystals()
+    {
+        Given(Crystal, 10);
+        int crystals = Count(Crystal), stamina = Count(Stamina);
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("StaminaShop"));
+        UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("total shop");
+        Click(Goods(shop, "Stamina").transform.Find("Buy"));
+        UI_ShopBuyPopup_EventHandler buy = WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup");
+        Click(BoxAfter(() => Click(buy.transform.Find("OK")), "Pf_Gui_MessageBox_OK").transform.Find("OK"));
+        Assert.Equal(stamina + 30, Count(Stamina));
+        Assert.Equal(crystals - 10, Count(Crystal));
+        Close(shop);
     }
 }
