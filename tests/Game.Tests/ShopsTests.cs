@@ -163,7 +163,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Click(entrance.transform.Find("Basic/Enter"));
         UI_SecretShop_Market market = WaitFor<UI_SecretShop_Market>("secret shop market");
         Transform grid = market.transform.Find("Grid");
-        System.Func<UI_SecretShop_SlotGrid[]> cards = () => grid.GetComponentsInChildren<UI_SecretShop_SlotGrid>();
+        System.Func<UI_SecretShop_SlotGrid[]> cards = () => grid.GetComponentsInChildren<UI_SecretShop_SlotGrid>(true);
         System.Func<bool> dealt = () => cards().All(c => c.gameObject.activeSelf) && market.iSemaphore == 0;
         Assert.True(RunUntil(() => cards().Length == 3 && dealt(), 5), "the market's three cards");
         Assert.Equal(0, Count(SecretShopTicket));
