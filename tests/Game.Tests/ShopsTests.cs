@@ -293,7 +293,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>
 
         // A spin beyond the tickets held is refused with its message.
         MessageBox_EventHandler refused = BoxAfter(() => Click(wheel.transform.Find("Buy")), "Pf_Gui_MessageBox_OK");
-        Assert.Equal("You do not have enough items.", Child<UILabel>(refused, "Text").text);
+        Assert.Equal("You do not have enough of the items it takes.", Child<UILabel>(refused, "Text").text);
         Click(refused.transform.Find("OK"));
         Assert.False(wheel.transform.Find("Skip").gameObject.activeSelf);
 
