@@ -8,11 +8,22 @@ using static LobbyFixture;
 /// The shops as a player in the lobby uses them (LobbyFixture): the normal shop, the total shop of the top menu,
 /// the gacha shop and its show, the secret shop, the own packages and the in-app purchase, by clicks.
 /// </summary>
-public class ShopsTests : IClassFixture<LobbyFixture>
+public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
     const int Gold = 1001, Crystal = 1002, Ingot = 4104, ShopResetTicket = 1023, SummonTicket = 4105, SecretShopTicket = 1021, LuckyTicket = 1052, Stamina = 1003;
 
     public ShopsTests(LobbyFixture lobby) { }
+
+    /// <summary>A test that stopped on its way goes back to the lobby by the top menu's back button.</summary>
+    public void Dispose()
+    {
+        for (int i = 0; i < 5 && !Lobby.gameObject.activeInHierarchy; ++i)
+        {
+            Transform back = UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back");
+            if (back.gameObject.activeInHierarchy) back.SendMessage("OnClick");
+            RunUntil(() => Lobby.gameObject.activeInHierarchy, 1);
+        }
+    }
 
     static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
 
@@ -56,9 +67,12 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Click(Lobby.transform.Find("Shop"));
         UI_CommonShop_EventHandler shop = WaitFor<UI_CommonShop_EventHandler>("normal shop");
         Transform grid = shop.transform.Find("Grid");
-        System.Func<UI_CommonShopGridItem> slot = () => grid.GetComponentInChildren<UI_CommonShopGridItem>();
-        System.Func<bool> soldOut = () => slot().transform.Find("SoldOut").gameObject.activeSelf;
-        Assert.True(RunUntil(() => grid.childCount == 1, 5), "the common page's slot");
+        // The page's one slot, as the server holds it for the player (the client's list also keeps the slots of
+        // users that logged in before in this process).
+        System.Func<UI_CommonShopGridItem> slot = () => grid.GetComponentsInChildren<UI_CommonShopGridItem>().FirstOrDefault(g =>
+            g.SHOP_INSTANCE_DATA.UUID == BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Shop_Instance.GetListShopInstanceData("SHOP_COMMON").Single().UUID);
+        System.Func<bool> soldOut = () => slot() != null && slot().transform.Find("SoldOut").gameObject.activeSelf;
+        Assert.True(RunUntil(() => slot() != null, 5), "the common page's slot");
         Assert.Equal("Ingot", Child<UILabel>(slot(), "Name").text);
         Assert.Equal("10", Child<UILabel>(slot(), "Cost").text);
         Assert.False(soldOut());
@@ -84,7 +98,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         Self.Shop_Instance.SetNextInitTime("SHOP_COMMON", System.DateTime.Now.Ticks - 1);
         Click(Lobby.transform.Find("Shop"));
         Assert.True(RunUntil(() => Self.Shop_Instance.GetNextInitTime("SHOP_COMMON") > System.DateTime.Now.Ticks, 5), "the list refreshed");
-        Assert.True(RunUntil(() => !soldOut(), 5), "for sale after the refresh");
+        Assert.True(RunUntil(() => slot() != null && !soldOut(), 5), "for sale after the refresh");
         buy();
 
         // The list's reset takes its ticket and its crystals, and the slot is for sale again.
@@ -92,7 +106,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>
         UI_ShopResetPopupEventHandler reset = WaitFor<UI_ShopResetPopupEventHandler>("reset popup");
         Assert.Equal("10", Child<UILabel>(reset, "WealthCount").text);
         Click(reset.transform.Find("OK"));
-        Assert.True(RunUntil(() => !soldOut(), 5), "for sale after the reset");
+        Assert.True(RunUntil(() => slot() != null && !soldOut(), 5), "for sale after the reset");
         Assert.Equal(0, Count(ShopResetTicket));
         Assert.Equal(crystals - 10, Count(Crystal));
         Assert.Equal(ingots + 2, Count(Ingot));
