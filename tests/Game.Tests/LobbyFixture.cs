@@ -30,9 +30,10 @@ public class LobbyFixture : IDisposable
     {
         SaveTermsAgreement.InitializeSavedTerms();
         ForgetPlayer();
-        // A new start: no user is known yet (as after the user manager's own reset), and the state manager is the
-        // first scene's own, made in client mode (not one that another test made in its mode).
+        // A new start: no user is known yet (as after the user manager's own reset), no packet waits for its answer, and
+        // the state manager is the first scene's own, made in client mode (not one that another test made in its mode).
         ((IManagerEntity)UserManager.Instance).ResetManager();
+        PacketGateKeeper.Clear();
         StateManager made = UnityEngine.Object.FindObjectOfType<StateManager>();
         if (made != null) UnityEngine.Object.DestroyImmediate(made.gameObject);
 
@@ -93,9 +94,11 @@ public class LobbyFixture : IDisposable
 
     public void Dispose()
     {
-        // The loader (kept across scenes with the managers under it) goes, as at a new start.
+        // The loader (kept across scenes with the managers under it) goes, as at a new start, and no packet is left
+        // waiting for an answer that will not come (a screen's request, sent as the player left).
         if (DataLoader.s_Loader != null) UnityEngine.Object.DestroyImmediate(DataLoader.s_Loader.gameObject);
         DataLoader.s_Loader = null;
+        PacketGateKeeper.Clear();
         SaveTermsAgreement.InitializeSavedTerms();
         if (m_savedId != null) PlayerPrefs.SetString("ID", m_savedId); else PlayerPrefs.DeleteKey("ID");
         if (m_nicknameKey != null) PlayerPrefs.DeleteKey(m_nicknameKey);
