@@ -9,6 +9,8 @@ using static LobbyFixture;
 /// </summary>
 public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
+    const int Crystal = 1002, Stamina = 1003, GoblinTicket = 1006;
+
     public ModesTests(LobbyFixture lobby)
     {
         // The new player has no market review pending (a gacha of an earlier player in this process saves one).
@@ -50,6 +52,14 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
     static StageInfoData Played(StageBaseTemplateData stage) { return Self.STAGE_INFO.GetStageInfo(stage, Self.User_Instance.SelectTreeIndex); }
 
     static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
+
+    /// <summary>What the game's admin tool makes for the player (a mode's tickets, the crystals of a reset).</summary>
+    static void Give(int templateID, int count)
+    {
+        int before = Count(templateID);
+        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } });
+        Assert.True(RunUntil(() => Count(templateID) == before + count, 5), "the item was not made");
+    }
 
     /// <summary>The stage's scene is up and its play has begun; the player turns on the hero's auto battle.</summary>
     static GameGUI PlayingUnderAutoBattle()
@@ -93,7 +103,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
     public void TheDailyDungeonsLevelIsPlayedUnderAutoBattleUsesTheDaysEntryAndGoesBackToTheDailyDungeon()
     {
         StageBaseTemplateData daily = Stage(200, 1, 1);
-        int stamina = Count(1003);
+        int stamina = Count(Stamina);
         UI_DailyDungeon_Stage_EventHandler levels = OpenDailyLevels();
         Assert.Equal("Forest of Trials", levels.transform.Find("Title").GetComponent<UILabel>().text);
         Assert.Equal("Beginner", levels.transform.Find("Level1/Open/Title").GetComponent<UILabel>().text);
@@ -104,7 +114,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(deck.transform.Find("Start"));
         PlayingUnderAutoBattle();
         Assert.Equal(1, Played(daily).DAILY_JOIN_COUNT);
-        Assert.Equal(stamina - 5, Count(1003));
+        Assert.Equal(stamina - 5, Count(Stamina));
 
         GameResult_Stage_EventHandler result = WaitFor<GameResult_Stage_EventHandler>("result", 30);
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel").gameObject.activeInHierarchy, 10), "the result was not shown");
@@ -113,5 +123,59 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/StageSelect").gameObject.activeInHierarchy, 10), "the result's buttons");
         Click(result.transform.Find("Result/Panel/Buttons/StageSelect"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && Object.FindObjectOfType<UI_DailyDungeon_Stage_EventHandler>() != null, 10), "the daily dungeon again");
+    }
+
+    static Transform Floor(UI_InfiniteDungeon_EventHandler prison, int episode)
+    {
+        UI_InfiniteDungeon_Floor_EventHandler floor = prison.GetFloorEventHandler(episode);
+        Assert.True(floor != null, "floor " + episode);
+        return floor.transform;
+    }
+
+    [Fact]
+    public void TheUndergroundPrisonsFirstFloorIsPlayedUnderAutoBattleAndItsRetryShowsTheNextFloorOpen()
+    {
+        StageBaseTemplateData first = Stage(300, 1, 1);
+        Click(OpenModeList().transform.Find("Scroll/Infinity"));
+        UI_InfiniteDungeon_EventHandler prison = WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison");
+        Assert.Equal("Underground Prison", prison.transform.Find("Title").GetComponent<UILabel>().text);
+        // Floor 1 is open and selected; floor 2 opens once floor 1 is cleared.
+        Assert.Equal("Floor 1", Floor(prison, 1).Find("Name").GetComponent<UILabel>().text);
+        Assert.True(Floor(prison, 1).Find("Select").gameObject.activeSelf);
+        Assert.True(Floor(prison, 2).Find("Close").gameObject.activeSelf);
+        Transform info = prison.transform.Find("StageInfo");
+        Assert.Equal("(1/1)", info.Find("Count").GetComponent<UILabel>().text);
+        Click(info.Find("DeckSetting"));
+        UnderGround_Prison_Decksetting_EventHandler deck = WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck");
+        Assert.Equal("Underground Prison", deck.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.True(deck.transform.Find("KeyInfo").gameObject.activeSelf);
+        Click(deck.transform.Find("Start"));
+        PlayingUnderAutoBattle();
+        Assert.NotNull(Object.FindObjectOfType<InfinityTrigger>());
+        Assert.Equal(1, Played(first).DAILY_JOIN_COUNT);
+
+        GameResult_Stage_EventHandler result = WaitFor<GameResult_Stage_EventHandler>("result", 30);
+        Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/Retry").gameObject.activeInHierarchy, 15), "the result's buttons");
+        Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
+        Assert.Equal(1, Played(first).CLEAR_COUNT);
+        Click(result.transform.Find("Result/Panel/Buttons/Retry"));
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && (prison = Object.FindObjectOfType<UI_InfiniteDungeon_EventHandler>()) != null
+            && prison.gameObject.activeInHierarchy, 10), "the underground prison again");
+        Assert.True(Floor(prison, 2).Find("Open").gameObject.activeSelf);
+        info = prison.transform.Find("StageInfo");
+        Assert.Equal("(0/1)", info.Find("Count").GetComponent<UILabel>().text);
+
+        // The day's entry is used: the deck button offers the entry's reset for 10 crystals, and bought, the entry is back.
+        Give(Crystal, 10);
+        int crystals = Count(Crystal);
+        Click(info.Find("DeckSetting"));
+        UI_Buy_Recovery_Ticket_Popup reset = WaitFor<UI_Buy_Recovery_Ticket_Popup>("the entry's reset");
+        Assert.Equal("Entries used up", reset.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("x 10", reset.transform.Find("Count").GetComponent<UILabel>().text);
+        Assert.Null(Object.FindObjectOfType<UnderGround_Prison_Decksetting_EventHandler>());
+        Click(reset.transform.Find("OK"));
+        Assert.True(RunUntil(() => info.Find("Count").GetComponent<UILabel>().text == "(1/1)", 5), "the entry was not given back");
+        Assert.Equal(crystals - 10, Count(Crystal));
+        Assert.Equal(1, Played(first).DAILY_INIT_COUNT);
     }
 }
