@@ -9,7 +9,7 @@ using static LobbyFixture;
 /// </summary>
 public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
-    const int Crystal = 1002, Stamina = 1003, GoblinTicket = 1006;
+    const int Gold = 1001, Crystal = 1002, Stamina = 1003, GoblinTicket = 1006;
 
     public ModesTests(LobbyFixture lobby)
     {
@@ -26,6 +26,9 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
             if (back != null && back.gameObject.activeInHierarchy && BaseManager<FadeManager>.Instance.IsFadeEnd()) back.SendMessage("OnClick");
             RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 2);
         }
+        // The lobby's refresh, which its entry asks the server for, is answered before the next test (or the next
+        // class's new start) goes on.
+        RunUntil(() => false, 2);
     }
 
     static bool InState(eStateType state)
@@ -177,5 +180,61 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => info.Find("Count").GetComponent<UILabel>().text == "(1/1)", 5), "the entry was not given back");
         Assert.Equal(crystals - 10, Count(Crystal));
         Assert.Equal(1, Played(first).DAILY_INIT_COUNT);
+    }
+
+    [Fact]
+    public void TheGoldGoblinIsFoughtUnderAutoBattleForItsTicketAndPaysTheGoldOfTheDamageDone()
+    {
+        StageBaseTemplateData goblin = Stage(100, 1, 1);
+        Give(GoblinTicket, 1);
+        int gold = Count(Gold);
+        Click(OpenModeList().transform.Find("Scroll/Gold"));
+        UI_Goblin_Stage_EventHandler stages = WaitFor<UI_Goblin_Stage_EventHandler>("gold goblin's stages");
+        Assert.Equal("1", stages.transform.Find("Tickets").GetComponent<UILabel>().text);
+        Transform item = stages.transform.Find("Stage1");
+        Assert.Equal("Easy", item.Find("On/Title").GetComponent<UILabel>().text);
+        Assert.Equal("-1", item.Find("On/Cost").GetComponent<UILabel>().text);
+        Click(item);
+        BaseDeckSetting_EventHandler deck = WaitFor<BaseDeckSetting_EventHandler>("gold goblin's deck");
+        Click(deck.transform.Find("Start"));
+        PlayingUnderAutoBattle();
+        Assert.Equal(0, Count(GoblinTicket));
+
+        // The goblin's boss bar counts the gold of the damage done while it is fought.
+        UI_Boss_GoldDungeon bar = WaitFor<UI_Boss_GoldDungeon>("the goblin's boss bar");
+        UILabel counted = bar.GOLD_DUNGEON_UI.transform.Find("Label").GetComponent<UILabel>();
+        Assert.True(RunUntil(() => counted == null || (counted.text != "0" && counted.text != ""), 15), "the damage's gold was not counted");
+        GameResult_Goblin_EventHandler result = WaitFor<GameResult_Goblin_EventHandler>("result", 30);
+        Transform panel = result.transform.Find("Result/Panel");
+        Assert.True(RunUntil(() => panel.Find("DamageGold").GetComponent<UILabel>().text == "300", 15), "the result's gold of the damage");
+        Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
+        // The goblin's 300 HP fell: 300 gold for the damage, the time left's gold, and the clear's 200.
+        int time = int.Parse(panel.Find("TimeGold").GetComponent<UILabel>().text.Replace(",", ""));
+        Assert.True(time > 0);
+        Assert.True(RunUntil(() => panel.Find("TotalGold").GetComponent<UILabel>().text == (300 + time).ToString("#,##0"), 5), "the result's total gold");
+        Assert.True(Count(Gold) >= gold + 300 + time + 200, "the gold paid");
+        Assert.Equal(1, Played(goblin).CLEAR_COUNT);
+        Click(panel.Find("Buttons/StageSelect"));
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && Object.FindObjectOfType<UI_Goblin_Stage_EventHandler>() != null
+            && Object.FindObjectOfType<UI_Goblin_Stage_EventHandler>().gameObject.activeInHierarchy, 10), "the gold goblin's stages again");
+    }
+
+    [Fact]
+    public void TheGoldGoblinWithoutATicketIsRefusedWithItsMessage()
+    {
+        Assert.Equal(0, Count(GoblinTicket));
+        Click(OpenModeList().transform.Find("Scroll/Gold"));
+        UI_Goblin_Stage_EventHandler stages = WaitFor<UI_Goblin_Stage_EventHandler>("gold goblin's stages");
+        Assert.Equal("0", stages.transform.Find("Tickets").GetComponent<UILabel>().text);
+        Click(stages.transform.Find("Stage1"));
+        BaseDeckSetting_EventHandler deck = WaitFor<BaseDeckSetting_EventHandler>("gold goblin's deck");
+        MessageBox_EventHandler box = BoxAfter(() => Click(deck.transform.Find("Start")), "Pf_Gui_MessageBox_OK");
+        Assert.Equal("Notice", box.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("You have no gold goblin ticket left.", box.transform.Find("Text").GetComponent<UILabel>().text);
+        Click(box.transform.Find("OK"));
+        Assert.True(RunUntil(() => box == null, 5), "the refusal's box stayed");
+        // No play began: the deck is still shown on the mode list.
+        Assert.True(InState(eStateType.E_STATE_TYPE_MODE_LIST));
+        Assert.True(deck.gameObject.activeInHierarchy);
     }
 }
