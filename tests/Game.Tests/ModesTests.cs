@@ -152,6 +152,10 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         UnderGround_Prison_Decksetting_EventHandler deck = WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck");
         Assert.Equal("Underground Prison", deck.transform.Find("Title").GetComponent<UILabel>().text);
         Assert.True(deck.transform.Find("KeyInfo").gameObject.activeSelf);
+        Click(deck.transform.Find("StarInfo"));
+        Popup_StageClearCondition_EventHandler stars = WaitFor<Popup_StageClearCondition_EventHandler>("the floor's star conditions");
+        Click(stars.transform.Find("Close"));
+        Assert.True(RunUntil(() => stars == null || !stars.gameObject.activeInHierarchy, 5), "the star conditions stayed");
         Click(deck.transform.Find("Start"));
         PlayingUnderAutoBattle();
         Assert.NotNull(Object.FindObjectOfType<InfinityTrigger>());
@@ -160,6 +164,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         GameResult_Stage_EventHandler result = WaitFor<GameResult_Stage_EventHandler>("result", 30);
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/Retry").gameObject.activeInHierarchy, 15), "the result's buttons");
         Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
+        Assert.True(result.transform.Find("KeyInfo").gameObject.activeSelf);
         Assert.Equal(1, Played(first).CLEAR_COUNT);
         Click(result.transform.Find("Result/Panel/Buttons/Retry"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && (prison = Object.FindObjectOfType<UI_InfiniteDungeon_EventHandler>()) != null
