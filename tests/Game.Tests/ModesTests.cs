@@ -88,7 +88,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
     }
 
     [Fact]
-    public void TheModeListFromTheLobbysModeButtonNamesEachModeLocksTheOnesWithoutAnEntryAndGoesBackToTheLobby()
+    public void TheModeListFromTheLobbysModeButtonNamesEachModeLocksTheOnesWithoutAnEntryOpensTheInfiniteRuneAndGoesBackToTheLobby()
     {
         UI_ModeList_EventHandler list = OpenModeList();
         Transform gold = list.transform.Find("Scroll/Gold");
@@ -98,6 +98,14 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         // The arena is played only against the real servers: the virtual mode keeps it locked.
         Assert.True(list.transform.Find("Scroll/PVP/Lock").gameObject.activeSelf);
         Assert.False(list.transform.Find("Scroll/PVP").GetComponent<Collider>().enabled);
+        // The infinite rune opens on its floors (the underground prison's screen, with the rune's dungeon).
+        Click(list.transform.Find("Scroll/InfinityRune"));
+        UI_InfiniteDungeon_EventHandler rune = WaitFor<UI_InfiniteDungeon_EventHandler>("infinite rune");
+        Assert.Equal("Infinite Rune", rune.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.True(rune.GetFloorEventHandler(1).transform.Find("Select").gameObject.activeSelf);
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+        Assert.True(RunUntil(() => rune == null || !rune.gameObject.activeInHierarchy, 5), "the infinite rune stayed");
+        Assert.True(RunUntil(() => list.gameObject.activeInHierarchy, 5), "the mode list again");
         Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
     }
