@@ -38,7 +38,7 @@ public class Server_GuildManager : ServerBaseManager<Server_GuildManager>, IGame
         
         if (StateManager.GameMode != eGameMode.E_GAME_MODE_GUILD)
         {
-            yield return null;
+            yield break;
         }
 
         // 2. 길드 정보 디비에서 읽어서 싱글턴에 더하기

@@ -357,7 +357,7 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
             // dicMessage is disposed only after dicFriendInfo, which was read from it, has been
             // written into the reply body.
             dicMessage.Dispose();
-            m_TcpPublicHandler.Invoke(eTCP_MessageType.FRIEND_REFRESH_RECOMMENDED, DicBody);
+            m_TcpPublicHandler.Invoke(eTCP_MessageType.FRIEND_REFRESH, DicBody);
         }
     }
 

@@ -177,7 +177,7 @@ public partial class VirtualServerManager : MonoBehaviour
         {
             DicBody.Clear();
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_ARENA_SYSTEM_ERROR);
-            m_TcpPublicHandler.Invoke(eTCP_MessageType.ARENA_ENEMY_LIST_CHANGE, DicBody);
+            m_TcpPublicHandler.Invoke(messageType, DicBody);
             return true;
         }
 
@@ -227,7 +227,7 @@ public partial class VirtualServerManager : MonoBehaviour
         {
             DicBody.Clear();
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_ARENA_SYSTEM_ERROR);
-            m_TcpPublicHandler.Invoke(eTCP_MessageType.ARENA_ENEMY_LIST_CHANGE, DicBody);
+            m_TcpPublicHandler.Invoke(messageType, DicBody);
             return true;
         }
 

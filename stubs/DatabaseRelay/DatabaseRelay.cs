@@ -207,11 +207,13 @@ public sealed class DatabaseRelay
                     {
                         command.Parameters.AddWithValue("@offset", Math.Max(0, offset));
                         command.Parameters.AddWithValue("@count", count <= 0 ? long.MaxValue : count);
+                        // rows that share a UUID (every guild is kept under "guild", by its own UserUUID) are answered each under its number
                         using (MySqlDataReader reader = command.ExecuteReader())
-                            while (reader.Read()) result.Add(new KeyValuePair<string, string>(reader.GetString(0) == "" ? result.Count.ToString() : reader.GetString(0), reader.GetString(1)));
+                            while (reader.Read()) result.Add(new KeyValuePair<string, string>(reader.GetString(0) == "" || result.Exists(r => r.Key == reader.GetString(0)) ? result.Count.ToString() : reader.GetString(0), reader.GetString(1)));
                     }
-                    // a page past the last one ends the paging with an error code (as the readers of pages stop on)
-                    return fields.ContainsKey("PageOffset") && result.Count == 0 ? Failed : Success;
+                    // nothing found is an error code: a page past the last one ends the paging (as the readers of pages stop
+                    // on), and a Get without pages is not found (RealDatabase.Load creates the user on it)
+                    return result.Count == 0 ? Failed : Success;
                 }
         }
         return Failed;

@@ -26,7 +26,10 @@ public class LobbyFixture : IDisposable
     readonly string m_savedId = PlayerPrefs.HasKey("ID") ? PlayerPrefs.GetString("ID") : null;
     readonly string m_nicknameKey;
 
-    public LobbyFixture()
+    public LobbyFixture() : this(PlayerId, Nickname) { }
+
+    /// <summary>The same steps for a player of another ID and nickname (a real-mode client's new player).</summary>
+    protected LobbyFixture(string playerId, string nickName)
     {
         SaveTermsAgreement.InitializeSavedTerms();
         ForgetPlayer();
@@ -56,9 +59,9 @@ public class LobbyFixture : IDisposable
         Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
         Click(title.transform.Find("PublisherSelect/Debug"));
         NonePublisherLogin login = WaitFor<NonePublisherLogin>("login screen");
-        login.GetComponent<UIInput>().value = PlayerId;
+        login.GetComponent<UIInput>().value = playerId;
         Click(login.transform.Find("Submit"));
-        Assert.Equal(PlayerId, PublisherManager.Instance.GetPlayerID());
+        Assert.Equal(playerId, PublisherManager.Instance.GetPlayerID());
 
         // The virtual lobby login knows no such account: the player taps the title once it asks for a touch,
         // and goes to the prologue, then to character creation.
@@ -82,7 +85,7 @@ public class LobbyFixture : IDisposable
         NicknameRefusal = new[] { refusal.transform.Find("Title").GetComponent<UILabel>().text, refusal.transform.Find("Text").GetComponent<UILabel>().text };
         Click(refusal.transform.Find("OK"));
         Assert.True(RunUntil(() => refusal == null, 5), "refusal box closed");
-        nickname.GetComponent<UIInput>().value = Nickname;
+        nickname.GetComponent<UIInput>().value = nickName;
         Click(BoxAfter(() => Click(nickname.transform.Find("Commit")), "Pf_Gui_MessageBox_OKCANCEL").transform.Find("OK"));
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_LOBBY, 10), "lobby");
         Assert.True(RunUntil(() => !StateManager.Instance.IS_SCENE_CHANING && UI_Lobby_EventHandler.UI_LOBBY_EVENT != null, 10), "lobby screen");
@@ -92,7 +95,7 @@ public class LobbyFixture : IDisposable
         Assert.True(RunUntil(() => UI_Lobby_EventHandler.UI_LOBBY_EVENT.gameObject.activeInHierarchy, 5), "lobby shown");
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         // The loader (kept across scenes with the managers under it) goes, as at a new start, and no packet is left
         // waiting for an answer that will not come (a screen's request, sent as the player left).

@@ -402,7 +402,7 @@ public class ServerRunTests
 
     /// <summary>MariaDB (host/mariadb.sh), the database relay stand-in (in this process unless one
     /// runs already), and server processes started as the start command does.</summary>
-    static class Servers
+    internal static class Servers
     {
         static bool s_database;
         static DatabaseRelay s_relay;
@@ -440,13 +440,13 @@ public class ServerRunTests
             catch (SocketException) { return false; }
         }
 
-        /// <summary>Host.exe server <paramref name="word"/>, for at most a minute; its output goes to run/test-<word>.log.</summary>
-        public static Process Start(string word)
+        /// <summary>Host.exe server <paramref name="word"/>, for at most a minute (or the frames given, at 30 a second); its output goes to run/test-<word>.log.</summary>
+        public static Process Start(string word, int frames = 1800)
         {
             Directory.CreateDirectory(Path.Combine(Root, "run"));
             string host = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Host.exe");
             string log = Path.Combine(Root, "run", "test-" + word + ".log");
-            var start = new ProcessStartInfo("bash", "-c \"exec mono --debug '" + host + "' server " + word + " 1800 >'" + log + "' 2>&1\"")
+            var start = new ProcessStartInfo("bash", "-c \"exec mono --debug '" + host + "' server " + word + " " + frames + " >'" + log + "' 2>&1\"")
             { WorkingDirectory = Root, UseShellExecute = false };
             return new ServerProcess(Process.Start(start));
         }

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using SimpleJSON;
+using static ServerRunTests;
+
+/// <summary>
+/// A new player in the lobby of a client in the real network mode (its CLIENT_SETTING names E_NETWORK_MODE_REAL),
+/// against the servers on this machine, started as the README says (MariaDB, the relay, then the lobby, ranking,
+/// guild, friend and chat servers, and the game server, which approves players once it is linked with the lobby and
+/// the ranking server). The player (a new ID and nickname each time, as the servers keep their accounts) goes the
+/// same way by clicks as LobbyFixture's: the lobby server knows no such account, the nickname makes it, and the game
+/// server logs him in.
+/// </summary>
+public class RealLobbyFixture : LobbyFixture
+{
+    /// <summary>The servers a player needs, in the order they start.</summary>
+    static readonly string[] ServerWords = { "lobby", "ranking", "guild", "friend", "chat", "game" };
+
+    static readonly List<Process> s_servers = new List<Process>();
+
+    public readonly string RealPlayerId;
+    public readonly string RealNickname;
+
+    public RealLobbyFixture() : this(Guid.NewGuid().ToString("N").Substring(0, 10)) { }
+
+    RealLobbyFixture(string id) : base(StartServers("real-" + id), "R" + id)
+    {
+        RealPlayerId = "real-" + id;
+        RealNickname = "R" + id;
+    }
+
+    public override void Dispose()
+    {
+        BaseManager<NetworkManager>.Instance.DisconnectImmediateAll();
+        base.Dispose();
+        StopServers();
+        JSONNode setting;
+        JSONDataStruct.UpdateTextAssetFromDirectory(new DirectoryInfo(Path.Combine(Servers.Root, "data/Resources/Datas/Templates")), "CLIENT_SETTING", out setting);
+    }
+
+    /// <summary>The servers (each for at most five minutes) and the device's setting of the real mode; the player's ID.</summary>
+    static string StartServers(string playerId)
+    {
+        Servers.Database();
+        try
+        {
+            foreach (string word in ServerWords)
+            {
+                s_servers.Add(Servers.Start(word, 9000));
+                if (word == "lobby") Servers.Pump(() => Servers.Listening("127.0.0.1", 7100), 30);
+            }
+            // The game server takes players once it is ready (it listens from the start, and refuses them before).
+            Servers.Pump(() => Servers.Listening("127.0.0.1", 7200), 60);
+            Servers.Wait(3);
+        }
+        catch
+        {
+            StopServers();
+            throw;
+        }
+
+        string folder = Path.Combine(Path.GetTempPath(), "real-client-setting");
+        Directory.CreateDirectory(folder);
+        string setting = File.ReadAllText(Path.Combine(Servers.Root, "data/Resources/Datas/Templates/CLIENT_SETTING.json"));
+        File.WriteAllText(Path.Combine(folder, "CLIENT_SETTING.json"), setting.Replace("E_NETWORK_MODE_VIRTUAL", "E_NETWORK_MODE_REAL"));
+        JSONNode node;
+        JSONDataStruct.UpdateTextAssetFromDirectory(new DirectoryInfo(folder), "CLIENT_SETTING", out node);
+        return playerId;
+    }
+
+    static void StopServers()
+    {
+        for (int i = s_servers.Count - 1; i >= 0; --i) s_servers[i].Dispose();
+        s_servers.Clear();
+    }
+}
