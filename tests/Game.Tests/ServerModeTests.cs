@@ -119,6 +119,96 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
         }
     }
 
+    [Fact]
+    public void AGuildIsFoundedWithAnEmblemAnotherPlayerAppliesAndIsAcceptedAndTheFounderDonates()
+    {
+        using (var other = new OtherDevice<GameDevice>("guild device"))
+        {
+            string otherNickname = "G" + m_lobby.RealNickname.Substring(1), guildName = "K" + m_lobby.RealNickname.Substring(1, 8);
+            other.Client.LogIn("guild-" + m_lobby.RealPlayerId, otherNickname);
+            Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the other's game login");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
+
+            // The player without a guild opens the guild from the lobby: its entrance; the create button shows the
+            // default emblems, and he chooses the second.
+            Click(Lobby.transform.Find("Guild"));
+            Ui_GuildEventHandler guild = WaitFor<Ui_GuildEventHandler>("guild");
+            Assert.True(RunUntil(() => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy, 5), "guild entrance");
+            Click(guild.transform.Find("None/Entrance/Create"));
+            Transform create = guild.transform.Find("None/Create");
+            Ui_GuildEmblem_GridItem[] emblems = null;
+            Assert.True(RunUntil(() => (emblems = create.GetComponentsInChildren<Ui_GuildEmblem_GridItem>()).Length == 2, 5), "the emblems");
+            Assert.Equal(new[] { "Guild_Emblem_01", "Guild_Emblem_02" }, emblems.Select(e => e.transform.Find("Icon").GetComponent<UISprite>().spriteName).ToArray());
+            Click(emblems[1]);
+            Assert.True(emblems[1].transform.Find("Selected").gameObject.activeSelf);
+            Assert.False(emblems[0].transform.Find("Selected").gameObject.activeSelf);
+            Assert.Equal("50", create.Find("CostAmount").GetComponent<UILabel>().text);
+
+            // A name of three letters is refused with its message; the player founds the guild under a name of nine.
+            create.Find("Input").GetComponent<UIInput>().value = "abc";
+            MessageBox_EventHandler refusal = BoxAfter(() => Click(create.Find("Foundation")), "Pf_Gui_MessageBox_OK");
+            Assert.Equal("This guild name cannot be used. Use 4 to 12 letters or digits, with no banned words.", refusal.transform.Find("Text").GetComponent<UILabel>().text);
+            Click(refusal.transform.Find("OK"));
+            long gold = Self.Item_Instance.GetItem(1001).Count;
+            create.Find("Input").GetComponent<UIInput>().value = guildName;
+            Click(create.Find("Foundation"));
+            Assert.True(RunUntil(() => create.Find("Created").gameObject.activeInHierarchy, 10), "the founded guild's notice");
+            Assert.Equal("[" + guildName + "]", create.Find("Created/Name").GetComponent<UILabel>().text);
+            Assert.Equal(gold - 50, Self.Item_Instance.GetItem(1001).Count);
+
+            // Its OK shows the guild's info: its name, the chosen emblem, the founder as leader, one member of twenty.
+            Click(create.Find("Created/OK"));
+            Transform info = guild.transform.Find("Member/Info");
+            Assert.True(RunUntil(() => info.gameObject.activeInHierarchy, 5), "guild info");
+            Assert.Equal(guildName, info.Find("Name").GetComponent<UILabel>().text);
+            Assert.Equal("Guild_Emblem_02", info.Find("Emblem").GetComponent<UISprite>().spriteName);
+            Assert.Equal(m_lobby.RealNickname, info.Find("Leader").GetComponent<UILabel>().text);
+            Assert.Equal("1 / 20", info.Find("Members").GetComponent<UILabel>().text);
+
+            // On the join rule page the founder asks for approval of each applicant and saves it.
+            Click(guild.transform.Find("Member/Tabs/JoinRuleOff"));
+            Transform joinRule = guild.transform.Find("Member/JoinRule");
+            Click(joinRule.Find("ApprovalOff"));
+            Assert.True(joinRule.Find("ApprovalOn").gameObject.activeSelf);
+            Click(joinRule.Find("Save"));
+            Assert.True(RunUntil(() => BaseManager<ClientGuildManager>.Instance.MyGuildData.JoinRule.Type == eGuildMemberJoinRule.Approval, 10), "join rule saved");
+
+            // The other player applies. The founder leaves the guild and opens it again (its info is asked for anew, with
+            // the applicants), sees him on the join rule page and accepts him.
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.ApplyToGuild(guildName)));
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            Assert.True(other.RunUntil(() => !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed");
+            Click(Lobby.transform.Find("Guild"));
+            Assert.True(other.RunUntil(() => guild.gameObject.activeInHierarchy && info.gameObject.activeInHierarchy, 5), "guild info again");
+            Assert.Single(BaseManager<ClientGuildManager>.Instance.MyGuildData.ApplicantList);
+            Click(guild.transform.Find("Member/Tabs/JoinRuleOff"));
+            Ui_GuildApplicant_GridItem applicant = joinRule.GetComponentInChildren<Ui_GuildApplicant_GridItem>();
+            Assert.NotNull(applicant);
+            Assert.Equal(otherNickname, applicant.transform.Find("Nickname").GetComponent<UILabel>().text);
+            Click(applicant.transform.Find("Accept"));
+            Assert.True(other.RunUntil(() => BaseManager<ClientGuildManager>.Instance.MyGuildData.CurMember == 2, 10), "the applicant accepted");
+            Click(guild.transform.Find("Member/Tabs/InfoOff"));
+            Assert.Equal("2 / 20", info.Find("Members").GetComponent<UILabel>().text);
+            // (the guild's exp so far: its members' attendance of the day)
+            long exp = BaseManager<ClientGuildManager>.Instance.MyGuildData.CurExp;
+            Assert.Equal(string.Format("{0:n0} / {1:n0}", exp, 1000), info.Find("Exp").GetComponent<UILabel>().text);
+
+            // On the donation page the founder donates 10 gold: the guild gains 100 exp.
+            Click(guild.transform.Find("Member/Tabs/DonationOff"));
+            Ui_GuildDonation_GridItem donation = guild.transform.Find("Member/Donation").GetComponentInChildren<Ui_GuildDonation_GridItem>();
+            Assert.Equal("10", donation.transform.Find("CostAmount").GetComponent<UILabel>().text);
+            Assert.Equal("100", donation.transform.Find("Reward2Amount").GetComponent<UILabel>().text);
+            Click(donation.transform.Find("Donate"));
+            Assert.True(RunUntil(() => Self.Item_Instance.GetItem(1001).Count == gold - 60, 10), "the donation's cost");
+            Click(guild.transform.Find("Member/Tabs/InfoOff"));
+            Assert.True(RunUntil(() => info.Find("Exp").GetComponent<UILabel>().text == string.Format("{0:n0} / {1:n0}", exp + 100, 1000), 10), "the guild's exp");
+
+            // The top menu's back button closes the guild; the lobby shows again.
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            Assert.True(RunUntil(() => guild == null || !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed");
+        }
+    }
+
     /// <summary>Another player's game client: NetworkManager in the real mode logs in to the lobby, makes the account and
     /// goes on to the game server; it sends the friend requests' packets and keeps the friends the game server tells it.</summary>
     public class GameDevice : ServerRunTests.LobbyDevice
@@ -149,6 +239,8 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
         {
             BaseManager<NetworkManager>.Instance.SendCharacterCreate(1, UserManager.Instance.GetSelf().User_Instance.VIEW_NICKNAME);
         }
+
+        public void ApplyToGuild(string guildName) { BaseManager<NetworkManager>.Instance.SendGuildApply(guildName); }
 
         public void Accept(string friend) { BaseManager<NetworkManager>.Instance.SendGameFriend_AcceptRequest(friend); }
 
