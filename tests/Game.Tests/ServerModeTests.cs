@@ -1,0 +1,292 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static LobbyFixture;
+
+/// <summary>A client in the real network mode (RealLobbyFixture), against the servers on this machine, as a player clicks.</summary>
+public class ServerModeTests : IClassFixture<RealLobbyFixture>
+{
+    readonly RealLobbyFixture m_lobby;
+    public ServerModeTests(RealLobbyFixture lobby) { m_lobby = lobby; }
+
+    [Fact]
+    public void ANewPlayerLogsInToTheGame()
+    {
+        // The lobby server knew no such account; the nickname made it, and the game server logged the player in
+        // (LOGIN_GAME) with a new user of the chosen main character.
+        Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, m_lobby.LoginResult);
+        Assert.Equal(eNetworkMode.E_NETWORK_MODE_REAL, BaseManager<NetworkManager>.Instance.NETWORK_MODE);
+        Assert.True(BaseManager<NetworkManager>.Instance.IsConnected(eNetworkConnectType.E_NETWORK_CONNECT_GAME_SERVER));
+        Assert.Equal(m_lobby.RealNickname, Self.User_Instance.VIEW_NICKNAME);
+        Assert.Single(Self.Character_Instance.GetMainCharacterList());
+        Assert.True(Lobby.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void AChatMessageReachesThePlayerInTheSameChannelAndTheOthersMessageIsShownOnTheChatScreen()
+    {
+        // The game server sent the player on to the chat server, which put him in a channel; another player's client
+        // (on a device of its own) enters the same channel.
+        Assert.True(RunUntil(() => UI_Chat_Total_EventHandler.CUR_CHANNEL != 0, 10), "the player's channel");
+        using (var other = new OtherDevice<ServerRunTests.ChatDevice>("chat device"))
+        {
+            string otherNickname = "O" + m_lobby.RealNickname.Substring(1);
+            other.Client.Connect("other-" + m_lobby.RealPlayerId, otherNickname);
+            Assert.True(other.RunUntil(() => other.Client.Channel != 0, 10), "the other's channel");
+            Assert.Equal(UI_Chat_Total_EventHandler.CUR_CHANNEL, other.Client.Channel);
+
+            // The player opens the chat from the top menu: the channel page is chosen and shows its channel.
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Chat"));
+            UI_Chat_Total_EventHandler chat = WaitFor<UI_Chat_Total_EventHandler>("chat");
+            Transform channel = chat.transform.Find("Channel");
+            Assert.True(channel.gameObject.activeInHierarchy);
+            Assert.False(chat.transform.Find("Guild").gameObject.activeInHierarchy);
+            Assert.Equal("Ch." + UI_Chat_Total_EventHandler.CUR_CHANNEL, channel.Find("ChannelNumber").GetComponent<UILabel>().text);
+
+            // He types a message and sends it: it reaches the other player with his nickname.
+            channel.Find("Input").GetComponent<UIInput>().value = "hello there";
+            Click(channel.Find("Send"));
+            Assert.True(other.RunUntil(() => other.Client.Chats.Contains(m_lobby.RealNickname + ": hello there"), 10), "the other got the message");
+
+            // The other player's answer is shown on the player's chat page, with its sender.
+            other.Client.Chat("hi back");
+            Func<UI_Chat_Grid_Handler> line = () => channel.GetComponentsInChildren<UI_Chat_Grid_Handler>()
+                .FirstOrDefault(l => l.transform.Find("Normal/TextLabel").GetComponent<UILabel>().text == "hi back");
+            Assert.True(other.RunUntil(() => line() != null, 10), "the answer shown");
+            Assert.Contains(otherNickname, line().transform.Find("Normal/NameLabel").GetComponent<UILabel>().text);
+            Assert.Same(channel.Find("Scroll/Table"), line().transform.parent);
+
+            Click(chat.transform.Find("Exit"));
+            Assert.True(RunUntil(() => (chat == null || !chat.gameObject.activeInHierarchy) && Lobby.gameObject.activeInHierarchy, 5), "chat closed");
+        }
+    }
+
+    [Fact]
+    public void AFriendRequestToAPlayerFoundBySearchIsSentAcceptedAndListed()
+    {
+        // Another player has logged in to the game on a device of his own.
+        using (var other = new OtherDevice<GameDevice>("friend device"))
+        {
+            string otherId = "friend-" + m_lobby.RealPlayerId, otherNickname = "F" + m_lobby.RealNickname.Substring(1);
+            other.Client.LogIn(otherId, otherNickname);
+            Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the other's game login");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
+
+            // The player opens the friends from the lobby, goes to the recommended page and searches the other's nickname:
+            // the found player's row shows his nickname and level.
+            Click(Lobby.transform.Find("Friend"));
+            Ui_Friend_EventHandler friends = WaitFor<Ui_Friend_EventHandler>("friends");
+            Click(friends.transform.Find("Tabs/RecommendedOff"));
+            Transform search = friends.transform.Find("Recommended/Search");
+            Assert.True(search.gameObject.activeInHierarchy);
+            search.Find("Input").GetComponent<UIInput>().value = otherNickname;
+            Click(search.Find("Button"));
+            Ui_Friend_BaseGridItem found = null;
+            Assert.True(other.RunUntil(() => (found = search.GetComponentInChildren<Ui_Friend_BaseGridItem>()) != null, 10), "the found player's row");
+            Assert.Equal(otherNickname, found.transform.Find("Nickname").GetComponent<UILabel>().text);
+            Assert.Equal("Lv.1", found.transform.Find("Level").GetComponent<UILabel>().text);
+
+            // The request goes to the found player (the row has no button of its own in the code): the sent page lists it,
+            // and the other player has received it.
+            string key = found.FRIEND_INSTANCE.REPRESENT_INSTANCE.NICKNAME;
+            ePacketResult sent = (ePacketResult)(-1);
+            BaseManager<NetworkManager>.Instance.SendGameFriend_SendRequest(key, body => sent = Self.DATA_SET.LastPacketResult);
+            Assert.True(other.RunUntil(() => sent != (ePacketResult)(-1), 10), "the request's answer");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, sent);
+            Click(friends.transform.Find("Tabs/SentOff"));
+            Ui_Friend_Sent_GridItem request = null;
+            Assert.True(RunUntil(() => (request = friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>()) != null, 5), "the sent request's row");
+            Assert.Equal(otherNickname, request.transform.Find("Nickname").GetComponent<UILabel>().text);
+            Assert.True(other.RunUntil(() => other.Client.Received.Contains(m_lobby.RealPlayerId), 10), "the other received the request");
+
+            // The other player accepts it; the player's friend list lists him.
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.Accept(m_lobby.RealPlayerId)));
+            Assert.Contains(m_lobby.RealPlayerId, other.Client.Friends);
+            Assert.True(other.RunUntil(() => Self.Friend_Instance.GetFriendData(key) != null
+                && Self.Friend_Instance.GetFriendData(key).FRIEND_INSTANCE_TYPE == eFriendInstanceType.FRIEND, 10), "the game server told the player");
+            Click(friends.transform.Find("Tabs/FriendListOff"));
+            Ui_FriendList_GridItem listed = friends.transform.Find("FriendList").GetComponentInChildren<Ui_FriendList_GridItem>();
+            Assert.NotNull(listed);
+            Assert.Equal(otherNickname, listed.transform.Find("Nickname").GetComponent<UILabel>().text);
+            Assert.Equal("Lv.1", listed.transform.Find("Level").GetComponent<UILabel>().text);
+            Assert.Null(friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>());
+
+            // The top menu's back button closes the friends; the lobby shows again.
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            Assert.True(RunUntil(() => friends == null || !friends.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "friends closed");
+            Assert.False(friends.transform.Find("FriendList/Empty").gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void AGuildIsFoundedWithAnEmblemAnotherPlayerAppliesAndIsAcceptedAndTheFounderDonates()
+    {
+        using (var other = new OtherDevice<GameDevice>("guild device"))
+        {
+            string otherNickname = "G" + m_lobby.RealNickname.Substring(1), guildName = "K" + m_lobby.RealNickname.Substring(1, 8);
+            other.Client.LogIn("guild-" + m_lobby.RealPlayerId, otherNickname);
+            Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the other's game login");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
+
+            // The player without a guild opens the guild from the lobby: its entrance; the create button shows the
+            // default emblems, and he chooses the second.
+            Click(Lobby.transform.Find("Guild"));
+            Ui_GuildEventHandler guild = WaitFor<Ui_GuildEventHandler>("guild");
+            Assert.True(RunUntil(() => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy, 5), "guild entrance");
+            Click(guild.transform.Find("None/Entrance/Create"));
+            Transform create = guild.transform.Find("None/Create");
+            Ui_GuildEmblem_GridItem[] emblems = null;
+            Assert.True(RunUntil(() => (emblems = create.GetComponentsInChildren<Ui_GuildEmblem_GridItem>()).Length == 2, 5), "the emblems");
+            Assert.Equal(new[] { "Guild_Emblem_01", "Guild_Emblem_02" }, emblems.Select(e => e.transform.Find("Icon").GetComponent<UISprite>().spriteName).ToArray());
+            Click(emblems[1]);
+            Assert.True(emblems[1].transform.Find("Selected").gameObject.activeSelf);
+            Assert.False(emblems[0].transform.Find("Selected").gameObject.activeSelf);
+            Assert.Equal("50", create.Find("CostAmount").GetComponent<UILabel>().text);
+
+            // A name of three letters is refused with its message; the player founds the guild under a name of nine.
+            create.Find("Input").GetComponent<UIInput>().value = "abc";
+            MessageBox_EventHandler refusal = BoxAfter(() => Click(create.Find("Foundation")), "Pf_Gui_MessageBox_OK");
+            Assert.Equal("This guild name cannot be used. Use 4 to 12 letters or digits, with no banned words.", refusal.transform.Find("Text").GetComponent<UILabel>().text);
+            Click(refusal.transform.Find("OK"));
+            long gold = Self.Item_Instance.GetItem(1001).Count;
+            create.Find("Input").GetComponent<UIInput>().value = guildName;
+            Click(create.Find("Foundation"));
+            Assert.True(RunUntil(() => create.Find("Created").gameObject.activeInHierarchy, 10), "the founded guild's notice");
+            Assert.Equal("[" + guildName + "]", create.Find("Created/Name").GetComponent<UILabel>().text);
+            Assert.Equal(gold - 50, Self.Item_Instance.GetItem(1001).Count);
+
+            // Its OK shows the guild's info: its name, the chosen emblem, the founder as leader, one member of twenty.
+            Click(create.Find("Created/OK"));
+            Transform info = guild.transform.Find("Member/Info");
+            Assert.True(RunUntil(() => info.gameObject.activeInHierarchy, 5), "guild info");
+            Assert.Equal(guildName, info.Find("Name").GetComponent<UILabel>().text);
+            Assert.Equal("Guild_Emblem_02", info.Find("Emblem").GetComponent<UISprite>().spriteName);
+            Assert.Equal(m_lobby.RealNickname, info.Find("Leader").GetComponent<UILabel>().text);
+            Assert.Equal("1 / 20", info.Find("Members").GetComponent<UILabel>().text);
+
+            // On the join rule page the founder asks for approval of each applicant and saves it.
+            Click(guild.transform.Find("Member/Tabs/JoinRuleOff"));
+            Transform joinRule = guild.transform.Find("Member/JoinRule");
+            Click(joinRule.Find("ApprovalOff"));
+            Assert.True(joinRule.Find("ApprovalOn").gameObject.activeSelf);
+            Click(joinRule.Find("Save"));
+            Assert.True(RunUntil(() => BaseManager<ClientGuildManager>.Instance.MyGuildData.JoinRule.Type == eGuildMemberJoinRule.Approval, 10), "join rule saved");
+
+            // The other player applies. The founder leaves the guild and opens it again (its info is asked for anew, with
+            // the applicants), sees him on the join rule page and accepts him.
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.ApplyToGuild(guildName)));
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            Assert.True(other.RunUntil(() => !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed");
+            Click(Lobby.transform.Find("Guild"));
+            Assert.True(other.RunUntil(() => guild.gameObject.activeInHierarchy && info.gameObject.activeInHierarchy, 5), "guild info again");
+            Assert.Single(BaseManager<ClientGuildManager>.Instance.MyGuildData.ApplicantList);
+            Click(guild.transform.Find("Member/Tabs/JoinRuleOff"));
+            Ui_GuildApplicant_GridItem applicant = joinRule.GetComponentInChildren<Ui_GuildApplicant_GridItem>();
+            Assert.NotNull(applicant);
+            Assert.Equal(otherNickname, applicant.transform.Find("Nickname").GetComponent<UILabel>().text);
+            Click(applicant.transform.Find("Accept"));
+            Assert.True(other.RunUntil(() => BaseManager<ClientGuildManager>.Instance.MyGuildData.CurMember == 2, 10), "the applicant accepted");
+            Click(guild.transform.Find("Member/Tabs/InfoOff"));
+            Assert.Equal("2 / 20", info.Find("Members").GetComponent<UILabel>().text);
+            // (the guild's exp so far: its members' attendance of the day)
+            long exp = BaseManager<ClientGuildManager>.Instance.MyGuildData.CurExp;
+            Assert.Equal(string.Format("{0:n0} / {1:n0}", exp, 1000), info.Find("Exp").GetComponent<UILabel>().text);
+
+            // On the donation page the founder donates 10 gold: the guild gains 100 exp.
+            Click(guild.transform.Find("Member/Tabs/DonationOff"));
+            Ui_GuildDonation_GridItem donation = guild.transform.Find("Member/Donation").GetComponentInChildren<Ui_GuildDonation_GridItem>();
+            Assert.Equal("10", donation.transform.Find("CostAmount").GetComponent<UILabel>().text);
+            Assert.Equal("100", donation.transform.Find("Reward2Amount").GetComponent<UILabel>().text);
+            Click(donation.transform.Find("Donate"));
+            Assert.True(RunUntil(() => Self.Item_Instance.GetItem(1001).Count == gold - 60, 10), "the donation's cost");
+            Click(guild.transform.Find("Member/Tabs/InfoOff"));
+            Assert.True(RunUntil(() => info.Find("Exp").GetComponent<UILabel>().text == string.Format("{0:n0} / {1:n0}", exp + 100, 1000), 10), "the guild's exp");
+
+            // The top menu's back button closes the guild; the lobby shows again.
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            Assert.True(RunUntil(() => guild == null || !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed");
+        }
+    }
+
+    /// <summary>Another player's game client: NetworkManager in the real mode logs in to the lobby, makes the account and
+    /// goes on to the game server; it sends the friend requests' packets and keeps the friends the game server tells it.</summary>
+    public class GameDevice : ServerRunTests.LobbyDevice
+    {
+        public void LogIn(string playerID, string nickName)
+        {
+            Login(playerID);
+            m_nickName = nickName;
+        }
+
+        string m_nickName;
+
+        /// <summary>After the lobby's answer, the account is made; after that, the game server is connected.</summary>
+        public bool LoggedIn
+        {
+            get
+            {
+                NetworkManager network = BaseManager<NetworkManager>.Instance;
+                if (m_nickName != null && Result == ePacketResult.PACKET_RESULT_NEW_ACCOUNT) { Result = (ePacketResult)(-1); CreateAccount(m_nickName); m_nickName = null; }
+                if (m_nickName == null && Result == ePacketResult.PACKET_RESULT_SUCCESSED && network.GameServerPort > 0 && !network.IsConnected(eNetworkConnectType.E_NETWORK_CONNECT_GAME_SERVER))
+                    network.Connect(eNetworkConnectType.E_NETWORK_CONNECT_GAME_SERVER);
+                return network.IsConnected(eNetworkConnectType.E_NETWORK_CONNECT_GAME_SERVER) && UserManager.Instance.GetSelf().User_Instance.PLAYER_ID == PublisherManager.Instance.GetPlayerID();
+            }
+        }
+
+        /// <summary>The first main character (Kei), as character creation makes it.</summary>
+        public void CreateMainCharacter()
+        {
+            BaseManager<NetworkManager>.Instance.SendCharacterCreate(1, UserManager.Instance.GetSelf().User_Instance.VIEW_NICKNAME);
+        }
+
+        public void ApplyToGuild(string guildName) { BaseManager<NetworkManager>.Instance.SendGuildApply(guildName); }
+
+        public void Accept(string friend) { BaseManager<NetworkManager>.Instance.SendGameFriend_AcceptRequest(friend); }
+
+        public string[] Received { get { return Listed(eFriendInstanceType.RECV_REQUEST); } }
+
+        public string[] Friends { get { return Listed(eFriendInstanceType.FRIEND); } }
+
+        static string[] Listed(eFriendInstanceType type)
+        {
+            return UserManager.Instance.GetSelf().Friend_Instance.GetFriendDataList(type).Select(f => f.FRIEND_NICK_NAME).ToArray();
+        }
+    }
+
+    /// <summary>Another player's client in an AppDomain of its own (as on a device of its own), run beside this one.</summary>
+    sealed class OtherDevice<T> : IDisposable where T : MarshalByRefObject
+    {
+        readonly AppDomain m_domain;
+        public readonly T Client;
+
+        public OtherDevice(string name)
+        {
+            m_domain = AppDomain.CreateDomain(name, null, AppDomain.CurrentDomain.SetupInformation);
+            Client = (T)m_domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
+        }
+
+        /// <summary>Runs frames of both clients until done, for at most the given seconds.</summary>
+        public bool RunUntil(Func<bool> done, double seconds)
+        {
+            dynamic client = Client;
+            return LobbyFixture.RunUntil(() => { client.Frame(); return done(); }, seconds);
+        }
+
+        /// <summary>Makes a request and runs both clients until its answer's result is in.</summary>
+        public ePacketResult Answer(Action<T> request)
+        {
+            var device = (ServerRunTests.IDevice)Client;
+            device.Result = (ePacketResult)(-1);
+            request(Client);
+            Assert.True(RunUntil(() => device.Result != (ePacketResult)(-1), 10), "no answer");
+            return device.Result;
+        }
+
+        public void Dispose()
+        {
+            ((dynamic)Client).Quit();
+            AppDomain.Unload(m_domain);
+        }
+    }
+}
