@@ -1,0 +1,121 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static LobbyFixture;
+
+/// <summary>
+/// The hero panel (the lobby's Hero), from the lobby a new player reaches (LobbyFixture), by clicks: the hero's level,
+/// stats and equipment, and what the panel does with the items. Each test goes back to the lobby at its end (and one
+/// that stopped on its way, when it is disposed).
+/// </summary>
+public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
+{
+    const int Gold = 1001, Ring = 3301;
+
+    public HeroPanelTests(LobbyFixture lobby) { }
+
+    public void Dispose() { BackToLobby(false); }
+
+    static int Owned(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
+
+    static CharacterInstanceData Hero { get { return Self.Character_Instance.GetCharacterData(Self.User_Instance.SelectTreeIndex); } }
+
+    static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
+
+    /// <summary>The items, made for the player through the virtual server's admin packet.</summary>
+    static List<ItemInstanceInfo> Give(int templateID, int count)
+    {
+        int before = Owned(templateID);
+        var had = new HashSet<string>(Self.Item_Instance.GetItemAll().Select(i => i.UUID));
+        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } });
+        Assert.True(RunUntil(() => Owned(templateID) == before + count, 5), "made " + templateID);
+        return Self.Item_Instance.GetItemAll().Where(i => i.TemplateID == templateID && !had.Contains(i.UUID)).ToList();
+    }
+
+    /// <summary>The lobby's Hero opens the panel on the lobby's main character.</summary>
+    static UI_HeroDetail_EventHandler OpenPanel()
+    {
+        Click(Lobby.transform.Find("Hero"));
+        UI_HeroDetail_EventHandler panel = WaitFor<UI_HeroDetail_EventHandler>("hero panel");
+        Assert.True(RunUntil(() => panel.SELECT_TREEINDEX == Self.User_Instance.SelectTreeIndex, 5), "hero panel shows the hero");
+        return panel;
+    }
+
+    /// <summary>The cells of the item page's grid, in order.</summary>
+    static Hero_Item_GridItem[] Cells(UI_HeroDetail_EventHandler panel)
+    {
+        return panel.transform.Find("Body/Equip/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>();
+    }
+
+    [Fact]
+    public void ThePanelShowsTheHerosLevelStatsAndTheItemsOfATab()
+    {
+        Give(Ring, 1);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+
+        // The hero's level and stats.
+        Assert.Equal("1", Text(panel, "Body/Info/Level"));
+        Assert.Equal("100", Text(panel, "Body/Info/Attack"));
+        Assert.Equal("1,000", Text(panel, "Body/Info/Defence"));
+        Assert.Equal("1,000", Text(panel, "Body/Info/Life"));
+        Assert.Equal("636", Text(panel, "Body/Info/Power"));
+
+        // The accessories' tab lists the ring the player owns; nothing is worn.
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        Hero_Item_GridItem[] cells = Cells(panel);
+        Assert.Equal(Owned(Ring), cells.Length);
+        Assert.All(cells, c => Assert.Equal("Ring", Text(c, "Name")));
+        Assert.Equal(0, panel.transform.Find("Body/Slots/Ring").childCount);
+        BackToLobby();
+    }
+
+    [Fact]
+    public void AnItemIsEquippedFromItsInfoLockedAndTakenOffFromItsSlot()
+    {
+        ItemInstanceInfo ring = Give(Ring, 1)[0];
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        Hero_Item_GridItem cell = Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID);
+
+        // The ring's click opens its info on the right: its stat, and its Equip.
+        Click(cell);
+        Transform info = panel.transform.Find("DetailViewPos/Acc/Right");
+        Assert.True(info.gameObject.activeInHierarchy, "ring's info");
+        Assert.Equal("HP", Text(info, "Stat/1/Name"));
+        Assert.Equal("10", Text(info, "Stat/1/Value"));
+
+        // Lock: the ring is locked for the player, and its info shows it.
+        Click(info.Find("Lock"));
+        Assert.True(RunUntil(() => info.Find("Locked").gameObject.activeSelf, 5), "lock shown");
+        Assert.True(Self.Item_Instance.GetItem(ring.UUID).ITEM_LOCK);
+
+        // Equip: the hero wears the ring, its slot shows it, and the list no longer holds it.
+        Click(info.Find("Equip"));
+        Assert.True(RunUntil(() => Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING) != null, 5), "ring worn");
+        Assert.True(RunUntil(() => panel.transform.Find("Body/Slots/Ring").childCount == 1, 5), "ring's slot");
+        Assert.Equal("Ring", Text(panel.transform.Find("Body/Slots/Ring").GetChild(0), "Name"));
+        Assert.DoesNotContain(Cells(panel), c => c.ITEM_INSTANCE.UUID == ring.UUID);
+
+        // The slot's ring opens its info on the left; UnEquip takes it off, back into the list.
+        Click(panel.transform.Find("Body/Slots/Ring").GetChild(0));
+        Transform worn = panel.transform.Find("DetailViewPos/Acc/Left");
+        Assert.True(worn.gameObject.activeInHierarchy, "worn ring's info");
+        Click(worn.Find("UnEquip"));
+        Assert.True(RunUntil(() => Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING) == null, 5), "ring taken off");
+        Assert.True(RunUntil(() => panel.transform.Find("Body/Slots/Ring").childCount == 0, 5), "empty slot");
+        Assert.Contains(Cells(panel), c => c.ITEM_INSTANCE.UUID == ring.UUID);
+        BackToLobby();
+    }
+
+    /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
+    static void BackToLobby(bool assert = true)
+    {
+        for (int i = 0; i < 5 && !Lobby.gameObject.activeInHierarchy; ++i)
+        {
+            UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
+            RunUntil(() => Lobby.gameObject.activeInHierarchy, 1);
+        }
+        if (assert) Assert.True(Lobby.gameObject.activeInHierarchy, "lobby");
+    }
+}
