@@ -11,7 +11,7 @@ using static LobbyFixture;
 /// </summary>
 public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
-    const int Gold = 1001, Ring = 3301;
+    const int Gold = 1001, Ring = 3301, EnhanceStone = 4101;
 
     public HeroPanelTests(LobbyFixture lobby) { }
 
@@ -105,6 +105,40 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING) == null, 5), "ring taken off");
         Assert.True(RunUntil(() => panel.transform.Find("Body/Slots/Ring").childCount == 0, 5), "empty slot");
         Assert.Contains(Cells(panel), c => c.ITEM_INSTANCE.UUID == ring.UUID);
+        BackToLobby();
+    }
+
+    [Fact]
+    public void AnItemIsSoldForItsPriceAndAnotherDismantledIntoItsMaterials()
+    {
+        List<ItemInstanceInfo> rings = Give(Ring, 2);
+        int gold = Owned(Gold), stones = Owned(EnhanceStone);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+
+        // The first ring's Sell asks with its name and price; OK sells it for the gold.
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == rings[0].UUID));
+        Click(panel.transform.Find("DetailViewPos/Acc/Right/Sell"));
+        UI_Hero_Item_Sell_Resolution_EventHandler sell = WaitFor<UI_Hero_Item_Sell_Resolution_EventHandler>("sell popup");
+        Assert.Equal("Ring", Text(sell, "Desc"));
+        Assert.Equal("100", Text(sell, "Result"));
+        Click(sell.transform.Find("OK"));
+        Assert.True(RunUntil(() => Self.Item_Instance.GetItem(rings[0].UUID) == null, 5), "ring sold");
+        Assert.Equal(gold + 100, Owned(Gold));
+        Assert.True(RunUntil(() => sell == null && panel.transform.Find("DetailViewPos").childCount == 0, 5), "popup and info closed");
+        Assert.DoesNotContain(Cells(panel), c => c.ITEM_INSTANCE.UUID == rings[0].UUID);
+
+        // The other ring's Dismantle tells the three stones it breaks into; OK breaks it for the dismantling's gold.
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == rings[1].UUID));
+        Click(panel.transform.Find("DetailViewPos/Acc/Right/Resolution"));
+        UI_Hero_Item_Sell_Resolution_EventHandler dismantle = WaitFor<UI_Hero_Item_Sell_Resolution_EventHandler>("dismantle popup");
+        Assert.Equal("3", Text(dismantle, "Result"));
+        Assert.Equal("Enhance stone", Text(dismantle, "Material/Name"));
+        Click(dismantle.transform.Find("OK"));
+        Assert.True(RunUntil(() => Self.Item_Instance.GetItem(rings[1].UUID) == null, 5), "ring dismantled");
+        Assert.Equal(stones + 3, Owned(EnhanceStone));
+        Assert.Equal(gold + 100 - 10, Owned(Gold));
+        Assert.DoesNotContain(Cells(panel), c => c.ITEM_INSTANCE.UUID == rings[1].UUID);
         BackToLobby();
     }
 
