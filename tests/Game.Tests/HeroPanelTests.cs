@@ -39,6 +39,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(Lobby.transform.Find("Hero"));
         UI_HeroDetail_EventHandler panel = WaitFor<UI_HeroDetail_EventHandler>("hero panel");
         Assert.True(RunUntil(() => panel.SELECT_TREEINDEX == Self.User_Instance.SelectTreeIndex, 5), "hero panel shows the hero");
+        EngineLoop.RunFrame();
         return panel;
     }
 
@@ -139,6 +140,31 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal(stones + 3, Owned(EnhanceStone));
         Assert.Equal(gold + 100 - 10, Owned(Gold));
         Assert.DoesNotContain(Cells(panel), c => c.ITEM_INSTANCE.UUID == rings[1].UUID);
+        BackToLobby();
+    }
+
+    [Fact]
+    public void TheCostumePagesSwitchHidesTheHerosHeadCostumeAndShowsItAgain()
+    {
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Pages/Costume"));
+        Assert.Equal(eHeroDetailPageType.E_EQUIP_COSTUME, panel.PAGE_TYPE);
+        Transform head = panel.transform.Find("Body/Costume/OnOff/Head");
+        Assert.True(head.GetComponent<UIToggle>().value);
+        Assert.True(Hero.IsCostumeView(eMainCharacterCostumeViewType.E_MAIN_COSTUME_HEAD));
+
+        // The switch hides the head costume: the hero keeps it hidden, and the switch shows it off.
+        Click(head);
+        Assert.True(RunUntil(() => head.Find("Off").gameObject.activeSelf, 5), "switch off");
+        Assert.False(head.Find("On").gameObject.activeSelf);
+        Assert.False(Hero.IsCostumeView(eMainCharacterCostumeViewType.E_MAIN_COSTUME_HEAD));
+
+        // Again: shown.
+        Click(head);
+        Assert.True(RunUntil(() => head.Find("On").gameObject.activeSelf, 5), "switch on");
+        Assert.True(Hero.IsCostumeView(eMainCharacterCostumeViewType.E_MAIN_COSTUME_HEAD));
+        Click(panel.transform.Find("Body/Pages/Item"));
+        Assert.Equal(eHeroDetailPageType.E_EQUIP_ITEM, panel.PAGE_TYPE);
         BackToLobby();
     }
 
