@@ -168,6 +168,28 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         BackToLobby();
     }
 
+    [Fact]
+    public void AnItemsInfoOpensTheItemSetsPopupWhichGoesBackToThePanel()
+    {
+        ItemInstanceInfo ring = Give(Ring, 1)[0];
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID));
+
+        // Set Info lists the sets with their options.
+        Click(panel.transform.Find("DetailViewPos/Acc/SetInfo"));
+        UI_SetInfo_EventHandler sets = WaitFor<UI_SetInfo_EventHandler>("item sets popup");
+        UI_SetInfo_GridItemHandler row = sets.GetComponentInChildren<UI_SetInfo_GridItemHandler>();
+        Assert.Equal("Ring set", Text(row, "Name"));
+        Assert.Equal("2 pieces: HP +10", Text(row, "Option1"));
+        Assert.Equal("3 pieces: defence +5", Text(row, "Option2"));
+
+        // X goes back to the panel.
+        Click(sets.transform.Find("X"));
+        Assert.True(RunUntil(() => !sets.gameObject.activeInHierarchy && panel.gameObject.activeInHierarchy, 5), "back to the panel");
+        BackToLobby();
+    }
+
     /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
     static void BackToLobby(bool assert = true)
     {
