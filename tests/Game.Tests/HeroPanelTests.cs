@@ -190,6 +190,58 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         BackToLobby();
     }
 
+    [Fact]
+    public void AnItemIsEnhancedWithAStoneForGoldAndNotWithoutTheGoldItsNextGradeTakes()
+    {
+        ItemInstanceInfo ring = Give(Ring, 1)[0];
+        Give(EnhanceStone, 2);
+        Give(Gold, 100);
+        int gold = Owned(Gold), stones = Owned(EnhanceStone);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID));
+
+        // Enhance lists the stones; one put in shows its chance and the gold it takes.
+        Click(panel.transform.Find("DetailViewPos/Acc/Right/Enhance"));
+        UI_Hero_Item_UpGrade_EventHandler enhance = WaitFor<UI_Hero_Item_UpGrade_EventHandler>("enhancement");
+        Hero_Item_GridItem stone = enhance.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single();
+        Assert.Equal("Enhance stone", Text(stone, "Name"));
+        Assert.False(enhance.transform.Find("Enhance/CostOn").gameObject.activeSelf);
+        Click(stone);
+        Assert.Equal("100%", Text(enhance, "Enhance/Percent"));
+        Assert.Equal("x 100", Text(enhance, "Enhance/Cost"));
+
+        // Enhance: the ring is +1 for a stone and the gold, and the result shows it.
+        Click(enhance.transform.Find("Enhance/CostOn"));
+        UI_Hero_Enhance_Result_Popup_EventHandler result = WaitFor<UI_Hero_Enhance_Result_Popup_EventHandler>("enhancement's result");
+        Assert.True(RunUntil(() => result.transform.Find("Success").gameObject.activeSelf, 5), "success shown");
+        Assert.Equal("+ 1", Text(result.transform.Find("Success/Item").GetChild(0), "Enhance"));
+        Assert.Equal(1, Self.Item_Instance.GetItem(ring.UUID).ITEM_ENHANCE_LEVEL);
+        Assert.Equal(gold - 100, Owned(Gold));
+        Assert.Equal(stones - 1, Owned(EnhanceStone));
+        Click(result.transform.Find("OK"));
+        Assert.True(RunUntil(() => result == null, 5), "result closed");
+
+        // The next grade takes more gold than the player has: refused with the not-enough-gold popup, nothing spent.
+        Click(enhance.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single());
+        Assert.Equal("x 1000000000", Text(enhance, "Enhance/Cost"));
+        Click(enhance.transform.Find("Enhance/CostOn"));
+        UI_Not_Enough_Wealth_Popup refusal = WaitFor<UI_Not_Enough_Wealth_Popup>("not enough gold");
+        Assert.Equal("Not enough gold", Text(refusal, "Title"));
+        Assert.Equal("You do not have enough gold.", Text(refusal, "Message1"));
+        Click(refusal.transform.Find("Cancel"));
+        Assert.True(RunUntil(() => refusal == null, 5), "refusal closed");
+        Assert.Equal(1, Self.Item_Instance.GetItem(ring.UUID).ITEM_ENHANCE_LEVEL);
+        Assert.Equal(gold - 100, Owned(Gold));
+        Assert.Equal(stones - 1, Owned(EnhanceStone));
+
+        // Close: back on the panel, whose list shows the ring at +1.
+        Click(enhance.transform.Find("Close"));
+        Assert.True(RunUntil(() => enhance == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
+        Assert.Equal("+ 1", Text(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID), "Enhance"));
+        BackToLobby();
+    }
+
     /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
     static void BackToLobby(bool assert = true)
     {
