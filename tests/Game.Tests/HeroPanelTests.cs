@@ -11,7 +11,7 @@ using static LobbyFixture;
 /// </summary>
 public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
-    const int Gold = 1001, Ring = 3301, EnhanceStone = 4101;
+    const int Gold = 1001, OptionTicket = 1008, Ring = 3301, EnhanceStone = 4101;
 
     public HeroPanelTests(LobbyFixture lobby) { }
 
@@ -239,6 +239,35 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(enhance.transform.Find("Close"));
         Assert.True(RunUntil(() => enhance == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
         Assert.Equal("+ 1", Text(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID), "Enhance"));
+        BackToLobby();
+    }
+
+    [Fact]
+    public void AnItemsOptionIsChangedForAnOptionChangeTicket()
+    {
+        ItemInstanceInfo ring = Give(Ring, 1)[0];
+        Give(OptionTicket, 1);
+        int tickets = Owned(OptionTicket);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID));
+        Transform info = panel.transform.Find("DetailViewPos/Acc/Right");
+        Assert.Equal("5", Text(info, "Option/1/Value"));
+
+        // Option Change shows the option and the tickets; OK asks, and the box's OK changes it for a ticket.
+        Click(info.Find("OptionChange"));
+        UI_Hero_RankOptionChange_EventHandler change = WaitFor<UI_Hero_RankOptionChange_EventHandler>("option change");
+        Assert.Equal("5", Text(change, "Current/1/Value"));
+        Assert.Equal(tickets.ToString(), Text(change, "Tickets"));
+        MessageBox_EventHandler ask = BoxAfter(() => Click(change.transform.Find("OK")), "Pf_Gui_MessageBox_OKCANCEL");
+        Click(ask.transform.Find("OK"));
+        Assert.True(RunUntil(() => Owned(OptionTicket) == tickets - 1, 5), "ticket spent");
+        Assert.Equal(5f, Self.Item_Instance.GetItem(ring.UUID).GetStat(eItemGrowType.E_ITEM_GROW_TYPE_DYNAMIC_1, 2));
+        Assert.True(RunUntil(() => Text(change, "Next/1/Value") == "5", 5), "new option shown");
+        Assert.Equal((tickets - 1).ToString(), Text(change, "Tickets"));
+        Assert.Equal(tickets > 1, change.transform.Find("OK").gameObject.activeSelf);
+        Click(change.transform.Find("Exit"));
+        Assert.True(RunUntil(() => change == null, 5), "option change closed");
         BackToLobby();
     }
 
