@@ -11,7 +11,7 @@ using static LobbyFixture;
 /// </summary>
 public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
-    const int Gold = 1001, OptionTicket = 1008, Ring = 3301, EnhanceStone = 4101;
+    const int Gold = 1001, AbilityTicket = 1007, OptionTicket = 1008, Ring = 3301, EnhanceStone = 4101;
 
     public HeroPanelTests(LobbyFixture lobby) { }
 
@@ -268,6 +268,32 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal(tickets > 1, change.transform.Find("OK").gameObject.activeSelf);
         Click(change.transform.Find("Exit"));
         Assert.True(RunUntil(() => change == null, 5), "option change closed");
+        BackToLobby();
+    }
+
+    [Fact]
+    public void AnItemsOptionValueIsRolledAgainForAnAbilityChangeTicket()
+    {
+        ItemInstanceInfo ring = Give(Ring, 1)[0];
+        Give(AbilityTicket, 1);
+        int tickets = Owned(AbilityTicket);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID));
+
+        // Option Value Change shows the value and the tickets; OK asks, and the box's OK rolls it again for a ticket.
+        Click(panel.transform.Find("DetailViewPos/Acc/Right/OptionStatChange"));
+        UI_Hero_OptionStatChange_EventHandler change = WaitFor<UI_Hero_OptionStatChange_EventHandler>("option value change");
+        Assert.Equal("5", Text(change, "Current/1/Value"));
+        Assert.Equal(tickets.ToString(), Text(change, "Tickets"));
+        MessageBox_EventHandler ask = BoxAfter(() => Click(change.transform.Find("OK")), "Pf_Gui_MessageBox_OKCANCEL");
+        Click(ask.transform.Find("OK"));
+        Assert.True(RunUntil(() => Owned(AbilityTicket) == tickets - 1, 5), "ticket spent");
+        Assert.Equal(5f, Self.Item_Instance.GetItem(ring.UUID).GetStat(eItemGrowType.E_ITEM_GROW_TYPE_DYNAMIC_1, 2));
+        Assert.True(RunUntil(() => Text(change, "Next/1/Value") == "5", 5), "new value shown");
+        Assert.Equal((tickets - 1).ToString(), Text(change, "Tickets"));
+        Click(change.transform.Find("Exit"));
+        Assert.True(RunUntil(() => change == null, 5), "option value change closed");
         BackToLobby();
     }
 
