@@ -297,6 +297,51 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         BackToLobby();
     }
 
+    [Fact]
+    public void PickedItemsAreSoldAtOnceFromTheSellListAndDismantledAtOnceFromTheDismantleList()
+    {
+        List<ItemInstanceInfo> rings = Give(Ring, 4);
+        int gold = Owned(Gold), stones = Owned(EnhanceStone);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        System.Func<ItemInstanceInfo, Hero_Item_GridItem> cell = ring => Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID);
+
+        // Select Sell: two rings picked in the list show in the window with their price; Sell sells both.
+        Click(panel.transform.Find("Body/SelectSellButton"));
+        Transform sell = panel.transform.Find("Body/SelectSell");
+        Assert.True(sell.gameObject.activeInHierarchy, "sell list");
+        Assert.Equal("10", Text(sell, "Max"));
+        Click(cell(rings[0]));
+        Click(cell(rings[1]));
+        Assert.Equal("02", Text(sell, "Count"));
+        Assert.Equal("200", Text(sell, "Price"));
+        Assert.Equal(2, sell.Find("Grid").childCount);
+        Click(sell.Find("Sell"));
+        Assert.True(RunUntil(() => !sell.gameObject.activeSelf, 5), "sell list closed");
+        Assert.Null(Self.Item_Instance.GetItem(rings[0].UUID));
+        Assert.Null(Self.Item_Instance.GetItem(rings[1].UUID));
+        Assert.Equal(gold + 200, Owned(Gold));
+
+        // Select Dismantle: the other two picked show the six stones they break into; Dismantle breaks both.
+        Click(panel.transform.Find("Body/SelectResolutionButton"));
+        Transform dismantle = panel.transform.Find("Body/SelectResolution");
+        Assert.True(dismantle.gameObject.activeInHierarchy, "dismantle list");
+        Click(cell(rings[2]));
+        Click(cell(rings[3]));
+        Assert.Equal("02", Text(dismantle, "Count"));
+        Hero_Item_GridItem material = dismantle.Find("Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single();
+        Assert.Equal("Enhance stone", Text(material, "Name"));
+        Assert.Equal("x6", material.GetComponentsInChildren<UILabel>().Last().text);
+        Click(dismantle.Find("Resolution"));
+        Assert.True(RunUntil(() => !dismantle.gameObject.activeSelf, 5), "dismantle list closed");
+        Assert.Null(Self.Item_Instance.GetItem(rings[2].UUID));
+        Assert.Null(Self.Item_Instance.GetItem(rings[3].UUID));
+        Assert.Equal(stones + 6, Owned(EnhanceStone));
+        Assert.Equal(gold + 200 - 20, Owned(Gold));
+        Assert.DoesNotContain(Cells(panel), c => rings.Any(r => r.UUID == c.ITEM_INSTANCE.UUID));
+        BackToLobby();
+    }
+
     /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
     static void BackToLobby(bool assert = true)
     {
