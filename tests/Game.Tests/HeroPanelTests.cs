@@ -55,7 +55,10 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Give(Ring, 1);
         UI_HeroDetail_EventHandler panel = OpenPanel();
 
-        // The hero's level and stats.
+        // The lobby's main character stands at the panel's spot, its own spot closed; the hero's level and stats.
+        Transform stage = LobbyCharacterTrigger.LOBBY_CHARACTER_TRIGGER.transform;
+        Assert.Equal(Self.User_Instance.SelectTreeIndex, stage.Find("DetailPosition").GetComponentInChildren<HaObject>().TreeIndex);
+        Assert.False(stage.Find("CharacterPosition").gameObject.activeSelf);
         Assert.Equal("1", Text(panel, "Body/Info/Level"));
         Assert.Equal("100", Text(panel, "Body/Info/Attack"));
         Assert.Equal("1,000", Text(panel, "Body/Info/Defence"));
@@ -68,7 +71,11 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal(Owned(Ring), cells.Length);
         Assert.All(cells, c => Assert.Equal("Ring", Text(c, "Name")));
         Assert.Equal(0, panel.transform.Find("Body/Slots/Ring").childCount);
+
+        // Back in the lobby, the main character is back at its spot.
         BackToLobby();
+        Assert.Null(stage.Find("DetailPosition").GetComponentInChildren<HaObject>());
+        Assert.True(stage.Find("CharacterPosition").gameObject.activeSelf);
     }
 
     [Fact]
