@@ -349,6 +349,36 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         BackToLobby();
     }
 
+    [Fact]
+    public void SomeOfAMaterialAreSoldFromTheMaterialsTabForTheirPrice()
+    {
+        Give(EnhanceStone, 3);
+        int gold = Owned(Gold), stones = Owned(EnhanceStone);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+
+        // The materials' tab lists the stones; a click shows them with how many are owned.
+        Click(panel.transform.Find("Body/Tabs/Material"));
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.TemplateID == EnhanceStone));
+        Transform window = panel.transform.Find("DetailViewPos/Material/Right");
+        Assert.Equal("Enhance stone", Text(window, "Name"));
+        Assert.Equal(stones.ToString(), Text(window, "Count"));
+
+        // Sell: two chosen by Plus give ten gold; Sell sells them.
+        Click(window.Find("Sell"));
+        UI_Hero_Material_Sell_Quantity_Choose_EventHandler sell = WaitFor<UI_Hero_Material_Sell_Quantity_Choose_EventHandler>("material's sell popup");
+        Assert.Equal(stones.ToString(), Text(sell, "Max"));
+        Click(sell.transform.Find("Plus"));
+        Click(sell.transform.Find("Plus"));
+        Assert.Equal("2", Text(sell, "Number"));
+        Assert.Contains("]10[-]", Text(sell, "Price"));
+        Click(sell.transform.Find("Sell"));
+        Assert.True(RunUntil(() => Owned(EnhanceStone) == stones - 2, 5), "stones sold");
+        Assert.Equal(gold + 10, Owned(Gold));
+        Assert.True(RunUntil(() => sell == null, 5), "sell popup closed");
+        Assert.Equal((stones - 2).ToString(), Text(window, "Count"));
+        BackToLobby();
+    }
+
     /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
     static void BackToLobby(bool assert = true)
     {
