@@ -198,7 +198,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     }
 
     [Fact]
-    public void AnItemIsEnhancedWithAStoneForGoldAndNotWithoutTheGoldItsNextGradeTakes()
+    public void AnItemIsEnhancedWithAStoneForGoldAndNotWithoutTheGoldItsNextGradeTakesWhoseShortcutLeadsToTheGoldShop()
     {
         ItemInstanceInfo ring = Give(Ring, 1)[0];
         Give(EnhanceStone, 2);
@@ -236,11 +236,18 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         UI_Not_Enough_Wealth_Popup refusal = WaitFor<UI_Not_Enough_Wealth_Popup>("not enough gold");
         Assert.Equal("Not enough gold", Text(refusal, "Title"));
         Assert.Equal("You do not have enough gold.", Text(refusal, "Message1"));
-        Click(refusal.transform.Find("Cancel"));
-        Assert.True(RunUntil(() => refusal == null, 5), "refusal closed");
         Assert.Equal(1, Self.Item_Instance.GetItem(ring.UUID).ITEM_ENHANCE_LEVEL);
         Assert.Equal(gold - 100, Owned(Gold));
         Assert.Equal(stones - 1, Owned(EnhanceStone));
+
+        // Its OK follows gold's shortcut: the total shop on its gold page, which sells gold; Back leaves it.
+        Click(refusal.transform.Find("OK"));
+        UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("gold shop");
+        Assert.True(RunUntil(() => refusal == null, 5), "refusal closed");
+        Assert.Equal("Pf_Ui_Promotion_Shop_Thai", shop.name.Replace("(Clone)", ""));
+        Assert.True(RunUntil(() => shop.GetComponentsInChildren<UI_WealthShopGridItem>().Any(g => Text(g, "Name") == "Gold"), 5), "gold sold");
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+        Assert.True(RunUntil(() => shop == null || !shop.gameObject.activeInHierarchy, 5), "shop closed");
 
         // Close: back on the panel, whose list shows the ring at +1.
         Click(enhance.transform.Find("Close"));
