@@ -111,9 +111,8 @@ public class BattleRulesTests : IDisposable
         Assert.Same(hero.OBJECT_DATA, AggroTarget(monster));
         Assert.Equal(1000, HP(knight));
 
-        // The knight comes in and hits it: a defence master's hit takes the monster's aggro, and its
-        // blows now fall on the knight.
-        hero.GetAI().SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
+        // The knight comes in and hits it (the hero stands): a defence master's hit takes the monster's
+        // aggro, and its blows now fall on the knight.
         knight.GetAI().SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
         Assert.True(Run(() => AggroTarget(monster) == knight.OBJECT_DATA, 10f), "the monster did not turn to the knight");
         int heroHP = HP(hero);
@@ -130,7 +129,8 @@ public class BattleRulesTests : IDisposable
         HaObject monster = Make("pf_monster", Vector3.zero, eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_DEFAULT);
         monster.FactorTable.AddGrowTemplateData("TEST", Stat(eGrowStatusType.CHA_DEFENSE, 9000f));
 
-        // The row of an attack monster: an attack master 3, a defence master 1, so 10 x 3/4 and 10 x 1/4.
+        // The row of an attack monster: the hero (the main character Kei, a knight) 3, a defence master 1,
+        // so 10 x 3/4 and 10 x 1/4.
         Assert.Equal(7.5f, AggroOf(monster, hero).aggro);
         Assert.Equal(2.5f, AggroOf(monster, knight).aggro);
 
@@ -143,12 +143,12 @@ public class BattleRulesTests : IDisposable
         Assert.Equal(0f, AggroOf(monster, knight).behitdamage);
         Assert.Equal(2.5f, AggroOf(monster, knight).aggro);
 
-        // Aimed at it, a hit is counted; only a knight's (a defence master's) also takes the lead.
+        // Aimed at it, a hit is counted, and a knight's (the knight hero's, a defence master's) takes the lead.
         BaseObject.ThrowObject(hero, eThrowEventType.E_THROW_EVENT_TYPE_SET_TARGET, new stGetCustomData { Temp_Object1 = monster.OBJECT_DATA });
         BaseObject.ThrowObject(knight, eThrowEventType.E_THROW_EVENT_TYPE_SET_TARGET, new stGetCustomData { Temp_Object1 = monster.OBJECT_DATA });
         Hit(hero, monster);
         Assert.Equal(10f, AggroOf(monster, hero).behitdamage);
-        Assert.Equal(8.5f, AggroOf(monster, hero).aggro);
+        Assert.Equal(9.5f, AggroOf(monster, hero).aggro);
         Run(() => false, 0.7f);
         Assert.Same(hero.OBJECT_DATA, AggroTarget(monster));
         Hit(knight, monster);
