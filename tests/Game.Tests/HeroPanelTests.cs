@@ -11,7 +11,7 @@ using static LobbyFixture;
 /// </summary>
 public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
-    const int Gold = 1001, AbilityTicket = 1007, OptionTicket = 1008, Ring = 3301, EnhanceStone = 4101;
+    const int Gold = 1001, AbilityTicket = 1007, OptionTicket = 1008, Ring = 3301, RingRank2 = 3302, EnhanceStone = 4101;
 
     public HeroPanelTests(LobbyFixture lobby) { }
 
@@ -65,11 +65,11 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("1,000", Text(panel, "Body/Info/Life"));
         Assert.Equal("636", Text(panel, "Body/Info/Power"));
 
-        // The accessories' tab lists the ring the player owns; nothing is worn.
+        // The accessories' tab lists the rings the player owns (and those of rank 2 ranked up); nothing is worn.
         Click(panel.transform.Find("Body/Tabs/Acc"));
         Hero_Item_GridItem[] cells = Cells(panel);
-        Assert.Equal(Owned(Ring), cells.Length);
-        Assert.All(cells, c => Assert.Equal("Ring", Text(c, "Name")));
+        Assert.Equal(Owned(Ring) + Owned(RingRank2), cells.Length);
+        Assert.Equal(Owned(Ring), cells.Count(c => Text(c, "Name") == "Ring"));
         Assert.Equal(0, panel.transform.Find("Body/Slots/Ring").childCount);
 
         // Back in the lobby, the main character is back at its spot.
@@ -253,6 +253,97 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(enhance.transform.Find("Close"));
         Assert.True(RunUntil(() => enhance == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
         Assert.Equal("+ 1", Text(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID), "Enhance"));
+        BackToLobby();
+    }
+
+    [Fact]
+    public void ARingLevelsUpOnAnotherRingToItsTopLevelAndThenRanksUpOnAThirdForGold()
+    {
+        List<ItemInstanceInfo> rings = Give(Ring, 3);
+        Give(Gold, 150);
+        int gold = Owned(Gold), ranked = Owned(RingRank2);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == rings[0].UUID));
+        Transform info = panel.transform.Find("DetailViewPos/Acc/Right");
+        Assert.False(info.Find("RankUp").gameObject.activeSelf);
+
+        // Level Up lists the rings it can eat; one put in shows the level it gives and the gold it takes.
+        Click(info.Find("LevelUp"));
+        UI_Hero_Item_UpGrade_EventHandler levelUp = WaitFor<UI_Hero_Item_UpGrade_EventHandler>("level-up");
+        Transform page = levelUp.transform.Find("LevelUp");
+        Assert.Equal("1", Text(page, "PrevLevel"));
+        Assert.False(page.Find("LevelUpOn").gameObject.activeSelf);
+        Click(levelUp.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single(c => c.ITEM_INSTANCE.UUID == rings[1].UUID));
+        Assert.Equal("2", Text(page, "NextLevel"));
+        Assert.Equal("x 50", Text(page, "Cost"));
+        Assert.Equal("(1/10)", Text(page, "Selected"));
+
+        // Level Up: the ring is at its top level for the other ring and the gold, and the result shows it.
+        Click(page.Find("LevelUpOn"));
+        UI_Hero_Levelup_Result_Popup_EventHandler result = WaitFor<UI_Hero_Levelup_Result_Popup_EventHandler>("level-up's result");
+        Assert.True(RunUntil(() => result.transform.Find("Result").gameObject.activeSelf, 5), "result shown");
+        Assert.Equal("Lv. Max", Text(result, "Result/Level"));
+        Assert.Equal(2, Self.Item_Instance.GetItem(rings[0].UUID).ItemLevel);
+        Assert.Null(Self.Item_Instance.GetItem(rings[1].UUID));
+        Assert.Equal(gold - 50, Owned(Gold));
+        Click(result.transform.Find("OK"));
+        Assert.True(RunUntil(() => result == null && levelUp == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
+
+        // At its top level the ring's info shows Rank Up, which takes a ring of its rank: put in, it shows Rank Up.
+        Assert.True(info.Find("RankUp").gameObject.activeSelf);
+        Assert.False(info.Find("LevelUp").gameObject.activeSelf);
+        Click(info.Find("RankUp"));
+        UI_Hero_Item_UpGrade_EventHandler rankUp = WaitFor<UI_Hero_Item_UpGrade_EventHandler>("rank-up");
+        page = rankUp.transform.Find("RankUp");
+        Assert.Equal("(0/1)", Text(page, "Count"));
+        Assert.Equal("x100", Text(page, "Cost"));
+        Click(rankUp.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single(c => c.ITEM_INSTANCE.UUID == rings[2].UUID));
+        Assert.Equal("(1/1)", Text(page, "Count"));
+
+        // Rank Up: both rings and the gold make a ring of rank 2, which the page shows.
+        Click(page.Find("RankUpOn"));
+        Assert.True(RunUntil(() => Owned(RingRank2) == ranked + 1, 5), "ring of rank 2");
+        Assert.Null(Self.Item_Instance.GetItem(rings[0].UUID));
+        Assert.Null(Self.Item_Instance.GetItem(rings[2].UUID));
+        Assert.Equal(gold - 150, Owned(Gold));
+        Assert.Equal("Ring of rank 2", Text(page.Find("Item").GetChild(0), "Name"));
+        Click(rankUp.transform.Find("Close"));
+        Assert.True(RunUntil(() => rankUp == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
+        BackToLobby();
+    }
+
+    [Fact]
+    public void AutoEquipWearsTheBestRingAndThenFindsNothingBetterToWear()
+    {
+        Give(Ring, 2);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Assert.Null(Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING));
+
+        // Auto Equip shows a ring for the empty ring slot, marked new; OK wears it.
+        Click(panel.transform.Find("Body/AutoEquip"));
+        UI_Hero_AutoEquipItem_Popup_EventHandler auto = WaitFor<UI_Hero_AutoEquipItem_Popup_EventHandler>("auto-equip");
+        Assert.True(RunUntil(() => auto.gameObject.activeSelf, 5), "auto-equip shown");
+        Hero_Item_GridItem pick = auto.transform.Find("Ring").GetComponentInChildren<Hero_Item_GridItem>();
+        Assert.Equal(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING, pick.ITEM_INSTANCE.Template.ItemSubType);
+        Assert.True(auto.transform.Find("New/Ring").gameObject.activeSelf);
+        Assert.Equal(0, auto.transform.Find("Weapon").childCount);
+        string uuid = pick.ITEM_INSTANCE.UUID;
+        Click(auto.transform.Find("OK"));
+        Assert.True(RunUntil(() => auto == null, 5), "auto-equip closed");
+        Assert.Equal(uuid, Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING).UUID);
+        Assert.True(RunUntil(() => panel.transform.Find("Body/Slots/Ring").childCount == 1, 5), "ring's slot");
+
+        // Again: the other ring is no better, told in passing; no popup stays.
+        Click(panel.transform.Find("Body/AutoEquip"));
+        UI_Flexible_LabelPopup told = WaitFor<UI_Flexible_LabelPopup>("nothing better");
+        Assert.Equal("The hero already wears the best items.", Text(told, "Label"));
+        Assert.Null(Object.FindObjectOfType<UI_Hero_AutoEquipItem_Popup_EventHandler>());
+
+        // The slot's ring is taken off again.
+        Click(panel.transform.Find("Body/Slots/Ring").GetChild(0));
+        Click(panel.transform.Find("DetailViewPos/Acc/Left/UnEquip"));
+        Assert.True(RunUntil(() => Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING) == null, 5), "ring taken off");
         BackToLobby();
     }
 
