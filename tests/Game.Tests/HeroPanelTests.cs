@@ -301,15 +301,21 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(rankUp.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single(c => c.ITEM_INSTANCE.UUID == rings[2].UUID));
         Assert.Equal("(1/1)", Text(page, "Count"));
 
-        // Rank Up: both rings and the gold make a ring of rank 2, which the page shows.
+        // Rank Up: both rings and the gold make a ring of rank 2, which the result shows after the ring it was.
         Click(page.Find("RankUpOn"));
-        Assert.True(RunUntil(() => Owned(RingRank2) == ranked + 1, 5), "ring of rank 2");
+        UI_Hero_RankUp_Result_EventHandler ranks = WaitFor<UI_Hero_RankUp_Result_EventHandler>("rank-up's result");
+        Assert.True(RunUntil(() => ranks.transform.Find("Result").gameObject.activeSelf, 5), "result shown");
+        Assert.Equal("Ring", Text(ranks.transform.Find("Result/Before").GetChild(0), "Name"));
+        Assert.Equal("Ring of rank 2", Text(ranks.transform.Find("Result/After").GetChild(0), "Name"));
+        Assert.Equal(ranked + 1, Owned(RingRank2));
         Assert.Null(Self.Item_Instance.GetItem(rings[0].UUID));
         Assert.Null(Self.Item_Instance.GetItem(rings[2].UUID));
         Assert.Equal(gold - 150, Owned(Gold));
-        Assert.Equal("Ring of rank 2", Text(page.Find("Item").GetChild(0), "Name"));
-        Click(rankUp.transform.Find("Close"));
-        Assert.True(RunUntil(() => rankUp == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
+
+        // OK goes back to the panel, whose list holds the ring of rank 2.
+        Click(ranks.transform.Find("OK"));
+        Assert.True(RunUntil(() => ranks == null && rankUp == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
+        Assert.Contains(Cells(panel), c => c.ITEM_INSTANCE.TemplateID == RingRank2 && Text(c, "Name") == "Ring of rank 2");
         BackToLobby();
     }
 
