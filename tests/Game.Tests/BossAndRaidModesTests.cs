@@ -10,7 +10,7 @@ using static LobbyFixture;
 /// </summary>
 public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
 {
-    const int Crystal = 1002, WeeklyBoss = 400;
+    const int Gold = 1001, Crystal = 1002, WeeklyBoss = 400;
 
     public BossAndRaidModesTests(LobbyFixture lobby)
     {
@@ -41,6 +41,20 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && (list = Object.FindObjectOfType<UI_ModeList_EventHandler>()) != null
             && list.gameObject.activeInHierarchy, 10), "mode list");
         return list;
+    }
+
+    /// <summary>Back to the lobby by the top menu's back button, from any screen the tests leave open.</summary>
+    static void ToLobby()
+    {
+        Assert.True(RunUntil(() =>
+        {
+            if (InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy)
+                return true;
+            UI_TopMenu_EventHandler top = UI_TopMenu_EventHandler.TOP_MENU_EVENT;
+            if (!StateManager.Instance.IS_SCENE_CHANING && BaseManager<FadeManager>.Instance.IsFadeEnd() && top != null && top.transform.Find("Back").gameObject.activeInHierarchy)
+                Click(top.transform.Find("Back"));
+            return false;
+        }, 15), "the lobby again");
     }
 
     /// <summary>The world boss's screen, its weekly bosses and the first one's stage info.</summary>
@@ -78,6 +92,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     public void TheWeeklyWorldBossIsFoughtFromTheModeListUnderAutoBattleItsDamageKeptAndItsUsedEntryBoughtBackForCrystals()
     {
         // The world boss's weekly boss: its stage info opens the world boss's deck, whose start enters the battle.
+        ToLobby();
         UI_WeeklyWorldBoss_StageInfo_EventHandler info = OpenWeeklyBoss();
         Click(info.transform.Find("DeckSetting"));
         UI_WorldBoss_Decksetting_EventHandler deck = WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck");
@@ -120,5 +135,105 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Assert.True(buy == null);
         Click(info.transform.Find("DeckSetting"));
         WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck again");
+    }
+
+    [Fact]
+    public void AStageDiscoversAnEmergenceRaidWhoseBossIsFoughtFromTheRaidListAndWhosePauseEndsThePlayWithNoDamage()
+    {
+        ToLobby();
+        try
+        {
+            // The game's admin tool clears story stage 1-3-1 for the player: the raid's discover condition holds.
+            BaseManager<NetworkManager>.Instance.SendCheatMessage(new[] { "STAGECLEAR", "1", "3", "1" });
+            Assert.True(RunUntil(() => BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetStageInfo(BaseManager<StageTemplateManager>.Instance.GetStage(1, 3, 1), Self.User_Instance.SelectTreeIndex) != null, 5), "stage 1-3-1 was not cleared");
+
+            // Story stage 1-1-3 from the world map, repeated under auto battle: its first win's result shows the raid's
+            // discovery, which ends the repeat; its OK goes to the emergence raids.
+            Click(Lobby.transform.Find("WorldMap"));
+            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP) && UI_WorldMap_EventHandler.Instance != null
+                && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "world map");
+            Click(WorldMapManager.Instance.transform.Find("Episode1/Stage3"));
+            WorldMap_StageInfo_EventHandler stageInfo = WaitFor<WorldMap_StageInfo_EventHandler>("stage info");
+            Assert.True(RunUntil(() => stageInfo.IsLoadBossImageEnd(), 5), "the stage info did not open");
+            Click(stageInfo.transform.Find("Panel/DeckSetting"));
+            WorldMapDeckSetting_EventHandler storyDeck = WaitFor<WorldMapDeckSetting_EventHandler>("deck");
+            Click(storyDeck.transform.Find("RepeatOff"));
+            Click(WaitFor<Ui_Repeat_EventHandler>("repeat's exit conditions").transform.Find("Confirm"));
+            Click(storyDeck.transform.Find("Start"));
+            PlayUnderAutoBattle();
+            UI_Emergence_Raid_Direction_Eventhandler discovery = WaitFor<UI_Emergence_Raid_Direction_Eventhandler>("the raid's discovery", 30);
+            Assert.True(RunUntil(() => discovery.transform.Find("BossName").GetComponent<UILabel>().text == "Raid boss Lv.1", 5), "the discovered boss");
+            Assert.False(RepeatBattle.IsRepeatBattle_existInfo(eStageTemplateTypeData.STAGE_TYPE_NORMAL));
+            Click(discovery.transform.Find("OK"));
+            UI_Emergence_Raid_StageGridItem_EventHandler raid = ListedRaid();
+            Assert.Equal("Raid boss Lv.1", Text(raid, "BossName"));
+            Assert.Equal("100.0 %", Text(raid, "RemainHP"));
+            Assert.Equal(Nickname, Text(raid, "Discoverer"));
+            // Its info popup: nobody has fought the boss yet.
+            Click(raid.transform.Find("Info"));
+            UI_Emergence_Raid_Info_EventHandler info = WaitFor<UI_Emergence_Raid_Info_EventHandler>("raid's info");
+            Assert.Empty(info.GetComponentsInChildren<UI_Emergence_Raid_Info_RankingGridItem_EventHandler>());
+            Click(info.transform.Find("Close"));
+            Assert.True(RunUntil(() => info == null || !info.gameObject.activeInHierarchy, 5), "the raid's info stayed");
+
+            // The raid's deck starts the raid; the boss outlasts the hero under auto battle, and the result sends its damage:
+            // the boss's HP left, the stage's gold paid.
+            int gold = Count(Gold);
+            Click(raid.transform.Find("DeckSetting"));
+            Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
+            PlayUnderAutoBattle();
+            GameResult_Emergence_EventHandler result = WaitFor<GameResult_Emergence_EventHandler>("raid's result", 30);
+            Transform panel = result.transform.Find("Result/Panel");
+            Assert.True(RunUntil(() => panel.gameObject.activeInHierarchy, 10), "the raid's result was not shown");
+            EmergenceRaidInfo played = BaseManager<EmergenceRaid_Manager>.Instance.PlayedEmergenceRaidInfo;
+            int damage = BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaidBoss_Damage;
+            Assert.InRange(damage, 1, played.MaxBossHP - 1);
+            Assert.Equal(played.MaxBossHP - damage, played.CurrentBossHP);
+            Assert.Equal(string.Format("{0:#,##0}/{1:#,##0}", played.CurrentBossHP, played.MaxBossHP), panel.Find("BossHP").GetComponent<UILabel>().text);
+            Assert.Equal(gold + 100, Count(Gold));
+
+            // Back to the raids: the boss's HP left, and the player's part of it in the raid's info.
+            Click(panel.Find("Buttons/StageSelect"));
+            raid = ListedRaid();
+            string left = string.Format("{0:f1} %", played.CurrentBossHP * 100f / played.MaxBossHP);
+            Assert.Equal(left, Text(raid, "RemainHP"));
+            Click(raid.transform.Find("Info"));
+            info = WaitFor<UI_Emergence_Raid_Info_EventHandler>("raid's info");
+            UI_Emergence_Raid_Info_RankingGridItem_EventHandler row = Assert.Single(info.GetComponentsInChildren<UI_Emergence_Raid_Info_RankingGridItem_EventHandler>());
+            Assert.Equal(Nickname, Text(row, "Name"));
+            Assert.Equal(string.Format("{0:f1}%", damage * 100f / played.MaxBossHP), Text(row, "Attribution"));
+            Click(info.transform.Find("Close"));
+            Assert.True(RunUntil(() => info == null || !info.gameObject.activeInHierarchy, 5), "the raid's info stayed");
+
+            // Played again, the raid's pause leaves it: its box asks to end the raid, whose OK ends the play with no damage
+            // and goes back to the raids.
+            Click(raid.transform.Find("DeckSetting"));
+            Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
+            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation, 10), "the raid's play did not begin");
+            Click(Object.FindObjectOfType<GameGUI>().transform.Find("Pause"));
+            EmergenceRaid_Pause_Handler pause = WaitFor<EmergenceRaid_Pause_Handler>("raid's pause");
+            MessageBox_EventHandler leave = BoxAfter(() => Click(pause.transform.Find("Exit")), "Pf_Gui_MessageBox_OKCANCEL");
+            Assert.Equal("Leave the raid", leave.transform.Find("Title").GetComponent<UILabel>().text);
+            Click(leave.transform.Find("OK"));
+            raid = ListedRaid();
+            Assert.Equal(left, Text(raid, "RemainHP"));
+            Assert.Equal(played.MaxBossHP - damage, BaseManager<EmergenceRaid_Manager>.Instance.GetStartEmergenceRaidInfo(played.EmergenceID).CurrentBossHP);
+        }
+        finally
+        {
+            // A repeat left on would play on into the next test.
+            RepeatBattle.FlushRepeatData();
+        }
+    }
+
+    static string Text(Component item, string path) { return item.transform.Find(path).GetComponent<UILabel>().text; }
+
+    /// <summary>The emergence raids' screen, once it lists the raid the player discovered.</summary>
+    static UI_Emergence_Raid_StageGridItem_EventHandler ListedRaid()
+    {
+        UI_Emergence_Raid_StageGridItem_EventHandler raid = null;
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && (raid = Object.FindObjectOfType<UI_Emergence_Raid_StageGridItem_EventHandler>()) != null
+            && raid.gameObject.activeInHierarchy, 15), "the raid is not listed");
+        return raid;
     }
 }
