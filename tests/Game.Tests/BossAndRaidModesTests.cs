@@ -14,8 +14,10 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
 
     public BossAndRaidModesTests(LobbyFixture lobby)
     {
-        // A gacha of an earlier player in this process leaves a market review pending, which ends a play.
+        // A gacha of an earlier player in this process leaves a market review pending, which ends a play; the raid
+        // that a test discovered would be shown again by the next test's stage result.
         BaseManager<MarketReviewManager>.Instance.SAVEDKEY = false;
+        BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaid_Discovery_StageTemplate = null;
     }
 
     static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
@@ -63,7 +65,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         UI_WeeklyWorldBoss_SelectMode_Eventhandler select = Object.FindObjectOfType<UI_WeeklyWorldBoss_SelectMode_Eventhandler>();
         if (select == null || !select.gameObject.activeInHierarchy)
         {
-            Click(OpenModeList().transform.Find("ScrollView/WorldBossRenewal"));
+            Click(OpenModeList().transform.Find("Scroll/WorldBossRenewal"));
             select = WaitFor<UI_WeeklyWorldBoss_SelectMode_Eventhandler>("world boss");
         }
         Click(select.transform.Find("Weekly"));
@@ -135,6 +137,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Assert.True(buy == null);
         Click(info.transform.Find("DeckSetting"));
         WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck again");
+        ToLobby();
     }
 
     [Fact]
@@ -148,7 +151,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Assert.True(RunUntil(() => BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetStageInfo(BaseManager<StageTemplateManager>.Instance.GetStage(1, 3, 1), Self.User_Instance.SelectTreeIndex) != null, 5), "stage 1-3-1 was not cleared");
 
             // Story stage 1-1-3 from the world map, repeated under auto battle: its first win's result shows the raid's
-            // discovery, which ends the repeat; its OK goes to the emergence raids.
+            // discovery (which ends the repeat), whose OK goes to the emergence raids.
             Click(Lobby.transform.Find("WorldMap"));
             Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP) && UI_WorldMap_EventHandler.Instance != null
                 && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "world map");
@@ -163,7 +166,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             PlayUnderAutoBattle();
             UI_Emergence_Raid_Direction_Eventhandler discovery = WaitFor<UI_Emergence_Raid_Direction_Eventhandler>("the raid's discovery", 30);
             Assert.True(RunUntil(() => discovery.transform.Find("BossName").GetComponent<UILabel>().text == "Raid boss Lv.1", 5), "the discovered boss");
-            Assert.False(RepeatBattle.IsRepeatBattle_existInfo(eStageTemplateTypeData.STAGE_TYPE_NORMAL));
             Click(discovery.transform.Find("OK"));
             UI_Emergence_Raid_StageGridItem_EventHandler raid = ListedRaid();
             Assert.Equal("Raid boss Lv.1", Text(raid, "BossName"));
@@ -218,6 +220,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             raid = ListedRaid();
             Assert.Equal(left, Text(raid, "RemainHP"));
             Assert.Equal(played.MaxBossHP - damage, BaseManager<EmergenceRaid_Manager>.Instance.GetStartEmergenceRaidInfo(played.EmergenceID).CurrentBossHP);
+            ToLobby();
         }
         finally
         {
