@@ -137,7 +137,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Assert.True(buy == null);
         Click(info.transform.Find("DeckSetting"));
         WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck again");
-        ToLobby();
     }
 
     [Fact]
@@ -220,7 +219,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             raid = ListedRaid();
             Assert.Equal(left, Text(raid, "RemainHP"));
             Assert.Equal(played.MaxBossHP - damage, BaseManager<EmergenceRaid_Manager>.Instance.GetStartEmergenceRaidInfo(played.EmergenceID).CurrentBossHP);
-            ToLobby();
         }
         finally
         {
