@@ -37,6 +37,8 @@ public class LobbyFixture : IDisposable
         // the state manager is the first scene's own, made in client mode (not one that another test made in its mode).
         ((IManagerEntity)UserManager.Instance).ResetManager();
         PacketGateKeeper.Clear();
+        // No emergence raid that an earlier player discovered is shown again by a stage's result.
+        BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaid_Discovery_StageTemplate = null;
         StateManager made = UnityEngine.Object.FindObjectOfType<StateManager>();
         if (made != null) UnityEngine.Object.DestroyImmediate(made.gameObject);
 
