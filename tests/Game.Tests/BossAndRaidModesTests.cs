@@ -10,7 +10,7 @@ using static LobbyFixture;
 /// </summary>
 public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
 {
-    const int Gold = 1001, Crystal = 1002, WeeklyBoss = 400;
+    const int Gold = 1001, Crystal = 1002, WeeklyBoss = 420;
 
     public BossAndRaidModesTests(LobbyFixture lobby)
     {
