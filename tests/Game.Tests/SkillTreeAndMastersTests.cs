@@ -1,0 +1,118 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static LobbyFixture;
+
+/// <summary>
+/// The hero's skill tree, the masters' screens, the books and the represent change, from the lobby a new player
+/// reaches (LobbyFixture), by clicks. Each test goes back to the lobby at its end (and one that stopped on its way,
+/// when it is disposed).
+/// </summary>
+public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDisposable
+{
+    const int Gold = 1001, Crystal = 1002, TreeSkill = 1;
+
+    public SkillTreeAndMastersTests(LobbyFixture lobby) { }
+
+    public void Dispose() { BackToLobby(false); }
+
+    static int Owned(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
+
+    static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
+
+    /// <summary>The items, made for the player through the virtual server's admin packet.</summary>
+    static void Give(int templateID, int count)
+    {
+        int before = Owned(templateID);
+        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } });
+        Assert.True(RunUntil(() => Owned(templateID) == before + count, 5), "made " + templateID);
+    }
+
+    [Fact]
+    public void TheSkillTreeRaisesANodeAppliesItBuysAPointResetsForGoldAndBuysNoPointBeyondTheCrystals()
+    {
+        Give(Crystal, 10);
+        Give(Gold, 100);
+        int crystals = Owned(Crystal), gold = Owned(Gold);
+        Click(Lobby.transform.Find("SkillTree"));
+        UI_Hero_SkillTree_EventHandler tree = WaitFor<UI_Hero_SkillTree_EventHandler>("skill tree");
+        string hero = tree.CHAR_INSTANCE_DATA.UUID;
+
+        // The level 1 hero has two points (his level and the one he starts with), one spent on the skill he starts
+        // with; the active page's node is not learned: its level of the top, and its description.
+        Assert.Equal("2", Text(tree, "TotalPoint"));
+        Assert.Equal("1", Text(tree, "RestPoint"));
+        Assert.Equal("[-]0[-] / 2", Text(tree, "Active/1/Level"));
+        Click(tree.transform.Find("Active/1"));
+        Assert.True(tree.transform.Find("Active/1/Select").gameObject.activeSelf);
+        Assert.Equal("Sharp blade", Text(tree, "Desc/Name"));
+        Assert.Equal("00", Text(tree, "Desc/Level"));
+        Assert.Equal("01", Text(tree, "Desc/NextLevel"));
+
+        // Upgrade raises it for now with the point left (shown green, to apply); the next upgrade has no point.
+        Click(tree.transform.Find("Upgrade"));
+        Assert.Equal("0", Text(tree, "RestPoint"));
+        Assert.Equal("[73ff3c]1[-] / 2", Text(tree, "Active/1/Level"));
+        Assert.Equal("01", Text(tree, "Desc/Level"));
+        Assert.False(tree.transform.Find("Upgrade").GetComponent<UIButton>().isEnabled);
+        Assert.True(tree.transform.Find("Apply/Active").gameObject.activeSelf);
+
+        // Apply asks, and its OK sends the level: the hero owns the node at level 1.
+        Click(BoxAfter(() => Click(tree.transform.Find("Apply")), "Pf_Gui_MessageBox_OKCANCEL").transform.Find("OK"));
+        Assert.True(RunUntil(() => Text(tree, "Active/1/Level") == "[-]1[-] / 2", 5), "applied");
+        Assert.Equal(1, Self.Skill_Tree_Instance.GetSkillTreeData(hero, TreeSkill).SKILL_LEVEL);
+        Assert.Equal(1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Skill_Tree_Instance_Manager.GetSkillTreeData(hero, TreeSkill).SKILL_LEVEL);
+        Assert.False(tree.transform.Find("Apply/Active").gameObject.activeSelf);
+
+        // The point-buy popup: none bought of two, one to buy for ten crystals; Buy buys it.
+        Click(tree.transform.Find("Buy"));
+        UI_Hero_SkillTree_PointBuy_Popup buy = WaitFor<UI_Hero_SkillTree_PointBuy_Popup>("point-buy popup");
+        Assert.Equal("0", Text(buy, "Bought"));
+        Assert.Equal("/2", Text(buy, "Limit"));
+        Assert.Equal("1", Text(buy, "Count"));
+        Assert.Equal("x10", Text(buy, "Price"));
+        Click(buy.transform.Find("Buy"));
+        Assert.True(RunUntil(() => buy == null || !buy.gameObject.activeInHierarchy, 5), "point-buy popup closed");
+        Assert.Equal(crystals - 10, Owned(Crystal));
+        Assert.Equal(1, Self.Skill_Tree_Instance.BUY_SKILL_POINT);
+        Assert.Equal("3", Text(tree, "TotalPoint"));
+        Assert.Equal("1", Text(tree, "RestPoint"));
+
+        // Init's popup shows the reset's price; Reset takes the gold and clears the tree: the point comes back.
+        Click(tree.transform.Find("Init"));
+        UI_Hero_SkillTree_Reset_Popup reset = WaitFor<UI_Hero_SkillTree_Reset_Popup>("reset popup");
+        Assert.Equal("100", Text(reset, "Price"));
+        Click(reset.transform.Find("Reset"));
+        Assert.True(RunUntil(() => reset == null, 5), "reset popup closed");
+        Assert.Equal(gold - 100, Owned(Gold));
+        Assert.Null(Self.Skill_Tree_Instance.GetSkillTreeData(hero, TreeSkill));
+        Assert.Equal("[-]0[-] / 2", Text(tree, "Active/1/Level"));
+        Assert.Equal("3", Text(tree, "TotalPoint"));
+        Assert.Equal("3", Text(tree, "RestPoint"));
+
+        // The last point's ten crystals are not owned: the buy is refused with its message, nothing is bought.
+        Click(tree.transform.Find("Buy"));
+        buy = WaitFor<UI_Hero_SkillTree_PointBuy_Popup>("point-buy popup");
+        Click(buy.transform.Find("Buy"));
+        UI_Not_Enough_Wealth_Popup refusal = WaitFor<UI_Not_Enough_Wealth_Popup>("not enough crystals");
+        Assert.Equal("Not enough crystals", Text(refusal, "Title"));
+        Assert.Equal("You do not have enough crystals.", Text(refusal, "Message1"));
+        Click(refusal.transform.Find("Cancel"));
+        Assert.True(RunUntil(() => refusal == null && (buy == null || !buy.gameObject.activeInHierarchy), 5), "refusal and popup closed");
+        Assert.Equal(1, Self.Skill_Tree_Instance.BUY_SKILL_POINT);
+        Assert.Equal("3", Text(tree, "TotalPoint"));
+        BackToLobby();
+    }
+
+    /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
+    static void BackToLobby(bool assert = true)
+    {
+        for (int i = 0; i < 5 && !Lobby.gameObject.activeInHierarchy; ++i)
+        {
+            UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
+            RunUntil(() => Lobby.gameObject.activeInHierarchy, 1);
+        }
+        if (assert) Assert.True(Lobby.gameObject.activeInHierarchy, "lobby");
+    }
+}
