@@ -105,6 +105,42 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         BackToLobby();
     }
 
+    [Fact]
+    public void TheUserInfoChangesTheRepresentEmblemToAnotherOwnedOne()
+    {
+        // The user info shows the emblem the player starts with; ChangeRepresent lists the emblems, the owned ones
+        // first, the one not owned locked, the shown one selected.
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("UserInfo"));
+        UI_UserInfo_EventHandler userInfo = WaitFor<UI_UserInfo_EventHandler>("user info");
+        Assert.Equal("emblem_sword", userInfo.transform.Find("Emblem/Icon").GetComponent<UISprite>().spriteName);
+        Click(userInfo.transform.Find("ChangeRepresent"));
+        Ui_Represent_EventHandler represent = WaitFor<Ui_Represent_EventHandler>("represent change");
+        Ui_Represent_GridItem[] emblems = represent.transform.Find("Grid").GetComponentsInChildren<Ui_Represent_GridItem>();
+        Assert.Equal(new int?[] { 1, 2, 3 }, emblems.Select(e => e.Icon));
+        Assert.Equal(new[] { false, false, true }, emblems.Select(e => e.IsLocked));
+        Assert.Equal("emblem_crown", emblems[1].transform.Find("Icon").GetComponent<UISprite>().spriteName);
+        Assert.True(emblems[0].transform.Find("Selected").gameObject.activeSelf);
+
+        // The crown is chosen and confirmed: the player shows it, the passing message tells so, the user info shows it
+        // when opened again.
+        Click(emblems[1]);
+        Assert.True(emblems[1].transform.Find("Selected").gameObject.activeSelf);
+        Assert.False(emblems[0].transform.Find("Selected").gameObject.activeSelf);
+        Click(represent.transform.Find("Confirm"));
+        Assert.True(RunUntil(() => Self.User_Instance.EmblemIconIndex == 2, 5), "emblem changed");
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<UI_Flexible_LabelPopup>()
+            .Any(p => p.transform.Find("Label").GetComponent<UILabel>().text == "Your emblem is changed."), 5), "passing message");
+        Assert.True(RunUntil(() => represent == null || !represent.gameObject.activeInHierarchy, 5), "represent change closed");
+        Click(userInfo.transform.Find("Confirm"));
+        Assert.True(RunUntil(() => userInfo == null || !userInfo.gameObject.activeInHierarchy, 5), "user info closed");
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("UserInfo"));
+        userInfo = WaitFor<UI_UserInfo_EventHandler>("user info");
+        Assert.Equal("emblem_crown", userInfo.transform.Find("Emblem/Icon").GetComponent<UISprite>().spriteName);
+        Click(userInfo.transform.Find("Confirm"));
+        Assert.True(RunUntil(() => userInfo == null || !userInfo.gameObject.activeInHierarchy, 5), "user info closed");
+        BackToLobby();
+    }
+
     /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
     static void BackToLobby(bool assert = true)
     {
