@@ -106,6 +106,22 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     }
 
     [Fact]
+    public void TheMastersPanelShowsItsTroopViewForTheFirstMasterOwnedAndItsBackReturnsToTheLobby()
+    {
+        // The panel shows the troop view and the master info, for the first master the player owns (a new player owns none).
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+        Assert.True(panel.transform.Find("MasterInfo").gameObject.activeSelf);
+        Assert.Equal(Self.Character_Instance.GetSubCharacterList(false).FirstOrDefault(), BaseManager<TroopManager>.Instance.CHARACTER_INST_DATA);
+
+        // The top menu's Back leaves it for the lobby.
+        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
+        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "lobby");
+        Assert.False(panel.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
     public void TheUserInfoChangesTheRepresentEmblemToAnotherOwnedOne()
     {
         // The user info shows the emblem the player starts with; ChangeRepresent lists the emblems, the owned ones
