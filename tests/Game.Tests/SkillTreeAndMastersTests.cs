@@ -11,7 +11,7 @@ using static LobbyFixture;
 /// </summary>
 public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
-    const int Gold = 1001, Crystal = 1002, TreeSkill = 1;
+    const int Gold = 1001, Crystal = 1002, TreeSkill = 1, Mate = 2, MateBlade = 3111, MateStone = 5001;
 
     public SkillTreeAndMastersTests(LobbyFixture lobby) { }
 
@@ -119,6 +119,55 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
         Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "lobby");
         Assert.False(panel.gameObject.activeInHierarchy);
+    }
+
+    /// <summary>
+    /// The mate, summoned for its stones through the virtual server's summon packet (the masters' list counts every
+    /// master as owned, so its summon button is not shown to a player).
+    /// </summary>
+    static CharacterInstanceData OwnedMate()
+    {
+        if (Self.Character_Instance.GetCharacterData(Mate) == null)
+        {
+            Give(MateStone, 10);
+            BaseManager<NetworkManager>.Instance.SendCharacterCreate(Mate, null, body => { });
+            Assert.True(RunUntil(() => Self.Character_Instance.GetCharacterData(Mate) != null, 5), "mate summoned");
+        }
+        return Self.Character_Instance.GetCharacterData(Mate);
+    }
+
+    [Fact]
+    public void TheMastersEquipmentListsTheMatesBladeAndAutoEquipPutsItOnTheMate()
+    {
+        CharacterInstanceData mate = OwnedMate();
+        Give(MateBlade, 1);
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+        Assert.Same(mate, BaseManager<TroopManager>.Instance.CHARACTER_INST_DATA);
+
+        // The mate's equipment: his level, the blade among the masters' equipment, one slot of fifty used, no weapon worn.
+        Click(panel.transform.Find("Equipment"));
+        UI_Troop_Equipment_EventHandler equipment = WaitFor<UI_Troop_Equipment_EventHandler>("master's equipment");
+        Assert.Equal("LV. 1 / 5", Text(equipment, "TopInfo/Level"));
+        Assert.Equal(new[] { "Mate's blade" }, equipment.transform.Find("Grid").GetComponentsInChildren<UI_Troop_Equipment_GridItem>().Select(i => Text(i, "Name")));
+        Assert.Equal("1/50", Text(equipment, "SlotCount"));
+        Assert.Empty(equipment.transform.Find("Weapon").GetComponentsInChildren<UI_Troop_Equipment_GridItem>());
+
+        // Auto-equip proposes the blade, new on the mate; OK puts it on: the mate wears it, on the server too, and the
+        // screen shows it worn.
+        Click(equipment.transform.Find("AutoEquip"));
+        UI_Master_AutoEquipItem_Popup_EventHandler auto = WaitFor<UI_Master_AutoEquipItem_Popup_EventHandler>("auto-equip");
+        Assert.True(auto.transform.Find("WeaponNew").gameObject.activeSelf);
+        Assert.Equal("Mate's blade", Text(auto.transform.Find("Weapon").GetComponentInChildren<UI_Troop_Equipment_GridItem>(), "Name"));
+        Click(auto.transform.Find("OK"));
+        Assert.True(RunUntil(() => auto == null, 5), "auto-equip closed");
+        Assert.Equal(MateBlade, mate.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON).TemplateID);
+        Assert.Equal(MateBlade, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID)
+            .GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON).TemplateID);
+        Assert.Equal("0/50", Text(equipment, "SlotCount"));
+        Assert.Equal("Mate's blade", Text(equipment.transform.Find("Weapon").GetComponentInChildren<UI_Troop_Equipment_GridItem>(), "Name"));
+        BackToLobby();
     }
 
     [Fact]
