@@ -170,6 +170,47 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         BackToLobby();
     }
 
+    /// <summary>A player's long press on a button: NGUI's camera sends OnPress with the touch, held past the long press's time.</summary>
+    static void LongPress(Component button)
+    {
+        Assert.True(button.gameObject.activeInHierarchy, button.name + " is not shown");
+        UICamera.currentTouch = new UICamera.MouseOrTouch { current = button.gameObject };
+        button.SendMessage("OnPress", true);
+        var held = System.Diagnostics.Stopwatch.StartNew();
+        RunUntil(() => held.Elapsed.TotalSeconds > 0.5, 1);
+        button.SendMessage("OnPress", false);
+        UICamera.currentTouch = null;
+    }
+
+    [Fact]
+    public void ALongPressOnAMasterInTheDeckShowsTheMastersInfo()
+    {
+        CharacterInstanceData mate = OwnedMate();
+        Click(Lobby.transform.Find("WorldMap"));
+        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_WORLD_MAP && !StateManager.Instance.IS_SCENE_CHANING
+            && UI_WorldMap_EventHandler.Instance != null && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "world map");
+        Click(WorldMapManager.Instance.transform.Find("Episode1/Stage1"));
+        WorldMap_StageInfo_EventHandler info = WaitFor<WorldMap_StageInfo_EventHandler>("stage info");
+        Assert.True(RunUntil(() => info.IsLoadBossImageEnd(), 5), "stage info shown");
+        Click(info.transform.Find("Panel/DeckSetting"));
+        WorldMapDeckSetting_EventHandler deck = WaitFor<WorldMapDeckSetting_EventHandler>("deck");
+        // The deck lists the mate; a long press on him opens his info: his fighting power, damage, defence and HP.
+        DeckSetting_MasterGridItem_EventHandler[] masters = null;
+        Assert.True(RunUntil(() => (masters = deck.transform.Find("MasterList/Grid").GetComponentsInChildren<DeckSetting_MasterGridItem_EventHandler>()).Length == 1, 1), "one master listed");
+        Assert.Same(mate, masters[0].CHARACTER_INSTANCE_DATA);
+        LongPress(masters[0]);
+        DeckSetting_MasterPopupInfo_EventHandler popup = WaitFor<DeckSetting_MasterPopupInfo_EventHandler>("master's info");
+        Assert.Equal("436", Text(popup, "Power"));
+        Assert.Equal("100", Text(popup, "Damage"));
+        Assert.Equal("1,000", Text(popup, "Defence"));
+        Assert.Equal("1,000", Text(popup, "HP"));
+        Click(popup.transform.Find("Close"));
+        Assert.True(RunUntil(() => popup == null, 5), "master's info closed");
+        Click(deck.transform.Find("Back"));
+        Click(info.transform.Find("Panel/Close"));
+        BackToLobby();
+    }
+
     [Fact]
     public void TheUserInfoChangesTheRepresentEmblemToAnotherOwnedOne()
     {
