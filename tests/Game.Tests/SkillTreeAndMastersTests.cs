@@ -212,6 +212,31 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     }
 
     [Fact]
+    public void TheEquipmentBookListsTheSixthGradeWeaponsOfTheHerosClassAndShowsOnesInfo()
+    {
+        const int SixthGradeSword = 3601;
+        // The side menu's Hero opens the book on the weapons of the sixth grade for the hero's class (Kei's): the sword.
+        Click(Lobby.transform.Find("Menu/MenuButton"));
+        Click(Lobby.transform.Find("Menu/Hero"));
+        UI_EquipmentBook_EventHandler book = WaitFor<UI_EquipmentBook_EventHandler>("equipment book");
+        Assert.False(Lobby.gameObject.activeInHierarchy);
+        EquipmentBook_GridItem[] items = book.transform.Find("Panel/Grid").GetComponentsInChildren<EquipmentBook_GridItem>();
+        Assert.Equal(new[] { "Sword of the sixth grade" }, items.Select(i => Text(i, "Name")));
+        Assert.False(book.transform.Find("Info/Book").gameObject.activeSelf);
+
+        // Once the hero's preview has its parts, a click on the sword shows its info: its name and its grade's options.
+        Assert.True(RunUntil(() => CharacterCreateEventHandler.INSTANCE.IsCurHaObjectCompletePartsLoaded(), 5), "hero's preview");
+        Click(items[0]);
+        Assert.True(book.transform.Find("Info/Book").gameObject.activeSelf);
+        Assert.Equal("Sword of the sixth grade", Text(book, "Info/Name"));
+        Assert.True(book.transform.Find("Info/Grade").gameObject.activeSelf);
+        Assert.True(items[0].transform.Find("Recent").gameObject.activeSelf);
+        // The book shows what can be had; the player owns no such sword.
+        Assert.Equal(0, Owned(SixthGradeSword));
+        BackToLobby();
+    }
+
+    [Fact]
     public void TheUserInfoChangesTheRepresentEmblemToAnotherOwnedOne()
     {
         // The user info shows the emblem the player starts with; ChangeRepresent lists the emblems, the owned ones
