@@ -11,7 +11,7 @@ using static LobbyFixture;
 /// </summary>
 public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
-    const int Gold = 1001, Crystal = 1002, TreeSkill = 1, Mate = 2, MateBlade = 3111, MateStone = 5001;
+    const int Gold = 1001, Crystal = 1002, TreeSkill = 1, Mate = 2, MateBlade = 3111, MateStone = 5001, RedRune = 3201;
 
     public SkillTreeAndMastersTests(LobbyFixture lobby) { }
 
@@ -233,6 +233,55 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(items[0].transform.Find("Recent").gameObject.activeSelf);
         // The book shows what can be had; the player owns no such sword.
         Assert.Equal(0, Owned(SixthGradeSword));
+        BackToLobby();
+    }
+
+    [Fact]
+    public void AMastersRuneGoesIntoARedSlotForFreeAndComesOffForItsGold()
+    {
+        CharacterInstanceData mate = OwnedMate();
+        Give(RedRune, 1);
+        Give(Gold, 10);
+        int gold = Owned(Gold);
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+        Click(panel.transform.Find("Rune"));
+        UI_Troop_Rune_EventHandler runes = WaitFor<UI_Troop_Rune_EventHandler>("master's runes");
+        Transform inventory = runes.transform.Find("Rune/Inventory/Grid"), slot = runes.transform.Find("Rune/Slots/R1");
+        Assert.Equal("LV. 1 / 5", Text(runes, "Level"));
+        Assert.Equal(new[] { "Red rune" }, inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Select(r => Text(r, "Name")));
+        Assert.False(slot.Find("Rune").gameObject.activeSelf);
+
+        // The first red slot, then the red rune: it goes in for now; OK's popup saves it for free.
+        Click(slot);
+        Assert.True(runes.transform.Find("Equip").gameObject.activeSelf);
+        Click(inventory.GetComponentInChildren<Ui_RuneGridItem_EventHandler>());
+        Assert.True(RunUntil(() => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Length == 0, 1), "rune out of the inventory");
+        Assert.Equal("Red rune", Text(slot, "Rune/Name"));
+        Click(runes.transform.Find("Equip/OK"));
+        UI_Troop_Rune_Equip_Popup_EventHandler save = WaitFor<UI_Troop_Rune_Equip_Popup_EventHandler>("save popup");
+        Assert.Equal("Save the runes", Text(save, "Title"));
+        Assert.Equal("Save the runes in their slots?", Text(save, "Text"));
+        Assert.True(save.transform.Find("Free").gameObject.activeSelf);
+        Click(save.transform.Find("OK"));
+        Assert.True(RunUntil(() => mate.GetEquipedRuneItemInstanceInfo(1) != null, 5), "rune worn");
+        Assert.Equal(RedRune, mate.GetEquipedRuneItemInstanceInfo(1).TemplateID);
+        Assert.Equal(RedRune, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID).GetEquipedRuneItemInstanceInfo(1).TemplateID);
+        Assert.Equal(gold, Owned(Gold));
+
+        // The rune in the slot, clicked in equip mode, comes off for now; saving it costs its ten gold.
+        Click(slot);
+        Click(slot.Find("Rune"));
+        Assert.True(RunUntil(() => !slot.Find("Rune").gameObject.activeSelf, 1), "rune off the slot");
+        Click(runes.transform.Find("Equip/OK"));
+        save = WaitFor<UI_Troop_Rune_Equip_Popup_EventHandler>("save popup");
+        Assert.True(save.transform.Find("Cost").gameObject.activeSelf);
+        Assert.Equal("10", Text(save, "Cost/Gold"));
+        Click(save.transform.Find("OK"));
+        Assert.True(RunUntil(() => mate.GetEquipedRuneItemInstanceInfo(1) == null, 5), "rune taken off");
+        Assert.Equal(gold - 10, Owned(Gold));
+        Assert.Equal(new[] { "Red rune" }, inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Select(r => Text(r, "Name")));
         BackToLobby();
     }
 
