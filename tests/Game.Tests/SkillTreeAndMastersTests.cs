@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -11,7 +12,7 @@ using static LobbyFixture;
 /// </summary>
 public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
-    const int Gold = 1001, Crystal = 1002, TreeSkill = 1, Mate = 2, MateBlade = 3111, MateStone = 5001, RedRune = 3201;
+    const int Gold = 1001, Crystal = 1002, TreeSkill = 1, Mate = 2, MateBlade = 3111, MateStone = 5001, RedRune = 3201, RedRuneRank2 = 3202;
 
     public SkillTreeAndMastersTests(LobbyFixture lobby) { }
 
@@ -282,6 +283,60 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(RunUntil(() => mate.GetEquipedRuneItemInstanceInfo(1) == null, 5), "rune taken off");
         Assert.Equal(gold - 10, Owned(Gold));
         Assert.Equal(new[] { "Red rune" }, inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Select(r => Text(r, "Name")));
+        BackToLobby();
+    }
+
+    /// <summary>From the lobby to the master's runes, through the masters' panel's Rune.</summary>
+    static UI_Troop_Rune_EventHandler OpenRunes()
+    {
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+        Click(panel.transform.Find("Rune"));
+        return WaitFor<UI_Troop_Rune_EventHandler>("master's runes");
+    }
+
+    [Fact]
+    public void ARuneRanksUpOnARuneOfItsGroupForGoldAndNotWithoutOne()
+    {
+        OwnedMate();
+        Give(RedRune, 2);
+        Give(Gold, 10);
+        int gold = Owned(Gold), runes = Owned(RedRune), ranked = Owned(RedRuneRank2);
+        UI_Troop_Rune_EventHandler screen = OpenRunes();
+        Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), rankUp = screen.transform.Find("Rune/RankUp");
+        Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>();
+
+        // The rank-up window lists the red runes owned; the first is the one to rank up, and its button stays off.
+        Click(screen.transform.Find("Default/RankUp"));
+        Assert.True(rankUp.gameObject.activeSelf);
+        Assert.Equal(Enumerable.Repeat("Red rune", runes), listed().Select(r => Text(r, "Name")));
+        Click(listed()[0]);
+        Assert.True(rankUp.Find("Target/Rune").gameObject.activeSelf);
+        Assert.False(rankUp.Find("Go/On").gameObject.activeSelf);
+
+        // Without a rune of its group to take, the rank-up is refused with its message, and nothing is spent.
+        Click(rankUp.Find("Go"));
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<UI_Flexible_LabelPopup>()
+            .Any(p => Text(p, "Label") == "The rank-up takes a rune of its group."), 5), "refusal");
+        Assert.Equal(runes, Owned(RedRune));
+        Assert.Equal(gold, Owned(Gold));
+
+        // The other red rune is the material: the button shows its ten gold; the rank-up makes the rune of rank 2.
+        Click(listed().Last());
+        Assert.True(rankUp.Find("Material/Rune").gameObject.activeSelf);
+        Assert.True(rankUp.Find("Go/On").gameObject.activeSelf);
+        Assert.Equal("X 10", Text(rankUp, "Go/On/Cost"));
+        Click(rankUp.Find("Go"));
+        Assert.True(RunUntil(() => Owned(RedRuneRank2) == ranked + 1, 5), "ranked up");
+        Assert.Equal(runes - 2, Owned(RedRune));
+        Assert.Equal(gold - 10, Owned(Gold));
+        Transform result = screen.transform.Find("Rune/RankUpResult");
+        Assert.True(result.gameObject.activeSelf);
+        Assert.Equal("Ranked up", Text(result, "Title"));
+        Assert.Equal("Red rune of rank 2", Text(result, "Rune/Name"));
+        Click(result.Find("Close"));
+        Assert.False(result.gameObject.activeSelf);
         BackToLobby();
     }
 
