@@ -341,6 +341,43 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     }
 
     [Fact]
+    public void TwoRunesOfAGroupAreCompoundedForGoldIntoARuneOfTheNextGroup()
+    {
+        OwnedMate();
+        Give(RedRune, 2);
+        Give(Gold, 10);
+        int gold = Owned(Gold), runes = Owned(RedRune), ranked = Owned(RedRuneRank2);
+        UI_Troop_Rune_EventHandler screen = OpenRunes();
+        Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), compound = screen.transform.Find("Rune/Compound");
+        Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>();
+
+        // The compound window lists the red runes; two of them go into its slots, and its button shows the ten gold.
+        Click(screen.transform.Find("Default/Compound"));
+        Assert.True(compound.gameObject.activeSelf);
+        Assert.Equal(Enumerable.Repeat("Red rune", runes), listed().Select(r => Text(r, "Name")));
+        Assert.False(compound.Find("Go/On").gameObject.activeSelf);
+        Click(listed()[0]);
+        Click(listed().Last());
+        Assert.True(compound.Find("A/Rune").gameObject.activeSelf);
+        Assert.True(compound.Find("B/Rune").gameObject.activeSelf);
+        Assert.True(compound.Find("Go/On").gameObject.activeSelf);
+        Assert.Equal("X 10", Text(compound, "Go/On/Cost"));
+
+        // The compound takes both and the gold, and makes a rune of the next group, which its result shows.
+        Click(compound.Find("Go"));
+        Assert.True(RunUntil(() => Owned(RedRuneRank2) == ranked + 1, 5), "compounded");
+        Assert.Equal(runes - 2, Owned(RedRune));
+        Assert.Equal(gold - 10, Owned(Gold));
+        Transform result = screen.transform.Find("Rune/CompoundResult");
+        Assert.True(result.gameObject.activeSelf);
+        Assert.Equal("Compounded", Text(result, "Title"));
+        Assert.Equal("Red rune of rank 2", Text(result, "Rune/Name"));
+        Click(result.Find("Close"));
+        Assert.False(result.gameObject.activeSelf);
+        BackToLobby();
+    }
+
+    [Fact]
     public void TheUserInfoChangesTheRepresentEmblemToAnotherOwnedOne()
     {
         // The user info shows the emblem the player starts with; ChangeRepresent lists the emblems, the owned ones
