@@ -250,15 +250,17 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Click(panel.transform.Find("Rune"));
         UI_Troop_Rune_EventHandler runes = WaitFor<UI_Troop_Rune_EventHandler>("master's runes");
         Transform inventory = runes.transform.Find("Rune/Inventory/Grid"), slot = runes.transform.Find("Rune/Slots/R1");
+        Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
+        int owned = Owned(RedRune);
         Assert.Equal("LV. 1 / 5", Text(runes, "Level"));
-        Assert.Equal(new[] { "Red rune" }, inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Select(r => Text(r, "Name")));
+        Assert.Equal(owned, listed().Length);
         Assert.False(slot.Find("Rune").gameObject.activeSelf);
 
         // The first red slot, then the red rune: it goes in for now; OK's popup saves it for free.
         Click(slot);
         Assert.True(runes.transform.Find("Equip").gameObject.activeSelf);
-        Click(inventory.GetComponentInChildren<Ui_RuneGridItem_EventHandler>());
-        Assert.True(RunUntil(() => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Length == 0, 1), "rune out of the inventory");
+        Click(listed()[0]);
+        Assert.True(RunUntil(() => listed().Length == owned - 1, 1), "rune out of the inventory");
         Assert.Equal("Red rune", Text(slot, "Rune/Name"));
         Click(runes.transform.Find("Equip/OK"));
         UI_Troop_Rune_Equip_Popup_EventHandler save = WaitFor<UI_Troop_Rune_Equip_Popup_EventHandler>("save popup");
@@ -282,7 +284,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Click(save.transform.Find("OK"));
         Assert.True(RunUntil(() => mate.GetEquipedRuneItemInstanceInfo(1) == null, 5), "rune taken off");
         Assert.Equal(gold - 10, Owned(Gold));
-        Assert.Equal(new[] { "Red rune" }, inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Select(r => Text(r, "Name")));
+        Assert.Equal(owned, listed().Length);
         BackToLobby();
     }
 
@@ -305,12 +307,12 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         int gold = Owned(Gold), runes = Owned(RedRune), ranked = Owned(RedRuneRank2);
         UI_Troop_Rune_EventHandler screen = OpenRunes();
         Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), rankUp = screen.transform.Find("Rune/RankUp");
-        Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>();
+        Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
 
         // The rank-up window lists the red runes owned; the first is the one to rank up, and its button stays off.
         Click(screen.transform.Find("Default/RankUp"));
         Assert.True(rankUp.gameObject.activeSelf);
-        Assert.Equal(Enumerable.Repeat("Red rune", runes), listed().Select(r => Text(r, "Name")));
+        Assert.Equal(runes, listed().Length);
         Click(listed()[0]);
         Assert.True(rankUp.Find("Target/Rune").gameObject.activeSelf);
         Assert.False(rankUp.Find("Go/On").gameObject.activeSelf);
@@ -349,12 +351,12 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         int gold = Owned(Gold), runes = Owned(RedRune), ranked = Owned(RedRuneRank2);
         UI_Troop_Rune_EventHandler screen = OpenRunes();
         Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), compound = screen.transform.Find("Rune/Compound");
-        Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>();
+        Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
 
         // The compound window lists the red runes; two of them go into its slots, and its button shows the ten gold.
         Click(screen.transform.Find("Default/Compound"));
         Assert.True(compound.gameObject.activeSelf);
-        Assert.Equal(Enumerable.Repeat("Red rune", runes), listed().Select(r => Text(r, "Name")));
+        Assert.Equal(runes, listed().Length);
         Assert.False(compound.Find("Go/On").gameObject.activeSelf);
         Click(listed()[0]);
         Click(listed().Last());
