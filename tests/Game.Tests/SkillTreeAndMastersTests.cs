@@ -380,6 +380,36 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     }
 
     [Fact]
+    public void ARunePickedInTheSellWindowIsSoldForItsPrice()
+    {
+        OwnedMate();
+        Give(RedRune, 1);
+        int gold = Owned(Gold), runes = Owned(RedRune);
+        UI_Troop_Rune_EventHandler screen = OpenRunes();
+        Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), sell = screen.transform.Find("Rune/Sell");
+        Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
+
+        // The sell window starts empty (no rune kind is picked for it by itself); a red rune clicked goes in at its price.
+        Click(screen.transform.Find("Default/Sell"));
+        Assert.True(sell.gameObject.activeSelf);
+        Assert.Equal("0", Text(sell, "Count"));
+        Assert.False(sell.Find("Go/On").gameObject.activeSelf);
+        Click(listed()[0]);
+        Assert.Equal("1", Text(sell, "Count"));
+        Assert.Equal("5", Text(sell, "Price"));
+        Assert.Equal(new[] { "Red rune" }, sell.Find("Grid").GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Select(r => Text(r, "Name")));
+        Assert.True(sell.Find("Go/On").gameObject.activeSelf);
+
+        // Sold: the rune goes, its five gold come, and the screen is back to its slots and inventory.
+        Click(sell.Find("Go"));
+        Assert.True(RunUntil(() => Owned(RedRune) == runes - 1, 5), "sold");
+        Assert.Equal(gold + 5, Owned(Gold));
+        Assert.False(sell.gameObject.activeSelf);
+        Assert.Equal(runes - 1, listed().Length);
+        BackToLobby();
+    }
+
+    [Fact]
     public void TheUserInfoChangesTheRepresentEmblemToAnotherOwnedOne()
     {
         // The user info shows the emblem the player starts with; ChangeRepresent lists the emblems, the owned ones
