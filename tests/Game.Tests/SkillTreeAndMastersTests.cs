@@ -12,7 +12,7 @@ using static LobbyFixture;
 /// </summary>
 public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
-    const int Gold = 1001, Crystal = 1002, TreeSkill = 1, Mate = 2, MateBlade = 3111, MateStone = 5001, RedRune = 3201, RedRuneRank2 = 3202;
+    const int Gold = 1001, Crystal = 1002, TreeSkill = 1, Mate = 2, MateBlade = 3111, MateStone = 5001, RedRune = 3201, RedRuneRank2 = 3202, GrowDrink = 351;
 
     public SkillTreeAndMastersTests(LobbyFixture lobby) { }
 
@@ -407,6 +407,46 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.False(sell.gameObject.activeSelf);
         Assert.Equal(runes - 1, listed().Length);
         BackToLobby();
+    }
+
+    /// <summary>A player's tap on a pressed-and-released widget: NGUI's camera sends OnPress down and up with the touch.</summary>
+    static void Tap(Component widget)
+    {
+        Assert.True(widget.gameObject.activeInHierarchy, widget.name + " is not shown");
+        UICamera.currentTouch = new UICamera.MouseOrTouch { current = widget.gameObject };
+        widget.SendMessage("OnPress", true);
+        widget.SendMessage("OnPress", false);
+        UICamera.currentTouch = null;
+    }
+
+    [Fact]
+    public void AGrowDrinkTappedGivesTheMateItsExpWhichIsSentAsThePanelIsLeft()
+    {
+        CharacterInstanceData mate = OwnedMate();
+        Give(GrowDrink, 2);
+        long exp = mate.EXP;
+        int drinks = Owned(GrowDrink);
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+
+        // The master info's level page: the mate's level and exp, the grow drinks owned and the exp of one.
+        Transform info = panel.transform.Find("MasterInfo");
+        Assert.Equal("1", Text(info, "Level"));
+        Assert.Equal(exp + "/100", Text(info, "Exp"));
+        Assert.Equal(drinks.ToString(), Text(info, "Drink1/Count"));
+        Assert.Equal("30", Text(info, "Drink1/Exp"));
+
+        // A tap on the drink gives the mate its thirty exp at once; the drink is sent as the panel is left.
+        Tap(info.Find("Drink1"));
+        Assert.Equal(exp + 30, mate.EXP);
+        Assert.Equal((exp + 30) + "/100", Text(info, "Exp"));
+        Assert.Equal((drinks - 1).ToString(), Text(info, "Drink1/Count"));
+        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
+        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy && BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE
+            .Character_Instance.GetCharacterData(mate.UUID).EXP == exp + 30, 5), "drink sent");
+        Assert.Equal(drinks - 1, Owned(GrowDrink));
+        Assert.Equal(drinks - 1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Item_Instance.GetItemCount(GrowDrink));
     }
 
     [Fact]
