@@ -106,22 +106,6 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         BackToLobby();
     }
 
-    [Fact]
-    public void TheMastersPanelShowsItsTroopViewForTheFirstMasterOwnedAndItsBackReturnsToTheLobby()
-    {
-        // The panel shows the troop view and the master info, for the first master the player owns (a new player owns none).
-        Click(Lobby.transform.Find("Master"));
-        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
-        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
-        Assert.True(panel.transform.Find("MasterInfo").gameObject.activeSelf);
-        Assert.Equal(Self.Character_Instance.GetSubCharacterList(false).FirstOrDefault(), BaseManager<TroopManager>.Instance.CHARACTER_INST_DATA);
-
-        // The top menu's Back leaves it for the lobby.
-        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
-        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "lobby");
-        Assert.False(panel.gameObject.activeInHierarchy);
-    }
-
     /// <summary>
     /// The mate, summoned for its stones through the virtual server's summon packet (the masters' list counts every
     /// master as owned, so its summon button is not shown to a player).
@@ -135,6 +119,28 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
             Assert.True(RunUntil(() => Self.Character_Instance.GetCharacterData(Mate) != null, 5), "mate summoned");
         }
         return Self.Character_Instance.GetCharacterData(Mate);
+    }
+
+    [Fact]
+    public void TheMastersPanelShowsTheMatesPreviewInHisTroopViewAndItsBackReturnsToTheLobby()
+    {
+        // The panel shows the troop view and the master info for the first master owned, the mate: his preview stands
+        // in his troop view (TroopView_2).
+        CharacterInstanceData mate = OwnedMate();
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+        Assert.True(panel.transform.Find("MasterInfo").gameObject.activeSelf);
+        Assert.Same(mate, BaseManager<TroopManager>.Instance.CHARACTER_INST_DATA);
+        TroopView_EventHandler view = null;
+        Assert.True(RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<TroopView_EventHandler>()) != null && view.TROOP_CHARACTER != null, 5), "mate's preview");
+        Assert.Equal("TroopView_2(Clone)", view.name);
+        Assert.Same(mate, view.TROOP_CHARACTER.GetComponent<HaObject>().InstanceData);
+
+        // The top menu's Back leaves it for the lobby, and the preview goes.
+        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
+        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy && view == null, 5), "lobby");
+        Assert.False(panel.gameObject.activeInHierarchy);
     }
 
     [Fact]
