@@ -345,6 +345,8 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal("Red rune of rank 2", Text(result, "Rune/Name"));
         Click(result.Find("Close"));
         Assert.False(result.gameObject.activeSelf);
+        Click(rankUp.Find("Close"));
+        Assert.False(rankUp.gameObject.activeSelf);
         BackToLobby();
     }
 
@@ -382,6 +384,8 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal("Red rune of rank 2", Text(result, "Rune/Name"));
         Click(result.Find("Close"));
         Assert.False(result.gameObject.activeSelf);
+        Click(compound.Find("Close"));
+        Assert.False(compound.gameObject.activeSelf);
         BackToLobby();
     }
 
