@@ -1,0 +1,496 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static LobbyFixture;
+
+/// <summary>
+/// The hero panel (the lobby's Hero), from the lobby a new player reaches (LobbyFixture), by clicks: the hero's level,
+/// stats and equipment, and what the panel does with the items. Each test goes back to the lobby at its end (and one
+/// that stopped on its way, when it is disposed).
+/// </summary>
+public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
+{
+    const int Gold = 1001, AbilityTicket = 1007, OptionTicket = 1008, Ring = 3301, RingRank2 = 3302, EnhanceStone = 4101;
+
+    public HeroPanelTests(LobbyFixture lobby) { }
+
+    public void Dispose() { BackToLobby(false); }
+
+    static int Owned(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
+
+    static CharacterInstanceData Hero { get { return Self.Character_Instance.GetCharacterData(Self.User_Instance.SelectTreeIndex); } }
+
+    static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
+
+    /// <summary>The items, made for the player through the virtual server's admin packet.</summary>
+    static List<ItemInstanceInfo> Give(int templateID, int count)
+    {
+        int before = Owned(templateID);
+        var had = new HashSet<string>(Self.Item_Instance.GetItemAll().Select(i => i.UUID));
+        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } });
+        Assert.True(RunUntil(() => Owned(templateID) == before + count, 5), "made " + templateID);
+        return Self.Item_Instance.GetItemAll().Where(i => i.TemplateID == templateID && !had.Contains(i.UUID)).ToList();
+    }
+
+    /// <summary>The lobby's Hero opens the panel on the lobby's main character.</summary>
+    static UI_HeroDetail_EventHandler OpenPanel()
+    {
+        Click(Lobby.transform.Find("Hero"));
+        UI_HeroDetail_EventHandler panel = WaitFor<UI_HeroDetail_EventHandler>("hero panel");
+        Assert.True(RunUntil(() => panel.SELECT_TREEINDEX == Self.User_Instance.SelectTreeIndex, 5), "hero panel shows the hero");
+        EngineLoop.RunFrame();
+        return panel;
+    }
+
+    /// <summary>The cells of the item page's grid, in order.</summary>
+    static Hero_Item_GridItem[] Cells(UI_HeroDetail_EventHandler panel)
+    {
+        return panel.transform.Find("Body/Equip/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>();
+    }
+
+    [Fact]
+    public void ThePanelShowsTheHerosLevelStatsAndTheItemsOfATab()
+    {
+        Give(Ring, 1);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+
+        // The lobby's main character stands at the panel's spot, its own spot closed; the hero's level and stats.
+        Transform stage = LobbyCharacterTrigger.LOBBY_CHARACTER_TRIGGER.transform;
+        Assert.Equal(Self.User_Instance.SelectTreeIndex, stage.Find("DetailPosition").GetComponentInChildren<HaObject>().TreeIndex);
+        Assert.False(stage.Find("CharacterPosition").gameObject.activeSelf);
+        Assert.Equal("1", Text(panel, "Body/Info/Level"));
+        Assert.Equal("100", Text(panel, "Body/Info/Attack"));
+        Assert.Equal("1,000", Text(panel, "Body/Info/Defence"));
+        Assert.Equal("1,000", Text(panel, "Body/Info/Life"));
+        Assert.Equal("636", Text(panel, "Body/Info/Power"));
+
+        // The accessories' tab lists the rings the player owns (and those of rank 2 ranked up); nothing is worn.
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        Hero_Item_GridItem[] cells = Cells(panel);
+        Assert.Equal(Owned(Ring) + Owned(RingRank2), cells.Length);
+        Assert.Equal(Owned(Ring), cells.Count(c => Text(c, "Name") == "Ring"));
+        Assert.Equal(0, panel.transform.Find("Body/Slots/Ring").childCount);
+
+        // Back in the lobby, the main character is back at its spot.
+        BackToLobby();
+        Assert.Null(stage.Find("DetailPosition").GetComponentInChildren<HaObject>());
+        Assert.True(stage.Find("CharacterPosition").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AnItemIsEquippedFromItsInfoLockedAndTakenOffFromItsSlot()
+    {
+        ItemInstanceInfo ring = Give(Ring, 1)[0];
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        Hero_Item_GridItem cell = Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID);
+
+        // The ring's click opens its info on the right: its stat, and its Equip.
+        Click(cell);
+        Transform info = panel.transform.Find("DetailViewPos/Acc/Right");
+        Assert.True(info.gameObject.activeInHierarchy, "ring's info");
+        Assert.Equal("HP", Text(info, "Stat/1/Name"));
+        Assert.Equal("10", Text(info, "Stat/1/Value"));
+
+        // Lock: the ring is locked for the player, and its info shows it.
+        Click(info.Find("Lock"));
+        Assert.True(RunUntil(() => info.Find("Locked").gameObject.activeSelf, 5), "lock shown");
+        Assert.True(Self.Item_Instance.GetItem(ring.UUID).ITEM_LOCK);
+
+        // Equip: the hero wears the ring, its slot shows it, and the list no longer holds it.
+        Click(info.Find("Equip"));
+        Assert.True(RunUntil(() => Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING) != null, 5), "ring worn");
+        Assert.True(RunUntil(() => panel.transform.Find("Body/Slots/Ring").childCount == 1, 5), "ring's slot");
+        Assert.Equal("Ring", Text(panel.transform.Find("Body/Slots/Ring").GetChild(0), "Name"));
+        Assert.DoesNotContain(Cells(panel), c => c.ITEM_INSTANCE.UUID == ring.UUID);
+
+        // The slot's ring opens its info on the left; UnEquip takes it off, back into the list.
+        Click(panel.transform.Find("Body/Slots/Ring").GetChild(0));
+        Transform worn = panel.transform.Find("DetailViewPos/Acc/Left");
+        Assert.True(worn.gameObject.activeInHierarchy, "worn ring's info");
+        Click(worn.Find("UnEquip"));
+        Assert.True(RunUntil(() => Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING) == null, 5), "ring taken off");
+        Assert.True(RunUntil(() => panel.transform.Find("Body/Slots/Ring").childCount == 0, 5), "empty slot");
+        Assert.Contains(Cells(panel), c => c.ITEM_INSTANCE.UUID == ring.UUID);
+        BackToLobby();
+    }
+
+    [Fact]
+    public void AnItemIsSoldForItsPriceAndAnotherDismantledIntoItsMaterials()
+    {
+        List<ItemInstanceInfo> rings = Give(Ring, 2);
+        int gold = Owned(Gold), stones = Owned(EnhanceStone);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+
+        // The first ring's Sell asks with its name and price; OK sells it for the gold.
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == rings[0].UUID));
+        Click(panel.transform.Find("DetailViewPos/Acc/Right/Sell"));
+        UI_Hero_Item_Sell_Resolution_EventHandler sell = WaitFor<UI_Hero_Item_Sell_Resolution_EventHandler>("sell popup");
+        Assert.Equal("Ring", Text(sell, "Desc"));
+        Assert.Equal("100", Text(sell, "Result"));
+        Click(sell.transform.Find("OK"));
+        Assert.True(RunUntil(() => Self.Item_Instance.GetItem(rings[0].UUID) == null, 5), "ring sold");
+        Assert.Equal(gold + 100, Owned(Gold));
+        Assert.True(RunUntil(() => sell == null && panel.transform.Find("DetailViewPos").childCount == 0, 5), "popup and info closed");
+        Assert.DoesNotContain(Cells(panel), c => c.ITEM_INSTANCE.UUID == rings[0].UUID);
+
+        // The other ring's Dismantle tells the three stones it breaks into; OK breaks it for the dismantling's gold.
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == rings[1].UUID));
+        Click(panel.transform.Find("DetailViewPos/Acc/Right/Resolution"));
+        UI_Hero_Item_Sell_Resolution_EventHandler dismantle = WaitFor<UI_Hero_Item_Sell_Resolution_EventHandler>("dismantle popup");
+        Assert.Equal("3", Text(dismantle, "Result"));
+        Assert.Equal("Enhance stone", Text(dismantle, "Material/Name"));
+        Click(dismantle.transform.Find("OK"));
+        Assert.True(RunUntil(() => Self.Item_Instance.GetItem(rings[1].UUID) == null, 5), "ring dismantled");
+        Assert.Equal(stones + 3, Owned(EnhanceStone));
+        Assert.Equal(gold + 100 - 10, Owned(Gold));
+        Assert.DoesNotContain(Cells(panel), c => c.ITEM_INSTANCE.UUID == rings[1].UUID);
+        BackToLobby();
+    }
+
+    [Fact]
+    public void TheCostumePagesSwitchHidesTheHerosHeadCostumeAndShowsItAgain()
+    {
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Pages/Costume"));
+        Assert.Equal(eHeroDetailPageType.E_EQUIP_COSTUME, panel.PAGE_TYPE);
+        Transform head = panel.transform.Find("Body/Costume/OnOff/Head");
+        Assert.True(head.GetComponent<UIToggle>().value);
+        Assert.True(Hero.IsCostumeView(eMainCharacterCostumeViewType.E_MAIN_COSTUME_HEAD));
+
+        // The switch hides the head costume: the hero keeps it hidden, and the switch shows it off.
+        Click(head);
+        Assert.True(RunUntil(() => head.Find("Off").gameObject.activeSelf, 5), "switch off");
+        Assert.False(head.Find("On").gameObject.activeSelf);
+        Assert.False(Hero.IsCostumeView(eMainCharacterCostumeViewType.E_MAIN_COSTUME_HEAD));
+
+        // Again: shown.
+        Click(head);
+        Assert.True(RunUntil(() => head.Find("On").gameObject.activeSelf, 5), "switch on");
+        Assert.True(Hero.IsCostumeView(eMainCharacterCostumeViewType.E_MAIN_COSTUME_HEAD));
+        Click(panel.transform.Find("Body/Pages/Item"));
+        Assert.Equal(eHeroDetailPageType.E_EQUIP_ITEM, panel.PAGE_TYPE);
+        BackToLobby();
+    }
+
+    [Fact]
+    public void AnItemsInfoOpensTheItemSetsPopupWhichGoesBackToThePanel()
+    {
+        ItemInstanceInfo ring = Give(Ring, 1)[0];
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID));
+
+        // Set Info lists the sets with their options.
+        Click(panel.transform.Find("DetailViewPos/Acc/SetInfo"));
+        UI_SetInfo_EventHandler sets = WaitFor<UI_SetInfo_EventHandler>("item sets popup");
+        UI_SetInfo_GridItemHandler row = sets.GetComponentInChildren<UI_SetInfo_GridItemHandler>();
+        Assert.Equal("Ring set", Text(row, "Name"));
+        Assert.Equal("2 pieces: HP +10", Text(row, "Option1"));
+        Assert.Equal("3 pieces: defence +5", Text(row, "Option2"));
+
+        // X goes back to the panel.
+        Click(sets.transform.Find("X"));
+        Assert.True(RunUntil(() => !sets.gameObject.activeInHierarchy && panel.gameObject.activeInHierarchy, 5), "back to the panel");
+        BackToLobby();
+    }
+
+    [Fact]
+    public void AnItemIsEnhancedWithAStoneForGoldAndNotWithoutTheGoldItsNextGradeTakesWhoseShortcutLeadsToTheGoldShop()
+    {
+        ItemInstanceInfo ring = Give(Ring, 1)[0];
+        Give(EnhanceStone, 2);
+        Give(Gold, 100);
+        int gold = Owned(Gold), stones = Owned(EnhanceStone);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID));
+
+        // Enhance lists the stones; one put in shows its chance and the gold it takes.
+        Click(panel.transform.Find("DetailViewPos/Acc/Right/Enhance"));
+        UI_Hero_Item_UpGrade_EventHandler enhance = WaitFor<UI_Hero_Item_UpGrade_EventHandler>("enhancement");
+        Hero_Item_GridItem stone = enhance.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single();
+        Assert.Equal("Enhance stone", Text(stone, "Name"));
+        Assert.False(enhance.transform.Find("Enhance/CostOn").gameObject.activeSelf);
+        Click(stone);
+        Assert.Equal("100%", Text(enhance, "Enhance/Percent"));
+        Assert.Equal("x 100", Text(enhance, "Enhance/Cost"));
+
+        // Enhance: the ring is +1 for a stone and the gold, and the result shows it.
+        Click(enhance.transform.Find("Enhance/CostOn"));
+        UI_Hero_Enhance_Result_Popup_EventHandler result = WaitFor<UI_Hero_Enhance_Result_Popup_EventHandler>("enhancement's result");
+        Assert.True(RunUntil(() => result.transform.Find("Success").gameObject.activeSelf, 5), "success shown");
+        Assert.Equal("+ 1", Text(result.transform.Find("Success/Item").GetChild(0), "Enhance"));
+        Assert.Equal(1, Self.Item_Instance.GetItem(ring.UUID).ITEM_ENHANCE_LEVEL);
+        Assert.Equal(gold - 100, Owned(Gold));
+        Assert.Equal(stones - 1, Owned(EnhanceStone));
+        Click(result.transform.Find("OK"));
+        Assert.True(RunUntil(() => result == null, 5), "result closed");
+
+        // The next grade takes more gold than the player has: refused with the not-enough-gold popup, nothing spent.
+        Click(enhance.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single());
+        Assert.Equal("x 1000000000", Text(enhance, "Enhance/Cost"));
+        Click(enhance.transform.Find("Enhance/CostOn"));
+        UI_Not_Enough_Wealth_Popup refusal = WaitFor<UI_Not_Enough_Wealth_Popup>("not enough gold");
+        Assert.Equal("Not enough gold", Text(refusal, "Title"));
+        Assert.Equal("You do not have enough gold.", Text(refusal, "Message1"));
+        Assert.Equal(1, Self.Item_Instance.GetItem(ring.UUID).ITEM_ENHANCE_LEVEL);
+        Assert.Equal(gold - 100, Owned(Gold));
+        Assert.Equal(stones - 1, Owned(EnhanceStone));
+
+        // Its OK follows gold's shortcut: the total shop on its gold page, which sells gold; Back leaves it.
+        Click(refusal.transform.Find("OK"));
+        UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("gold shop");
+        Assert.True(RunUntil(() => refusal == null, 5), "refusal closed");
+        Assert.Equal("Pf_Ui_Promotion_Shop_Thai", shop.name.Replace("(Clone)", ""));
+        Assert.True(RunUntil(() => shop.GetComponentsInChildren<UI_WealthShopGridItem>().Any(g => Text(g, "Name") == "Gold"), 5), "gold sold");
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+        Assert.True(RunUntil(() => shop == null || !shop.gameObject.activeInHierarchy, 5), "shop closed");
+
+        // Close: back on the panel, whose list shows the ring at +1.
+        Click(enhance.transform.Find("Close"));
+        Assert.True(RunUntil(() => enhance == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
+        Assert.Equal("+ 1", Text(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID), "Enhance"));
+        BackToLobby();
+    }
+
+    [Fact]
+    public void ARingLevelsUpOnAnotherRingToItsTopLevelAndThenRanksUpOnAThirdForGold()
+    {
+        List<ItemInstanceInfo> rings = Give(Ring, 3);
+        Give(Gold, 150);
+        int gold = Owned(Gold), ranked = Owned(RingRank2);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == rings[0].UUID));
+        Transform info = panel.transform.Find("DetailViewPos/Acc/Right");
+        Assert.False(info.Find("RankUp").gameObject.activeSelf);
+
+        // Level Up lists the rings it can eat; one put in shows the level it gives and the gold it takes.
+        Click(info.Find("LevelUp"));
+        UI_Hero_Item_UpGrade_EventHandler levelUp = WaitFor<UI_Hero_Item_UpGrade_EventHandler>("level-up");
+        Transform page = levelUp.transform.Find("LevelUp");
+        Assert.Equal("1", Text(page, "PrevLevel"));
+        Assert.False(page.Find("LevelUpOn").gameObject.activeSelf);
+        Click(levelUp.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single(c => c.ITEM_INSTANCE.UUID == rings[1].UUID));
+        Assert.Equal("2", Text(page, "NextLevel"));
+        Assert.Equal("x 50", Text(page, "Cost"));
+        Assert.Equal("(1/10)", Text(page, "Selected"));
+
+        // Level Up: the ring is at its top level for the other ring and the gold, and the result shows it.
+        Click(page.Find("LevelUpOn"));
+        UI_Hero_Levelup_Result_Popup_EventHandler result = WaitFor<UI_Hero_Levelup_Result_Popup_EventHandler>("level-up's result");
+        Assert.True(RunUntil(() => result.transform.Find("Result").gameObject.activeSelf, 5), "result shown");
+        Assert.Equal("Lv. Max", Text(result, "Result/Level"));
+        Assert.Equal(2, Self.Item_Instance.GetItem(rings[0].UUID).ItemLevel);
+        Assert.Null(Self.Item_Instance.GetItem(rings[1].UUID));
+        Assert.Equal(gold - 50, Owned(Gold));
+        Click(result.transform.Find("OK"));
+        Assert.True(RunUntil(() => result == null && levelUp == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
+
+        // At its top level the ring's info shows Rank Up, which takes a ring of its rank: put in, it shows Rank Up.
+        Assert.True(info.Find("RankUp").gameObject.activeSelf);
+        Assert.False(info.Find("LevelUp").gameObject.activeSelf);
+        Click(info.Find("RankUp"));
+        UI_Hero_Item_UpGrade_EventHandler rankUp = WaitFor<UI_Hero_Item_UpGrade_EventHandler>("rank-up");
+        page = rankUp.transform.Find("RankUp");
+        Assert.Equal("(0/1)", Text(page, "Count"));
+        Assert.Equal("x100", Text(page, "Cost"));
+        Click(rankUp.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single(c => c.ITEM_INSTANCE.UUID == rings[2].UUID));
+        Assert.Equal("(1/1)", Text(page, "Count"));
+
+        // Rank Up: both rings and the gold make a ring of rank 2, which the result shows after the ring it was.
+        Click(page.Find("RankUpOn"));
+        UI_Hero_RankUp_Result_EventHandler ranks = WaitFor<UI_Hero_RankUp_Result_EventHandler>("rank-up's result");
+        Assert.True(RunUntil(() => ranks.transform.Find("Result").gameObject.activeSelf, 5), "result shown");
+        Assert.Equal("Ring", Text(ranks.transform.Find("Result/Before").GetChild(0), "Name"));
+        Assert.Equal("Ring of rank 2", Text(ranks.transform.Find("Result/After").GetChild(0), "Name"));
+        Assert.Equal(ranked + 1, Owned(RingRank2));
+        Assert.Null(Self.Item_Instance.GetItem(rings[0].UUID));
+        Assert.Null(Self.Item_Instance.GetItem(rings[2].UUID));
+        Assert.Equal(gold - 150, Owned(Gold));
+
+        // OK goes back to the panel, whose list holds the ring of rank 2.
+        Click(ranks.transform.Find("OK"));
+        Assert.True(RunUntil(() => ranks == null && rankUp == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
+        Assert.Contains(Cells(panel), c => c.ITEM_INSTANCE.TemplateID == RingRank2 && Text(c, "Name") == "Ring of rank 2");
+        BackToLobby();
+    }
+
+    [Fact]
+    public void AutoEquipWearsTheBestRingAndThenFindsNothingBetterToWear()
+    {
+        Give(Ring, 2);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Assert.Null(Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING));
+
+        // Auto Equip shows a ring for the empty ring slot, marked new; OK wears it.
+        Click(panel.transform.Find("Body/AutoEquip"));
+        UI_Hero_AutoEquipItem_Popup_EventHandler auto = WaitFor<UI_Hero_AutoEquipItem_Popup_EventHandler>("auto-equip");
+        Assert.True(RunUntil(() => auto.gameObject.activeSelf, 5), "auto-equip shown");
+        Hero_Item_GridItem pick = auto.transform.Find("Ring").GetComponentInChildren<Hero_Item_GridItem>();
+        Assert.Equal(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING, pick.ITEM_INSTANCE.Template.ItemSubType);
+        Assert.True(auto.transform.Find("New/Ring").gameObject.activeSelf);
+        Assert.Equal(0, auto.transform.Find("Weapon").childCount);
+        string uuid = pick.ITEM_INSTANCE.UUID;
+        Click(auto.transform.Find("OK"));
+        Assert.True(RunUntil(() => auto == null, 5), "auto-equip closed");
+        Assert.Equal(uuid, Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING).UUID);
+        Assert.True(RunUntil(() => panel.transform.Find("Body/Slots/Ring").childCount == 1, 5), "ring's slot");
+
+        // Again: the other ring is no better, told in passing; no popup stays.
+        Click(panel.transform.Find("Body/AutoEquip"));
+        UI_Flexible_LabelPopup told = WaitFor<UI_Flexible_LabelPopup>("nothing better");
+        Assert.Equal("The hero already wears the best items.", Text(told, "Label"));
+        Assert.Null(Object.FindObjectOfType<UI_Hero_AutoEquipItem_Popup_EventHandler>());
+
+        // The slot's ring is taken off again.
+        Click(panel.transform.Find("Body/Slots/Ring").GetChild(0));
+        Click(panel.transform.Find("DetailViewPos/Acc/Left/UnEquip"));
+        Assert.True(RunUntil(() => Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING) == null, 5), "ring taken off");
+        BackToLobby();
+    }
+
+    [Fact]
+    public void AnItemsOptionIsChangedForAnOptionChangeTicket()
+    {
+        ItemInstanceInfo ring = Give(Ring, 1)[0];
+        Give(OptionTicket, 1);
+        int tickets = Owned(OptionTicket);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID));
+        Transform info = panel.transform.Find("DetailViewPos/Acc/Right");
+        Assert.Equal("5", Text(info, "Option/1/Value"));
+
+        // Option Change shows the option and the tickets; OK asks, and the box's OK changes it for a ticket.
+        Click(info.Find("OptionChange"));
+        UI_Hero_RankOptionChange_EventHandler change = WaitFor<UI_Hero_RankOptionChange_EventHandler>("option change");
+        Assert.Equal("5", Text(change, "Current/1/Value"));
+        Assert.Equal(tickets.ToString(), Text(change, "Tickets"));
+        MessageBox_EventHandler ask = BoxAfter(() => Click(change.transform.Find("OK")), "Pf_Gui_MessageBox_OKCANCEL");
+        Click(ask.transform.Find("OK"));
+        Assert.True(RunUntil(() => Owned(OptionTicket) == tickets - 1, 5), "ticket spent");
+        Assert.Equal(5f, Self.Item_Instance.GetItem(ring.UUID).GetStat(eItemGrowType.E_ITEM_GROW_TYPE_DYNAMIC_1, 2));
+        Assert.True(RunUntil(() => Text(change, "Next/1/Value") == "5", 5), "new option shown");
+        Assert.Equal((tickets - 1).ToString(), Text(change, "Tickets"));
+        Assert.Equal(tickets > 1, change.transform.Find("OK").gameObject.activeSelf);
+        Click(change.transform.Find("Exit"));
+        Assert.True(RunUntil(() => change == null, 5), "option change closed");
+        BackToLobby();
+    }
+
+    [Fact]
+    public void AnItemsOptionValueIsRolledAgainForAnAbilityChangeTicket()
+    {
+        ItemInstanceInfo ring = Give(Ring, 1)[0];
+        Give(AbilityTicket, 1);
+        int tickets = Owned(AbilityTicket);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID));
+
+        // Option Value Change shows the value and the tickets; OK asks, and the box's OK rolls it again for a ticket.
+        Click(panel.transform.Find("DetailViewPos/Acc/Right/OptionStatChange"));
+        UI_Hero_OptionStatChange_EventHandler change = WaitFor<UI_Hero_OptionStatChange_EventHandler>("option value change");
+        Assert.Equal("5", Text(change, "Current/1/Value"));
+        Assert.Equal(tickets.ToString(), Text(change, "Tickets"));
+        MessageBox_EventHandler ask = BoxAfter(() => Click(change.transform.Find("OK")), "Pf_Gui_MessageBox_OKCANCEL");
+        Click(ask.transform.Find("OK"));
+        Assert.True(RunUntil(() => Owned(AbilityTicket) == tickets - 1, 5), "ticket spent");
+        Assert.Equal(5f, Self.Item_Instance.GetItem(ring.UUID).GetStat(eItemGrowType.E_ITEM_GROW_TYPE_DYNAMIC_1, 2));
+        Assert.True(RunUntil(() => Text(change, "Next/1/Value") == "5", 5), "new value shown");
+        Assert.Equal((tickets - 1).ToString(), Text(change, "Tickets"));
+        Click(change.transform.Find("Exit"));
+        Assert.True(RunUntil(() => change == null, 5), "option value change closed");
+        BackToLobby();
+    }
+
+    [Fact]
+    public void PickedItemsAreSoldAtOnceFromTheSellListAndDismantledAtOnceFromTheDismantleList()
+    {
+        List<ItemInstanceInfo> rings = Give(Ring, 4);
+        int gold = Owned(Gold), stones = Owned(EnhanceStone);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        System.Func<ItemInstanceInfo, Hero_Item_GridItem> cell = ring => Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID);
+
+        // Select Sell: two rings picked in the list show in the window with their price; Sell sells both.
+        Click(panel.transform.Find("Body/SelectSellButton"));
+        Transform sell = panel.transform.Find("Body/SelectSell");
+        Assert.True(sell.gameObject.activeInHierarchy, "sell list");
+        Assert.Equal("10", Text(sell, "Max"));
+        Click(cell(rings[0]));
+        Click(cell(rings[1]));
+        Assert.Equal("02", Text(sell, "Count"));
+        Assert.Equal("200", Text(sell, "Price"));
+        Assert.Equal(2, sell.Find("Grid").childCount);
+        Click(sell.Find("Sell"));
+        Assert.True(RunUntil(() => !sell.gameObject.activeSelf, 5), "sell list closed");
+        Assert.Null(Self.Item_Instance.GetItem(rings[0].UUID));
+        Assert.Null(Self.Item_Instance.GetItem(rings[1].UUID));
+        Assert.Equal(gold + 200, Owned(Gold));
+
+        // Select Dismantle: the other two picked show the six stones they break into; Dismantle breaks both.
+        Click(panel.transform.Find("Body/SelectResolutionButton"));
+        Transform dismantle = panel.transform.Find("Body/SelectResolution");
+        Assert.True(dismantle.gameObject.activeInHierarchy, "dismantle list");
+        Click(cell(rings[2]));
+        Click(cell(rings[3]));
+        Assert.Equal("02", Text(dismantle, "Count"));
+        Hero_Item_GridItem material = dismantle.Find("Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single();
+        Assert.Equal("Enhance stone", Text(material, "Name"));
+        Assert.Equal("x6", material.GetComponentsInChildren<UILabel>().Last().text);
+        Click(dismantle.Find("Resolution"));
+        Assert.True(RunUntil(() => !dismantle.gameObject.activeSelf, 5), "dismantle list closed");
+        Assert.Null(Self.Item_Instance.GetItem(rings[2].UUID));
+        Assert.Null(Self.Item_Instance.GetItem(rings[3].UUID));
+        Assert.Equal(stones + 6, Owned(EnhanceStone));
+        Assert.Equal(gold + 200 - 20, Owned(Gold));
+        Assert.DoesNotContain(Cells(panel), c => rings.Any(r => r.UUID == c.ITEM_INSTANCE.UUID));
+        BackToLobby();
+    }
+
+    [Fact]
+    public void SomeOfAMaterialAreSoldFromTheMaterialsTabForTheirPrice()
+    {
+        Give(EnhanceStone, 3);
+        int gold = Owned(Gold), stones = Owned(EnhanceStone);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+
+        // The materials' tab lists the stones; a click shows them with how many are owned.
+        Click(panel.transform.Find("Body/Tabs/Material"));
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.TemplateID == EnhanceStone));
+        Transform window = panel.transform.Find("DetailViewPos/Material/Right");
+        Assert.Equal("Enhance stone", Text(window, "Name"));
+        Assert.Equal(stones.ToString(), Text(window, "Count"));
+
+        // Sell: two chosen by Plus give ten gold; Sell sells them.
+        Click(window.Find("Sell"));
+        UI_Hero_Material_Sell_Quantity_Choose_EventHandler sell = WaitFor<UI_Hero_Material_Sell_Quantity_Choose_EventHandler>("material's sell popup");
+        Assert.Equal(stones.ToString(), Text(sell, "Max"));
+        Click(sell.transform.Find("Plus"));
+        Click(sell.transform.Find("Plus"));
+        Assert.Equal("2", Text(sell, "Number"));
+        Assert.Contains("]10[-]", Text(sell, "Price"));
+        Click(sell.transform.Find("Sell"));
+        Assert.True(RunUntil(() => Owned(EnhanceStone) == stones - 2, 5), "stones sold");
+        Assert.Equal(gold + 10, Owned(Gold));
+        Assert.True(RunUntil(() => sell == null, 5), "sell popup closed");
+        Assert.Equal((stones - 2).ToString(), Text(window, "Count"));
+        BackToLobby();
+    }
+
+    /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
+    static void BackToLobby(bool assert = true)
+    {
+        for (int i = 0; i < 5 && !Lobby.gameObject.activeInHierarchy; ++i)
+        {
+            UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
+            RunUntil(() => Lobby.gameObject.activeInHierarchy, 1);
+        }
+        if (assert) Assert.True(Lobby.gameObject.activeInHierarchy, "lobby");
+    }
+}

@@ -1,0 +1,253 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using static LobbyFixture;
+
+/// <summary>
+/// The modes from the lobby's mode button, as a player plays them by clicks: the mode list, each mode's screen and deck,
+/// its stage played under auto battle, and what its end pays or records.
+/// </summary>
+public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
+{
+    const int Gold = 1001, Crystal = 1002, Stamina = 1003, GoblinTicket = 1006;
+
+    public ModesTests(LobbyFixture lobby)
+    {
+        // The new player has no market review pending (a gacha of an earlier player in this process saves one).
+        BaseManager<MarketReviewManager>.Instance.SAVEDKEY = false;
+    }
+
+    /// <summary>Each test goes back to the lobby by the top menu's back button (through the mode's screens and the mode list).</summary>
+    public void Dispose()
+    {
+        for (int i = 0; i < 6 && !(InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy); ++i)
+        {
+            Transform back = UI_TopMenu_EventHandler.TOP_MENU_EVENT != null ? UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back") : null;
+            if (back != null && back.gameObject.activeInHierarchy && BaseManager<FadeManager>.Instance.IsFadeEnd()) back.SendMessage("OnClick");
+            RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 2);
+        }
+        // The lobby's refresh, which its entry asks the server for, is answered before the next test (or the next
+        // class's new start) goes on.
+        RunUntil(() => false, 2);
+    }
+
+    static bool InState(eStateType state)
+    {
+        return StateManager.Instance.GetCurrentStateType() == state && !StateManager.Instance.IS_SCENE_CHANING;
+    }
+
+    /// <summary>From the lobby (or a mode's screen) to the mode list, by the lobby's mode button.</summary>
+    static UI_ModeList_EventHandler OpenModeList()
+    {
+        if (!InState(eStateType.E_STATE_TYPE_MODE_LIST))
+        {
+            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby");
+            Click(Lobby.transform.Find("ModeList"));
+        }
+        UI_ModeList_EventHandler list = null;
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && (list = Object.FindObjectOfType<UI_ModeList_EventHandler>()) != null
+            && list.gameObject.activeInHierarchy, 10), "the mode list");
+        return list;
+    }
+
+    static StageBaseTemplateData Stage(int grade, int episode, int stage) { return BaseManager<StageTemplateManager>.Instance.GetStage(grade, episode, stage); }
+
+    static StageInfoData Played(StageBaseTemplateData stage) { return Self.STAGE_INFO.GetStageInfo(stage, Self.User_Instance.SelectTreeIndex); }
+
+    static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
+
+    /// <summary>What the game's admin tool makes for the player (a mode's tickets, the crystals of a reset).</summary>
+    static void Give(int templateID, int count)
+    {
+        int before = Count(templateID);
+        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } });
+        Assert.True(RunUntil(() => Count(templateID) == before + count, 5), "the item was not made");
+    }
+
+    /// <summary>The stage's scene is up and its play has begun; the player turns on the hero's auto battle.</summary>
+    static GameGUI PlayingUnderAutoBattle()
+    {
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation
+            && BaseManager<CharacterManager>.Instance.MainCharacter != null, 10), "the stage's play did not begin");
+        GameGUI gui = Object.FindObjectOfType<GameGUI>();
+        Click(gui.transform.Find(gui.transform.Find("AutoOn").gameObject.activeInHierarchy ? "AutoOn" : "AutoOff"));
+        if (!gui.transform.Find("Auto/HeroOn").gameObject.activeInHierarchy)
+            Click(gui.transform.Find("Auto/Hero"));
+        Click(gui.transform.Find("Auto/Confirm"));
+        Assert.True(BaseManager<AutoSkillManager>.Instance.HeroAuto);
+        return gui;
+    }
+
+    /// <summary>The daily dungeon's level select, from the mode list's daily button and the dungeon's door.</summary>
+    static UI_DailyDungeon_Stage_EventHandler OpenDailyLevels()
+    {
+        Click(OpenModeList().transform.Find("Scroll/Daily"));
+        UI_Daily_EventHandler daily = WaitFor<UI_Daily_EventHandler>("daily dungeon");
+        Click(daily.transform.Find("Dungeon1"));
+        return WaitFor<UI_DailyDungeon_Stage_EventHandler>("daily dungeon's levels");
+    }
+
+    [Fact]
+    public void TheModeListFromTheLobbysModeButtonNamesEachModeLocksTheOnesWithoutAnEntryOpensTheInfiniteRuneAndGoesBackToTheLobby()
+    {
+        UI_ModeList_EventHandler list = OpenModeList();
+        Transform gold = list.transform.Find("Scroll/Gold");
+        Assert.Equal("Gold Goblin", gold.Find("Name").GetComponent<UILabel>().text);
+        Assert.False(gold.Find("Lock").gameObject.activeSelf);
+        Assert.Equal("Daily Dungeon", list.transform.Find("Scroll/Daily/Name").GetComponent<UILabel>().text);
+        // The arena is played only against the real servers: the virtual mode keeps it locked.
+        Assert.True(list.transform.Find("Scroll/PVP/Lock").gameObject.activeSelf);
+        Assert.False(list.transform.Find("Scroll/PVP").GetComponent<Collider>().enabled);
+        // The infinite rune opens on its floors (the underground prison's screen, with the rune's dungeon).
+        Click(list.transform.Find("Scroll/InfinityRune"));
+        UI_InfiniteDungeon_EventHandler rune = WaitFor<UI_InfiniteDungeon_EventHandler>("infinite rune");
+        Assert.Equal("Infinite Rune", rune.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.True(rune.GetFloorEventHandler(1).transform.Find("Select").gameObject.activeSelf);
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+        Assert.True(RunUntil(() => rune == null || !rune.gameObject.activeInHierarchy, 5), "the infinite rune stayed");
+        Assert.True(RunUntil(() => list.gameObject.activeInHierarchy, 5), "the mode list again");
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
+    }
+
+    [Fact]
+    public void TheDailyDungeonsLevelIsPlayedUnderAutoBattleUsesTheDaysEntryAndGoesBackToTheDailyDungeon()
+    {
+        StageBaseTemplateData daily = Stage(200, 1, 1);
+        int stamina = Count(Stamina);
+        UI_DailyDungeon_Stage_EventHandler levels = OpenDailyLevels();
+        Assert.Equal("Forest of Trials", levels.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("Beginner", levels.transform.Find("Level1/Open/Title").GetComponent<UILabel>().text);
+        Assert.True(levels.transform.Find("Level1/Select").gameObject.activeSelf);
+        Click(levels.transform.Find("DeckSetting"));
+        BaseDeckSetting_EventHandler deck = WaitFor<BaseDeckSetting_EventHandler>("daily dungeon's deck");
+        Assert.Equal("-5", deck.transform.Find("Start/Cost").GetComponent<UILabel>().text);
+        Click(deck.transform.Find("Start"));
+        PlayingUnderAutoBattle();
+        Assert.Equal(1, Played(daily).DAILY_JOIN_COUNT);
+        Assert.Equal(stamina - 5, Count(Stamina));
+
+        GameResult_Stage_EventHandler result = WaitFor<GameResult_Stage_EventHandler>("result", 30);
+        Assert.True(RunUntil(() => result.transform.Find("Result/Panel").gameObject.activeInHierarchy, 10), "the result was not shown");
+        Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
+        Assert.Equal(1, Played(daily).CLEAR_COUNT);
+        Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/StageSelect").gameObject.activeInHierarchy, 10), "the result's buttons");
+        Click(result.transform.Find("Result/Panel/Buttons/StageSelect"));
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && Object.FindObjectOfType<UI_DailyDungeon_Stage_EventHandler>() != null, 10), "the daily dungeon again");
+    }
+
+    static Transform Floor(UI_InfiniteDungeon_EventHandler prison, int episode)
+    {
+        UI_InfiniteDungeon_Floor_EventHandler floor = prison.GetFloorEventHandler(episode);
+        Assert.True(floor != null, "floor " + episode);
+        return floor.transform;
+    }
+
+    [Fact]
+    public void TheUndergroundPrisonsFirstFloorIsPlayedUnderAutoBattleAndItsRetryShowsTheNextFloorOpen()
+    {
+        StageBaseTemplateData first = Stage(300, 1, 1);
+        Click(OpenModeList().transform.Find("Scroll/Infinity"));
+        UI_InfiniteDungeon_EventHandler prison = WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison");
+        Assert.Equal("Underground Prison", prison.transform.Find("Title").GetComponent<UILabel>().text);
+        // Floor 1 is open and selected; floor 2 opens once floor 1 is cleared.
+        Assert.Equal("Floor 1", Floor(prison, 1).Find("Name").GetComponent<UILabel>().text);
+        Assert.True(Floor(prison, 1).Find("Select").gameObject.activeSelf);
+        Assert.True(Floor(prison, 2).Find("Close").gameObject.activeSelf);
+        Transform info = prison.transform.Find("StageInfo");
+        Assert.Equal("(1/1)", info.Find("Count").GetComponent<UILabel>().text);
+        Click(info.Find("DeckSetting"));
+        UnderGround_Prison_Decksetting_EventHandler deck = WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck");
+        Assert.Equal("Underground Prison", deck.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.True(deck.transform.Find("KeyInfo").gameObject.activeSelf);
+        Click(deck.transform.Find("StarInfo"));
+        Popup_StageClearCondition_EventHandler stars = WaitFor<Popup_StageClearCondition_EventHandler>("the floor's star conditions");
+        Click(stars.transform.Find("Close"));
+        Assert.True(RunUntil(() => stars == null || !stars.gameObject.activeInHierarchy, 5), "the star conditions stayed");
+        Click(deck.transform.Find("Start"));
+        PlayingUnderAutoBattle();
+        Assert.NotNull(Object.FindObjectOfType<InfinityTrigger>());
+        Assert.Equal(1, Played(first).DAILY_JOIN_COUNT);
+
+        GameResult_Stage_EventHandler result = WaitFor<GameResult_Stage_EventHandler>("result", 30);
+        Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/Retry").gameObject.activeInHierarchy, 15), "the result's buttons");
+        Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
+        Assert.True(result.transform.Find("KeyInfo").gameObject.activeSelf);
+        Assert.Equal(1, Played(first).CLEAR_COUNT);
+        Click(result.transform.Find("Result/Panel/Buttons/Retry"));
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && (prison = Object.FindObjectOfType<UI_InfiniteDungeon_EventHandler>()) != null
+            && prison.gameObject.activeInHierarchy, 10), "the underground prison again");
+        Assert.True(Floor(prison, 2).Find("Open").gameObject.activeSelf);
+        info = prison.transform.Find("StageInfo");
+        Assert.Equal("(0/1)", info.Find("Count").GetComponent<UILabel>().text);
+
+        // The day's entry is used: the deck button offers the entry's reset for 10 crystals, and bought, the entry is back.
+        Give(Crystal, 10);
+        int crystals = Count(Crystal);
+        Click(info.Find("DeckSetting"));
+        UI_Buy_Recovery_Ticket_Popup reset = WaitFor<UI_Buy_Recovery_Ticket_Popup>("the entry's reset");
+        Assert.Equal("Entries used up", reset.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("x 10", reset.transform.Find("Count").GetComponent<UILabel>().text);
+        Assert.Null(Object.FindObjectOfType<UnderGround_Prison_Decksetting_EventHandler>());
+        Click(reset.transform.Find("OK"));
+        Assert.True(RunUntil(() => info.Find("Count").GetComponent<UILabel>().text == "(1/1)", 5), "the entry was not given back");
+        Assert.Equal(crystals - 10, Count(Crystal));
+        Assert.Equal(1, Played(first).DAILY_INIT_COUNT);
+    }
+
+    [Fact]
+    public void TheGoldGoblinIsFoughtUnderAutoBattleForItsTicketAndPaysTheGoldOfTheDamageDone()
+    {
+        StageBaseTemplateData goblin = Stage(100, 1, 1);
+        Give(GoblinTicket, 1);
+        int gold = Count(Gold);
+        Click(OpenModeList().transform.Find("Scroll/Gold"));
+        UI_Goblin_Stage_EventHandler stages = WaitFor<UI_Goblin_Stage_EventHandler>("gold goblin's stages");
+        Assert.Equal("1", stages.transform.Find("Tickets").GetComponent<UILabel>().text);
+        Transform item = stages.transform.Find("Stage1");
+        Assert.Equal("Easy", item.Find("On/Title").GetComponent<UILabel>().text);
+        Assert.Equal("-1", item.Find("On/Cost").GetComponent<UILabel>().text);
+        Click(item);
+        BaseDeckSetting_EventHandler deck = WaitFor<BaseDeckSetting_EventHandler>("gold goblin's deck");
+        Click(deck.transform.Find("Start"));
+        PlayingUnderAutoBattle();
+        Assert.Equal(0, Count(GoblinTicket));
+
+        // The goblin's boss bar counts the gold of the damage done while it is fought.
+        UI_Boss_GoldDungeon bar = WaitFor<UI_Boss_GoldDungeon>("the goblin's boss bar");
+        UILabel counted = bar.GOLD_DUNGEON_UI.transform.Find("Label").GetComponent<UILabel>();
+        Assert.True(RunUntil(() => counted == null || (counted.text != "0" && counted.text != ""), 15), "the damage's gold was not counted");
+        GameResult_Goblin_EventHandler result = WaitFor<GameResult_Goblin_EventHandler>("result", 30);
+        Transform panel = result.transform.Find("Result/Panel");
+        Assert.True(RunUntil(() => panel.Find("DamageGold").GetComponent<UILabel>().text == "300", 15), "the result's gold of the damage");
+        Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
+        // The goblin's 300 HP fell: 300 gold for the damage, the time left's gold, and the clear's 200.
+        int time = int.Parse(panel.Find("TimeGold").GetComponent<UILabel>().text.Replace(",", ""));
+        Assert.True(time > 0);
+        Assert.True(RunUntil(() => panel.Find("TotalGold").GetComponent<UILabel>().text == (300 + time).ToString("#,##0"), 5), "the result's total gold");
+        Assert.True(Count(Gold) >= gold + 300 + time + 200, "the gold paid");
+        Assert.Equal(1, Played(goblin).CLEAR_COUNT);
+        Click(panel.Find("Buttons/StageSelect"));
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && Object.FindObjectOfType<UI_Goblin_Stage_EventHandler>() != null
+            && Object.FindObjectOfType<UI_Goblin_Stage_EventHandler>().gameObject.activeInHierarchy, 10), "the gold goblin's stages again");
+    }
+
+    [Fact]
+    public void TheGoldGoblinWithoutATicketIsRefusedWithItsMessage()
+    {
+        Assert.Equal(0, Count(GoblinTicket));
+        Click(OpenModeList().transform.Find("Scroll/Gold"));
+        UI_Goblin_Stage_EventHandler stages = WaitFor<UI_Goblin_Stage_EventHandler>("gold goblin's stages");
+        Assert.Equal("0", stages.transform.Find("Tickets").GetComponent<UILabel>().text);
+        Click(stages.transform.Find("Stage1"));
+        BaseDeckSetting_EventHandler deck = WaitFor<BaseDeckSetting_EventHandler>("gold goblin's deck");
+        MessageBox_EventHandler box = BoxAfter(() => Click(deck.transform.Find("Start")), "Pf_Gui_MessageBox_OK");
+        Assert.Equal("Notice", box.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("You have no gold goblin ticket left.", box.transform.Find("Text").GetComponent<UILabel>().text);
+        Click(box.transform.Find("OK"));
+        Assert.True(RunUntil(() => box == null, 5), "the refusal's box stayed");
+        // No play began: the deck is still shown on the mode list.
+        Assert.True(InState(eStateType.E_STATE_TYPE_MODE_LIST));
+        Assert.True(deck.gameObject.activeInHierarchy);
+    }
+}
