@@ -1,0 +1,508 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static LobbyFixture;
+
+/// <summary>
+/// The hero's skill tree, the masters' screens, the books and the represent change, from the lobby a new player
+/// reaches (LobbyFixture), by clicks. Each test goes back to the lobby at its end (and one that stopped on its way,
+/// when it is disposed).
+/// </summary>
+public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDisposable
+{
+    const int Gold = 1001, Crystal = 1002, TreeSkill = 1, Mate = 2, MateBlade = 3111, MateStone = 5001, RedRune = 3201, RedRuneRank2 = 3202, GrowDrink = 351;
+
+    public SkillTreeAndMastersTests(LobbyFixture lobby) { }
+
+    public void Dispose() { BackToLobby(false); }
+
+    static int Owned(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
+
+    static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
+
+    /// <summary>The items, made for the player through the virtual server's admin packet.</summary>
+    static void Give(int templateID, int count)
+    {
+        int before = Owned(templateID);
+        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } });
+        Assert.True(RunUntil(() => Owned(templateID) == before + count, 5), "made " + templateID);
+    }
+
+    [Fact]
+    public void TheSkillTreeRaisesANodeAppliesItBuysAPointResetsForGoldAndBuysNoPointBeyondTheCrystals()
+    {
+        Give(Crystal, 10);
+        Give(Gold, 100);
+        int crystals = Owned(Crystal), gold = Owned(Gold);
+        Click(Lobby.transform.Find("SkillTree"));
+        UI_Hero_SkillTree_EventHandler tree = WaitFor<UI_Hero_SkillTree_EventHandler>("skill tree");
+        string hero = tree.CHAR_INSTANCE_DATA.UUID;
+
+        // The level 1 hero has two points (his level and the one he starts with), one spent on the skill he starts
+        // with; the active page's node is not learned: its level of the top, and its description.
+        Assert.Equal("2", Text(tree, "TotalPoint"));
+        Assert.Equal("1", Text(tree, "RestPoint"));
+        Assert.Equal("[-]0[-] / 2", Text(tree, "Active/1/Level"));
+        Click(tree.transform.Find("Active/1"));
+        Assert.True(tree.transform.Find("Active/1/Select").gameObject.activeSelf);
+        Assert.Equal("Sharp blade", Text(tree, "Desc/Name"));
+        Assert.Equal("00", Text(tree, "Desc/Level"));
+        Assert.Equal("01", Text(tree, "Desc/NextLevel"));
+
+        // Upgrade raises it for now with the point left (shown green, to apply); the next upgrade has no point.
+        Click(tree.transform.Find("Upgrade"));
+        Assert.Equal("0", Text(tree, "RestPoint"));
+        Assert.Equal("[73ff3c]1[-] / 2", Text(tree, "Active/1/Level"));
+        Assert.Equal("01", Text(tree, "Desc/Level"));
+        Assert.False(tree.transform.Find("Upgrade").GetComponent<UIButton>().isEnabled);
+        Assert.True(tree.transform.Find("Apply/Active").gameObject.activeSelf);
+
+        // Apply asks, and its OK sends the level: the hero owns the node at level 1.
+        Click(BoxAfter(() => Click(tree.transform.Find("Apply")), "Pf_Gui_MessageBox_OKCANCEL").transform.Find("OK"));
+        Assert.True(RunUntil(() => Text(tree, "Active/1/Level") == "[-]1[-] / 2", 5), "applied");
+        Assert.Equal(1, Self.Skill_Tree_Instance.GetSkillTreeData(hero, TreeSkill).SKILL_LEVEL);
+        Assert.Equal(1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Skill_Tree_Instance_Manager.GetSkillTreeData(hero, TreeSkill).SKILL_LEVEL);
+        Assert.False(tree.transform.Find("Apply/Active").gameObject.activeSelf);
+
+        // The point-buy popup: none bought of two, one to buy for ten crystals; Buy buys it.
+        Click(tree.transform.Find("Buy"));
+        UI_Hero_SkillTree_PointBuy_Popup buy = WaitFor<UI_Hero_SkillTree_PointBuy_Popup>("point-buy popup");
+        Assert.Equal("0", Text(buy, "Bought"));
+        Assert.Equal("/2", Text(buy, "Limit"));
+        Assert.Equal("1", Text(buy, "Count"));
+        Assert.Equal("x10", Text(buy, "Price"));
+        Click(buy.transform.Find("Buy"));
+        Assert.True(RunUntil(() => buy == null || !buy.gameObject.activeInHierarchy, 5), "point-buy popup closed");
+        Assert.Equal(crystals - 10, Owned(Crystal));
+        Assert.Equal(1, Self.Skill_Tree_Instance.BUY_SKILL_POINT);
+        Assert.Equal("3", Text(tree, "TotalPoint"));
+        Assert.Equal("1", Text(tree, "RestPoint"));
+
+        // Init's popup shows the reset's price; Reset takes the gold and clears the tree: the point comes back.
+        Click(tree.transform.Find("Init"));
+        UI_Hero_SkillTree_Reset_Popup reset = WaitFor<UI_Hero_SkillTree_Reset_Popup>("reset popup");
+        Assert.Equal("100", Text(reset, "Price"));
+        Click(reset.transform.Find("Reset"));
+        Assert.True(RunUntil(() => reset == null, 5), "reset popup closed");
+        Assert.Equal(gold - 100, Owned(Gold));
+        Assert.Null(Self.Skill_Tree_Instance.GetSkillTreeData(hero, TreeSkill));
+        Assert.Equal("[-]0[-] / 2", Text(tree, "Active/1/Level"));
+        Assert.Equal("3", Text(tree, "TotalPoint"));
+        Assert.Equal("3", Text(tree, "RestPoint"));
+
+        // The last point's ten crystals are not owned: the buy is refused with its message, nothing is bought.
+        Click(tree.transform.Find("Buy"));
+        buy = WaitFor<UI_Hero_SkillTree_PointBuy_Popup>("point-buy popup");
+        Click(buy.transform.Find("Buy"));
+        UI_Not_Enough_Wealth_Popup refusal = WaitFor<UI_Not_Enough_Wealth_Popup>("not enough crystals");
+        Assert.Equal("Not enough crystals", Text(refusal, "Title"));
+        Assert.Equal("You do not have enough crystals.", Text(refusal, "Message1"));
+        Click(refusal.transform.Find("Cancel"));
+        Assert.True(RunUntil(() => refusal == null && (buy == null || !buy.gameObject.activeInHierarchy), 5), "refusal and popup closed");
+        Assert.Equal(1, Self.Skill_Tree_Instance.BUY_SKILL_POINT);
+        Assert.Equal("3", Text(tree, "TotalPoint"));
+        BackToLobby();
+    }
+
+    /// <summary>
+    /// The mate, summoned for its stones through the virtual server's summon packet (the masters' list counts every
+    /// master as owned, so its summon button is not shown to a player).
+    /// </summary>
+    static CharacterInstanceData OwnedMate()
+    {
+        if (Self.Character_Instance.GetCharacterData(Mate) == null)
+        {
+            Give(MateStone, 10);
+            BaseManager<NetworkManager>.Instance.SendCharacterCreate(Mate, null, body => { });
+            Assert.True(RunUntil(() => Self.Character_Instance.GetCharacterData(Mate) != null, 5), "mate summoned");
+        }
+        return Self.Character_Instance.GetCharacterData(Mate);
+    }
+
+    [Fact]
+    public void TheMastersPanelShowsTheMatesPreviewInHisTroopViewAndItsBackReturnsToTheLobby()
+    {
+        // The panel shows the troop view and the master info for the first master owned, the mate: his preview stands
+        // in his troop view (TroopView_2).
+        CharacterInstanceData mate = OwnedMate();
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+        Assert.True(panel.transform.Find("MasterInfo").gameObject.activeSelf);
+        Assert.Same(mate, BaseManager<TroopManager>.Instance.CHARACTER_INST_DATA);
+        TroopView_EventHandler view = null;
+        Assert.True(RunUntil(() => (view = UnityEngine.Object.FindObjectOfType<TroopView_EventHandler>()) != null && view.TROOP_CHARACTER != null, 5), "mate's preview");
+        Assert.Equal("TroopView_2(Clone)", view.name);
+        Assert.Same(mate, view.TROOP_CHARACTER.GetComponent<HaObject>().InstanceData);
+
+        // The top menu's Back leaves it for the lobby, and the preview goes.
+        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
+        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy && view == null, 5), "lobby");
+        Assert.False(panel.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void TheMastersEquipmentListsTheMatesBladeAndAutoEquipPutsItOnTheMate()
+    {
+        CharacterInstanceData mate = OwnedMate();
+        Give(MateBlade, 1);
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+        Assert.Same(mate, BaseManager<TroopManager>.Instance.CHARACTER_INST_DATA);
+
+        // The mate's equipment: his level, the blade among the masters' equipment, one slot of fifty used, no weapon worn.
+        Click(panel.transform.Find("Equipment"));
+        UI_Troop_Equipment_EventHandler equipment = WaitFor<UI_Troop_Equipment_EventHandler>("master's equipment");
+        Assert.Equal("LV. 1 / 5", Text(equipment, "TopInfo/Level"));
+        Assert.Equal(new[] { "Mate's blade" }, equipment.transform.Find("Grid").GetComponentsInChildren<UI_Troop_Equipment_GridItem>().Select(i => Text(i, "Name")));
+        Assert.Equal("1/50", Text(equipment, "SlotCount"));
+        Assert.Empty(equipment.transform.Find("Weapon").GetComponentsInChildren<UI_Troop_Equipment_GridItem>());
+
+        // Auto-equip proposes the blade, new on the mate; OK puts it on: the mate wears it, on the server too, and the
+        // screen shows it worn.
+        Click(equipment.transform.Find("AutoEquip"));
+        UI_Master_AutoEquipItem_Popup_EventHandler auto = WaitFor<UI_Master_AutoEquipItem_Popup_EventHandler>("auto-equip");
+        Assert.True(auto.transform.Find("WeaponNew").gameObject.activeSelf);
+        Assert.Equal("Mate's blade", Text(auto.transform.Find("Weapon").GetComponentInChildren<UI_Troop_Equipment_GridItem>(), "Name"));
+        Click(auto.transform.Find("OK"));
+        Assert.True(RunUntil(() => auto == null, 5), "auto-equip closed");
+        Assert.Equal(MateBlade, mate.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON).TemplateID);
+        Assert.Equal(MateBlade, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID)
+            .GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON).TemplateID);
+        Assert.Equal("0/50", Text(equipment, "SlotCount"));
+        Assert.Equal("Mate's blade", Text(equipment.transform.Find("Weapon").GetComponentInChildren<UI_Troop_Equipment_GridItem>(), "Name"));
+        BackToLobby();
+    }
+
+    /// <summary>A player's long press on a button: NGUI's camera sends OnPress with the touch, held past the long press's time.</summary>
+    static void LongPress(Component button)
+    {
+        Assert.True(button.gameObject.activeInHierarchy, button.name + " is not shown");
+        UICamera.currentTouch = new UICamera.MouseOrTouch { current = button.gameObject };
+        button.SendMessage("OnPress", true);
+        var held = System.Diagnostics.Stopwatch.StartNew();
+        RunUntil(() => held.Elapsed.TotalSeconds > 0.5, 1);
+        button.SendMessage("OnPress", false);
+        UICamera.currentTouch = null;
+    }
+
+    [Fact]
+    public void ALongPressOnAMasterInTheDeckShowsTheMastersInfo()
+    {
+        CharacterInstanceData mate = OwnedMate();
+        Click(Lobby.transform.Find("WorldMap"));
+        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_WORLD_MAP && !StateManager.Instance.IS_SCENE_CHANING
+            && UI_WorldMap_EventHandler.Instance != null && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "world map");
+        Click(WorldMapManager.Instance.transform.Find("Episode1/Stage1"));
+        WorldMap_StageInfo_EventHandler info = WaitFor<WorldMap_StageInfo_EventHandler>("stage info");
+        Assert.True(RunUntil(() => info.IsLoadBossImageEnd(), 5), "stage info shown");
+        Click(info.transform.Find("Panel/DeckSetting"));
+        WorldMapDeckSetting_EventHandler deck = WaitFor<WorldMapDeckSetting_EventHandler>("deck");
+        // The deck lists the mate; a long press on him opens his info: his fighting power, damage, defence and HP.
+        DeckSetting_MasterGridItem_EventHandler[] masters = null;
+        Assert.True(RunUntil(() => (masters = deck.transform.Find("MasterList/Grid").GetComponentsInChildren<DeckSetting_MasterGridItem_EventHandler>()).Length == 1, 1), "one master listed");
+        Assert.Same(mate, masters[0].CHARACTER_INSTANCE_DATA);
+        LongPress(masters[0]);
+        DeckSetting_MasterPopupInfo_EventHandler popup = WaitFor<DeckSetting_MasterPopupInfo_EventHandler>("master's info");
+        Assert.Equal("436", Text(popup, "Power"));
+        Assert.Equal("100", Text(popup, "Damage"));
+        Assert.Equal("1,000", Text(popup, "Defence"));
+        Assert.Equal("1,000", Text(popup, "HP"));
+        Click(popup.transform.Find("Close"));
+        Assert.True(RunUntil(() => popup == null, 5), "master's info closed");
+        Click(deck.transform.Find("Back"));
+        Click(info.transform.Find("Panel/Close"));
+        BackToLobby();
+    }
+
+    [Fact]
+    public void TheEquipmentBookListsTheSixthGradeWeaponsOfTheHerosClassAndShowsOnesInfo()
+    {
+        const int SixthGradeSword = 3601;
+        // The side menu's Hero opens the book on the weapons of the sixth grade for the hero's class (Kei's): the sword.
+        Click(Lobby.transform.Find("Menu/MenuButton"));
+        Click(Lobby.transform.Find("Menu/Hero"));
+        UI_EquipmentBook_EventHandler book = WaitFor<UI_EquipmentBook_EventHandler>("equipment book");
+        Assert.False(Lobby.gameObject.activeInHierarchy);
+        EquipmentBook_GridItem[] items = book.transform.Find("Panel/Grid").GetComponentsInChildren<EquipmentBook_GridItem>();
+        Assert.Equal(new[] { "Sword of the sixth grade" }, items.Select(i => Text(i, "Name")));
+        Assert.False(book.transform.Find("Info/Book").gameObject.activeSelf);
+
+        // Once the hero's preview has its parts, a click on the sword shows its info: its name and its grade's options.
+        Assert.True(RunUntil(() => CharacterCreateEventHandler.INSTANCE.IsCurHaObjectCompletePartsLoaded(), 5), "hero's preview");
+        Click(items[0]);
+        Assert.True(book.transform.Find("Info/Book").gameObject.activeSelf);
+        Assert.Equal("Sword of the sixth grade", Text(book, "Info/Name"));
+        Assert.True(book.transform.Find("Info/Grade").gameObject.activeSelf);
+        Assert.True(items[0].transform.Find("Recent").gameObject.activeSelf);
+        // The book shows what can be had; the player owns no such sword.
+        Assert.Equal(0, Owned(SixthGradeSword));
+        BackToLobby();
+    }
+
+    [Fact]
+    public void AMastersRuneGoesIntoARedSlotForFreeAndComesOffForItsGold()
+    {
+        CharacterInstanceData mate = OwnedMate();
+        Give(RedRune, 1);
+        Give(Gold, 10);
+        int gold = Owned(Gold);
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+        Click(panel.transform.Find("Rune"));
+        UI_Troop_Rune_EventHandler runes = WaitFor<UI_Troop_Rune_EventHandler>("master's runes");
+        Transform inventory = runes.transform.Find("Rune/Inventory/Grid"), slot = runes.transform.Find("Rune/Slots/R1");
+        Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
+        int owned = Owned(RedRune);
+        Assert.Equal("LV. 1 / 5", Text(runes, "Level"));
+        Assert.Equal(owned, listed().Length);
+        Assert.False(slot.Find("Rune").gameObject.activeSelf);
+
+        // The first red slot, then the red rune: it goes in for now; OK's popup saves it for free.
+        Click(slot);
+        Assert.True(runes.transform.Find("Equip").gameObject.activeSelf);
+        Click(listed()[0]);
+        Assert.True(RunUntil(() => listed().Length == owned - 1, 1), "rune out of the inventory");
+        Assert.Equal("Red rune", Text(slot, "Rune/Name"));
+        Click(runes.transform.Find("Equip/OK"));
+        UI_Troop_Rune_Equip_Popup_EventHandler save = WaitFor<UI_Troop_Rune_Equip_Popup_EventHandler>("save popup");
+        Assert.Equal("Save the runes", Text(save, "Title"));
+        Assert.Equal("Save the runes in their slots?", Text(save, "Text"));
+        Assert.True(save.transform.Find("Free").gameObject.activeSelf);
+        Click(save.transform.Find("OK"));
+        Assert.True(RunUntil(() => mate.GetEquipedRuneItemInstanceInfo(1) != null, 5), "rune worn");
+        Assert.Equal(RedRune, mate.GetEquipedRuneItemInstanceInfo(1).TemplateID);
+        Assert.Equal(RedRune, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID).GetEquipedRuneItemInstanceInfo(1).TemplateID);
+        Assert.Equal(gold, Owned(Gold));
+
+        // The rune in the slot, clicked in equip mode, comes off for now; saving it costs its ten gold.
+        Click(slot);
+        Click(slot.Find("Rune"));
+        Assert.True(RunUntil(() => !slot.Find("Rune").gameObject.activeSelf, 1), "rune off the slot");
+        Click(runes.transform.Find("Equip/OK"));
+        save = WaitFor<UI_Troop_Rune_Equip_Popup_EventHandler>("save popup");
+        Assert.True(save.transform.Find("Cost").gameObject.activeSelf);
+        Assert.Equal("10", Text(save, "Cost/Gold"));
+        Click(save.transform.Find("OK"));
+        Assert.True(RunUntil(() => mate.GetEquipedRuneItemInstanceInfo(1) == null, 5), "rune taken off");
+        Assert.Equal(gold - 10, Owned(Gold));
+        Assert.Equal(owned, listed().Length);
+        BackToLobby();
+    }
+
+    /// <summary>From the lobby to the master's runes, through the masters' panel's Rune.</summary>
+    static UI_Troop_Rune_EventHandler OpenRunes()
+    {
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+        Click(panel.transform.Find("Rune"));
+        return WaitFor<UI_Troop_Rune_EventHandler>("master's runes");
+    }
+
+    [Fact]
+    public void ARuneRanksUpOnARuneOfItsGroupForGoldAndNotWithoutOne()
+    {
+        OwnedMate();
+        Give(RedRune, 2);
+        Give(Gold, 10);
+        int gold = Owned(Gold), runes = Owned(RedRune), ranked = Owned(RedRuneRank2);
+        UI_Troop_Rune_EventHandler screen = OpenRunes();
+        Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), rankUp = screen.transform.Find("Rune/RankUp");
+        Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
+
+        // The rank-up window lists the red runes owned; the first is the one to rank up, and its button stays off.
+        Click(screen.transform.Find("Default/RankUp"));
+        Assert.True(rankUp.gameObject.activeSelf);
+        Assert.Equal(runes, listed().Length);
+        Click(listed()[0]);
+        Assert.True(rankUp.Find("Target/Rune").gameObject.activeSelf);
+        Assert.False(rankUp.Find("Go/On").gameObject.activeSelf);
+
+        // Without a rune of its group to take, the rank-up is refused with its message, and nothing is spent.
+        Click(rankUp.Find("Go"));
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<UI_Flexible_LabelPopup>()
+            .Any(p => Text(p, "Label") == "The rank-up takes a rune of its group."), 5), "refusal");
+        Assert.Equal(runes, Owned(RedRune));
+        Assert.Equal(gold, Owned(Gold));
+
+        // The other red rune is the material: the button shows its ten gold; the rank-up makes the rune of rank 2.
+        Click(listed().Last());
+        Assert.True(rankUp.Find("Material/Rune").gameObject.activeSelf);
+        Assert.True(rankUp.Find("Go/On").gameObject.activeSelf);
+        Assert.Equal("X 10", Text(rankUp, "Go/On/Cost"));
+        Click(rankUp.Find("Go"));
+        Assert.True(RunUntil(() => Owned(RedRuneRank2) == ranked + 1, 5), "ranked up");
+        Assert.Equal(runes - 2, Owned(RedRune));
+        Assert.Equal(gold - 10, Owned(Gold));
+        Transform result = screen.transform.Find("Rune/RankUpResult");
+        Assert.True(result.gameObject.activeSelf);
+        Assert.Equal("Ranked up", Text(result, "Title"));
+        Assert.Equal("Red rune of rank 2", Text(result, "Rune/Name"));
+        Click(result.Find("Close"));
+        Assert.False(result.gameObject.activeSelf);
+        Click(rankUp.Find("Close"));
+        Assert.False(rankUp.gameObject.activeSelf);
+        BackToLobby();
+    }
+
+    [Fact]
+    public void TwoRunesOfAGroupAreCompoundedForGoldIntoARuneOfTheNextGroup()
+    {
+        OwnedMate();
+        Give(RedRune, 2);
+        Give(Gold, 10);
+        int gold = Owned(Gold), runes = Owned(RedRune), ranked = Owned(RedRuneRank2);
+        UI_Troop_Rune_EventHandler screen = OpenRunes();
+        Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), compound = screen.transform.Find("Rune/Compound");
+        Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
+
+        // The compound window lists the red runes; two of them go into its slots, and its button shows the ten gold.
+        Click(screen.transform.Find("Default/Compound"));
+        Assert.True(compound.gameObject.activeSelf);
+        Assert.Equal(runes, listed().Length);
+        Assert.False(compound.Find("Go/On").gameObject.activeSelf);
+        Click(listed()[0]);
+        Click(listed().Last());
+        Assert.True(compound.Find("A/Rune").gameObject.activeSelf);
+        Assert.True(compound.Find("B/Rune").gameObject.activeSelf);
+        Assert.True(compound.Find("Go/On").gameObject.activeSelf);
+        Assert.Equal("X 10", Text(compound, "Go/On/Cost"));
+
+        // The compound takes both and the gold, and makes a rune of the next group, which its result shows.
+        Click(compound.Find("Go"));
+        Assert.True(RunUntil(() => Owned(RedRuneRank2) == ranked + 1, 5), "compounded");
+        Assert.Equal(runes - 2, Owned(RedRune));
+        Assert.Equal(gold - 10, Owned(Gold));
+        Transform result = screen.transform.Find("Rune/CompoundResult");
+        Assert.True(result.gameObject.activeSelf);
+        Assert.Equal("Compounded", Text(result, "Title"));
+        Assert.Equal("Red rune of rank 2", Text(result, "Rune/Name"));
+        Click(result.Find("Close"));
+        Assert.False(result.gameObject.activeSelf);
+        Click(compound.Find("Close"));
+        Assert.False(compound.gameObject.activeSelf);
+        BackToLobby();
+    }
+
+    [Fact]
+    public void ARunePickedInTheSellWindowIsSoldForItsPrice()
+    {
+        OwnedMate();
+        Give(RedRune, 1);
+        int gold = Owned(Gold), runes = Owned(RedRune);
+        UI_Troop_Rune_EventHandler screen = OpenRunes();
+        Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), sell = screen.transform.Find("Rune/Sell");
+        Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
+
+        // The sell window starts empty (no rune kind is picked for it by itself); a red rune clicked goes in at its price.
+        Click(screen.transform.Find("Default/Sell"));
+        Assert.True(sell.gameObject.activeSelf);
+        Assert.Equal("0", Text(sell, "Count"));
+        Assert.False(sell.Find("Go/On").gameObject.activeSelf);
+        Click(listed()[0]);
+        Assert.Equal("1", Text(sell, "Count"));
+        Assert.Equal("5", Text(sell, "Price"));
+        Assert.Equal(new[] { "Red rune" }, sell.Find("Grid").GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Select(r => Text(r, "Name")));
+        Assert.True(sell.Find("Go/On").gameObject.activeSelf);
+
+        // Sold: the rune goes, its five gold come, and the screen is back to its slots and inventory.
+        Click(sell.Find("Go"));
+        Assert.True(RunUntil(() => Owned(RedRune) == runes - 1, 5), "sold");
+        Assert.Equal(gold + 5, Owned(Gold));
+        Assert.False(sell.gameObject.activeSelf);
+        Assert.Equal(runes - 1, listed().Length);
+        BackToLobby();
+    }
+
+    /// <summary>A player's tap on a pressed-and-released widget: NGUI's camera sends OnPress down and up with the touch.</summary>
+    static void Tap(Component widget)
+    {
+        Assert.True(widget.gameObject.activeInHierarchy, widget.name + " is not shown");
+        UICamera.currentTouch = new UICamera.MouseOrTouch { current = widget.gameObject };
+        widget.SendMessage("OnPress", true);
+        widget.SendMessage("OnPress", false);
+        UICamera.currentTouch = null;
+    }
+
+    [Fact]
+    public void AGrowDrinkTappedGivesTheMateItsExpWhichIsSentAsThePanelIsLeft()
+    {
+        CharacterInstanceData mate = OwnedMate();
+        Give(GrowDrink, 2);
+        long exp = mate.EXP;
+        int drinks = Owned(GrowDrink);
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+
+        // The master info's level page: the mate's level and exp, the grow drinks owned and the exp of one.
+        Transform info = panel.transform.Find("MasterInfo");
+        Assert.Equal("1", Text(info, "Level"));
+        Assert.Equal(exp + "/100", Text(info, "Exp"));
+        Assert.Equal(drinks.ToString(), Text(info, "Drink1/Count"));
+        Assert.Equal("30", Text(info, "Drink1/Exp"));
+
+        // A tap on the drink gives the mate its thirty exp at once; the drink is sent as the panel is left.
+        Tap(info.Find("Drink1"));
+        Assert.Equal(exp + 30, mate.EXP);
+        Assert.Equal((exp + 30) + "/100", Text(info, "Exp"));
+        Assert.Equal((drinks - 1).ToString(), Text(info, "Drink1/Count"));
+        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
+        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy && BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE
+            .Character_Instance.GetCharacterData(mate.UUID).EXP == exp + 30, 5), "drink sent");
+        Assert.Equal(drinks - 1, Owned(GrowDrink));
+        Assert.Equal(drinks - 1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Item_Instance.GetItemCount(GrowDrink));
+    }
+
+    [Fact]
+    public void TheUserInfoChangesTheRepresentEmblemToAnotherOwnedOne()
+    {
+        // The user info shows the emblem the player starts with; ChangeRepresent lists the emblems, the owned ones
+        // first, the one not owned locked, the shown one selected.
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("UserInfo"));
+        UI_UserInfo_EventHandler userInfo = WaitFor<UI_UserInfo_EventHandler>("user info");
+        Assert.Equal("emblem_sword", userInfo.transform.Find("Emblem/Icon").GetComponent<UISprite>().spriteName);
+        Click(userInfo.transform.Find("ChangeRepresent"));
+        Ui_Represent_EventHandler represent = WaitFor<Ui_Represent_EventHandler>("represent change");
+        Ui_Represent_GridItem[] emblems = represent.transform.Find("Grid").GetComponentsInChildren<Ui_Represent_GridItem>();
+        Assert.Equal(new int?[] { 1, 2, 3 }, emblems.Select(e => e.Icon));
+        Assert.Equal(new[] { false, false, true }, emblems.Select(e => e.IsLocked));
+        Assert.Equal("emblem_crown", emblems[1].transform.Find("Icon").GetComponent<UISprite>().spriteName);
+        Assert.True(emblems[0].transform.Find("Selected").gameObject.activeSelf);
+
+        // The crown is chosen and confirmed: the player shows it, the passing message tells so, the user info shows it
+        // when opened again.
+        Click(emblems[1]);
+        Assert.True(emblems[1].transform.Find("Selected").gameObject.activeSelf);
+        Assert.False(emblems[0].transform.Find("Selected").gameObject.activeSelf);
+        Click(represent.transform.Find("Confirm"));
+        Assert.True(RunUntil(() => Self.User_Instance.EmblemIconIndex == 2, 5), "emblem changed");
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<UI_Flexible_LabelPopup>()
+            .Any(p => p.transform.Find("Label").GetComponent<UILabel>().text == "Your emblem is changed."), 5), "passing message");
+        Assert.True(RunUntil(() => represent == null || !represent.gameObject.activeInHierarchy, 5), "represent change closed");
+        Click(userInfo.transform.Find("Confirm"));
+        Assert.True(RunUntil(() => userInfo == null || !userInfo.gameObject.activeInHierarchy, 5), "user info closed");
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("UserInfo"));
+        userInfo = WaitFor<UI_UserInfo_EventHandler>("user info");
+        Assert.Equal("emblem_crown", userInfo.transform.Find("Emblem/Icon").GetComponent<UISprite>().spriteName);
+        Click(userInfo.transform.Find("Confirm"));
+        Assert.True(RunUntil(() => userInfo == null || !userInfo.gameObject.activeInHierarchy, 5), "user info closed");
+        BackToLobby();
+    }
+
+    /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
+    static void BackToLobby(bool assert = true)
+    {
+        for (int i = 0; i < 5 && !Lobby.gameObject.activeInHierarchy; ++i)
+        {
+            UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
+            RunUntil(() => Lobby.gameObject.activeInHierarchy, 1);
+        }
+        if (assert) Assert.True(Lobby.gameObject.activeInHierarchy, "lobby");
+    }
+}
