@@ -176,7 +176,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     }
 
     [Fact]
-    public void AnItemsInfoOpensTheItemSetsPopupWhichGoesBackToThePanel()
+    public void AnItemsInfoOpensTheItemSetsPopupWhichGoesBackToThePanelWhosePreviewOpensTheEquipmentBook()
     {
         ItemInstanceInfo ring = Give(Ring, 1)[0];
         UI_HeroDetail_EventHandler panel = OpenPanel();
@@ -194,6 +194,11 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         // X goes back to the panel.
         Click(sets.transform.Find("X"));
         Assert.True(RunUntil(() => !sets.gameObject.activeInHierarchy && panel.gameObject.activeInHierarchy, 5), "back to the panel");
+
+        // Preview opens the equipment book on the weapons of the hero's class.
+        Click(panel.transform.Find("Body/Preview"));
+        UI_EquipmentBook_EventHandler book = WaitFor<UI_EquipmentBook_EventHandler>("equipment book");
+        Assert.Equal(new[] { "Sword of the sixth grade" }, book.transform.Find("Panel/Grid").GetComponentsInChildren<EquipmentBook_GridItem>().Select(i => Text(i, "Name")));
         BackToLobby();
     }
 
