@@ -55,7 +55,7 @@ public class DefaultPublisher : IPublisher
 			appId = "YOUR_APP_ID",
 			appCode = "YOUR_APP_CODE",
 			uploadApiUrl = "https://upload.publisher.example/",
-			userApiUrl = "https://user.publisher.example/",
+			userApiUrl = ClientSetting.PUBLISHER_USER_API_URL,
 			shareWebUrl = "https://share.publisher.example/",
 			webClientId = "YOUR_WEB_CLIENT_ID"
 		});

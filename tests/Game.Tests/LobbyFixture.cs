@@ -28,8 +28,40 @@ public class LobbyFixture : IDisposable
 
     public LobbyFixture()
     {
-        SaveTermsAgreement.InitializeSavedTerms();
         ForgetPlayer();
+        MainTitle_EventHandler title = StartToTheTitle();
+
+        // Once the title's intro has played, the player picks the login without a publisher and types an ID.
+        Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
+        Click(title.transform.Find("PublisherSelect/Debug"));
+        NonePublisherLogin login = WaitFor<NonePublisherLogin>("login screen");
+        login.GetComponent<UIInput>().value = PlayerId;
+        Click(login.transform.Find("Submit"));
+        Assert.Equal(PlayerId, PublisherManager.Instance.GetPlayerID());
+
+        // The virtual lobby login knows no such account: the player taps the title once it asks for a touch,
+        // and goes to the prologue, then to character creation.
+        TouchTheTitle(title);
+        LoginResult = UserManager.Instance.GetSelf().DATA_SET.LastPacketResult;
+        StateAfterTitle = StateManager.Instance.GetCurrentStateType();
+        m_nicknameKey = UserManager.Instance.GetSelf().User_Instance.PLAYER_ID + "NICKNAME";
+        UI_NickName_EventHandler nickname = AskForNickname();
+        // A nickname with a symbol is refused as it is typed: the refusal's box tells why (kept for the tests), and its
+        // OK closes it.
+        MessageBox_EventHandler refusal = BoxAfter(() => nickname.GetComponent<UIInput>().value = RefusedNickname, "Pf_Gui_MessageBox_OK");
+        NicknameRefusal = new[] { refusal.transform.Find("Title").GetComponent<UILabel>().text, refusal.transform.Find("Text").GetComponent<UILabel>().text };
+        Click(refusal.transform.Find("OK"));
+        Assert.True(RunUntil(() => refusal == null, 5), "refusal box closed");
+        EnterTheLobby(nickname, Nickname);
+    }
+
+    /// <summary>
+    /// A new start up to the title: the first scene, the loading behind the package check, and the terms, which the
+    /// player agrees to.
+    /// </summary>
+    public static MainTitle_EventHandler StartToTheTitle()
+    {
+        SaveTermsAgreement.InitializeSavedTerms();
         // A new start: no user is known yet (as after the user manager's own reset), no packet waits for its answer, and
         // the state manager is the first scene's own, made in client mode (not one that another test made in its mode).
         ((IManagerEntity)UserManager.Instance).ResetManager();
@@ -50,39 +82,34 @@ public class LobbyFixture : IDisposable
         Click(GameObject.Find("Terms/Commit"));
         Assert.True(firstUI.IS_TERM_AGREED);
         Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 20), "title");
-        MainTitle_EventHandler title = MainTitle_EventHandler.instance;
+        return MainTitle_EventHandler.instance;
+    }
 
-        // Once the title's intro has played, the player picks the login without a publisher and types an ID.
-        Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
-        Click(title.transform.Find("PublisherSelect/Debug"));
-        NonePublisherLogin login = WaitFor<NonePublisherLogin>("login screen");
-        login.GetComponent<UIInput>().value = PlayerId;
-        Click(login.transform.Find("Submit"));
-        Assert.Equal(PlayerId, PublisherManager.Instance.GetPlayerID());
-
-        // The virtual lobby login knows no such account: the player taps the title once it asks for a touch,
-        // and goes to the prologue, then to character creation.
+    /// <summary>The player, logged in, taps the title once it asks for a touch, and leaves the title.</summary>
+    public static void TouchTheTitle(MainTitle_EventHandler title)
+    {
         Assert.True(RunUntil(() => title.transform.Find("Touch").gameObject.activeInHierarchy, 10), "touch prompt");
         EngineLoop.RunFrame();
         Click(title.transform.Find("Touch"));
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() != eStateType.E_STATE_TYPE_TITLE, 10), "after title");
-        LoginResult = UserManager.Instance.GetSelf().DATA_SET.LastPacketResult;
-        StateAfterTitle = StateManager.Instance.GetCurrentStateType();
-        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_CHARACTER_CREATE, 10), "character creation");
+    }
 
-        // The player without a nickname who makes a character is asked for one; the confirm box's OK makes the
-        // account, logs into the game, creates the chosen character and goes to the lobby.
+    /// <summary>A new account, past the prologue: the player without a nickname who makes a character is asked for one.</summary>
+    public static UI_NickName_EventHandler AskForNickname()
+    {
+        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_CHARACTER_CREATE, 10), "character creation");
         UI_CharCreate_EventHandler create = WaitFor<UI_CharCreate_EventHandler>("character creation screen", 10);
-        m_nicknameKey = UserManager.Instance.GetSelf().User_Instance.PLAYER_ID + "NICKNAME";
         Click(create.transform.Find("FirstMake"));
-        UI_NickName_EventHandler nickname = WaitFor<UI_NickName_EventHandler>("nickname screen");
-        // A nickname with a symbol is refused as it is typed: the refusal's box tells why (kept for the tests), and its
-        // OK closes it.
-        MessageBox_EventHandler refusal = BoxAfter(() => nickname.GetComponent<UIInput>().value = RefusedNickname, "Pf_Gui_MessageBox_OK");
-        NicknameRefusal = new[] { refusal.transform.Find("Title").GetComponent<UILabel>().text, refusal.transform.Find("Text").GetComponent<UILabel>().text };
-        Click(refusal.transform.Find("OK"));
-        Assert.True(RunUntil(() => refusal == null, 5), "refusal box closed");
-        nickname.GetComponent<UIInput>().value = Nickname;
+        return WaitFor<UI_NickName_EventHandler>("nickname screen");
+    }
+
+    /// <summary>
+    /// The player types the nickname; the confirm box's OK makes the account, logs into the game, creates the chosen
+    /// character and goes to the lobby.
+    /// </summary>
+    public static void EnterTheLobby(UI_NickName_EventHandler nickname, string name)
+    {
+        nickname.GetComponent<UIInput>().value = name;
         Click(BoxAfter(() => Click(nickname.transform.Find("Commit")), "Pf_Gui_MessageBox_OKCANCEL").transform.Find("OK"));
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_LOBBY, 10), "lobby");
         Assert.True(RunUntil(() => !StateManager.Instance.IS_SCENE_CHANING && UI_Lobby_EventHandler.UI_LOBBY_EVENT != null, 10), "lobby screen");

@@ -1,0 +1,129 @@
+// Stand-in for the default publisher's user service, the one that BranovikUser's requests (FendeVio.User.Request:
+// a POST of a JSON body to <user api url><api>) reach; CLIENT_SETTING's PUBLISHER_USER_API_URL points them at
+// 127.0.0.1. It keeps guest accounts while it runs: "guest/new" makes one (a new user ID and its token),
+// "guest" signs in the guest of the given ID, "auto" signs in again with a token it handed out. The Facebook and
+// Google logins never reach it (their sign-in stand-ins answer "not signed in" first); any other API is not found.
+//   mono PublisherUserApi.exe [port]   (default 7910)
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+
+public sealed class PublisherUserApi
+{
+    public const int DefaultPort = 7910;
+
+    const int Ok = 200, BadRequest = 400, Unauthorized = 401, NotFound = 404;
+
+    readonly HttpListener m_listener;
+    readonly Dictionary<string, string> m_tokens = new Dictionary<string, string>();
+
+    PublisherUserApi(HttpListener listener) { m_listener = listener; }
+
+    public static int Main(string[] args)
+    {
+        PublisherUserApi api = Start(args.Length > 0 ? int.Parse(args[0]) : DefaultPort);
+        Console.WriteLine("[publisher user api] on 127.0.0.1:" + (args.Length > 0 ? args[0] : DefaultPort.ToString()));
+        Thread.Sleep(Timeout.Infinite);
+        GC.KeepAlive(api);
+        return 0;
+    }
+
+    /// <summary>Listens on http://127.0.0.1:<paramref name="port"/>/; each request is answered on a pool thread.</summary>
+    public static PublisherUserApi Start(int port)
+    {
+        var listener = new HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        listener.Start();
+        var api = new PublisherUserApi(listener);
+        new Thread(api.AcceptLoop) { IsBackground = true, Name = "publisher user api" }.Start();
+        return api;
+    }
+
+    public void Stop()
+    {
+        try { m_listener.Stop(); m_listener.Close(); } catch (ObjectDisposedException) { }
+    }
+
+    void AcceptLoop()
+    {
+        while (m_listener.IsListening)
+        {
+            HttpListenerContext context;
+            try { context = m_listener.GetContext(); }
+            catch (Exception) { return; }
+            ThreadPool.QueueUserWorkItem(_ => Answer(context));
+        }
+    }
+
+    void Answer(HttpListenerContext context)
+    {
+        int status = Ok;
+        string answer;
+        try
+        {
+            string body;
+            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
+            string path = context.Request.Url.AbsolutePath;
+            string userId = Field(body, "userId");
+            if (context.Request.HttpMethod == "POST" && path.EndsWith("/guest/new"))
+            {
+                answer = SignedIn("guest_" + Guid.NewGuid().ToString("N").Substring(0, 12));
+            }
+            else if (context.Request.HttpMethod == "POST" && path.EndsWith("/guest"))
+            {
+                if (string.IsNullOrEmpty(userId)) { status = BadRequest; answer = Failed("user ID required"); }
+                else answer = SignedIn(userId);
+            }
+            else if (context.Request.HttpMethod == "POST" && path.EndsWith("/auto"))
+            {
+                string token = Field(body, "token");
+                lock (m_tokens) m_tokens.TryGetValue(token ?? string.Empty, out userId);
+                if (userId == null) { status = Unauthorized; answer = Failed("token not known, log in again"); }
+                else answer = SignedIn(userId);
+            }
+            else
+            {
+                status = NotFound;
+                answer = Failed("no such api");
+            }
+        }
+        catch (Exception e)
+        {
+            status = 500;
+            answer = Failed(e.Message);
+        }
+        try
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(answer);
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "application/json";
+            context.Response.ContentLength64 = bytes.Length;
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+        catch (Exception) { }
+    }
+
+    /// <summary>The user signed in, with a new token for the next auto login.</summary>
+    string SignedIn(string userId)
+    {
+        string token = Guid.NewGuid().ToString("N");
+        lock (m_tokens) m_tokens[token] = userId;
+        return "{\"status\":\"Success\",\"code\":0,\"message\":\"signed in\",\"data\":{\"userId\":\"" + userId + "\",\"token\":\"" + token + "\"}}";
+    }
+
+    static string Failed(string message)
+    {
+        return "{\"status\":\"Failed\",\"code\":2000,\"message\":\"" + message.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}";
+    }
+
+    static string Field(string body, string name)
+    {
+        Match m = Regex.Match(body, "\"" + name + "\"\\s*:\\s*\"((?:[^\"\\\\]|\\\\.)*)\"");
+        return m.Success ? Regex.Unescape(m.Groups[1].Value) : null;
+    }
+}

@@ -1,0 +1,76 @@
+using UnityEngine;
+using Xunit;
+using static LobbyFixture;
+
+/// <summary>
+/// The title's login through the default publisher, from a new start (LobbyFixture's steps up to the title and from
+/// the title's touch on): its login select, whose Facebook and Google sign-ins answer not signed in, and whose guest
+/// login is answered by the publisher's user service (its stand-in, on this machine).
+/// </summary>
+public class TitleLoginSelectTests : System.IDisposable
+{
+    const string GuestNickname = "GuestPlayer";
+
+    readonly eGameMode m_gameMode = StateManager.GameMode;
+    readonly PublisherUserApi m_userService = PublisherUserApi.Start(PublisherUserApi.DefaultPort);
+    string m_guestId;
+
+    /// <summary>The title's publisher choice picks the default publisher, which shows its login select.</summary>
+    static DefaultPublisherLogin OpenLoginSelect(MainTitle_EventHandler title)
+    {
+        Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
+        Click(title.transform.Find("PublisherSelect/Kakao"));
+        return WaitFor<DefaultPublisherLogin>("login select");
+    }
+
+    [Fact]
+    public void APlayerToldNotSignedInOnGoogleLogsInAsAGuestThroughTheLoginSelectAndReachesTheLobby()
+    {
+        MainTitle_EventHandler title = StartToTheTitle();
+
+        // Google answers that nobody is signed in: the login select closes and the title asks for a publisher again.
+        DefaultPublisherLogin select = OpenLoginSelect(title);
+        Click(select.transform.Find("Google"));
+        Assert.True(RunUntil(() => !select.gameObject.activeInHierarchy && title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice again");
+        Assert.Equal(ePublisherState.IDLE, PublisherManager.Instance.PUBLISHER_STATE);
+        Assert.True(string.IsNullOrEmpty(PublisherManager.Instance.GetPlayerID()));
+
+        // The guest login asks first; its OK gets a new guest account from the publisher's user service.
+        select = OpenLoginSelect(title);
+        MessageBox_EventHandler ask = BoxAfter(() => Click(select.transform.Find("Guest")), "Pf_Gui_MessageBox_OKCANCEL");
+        Assert.Equal("Log in as a guest? A guest account is kept on this device only.", ask.transform.Find("Text").GetComponent<UILabel>().text);
+        Click(ask.transform.Find("OK"));
+        Assert.True(RunUntil(() => PublisherManager.Instance.PUBLISHER_STATE == ePublisherState.LOGIN_DONE, 5), "guest login");
+        m_guestId = PublisherManager.Instance.GetPlayerID();
+        Assert.StartsWith("guest_", m_guestId);
+        Assert.Equal(eLoginType.GUEST, PublisherManager.Instance.LOGIN_TYPE);
+
+        // The new guest goes on as a new player: the title's touch, character creation with a nickname, the lobby.
+        TouchTheTitle(title);
+        EnterTheLobby(AskForNickname(), GuestNickname);
+        Assert.Equal(m_guestId, Self.User_Instance.PLAYER_ID);
+        Assert.Equal(GuestNickname, Self.User_Instance.VIEW_NICKNAME);
+    }
+
+    public void Dispose()
+    {
+        // The guest logs out of the publisher and the device forgets him; the virtual server forgets his account.
+        FendeVio.User.BranovikUser.Instance.Logout();
+        PlayerPrefs.DeleteKey("BRANOVIK_GUEST_ID");
+        PlayerPrefs.DeleteKey("BRANOVIK_DEVICE_ID");
+        m_userService.Stop();
+        if (DataLoader.s_Loader != null) Object.DestroyImmediate(DataLoader.s_Loader.gameObject);
+        DataLoader.s_Loader = null;
+        PacketGateKeeper.Clear();
+        SaveTermsAgreement.InitializeSavedTerms();
+        if (m_guestId != null)
+        {
+            PlayerPrefs.DeleteKey(m_guestId + "NICKNAME");
+            PlayerPrefs.DeleteKey(m_guestId + OptionManager.LobbySceneNameKey);
+            PlayerPrefs.DeleteKey(m_guestId + OptionManager.ForceChangeUse);
+            BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.DeleteAll(m_guestId);
+        }
+        EngineLoop.LoadSceneNow("EmptyScene");
+        StateManager.GameMode = m_gameMode;
+    }
+}
