@@ -122,7 +122,10 @@ public class LobbyFixture : IDisposable
     public void Dispose()
     {
         // The loader (kept across scenes with the managers under it) goes, as at a new start, and no packet is left
-        // waiting for an answer that will not come (a screen's request, sent as the player left).
+        // waiting for an answer that will not come (a screen's request, sent as the player left). The UI manager
+        // forgets its screens, as a state that leaves the lobby has it do (else a next start's first Next would show
+        // this lobby again, over its title).
+        ClearScreens();
         if (DataLoader.s_Loader != null) UnityEngine.Object.DestroyImmediate(DataLoader.s_Loader.gameObject);
         DataLoader.s_Loader = null;
         PacketGateKeeper.Clear();
@@ -132,6 +135,13 @@ public class LobbyFixture : IDisposable
         ForgetPlayer();
         EngineLoop.LoadSceneNow("EmptyScene");
         StateManager.GameMode = m_gameMode;
+    }
+
+    /// <summary>The UI manager's own clean-up of its screens (ClearStackUI; the class is internal to the game).</summary>
+    public static void ClearScreens()
+    {
+        Type uiManager = typeof(UI_Lobby_EventHandler).Assembly.GetType("UIManager");
+        uiManager.GetMethod("ClearStackUI").Invoke(uiManager.BaseType.GetProperty("Instance").GetValue(null), new object[] { true });
     }
 
     /// <summary>The player himself, as the client knows him.</summary>

@@ -59,6 +59,7 @@ public class TitleLoginSelectTests : System.IDisposable
         PlayerPrefs.DeleteKey("BRANOVIK_GUEST_ID");
         PlayerPrefs.DeleteKey("BRANOVIK_DEVICE_ID");
         m_userService.Stop();
+        ClearScreens();
         if (DataLoader.s_Loader != null) Object.DestroyImmediate(DataLoader.s_Loader.gameObject);
         DataLoader.s_Loader = null;
         PacketGateKeeper.Clear();
