@@ -216,5 +216,8 @@ public class LobbyFixture : IDisposable
         BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.DeleteAll(PlayerId);
         PlayerPrefs.DeleteKey(PlayerId + OptionManager.LobbySceneNameKey);
         PlayerPrefs.DeleteKey(PlayerId + OptionManager.ForceChangeUse);
+        // The device forgets the day the events' popup was put off on, and the event it showed last.
+        PlayerPrefs.DeleteKey("HAVANA_PROMOTION_SHOW");
+        PlayerPrefs.DeleteKey("HAVANA_PROMOTION_SHOW_INDEX");
     }
 }

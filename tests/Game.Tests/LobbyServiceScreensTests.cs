@@ -292,4 +292,19 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
             platform.Stop();
         }
     }
+
+    [Fact]
+    public void TheRunningEventsPopupAtTheLobbysStartTakesThePlayerToTheEventsShopAndIsPutOffForTheDay()
+    {
+        // The day's first lobby shows the running event's popup; the player ticks "don't show today" and takes the
+        // event, whose shortcut opens the total shop on its gold page.
+        UI_EventPopup_EventHandler popup = WaitFor<UI_EventPopup_EventHandler>("event popup");
+        Click(popup.transform.Find("DontShow"));
+        Assert.True(popup.transform.Find("DontShow/Check").gameObject.activeSelf);
+        Click(popup.transform.Find("Event"));
+        UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("the event's shop");
+        Assert.True(RunUntil(() => popup == null && shop.GetComponentsInChildren<UI_WealthShopGridItem>().Any(g => g.transform.Find("Name").GetComponent<UILabel>().text == "Gold"), 5), "the gold page");
+        Assert.Equal(DateTime.Now.Day, PlayerPrefs.GetInt("HAVANA_PROMOTION_SHOW"));
+        Back(shop);
+    }
 }
