@@ -198,6 +198,23 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
+    public void TheSideMenusHotTimeTellsThatThereIsNoHotTimeToday()
+    {
+        // No hot time is set (HOT_TIME_DATA has none): the popup's two times stay empty and its notice says so.
+        Click(Lobby.transform.Find("Menu/MenuButton"));
+        Click(Lobby.transform.Find("Menu/HotTime"));
+        UI_HotTimePopup_Eventhandler popup = WaitFor<UI_HotTimePopup_Eventhandler>("hot time popup");
+        Assert.True(RunUntil(() => popup.transform.Find("NotEvent").gameObject.activeSelf, 2), "no hot time notice");
+        Assert.Equal("Hot time", popup.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("There is no hot time today.", popup.transform.Find("NotEvent/Label").GetComponent<UILabel>().text);
+        Assert.Equal("", popup.transform.Find("Afternoon/Time").GetComponent<UILabel>().text);
+        Assert.False(popup.IsHottimeExist());
+        Click(popup.transform.Find("X"));
+        Assert.True(RunUntil(() => popup == null, 2), "hot time popup closed");
+        Assert.True(Lobby.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
     public void TheSideMenusHelpOpensTheHelpPages()
     {
         Click(Lobby.transform.Find("Menu/MenuButton"));
