@@ -215,6 +215,37 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
+    public void AGachaDrawOfTheReviewsItemAsksForAReviewAfterItsShowAndTheReviewIsKeptAsVisited()
+    {
+        const int SummonTicket = 4105;
+        int tickets = Self.Item_Instance.GetItemCount(SummonTicket);
+        Net.SendMakeItem_Admin(new System.Collections.Generic.Dictionary<int, int> { { SummonTicket, 1 } });
+        Assert.True(RunUntil(() => Self.Item_Instance.GetItemCount(SummonTicket) == tickets + 1, 5), "the ticket given");
+
+        // The gold gacha draws an item of the review's rank (USER_CONDITION 1200): once its show ends, the review popup
+        // asks for a review.
+        Click(Lobby.transform.Find("GachaShop"));
+        UI_GachaShop_EventHandler shop = WaitFor<UI_GachaShop_EventHandler>("gacha shop");
+        Click(shop.transform.Find("Gold/Buy"));
+        Click(WaitFor<UI_GachaBuy_Popup_EventHandler>("gacha buy popup").transform.Find("OK"));
+        UI_Gacha_EventHandler show = WaitFor<UI_Gacha_EventHandler>("the gacha's show");
+        Assert.False(BaseManager<MarketReviewManager>.Instance.IsVisitReviewPopup);
+        Animator deal = show.transform.Find("Cards").GetComponent<Animator>();
+        Assert.True(RunUntil(() => deal.enabled && deal.GetInteger("State") == 1, 5), "one card dealt");
+        Click(show.transform.Find("OK"));
+        Assert.True(RunUntil(() => show.transform.Find("Cards/Card1/Item").gameObject.activeInHierarchy, 5), "the drawn item shown");
+        MessageBox_EventHandler review = BoxAfter(() => Assert.True(RunUntil(() => { if (show != null) LobbyFixture.Click(show.transform.Find("OK")); return show == null; }, 10), "the show ended"), "Pf_Review_Popup_MessageBox_OKCANCEL");
+        Assert.Equal("Enjoying the game?", review.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("Please leave a review in the store.", review.transform.Find("Text").GetComponent<UILabel>().text);
+
+        // OK goes to the review: the server keeps it as visited, and no review popup is asked for again.
+        Click(review.transform.Find("OK"));
+        Assert.True(RunUntil(() => review == null && BaseManager<MarketReviewManager>.Instance.IsVisitReviewPopup, 5), "the review kept as visited");
+        Assert.False(BaseManager<MarketReviewManager>.Instance.IsUsableReviewData("GACHA_ITEM"));
+        Back(shop);
+    }
+
+    [Fact]
     public void TheSideMenusHelpOpensTheHelpPages()
     {
         Click(Lobby.transform.Find("Menu/MenuButton"));
