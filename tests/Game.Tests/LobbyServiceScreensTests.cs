@@ -85,6 +85,38 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
+    public void TheLobbysGuideBoardOpensTheGuideMissionsWhereTheMainMissionsLevelIsReceived()
+    {
+        // The lobby's guide board shows the first main guide mission (GUIDE_MISSION_DATA) and its progress.
+        Transform board = Lobby.transform.Find("GuideMission");
+        Assert.True(board.gameObject.activeInHierarchy);
+        Assert.Equal("First steps", board.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("Clear stage 1-2-3 (0/1)", board.Find("Text").GetComponent<UILabel>().text);
+
+        // Once its first level is complete, the board opens the guide missions on the main page: level 1 offers its
+        // reward, level 2 is still closed.
+        CompleteMission("GUIDE_CLEAR_STAGE");
+        int posts = MissionRewardPosts();
+        Click(board);
+        UI_GuideMission guide = WaitFor<UI_GuideMission>("guide missions");
+        Transform level1 = guide.transform.Find("Main/Level1"), level2 = guide.transform.Find("Main/Level2");
+        Assert.True(RunUntil(() => level1.Find("Complete").gameObject.activeSelf, 2), "level 1 complete");
+        Assert.Equal("Clear stage 1-2-3 (1/1)", level1.Find("Text").GetComponent<UILabel>().text);
+        Assert.True(level2.Find("Closed").gameObject.activeSelf);
+        Assert.Equal("Second steps", level2.Find("Title").GetComponent<UILabel>().text);
+
+        // Its button takes the reward (posted, as the notice tells): the mission goes on at level 2, whose stage is to be
+        // cleared twice (the first clear counts).
+        UI_Mission_Reward_EventHandler notice = NoticeAfter(level1.Find("Complete"));
+        Assert.Equal(UI_Mission_Reward_EventHandler.eRewardType.SendPostBox, notice.LIST_ITEM_INSTANCE_INFO.Single().rewardType);
+        Assert.Equal(posts + 1, MissionRewardPosts());
+        Assert.Equal(2, Self.Mission_Instance.GetMissionByDataId("GUIDE_CLEAR_STAGE").LEVEL);
+        Assert.True(RunUntil(() => level2.Find("ShortCut").gameObject.activeSelf && !level2.Find("Closed").gameObject.activeSelf, 2), "level 2 doing");
+        Assert.Equal("Clear stage 1-2-3 twice (1/2)", level2.Find("Text").GetComponent<UILabel>().text);
+        Back(guide);
+    }
+
+    [Fact]
     public void TheAchievementTabsCompletedMissionsAreReceivedTogether()
     {
         CompleteMission("HISTORY_CLEAR_STAGE");
