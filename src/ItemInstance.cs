@@ -346,6 +346,10 @@ public class ItemInstance : BaseInstanceManager
         if (itemInstanceInfo == null)
             return;
 
+        // The list is [NonSerialized]: a loaded ItemInstance (BinaryFormatter runs no field initializer) has none yet.
+        if (m_dicExpiredHasItem == null)
+            m_dicExpiredHasItem = new Dictionary<string, ItemInstanceInfo>();
+
         if (m_dicExpiredHasItem.ContainsKey(itemInstanceInfo.UUID))
             return;
 

@@ -278,6 +278,33 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
+    public void AMemberCardShowsTheLobbysBuffIconWhosePopupTellsTheCardsTimeLeft()
+    {
+        // No buff is on: the lobby shows no buff icon.
+        Transform icon = Lobby.transform.Find("BuffIcon");
+        Assert.False(icon.gameObject.activeSelf);
+
+        // The player is given a 30-day member card; back in the lobby (from the missions), the buff icon shows.
+        const int MemberCard = 1601;
+        Net.SendMakeItem_Admin(new System.Collections.Generic.Dictionary<int, int> { { MemberCard, 1 } });
+        Assert.True(RunUntil(() => Self.Item_Instance.GetItemCount(MemberCard) == 1, 5), "the member card given");
+        Click(Lobby.transform.Find("Explore"));
+        Back(WaitFor<UI_Mission_EventHandler>("missions"));
+        Assert.True(icon.gameObject.activeSelf);
+
+        // The icon opens the buffs' popup: the card's row, its icon and the days left.
+        Click(icon);
+        Popup_buffInfo_EventHandler popup = WaitFor<Popup_buffInfo_EventHandler>("buffs' popup");
+        Popup_buffInfo_GridItem_EventHandler row = null;
+        Assert.True(RunUntil(() => (row = popup.GetComponentInChildren<Popup_buffInfo_GridItem_EventHandler>()) != null, 2), "the card's row");
+        Assert.Equal("30-day member card", row.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("Ui_All_Icon_30day_Member", row.transform.Find("Icon").GetComponent<UISprite>().spriteName);
+        Assert.True(RunUntil(() => row.transform.Find("Time").GetComponent<UILabel>().text.StartsWith("29d 23h 5"), 2), row.transform.Find("Time").GetComponent<UILabel>().text);
+        Click(popup.transform.Find("X"));
+        Assert.True(RunUntil(() => popup == null, 2), "buffs' popup closed");
+    }
+
+    [Fact]
     public void TheSideMenusHelpOpensTheHelpPages()
     {
         Click(Lobby.transform.Find("Menu/MenuButton"));
