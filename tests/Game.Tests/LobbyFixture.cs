@@ -68,6 +68,9 @@ public class LobbyFixture : IDisposable
         PacketGateKeeper.Clear();
         StateManager made = UnityEngine.Object.FindObjectOfType<StateManager>();
         if (made != null) UnityEngine.Object.DestroyImmediate(made.gameObject);
+        // The market review's manager is a new one too, not one that kept an earlier player's review asked for.
+        MarketReviewManager review = UnityEngine.Object.FindObjectOfType<MarketReviewManager>();
+        if (review != null) UnityEngine.Object.DestroyImmediate(review.gameObject);
 
         Host.RegisterScenes();
         EngineLoop.LoadSceneNow("FirstScene");
