@@ -15,6 +15,12 @@ public class TitleLoginSelectTests : System.IDisposable
     readonly PublisherUserApi m_userService = PublisherUserApi.Start(PublisherUserApi.DefaultPort);
     string m_guestId;
 
+    public TitleLoginSelectTests()
+    {
+        // A new install: the virtual server holds no user (an earlier class's player is not the guest's).
+        BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.InitData();
+    }
+
     /// <summary>The title's publisher choice picks the default publisher, which shows its login select.</summary>
     static DefaultPublisherLogin OpenLoginSelect(MainTitle_EventHandler title)
     {
@@ -54,8 +60,12 @@ public class TitleLoginSelectTests : System.IDisposable
 
     public void Dispose()
     {
-        // The guest logs out of the publisher and the device forgets him; the virtual server forgets his account.
+        // The guest logs out of the publisher, which forgets his account, and the device forgets him; the virtual server
+        // forgets his account. The publisher is the one without a platform again, as the other classes' title leaves it
+        // (a later class's login would write its account into the default publisher's).
         FendeVio.User.BranovikUser.Instance.Logout();
+        PublisherManager.Instance.InitCommonSavedData();
+        PublisherManager.Instance.SelectPublisher(ePublisherType.NONE);
         PlayerPrefs.DeleteKey("BRANOVIK_GUEST_ID");
         PlayerPrefs.DeleteKey("BRANOVIK_DEVICE_ID");
         m_userService.Stop();
