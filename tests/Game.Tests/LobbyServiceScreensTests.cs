@@ -85,6 +85,38 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
+    public void TheLobbysGuideBoardOpensTheGuideMissionsWhereTheMainMissionsLevelIsReceived()
+    {
+        // The lobby's guide board shows the first main guide mission (GUIDE_MISSION_DATA) and its progress.
+        Transform board = Lobby.transform.Find("GuideMission");
+        Assert.True(board.gameObject.activeInHierarchy);
+        Assert.Equal("First steps", board.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("Clear stage 1-2-3 (0/1)", board.Find("Text").GetComponent<UILabel>().text);
+
+        // Once its first level is complete, the board opens the guide missions on the main page: level 1 offers its
+        // reward, level 2 is still closed.
+        CompleteMission("GUIDE_CLEAR_STAGE");
+        int posts = MissionRewardPosts();
+        Click(board);
+        UI_GuideMission guide = WaitFor<UI_GuideMission>("guide missions");
+        Transform level1 = guide.transform.Find("Main/Level1"), level2 = guide.transform.Find("Main/Level2");
+        Assert.True(RunUntil(() => level1.Find("Complete").gameObject.activeSelf, 2), "level 1 complete");
+        Assert.Equal("Clear stage 1-2-3 (1/1)", level1.Find("Text").GetComponent<UILabel>().text);
+        Assert.True(level2.Find("Closed").gameObject.activeSelf);
+        Assert.Equal("Second steps", level2.Find("Title").GetComponent<UILabel>().text);
+
+        // Its button takes the reward (posted, as the notice tells): the mission goes on at level 2, whose stage is to be
+        // cleared twice (the first clear counts).
+        UI_Mission_Reward_EventHandler notice = NoticeAfter(level1.Find("Complete"));
+        Assert.Equal(UI_Mission_Reward_EventHandler.eRewardType.SendPostBox, notice.LIST_ITEM_INSTANCE_INFO.Single().rewardType);
+        Assert.Equal(posts + 1, MissionRewardPosts());
+        Assert.Equal(2, Self.Mission_Instance.GetMissionByDataId("GUIDE_CLEAR_STAGE").LEVEL);
+        Assert.True(RunUntil(() => level2.Find("ShortCut").gameObject.activeSelf && !level2.Find("Closed").gameObject.activeSelf, 2), "level 2 doing");
+        Assert.Equal("Clear stage 1-2-3 twice (1/2)", level2.Find("Text").GetComponent<UILabel>().text);
+        Back(guide);
+    }
+
+    [Fact]
     public void TheAchievementTabsCompletedMissionsAreReceivedTogether()
     {
         CompleteMission("HISTORY_CLEAR_STAGE");
@@ -198,6 +230,81 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
+    public void TheSideMenusHotTimeTellsThatThereIsNoHotTimeToday()
+    {
+        // No hot time is set (HOT_TIME_DATA has none): the popup's two times stay empty and its notice says so.
+        Click(Lobby.transform.Find("Menu/MenuButton"));
+        Click(Lobby.transform.Find("Menu/HotTime"));
+        UI_HotTimePopup_Eventhandler popup = WaitFor<UI_HotTimePopup_Eventhandler>("hot time popup");
+        Assert.True(RunUntil(() => popup.transform.Find("NotEvent").gameObject.activeSelf, 2), "no hot time notice");
+        Assert.Equal("Hot time", popup.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("There is no hot time today.", popup.transform.Find("NotEvent/Label").GetComponent<UILabel>().text);
+        Assert.Equal("", popup.transform.Find("Afternoon/Time").GetComponent<UILabel>().text);
+        Assert.False(popup.IsHottimeExist());
+        Click(popup.transform.Find("X"));
+        Assert.True(RunUntil(() => popup == null, 2), "hot time popup closed");
+        Assert.True(Lobby.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void AGachaDrawOfTheReviewsItemAsksForAReviewAfterItsShowAndTheReviewIsKeptAsVisited()
+    {
+        const int SummonTicket = 4105;
+        int tickets = Self.Item_Instance.GetItemCount(SummonTicket);
+        Net.SendMakeItem_Admin(new System.Collections.Generic.Dictionary<int, int> { { SummonTicket, 1 } });
+        Assert.True(RunUntil(() => Self.Item_Instance.GetItemCount(SummonTicket) == tickets + 1, 5), "the ticket given");
+
+        // The gold gacha draws an item of the review's rank (USER_CONDITION 1200): once its show ends, the review popup
+        // asks for a review.
+        Click(Lobby.transform.Find("GachaShop"));
+        UI_GachaShop_EventHandler shop = WaitFor<UI_GachaShop_EventHandler>("gacha shop");
+        Click(shop.transform.Find("Gold/Buy"));
+        Click(WaitFor<UI_GachaBuy_Popup_EventHandler>("gacha buy popup").transform.Find("OK"));
+        UI_Gacha_EventHandler show = WaitFor<UI_Gacha_EventHandler>("the gacha's show");
+        Assert.False(BaseManager<MarketReviewManager>.Instance.IsVisitReviewPopup);
+        Animator deal = show.transform.Find("Cards").GetComponent<Animator>();
+        Assert.True(RunUntil(() => deal.enabled && deal.GetInteger("State") == 1, 5), "one card dealt");
+        Click(show.transform.Find("OK"));
+        Assert.True(RunUntil(() => show.transform.Find("Cards/Card1/Item").gameObject.activeInHierarchy, 5), "the drawn item shown");
+        MessageBox_EventHandler review = BoxAfter(() => Assert.True(RunUntil(() => { if (show != null) LobbyFixture.Click(show.transform.Find("OK")); return show == null; }, 10), "the show ended"), "Pf_Review_Popup_MessageBox_OKCANCEL");
+        Assert.Equal("Enjoying the game?", review.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("Please leave a review in the store.", review.transform.Find("Text").GetComponent<UILabel>().text);
+
+        // OK goes to the review: the server keeps it as visited, and no review popup is asked for again.
+        Click(review.transform.Find("OK"));
+        Assert.True(RunUntil(() => review == null && BaseManager<MarketReviewManager>.Instance.IsVisitReviewPopup, 5), "the review kept as visited");
+        Assert.False(BaseManager<MarketReviewManager>.Instance.IsUsableReviewData("GACHA_ITEM"));
+        Back(shop);
+    }
+
+    [Fact]
+    public void AMemberCardShowsTheLobbysBuffIconWhosePopupTellsTheCardsTimeLeft()
+    {
+        // No buff is on: the lobby shows no buff icon.
+        Transform icon = Lobby.transform.Find("BuffIcon");
+        Assert.False(icon.gameObject.activeSelf);
+
+        // The player is given a 30-day member card; back in the lobby (from the missions), the buff icon shows.
+        const int MemberCard = 1601;
+        Net.SendMakeItem_Admin(new System.Collections.Generic.Dictionary<int, int> { { MemberCard, 1 } });
+        Assert.True(RunUntil(() => Self.Item_Instance.GetItemCount(MemberCard) == 1, 5), "the member card given");
+        Click(Lobby.transform.Find("Explore"));
+        Back(WaitFor<UI_Mission_EventHandler>("missions"));
+        Assert.True(icon.gameObject.activeSelf);
+
+        // The icon opens the buffs' popup: the card's row, its icon and the days left.
+        Click(icon);
+        Popup_buffInfo_EventHandler popup = WaitFor<Popup_buffInfo_EventHandler>("buffs' popup");
+        Popup_buffInfo_GridItem_EventHandler row = null;
+        Assert.True(RunUntil(() => (row = popup.GetComponentInChildren<Popup_buffInfo_GridItem_EventHandler>()) != null, 2), "the card's row");
+        Assert.Equal("30-day member card", row.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("Ui_All_Icon_30day_Member", row.transform.Find("Icon").GetComponent<UISprite>().spriteName);
+        Assert.True(RunUntil(() => row.transform.Find("Time").GetComponent<UILabel>().text.StartsWith("29d 23h 5"), 2), row.transform.Find("Time").GetComponent<UILabel>().text);
+        Click(popup.transform.Find("X"));
+        Assert.True(RunUntil(() => popup == null, 2), "buffs' popup closed");
+    }
+
+    [Fact]
     public void TheSideMenusHelpOpensTheHelpPages()
     {
         Click(Lobby.transform.Find("Menu/MenuButton"));
@@ -291,5 +398,20 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         {
             platform.Stop();
         }
+    }
+
+    [Fact]
+    public void TheRunningEventsPopupAtTheLobbysStartTakesThePlayerToTheEventsShopAndIsPutOffForTheDay()
+    {
+        // The day's first lobby shows the running event's popup; the player ticks "don't show today" and takes the
+        // event, whose shortcut opens the total shop on its gold page.
+        UI_EventPopup_EventHandler popup = WaitFor<UI_EventPopup_EventHandler>("event popup");
+        Click(popup.transform.Find("DontShow"));
+        Assert.True(popup.transform.Find("DontShow/Check").gameObject.activeSelf);
+        Click(popup.transform.Find("Event"));
+        UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("the event's shop");
+        Assert.True(RunUntil(() => popup == null && shop.GetComponentsInChildren<UI_WealthShopGridItem>().Any(g => g.transform.Find("Name").GetComponent<UILabel>().text == "Gold"), 5), "the gold page");
+        Assert.Equal(DateTime.Now.Day, PlayerPrefs.GetInt("HAVANA_PROMOTION_SHOW"));
+        Back(shop);
     }
 }
