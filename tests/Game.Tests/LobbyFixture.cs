@@ -31,31 +31,40 @@ public class LobbyFixture : IDisposable
     /// <summary>The same steps for a player of another ID and nickname (a real-mode client's new player).</summary>
     protected LobbyFixture(string playerId, string nickName)
     {
-        ForgetPlayer();
-        MainTitle_EventHandler title = StartToTheTitle();
+        // A start that stops on its way is cleaned up as a finished one is (xunit disposes no fixture that threw).
+        try
+        {
+            ForgetPlayer();
+            MainTitle_EventHandler title = StartToTheTitle();
 
-        // Once the title's intro has played, the player picks the login without a publisher and types an ID.
-        Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
-        Click(title.transform.Find("PublisherSelect/Debug"));
-        NonePublisherLogin login = WaitFor<NonePublisherLogin>("login screen");
-        login.GetComponent<UIInput>().value = playerId;
-        Click(login.transform.Find("Submit"));
-        Assert.Equal(playerId, PublisherManager.Instance.GetPlayerID());
+            // Once the title's intro has played, the player picks the login without a publisher and types an ID.
+            Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
+            Click(title.transform.Find("PublisherSelect/Debug"));
+            NonePublisherLogin login = WaitFor<NonePublisherLogin>("login screen");
+            login.GetComponent<UIInput>().value = playerId;
+            Click(login.transform.Find("Submit"));
+            Assert.Equal(playerId, PublisherManager.Instance.GetPlayerID());
 
-        // The virtual lobby login knows no such account: the player taps the title once it asks for a touch,
-        // and goes to the prologue, then to character creation.
-        TouchTheTitle(title);
-        LoginResult = UserManager.Instance.GetSelf().DATA_SET.LastPacketResult;
-        StateAfterTitle = StateManager.Instance.GetCurrentStateType();
-        m_nicknameKey = UserManager.Instance.GetSelf().User_Instance.PLAYER_ID + "NICKNAME";
-        UI_NickName_EventHandler nickname = AskForNickname();
-        // A nickname with a symbol is refused as it is typed: the refusal's box tells why (kept for the tests), and its
-        // OK closes it.
-        MessageBox_EventHandler refusal = BoxAfter(() => nickname.GetComponent<UIInput>().value = RefusedNickname, "Pf_Gui_MessageBox_OK");
-        NicknameRefusal = new[] { refusal.transform.Find("Title").GetComponent<UILabel>().text, refusal.transform.Find("Text").GetComponent<UILabel>().text };
-        Click(refusal.transform.Find("OK"));
-        Assert.True(RunUntil(() => refusal == null, 5), "refusal box closed");
-        EnterTheLobby(nickname, nickName);
+            // The virtual lobby login knows no such account: the player taps the title once it asks for a touch,
+            // and goes to the prologue, then to character creation.
+            TouchTheTitle(title);
+            LoginResult = UserManager.Instance.GetSelf().DATA_SET.LastPacketResult;
+            StateAfterTitle = StateManager.Instance.GetCurrentStateType();
+            m_nicknameKey = UserManager.Instance.GetSelf().User_Instance.PLAYER_ID + "NICKNAME";
+            UI_NickName_EventHandler nickname = AskForNickname();
+            // A nickname with a symbol is refused as it is typed: the refusal's box tells why (kept for the tests), and its
+            // OK closes it.
+            MessageBox_EventHandler refusal = BoxAfter(() => nickname.GetComponent<UIInput>().value = RefusedNickname, "Pf_Gui_MessageBox_OK");
+            NicknameRefusal = new[] { refusal.transform.Find("Title").GetComponent<UILabel>().text, refusal.transform.Find("Text").GetComponent<UILabel>().text };
+            Click(refusal.transform.Find("OK"));
+            Assert.True(RunUntil(() => refusal == null, 5), "refusal box closed");
+            EnterTheLobby(nickname, nickName);
+        }
+        catch
+        {
+            Dispose();
+            throw;
+        }
     }
 
     /// <summary>

@@ -34,6 +34,9 @@ public class RealLobbyFixture : LobbyFixture
     public override void Dispose()
     {
         BaseManager<NetworkManager>.Instance.DisconnectImmediateAll();
+        // The chat link's connector goes too: it would link again to the next chat server on the port (another test's).
+        ChatServerConnector chat = UnityEngine.Object.FindObjectOfType<ChatServerConnector>();
+        if (chat != null) UnityEngine.Object.DestroyImmediate(chat.GetComponent<uLinkP2PConnector>());
         base.Dispose();
         StopServers();
         JSONNode setting;
