@@ -85,6 +85,9 @@ public class LobbyFixture : IDisposable
         // The market review's manager is a new one too, not one that kept an earlier player's review asked for.
         MarketReviewManager review = UnityEngine.Object.FindObjectOfType<MarketReviewManager>();
         if (review != null) UnityEngine.Object.DestroyImmediate(review.gameObject);
+        // So is the touch effect's (a test without the first scene makes a bare one, without its drag particle).
+        TouchEffectManager touch = UnityEngine.Object.FindObjectOfType<TouchEffectManager>();
+        if (touch != null) UnityEngine.Object.DestroyImmediate(touch.gameObject);
 
         Host.RegisterScenes();
         EngineLoop.LoadSceneNow("FirstScene");
