@@ -255,12 +255,13 @@ public class TroopView : BaseMasterList_EventHandler
         }
 
         // Heroes not yet owned get a placeholder instance with a fresh random uid, level 1 and
-        // their initial rank, so they can be listed and previewed like owned ones.
+        // their initial rank, so they can be listed and previewed like owned ones; it is built
+        // without being stored, so the player does not own it (IsHaving).
         for (int i = 0; i < m_NonHavingMasterIdx.Count; ++i)
         {
             Guid uid_temp = Guid.NewGuid();
             int rank = char_tree_mgr.GetInitialRank(m_NonHavingMasterIdx[i]);
-            CharacterInstanceData data = user_mgr.GetSelf().Character_Instance.AddCharacterData(uid_temp.ToString(), m_NonHavingMasterIdx[i], 1, 0, rank);
+            CharacterInstanceData data = user_mgr.GetSelf().Character_Instance.AddCharacterData(uid_temp.ToString(), m_NonHavingMasterIdx[i], 1, 0, rank, null, false);
             m_listMasterInstaceData.Add(data);
         }
 

@@ -1,0 +1,87 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static LobbyFixture;
+
+/// <summary>
+/// A master summoned with his stones from the masters' panel, by clicks, by a player from the lobby (LobbyFixture) who
+/// owns another master (the tower, made for him through the virtual server's summon packet) but not the mate.
+/// </summary>
+public class MasterSummonTests : IClassFixture<LobbyFixture>
+{
+    const int Tower = 3, Mate = 2, MateStone = 5001;
+
+    public MasterSummonTests(LobbyFixture lobby) { }
+
+    static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
+
+    /// <summary>A master of the panel's list picked by a click, once the preview of the one before is made.</summary>
+    static void Pick(DeckSetting_MasterGridItem_EventHandler master)
+    {
+        TroopManager troops = BaseManager<TroopManager>.Instance;
+        Assert.True(RunUntil(() => !troops.DUMMY_CHAR.IsUpdating(), 5), "preview made");
+        Click(master);
+        Assert.Same(master.CHARACTER_INSTANCE_DATA, troops.CHARACTER_INST_DATA);
+    }
+
+    [Fact]
+    public void TheMastersPanelShowsTheMateNotOwnedWithTheStonesHisSummonTakesAndSummonsHimByClickOnceTheyAreGiven()
+    {
+        if (Self.Character_Instance.GetCharacterData(Tower) == null)
+        {
+            BaseManager<NetworkManager>.Instance.SendCharacterCreate(Tower, null, body => { });
+            Assert.True(RunUntil(() => Self.Character_Instance.GetCharacterData(Tower) != null, 5), "tower");
+        }
+        TroopManager troops = BaseManager<TroopManager>.Instance;
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+        Transform list = panel.transform.Find("TroopView/Grid"), top = panel.transform.Find("MasterInfo/TopInfo");
+        System.Func<int, DeckSetting_MasterGridItem_EventHandler> listed = tree => list.GetComponentsInChildren<DeckSetting_MasterGridItem_EventHandler>().Single(m => m.CHARACTER_INSTANCE_DATA.TreeIndex == tree);
+
+        // The list holds the tower owned and the mate not owned, with none of the ten stones his summon takes; the
+        // player does not own him.
+        Assert.True(RunUntil(() => list.GetComponentsInChildren<DeckSetting_MasterGridItem_EventHandler>().Length == 2, 5), "two masters listed");
+        DeckSetting_MasterGridItem_EventHandler mate = listed(Mate);
+        Assert.False(mate.IS_REAL_MASTER);
+        Assert.True(mate.transform.Find("Virtual").gameObject.activeSelf);
+        Assert.Equal("0/10", Text(mate, "Virtual/Count"));
+        Assert.Null(Self.Character_Instance.GetCharacterData(Mate));
+
+        // Picked, his top info shows his stones and the route to them, no summon.
+        Pick(mate);
+        Assert.False(troops.IS_REAL_MASTER);
+        Assert.True(RunUntil(() => top.Find("Unsummon").gameObject.activeSelf, 5), "mate's top info");
+        Assert.False(top.Find("Real").gameObject.activeSelf);
+        Assert.Equal("0/10", Text(top, "Unsummon/Count"));
+        Assert.True(top.Find("Unsummon/Route").gameObject.activeSelf);
+        Assert.False(top.Find("Unsummon/Summon").gameObject.activeSelf);
+
+        // Given the stones, the mate picked again (after the tower) shows them enough, and Summon.
+        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { MateStone, 10 } });
+        Assert.True(RunUntil(() => Self.Item_Instance.GetItemCount(MateStone) == 10, 5), "stones given");
+        Pick(listed(Tower));
+        Assert.True(RunUntil(() => top.Find("Real").gameObject.activeSelf, 5), "tower's top info");
+        Pick(mate);
+        Assert.True(RunUntil(() => top.Find("Unsummon").gameObject.activeSelf, 5), "mate's top info");
+        Assert.Equal("10/10", Text(top, "Unsummon/Count"));
+        Assert.False(top.Find("Unsummon/Route").gameObject.activeSelf);
+
+        // Summon takes the stones and the player owns the mate, on the server too; the list shows him owned, picked.
+        Assert.True(RunUntil(() => !troops.DUMMY_CHAR.IsUpdating(), 5), "mate's preview");
+        Click(top.Find("Unsummon/Summon"));
+        Assert.True(RunUntil(() => Self.Character_Instance.GetCharacterData(Mate) != null, 5), "mate summoned");
+        Assert.Equal(0, Self.Item_Instance.GetItemCount(MateStone));
+        Assert.NotNull(BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(Mate));
+        Assert.Same(Self.Character_Instance.GetCharacterData(Mate), troops.CHARACTER_INST_DATA);
+        Assert.True(troops.IS_REAL_MASTER);
+        Assert.True(RunUntil(() => list.GetComponentsInChildren<DeckSetting_MasterGridItem_EventHandler>().Length == 2, 5), "list rebuilt");
+        mate = listed(Mate);
+        Assert.True(mate.IS_REAL_MASTER);
+        Assert.True(mate.transform.Find("Real").gameObject.activeSelf);
+        Assert.False(mate.transform.Find("Virtual").gameObject.activeSelf);
+        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
+        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "lobby");
+    }
+}
