@@ -107,8 +107,8 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     }
 
     /// <summary>
-    /// The mate, summoned for its stones through the virtual server's summon packet (the masters' list counts every
-    /// master as owned, so its summon button is not shown to a player).
+    /// The mate, summoned for its stones through the virtual server's summon packet (the masters' panel of a player who
+    /// owns no master picks none and lists none; MasterSummonTests summons him by click for one who owns another).
     /// </summary>
     static CharacterInstanceData OwnedMate()
     {
