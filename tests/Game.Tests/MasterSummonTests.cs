@@ -16,13 +16,19 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
 
     static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
 
+    /// <summary>The preview of the master picked, made (its making starts on the frame after it is asked for).</summary>
+    static void PreviewMade()
+    {
+        EngineLoop.RunFrame();
+        Assert.True(RunUntil(() => !BaseManager<TroopManager>.Instance.DUMMY_CHAR.IsUpdating(), 5), "preview made");
+    }
+
     /// <summary>A master of the panel's list picked by a click, once the preview of the one before is made.</summary>
     static void Pick(DeckSetting_MasterGridItem_EventHandler master)
     {
-        TroopManager troops = BaseManager<TroopManager>.Instance;
-        Assert.True(RunUntil(() => !troops.DUMMY_CHAR.IsUpdating(), 5), "preview made");
+        PreviewMade();
         Click(master);
-        Assert.Same(master.CHARACTER_INSTANCE_DATA, troops.CHARACTER_INST_DATA);
+        Assert.Same(master.CHARACTER_INSTANCE_DATA, BaseManager<TroopManager>.Instance.CHARACTER_INST_DATA);
     }
 
     [Fact]
@@ -69,7 +75,7 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Assert.False(top.Find("Unsummon/Route").gameObject.activeSelf);
 
         // Summon takes the stones and the player owns the mate, on the server too; the list shows him owned, picked.
-        Assert.True(RunUntil(() => !troops.DUMMY_CHAR.IsUpdating(), 5), "mate's preview");
+        PreviewMade();
         Click(top.Find("Unsummon/Summon"));
         Assert.True(RunUntil(() => Self.Character_Instance.GetCharacterData(Mate) != null, 5), "mate summoned");
         Assert.Equal(0, Self.Item_Instance.GetItemCount(MateStone));
@@ -81,6 +87,7 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Assert.True(mate.IS_REAL_MASTER);
         Assert.True(mate.transform.Find("Real").gameObject.activeSelf);
         Assert.False(mate.transform.Find("Virtual").gameObject.activeSelf);
+        PreviewMade();
         UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
         Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "lobby");
     }
