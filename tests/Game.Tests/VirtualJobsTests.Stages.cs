@@ -286,7 +286,7 @@ public partial class VirtualJobsTests
     public void TheWeeklyBossIsEnteredOnceAWeekAndItsEntryIsBoughtBack()
     {
         LoggedIn();
-        StageBaseTemplateData boss = Stage(400, 1, 1);
+        StageBaseTemplateData boss = Stage(420, 1, 1);
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Start(boss));
         Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_COST, Start(boss));
 
