@@ -5,26 +5,48 @@ using static LobbyFixture;
 
 /// <summary>
 /// The arena, which the client plays only against the real servers (RealLobbyFixture): two players enter it from the
-/// mode list, one attacks the other from his enemy list, and the ranking and the battle history show the battle.
+/// mode list, each on his own device, and the servers make their arena data.
 /// </summary>
 public class ArenaTests : IClassFixture<RealLobbyFixture>
 {
     readonly RealLobbyFixture m_lobby;
     public ArenaTests(RealLobbyFixture lobby) { m_lobby = lobby; }
 
-    /// <summary>Another player on the same device: the first leaves the servers, and the second logs in as LobbyFixture's does.</summary>
-    sealed class OtherPlayer : LobbyFixture
+    /// <summary>Another player's client, in an AppDomain of its own (as on a device of its own: the engine loop, the
+    /// managers and the network stand-ins are process-wide): he logs in by LobbyFixture's clicks in the real mode and
+    /// enters the arena, which makes his arena data on the servers.</summary>
+    public class OtherDevice : MarshalByRefObject
     {
-        public OtherPlayer(string id, string nickName) : base(id, nickName) { }
+        public override object InitializeLifetimeService() { return null; }
+
+        sealed class Player : LobbyFixture
+        {
+            public Player(string id, string nickName) : base(id, nickName) { }
+        }
+
+        public string EnterArena(string id, string nickName)
+        {
+            SimpleJSON.JSONNode setting;
+            JSONDataStruct.UpdateTextAssetFromDirectory(new System.IO.DirectoryInfo(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "real-client-setting")), "CLIENT_SETTING", out setting);
+            new Player(id, nickName);
+            UI_PVP_EventHandler arena = OpenArena();
+            Assert.True(RunUntil(() => Text(arena, "Left/League") != "", 10), "the other player's league");
+            string score = Text(arena, "Left/Score");
+            BaseManager<NetworkManager>.Instance.DisconnectImmediateAll();
+            EngineLoop.Quit();
+            return score;
+        }
     }
 
-    static void LogInAnotherPlayer(string id, string nickName)
+    static string OtherPlayerEntersTheArena(string id, string nickName)
     {
-        BaseManager<NetworkManager>.Instance.DisconnectImmediateAll();
-        if (DataLoader.s_Loader != null) UnityEngine.Object.DestroyImmediate(DataLoader.s_Loader.gameObject);
-        DataLoader.s_Loader = null;
-        PacketGateKeeper.Clear();
-        new OtherPlayer(id, nickName);
+        AppDomain domain = AppDomain.CreateDomain("other device", null, AppDomain.CurrentDomain.SetupInformation);
+        try
+        {
+            var device = (OtherDevice)domain.CreateInstanceAndUnwrap(typeof(OtherDevice).Assembly.FullName, typeof(OtherDevice).FullName);
+            return device.EnterArena(id, nickName);
+        }
+        finally { AppDomain.Unload(domain); }
     }
 
     /// <summary>From the lobby to the arena, by the lobby's mode button and the mode list's arena button.</summary>
@@ -39,25 +61,22 @@ public class ArenaTests : IClassFixture<RealLobbyFixture>
         return WaitFor<UI_PVP_EventHandler>("the arena", 10);
     }
 
-    /// <summary>The enemy list's item of the player of that nickname.</summary>
-    static Transform Enemy(Transform grid, string nickName)
-    {
-        foreach (Transform item in grid) if (Text(item, "Name") == nickName) return item;
-        return null;
-    }
-
     static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
 
     [Fact]
-    public void APlayerEntersTheArenaAndSeesHisLeagueAndScore()
+    public void TwoPlayersEnterTheArenaEachOnHisOwnDeviceAndEachHasHisLeagueScoreAndPlace()
     {
-        // The first player enters the arena: the server makes his arena data, and the left view shows his league,
-        // score and place.
+        // Another player enters the arena on his own device: the server makes his arena data.
+        string rival = m_lobby.RealNickname + "b";
+        Assert.Equal("1,000", OtherPlayerEntersTheArena(m_lobby.RealPlayerId + "b", rival));
+
+        // The player enters it: the left view shows his league and score, and the server has placed him in the ranking.
         UI_PVP_EventHandler arena = OpenArena();
         Assert.True(RunUntil(() => Text(arena, "Left/League") != "", 10), "the player's league");
         Assert.Equal("Bronze League", Text(arena, "Left/League"));
         Assert.Equal("1,000", Text(arena, "Left/Score"));
         Assert.Equal("0", Text(arena, "Left/Win"));
         Assert.False(Self.Arena_Instance.ArenaData.IsEmpty);
+        Assert.True(Self.Arena_Instance.ArenaData.Ranking > 1, "the player's place, below the other's");
     }
 }

@@ -92,9 +92,12 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("Gold Goblin", gold.Find("Name").GetComponent<UILabel>().text);
         Assert.False(gold.Find("Lock").gameObject.activeSelf);
         Assert.Equal("Daily Dungeon", list.transform.Find("Scroll/Daily/Name").GetComponent<UILabel>().text);
-        // The arena is played only against the real servers: the virtual mode keeps it locked.
-        Assert.True(list.transform.Find("Scroll/PVP/Lock").gameObject.activeSelf);
-        Assert.False(list.transform.Find("Scroll/PVP").GetComponent<Collider>().enabled);
+        // The arena is played only against the real servers (ArenaTests): in the virtual mode its button is refused
+        // with the code's notice.
+        Click(list.transform.Find("Scroll/PVP"));
+        UI_Flexible_LabelPopup notice = WaitFor<UI_Flexible_LabelPopup>("the arena's refusal");
+        Assert.True(RunUntil(() => notice.transform.Find("Label").GetComponent<UILabel>().text == "Join Only RealMode", 2), "the arena's refusal text");
+        Assert.Null(Object.FindObjectOfType<UI_PVP_EventHandler>());
         Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
     }
