@@ -40,11 +40,16 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
             return true;
         }
 
-        // A player without arena data gets it made first; _CreateArenaDataComplete then asks for
-        // the new list (or reports that nothing was made).
+        // A player without arena data gets it made first, with his defence tower and default defence
+        // team; _CreateArenaDataComplete then asks for the new list (or reports that nothing was made).
         if (DATA_BASE.Arena_Instance_Manager.ArenaData.IsEmpty)
         {
-            System.Action CreateComplete = _CreateArenaDataComplete;
+            System.Action CreateComplete = () =>
+            {
+                DATA_BASE.Arena_Instance_Manager.CreateArenaDefenceTower();
+                DATA_BASE.Arena_Instance_Manager.CreateDefenceTeam();
+                _CreateArenaDataComplete();
+            };
             if (DATA_BASE.Arena_Instance_Manager.CreateArenaData(DATA_BASE.User_Instance.NICKNAME, DATA_BASE.RepresentInfo_Instance.GuildName, CreateComplete) == false)
             {
                 m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_ARENA_CREATE_FAILED);

@@ -202,14 +202,22 @@ public sealed class DatabaseRelay
                 {
                     long offset = fields.ContainsKey("PageOffset") ? Json.Long(fields, "PageOffset") : 0;
                     long count = fields.ContainsKey("PageCount") ? Json.Long(fields, "PageCount") : long.MaxValue;
+                    // a GetRDB's user may be an SQL list of quoted, escaped names ('a','b': RepresentInfoManager's lookups);
+                    // its UUID then names the hash, and the rows are those of the users listed, each a row of the table (its
+                    // value in the column VALUE_DATA)
+                    string[] users = direction == GetRDB && user.StartsWith("'") ? QuotedList(user) : null;
+                    string userMatch = users == null ? "(@user = '' OR `UserUUID` = @user) AND (@uuid = '' OR `UUID` = @uuid)"
+                        : "`UserUUID` IN (" + string.Join(", ", Array.ConvertAll(users, u => "@u" + Array.IndexOf(users, u))) + ")";
                     using (MySqlCommand command = Command(db, "SELECT `UUID`, `Value` FROM `RelayData` WHERE `DatabaseIndex` = @db AND `MessageType` = @name " +
-                        "AND (@user = '' OR `UserUUID` = @user) AND (@uuid = '' OR `UUID` = @uuid) ORDER BY `UserUUID`, `UUID` LIMIT @offset, @count", dbIndex, name, user, uuid, null))
+                        "AND " + userMatch + " ORDER BY `UserUUID`, `UUID` LIMIT @offset, @count", dbIndex, name, user, uuid, null))
                     {
+                        for (int i = 0; users != null && i < users.Length; i++) command.Parameters.AddWithValue("@u" + i, users[i]);
                         command.Parameters.AddWithValue("@offset", Math.Max(0, offset));
                         command.Parameters.AddWithValue("@count", count <= 0 ? long.MaxValue : count);
                         // rows that share a UUID (every guild is kept under "guild", by its own UserUUID) are answered each under its number
                         using (MySqlDataReader reader = command.ExecuteReader())
-                            while (reader.Read()) result.Add(new KeyValuePair<string, string>(reader.GetString(0) == "" || result.Exists(r => r.Key == reader.GetString(0)) ? result.Count.ToString() : reader.GetString(0), reader.GetString(1)));
+                            while (reader.Read()) result.Add(new KeyValuePair<string, string>(reader.GetString(0) == "" || result.Exists(r => r.Key == reader.GetString(0)) ? result.Count.ToString() : reader.GetString(0),
+                                users == null ? reader.GetString(1) : "{\"VALUE_DATA\":" + reader.GetString(1) + "}"));
                     }
                     // nothing found is an error code: a page past the last one ends the paging (as the readers of pages stop
                     // on), and a Get without pages is not found (RealDatabase.Load creates the user on it)
@@ -301,6 +309,15 @@ public sealed class DatabaseRelay
     static string Column(MySqlDataReader reader, int i) { return reader.IsDBNull(i) ? "" : reader.GetString(i); }
 
     static MySqlCommand Command(MySqlConnection db, string sql) { return new MySqlCommand(sql, db); }
+
+    /// <summary>The values of an SQL list of quoted strings escaped as MySqlHelper.EscapeString does ('a','b\'c').</summary>
+    static string[] QuotedList(string list)
+    {
+        var values = new List<string>();
+        foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(list, @"'((?:[^'\\]|\\.)*)'"))
+            values.Add(System.Text.RegularExpressions.Regex.Replace(m.Groups[1].Value, @"\\(.)", "$1"));
+        return values.ToArray();
+    }
 
     static MySqlCommand Command(MySqlConnection db, string sql, int dbIndex, string name, string user, string uuid, string value)
     {

@@ -7,10 +7,23 @@ using static LobbyFixture;
 /// The arena, which the client plays only against the real servers (RealLobbyFixture): two players enter it from the
 /// mode list, each on his own device, and the servers make their arena data.
 /// </summary>
-public class ArenaTests : IClassFixture<RealLobbyFixture>
+public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
 {
+    /// <summary>RealLobbyFixture on servers that keep no arena players of earlier runs (the ranking server draws a
+    /// player's enemies at random from all ranked players, so the two players of this run would seldom meet).</summary>
+    public class ArenaLobbyFixture : RealLobbyFixture
+    {
+        readonly long m_cleared = ClearArena();
+
+        static long ClearArena()
+        {
+            ServerRunTests.Servers.Database();
+            return ServerRunTests.Servers.Scalar("DELETE FROM RelayData WHERE MessageType LIKE @p", "Arena%");
+        }
+    }
+
     readonly RealLobbyFixture m_lobby;
-    public ArenaTests(RealLobbyFixture lobby) { m_lobby = lobby; }
+    public ArenaTests(ArenaLobbyFixture lobby) { m_lobby = lobby; }
 
     /// <summary>Another player's client, in an AppDomain of its own (as on a device of its own: the engine loop, the
     /// managers and the network stand-ins are process-wide): he logs in by LobbyFixture's clicks in the real mode and
@@ -30,7 +43,7 @@ public class ArenaTests : IClassFixture<RealLobbyFixture>
             JSONDataStruct.UpdateTextAssetFromDirectory(new System.IO.DirectoryInfo(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "real-client-setting")), "CLIENT_SETTING", out setting);
             new Player(id, nickName);
             UI_PVP_EventHandler arena = OpenArena();
-            Assert.True(RunUntil(() => Text(arena, "Left/League") != "", 10), "the other player's league");
+            Assert.True(RunUntil(() => Text(arena, "Left/Score") != "0", 10), "the other player's score");
             string score = Text(arena, "Left/Score");
             BaseManager<NetworkManager>.Instance.DisconnectImmediateAll();
             EngineLoop.Quit();
@@ -64,7 +77,7 @@ public class ArenaTests : IClassFixture<RealLobbyFixture>
     static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
 
     [Fact]
-    public void TwoPlayersEnterTheArenaEachOnHisOwnDeviceAndEachHasHisLeagueScoreAndPlace()
+    public void TwoPlayersEnterTheArenaEachOnHisOwnDeviceEachHasHisLeagueScoreAndPlaceAndOneSeesTheOtherAsAnEnemy()
     {
         // Another player enters the arena on his own device: the server makes his arena data.
         string rival = m_lobby.RealNickname + "b";
@@ -72,11 +85,16 @@ public class ArenaTests : IClassFixture<RealLobbyFixture>
 
         // The player enters it: the left view shows his league and score, and the server has placed him in the ranking.
         UI_PVP_EventHandler arena = OpenArena();
-        Assert.True(RunUntil(() => Text(arena, "Left/League") != "", 10), "the player's league");
+        Assert.True(RunUntil(() => Text(arena, "Left/Score") != "0", 10), "the player's score");
         Assert.Equal("Bronze League", Text(arena, "Left/League"));
         Assert.Equal("1,000", Text(arena, "Left/Score"));
         Assert.Equal("0", Text(arena, "Left/Win"));
         Assert.False(Self.Arena_Instance.ArenaData.IsEmpty);
         Assert.True(Self.Arena_Instance.ArenaData.Ranking > 1, "the player's place, below the other's");
+
+        // His enemy list shows the other player, whose arena data came with his defence tower and team.
+        UI_PVP_EnemyInfo_EventHandler enemy = null;
+        Assert.True(RunUntil(() => (enemy = Array.Find(arena.GetComponentsInChildren<UI_PVP_EnemyInfo_EventHandler>(), e => Text(e, "Name") == rival)) != null, 10), "the other player in the enemy list");
+        Assert.Equal("1,000", Text(enemy, "Score"));
     }
 }
