@@ -77,7 +77,7 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
     static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
 
     [Fact]
-    public void TwoPlayersEnterTheArenaEachOnHisOwnDeviceEachHasHisLeagueScoreAndPlaceAndOneSeesTheOtherAsAnEnemy()
+    public void TwoPlayersEnterTheArenaEachOnHisOwnDeviceEachHasHisLeagueScoreAndPlaceAndOneSeesTheOtherAsAnEnemyAndSetsHisAttackDeckAgainstHim()
     {
         // Another player enters the arena on his own device: the server makes his arena data.
         string rival = m_lobby.RealNickname + "b";
@@ -96,5 +96,13 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         UI_PVP_EnemyInfo_EventHandler enemy = null;
         Assert.True(RunUntil(() => (enemy = Array.Find(arena.GetComponentsInChildren<UI_PVP_EnemyInfo_EventHandler>(), e => Text(e, "Name") == rival)) != null, 10), "the other player in the enemy list");
         Assert.Equal("1,000", Text(enemy, "Score"));
+
+        // His attack button shows the enemy's defence deck; its OK opens the attack deck against him.
+        Click(enemy.transform.Find("Attack"));
+        Popup_PVP_Enemy_DefenceDeckInfo_EventHandler defence = WaitFor<Popup_PVP_Enemy_DefenceDeckInfo_EventHandler>("the enemy's defence deck", 10);
+        Assert.Equal(rival, Text(defence, "Name"));
+        Click(defence.transform.Find("Two/OK"));
+        PVP_Decksetting_EventHandler deck = WaitFor<PVP_Decksetting_EventHandler>("the attack deck", 10);
+        Assert.Equal(rival, deck.ArenaEnemyInstanceInfo.ArenaInfo.RepresentInfo.VIEW_NICKNAME);
     }
 }
