@@ -77,7 +77,7 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
     static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
 
     [Fact]
-    public void TwoPlayersEnterTheArenaEachOnHisOwnDeviceEachHasHisLeagueScoreAndPlaceAndOneSeesTheOtherAsAnEnemyAndSetsHisAttackDeckAgainstHim()
+    public void TwoPlayersEnterTheArenaEachOnHisOwnDeviceEachHasHisLeagueScoreAndPlaceAndOneSeesTheOtherAsAnEnemyAndStartsABattleAgainstHimFromHisAttackDeck()
     {
         // Another player enters the arena on his own device: the server makes his arena data.
         string rival = m_lobby.RealNickname + "b";
@@ -104,5 +104,11 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         Click(defence.transform.Find("Two/OK"));
         PVP_Decksetting_EventHandler deck = WaitFor<PVP_Decksetting_EventHandler>("the attack deck", 10);
         Assert.Equal(rival, deck.ArenaEnemyInstanceInfo.ArenaInfo.RepresentInfo.VIEW_NICKNAME);
+
+        // The deck's start sends the arena battle's start, and the arena's stage begins against him.
+        Click(deck.transform.Find("Start"));
+        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_STAGE && !StateManager.Instance.IS_SCENE_CHANING, 15), "the arena's stage");
+        Assert.Equal(eStageTemplateTypeData.STAGE_TYPE_ARENA_PVP, BaseManager<UserManager>.Instance.PlayStageInfo.m_playStageTemplate.STAGE_TYPE);
+        Assert.Equal(rival, Self.Arena_Instance.BattleTarget.ArenaInfo.RepresentInfo.VIEW_NICKNAME);
     }
 }
