@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 using static LobbyFixture;
 
 /// <summary>
@@ -77,7 +78,7 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
     static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
 
     [Fact]
-    public void TwoPlayersEnterTheArenaEachOnHisOwnDeviceEachHasHisLeagueScoreAndPlaceAndOneSeesTheOtherAsAnEnemyAndStartsABattleAgainstHimFromHisAttackDeck()
+    public void TwoPlayersEnterTheArenaEachOnHisOwnDeviceEachHasHisLeagueScoreAndPlaceAndOneSeesTheOtherAsAnEnemyAndWinsABattleAgainstHimFromHisAttackDeck()
     {
         // Another player enters the arena on his own device: the server makes his arena data.
         string rival = m_lobby.RealNickname + "b";
@@ -110,5 +111,19 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_STAGE && !StateManager.Instance.IS_SCENE_CHANING, 15), "the arena's stage");
         Assert.Equal(eStageTemplateTypeData.STAGE_TYPE_ARENA_PVP, BaseManager<UserManager>.Instance.PlayStageInfo.m_playStageTemplate.STAGE_TYPE);
         Assert.Equal(rival, Self.Arena_Instance.BattleTarget.ArenaInfo.RepresentInfo.VIEW_NICKNAME);
+
+        // The arena's spawn: the game trigger's clear adds the arena's result, which sends the battle's end; the server
+        // records the win (ARENA_BATTLE_COMPLETE) and the result shows it.
+        GameResult_Arena_EventHandler result = null;
+        Assert.True(RunUntil(() => (result = Object.FindObjectOfType<GameResult_Arena_EventHandler>()) != null && Self.Arena_Instance.ArenaData.WinCount == 1, 30), "the arena's result");
+        Assert.True(BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear);
+        Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Win").gameObject.activeSelf, 5), "the result's win");
+        Assert.Equal(0, Self.Arena_Instance.ArenaData.LoseCount);
+        Assert.True(Self.Arena_Instance.ArenaData.ArenaScore > 1000, "the player's score after his win");
+
+        // The result's exit goes back to the arena.
+        Click(result.transform.Find("Exit"));
+        UI_PVP_EventHandler back = null;
+        Assert.True(RunUntil(() => (back = Object.FindObjectOfType<UI_PVP_EventHandler>()) != null && back.gameObject.activeInHierarchy && !StateManager.Instance.IS_SCENE_CHANING, 15), "the arena again");
     }
 }
