@@ -88,16 +88,19 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
     }
 
     [Fact]
-    public void TheModeListFromTheLobbysModeButtonNamesEachModeLocksTheOnesWithoutAnEntryOpensTheInfiniteRuneAndGoesBackToTheLobby()
+    public void TheModeListFromTheLobbysModeButtonNamesEachModeRefusesTheArenaInTheVirtualModeOpensTheInfiniteRuneAndGoesBackToTheLobby()
     {
         UI_ModeList_EventHandler list = OpenModeList();
         Transform gold = list.transform.Find("Scroll/Gold");
         Assert.Equal("Gold Goblin", gold.Find("Name").GetComponent<UILabel>().text);
         Assert.False(gold.Find("Lock").gameObject.activeSelf);
         Assert.Equal("Daily Dungeon", list.transform.Find("Scroll/Daily/Name").GetComponent<UILabel>().text);
-        // The arena is played only against the real servers: the virtual mode keeps it locked.
-        Assert.True(list.transform.Find("Scroll/PVP/Lock").gameObject.activeSelf);
-        Assert.False(list.transform.Find("Scroll/PVP").GetComponent<Collider>().enabled);
+        // The arena is played only against the real servers (ArenaTests): in the virtual mode its button is refused
+        // with the code's notice.
+        Click(list.transform.Find("Scroll/PVP"));
+        UI_Flexible_LabelPopup notice = WaitFor<UI_Flexible_LabelPopup>("the arena's refusal");
+        Assert.True(RunUntil(() => notice.transform.Find("Label").GetComponent<UILabel>().text == "Join Only RealMode", 2), "the arena's refusal text");
+        Assert.Null(Object.FindObjectOfType<UI_PVP_EventHandler>());
         // The infinite rune opens on its floors (the underground prison's screen, with the rune's dungeon).
         Click(list.transform.Find("Scroll/InfinityRune"));
         UI_InfiniteDungeon_EventHandler rune = WaitFor<UI_InfiniteDungeon_EventHandler>("infinite rune");
