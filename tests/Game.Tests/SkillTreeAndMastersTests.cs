@@ -144,6 +144,33 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     }
 
     [Fact]
+    public void TheMastersAwakeningTabShowsTheGoldItTakesAndItsButtonAwakensTheMateForIt()
+    {
+        // The mate's first awakening step takes 200 gold (the awakening table): the tab shows it beside the gold owned.
+        CharacterInstanceData mate = OwnedMate();
+        Give(Gold, 200);
+        int gold = Owned(Gold);
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("MasterInfo").gameObject.activeInHierarchy, 5), "master info");
+        Assert.Equal(0, mate.AwakeningRank);
+        Click(panel.transform.Find("MasterInfo/Tabs/AwakeningTab"));
+        Transform page = panel.transform.Find("MasterInfo/Tabs/Awakening");
+        Assert.True(page.gameObject.activeSelf);
+        Assert.Equal(gold + " / 200", Text(page.Find("NoMax/Require").GetChild(0), "Exist/Count"));
+        Assert.True(page.Find("NoMax/Go/On").gameObject.activeSelf);
+
+        // Its button awakens him one step, for the gold; the page shows the awakening at its top.
+        Click(page.Find("NoMax/Go"));
+        Assert.True(RunUntil(() => mate.AwakeningRank == 1, 5), "awakened");
+        Assert.Equal(gold - 200, Owned(Gold));
+        Assert.Equal(1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID).AwakeningRank);
+        Assert.True(page.Find("Max").gameObject.activeSelf);
+        Assert.False(page.Find("NoMax").gameObject.activeSelf);
+        BackToLobby();
+    }
+
+    [Fact]
     public void TheMastersEquipmentListsTheMatesBladeAndAutoEquipPutsItOnTheMate()
     {
         CharacterInstanceData mate = OwnedMate();
@@ -440,8 +467,11 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
         Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
 
-        // The master info's level page: the mate's level and exp, the grow drinks owned and the exp of one.
-        Transform info = panel.transform.Find("MasterInfo");
+        // The master info's Level tab opens its level page: the mate's level and exp, the grow drinks owned and the exp
+        // of one.
+        Click(panel.transform.Find("MasterInfo/Tabs/LevelTab"));
+        Transform info = panel.transform.Find("MasterInfo/LevelPage");
+        Assert.True(info.gameObject.activeSelf);
         Assert.Equal("1", Text(info, "Level"));
         Assert.Equal(exp + "/100", Text(info, "Exp"));
         Assert.Equal(drinks.ToString(), Text(info, "Drink1/Count"));
