@@ -414,4 +414,28 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.Equal(DateTime.Now.Day, PlayerPrefs.GetInt("HAVANA_PROMOTION_SHOW"));
         Back(shop);
     }
+
+    [Fact]
+    public void TheLevelThatOpensAContentShowsItsPopupBackInTheLobbyAndItsOKTakesThePlayerThere()
+    {
+        // The hero's level 5 opens the gold shop (CONTENTS_INFO_TABLE, condition 105); the admin's cheat gives it.
+        const int Hero = 1;
+        int level = Self.Character_Instance.GetCharacterData(Hero).LEVEL;
+        Cheat(() => Self.Character_Instance.GetCharacterData(Hero).LEVEL == 5, "LEVELUP", Hero.ToString(), (5 - level).ToString());
+
+        // Back in the lobby (the mode list and its back), its start finds the content newly open and shows its popup.
+        Click(Lobby.transform.Find("ModeList"));
+        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_MODE_LIST && !StateManager.Instance.IS_SCENE_CHANING
+            && UnityEngine.Object.FindObjectOfType<UI_ModeList_EventHandler>() != null, 10), "the mode list");
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+        UI_ContentsOpen_EventHandler popup = WaitFor<UI_ContentsOpen_EventHandler>("contents open", 10);
+        Assert.Equal(eStateType.E_STATE_TYPE_LOBBY, StateManager.Instance.GetCurrentStateType());
+        Assert.Equal("The gold shop is open", popup.transform.Find("Tooltip").GetComponent<UILabel>().text);
+
+        // Its OK closes it and follows the content's shortcut: the total shop on its gold page.
+        Click(popup.transform.Find("OK"));
+        UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("gold shop");
+        Assert.True(RunUntil(() => popup == null, 5), "contents popup closed");
+        Back(shop);
+    }
 }
