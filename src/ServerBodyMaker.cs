@@ -1541,7 +1541,8 @@ public class ServerBodyMaker
 		JSONArray dataArray = JSONDataStruct.MakeArray();
 		foreach ( ArenaHistoryInstance historyInstance in Database.Arena_Instance_Manager.ListHistory )
 		{
-			JSONObject dicKeyInfo = historyInstance.ToDictionary();
+			JSONObject dicKeyInfo = JSONDataStruct.MakeDictionary();
+			yield return historyInstance.ToDictionaryCoroutine(dicKeyInfo);
 			if ( null == dicKeyInfo )
 			{
 				continue;

@@ -78,7 +78,7 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
     static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
 
     [Fact]
-    public void TwoPlayersEnterTheArenaEachOnHisOwnDeviceEachHasHisLeagueScoreAndPlaceAndOneSeesTheOtherAsAnEnemyAndWinsABattleAgainstHimFromHisAttackDeck()
+    public void TwoPlayersEnterTheArenaEachOnHisOwnDeviceEachHasHisLeagueScoreAndPlaceAndOneSeesTheOtherAsAnEnemyAndWinsABattleAgainstHimFromHisAttackDeckWhichHisRecordAndHistoryShow()
     {
         // Another player enters the arena on his own device: the server makes his arena data.
         string rival = m_lobby.RealNickname + "b";
@@ -112,11 +112,13 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         Assert.Equal(eStageTemplateTypeData.STAGE_TYPE_ARENA_PVP, BaseManager<UserManager>.Instance.PlayStageInfo.m_playStageTemplate.STAGE_TYPE);
         Assert.Equal(rival, Self.Arena_Instance.BattleTarget.ArenaInfo.RepresentInfo.VIEW_NICKNAME);
 
-        // The arena's spawn: the game trigger's clear adds the arena's result, which sends the battle's end; the server
-        // records the win (ARENA_BATTLE_COMPLETE) and the result shows it.
+        // The arena's spawn: both corps fight under auto battle until the enemy's falls; the game trigger's clear adds the
+        // arena's result, which sends the battle's end; the server records the win (ARENA_BATTLE_COMPLETE) and the
+        // result shows it.
         GameResult_Arena_EventHandler result = null;
         Assert.True(RunUntil(() => (result = Object.FindObjectOfType<GameResult_Arena_EventHandler>()) != null && Self.Arena_Instance.ArenaData.WinCount == 1, 30), "the arena's result");
         Assert.True(BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear);
+        Assert.True(BaseManager<SwapCharacterManager>.Instance.GetSwapCharacterByName(Self.Arena_Instance.GetBattleTargetNickName() + eCampIndexType.CAMP_INDEX_ARENA_DEFENCE_TEAM).IsAllDie(), "the enemy's corps fell");
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Win").gameObject.activeSelf, 5), "the result's win");
         Assert.Equal(0, Self.Arena_Instance.ArenaData.LoseCount);
         Assert.True(Self.Arena_Instance.ArenaData.ArenaScore > 1000, "the player's score after his win");
@@ -125,5 +127,19 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         Click(result.transform.Find("Exit"));
         UI_PVP_EventHandler back = null;
         Assert.True(RunUntil(() => (back = Object.FindObjectOfType<UI_PVP_EventHandler>()) != null && back.gameObject.activeInHierarchy && !StateManager.Instance.IS_SCENE_CHANING, 15), "the arena again");
+
+        // The arena shows the win: the left view his win, his new league and score and his place above the other's;
+        // the history tab (ARENA_HISTORY_UPDATE) the attack won against the other player.
+        Assert.True(RunUntil(() => Text(back, "Left/Win") == "1", 10), "the left view's win");
+        Assert.Equal("0", Text(back, "Left/Lose"));
+        Assert.Equal("Silver League", Text(back, "Left/League"));
+        Assert.Equal(Mathf.RoundToInt(Self.Arena_Instance.ArenaData.ArenaScore - 0.49f).ToString("#,##0"), Text(back, "Left/Score"));
+        Assert.Equal("1", Text(back, "Left/Ranking"));
+        Click(back.transform.Find("Right/Tabs/History"));
+        UI_PVP_BattleHistoryInfo_EventHandler history = null;
+        Assert.True(RunUntil(() => (history = back.GetComponentInChildren<UI_PVP_BattleHistoryInfo_EventHandler>()) != null, 10), "the battle history");
+        Assert.Equal(rival, Text(history, "Name"));
+        Assert.Equal("Attack won", Text(history, "Result/Label"));
+        Assert.Single(back.GetComponentsInChildren<UI_PVP_BattleHistoryInfo_EventHandler>());
     }
 }
