@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 using Object = UnityEngine.Object;
 using static LobbyFixture;
 
@@ -8,13 +12,42 @@ using static LobbyFixture;
 /// The arena, which the client plays only against the real servers (RealLobbyFixture): two players enter it from the
 /// mode list, each on his own device, and the servers make their arena data.
 /// </summary>
+[TestCaseOrderer("ArenaTests+ByName", "Game.Tests")]
 public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
 {
+    /// <summary>The tests run in the order of their names: the battle given up (a loss, which leaves the enemy to be
+    /// attacked again) before the battle won (which leaves him beaten, his attack button no more than a victory).</summary>
+    public class ByName : ITestCaseOrderer
+    {
+        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
+        {
+            return testCases.OrderBy(t => t.TestMethod.Method.Name, StringComparer.Ordinal);
+        }
+    }
+
     /// <summary>RealLobbyFixture on servers that keep no arena players of earlier runs (the ranking server draws a
     /// player's enemies at random from all ranked players, so the two players of this run would seldom meet).</summary>
     public class ArenaLobbyFixture : RealLobbyFixture
     {
         readonly long m_cleared = ClearArena();
+        string m_rival, m_rivalScore;
+
+        /// <summary>The other player, who has entered the arena on his own device (once for the class): his nickname.</summary>
+        public string Rival
+        {
+            get
+            {
+                if (m_rival == null)
+                {
+                    m_rivalScore = OtherPlayerEntersTheArena(RealPlayerId + "b", RealNickname + "b");
+                    m_rival = RealNickname + "b";
+                }
+                return m_rival;
+            }
+        }
+
+        /// <summary>The other player's score, as his arena showed it when he entered.</summary>
+        public string RivalScore { get { return Rival != null ? m_rivalScore : null; } }
 
         static long ClearArena()
         {
@@ -23,7 +56,7 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         }
     }
 
-    readonly RealLobbyFixture m_lobby;
+    readonly ArenaLobbyFixture m_lobby;
     public ArenaTests(ArenaLobbyFixture lobby) { m_lobby = lobby; }
 
     /// <summary>Another player's client, in an AppDomain of its own (as on a device of its own: the engine loop, the
@@ -75,71 +108,138 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         return WaitFor<UI_PVP_EventHandler>("the arena", 10);
     }
 
+    /// <summary>The arena, where an earlier test of the class left the player, or from the lobby.</summary>
+    static UI_PVP_EventHandler Arena()
+    {
+        UI_PVP_EventHandler open = Object.FindObjectOfType<UI_PVP_EventHandler>();
+        return open != null && open.gameObject.activeInHierarchy ? open : OpenArena();
+    }
+
+    /// <summary>Back in the arena from a battle's result, by its Exit.</summary>
+    static UI_PVP_EventHandler ExitToArena(GameResult_Arena_EventHandler result)
+    {
+        Click(result.transform.Find("Exit"));
+        UI_PVP_EventHandler back = null;
+        Assert.True(RunUntil(() => (back = Object.FindObjectOfType<UI_PVP_EventHandler>()) != null && back.gameObject.activeInHierarchy && !StateManager.Instance.IS_SCENE_CHANING, 15), "the arena again");
+        return back;
+    }
+
     static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
 
-    [Fact]
-    public void TwoPlayersEnterTheArenaEachOnHisOwnDeviceEachHasHisLeagueScoreAndPlaceAndOneSeesTheOtherAsAnEnemyAndWinsABattleAgainstHimFromHisAttackDeckWhichHisRecordAndHistoryShow()
+    /// <summary>The other player in the arena's enemy list, whose arena data came with his defence tower and team.</summary>
+    static UI_PVP_EnemyInfo_EventHandler Enemy(UI_PVP_EventHandler arena, string rival)
     {
-        // Another player enters the arena on his own device: the server makes his arena data.
-        string rival = m_lobby.RealNickname + "b";
-        Assert.Equal("1,000", OtherPlayerEntersTheArena(m_lobby.RealPlayerId + "b", rival));
-
-        // The player enters it: the left view shows his league and score, and the server has placed him in the ranking.
-        UI_PVP_EventHandler arena = OpenArena();
-        Assert.True(RunUntil(() => Text(arena, "Left/Score") != "0", 10), "the player's score");
-        Assert.Equal("Bronze League", Text(arena, "Left/League"));
-        Assert.Equal("1,000", Text(arena, "Left/Score"));
-        Assert.Equal("0", Text(arena, "Left/Win"));
-        Assert.False(Self.Arena_Instance.ArenaData.IsEmpty);
-        Assert.True(Self.Arena_Instance.ArenaData.Ranking > 1, "the player's place, below the other's");
-
-        // His enemy list shows the other player, whose arena data came with his defence tower and team.
         UI_PVP_EnemyInfo_EventHandler enemy = null;
         Assert.True(RunUntil(() => (enemy = Array.Find(arena.GetComponentsInChildren<UI_PVP_EnemyInfo_EventHandler>(), e => Text(e, "Name") == rival)) != null, 10), "the other player in the enemy list");
-        Assert.Equal("1,000", Text(enemy, "Score"));
+        return enemy;
+    }
 
-        // His attack button shows the enemy's defence deck; its OK opens the attack deck against him.
+    /// <summary>The enemy's attack button shows his defence deck; its OK opens the attack deck against him, whose start
+    /// sends the arena battle's start: the arena's stage begins against him.</summary>
+    static void Attack(UI_PVP_EnemyInfo_EventHandler enemy, string rival)
+    {
         Click(enemy.transform.Find("Attack"));
         Popup_PVP_Enemy_DefenceDeckInfo_EventHandler defence = WaitFor<Popup_PVP_Enemy_DefenceDeckInfo_EventHandler>("the enemy's defence deck", 10);
         Assert.Equal(rival, Text(defence, "Name"));
         Click(defence.transform.Find("Two/OK"));
         PVP_Decksetting_EventHandler deck = WaitFor<PVP_Decksetting_EventHandler>("the attack deck", 10);
         Assert.Equal(rival, deck.ArenaEnemyInstanceInfo.ArenaInfo.RepresentInfo.VIEW_NICKNAME);
-
-        // The deck's start sends the arena battle's start, and the arena's stage begins against him.
         Click(deck.transform.Find("Start"));
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_STAGE && !StateManager.Instance.IS_SCENE_CHANING, 15), "the arena's stage");
         Assert.Equal(eStageTemplateTypeData.STAGE_TYPE_ARENA_PVP, BaseManager<UserManager>.Instance.PlayStageInfo.m_playStageTemplate.STAGE_TYPE);
         Assert.Equal(rival, Self.Arena_Instance.BattleTarget.ArenaInfo.RepresentInfo.VIEW_NICKNAME);
+    }
+
+    /// <summary>The arena's result, once the server has answered the battle's end (ARENA_BATTLE_COMPLETE).</summary>
+    static GameResult_Arena_EventHandler Result(Func<bool> recorded)
+    {
+        GameResult_Arena_EventHandler result = null;
+        Assert.True(RunUntil(() => (result = Object.FindObjectOfType<GameResult_Arena_EventHandler>()) != null && recorded(), 30), "the arena's result");
+        return result;
+    }
+
+    [Fact]
+    public void AnArenaBattlesPauseLetsItGoOnAndItsForceEndGivesTheBattleUpAsALossAfterAskingFirst()
+    {
+        string rival = m_lobby.Rival;
+        int losses = -1;
+        UI_PVP_EventHandler arena = Arena();
+        Assert.True(RunUntil(() => (losses = (int)Self.Arena_Instance.ArenaData.LoseCount) >= 0 && !Self.Arena_Instance.ArenaData.IsEmpty, 10), "the player's arena data");
+        Attack(Enemy(arena, rival), rival);
+        Assert.True(RunUntil(() => BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation, 10), "the battle's start");
+        GameGUI gui = Object.FindObjectOfType<GameGUI>();
+
+        // The pause: the battle goes on meanwhile; Continue closes it.
+        Click(gui.transform.Find("Pause"));
+        Arena_Pause_Handler pause = WaitFor<Arena_Pause_Handler>("the arena's pause", 5);
+        Assert.True(OptionManager.IS_PAUSE);
+        Assert.NotEqual(0f, Time.timeScale);
+        Click(pause.transform.Find("Continue"));
+        Assert.True(RunUntil(() => pause == null, 5), "the pause closed");
+        Assert.False(OptionManager.IS_PAUSE);
+
+        // Its Exit asks first: Cancel goes back to the battle.
+        Click(gui.transform.Find("Pause"));
+        pause = WaitFor<Arena_Pause_Handler>("the arena's pause", 5);
+        MessageBox_EventHandler giveUp = BoxAfter(() => Click(pause.transform.Find("Exit")), "Pf_Gui_MessageBox_OKCANCEL");
+        Assert.Equal("Give up the battle", Text(giveUp, "Title"));
+        Assert.Equal("Leaving now counts as a defeat.", Text(giveUp, "Text"));
+        Click(giveUp.transform.Find("Cancel"));
+        Assert.True(RunUntil(() => pause == null && giveUp == null, 5), "back to the battle");
+        Assert.Null(Object.FindObjectOfType<GameResult_Arena_EventHandler>());
+
+        // Asked again, OK gives the battle up: the game trigger's force exit ends it as lost, and the server records the loss.
+        Click(gui.transform.Find("Pause"));
+        pause = WaitFor<Arena_Pause_Handler>("the arena's pause", 5);
+        giveUp = BoxAfter(() => Click(pause.transform.Find("Exit")), "Pf_Gui_MessageBox_OKCANCEL");
+        Click(giveUp.transform.Find("OK"));
+        GameResult_Arena_EventHandler result = Result(() => Self.Arena_Instance.ArenaData.LoseCount == losses + 1);
+        Assert.False(BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear);
+        Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Lose").gameObject.activeSelf, 5), "the result's loss");
+        Assert.Equal((losses + 1).ToString(), Text(ExitToArena(result), "Left/Lose"));
+    }
+
+    [Fact]
+    public void TwoPlayersEnterTheArenaEachOnHisOwnDeviceEachHasHisLeagueScoreAndPlaceAndOneSeesTheOtherAsAnEnemyAndWinsABattleAgainstHimFromHisAttackDeckWhichHisRecordAndHistoryShow()
+    {
+        // Another player enters the arena on his own device: the server makes his arena data.
+        string rival = m_lobby.Rival;
+        Assert.Equal("1,000", m_lobby.RivalScore);
+
+        // The player enters it: his enemy list shows the other player; the left view his league and score, and the
+        // server has placed him in the ranking.
+        UI_PVP_EventHandler arena = Arena();
+        UI_PVP_EnemyInfo_EventHandler enemy = Enemy(arena, rival);
+        Assert.Equal(Mathf.RoundToInt(enemy.ARENA_ENEMY_INSTANCE.ArenaInfo.ArenaScore - 0.49f).ToString("#,##0"), Text(enemy, "Score"));
+        int losses = (int)Self.Arena_Instance.ArenaData.LoseCount, battles = Self.Arena_Instance.ListHistory.Count;
+        Assert.Equal("Bronze League", Text(arena, "Left/League"));
+        Assert.Equal(Mathf.RoundToInt(Self.Arena_Instance.ArenaData.ArenaScore - 0.49f).ToString("#,##0"), Text(arena, "Left/Score"));
+        Assert.Equal("0", Text(arena, "Left/Win"));
+        Assert.True(Self.Arena_Instance.ArenaData.Ranking > 1, "the player's place, below the other's");
+
+        // He attacks him.
+        Attack(enemy, rival);
 
         // The arena's spawn: both corps fight under auto battle until the enemy's falls; the game trigger's clear adds the
         // arena's result, which sends the battle's end; the server records the win (ARENA_BATTLE_COMPLETE) and the
         // result shows it.
-        GameResult_Arena_EventHandler result = null;
-        Assert.True(RunUntil(() => (result = Object.FindObjectOfType<GameResult_Arena_EventHandler>()) != null && Self.Arena_Instance.ArenaData.WinCount == 1, 30), "the arena's result");
+        GameResult_Arena_EventHandler result = Result(() => Self.Arena_Instance.ArenaData.WinCount == 1);
         Assert.True(BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear);
         Assert.True(BaseManager<SwapCharacterManager>.Instance.GetSwapCharacterByName(Self.Arena_Instance.GetBattleTargetNickName() + eCampIndexType.CAMP_INDEX_ARENA_DEFENCE_TEAM).IsAllDie(), "the enemy's corps fell");
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Win").gameObject.activeSelf, 5), "the result's win");
-        Assert.Equal(0, Self.Arena_Instance.ArenaData.LoseCount);
-        Assert.True(Self.Arena_Instance.ArenaData.ArenaScore > 1000, "the player's score after his win");
+        Assert.Equal(losses, Self.Arena_Instance.ArenaData.LoseCount);
 
-        // The result's exit goes back to the arena.
-        Click(result.transform.Find("Exit"));
-        UI_PVP_EventHandler back = null;
-        Assert.True(RunUntil(() => (back = Object.FindObjectOfType<UI_PVP_EventHandler>()) != null && back.gameObject.activeInHierarchy && !StateManager.Instance.IS_SCENE_CHANING, 15), "the arena again");
-
-        // The arena shows the win: the left view his win, his new league and score and his place above the other's;
-        // the history tab (ARENA_HISTORY_UPDATE) the attack won against the other player.
+        // The result's exit goes back to the arena, which shows the win: the left view his win, his new score and his
+        // place above the other's; the history tab (ARENA_HISTORY_UPDATE) the attack won against the other player.
+        UI_PVP_EventHandler back = ExitToArena(result);
         Assert.True(RunUntil(() => Text(back, "Left/Win") == "1", 10), "the left view's win");
-        Assert.Equal("0", Text(back, "Left/Lose"));
-        Assert.Equal("Silver League", Text(back, "Left/League"));
+        Assert.Equal(losses.ToString(), Text(back, "Left/Lose"));
         Assert.Equal(Mathf.RoundToInt(Self.Arena_Instance.ArenaData.ArenaScore - 0.49f).ToString("#,##0"), Text(back, "Left/Score"));
         Assert.Equal("1", Text(back, "Left/Ranking"));
         Click(back.transform.Find("Right/Tabs/History"));
-        UI_PVP_BattleHistoryInfo_EventHandler history = null;
-        Assert.True(RunUntil(() => (history = back.GetComponentInChildren<UI_PVP_BattleHistoryInfo_EventHandler>()) != null, 10), "the battle history");
-        Assert.Equal(rival, Text(history, "Name"));
-        Assert.Equal("Attack won", Text(history, "Result/Label"));
-        Assert.Single(back.GetComponentsInChildren<UI_PVP_BattleHistoryInfo_EventHandler>());
+        UI_PVP_BattleHistoryInfo_EventHandler[] history = null;
+        Assert.True(RunUntil(() => (history = back.GetComponentsInChildren<UI_PVP_BattleHistoryInfo_EventHandler>()).Length == battles + 1, 10), "the battle history");
+        Assert.Equal(rival, Text(history[0], "Name"));
+        Assert.Equal("Attack won", Text(history[0], "Result/Label"));
     }
 }
