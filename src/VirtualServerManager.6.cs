@@ -69,6 +69,9 @@ public partial class VirtualServerManager : MonoBehaviour
 
         m_BodyMaker.SetArenaInstance(body);
         m_BodyMaker.SetArenaEnemyListChangeRemainingTime(body);
+        // A new arena player's defence towers and defence camp, made with his arena data (_ArenaChangeEnemyList).
+        m_BodyMaker.SetChangeCharacter(body);
+        m_BodyMaker.SetChangeCampData(body);
 
         // 시즌 변경 보상
         if (m_DataBase.Arena_Instance_Manager.UpdateSeasonReward())

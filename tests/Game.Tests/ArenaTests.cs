@@ -200,6 +200,47 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
     }
 
     [Fact]
+    public void TheDefenceDeckSavesTheTowerHePicksForHisDefenceCampAndTheTowersLevelUpAboveTheHerosLevelIsRefused()
+    {
+        // The arena's making gave him his defence tower (tree 30) and his defence camp.
+        UI_PVP_EventHandler arena = Arena();
+        Assert.True(RunUntil(() => !Self.Arena_Instance.ArenaData.IsEmpty && Self.Character_Instance.GetTowerCharacterList(false).Count == 1, 10), "the player's tower");
+        CampDataInfo camp = Self.SwapDataInfo.GetCamp(eCampIndexType.CAMP_INDEX_ARENA_DEFENCE_TEAM);
+        Assert.Equal(3, camp.GetTowerSlot(0));
+
+        // The left view's defence deck button opens the defence camp with the tower he owns, not yet the camp's.
+        Click(arena.transform.Find("Left/DefenceDeck"));
+        PVP_Defence_DeckSetting_EventHandler deck = WaitFor<PVP_Defence_DeckSetting_EventHandler>("the defence deck", 10);
+        Transform tower = deck.transform.Find("Towers/Tower1");
+        Assert.False(tower.GetComponent<UIToggle>().value);
+
+        // The level-up shows the tower's skill, its level and the gold of the next; its + keeps a level-up, which OK
+        // sends and closes it: the server refuses a tower above the hero's level (the popup shows no message for it),
+        // and the tower and his gold stay as they were.
+        Click(deck.transform.Find("LevelUp"));
+        Popup_PVP_DefenceTower_LevelUp_EventHandler levelUp = WaitFor<Popup_PVP_DefenceTower_LevelUp_EventHandler>("the towers' level-up", 10);
+        Assert.Equal("1", Text(levelUp, "Skills/Skill1/Level"));
+        Assert.Equal("10", Text(levelUp, "Skills/Skill1/Gold"));
+        Click(levelUp.transform.Find("Skills/Skill1/LevelUp"));
+        Assert.Equal("2", Text(levelUp, "Skills/Skill1/Level"));
+        int gold = Self.Item_Instance.GetItemCount(1001);
+        Click(levelUp.transform.Find("OK"));
+        Assert.True(RunUntil(() => Self.DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_NOT_ENOUGH_LEVEL, 10), "the level-up refused");
+        Assert.Equal(1, Self.Character_Instance.GetTowerCharacterList(false)[0].LEVEL);
+        Assert.Equal(gold, Self.Item_Instance.GetItemCount(1001));
+        Assert.True(RunUntil(() => levelUp == null || !levelUp.gameObject.activeInHierarchy, 5), "the level-up closed");
+
+        // He picks the tower; Save sends the camp, and the server keeps the tower as his defence camp's.
+        Click(tower);
+        MessageBox_EventHandler saved = BoxAfter(() => Click(deck.transform.Find("Save")), "Pf_Gui_MessageBox_OK");
+        Assert.Equal("Your defence team is saved.", Text(saved, "Text"));
+        Assert.True(RunUntil(() => Self.SwapDataInfo.GetCamp(eCampIndexType.CAMP_INDEX_ARENA_DEFENCE_TEAM).GetTowerSlot(0) == 30, 10), "the defence camp's tower");
+        Click(saved.transform.Find("OK"));
+        Click(deck.transform.Find("Back"));
+        Assert.True(RunUntil(() => (deck == null || !deck.gameObject.activeInHierarchy) && arena.gameObject.activeInHierarchy, 5), "the arena again");
+    }
+
+    [Fact]
     public void TwoPlayersEnterTheArenaEachOnHisOwnDeviceEachHasHisLeagueScoreAndPlaceAndOneSeesTheOtherAsAnEnemyAndWinsABattleAgainstHimFromHisAttackDeckWhichHisRecordAndHistoryShow()
     {
         // Another player enters the arena on his own device: the server makes his arena data.
