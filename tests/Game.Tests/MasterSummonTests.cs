@@ -75,9 +75,17 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Assert.False(top.Find("Unsummon/Route").gameObject.activeSelf);
 
         // Summon takes the stones and the player owns the mate, on the server too; the list shows him owned, picked.
+        // The summon's effect shows the mate, his model placed as its reveal has played; OK closes it.
         PreviewMade();
         Click(top.Find("Unsummon/Summon"));
         Assert.True(RunUntil(() => Self.Character_Instance.GetCharacterData(Mate) != null, 5), "mate summoned");
+        UI_Troop_Summon_EventHandler effect = WaitFor<UI_Troop_Summon_EventHandler>("summon effect");
+        Assert.Equal("Mate", Text(effect, "Name"));
+        Assert.True(RunUntil(() => effect.transform.Find("Master").GetComponentInChildren<HaObject>() != null, 5), "mate's model revealed");
+        Assert.Same(Self.Character_Instance.GetCharacterData(Mate), effect.transform.Find("Master").GetComponentInChildren<HaObject>().InstanceData);
+        Click(effect.transform.Find("OK"));
+        Assert.True(RunUntil(() => effect == null, 5), "summon effect closed");
+        Assert.True(top.Find("Real").gameObject.activeSelf);
         Assert.Equal(0, Self.Item_Instance.GetItemCount(MateStone));
         Assert.NotNull(BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(Mate));
         Assert.Same(Self.Character_Instance.GetCharacterData(Mate), troops.CHARACTER_INST_DATA);
