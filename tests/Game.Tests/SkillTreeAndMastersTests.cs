@@ -12,7 +12,8 @@ using static LobbyFixture;
 /// </summary>
 public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
-    const int Gold = 1001, Crystal = 1002, TreeSkill = 1, Mate = 2, MateBlade = 3111, MateStone = 5001, RedRune = 3201, RedRuneRank2 = 3202, GrowDrink = 351;
+    const int Gold = 1001, Crystal = 1002, TreeSkill = 1, Mate = 2, MateBlade = 3111, MateStone = 5001, RedRune = 3201, RedRuneRank2 = 3202, GrowDrink = 351,
+        MateBladeRank2 = 3112, MateRankStone = 4102;
 
     public SkillTreeAndMastersTests(LobbyFixture lobby) { }
 
@@ -201,6 +202,56 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
             .GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON).TemplateID);
         Assert.Equal("0/50", Text(equipment, "SlotCount"));
         Assert.Equal("Mate's blade", Text(equipment.transform.Find("Weapon").GetComponentInChildren<UI_Troop_Equipment_GridItem>(), "Name"));
+        BackToLobby();
+    }
+
+    [Fact]
+    public void TheMatesBladeAtItsTopLevelRanksUpWithItsRankUpStoneForGold()
+    {
+        OwnedMate();
+        Give(MateBlade, 1);
+        Give(MateRankStone, 1);
+        Give(Gold, 100);
+        int gold = Owned(Gold), blades = Owned(MateBlade), stones = Owned(MateRankStone), ranked = Owned(MateBladeRank2);
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+        Click(panel.transform.Find("Equipment"));
+        UI_Troop_Equipment_EventHandler equipment = WaitFor<UI_Troop_Equipment_EventHandler>("master's equipment");
+
+        // The blade clicked shows its info; at its top level (its only level) it offers Rank Up.
+        Click(equipment.transform.Find("Grid").GetComponentsInChildren<UI_Troop_Equipment_GridItem>().First(i => Text(i, "Name") == "Mate's blade"));
+        Transform info = equipment.transform.Find("WeaponInfo/Right");
+        Assert.True(info.gameObject.activeInHierarchy);
+        Assert.Equal("Mate's blade", Text(info.Find("Item").GetChild(0), "Name"));
+        Click(info.Find("RankUp"));
+
+        // The rank-up lists the blade's rank-up stone and the hundred gold; the stone clicked in, Rank Up shows.
+        UI_Hero_Item_UpGrade_EventHandler rankUp = WaitFor<UI_Hero_Item_UpGrade_EventHandler>("rank-up");
+        Transform page = rankUp.transform.Find("RankUp");
+        Assert.Equal("x100", Text(page, "Cost"));
+        Assert.False(page.Find("RankUpOn").gameObject.activeSelf);
+        Hero_Item_GridItem stone = rankUp.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single();
+        Assert.Equal("Mate's rank-up stone", Text(stone, "Name"));
+        Click(stone);
+        Assert.True(page.Find("RankUpOn").gameObject.activeSelf);
+
+        // Rank Up takes the stone and the gold and turns the blade into the blade of rank 2, which the result shows;
+        // its OK puts it in the blade's info, and the grid lists it.
+        Click(page.Find("RankUpOn"));
+        UI_Hero_RankUp_Result_EventHandler result = WaitFor<UI_Hero_RankUp_Result_EventHandler>("rank-up result");
+        Assert.True(RunUntil(() => result.transform.Find("Result").gameObject.activeSelf, 5), "result shown");
+        Assert.Equal("Mate's blade", Text(result.transform.Find("Result/Before").GetChild(0), "Name"));
+        Assert.Equal("Mate's blade of rank 2", Text(result.transform.Find("Result/After").GetChild(0), "Name"));
+        Assert.Equal(ranked + 1, Owned(MateBladeRank2));
+        Assert.Equal(blades - 1, Owned(MateBlade));
+        Assert.Equal(stones - 1, Owned(MateRankStone));
+        Assert.Equal(gold - 100, Owned(Gold));
+        Assert.Equal(ranked + 1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Item_Instance.GetItemCount(MateBladeRank2));
+        Click(result.transform.Find("OK"));
+        Assert.True(RunUntil(() => result == null && rankUp == null, 5), "result and rank-up closed");
+        Assert.Equal("Mate's blade of rank 2", Text(info.Find("Item").GetChild(0), "Name"));
+        Assert.Contains("Mate's blade of rank 2", equipment.transform.Find("Grid").GetComponentsInChildren<UI_Troop_Equipment_GridItem>().Select(i => Text(i, "Name")));
         BackToLobby();
     }
 
