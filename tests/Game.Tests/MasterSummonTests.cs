@@ -6,11 +6,12 @@ using static LobbyFixture;
 
 /// <summary>
 /// A master summoned with his stones from the masters' panel, by clicks, by a player from the lobby (LobbyFixture) who
-/// owns another master (the tower, made for him through the virtual server's summon packet) but not the mate.
+/// owns another master (the tower, made for him through the virtual server's summon packet) but not the mate; the
+/// tower's skill page.
 /// </summary>
 public class MasterSummonTests : IClassFixture<LobbyFixture>
 {
-    const int Tower = 3, Mate = 2, MateStone = 5001;
+    const int Hero = 1, Tower = 3, Mate = 2, MateStone = 5001, Gold = 1001;
 
     public MasterSummonTests(LobbyFixture lobby) { }
 
@@ -31,14 +32,87 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Assert.Same(master.CHARACTER_INSTANCE_DATA, BaseManager<TroopManager>.Instance.CHARACTER_INST_DATA);
     }
 
-    [Fact]
-    public void TheMastersPanelShowsTheMateNotOwnedWithTheStonesHisSummonTakesAndSummonsHimByClickOnceTheyAreGiven()
+    static void OwnedTower()
     {
         if (Self.Character_Instance.GetCharacterData(Tower) == null)
         {
             BaseManager<NetworkManager>.Instance.SendCharacterCreate(Tower, null, body => { });
             Assert.True(RunUntil(() => Self.Character_Instance.GetCharacterData(Tower) != null, 5), "tower");
         }
+    }
+
+    /// <summary>The admin's cheat that raises a master to a level (a master's level stays below the account's, the hero's).</summary>
+    static void RaiseTo(int treeIndex, int level)
+    {
+        int now = Self.Character_Instance.GetCharacterData(treeIndex).LEVEL;
+        if (now >= level) return;
+        BaseManager<NetworkManager>.Instance.SendCheatMessage(new[] { "LEVELUP", treeIndex.ToString(), (level - now).ToString() });
+        Assert.True(RunUntil(() => Self.Character_Instance.GetCharacterData(treeIndex).LEVEL == level, 2), "level " + level);
+    }
+
+    [Fact]
+    public void TheTowersSkillPageRaisesHisSkillToHisLevelForGoldAndTellsTheLevelLimitBeyondIt()
+    {
+        OwnedTower();
+        RaiseTo(Hero, 2);
+        RaiseTo(Tower, 2);
+        int gold = Self.Item_Instance.GetItemCount(Gold) + 10;
+        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { Gold, 10 } });
+        Assert.True(RunUntil(() => Self.Item_Instance.GetItemCount(Gold) == gold, 5), "gold given");
+        CharacterInstanceData tower = Self.Character_Instance.GetCharacterData(Tower);
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+        Transform list = panel.transform.Find("TroopView/Grid");
+        Assert.True(RunUntil(() => list.GetComponentsInChildren<DeckSetting_MasterGridItem_EventHandler>().Any(m => m.CHARACTER_INSTANCE_DATA.TreeIndex == Tower), 5), "tower listed");
+        Pick(list.GetComponentsInChildren<DeckSetting_MasterGridItem_EventHandler>().Single(m => m.CHARACTER_INSTANCE_DATA.TreeIndex == Tower));
+
+        // The skill page: the tower's shot at level 1 of his level 2, its next level's ten gold, its level-up button.
+        Click(panel.transform.Find("MasterInfo/Tabs/SkillsTab"));
+        Transform page = panel.transform.Find("MasterInfo/Tabs/Skills"), skill = page.Find("Active");
+        Assert.True(page.gameObject.activeInHierarchy);
+        Assert.Equal("Tower shot", Text(page, "Active/Name"));
+        Assert.Equal("LV.1", Text(page, "Active/Level"));
+        Assert.Equal("10", Text(page, "Active/Cost"));
+        Assert.True(skill.Find("LevelUp").gameObject.activeSelf);
+
+        // The skill clicked shows its description; Plus raises the level to reach to 2, for the ten gold.
+        Click(skill);
+        Transform desc = page.Find("Desc");
+        Assert.True(desc.gameObject.activeSelf);
+        Assert.Equal("Tower shot", Text(desc, "Name"));
+        Assert.Equal("Lv.1", Text(desc, "CurLevel"));
+        Click(desc.Find("Plus"));
+        Assert.Equal("Lv.2", Text(desc, "ToLevel"));
+        Assert.Equal("10", Text(desc, "Cost"));
+
+        // Upgrade raises it for the gold, on the server too; the description and the page show level 2, the page its
+        // level limit in place of the level-up.
+        Click(desc.Find("Upgrade"));
+        Assert.True(RunUntil(() => Text(desc, "CurLevel") == "Lv.2", 5), "upgraded");
+        Assert.Equal(2, Self.Skill_Instance.GetSkillDataBySkillTag(tower.UUID, "SKILL_1").SKILL_LEVEL);
+        Assert.Equal(2, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Skill_Instance.GetSkillDataBySkillTag(tower.UUID, "SKILL_1").SKILL_LEVEL);
+        Assert.Equal(gold - 10, Self.Item_Instance.GetItemCount(Gold));
+        Assert.Equal("LV.2", Text(page, "Active/Level"));
+        Click(desc.Find("X"));
+        Assert.False(desc.gameObject.activeSelf);
+
+        // Beyond the tower's level the skill is not raised: its button tells the level limit.
+        Assert.False(skill.Find("LevelUp").gameObject.activeSelf);
+        MessageBox_EventHandler refusal = BoxAfter(() => Click(skill.Find("LevelUpOff")), "Pf_Gui_MessageBox_OK");
+        Assert.Equal("The level is not high enough.", refusal.transform.Find("Text").GetComponent<UILabel>().text);
+        Click(refusal.transform.Find("OK"));
+        Assert.True(RunUntil(() => refusal == null, 5), "refusal closed");
+        Assert.Equal(2, Self.Skill_Instance.GetSkillDataBySkillTag(tower.UUID, "SKILL_1").SKILL_LEVEL);
+        PreviewMade();
+        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
+        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "lobby");
+    }
+
+    [Fact]
+    public void TheMastersPanelShowsTheMateNotOwnedWithTheStonesHisSummonTakesAndSummonsHimByClickOnceTheyAreGiven()
+    {
+        OwnedTower();
         TroopManager troops = BaseManager<TroopManager>.Instance;
         Click(Lobby.transform.Find("Master"));
         TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
