@@ -107,6 +107,34 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         BackToLobby();
     }
 
+    [Fact]
+    public void TheSkillTreesPassivePageShowsTheHerosPassiveAndTeamPassiveNodesAndTheOnePicked()
+    {
+        Click(Lobby.transform.Find("SkillTree"));
+        UI_Hero_SkillTree_EventHandler tree = WaitFor<UI_Hero_SkillTree_EventHandler>("skill tree");
+
+        // The passive page replaces the active one: the passive and the team passive node, not learned, of level 1 at
+        // the top; the first is picked, and the description shows it.
+        Click(tree.transform.Find("PassiveTab"));
+        Transform page = tree.transform.Find("Passive");
+        Assert.True(page.gameObject.activeSelf);
+        Assert.False(tree.transform.Find("Active").gameObject.activeSelf);
+        Assert.Equal("[-]0[-] / 1", Text(page, "1/Level"));
+        Assert.Equal("[-]0[-] / 1", Text(page, "Team1/Level"));
+        Assert.True(page.Find("1/Select").gameObject.activeSelf);
+        Assert.Equal("Iron skin", Text(tree, "Desc/Name"));
+
+        // The team passive clicked is picked and described; the active tab shows the active page again.
+        Click(page.Find("Team1"));
+        Assert.True(page.Find("Team1/Select").gameObject.activeSelf);
+        Assert.False(page.Find("1/Select").gameObject.activeSelf);
+        Assert.Equal("Banner", Text(tree, "Desc/Name"));
+        Click(tree.transform.Find("ActiveTab"));
+        Assert.True(tree.transform.Find("Active").gameObject.activeSelf);
+        Assert.False(page.gameObject.activeSelf);
+        BackToLobby();
+    }
+
     /// <summary>
     /// The mate, summoned for its stones through the virtual server's summon packet (the masters' panel of a player who
     /// owns no master picks none and lists none; MasterSummonTests summons him by click for one who owns another).
