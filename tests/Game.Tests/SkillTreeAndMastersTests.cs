@@ -135,6 +135,40 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         BackToLobby();
     }
 
+    [Fact]
+    public void TheSkillTreesCampPageShowsTheHerosStoneSkillsNoneEquippedAndDescribesThePickedOne()
+    {
+        Click(Lobby.transform.Find("SkillTree"));
+        UI_Hero_SkillTree_EventHandler tree = WaitFor<UI_Hero_SkillTree_EventHandler>("skill tree");
+
+        // The camp page: the hero's icon, his two stone skills, neither equipped nor of a stone owned; the first is
+        // picked, named and described, the stone skill's description in place of the node's.
+        Click(tree.transform.Find("CampTab"));
+        Transform page = tree.transform.Find("CampPassive");
+        Assert.True(page.gameObject.activeSelf);
+        Assert.False(tree.transform.Find("Desc").gameObject.activeSelf);
+        Assert.True(tree.transform.Find("HavanaDesc").gameObject.activeSelf);
+        Assert.Equal("Ui_Icon_Character_Crt_Leader_01_a", page.Find("Hero").GetComponent<UISprite>().spriteName);
+        Assert.Equal(new[] { "havana_whirlwind", "havana_earthquake" }, new[] { "1/Icon", "2/Icon" }.Select(i => page.Find(i).GetComponent<UISprite>().spriteName));
+        Assert.True(page.Find("1/UnEquiped").gameObject.activeSelf && page.Find("2/UnEquiped").gameObject.activeSelf);
+        Assert.False(page.Find("1/Equiped").gameObject.activeSelf || page.Find("1/Having").gameObject.activeSelf);
+        Assert.True(page.Find("1/SelectedBG").gameObject.activeSelf);
+        Assert.Equal("Whirlwind", Text(page, "Name"));
+        Assert.Equal("Spins and strikes everyone around.", Text(page, "Description"));
+        Assert.Equal("Whirlwind", Text(tree, "HavanaDesc/Name"));
+
+        // The second clicked is picked and described.
+        Click(page.Find("2"));
+        Assert.True(page.Find("2/SelectedBG").gameObject.activeSelf);
+        Assert.False(page.Find("1/SelectedBG").gameObject.activeSelf);
+        Assert.Equal("Earthquake", Text(page, "Name"));
+        Assert.Equal("Shakes the ground under the enemies.", Text(tree, "HavanaDesc/Desc"));
+        Click(tree.transform.Find("ActiveTab"));
+        Assert.True(tree.transform.Find("Desc").gameObject.activeSelf);
+        Assert.False(tree.transform.Find("HavanaDesc").gameObject.activeSelf);
+        BackToLobby();
+    }
+
     /// <summary>
     /// The mate, summoned for its stones through the virtual server's summon packet (the masters' panel of a player who
     /// owns no master picks none and lists none; MasterSummonTests summons him by click for one who owns another).
