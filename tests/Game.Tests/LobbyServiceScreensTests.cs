@@ -438,4 +438,38 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => popup == null, 5), "contents popup closed");
         Back(shop);
     }
+
+    [Fact]
+    public void AStoryStageThatLevelsTheHeroUpShowsTheLevelUpEffectAfterTheAdditionalRewardIsPicked()
+    {
+        // Stage 1-1-1's 100 exp is the hero's next level (a new hero's level 2; a level 5 one's level 6, at 1100 exp).
+        int level = Self.User_Instance.GetAccountLevel();
+        Click(StoryStageTests.OpenDeck(1).transform.Find("Start"));
+        StoryStageTests.AutoBattle(StoryStageTests.Playing());
+        GameResult_Stage_EventHandler result = StoryStageTests.Result();
+        Click(WaitFor<Popup_FirstRewardItem_EventHandler>("first clear's reward", 10).transform.Find("OK"));
+
+        // The additional reward deals the stage's choice reward (5 crystals) on a card; the first pick is free, and OK shows.
+        UI_Additional_Reward_EventHandler additional = WaitFor<UI_Additional_Reward_EventHandler>("additional reward");
+        Transform card = additional.transform.Find("Card1"), ok = additional.transform.Find("OK");
+        Assert.True(card.gameObject.activeSelf);
+        Assert.False(additional.transform.Find("Card2").gameObject.activeSelf);
+        Assert.False(ok.gameObject.activeSelf);
+        int crystals = Self.Item_Instance.GetItemCount(Crystal);
+        Click(card);
+        Assert.True(RunUntil(() => ok.gameObject.activeSelf, 5), "OK after the pick");
+        Assert.Equal(crystals + 5, Self.Item_Instance.GetItemCount(Crystal));
+        Click(ok);
+
+        // The level-up effect: the level before, and the new one once its line has faded in.
+        UI_LevelUPEffect_Handler effect = WaitFor<UI_LevelUPEffect_Handler>("level-up effect");
+        Assert.True(RunUntil(() => effect.transform.Find("PrevLevel").GetComponent<UILabel>().text == "Lv." + level, 2), "the level before");
+        Assert.True(RunUntil(() => effect.transform.Find("Level").GetComponent<UILabel>().text == "Lv." + (level + 1), 3), "the new level");
+        Assert.Equal(level + 1, Self.User_Instance.GetAccountLevel());
+
+        // It closes itself; the result's lobby button takes the player back.
+        Assert.True(RunUntil(() => effect == null, 10), "the effect closed");
+        Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
+        Assert.True(RunUntil(() => StoryStageTests.InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
+    }
 }

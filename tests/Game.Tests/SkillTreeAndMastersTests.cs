@@ -183,7 +183,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         // The mate's equipment: his level, the blade among the masters' equipment, one slot of fifty used, no weapon worn.
         Click(panel.transform.Find("Equipment"));
         UI_Troop_Equipment_EventHandler equipment = WaitFor<UI_Troop_Equipment_EventHandler>("master's equipment");
-        Assert.Equal("LV. 1 / 5", Text(equipment, "TopInfo/Level"));
+        Assert.Equal("LV. 1 / 6", Text(equipment, "TopInfo/Level"));
         Assert.Equal(new[] { "Mate's blade" }, equipment.transform.Find("Grid").GetComponentsInChildren<UI_Troop_Equipment_GridItem>().Select(i => Text(i, "Name")));
         Assert.Equal("1/50", Text(equipment, "SlotCount"));
         Assert.Empty(equipment.transform.Find("Weapon").GetComponentsInChildren<UI_Troop_Equipment_GridItem>());
@@ -285,7 +285,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Transform inventory = runes.transform.Find("Rune/Inventory/Grid"), slot = runes.transform.Find("Rune/Slots/R1");
         Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
         int owned = Owned(RedRune);
-        Assert.Equal("LV. 1 / 5", Text(runes, "Level"));
+        Assert.Equal("LV. 1 / 6", Text(runes, "Level"));
         Assert.Equal(owned, listed().Length);
         Assert.False(slot.Find("Rune").gameObject.activeSelf);
 

@@ -35,7 +35,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => Count(templateID) == before + count, 5), "the item was not made");
     }
 
-    static bool InState(eStateType state)
+    internal static bool InState(eStateType state)
     {
         return StateManager.Instance.GetCurrentStateType() == state && !StateManager.Instance.IS_SCENE_CHANING;
     }
@@ -59,21 +59,21 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         return info;
     }
 
-    static WorldMapDeckSetting_EventHandler OpenDeck(int stage)
+    internal static WorldMapDeckSetting_EventHandler OpenDeck(int stage)
     {
         Click(OpenStageInfo(stage).transform.Find("Panel/DeckSetting"));
         return WaitFor<WorldMapDeckSetting_EventHandler>("deck");
     }
 
     /// <summary>The stage's scene is up and its play has begun; the player turns on the hero's auto battle.</summary>
-    static GameGUI Playing()
+    internal static GameGUI Playing()
     {
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation
             && BaseManager<CharacterManager>.Instance.MainCharacter != null, 10), "the stage's play did not begin");
         return Object.FindObjectOfType<GameGUI>();
     }
 
-    static void AutoBattle(GameGUI gui)
+    internal static void AutoBattle(GameGUI gui)
     {
         Click(gui.transform.Find(gui.transform.Find("AutoOn").gameObject.activeInHierarchy ? "AutoOn" : "AutoOff"));
         if (!gui.transform.Find("Auto/HeroOn").gameObject.activeInHierarchy)
@@ -83,7 +83,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
     }
 
     /// <summary>The result the game trigger added, once its screen shows (won or lost).</summary>
-    static GameResult_Stage_EventHandler Result()
+    internal static GameResult_Stage_EventHandler Result()
     {
         GameResult_Stage_EventHandler result = WaitFor<GameResult_Stage_EventHandler>("result", 30);
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel").gameObject.activeInHierarchy, 10), "the result was not shown");
