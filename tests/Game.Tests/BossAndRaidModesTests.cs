@@ -140,6 +140,24 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
+    public void TheModeListsOlderWorldBossScreenFindsItsSeasonOverShowsTheResetsMessageAndClosesBackToTheModeList()
+    {
+        // No season is ever set for the older world boss screen: its info answers a season already over.
+        ToLobby();
+        UI_ModeList_EventHandler list = OpenModeList();
+        MessageBox_EventHandler box = BoxAfter(() => Click(list.transform.Find("Scroll/WorldBoss")), "Pf_Gui_MessageBox_OK");
+        Assert.Equal("The world boss season is being reset. Try again later.", box.transform.Find("Text").GetComponent<UILabel>().text);
+        Assert.True(BaseManager<WorldBossManager>.Instance.RemainingTime <= 0);
+        Assert.Equal(0, BaseManager<WorldBossManager>.Instance.SeasonStageGrade);
+        Click(box.transform.Find("OK"));
+        Assert.True(RunUntil(() => box == null, 5), "the reset's box stayed");
+        UI_WorldBoss_EventHandler season = Object.FindObjectOfType<UI_WorldBoss_EventHandler>();
+        Assert.True(season == null || !season.gameObject.activeInHierarchy, "the season screen stayed");
+        Assert.True(RunUntil(() => list.gameObject.activeInHierarchy, 5), "the mode list again");
+        ToLobby();
+    }
+
+    [Fact]
     public void AStageDiscoversAnEmergenceRaidWhoseBossIsFoughtFromTheRaidListAndWhosePauseEndsThePlayWithNoDamage()
     {
         ToLobby();
