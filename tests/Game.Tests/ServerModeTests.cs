@@ -63,7 +63,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
     }
 
     [Fact]
-    public void AFriendRequestToAPlayerFoundBySearchIsSentAcceptedAndListed()
+    public void AFriendRequestToAPlayerFoundBySearchIsSentAcceptedListedAndDeleted()
     {
         // Another player has logged in to the game on a device of his own.
         using (var other = new OtherDevice<GameDevice>("friend device"))
@@ -111,16 +111,30 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.Equal(otherNickname, listed.transform.Find("Nickname").GetComponent<UILabel>().text);
             Assert.Equal("Lv.1", listed.transform.Find("Level").GetComponent<UILabel>().text);
             Assert.Null(friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>());
+            Assert.False(friends.transform.Find("FriendList/Empty").gameObject.activeSelf);
+
+            // The player deletes him by his row's delete button: the popup names him, and its OK deletes him. The list is
+            // empty, with its message; the other player's list no longer holds the player.
+            Click(listed.transform.Find("Delete"));
+            Transform delete = friends.transform.Find("Delete");
+            Assert.True(delete.Find("Popup").gameObject.activeSelf);
+            Assert.Equal("Lv.1 " + otherNickname, delete.Find("Popup/Target").GetComponent<UILabel>().text);
+            Click(delete.Find("Popup/OK"));
+            Assert.True(other.RunUntil(() => !delete.Find("Popup").gameObject.activeSelf, 10), "the deletion's answer");
+            Assert.Equal("The friend was deleted.", delete.Find("Message").GetComponent<UILabel>().text);
+            Assert.True(RunUntil(() => friends.transform.Find("FriendList").GetComponentInChildren<Ui_FriendList_GridItem>() == null, 5), "the row gone");
+            Assert.Equal("No friends yet.", friends.transform.Find("FriendList/Empty").GetComponent<UILabel>().text);
+            Assert.True(friends.transform.Find("FriendList/Empty").gameObject.activeSelf);
+            Assert.True(other.RunUntil(() => !other.Client.Friends.Contains(m_lobby.RealPlayerId), 10), "the other's list");
 
             // The top menu's back button closes the friends; the lobby shows again.
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
             Assert.True(RunUntil(() => friends == null || !friends.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "friends closed");
-            Assert.False(friends.transform.Find("FriendList/Empty").gameObject.activeSelf);
         }
     }
 
     [Fact]
-    public void AGuildIsFoundedWithAnEmblemAnotherPlayerAppliesAndIsAcceptedAndTheFounderDonates()
+    public void AGuildIsFoundedWithAnEmblemAnotherPlayerIsAcceptedMadeSubMasterAndTheFounderDonatesAndRaisesASkill()
     {
         using (var other = new OtherDevice<GameDevice>("guild device"))
         {
@@ -202,6 +216,37 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.True(RunUntil(() => Self.Item_Instance.GetItem(1001).Count == gold - 60, 10), "the donation's cost");
             Click(guild.transform.Find("Member/Tabs/InfoOff"));
             Assert.True(RunUntil(() => info.Find("Exp").GetComponent<UILabel>().text == string.Format("{0:n0} / {1:n0}", exp + 100, 1000), 10), "the guild's exp");
+
+            // The members page lists the founder, master, with the exp he brought (100 for his attendance, 100 donated), and
+            // the other, member. The founder
+            // opens the other's detail and makes him sub master: his row shows the new rank.
+            Click(guild.transform.Find("Member/Tabs/MemberListOff"));
+            Transform members = guild.transform.Find("Member/MemberList");
+            Func<string[]> rows = () => members.GetComponentsInChildren<Ui_GuildMember_GridItem>().Select(r => string.Join(" ",
+                new[] { "Nickname", "Rank", "DonateAmount" }.Select(n => r.transform.Find(n).GetComponent<UILabel>().text))).ToArray();
+            Assert.Equal(new[] { m_lobby.RealNickname + " Master 200", otherNickname + " Member 0" }, rows());
+            Click(members.GetComponentsInChildren<Ui_GuildMember_GridItem>()[1]);
+            Assert.Equal(otherNickname, members.Find("Detail/Nickname").GetComponent<UILabel>().text);
+            Click(members.Find("Detail/EditRank"));
+            Click(members.Find("Detail/RankPopup/SubMaster"));
+            Assert.True(RunUntil(() => rows().Contains(otherNickname + " Sub master 0"), 10), "the other's new rank");
+            Assert.False(members.Find("Detail").gameObject.activeSelf);
+
+            // The journal shows the donation.
+            Click(guild.transform.Find("Member/Tabs/JournalOff"));
+            Ui_GuildJournal_GridItem entry = guild.transform.Find("Member/Journal").GetComponentInChildren<Ui_GuildJournal_GridItem>();
+            Assert.Equal(m_lobby.RealNickname + " donated 10 Gold.", entry.transform.Find("Content").GetComponent<UILabel>().text);
+
+            // On the skills page the guild's one point raises the experience bonus to level 1 of 5.
+            Click(guild.transform.Find("Member/Tabs/SkillOff"));
+            Transform skills = guild.transform.Find("Member/Skill");
+            Assert.Equal("1", skills.Find("Remained").GetComponent<UILabel>().text);
+            Assert.Equal("Experience bonus", skills.Find("Selected/Name").GetComponent<UILabel>().text);
+            Assert.Equal("0/5", skills.Find("Selected/Level").GetComponent<UILabel>().text);
+            Click(skills.Find("Selected/LevelUp"));
+            Assert.True(RunUntil(() => skills.Find("Selected/Level").GetComponent<UILabel>().text == "1/5", 10), "the skill's level");
+            Assert.Equal("0", skills.Find("Remained").GetComponent<UILabel>().text);
+            Assert.Equal("1", skills.GetComponentInChildren<Ui_GuildSkill_GridItem>().transform.Find("Icon1/CurLevel").GetComponent<UILabel>().text);
 
             // The top menu's back button closes the guild; the lobby shows again.
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
