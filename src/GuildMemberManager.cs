@@ -447,7 +447,7 @@ internal class GuildMemberManager : BaseManager<GuildMemberManager>
             return false;
         }
         RemoveGuildMemberInfo(memberInfo.USER_UUID);
-        memberInfo.InitMemberInfo();
+        memberInfo.InitMemberInfo(eGuildMemberRank.TYPE_NONE);
         AddGuildMemberInfo(memberInfo.USER_UUID, memberInfo);
 
         return true;

@@ -134,7 +134,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
     }
 
     [Fact]
-    public void AGuildIsFoundedWithAnEmblemAnotherPlayerIsAcceptedMadeSubMasterAndTheFounderDonatesAndRaisesASkill()
+    public void AGuildFoundByTheListIsAppliedToAndCancelledAGuildIsFoundedWithAnEmblemAnotherPlayerIsAcceptedMadeSubMasterAndTheFounderDonatesAndRaisesASkill()
     {
         using (var other = new OtherDevice<GameDevice>("guild device"))
         {
@@ -143,11 +143,44 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the other's game login");
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
 
-            // The player without a guild opens the guild from the lobby: its entrance; the create button shows the
-            // default emblems, and he chooses the second.
+            // A third player has founded a guild that asks for approval of each applicant.
+            string listedName = "L" + m_lobby.RealNickname.Substring(1, 8);
+            using (var founder = new OtherDevice<GameDevice>("guild list device"))
+            {
+                founder.Client.LogIn("guildlist-" + m_lobby.RealPlayerId, "L" + m_lobby.RealNickname.Substring(1));
+                Assert.True(founder.RunUntil(() => founder.Client.LoggedIn, 20), "the third player's game login");
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, founder.Answer(d => d.CreateMainCharacter()));
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, founder.Answer(d => d.FoundGuild(listedName)));
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, founder.Answer(d => d.AskForApproval()));
+            }
+
+            // The player without a guild opens the guild from the lobby: its entrance. On its guild list he searches the
+            // third player's guild by name: its row shows its level, members and rule. He applies: the row shows his
+            // application, which he cancels. The top menu's back button goes back to the entrance.
             Click(Lobby.transform.Find("Guild"));
             Ui_GuildEventHandler guild = WaitFor<Ui_GuildEventHandler>("guild");
             Assert.True(RunUntil(() => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy, 5), "guild entrance");
+            Click(guild.transform.Find("None/Entrance/List"));
+            Transform list = guild.transform.Find("None/List");
+            Assert.True(list.gameObject.activeInHierarchy && list.Find("RecommendTab/On").gameObject.activeSelf);
+            Click(list.Find("SearchTab"));
+            list.Find("Input").GetComponent<UIInput>().value = listedName;
+            Click(list.Find("Search"));
+            Ui_GuildRecommend_GridItem listed = null;
+            Assert.True(RunUntil(() => (listed = list.GetComponentInChildren<Ui_GuildRecommend_GridItem>()) != null, 10), "the found guild");
+            Assert.Equal(new[] { listedName, "Lv.1", "1/20" }, new[] { "Name", "Level", "Members" }.Select(n => listed.transform.Find(n).GetComponent<UILabel>().text).ToArray());
+            Assert.True(listed.transform.Find("Approval").gameObject.activeSelf);
+            Click(listed.transform.Find("Apply"));
+            Assert.True(RunUntil(() => listed.transform.Find("Cancel").gameObject.activeSelf, 10), "the application");
+            Assert.True(listed.transform.Find("Applying").gameObject.activeSelf);
+            Assert.False(listed.transform.Find("Apply").gameObject.activeSelf);
+            Click(listed.transform.Find("Cancel"));
+            Assert.True(RunUntil(() => listed.transform.Find("Apply").gameObject.activeSelf, 10), "the application cancelled");
+            Assert.False(listed.transform.Find("Applying").gameObject.activeSelf);
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            Assert.True(RunUntil(() => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy && !list.gameObject.activeInHierarchy, 5), "guild entrance again");
+
+            // The create button shows the default emblems, and he chooses the second.
             Click(guild.transform.Find("None/Entrance/Create"));
             Transform create = guild.transform.Find("None/Create");
             Ui_GuildEmblem_GridItem[] emblems = null;
@@ -286,6 +319,10 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
         }
 
         public void ApplyToGuild(string guildName) { BaseManager<NetworkManager>.Instance.SendGuildApply(guildName); }
+
+        public void FoundGuild(string guildName) { BaseManager<NetworkManager>.Instance.SendGuildFoundation(1, guildName); }
+
+        public void AskForApproval() { BaseManager<NetworkManager>.Instance.SendGuildJoinRuleChange((int)eGuildMemberJoinRule.Approval, 1); }
 
         public void Accept(string friend) { BaseManager<NetworkManager>.Instance.SendGameFriend_AcceptRequest(friend); }
 
