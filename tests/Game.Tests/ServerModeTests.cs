@@ -63,7 +63,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
     }
 
     [Fact]
-    public void AFriendRequestToAPlayerFoundBySearchIsSentAcceptedListedAndDeleted()
+    public void AFriendRequestToAPlayerFoundBySearchIsSentCancelledSentAgainAcceptedListedAndDeleted()
     {
         // Another player has logged in to the game on a device of his own.
         using (var other = new OtherDevice<GameDevice>("friend device"))
@@ -99,6 +99,20 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.True(RunUntil(() => (request = friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>()) != null, 5), "the sent request's row");
             Assert.Equal(otherNickname, request.transform.Find("Nickname").GetComponent<UILabel>().text);
             Assert.True(other.RunUntil(() => other.Client.Received.Contains(m_lobby.RealPlayerId), 10), "the other received the request");
+
+            // The player cancels it by the row's cancel button: the sent page is empty, with its message, and the other
+            // player no longer has it. He sends it again.
+            Click(request.transform.Find("Cancel"));
+            UI_Flexible_LabelPopup cancelled = WaitFor<UI_Flexible_LabelPopup>("the cancel's message");
+            Assert.Equal("The friend request was cancelled.", cancelled.transform.Find("Label").GetComponent<UILabel>().text);
+            Assert.True(RunUntil(() => friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>() == null, 5), "the sent row gone");
+            Assert.True(friends.transform.Find("Sent/Empty").gameObject.activeSelf);
+            Assert.Equal("No requests sent.", friends.transform.Find("Sent/Empty").GetComponent<UILabel>().text);
+            Assert.True(other.RunUntil(() => !other.Client.Received.Contains(m_lobby.RealPlayerId), 10), "the other's request gone");
+            sent = (ePacketResult)(-1);
+            BaseManager<NetworkManager>.Instance.SendGameFriend_SendRequest(key, body => sent = Self.DATA_SET.LastPacketResult);
+            Assert.True(other.RunUntil(() => sent != (ePacketResult)(-1) && other.Client.Received.Contains(m_lobby.RealPlayerId), 10), "the request again");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, sent);
 
             // The other player accepts it; the player's friend list lists him.
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.Accept(m_lobby.RealPlayerId)));
