@@ -73,13 +73,16 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the other's game login");
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
 
-            // The player opens the friends from the lobby, goes to the recommended page and searches the other's nickname:
-            // the found player's row shows his nickname and level.
+            // The player opens the friends from the lobby, goes to the recommended page and searches: his own nickname is
+            // refused with its message; the found player's row shows the other's nickname and level.
             Click(Lobby.transform.Find("Friend"));
             Ui_Friend_EventHandler friends = WaitFor<Ui_Friend_EventHandler>("friends");
             Click(friends.transform.Find("Tabs/RecommendedOff"));
             Transform search = friends.transform.Find("Recommended/Search");
             Assert.True(search.gameObject.activeInHierarchy);
+            search.Find("Input").GetComponent<UIInput>().value = m_lobby.RealNickname;
+            Click(search.Find("Button"));
+            Assert.True(RunUntil(() => PassingMessage("You cannot search for yourself."), 5), "his own nickname refused");
             search.Find("Input").GetComponent<UIInput>().value = otherNickname;
             Click(search.Find("Button"));
             Ui_Friend_BaseGridItem found = null;
@@ -103,8 +106,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             // The player cancels it by the row's cancel button: the sent page is empty, with its message, and the other
             // player no longer has it. He sends it again.
             Click(request.transform.Find("Cancel"));
-            UI_Flexible_LabelPopup cancelled = WaitFor<UI_Flexible_LabelPopup>("the cancel's message");
-            Assert.Equal("The friend request was cancelled.", cancelled.transform.Find("Label").GetComponent<UILabel>().text);
+            Assert.True(RunUntil(() => PassingMessage("The friend request was cancelled."), 5), "the cancel's message");
             Assert.True(RunUntil(() => friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>() == null, 5), "the sent row gone");
             Assert.True(friends.transform.Find("Sent/Empty").gameObject.activeSelf);
             Assert.Equal("No requests sent.", friends.transform.Find("Sent/Empty").GetComponent<UILabel>().text);
@@ -226,13 +228,18 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.Equal(m_lobby.RealNickname, info.Find("Leader").GetComponent<UILabel>().text);
             Assert.Equal("1 / 20", info.Find("Members").GetComponent<UILabel>().text);
 
-            // On the join rule page the founder asks for approval of each applicant and saves it.
+            // On the join rule page the founder asks for approval of each applicant, lowers the level restriction from 1
+            // to 0 and saves it.
             Click(guild.transform.Find("Member/Tabs/JoinRuleOff"));
             Transform joinRule = guild.transform.Find("Member/JoinRule");
             Click(joinRule.Find("ApprovalOff"));
             Assert.True(joinRule.Find("ApprovalOn").gameObject.activeSelf);
+            Assert.Equal("Lv.01", joinRule.Find("Level").GetComponent<UILabel>().text);
+            Click(joinRule.Find("Minus"));
+            Assert.Equal("Lv.00", joinRule.Find("Level").GetComponent<UILabel>().text);
             Click(joinRule.Find("Save"));
-            Assert.True(RunUntil(() => BaseManager<ClientGuildManager>.Instance.MyGuildData.JoinRule.Type == eGuildMemberJoinRule.Approval, 10), "join rule saved");
+            Assert.True(RunUntil(() => BaseManager<ClientGuildManager>.Instance.MyGuildData.JoinRule.Type == eGuildMemberJoinRule.Approval
+                && BaseManager<ClientGuildManager>.Instance.MyGuildData.JoinRule.RestrictionLv == 0, 10), "join rule saved");
 
             // The other player applies. The founder leaves the guild and opens it again (its info is asked for anew, with
             // the applicants), sees him on the join rule page and accepts him.
@@ -299,6 +306,12 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
             Assert.True(RunUntil(() => guild == null || !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed");
         }
+    }
+
+    /// <summary>Whether a passing message (Pf_Ui_StringPopup) shows the text.</summary>
+    static bool PassingMessage(string text)
+    {
+        return UnityEngine.Object.FindObjectsOfType<UI_Flexible_LabelPopup>().Any(p => p.transform.Find("Label").GetComponent<UILabel>().text == text);
     }
 
     /// <summary>Another player's game client: NetworkManager in the real mode logs in to the lobby, makes the account and
