@@ -150,7 +150,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
     }
 
     [Fact]
-    public void AGuildFoundByTheListIsAppliedToAndCancelledAGuildIsFoundedWithAnEmblemAnotherPlayerIsAcceptedMadeSubMasterAndTheFounderDonatesAndRaisesASkill()
+    public void AGuildFoundOnTheListIsAppliedToAndCancelledThenAGuildFoundedWithAnEmblemAcceptsAnotherPlayerPromotesHimAndGainsADonationAndASkill()
     {
         using (var other = new OtherDevice<GameDevice>("guild device"))
         {
@@ -272,8 +272,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.True(RunUntil(() => info.Find("Exp").GetComponent<UILabel>().text == string.Format("{0:n0} / {1:n0}", exp + 100, 1000), 10), "the guild's exp");
 
             // The members page lists the founder, master, with the exp he brought (100 for his attendance, 100 donated), and
-            // the other, member. The founder
-            // opens the other's detail and makes him sub master: his row shows the new rank.
+            // the other, member. The founder opens the other's detail and makes him sub master: his row shows the new rank.
             Click(guild.transform.Find("Member/Tabs/MemberListOff"));
             Transform members = guild.transform.Find("Member/MemberList");
             Func<string[]> rows = () => members.GetComponentsInChildren<Ui_GuildMember_GridItem>().Select(r => string.Join(" ",
