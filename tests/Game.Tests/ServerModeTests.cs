@@ -150,6 +150,28 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
     }
 
     [Fact]
+    public void AFriendRequestReceivedLightsTheLobbysFriendButtonsRedPointWhenTheLobbyShowsAgain()
+    {
+        // Another player sends the player a friend request.
+        using (var other = new OtherDevice<GameDevice>("sender device"))
+        {
+            other.Client.LogIn("sender-" + m_lobby.RealPlayerId, "S" + m_lobby.RealNickname.Substring(1));
+            Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the other's game login");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
+            Assert.False(Lobby.transform.Find("Friend/RedPoint").gameObject.activeSelf);
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.Request(m_lobby.RealPlayerId)));
+            Assert.True(other.RunUntil(() => Self.Friend_Instance.GetFriendDataList(eFriendInstanceType.RECV_REQUEST).Count == 1, 10), "the request received");
+
+            // The lobby shows it when it shows again: the player opens the friends and goes back.
+            Click(Lobby.transform.Find("Friend"));
+            Ui_Friend_EventHandler friends = WaitFor<Ui_Friend_EventHandler>("friends");
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            Assert.True(RunUntil(() => !friends.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "friends closed");
+            Assert.True(Lobby.transform.Find("Friend/RedPoint").gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
     public void AGuildFoundOnTheListIsAppliedToAndCancelledThenAGuildFoundedWithAnEmblemAcceptsAnotherPlayerPromotesHimAndGainsADonationAndASkill()
     {
         using (var other = new OtherDevice<GameDevice>("guild device"))
@@ -349,6 +371,8 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
         public void FoundGuild(string guildName) { BaseManager<NetworkManager>.Instance.SendGuildFoundation(1, guildName); }
 
         public void AskForApproval() { BaseManager<NetworkManager>.Instance.SendGuildJoinRuleChange((int)eGuildMemberJoinRule.Approval, 1); }
+
+        public void Request(string friend) { BaseManager<NetworkManager>.Instance.SendGameFriend_SendRequest(friend); }
 
         public void Accept(string friend) { BaseManager<NetworkManager>.Instance.SendGameFriend_AcceptRequest(friend); }
 
