@@ -41,7 +41,8 @@ public class Movie : CacheObject
 
 	/// <summary>
 	/// Makes every actor that has no AI yet a character of the player team driven by MovieActorAI,
-	/// with the stats of its template; one actor per frame.
+	/// with the stats of its template and a move component (MovieActorAI sets its walkable areas);
+	/// one actor per frame.
 	/// </summary>
 	public IEnumerator InitActor()
 	{
@@ -59,7 +60,7 @@ public class Movie : CacheObject
 			CharacterFactorTable factorTable = new CharacterFactorTable(growTemplateID, actor.MonsterLevel, 0, 1, null, null, actor.MonsterDifficulty, 1);
 
 			actor.InitObject(factorTable, actor.CharacterTemplateID, eHavanaTeamType.E_TEAM_PLAYER,
-				eLanlefenObjectType.E_OBJECT_TYPE_CHARACTER, eAIType.E_AI_TYPE_MOIVIE_ACTOR, false, false, false);
+				eLanlefenObjectType.E_OBJECT_TYPE_CHARACTER, eAIType.E_AI_TYPE_MOIVIE_ACTOR, false, false, true);
 
 			yield return null;
 		}

@@ -21,6 +21,8 @@ public class LobbyFixture : IDisposable
     public readonly eStateType StateAfterTitle;
     /// <summary>The title and text of the box that refused the nickname with a symbol.</summary>
     public readonly string[] NicknameRefusal;
+    /// <summary>What the battle tutorial after character creation showed.</summary>
+    public readonly TutorialPlay Tutorial;
 
     readonly eGameMode m_gameMode = StateManager.GameMode;
     readonly string m_savedId = PlayerPrefs.HasKey("ID") ? PlayerPrefs.GetString("ID") : null;
@@ -58,7 +60,7 @@ public class LobbyFixture : IDisposable
             NicknameRefusal = new[] { refusal.transform.Find("Title").GetComponent<UILabel>().text, refusal.transform.Find("Text").GetComponent<UILabel>().text };
             Click(refusal.transform.Find("OK"));
             Assert.True(RunUntil(() => refusal == null, 5), "refusal box closed");
-            EnterTheLobby(nickname, nickName);
+            Tutorial = EnterTheLobby(nickname, nickName);
         }
         catch
         {
@@ -125,18 +127,58 @@ public class LobbyFixture : IDisposable
 
     /// <summary>
     /// The player types the nickname; the confirm box's OK makes the account, logs into the game, creates the chosen
-    /// character and goes to the lobby.
+    /// character, plays the battle tutorial and goes to the lobby.
     /// </summary>
-    public static void EnterTheLobby(UI_NickName_EventHandler nickname, string name)
+    public static TutorialPlay EnterTheLobby(UI_NickName_EventHandler nickname, string name)
     {
         nickname.GetComponent<UIInput>().value = name;
         Click(BoxAfter(() => Click(nickname.transform.Find("Commit")), "Pf_Gui_MessageBox_OKCANCEL").transform.Find("OK"));
+        TutorialPlay tutorial = PlayTheBattleTutorial();
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_LOBBY, 10), "lobby");
         Assert.True(RunUntil(() => !StateManager.Instance.IS_SCENE_CHANING && UI_Lobby_EventHandler.UI_LOBBY_EVENT != null, 10), "lobby screen");
 
         // The day's first login shows the attendance book over the lobby (the day's reward); the player closes it.
         Click(WaitFor<UI_Total_Attendance_EventHandler>("attendance book").transform.Find("Back"));
         Assert.True(RunUntil(() => UI_Lobby_EventHandler.UI_LOBBY_EVENT.gameObject.activeInHierarchy, 5), "lobby shown");
+        return tutorial;
+    }
+
+    /// <summary>What the battle tutorial showed the new player.</summary>
+    public class TutorialPlay
+    {
+        /// <summary>The tutorial's stage (grade-episode-stage), the hero's level in it, the speaker and the line the player
+        /// tapped on, the text that refused the auto battle's switch, and whether the tutorial's monster fell.</summary>
+        public string Stage, Speaker, Line, AutoRefusal;
+        public int HeroLevel;
+        public bool MonsterFell;
+    }
+
+    /// <summary>
+    /// A new player's first character goes on to the battle tutorial (UI_CharCreate_EventHandler.TutorialShow; the code
+    /// offers no skip): the hero says his line, which the player taps on; the auto battle's switch is refused during the
+    /// tutorial, so the hero fights the tutorial's monster on his own, and its fall ends the tutorial, which goes to the lobby.
+    /// </summary>
+    public static TutorialPlay PlayTheBattleTutorial()
+    {
+        var play = new TutorialPlay();
+        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_BALLTE_TUTOIRAL && !StateManager.Instance.IS_SCENE_CHANING, 10), "battle tutorial");
+        StageBaseTemplateData stage = ((BattleTutorialState)StateManager.Instance.GetCurrentState()).StageTemplate;
+        play.Stage = stage.GRADE_ID + "-" + stage.EPISODE_ID + "-" + stage.STAGE_ID;
+        MovieAction_BOTTOM_CHATTING_EventHandler chat = WaitFor<MovieAction_BOTTOM_CHATTING_EventHandler>("the tutorial's line", 10);
+        play.Speaker = chat.transform.Find("Name").GetComponent<UILabel>().text;
+        play.Line = chat.transform.Find("Text").GetComponent<UILabel>().text;
+        Assert.True(RunUntil(() => BaseManager<CharacterManager>.Instance.MainCharacter != null, 10), "the tutorial's hero");
+        play.HeroLevel = BaseManager<CharacterManager>.Instance.MainCharacter.InstanceData.LEVEL;
+
+        GameGUI gui = UnityEngine.Object.FindObjectOfType<GameGUI>();
+        Click(gui.transform.Find(gui.transform.Find("AutoOn").gameObject.activeInHierarchy ? "AutoOn" : "AutoOff"));
+        play.AutoRefusal = WaitFor<UI_Flexible_LabelPopup>("the auto battle's refusal").transform.Find("Label").GetComponent<UILabel>().text;
+
+        Click(chat);
+        HaObject monster = null;
+        Assert.True(RunUntil(() => (monster = Array.Find(UnityEngine.Object.FindObjectsOfType<HaObject>(), h => h.name == "Monster")) != null, 10), "the tutorial's monster");
+        play.MonsterFell = RunUntil(() => monster == null || monster.ObjectState == eBaseObjectState.E_OBJECT_STATE_DIE, 20);
+        return play;
     }
 
     public virtual void Dispose()

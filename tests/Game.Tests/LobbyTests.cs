@@ -44,6 +44,26 @@ public class LobbyTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
+    public void ANewPlayerPlaysTheBattleTutorialAfterCharacterCreationAndGoesOnToTheLobby()
+    {
+        // Character creation sent the new player to the tutorial's stage (TUTORIAL_INIT's BATTLE_TUTORIAL_INIT), where
+        // the hero, at the tutorial's level, said his line, which the player tapped on; the auto battle's switch was
+        // refused with its message, and the hero felled the tutorial's monster alone.
+        TutorialPlay tutorial = m_lobby.Tutorial;
+        Assert.Equal("10000-1-1", tutorial.Stage);
+        Assert.Equal(1, tutorial.HeroLevel);
+        Assert.Equal(new[] { "Kei", "A monster! Stay back, I will deal with it." }, new[] { tutorial.Speaker, tutorial.Line });
+        Assert.Equal("Not available during the tutorial", tutorial.AutoRefusal);
+        Assert.True(tutorial.MonsterFell);
+
+        // The tutorial's party was lent for it: the player owns only the hero he made, and the stage is not his.
+        Assert.Single(Self.Character_Instance.GetMainCharacterList());
+        Assert.Null(Self.STAGE_INFO.GetStageInfo(BaseManager<StageTemplateManager>.Instance.GetStage(10000, 1, 1), Self.User_Instance.SelectTreeIndex));
+        Assert.False(BaseManager<BattleTutorialManager>.Instance.PLAY_BATTLE_TUTORIAL);
+        Assert.True(Lobby.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
     public void ANicknameTheClientRefusesShowsTheRefusalsTextFromThePacketResultTable()
     {
         // PACKET_RESULT_INVALID_NICKNAME's row names the strings and an OK box (PACKET_RESULT_TABLE); the texts are the
