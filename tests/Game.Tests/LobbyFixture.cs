@@ -167,8 +167,9 @@ public class LobbyFixture : IDisposable
         MovieAction_BOTTOM_CHATTING_EventHandler chat = WaitFor<MovieAction_BOTTOM_CHATTING_EventHandler>("the tutorial's line", 10);
         play.Speaker = chat.transform.Find("Name").GetComponent<UILabel>().text;
         play.Line = chat.transform.Find("Text").GetComponent<UILabel>().text;
-        Assert.True(RunUntil(() => BaseManager<CharacterManager>.Instance.MainCharacter != null, 10), "the tutorial's hero");
-        play.HeroLevel = BaseManager<CharacterManager>.Instance.MainCharacter.InstanceData.LEVEL;
+        GameCharacter hero = null;
+        Assert.True(RunUntil(() => (hero = BaseManager<SwapCharacterManager>.Instance.GetCurrentMainCharacter(BaseManager<UserManager>.Instance.SELF_LOGIN_ID)) != null, 10), "the tutorial's hero");
+        play.HeroLevel = hero.CHAR_INSTANCE_DATA.LEVEL;
 
         GameGUI gui = UnityEngine.Object.FindObjectOfType<GameGUI>();
         Click(gui.transform.Find(gui.transform.Find("AutoOn").gameObject.activeInHierarchy ? "AutoOn" : "AutoOff"));
