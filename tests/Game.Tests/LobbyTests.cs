@@ -7,6 +7,8 @@ public class LobbyTests : IClassFixture<LobbyFixture>
 {
     /// <summary>The first main character to choose (Kei), as CharacterCreateEventHandler keys it.</summary>
     const int KeiTreeIndex = 1;
+    /// <summary>Kei's armor, which the battle tutorial lends the hero.</summary>
+    const int Armor = 3101;
 
     readonly LobbyFixture m_lobby;
     public LobbyTests(LobbyFixture lobby) { m_lobby = lobby; }
@@ -47,17 +49,20 @@ public class LobbyTests : IClassFixture<LobbyFixture>
     public void ANewPlayerPlaysTheBattleTutorialAfterCharacterCreationAndGoesOnToTheLobby()
     {
         // Character creation sent the new player to the tutorial's stage (TUTORIAL_INIT's BATTLE_TUTORIAL_INIT), where
-        // the hero, at the tutorial's level, said his line, which the player tapped on; the auto battle's switch was
-        // refused with its message, and the hero felled the tutorial's monster alone.
+        // the hero, at the tutorial's level and in the armor its main info lends him, said his line, which the player
+        // tapped on; the auto battle's switch was refused with its message, and the hero felled the tutorial's monster alone.
         TutorialPlay tutorial = m_lobby.Tutorial;
         Assert.Equal("10000-1-1", tutorial.Stage);
         Assert.Equal(1, tutorial.HeroLevel);
+        Assert.Equal(new[] { Armor }, tutorial.HeroItems);
         Assert.Equal(new[] { "Kei", "A monster! Stay back, I will deal with it." }, new[] { tutorial.Speaker, tutorial.Line });
         Assert.Equal("Not available during the tutorial", tutorial.AutoRefusal);
         Assert.True(tutorial.MonsterFell);
 
-        // The tutorial's party was lent for it: the player owns only the hero he made, and the stage is not his.
+        // The tutorial's party was lent for it: the player owns only the hero he made, not the armor, and the stage is not
+        // his.
         Assert.Single(Self.Character_Instance.GetMainCharacterList());
+        Assert.Equal(0, Self.Item_Instance.GetItemCount(Armor));
         Assert.Null(Self.STAGE_INFO.GetStageInfo(BaseManager<StageTemplateManager>.Instance.GetStage(10000, 1, 1), Self.User_Instance.SelectTreeIndex));
         Assert.False(BaseManager<BattleTutorialManager>.Instance.PLAY_BATTLE_TUTORIAL);
         Assert.True(Lobby.gameObject.activeInHierarchy);
