@@ -7,8 +7,8 @@ using Xunit;
 /// <summary>
 /// A new player in the lobby, reached as a player does, by clicks: the first scene, the steps of DataLoader.Start
 /// behind the package check (which stays in force), the terms, the title's login without a publisher through
-/// the virtual server, the prologue, character creation with a nickname, the battle tutorial, and the lobby. A screen's test class
-/// takes it once (IClassFixture), and clicks on from the lobby.
+/// the virtual server, the prologue, character creation with a nickname, the battle tutorial, and the lobby. A screen's
+/// test class takes it once (IClassFixture), and clicks on from the lobby.
 /// </summary>
 public class LobbyFixture : IDisposable
 {
