@@ -64,7 +64,7 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
         Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
         Transform list = panel.transform.Find("TroopView/Grid");
-        Assert.True(RunUntil(() => list.GetComponentsInChildren<DeckSetting_MasterGridItem_EventHandler>().Any(m => m.CHARACTER_INSTANCE_DATA.TreeIndex == Tower), 5), "tower listed");
+        Assert.True(RunUntil(() => list.GetComponentsInChildren<DeckSetting_MasterGridItem_EventHandler>().Count(m => m.CHARACTER_INSTANCE_DATA.TreeIndex == Tower) == 1, 5), "tower listed once");
         Pick(list.GetComponentsInChildren<DeckSetting_MasterGridItem_EventHandler>().Single(m => m.CHARACTER_INSTANCE_DATA.TreeIndex == Tower));
 
         // The skill page: the tower's shot at level 1 of his level 2, its next level's ten gold, its level-up button.
