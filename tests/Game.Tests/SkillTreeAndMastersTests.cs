@@ -602,9 +602,8 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(RunUntil(() => Shown(page, "Max"), 5), "top rank shown");
         Assert.False(Shown(page, "NoMax"));
         Assert.Equal("The master's rank is at its top.", Text(page, "Max/Desc"));
-        nodes = hexa.GetComponentsInChildren<Troop_Enhance_HexaSet_IconHandler>();
-        Assert.Single(nodes);
-        Assert.Equal("Ui_Icon_Mate_Defence_Off", nodes[0].transform.Find("Icon").GetComponent<UISprite>().spriteName);
+        Assert.True(RunUntil(() => (nodes = hexa.GetComponentsInChildren<Troop_Enhance_HexaSet_IconHandler>()).Length == 1
+            && nodes[0].transform.Find("Icon").GetComponent<UISprite>().spriteName == "Ui_Icon_Mate_Defence_Off", 1), "the ex-enhance node");
 
         // The ex-enhance node picked, its button takes its hundred gold: the mate owns its first level, and the node
         // shows it.
