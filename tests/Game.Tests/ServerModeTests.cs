@@ -63,7 +63,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
     }
 
     [Fact]
-    public void AFriendRequestToAPlayerFoundBySearchIsSentAcceptedAndListed()
+    public void AFriendRequestToAPlayerFoundBySearchIsSentCancelledSentAgainAcceptedListedAndDeleted()
     {
         // Another player has logged in to the game on a device of his own.
         using (var other = new OtherDevice<GameDevice>("friend device"))
@@ -73,13 +73,16 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the other's game login");
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
 
-            // The player opens the friends from the lobby, goes to the recommended page and searches the other's nickname:
-            // the found player's row shows his nickname and level.
+            // The player opens the friends from the lobby, goes to the recommended page and searches: his own nickname is
+            // refused with its message; the found player's row shows the other's nickname and level.
             Click(Lobby.transform.Find("Friend"));
             Ui_Friend_EventHandler friends = WaitFor<Ui_Friend_EventHandler>("friends");
             Click(friends.transform.Find("Tabs/RecommendedOff"));
             Transform search = friends.transform.Find("Recommended/Search");
             Assert.True(search.gameObject.activeInHierarchy);
+            search.Find("Input").GetComponent<UIInput>().value = m_lobby.RealNickname;
+            Click(search.Find("Button"));
+            Assert.True(RunUntil(() => PassingMessage("You cannot search for yourself."), 5), "his own nickname refused");
             search.Find("Input").GetComponent<UIInput>().value = otherNickname;
             Click(search.Find("Button"));
             Ui_Friend_BaseGridItem found = null;
@@ -100,6 +103,19 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.Equal(otherNickname, request.transform.Find("Nickname").GetComponent<UILabel>().text);
             Assert.True(other.RunUntil(() => other.Client.Received.Contains(m_lobby.RealPlayerId), 10), "the other received the request");
 
+            // The player cancels it by the row's cancel button: the sent page is empty, with its message, and the other
+            // player no longer has it. He sends it again.
+            Click(request.transform.Find("Cancel"));
+            Assert.True(RunUntil(() => PassingMessage("The friend request was cancelled."), 5), "the cancel's message");
+            Assert.True(RunUntil(() => friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>() == null, 5), "the sent row gone");
+            Assert.True(friends.transform.Find("Sent/Empty").gameObject.activeSelf);
+            Assert.Equal("No requests sent.", friends.transform.Find("Sent/Empty").GetComponent<UILabel>().text);
+            Assert.True(other.RunUntil(() => !other.Client.Received.Contains(m_lobby.RealPlayerId), 10), "the other's request gone");
+            sent = (ePacketResult)(-1);
+            BaseManager<NetworkManager>.Instance.SendGameFriend_SendRequest(key, body => sent = Self.DATA_SET.LastPacketResult);
+            Assert.True(other.RunUntil(() => sent != (ePacketResult)(-1) && other.Client.Received.Contains(m_lobby.RealPlayerId), 10), "the request again");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, sent);
+
             // The other player accepts it; the player's friend list lists him.
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.Accept(m_lobby.RealPlayerId)));
             Assert.Contains(m_lobby.RealPlayerId, other.Client.Friends);
@@ -111,16 +127,52 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.Equal(otherNickname, listed.transform.Find("Nickname").GetComponent<UILabel>().text);
             Assert.Equal("Lv.1", listed.transform.Find("Level").GetComponent<UILabel>().text);
             Assert.Null(friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>());
+            Assert.False(friends.transform.Find("FriendList/Empty").gameObject.activeSelf);
+
+            // The player deletes him by his row's delete button: the popup names him, and its OK deletes him. The list is
+            // empty, with its message; the other player's list no longer holds the player.
+            Click(listed.transform.Find("Delete"));
+            Transform delete = friends.transform.Find("Delete");
+            Assert.True(delete.Find("Popup").gameObject.activeSelf);
+            Assert.Equal("Lv.1 " + otherNickname, delete.Find("Popup/Target").GetComponent<UILabel>().text);
+            Click(delete.Find("Popup/OK"));
+            Assert.True(other.RunUntil(() => !delete.Find("Popup").gameObject.activeSelf, 10), "the deletion's answer");
+            Assert.Equal("The friend was deleted.", delete.Find("Message").GetComponent<UILabel>().text);
+            Assert.True(RunUntil(() => friends.transform.Find("FriendList").GetComponentInChildren<Ui_FriendList_GridItem>() == null, 5), "the row gone");
+            Assert.Equal("No friends yet.", friends.transform.Find("FriendList/Empty").GetComponent<UILabel>().text);
+            Assert.True(friends.transform.Find("FriendList/Empty").gameObject.activeSelf);
+            Assert.True(other.RunUntil(() => !other.Client.Friends.Contains(m_lobby.RealPlayerId), 10), "the other's list");
 
             // The top menu's back button closes the friends; the lobby shows again.
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
             Assert.True(RunUntil(() => friends == null || !friends.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "friends closed");
-            Assert.False(friends.transform.Find("FriendList/Empty").gameObject.activeSelf);
         }
     }
 
     [Fact]
-    public void AGuildIsFoundedWithAnEmblemAnotherPlayerAppliesAndIsAcceptedAndTheFounderDonates()
+    public void AFriendRequestReceivedLightsTheLobbysFriendButtonsRedPointWhenTheLobbyShowsAgain()
+    {
+        // Another player sends the player a friend request.
+        using (var other = new OtherDevice<GameDevice>("sender device"))
+        {
+            other.Client.LogIn("sender-" + m_lobby.RealPlayerId, "S" + m_lobby.RealNickname.Substring(1));
+            Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the other's game login");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
+            Assert.False(Lobby.transform.Find("Friend/RedPoint").gameObject.activeSelf);
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.Request(m_lobby.RealPlayerId)));
+            Assert.True(other.RunUntil(() => Self.Friend_Instance.GetFriendDataList(eFriendInstanceType.RECV_REQUEST).Count == 1, 10), "the request received");
+
+            // The lobby shows it when it shows again: the player opens the friends and goes back.
+            Click(Lobby.transform.Find("Friend"));
+            Ui_Friend_EventHandler friends = WaitFor<Ui_Friend_EventHandler>("friends");
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            Assert.True(RunUntil(() => !friends.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "friends closed");
+            Assert.True(Lobby.transform.Find("Friend/RedPoint").gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void AGuildFoundOnTheListIsAppliedToAndCancelledThenAGuildFoundedWithAnEmblemAcceptsAnotherPlayerPromotesHimAndGainsADonationAndASkill()
     {
         using (var other = new OtherDevice<GameDevice>("guild device"))
         {
@@ -129,11 +181,44 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the other's game login");
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
 
-            // The player without a guild opens the guild from the lobby: its entrance; the create button shows the
-            // default emblems, and he chooses the second.
+            // A third player has founded a guild that asks for approval of each applicant.
+            string listedName = "L" + m_lobby.RealNickname.Substring(1, 8);
+            using (var founder = new OtherDevice<GameDevice>("guild list device"))
+            {
+                founder.Client.LogIn("guildlist-" + m_lobby.RealPlayerId, "L" + m_lobby.RealNickname.Substring(1));
+                Assert.True(founder.RunUntil(() => founder.Client.LoggedIn, 20), "the third player's game login");
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, founder.Answer(d => d.CreateMainCharacter()));
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, founder.Answer(d => d.FoundGuild(listedName)));
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, founder.Answer(d => d.AskForApproval()));
+            }
+
+            // The player without a guild opens the guild from the lobby: its entrance. On its guild list he searches the
+            // third player's guild by name: its row shows its level, members and rule. He applies: the row shows his
+            // application, which he cancels. The top menu's back button goes back to the entrance.
             Click(Lobby.transform.Find("Guild"));
             Ui_GuildEventHandler guild = WaitFor<Ui_GuildEventHandler>("guild");
             Assert.True(RunUntil(() => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy, 5), "guild entrance");
+            Click(guild.transform.Find("None/Entrance/List"));
+            Transform list = guild.transform.Find("None/List");
+            Assert.True(list.gameObject.activeInHierarchy && list.Find("RecommendTab/On").gameObject.activeSelf);
+            Click(list.Find("SearchTab"));
+            list.Find("Input").GetComponent<UIInput>().value = listedName;
+            Click(list.Find("Search"));
+            Ui_GuildRecommend_GridItem listed = null;
+            Assert.True(RunUntil(() => (listed = list.GetComponentInChildren<Ui_GuildRecommend_GridItem>()) != null, 10), "the found guild");
+            Assert.Equal(new[] { listedName, "Lv.1", "1/20" }, new[] { "Name", "Level", "Members" }.Select(n => listed.transform.Find(n).GetComponent<UILabel>().text).ToArray());
+            Assert.True(listed.transform.Find("Approval").gameObject.activeSelf);
+            Click(listed.transform.Find("Apply"));
+            Assert.True(RunUntil(() => listed.transform.Find("Cancel").gameObject.activeSelf, 10), "the application");
+            Assert.True(listed.transform.Find("Applying").gameObject.activeSelf);
+            Assert.False(listed.transform.Find("Apply").gameObject.activeSelf);
+            Click(listed.transform.Find("Cancel"));
+            Assert.True(RunUntil(() => listed.transform.Find("Apply").gameObject.activeSelf, 10), "the application cancelled");
+            Assert.False(listed.transform.Find("Applying").gameObject.activeSelf);
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            Assert.True(RunUntil(() => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy && !list.gameObject.activeInHierarchy, 5), "guild entrance again");
+
+            // The create button shows the default emblems, and he chooses the second.
             Click(guild.transform.Find("None/Entrance/Create"));
             Transform create = guild.transform.Find("None/Create");
             Ui_GuildEmblem_GridItem[] emblems = null;
@@ -165,13 +250,18 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.Equal(m_lobby.RealNickname, info.Find("Leader").GetComponent<UILabel>().text);
             Assert.Equal("1 / 20", info.Find("Members").GetComponent<UILabel>().text);
 
-            // On the join rule page the founder asks for approval of each applicant and saves it.
+            // On the join rule page the founder asks for approval of each applicant, lowers the level restriction from 1
+            // to 0 and saves it.
             Click(guild.transform.Find("Member/Tabs/JoinRuleOff"));
             Transform joinRule = guild.transform.Find("Member/JoinRule");
             Click(joinRule.Find("ApprovalOff"));
             Assert.True(joinRule.Find("ApprovalOn").gameObject.activeSelf);
+            Assert.Equal("Lv.01", joinRule.Find("Level").GetComponent<UILabel>().text);
+            Click(joinRule.Find("Minus"));
+            Assert.Equal("Lv.00", joinRule.Find("Level").GetComponent<UILabel>().text);
             Click(joinRule.Find("Save"));
-            Assert.True(RunUntil(() => BaseManager<ClientGuildManager>.Instance.MyGuildData.JoinRule.Type == eGuildMemberJoinRule.Approval, 10), "join rule saved");
+            Assert.True(RunUntil(() => BaseManager<ClientGuildManager>.Instance.MyGuildData.JoinRule.Type == eGuildMemberJoinRule.Approval
+                && BaseManager<ClientGuildManager>.Instance.MyGuildData.JoinRule.RestrictionLv == 0, 10), "join rule saved");
 
             // The other player applies. The founder leaves the guild and opens it again (its info is asked for anew, with
             // the applicants), sees him on the join rule page and accepts him.
@@ -203,10 +293,46 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Click(guild.transform.Find("Member/Tabs/InfoOff"));
             Assert.True(RunUntil(() => info.Find("Exp").GetComponent<UILabel>().text == string.Format("{0:n0} / {1:n0}", exp + 100, 1000), 10), "the guild's exp");
 
+            // The members page lists the founder, master, with the exp he brought (100 for his attendance, 100 donated), and
+            // the other, member. The founder opens the other's detail and makes him sub master: his row shows the new rank.
+            Click(guild.transform.Find("Member/Tabs/MemberListOff"));
+            Transform members = guild.transform.Find("Member/MemberList");
+            Func<string[]> rows = () => members.GetComponentsInChildren<Ui_GuildMember_GridItem>().Select(r => string.Join(" ",
+                new[] { "Nickname", "Rank", "DonateAmount" }.Select(n => r.transform.Find(n).GetComponent<UILabel>().text))).ToArray();
+            Assert.Equal(new[] { m_lobby.RealNickname + " Master 200", otherNickname + " Member 0" }, rows());
+            Click(members.GetComponentsInChildren<Ui_GuildMember_GridItem>()[1]);
+            Assert.Equal(otherNickname, members.Find("Detail/Nickname").GetComponent<UILabel>().text);
+            Click(members.Find("Detail/EditRank"));
+            Click(members.Find("Detail/RankPopup/SubMaster"));
+            Assert.True(RunUntil(() => rows().Contains(otherNickname + " Sub master 0"), 10), "the other's new rank");
+            Assert.False(members.Find("Detail").gameObject.activeSelf);
+
+            // The journal shows the donation.
+            Click(guild.transform.Find("Member/Tabs/JournalOff"));
+            Ui_GuildJournal_GridItem entry = guild.transform.Find("Member/Journal").GetComponentInChildren<Ui_GuildJournal_GridItem>();
+            Assert.Equal(m_lobby.RealNickname + " donated 10 Gold.", entry.transform.Find("Content").GetComponent<UILabel>().text);
+
+            // On the skills page the guild's one point raises the experience bonus to level 1 of 5.
+            Click(guild.transform.Find("Member/Tabs/SkillOff"));
+            Transform skills = guild.transform.Find("Member/Skill");
+            Assert.Equal("1", skills.Find("Remained").GetComponent<UILabel>().text);
+            Assert.Equal("Experience bonus", skills.Find("Selected/Name").GetComponent<UILabel>().text);
+            Assert.Equal("0/5", skills.Find("Selected/Level").GetComponent<UILabel>().text);
+            Click(skills.Find("Selected/LevelUp"));
+            Assert.True(RunUntil(() => skills.Find("Selected/Level").GetComponent<UILabel>().text == "1/5", 10), "the skill's level");
+            Assert.Equal("0", skills.Find("Remained").GetComponent<UILabel>().text);
+            Assert.Equal("1", skills.GetComponentInChildren<Ui_GuildSkill_GridItem>().transform.Find("Icon1/CurLevel").GetComponent<UILabel>().text);
+
             // The top menu's back button closes the guild; the lobby shows again.
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
             Assert.True(RunUntil(() => guild == null || !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed");
         }
+    }
+
+    /// <summary>Whether a passing message (Pf_Ui_StringPopup) shows the text.</summary>
+    static bool PassingMessage(string text)
+    {
+        return UnityEngine.Object.FindObjectsOfType<UI_Flexible_LabelPopup>().Any(p => p.transform.Find("Label").GetComponent<UILabel>().text == text);
     }
 
     /// <summary>Another player's game client: NetworkManager in the real mode logs in to the lobby, makes the account and
@@ -241,6 +367,12 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
         }
 
         public void ApplyToGuild(string guildName) { BaseManager<NetworkManager>.Instance.SendGuildApply(guildName); }
+
+        public void FoundGuild(string guildName) { BaseManager<NetworkManager>.Instance.SendGuildFoundation(1, guildName); }
+
+        public void AskForApproval() { BaseManager<NetworkManager>.Instance.SendGuildJoinRuleChange((int)eGuildMemberJoinRule.Approval, 1); }
+
+        public void Request(string friend) { BaseManager<NetworkManager>.Instance.SendGameFriend_SendRequest(friend); }
 
         public void Accept(string friend) { BaseManager<NetworkManager>.Instance.SendGameFriend_AcceptRequest(friend); }
 

@@ -12,7 +12,8 @@ using static LobbyFixture;
 /// </summary>
 public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
-    const int Gold = 1001, Crystal = 1002, TreeSkill = 1, Mate = 2, MateBlade = 3111, MateStone = 5001, RedRune = 3201, RedRuneRank2 = 3202, GrowDrink = 351;
+    const int Gold = 1001, Crystal = 1002, TreeSkill = 1, Mate = 2, MateBlade = 3111, MateStone = 5001, RedRune = 3201, RedRuneRank2 = 3202, GrowDrink = 351,
+        MateBladeRank2 = 3112, MateRankStone = 4102;
 
     public SkillTreeAndMastersTests(LobbyFixture lobby) { }
 
@@ -106,6 +107,68 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         BackToLobby();
     }
 
+    [Fact]
+    public void TheSkillTreesPassivePageShowsTheHerosPassiveAndTeamPassiveNodesAndTheOnePicked()
+    {
+        Click(Lobby.transform.Find("SkillTree"));
+        UI_Hero_SkillTree_EventHandler tree = WaitFor<UI_Hero_SkillTree_EventHandler>("skill tree");
+
+        // The passive page replaces the active one: the passive and the team passive node, not learned, of level 1 at
+        // the top; the first is picked, and the description shows it.
+        Click(tree.transform.Find("PassiveTab"));
+        Transform page = tree.transform.Find("Passive");
+        Assert.True(page.gameObject.activeSelf);
+        Assert.False(tree.transform.Find("Active").gameObject.activeSelf);
+        Assert.Equal("[-]0[-] / 1", Text(page, "1/Level"));
+        Assert.Equal("[-]0[-] / 1", Text(page, "Team1/Level"));
+        Assert.True(page.Find("1/Select").gameObject.activeSelf);
+        Assert.Equal("Iron skin", Text(tree, "Desc/Name"));
+
+        // The team passive clicked is picked and described; the active tab shows the active page again.
+        Click(page.Find("Team1"));
+        Assert.True(page.Find("Team1/Select").gameObject.activeSelf);
+        Assert.False(page.Find("1/Select").gameObject.activeSelf);
+        Assert.Equal("Banner", Text(tree, "Desc/Name"));
+        Click(tree.transform.Find("ActiveTab"));
+        Assert.True(tree.transform.Find("Active").gameObject.activeSelf);
+        Assert.False(page.gameObject.activeSelf);
+        BackToLobby();
+    }
+
+    [Fact]
+    public void TheSkillTreesCampPageShowsTheHerosStoneSkillsNoneEquippedAndDescribesThePickedOne()
+    {
+        Click(Lobby.transform.Find("SkillTree"));
+        UI_Hero_SkillTree_EventHandler tree = WaitFor<UI_Hero_SkillTree_EventHandler>("skill tree");
+
+        // The camp page: the hero's icon, his two stone skills, neither equipped nor of a stone owned; the first is
+        // picked, named and described, the stone skill's description in place of the node's.
+        Click(tree.transform.Find("CampTab"));
+        Transform page = tree.transform.Find("CampPassive");
+        Assert.True(page.gameObject.activeSelf);
+        Assert.False(tree.transform.Find("Desc").gameObject.activeSelf);
+        Assert.True(tree.transform.Find("HavanaDesc").gameObject.activeSelf);
+        Assert.Equal("Ui_Icon_Character_Crt_Leader_01_a", page.Find("Hero").GetComponent<UISprite>().spriteName);
+        Assert.Equal(new[] { "havana_whirlwind", "havana_earthquake" }, new[] { "1/Icon", "2/Icon" }.Select(i => page.Find(i).GetComponent<UISprite>().spriteName));
+        Assert.True(page.Find("1/UnEquiped").gameObject.activeSelf && page.Find("2/UnEquiped").gameObject.activeSelf);
+        Assert.False(page.Find("1/Equiped").gameObject.activeSelf || page.Find("1/Having").gameObject.activeSelf);
+        Assert.True(page.Find("1/SelectedBG").gameObject.activeSelf);
+        Assert.Equal("Whirlwind", Text(page, "Name"));
+        Assert.Equal("Spins and strikes everyone around.", Text(page, "Description"));
+        Assert.Equal("Whirlwind", Text(tree, "HavanaDesc/Name"));
+
+        // The second clicked is picked and described.
+        Click(page.Find("2"));
+        Assert.True(page.Find("2/SelectedBG").gameObject.activeSelf);
+        Assert.False(page.Find("1/SelectedBG").gameObject.activeSelf);
+        Assert.Equal("Earthquake", Text(page, "Name"));
+        Assert.Equal("Shakes the ground under the enemies.", Text(tree, "HavanaDesc/Desc"));
+        Click(tree.transform.Find("ActiveTab"));
+        Assert.True(tree.transform.Find("Desc").gameObject.activeSelf);
+        Assert.False(tree.transform.Find("HavanaDesc").gameObject.activeSelf);
+        BackToLobby();
+    }
+
     /// <summary>
     /// The mate, summoned for its stones through the virtual server's summon packet (the masters' panel of a player who
     /// owns no master picks none and lists none; MasterSummonTests summons him by click for one who owns another).
@@ -183,7 +246,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         // The mate's equipment: his level, the blade among the masters' equipment, one slot of fifty used, no weapon worn.
         Click(panel.transform.Find("Equipment"));
         UI_Troop_Equipment_EventHandler equipment = WaitFor<UI_Troop_Equipment_EventHandler>("master's equipment");
-        Assert.Equal("LV. 1 / 5", Text(equipment, "TopInfo/Level"));
+        Assert.Equal("LV. 1 / 6", Text(equipment, "TopInfo/Level"));
         Assert.Equal(new[] { "Mate's blade" }, equipment.transform.Find("Grid").GetComponentsInChildren<UI_Troop_Equipment_GridItem>().Select(i => Text(i, "Name")));
         Assert.Equal("1/50", Text(equipment, "SlotCount"));
         Assert.Empty(equipment.transform.Find("Weapon").GetComponentsInChildren<UI_Troop_Equipment_GridItem>());
@@ -201,6 +264,56 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
             .GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON).TemplateID);
         Assert.Equal("0/50", Text(equipment, "SlotCount"));
         Assert.Equal("Mate's blade", Text(equipment.transform.Find("Weapon").GetComponentInChildren<UI_Troop_Equipment_GridItem>(), "Name"));
+        BackToLobby();
+    }
+
+    [Fact]
+    public void TheMatesBladeAtItsTopLevelRanksUpWithItsRankUpStoneForGold()
+    {
+        OwnedMate();
+        Give(MateBlade, 1);
+        Give(MateRankStone, 1);
+        Give(Gold, 100);
+        int gold = Owned(Gold), blades = Owned(MateBlade), stones = Owned(MateRankStone), ranked = Owned(MateBladeRank2);
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+        Click(panel.transform.Find("Equipment"));
+        UI_Troop_Equipment_EventHandler equipment = WaitFor<UI_Troop_Equipment_EventHandler>("master's equipment");
+
+        // The blade clicked shows its info; at its top level (its only level) it offers Rank Up.
+        Click(equipment.transform.Find("Grid").GetComponentsInChildren<UI_Troop_Equipment_GridItem>().First(i => Text(i, "Name") == "Mate's blade"));
+        Transform info = equipment.transform.Find("WeaponInfo/Right");
+        Assert.True(info.gameObject.activeInHierarchy);
+        Assert.Equal("Mate's blade", Text(info.Find("Item").GetChild(0), "Name"));
+        Click(info.Find("RankUp"));
+
+        // The rank-up lists the blade's rank-up stone and the hundred gold; the stone clicked in, Rank Up shows.
+        UI_Hero_Item_UpGrade_EventHandler rankUp = WaitFor<UI_Hero_Item_UpGrade_EventHandler>("rank-up");
+        Transform page = rankUp.transform.Find("RankUp");
+        Assert.Equal("x100", Text(page, "Cost"));
+        Assert.False(page.Find("RankUpOn").gameObject.activeSelf);
+        Hero_Item_GridItem stone = rankUp.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single();
+        Assert.Equal("Mate's rank-up stone", Text(stone, "Name"));
+        Click(stone);
+        Assert.True(page.Find("RankUpOn").gameObject.activeSelf);
+
+        // Rank Up takes the stone and the gold and turns the blade into the blade of rank 2, which the result shows;
+        // its OK puts it in the blade's info, and the grid lists it.
+        Click(page.Find("RankUpOn"));
+        UI_Hero_RankUp_Result_EventHandler result = WaitFor<UI_Hero_RankUp_Result_EventHandler>("rank-up result");
+        Assert.True(RunUntil(() => result.transform.Find("Result").gameObject.activeSelf, 5), "result shown");
+        Assert.Equal("Mate's blade", Text(result.transform.Find("Result/Before").GetChild(0), "Name"));
+        Assert.Equal("Mate's blade of rank 2", Text(result.transform.Find("Result/After").GetChild(0), "Name"));
+        Assert.Equal(ranked + 1, Owned(MateBladeRank2));
+        Assert.Equal(blades - 1, Owned(MateBlade));
+        Assert.Equal(stones - 1, Owned(MateRankStone));
+        Assert.Equal(gold - 100, Owned(Gold));
+        Assert.Equal(ranked + 1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Item_Instance.GetItemCount(MateBladeRank2));
+        Click(result.transform.Find("OK"));
+        Assert.True(RunUntil(() => result == null && rankUp == null, 5), "result and rank-up closed");
+        Assert.Equal("Mate's blade of rank 2", Text(info.Find("Item").GetChild(0), "Name"));
+        Assert.Contains("Mate's blade of rank 2", equipment.transform.Find("Grid").GetComponentsInChildren<UI_Troop_Equipment_GridItem>().Select(i => Text(i, "Name")));
         BackToLobby();
     }
 
@@ -285,7 +398,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Transform inventory = runes.transform.Find("Rune/Inventory/Grid"), slot = runes.transform.Find("Rune/Slots/R1");
         Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
         int owned = Owned(RedRune);
-        Assert.Equal("LV. 1 / 5", Text(runes, "Level"));
+        Assert.Equal("LV. 1 / 6", Text(runes, "Level"));
         Assert.Equal(owned, listed().Length);
         Assert.False(slot.Find("Rune").gameObject.activeSelf);
 
@@ -522,6 +635,122 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal("emblem_crown", userInfo.transform.Find("Emblem/Icon").GetComponent<UISprite>().spriteName);
         Click(userInfo.transform.Find("Confirm"));
         Assert.True(RunUntil(() => userInfo == null || !userInfo.gameObject.activeInHierarchy, 5), "user info closed");
+        BackToLobby();
+    }
+
+    static bool Shown(Transform screen, string path) { return screen.Find(path).gameObject.activeInHierarchy; }
+
+    /// <summary>From the lobby to the masters' panel, on the mate's master info.</summary>
+    static Transform OpenMasterInfo()
+    {
+        Click(Lobby.transform.Find("Master"));
+        TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("MasterInfo").gameObject.activeInHierarchy, 5), "master info");
+        return panel.transform.Find("MasterInfo");
+    }
+
+    [Fact]
+    public void TheEvolutionTabEnhancesTheMatesNodeForHisStonesRanksHimUpAndExEnhancesHimForGoldButNotWithoutStones()
+    {
+        CharacterInstanceData mate = OwnedMate();
+        Assert.Equal(1, mate.Rank);
+        Assert.Equal(0, Owned(MateStone));
+        Transform info = OpenMasterInfo();
+        Click(info.Find("Tabs/EvolutionTab"));
+        Transform page = info.Find("Tabs/Evolution"), hexa = page.Find("Hexa"), bottom = page.Find("NoMax/Bottom");
+        Assert.True(page.gameObject.activeSelf);
+
+        // At rank 1 the mate's hexagon holds one node of his table, not enhanced, the next to enhance; the progress row
+        // shows it among none done, and the stones owned.
+        Troop_Enhance_HexaSet_IconHandler[] nodes = hexa.GetComponentsInChildren<Troop_Enhance_HexaSet_IconHandler>();
+        Assert.Single(nodes);
+        Assert.Equal("Ui_Icon_Mate_Attack_Off", nodes[0].transform.Find("Icon").GetComponent<UISprite>().spriteName);
+        Assert.True(nodes[0].transform.Find("Enhanceable").gameObject.activeSelf);
+        Assert.False(Shown(hexa, "AbleRankUp"));
+        Assert.True(Shown(bottom, "Progress"));
+        Assert.Equal("0%", Text(bottom, "Progress/Percent"));
+        Assert.Equal("(0/1)", Text(bottom, "Progress/Count"));
+        Assert.True(RunUntil(() => bottom.Find("Progress").GetComponentsInChildren<Troop_Enhance_HexaSet_IconHandler_bottom>().Length == 1, 1), "one node in the row");
+        Assert.Equal("0", Text(bottom, "Stones"));
+
+        // The node picked shows its ten stones, not owned; Enhance is refused with its message, and nothing is enhanced.
+        Click(nodes[0]);
+        Assert.True(Shown(bottom, "Node"));
+        Assert.True(Shown(bottom, "Node/NotHaving"));
+        Assert.True(Shown(bottom, "Node/Enhance/NotEnough"));
+        Assert.Equal("x10", Text(bottom, "Node/Enhance/NotEnough"));
+        Click(bottom.Find("Node/Enhance"));
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<UI_Flexible_LabelPopup>()
+            .Any(p => p.transform.Find("Label").GetComponent<UILabel>().text == "Not enough master stones."), 5), "refusal");
+        int level;
+        Assert.False(mate.TryGetGroupLevel(1, out level) && level > 0);
+
+        // With twenty stones, the node picked again shows them enough; Enhance takes ten and the mate owns the node: its
+        // icon lights up (the masters' list, whose notice of stones enough changed, picks him again and the page goes back
+        // to its progress), the node picked again shows it owned, the rank-up is ready.
+        Give(MateStone, 20);
+        Click(nodes[0]);
+        Assert.True(Shown(bottom, "Node/Enhance/Enough"));
+        Click(bottom.Find("Node/Enhance"));
+        Assert.True(RunUntil(() => mate.TryGetGroupLevel(1, out level) && level == 1, 5), "enhanced");
+        Assert.Equal(10, Owned(MateStone));
+        Assert.True(BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID).TryGetGroupLevel(1, out level) && level == 1);
+        Assert.True(RunUntil(() => nodes[0].transform.Find("Icon").GetComponent<UISprite>().spriteName == "Ui_Icon_Mate_Attack_On", 5), "node shown enhanced");
+        Click(nodes[0]);
+        Assert.True(Shown(bottom, "Node/Having"));
+        Assert.False(Shown(bottom, "Node/NotHaving"));
+        Assert.True(Shown(hexa, "AbleRankUp"));
+        Assert.Equal("10", Text(bottom, "Stones"));
+
+        // The centre shows the rank-up's ten stones, owned; its button ranks the mate up to rank 2, his table's top: the
+        // page shows the top, and the hexagon his ex-enhance node, not enhanced.
+        Click(hexa.Find("Center"));
+        Assert.True(Shown(hexa, "Center/Select"));
+        Assert.True(Shown(bottom, "RankUp"));
+        Assert.Equal("x10", Text(bottom, "RankUp/Go/Enough"));
+        Click(bottom.Find("RankUp/Go"));
+        Assert.True(RunUntil(() => mate.Rank == 2, 5), "ranked up");
+        Assert.Equal(0, Owned(MateStone));
+        Assert.Equal(2, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID).Rank);
+        Assert.True(RunUntil(() => Shown(page, "Max"), 5), "top rank shown");
+        Assert.False(Shown(page, "NoMax"));
+        Assert.Equal("The master's rank is at its top.", Text(page, "Max/Desc"));
+        Assert.True(RunUntil(() => (nodes = hexa.GetComponentsInChildren<Troop_Enhance_HexaSet_IconHandler>()).Length == 1
+            && nodes[0].transform.Find("Icon").GetComponent<UISprite>().spriteName == "Ui_Icon_Mate_Defence_Off", 1), "the ex-enhance node");
+
+        // The ex-enhance node picked, its button takes its hundred gold: the mate owns its first level, and the node
+        // shows it.
+        Give(Gold, 100);
+        int gold = Owned(Gold);
+        Click(nodes[0]);
+        Click(page.Find("Max/ExEnhance"));
+        Assert.True(RunUntil(() => mate.TryGetExGroupLevel(1, out level) && level == 1, 5), "ex-enhanced");
+        Assert.Equal(gold - 100, Owned(Gold));
+        Assert.True(RunUntil(() => nodes[0].transform.Find("Icon").GetComponent<UISprite>().spriteName == "Ui_Icon_Mate_Defence_On", 5), "node shown enhanced");
+        BackToLobby();
+    }
+
+    [Fact]
+    public void TheDestinyTabShowsTheMatesDestinyAndItsButtonCompletesIt()
+    {
+        // The mate's main destiny asks for nothing: the tab shows its title and its button to complete it.
+        CharacterInstanceData mate = OwnedMate();
+        const string main = "HERO_DESTINY_MAIN";
+        Assert.False(mate.GetDestinyInstanceData(main).COMPLETE);
+        Transform info = OpenMasterInfo();
+        Click(info.Find("Tabs/DestinyTab"));
+        Transform page = info.Find("Tabs/Destiny");
+        Assert.True(page.gameObject.activeSelf);
+        Assert.Equal("The hero's destiny", Text(page, "Main/Title"));
+        Assert.True(Shown(page, "Main/Buttons/Complete"));
+        Assert.False(Shown(page, "Main/Buttons/Apply"));
+
+        // The button completes it, on the server too; the page shows it applied.
+        Click(page.Find("Main/Buttons/Complete"));
+        Assert.True(RunUntil(() => mate.GetDestinyInstanceData(main).COMPLETE, 5), "destiny completed");
+        Assert.True(BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID).GetDestinyInstanceData(main).COMPLETE);
+        Assert.True(RunUntil(() => Shown(page, "Main/Buttons/Apply"), 5), "applied");
+        Assert.False(Shown(page, "Main/Buttons/Complete"));
         BackToLobby();
     }
 
