@@ -703,13 +703,19 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal("10", Text(bottom, "Stones"));
 
         // The centre shows the rank-up's ten stones, owned; its button ranks the mate up to rank 2, his table's top: the
-        // page shows the top, and the hexagon his ex-enhance node, not enhanced.
+        // rank-up's effect shows the mate, his model revealed, until its OK; the page shows the top, and the hexagon his
+        // ex-enhance node, not enhanced.
         Click(hexa.Find("Center"));
         Assert.True(Shown(hexa, "Center/Select"));
         Assert.True(Shown(bottom, "RankUp"));
         Assert.Equal("x10", Text(bottom, "RankUp/Go/Enough"));
         Click(bottom.Find("RankUp/Go"));
         Assert.True(RunUntil(() => mate.Rank == 2, 5), "ranked up");
+        UI_Troop_Summon_EventHandler effect = WaitFor<UI_Troop_Summon_EventHandler>("rank-up effect");
+        Assert.Equal("Mate", Text(effect, "Name"));
+        Assert.True(RunUntil(() => effect.transform.Find("Master").GetComponentInChildren<HaObject>() != null, 5), "mate's model revealed");
+        Click(effect.transform.Find("OK"));
+        Assert.True(RunUntil(() => effect == null, 5), "rank-up effect closed");
         Assert.Equal(0, Owned(MateStone));
         Assert.Equal(2, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID).Rank);
         Assert.True(RunUntil(() => Shown(page, "Max"), 5), "top rank shown");
