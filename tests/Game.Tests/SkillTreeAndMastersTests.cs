@@ -739,7 +739,8 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     [Fact]
     public void TheDestinyTabShowsTheMatesDestinyAndItsButtonCompletesIt()
     {
-        // The mate's main destiny asks for nothing: the tab shows its title and its button to complete it.
+        // The mate's main destiny asks for nothing: the tab shows its title and its button to complete it, and his
+        // sub-destiny on the left, with its own.
         CharacterInstanceData mate = OwnedMate();
         const string main = "HERO_DESTINY_MAIN";
         Assert.False(mate.GetDestinyInstanceData(main).COMPLETE);
@@ -750,6 +751,20 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal("The hero's destiny", Text(page, "Main/Title"));
         Assert.True(Shown(page, "Main/Buttons/Complete"));
         Assert.False(Shown(page, "Main/Buttons/Apply"));
+        Ui_Troop_SubDestinyNode_EventHandler sub = page.Find("Left").GetComponentsInChildren<Ui_Troop_SubDestinyNode_EventHandler>().Single();
+        Assert.Equal("The first bond", Text(sub, "Title"));
+        Assert.True(Shown(sub.transform, "Buttons/Complete"));
+
+        // Help opens the destiny's story, with the hero's row; Cancel closes it.
+        Click(page.Find("Help"));
+        Transform help = page.Find("Info");
+        Assert.True(help.gameObject.activeSelf);
+        Assert.Equal("The masters follow the hero.", Text(help, "Desc"));
+        UI_Troop_DestinyInfo_GridItem_EventHandler row = help.Find("Grid").GetComponentsInChildren<UI_Troop_DestinyInfo_GridItem_EventHandler>().Single();
+        Assert.Equal("Kei", Text(row, "Name"));
+        Assert.Equal("Kei leads them.", Text(row, "Story"));
+        Click(help.Find("Cancel"));
+        Assert.False(help.gameObject.activeSelf);
 
         // The button completes it, on the server too; the page shows it applied.
         Click(page.Find("Main/Buttons/Complete"));
