@@ -703,13 +703,19 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal("10", Text(bottom, "Stones"));
 
         // The centre shows the rank-up's ten stones, owned; its button ranks the mate up to rank 2, his table's top: the
-        // page shows the top, and the hexagon his ex-enhance node, not enhanced.
+        // rank-up's effect shows the mate, his model revealed, until its OK; the page shows the top, and the hexagon his
+        // ex-enhance node, not enhanced.
         Click(hexa.Find("Center"));
         Assert.True(Shown(hexa, "Center/Select"));
         Assert.True(Shown(bottom, "RankUp"));
         Assert.Equal("x10", Text(bottom, "RankUp/Go/Enough"));
         Click(bottom.Find("RankUp/Go"));
         Assert.True(RunUntil(() => mate.Rank == 2, 5), "ranked up");
+        UI_Troop_Summon_EventHandler effect = WaitFor<UI_Troop_Summon_EventHandler>("rank-up effect");
+        Assert.Equal("Mate", Text(effect, "Name"));
+        Assert.True(RunUntil(() => effect.transform.Find("Master").GetComponentInChildren<HaObject>() != null, 5), "mate's model revealed");
+        Click(effect.transform.Find("OK"));
+        Assert.True(RunUntil(() => effect == null, 5), "rank-up effect closed");
         Assert.Equal(0, Owned(MateStone));
         Assert.Equal(2, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID).Rank);
         Assert.True(RunUntil(() => Shown(page, "Max"), 5), "top rank shown");
@@ -733,7 +739,8 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     [Fact]
     public void TheDestinyTabShowsTheMatesDestinyAndItsButtonCompletesIt()
     {
-        // The mate's main destiny asks for nothing: the tab shows its title and its button to complete it.
+        // The mate's main destiny asks for nothing: the tab shows its title and its button to complete it, and his
+        // sub-destiny on the left, with its own.
         CharacterInstanceData mate = OwnedMate();
         const string main = "HERO_DESTINY_MAIN";
         Assert.False(mate.GetDestinyInstanceData(main).COMPLETE);
@@ -744,6 +751,20 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal("The hero's destiny", Text(page, "Main/Title"));
         Assert.True(Shown(page, "Main/Buttons/Complete"));
         Assert.False(Shown(page, "Main/Buttons/Apply"));
+        Ui_Troop_SubDestinyNode_EventHandler sub = page.Find("Left").GetComponentsInChildren<Ui_Troop_SubDestinyNode_EventHandler>().Single();
+        Assert.Equal("The first bond", Text(sub, "Title"));
+        Assert.True(Shown(sub.transform, "Buttons/Complete"));
+
+        // Help opens the destiny's story, with the hero's row; Cancel closes it.
+        Click(page.Find("Help"));
+        Transform help = page.Find("Info");
+        Assert.True(help.gameObject.activeSelf);
+        Assert.Equal("The masters follow the hero.", Text(help, "Desc"));
+        UI_Troop_DestinyInfo_GridItem_EventHandler row = help.Find("Grid").GetComponentsInChildren<UI_Troop_DestinyInfo_GridItem_EventHandler>().Single();
+        Assert.Equal("Kei", Text(row, "Name"));
+        Assert.Equal("Kei leads them.", Text(row, "Story"));
+        Click(help.Find("Cancel"));
+        Assert.False(help.gameObject.activeSelf);
 
         // The button completes it, on the server too; the page shows it applied.
         Click(page.Find("Main/Buttons/Complete"));
