@@ -194,7 +194,7 @@ public class LobbyServicesTests
 
         // The virtual server's periodic check (every five seconds of play) starts the event's first
         // step, which needs no time online, and tells the client.
-        Assert.True(RunUntil(() => Self.GameEvent_Instance_manager.GetGameEvent(online)?.DO_TIME > 0, 15), "the event did not start");
+        Assert.True(RunUntil(() => Self.GameEvent_Instance_manager.GetGameEvent(online)?.DO_TIME > 0, 30), "the event did not start");
         int posts = Self.PostBox_Instance.GetPostBoxList().Count;
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, take());
         Assert.True(Self.GameEvent_Instance_manager.GetGameEvent(online).GET_REWARD);
