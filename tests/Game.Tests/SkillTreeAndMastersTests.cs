@@ -223,9 +223,15 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal(gold + " / 200", Text(page.Find("NoMax/Require").GetChild(0), "Exist/Count"));
         Assert.True(page.Find("NoMax/Go/On").gameObject.activeSelf);
 
-        // Its button awakens him one step, for the gold; the page shows the awakening at its top.
+        // Its button awakens him one step, for the gold: the awakening's effect shows the mate and his step until its OK;
+        // the page shows the awakening at its top.
         Click(page.Find("NoMax/Go"));
         Assert.True(RunUntil(() => mate.AwakeningRank == 1, 5), "awakened");
+        UI_Troop_Summon_Awakening_EventHandler effect = WaitFor<UI_Troop_Summon_Awakening_EventHandler>("awakening effect");
+        Assert.Equal("Mate", Text(effect, "Name"));
+        Assert.Equal("Awakened to step 1.", Text(effect, "Tooltip"));
+        Click(effect.transform.Find("OK"));
+        Assert.True(RunUntil(() => effect == null, 5), "awakening effect closed");
         Assert.Equal(gold - 200, Owned(Gold));
         Assert.Equal(1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID).AwakeningRank);
         Assert.True(page.Find("Max").gameObject.activeSelf);
