@@ -111,9 +111,10 @@ public class Ui_Friend_Search : MonoBehaviour
         switch (Result)
         {
         case ePacketResult.PACKET_RESULT_SUCCESSED:
-            // Re-reads the current text of the input box, so editing it before the reply arrives
+            // Friend entries are keyed by the player ID (NICKNAME), which the reply's FRIEND_INSTANCE carries. The
+            // recommendation is matched by the current text of the input box, so editing it before the reply arrives
             // looks up the new text, not the searched name.
-            FriendInstanceData instance = BaseManager<UserManager>.Instance.GetSelf().Friend_Instance.GetFriendData(m_SearchString.value);
+            FriendInstanceData instance = BaseManager<UserManager>.Instance.GetSelf().Friend_Instance.GetFriendData(JSONDataStruct.GetDataString(JSONDataStruct.GetDataObject<SimpleJSON.JSONObject>(recvBody as SimpleJSON.JSONNode, "FRIEND_INSTANCE"), "NICKNAME"));
             if (instance == null)
                 instance = BaseManager<UserManager>.Instance.GetSelf().Friend_Instance.GetRecommendInstanceData(m_SearchString.value);
 

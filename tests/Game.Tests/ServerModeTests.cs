@@ -121,6 +121,15 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.Contains(m_lobby.RealPlayerId, other.Client.Friends);
             Assert.True(other.RunUntil(() => Self.Friend_Instance.GetFriendData(key) != null
                 && Self.Friend_Instance.GetFriendData(key).FRIEND_INSTANCE_TYPE == eFriendInstanceType.FRIEND, 10), "the game server told the player");
+
+            // He searches him again once the search button is back: the found row is now a friend's row, with his nickname.
+            Click(friends.transform.Find("Tabs/RecommendedOff"));
+            Assert.True(RunUntil(() => search.Find("Button").gameObject.activeSelf, 6), "the search button back");
+            search.Find("Input").GetComponent<UIInput>().value = otherNickname;
+            Click(search.Find("Button"));
+            Ui_FriendList_GridItem foundFriend = null;
+            Assert.True(other.RunUntil(() => (foundFriend = search.GetComponentInChildren<Ui_FriendList_GridItem>()) != null, 10), "the found friend's row");
+            Assert.Equal(otherNickname, foundFriend.transform.Find("Nickname").GetComponent<UILabel>().text);
             Click(friends.transform.Find("Tabs/FriendListOff"));
             Ui_FriendList_GridItem listed = friends.transform.Find("FriendList").GetComponentInChildren<Ui_FriendList_GridItem>();
             Assert.NotNull(listed);
