@@ -146,6 +146,8 @@ public class ServerRunTests
         Servers.Database();
         // The world boss ranking the answer goes to, made outside server mode (as the client's tests here share it).
         WorldBossRanking worldBossRanking = BaseManager<WorldBossRanking>.Instance;
+        // No world boss record of an earlier run (the player of WorldBossRankingTests would stand in this ranking).
+        Servers.Scalar("DELETE FROM RelayData WHERE MessageType = @p", "WorldBoss");
         using (Servers.Start("ranking"))
         {
             AsGameServer(() =>
@@ -226,6 +228,8 @@ public class ServerRunTests
             HavanaGlobal.SERVER_MODE = true;
             StateManager.GameMode = eGameMode.E_GAME_MODE_GAME;
             ServerBaseManager<Server_GameManager>.Instance.SERVER_INDEX = 1;
+            // As Server_GameStarter does: the ranking server's refreshed lists refresh their players' represent info.
+            ServerInterfaces.RepresentInfoManager = RepresentInfoManager.Instance;
             body();
         }
         finally
