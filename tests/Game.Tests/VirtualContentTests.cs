@@ -74,12 +74,15 @@ public class VirtualContentTests
             EngineLoop.RunFrame();
     }
 
+    /// <summary>The result the client recorded when the last Send's callback ran (a later packet's reply may record another).</summary>
+    static ePacketResult s_eResultAtCallback;
+
     /// <summary>Sends one packet and runs frames until its callback has the reply (null when none came).</summary>
     static JSONNode Send(Action<NetworkManager, OnCBMethod> send)
     {
         NetworkManager net = Net;
         JSONNode reply = null;
-        send(net, body => reply = body as JSONNode);
+        send(net, body => { reply = body as JSONNode; s_eResultAtCallback = Self.DATA_SET.LastPacketResult; });
         for (int i = 0; i < 100 && reply == null; ++i)
         {
             Frames(1);
@@ -92,8 +95,8 @@ public class VirtualContentTests
     static ePacketResult Result(JSONNode reply)
     {
         Assert.NotNull(reply);
-        Assert.Equal(Self.DATA_SET.LastPacketResult, (ePacketResult)reply["RESULT"]["PACKET_RESULT"].AsInt);
-        return Self.DATA_SET.LastPacketResult;
+        Assert.Equal(s_eResultAtCallback, (ePacketResult)reply["RESULT"]["PACKET_RESULT"].AsInt);
+        return s_eResultAtCallback;
     }
 
     [Fact]
