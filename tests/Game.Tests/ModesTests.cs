@@ -9,7 +9,7 @@ using static LobbyFixture;
 /// </summary>
 public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
-    const int Gold = 1001, Crystal = 1002, Stamina = 1003, GoblinTicket = 1006;
+    const int Gold = 1001, Crystal = 1002, Stamina = 1003, GoblinTicket = 1006, ExpPotion = 7001;
 
     public ModesTests(LobbyFixture lobby)
     {
@@ -88,7 +88,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
     }
 
     [Fact]
-    public void TheModeListFromTheLobbysModeButtonNamesEachModeRefusesTheArenaInTheVirtualModeOpensTheInfiniteRuneAndGoesBackToTheLobby()
+    public void TheModeListFromTheLobbysModeButtonNamesEachModeRefusesTheArenaInTheVirtualModePlaysTheInfiniteRunesFloorAndGoesBackToTheLobby()
     {
         UI_ModeList_EventHandler list = OpenModeList();
         Transform gold = list.transform.Find("Scroll/Gold");
@@ -101,23 +101,34 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         UI_Flexible_LabelPopup notice = WaitFor<UI_Flexible_LabelPopup>("the arena's refusal");
         Assert.True(RunUntil(() => notice.transform.Find("Label").GetComponent<UILabel>().text == "Join Only RealMode", 2), "the arena's refusal text");
         Assert.Null(Object.FindObjectOfType<UI_PVP_EventHandler>());
-        // The infinite rune opens on its floors (the underground prison's screen, with the rune's dungeon).
+        // The infinite rune opens on its floors (the underground prison's screen, with the rune's dungeon); its floor is
+        // played under auto battle to its result, whose retry goes back to the rune.
         Click(list.transform.Find("Scroll/InfinityRune"));
         UI_InfiniteDungeon_EventHandler rune = WaitFor<UI_InfiniteDungeon_EventHandler>("infinite rune");
         Assert.Equal("Infinite Rune", rune.transform.Find("Title").GetComponent<UILabel>().text);
         Assert.True(rune.GetFloorEventHandler(1).transform.Find("Select").gameObject.activeSelf);
+        Click(rune.transform.Find("StageInfo/DeckSetting"));
+        Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("the rune's deck").transform.Find("Start"));
+        PlayingUnderAutoBattle();
+        GameResult_Stage_EventHandler result = WaitFor<GameResult_Stage_EventHandler>("result", 30);
+        Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/Retry").gameObject.activeInHierarchy, 15), "the result's buttons");
+        Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
+        Assert.Equal(1, Played(Stage(301, 1, 1)).CLEAR_COUNT);
+        Click(result.transform.Find("Result/Panel/Buttons/Retry"));
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && (rune = Object.FindObjectOfType<UI_InfiniteDungeon_EventHandler>()) != null
+            && rune.gameObject.activeInHierarchy, 10), "the infinite rune again");
         Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
         Assert.True(RunUntil(() => rune == null || !rune.gameObject.activeInHierarchy, 5), "the infinite rune stayed");
-        Assert.True(RunUntil(() => list.gameObject.activeInHierarchy, 5), "the mode list again");
+        Assert.True(RunUntil(() => (list = Object.FindObjectOfType<UI_ModeList_EventHandler>()) != null && list.gameObject.activeInHierarchy, 5), "the mode list again");
         Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
     }
 
     [Fact]
-    public void TheDailyDungeonsLevelIsPlayedUnderAutoBattleUsesTheDaysEntryAndGoesBackToTheDailyDungeon()
+    public void TheDailyDungeonsLevelIsPlayedUnderAutoBattleUsesTheDaysEntryPaysItsRewardAndGoesBackToTheDailyDungeon()
     {
         StageBaseTemplateData daily = Stage(200, 1, 1);
-        int stamina = Count(Stamina);
+        int stamina = Count(Stamina), potions = Count(ExpPotion);
         UI_DailyDungeon_Stage_EventHandler levels = OpenDailyLevels();
         Assert.Equal("Forest of Trials", levels.transform.Find("Title").GetComponent<UILabel>().text);
         Assert.Equal("Beginner", levels.transform.Find("Level1/Open/Title").GetComponent<UILabel>().text);
@@ -134,6 +145,9 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel").gameObject.activeInHierarchy, 10), "the result was not shown");
         Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
         Assert.Equal(1, Played(daily).CLEAR_COUNT);
+        // The level's reward, two exp potions, is the player's and the result lists it.
+        Assert.Equal(potions + 2, Count(ExpPotion));
+        Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Items").GetComponentsInChildren<WorldMap_StageInfo_StageReward_GridItem_Eventhandler>().Length == 1, 5), "the result's reward");
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/StageSelect").gameObject.activeInHierarchy, 10), "the result's buttons");
         Click(result.transform.Find("Result/Panel/Buttons/StageSelect"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && Object.FindObjectOfType<UI_DailyDungeon_Stage_EventHandler>() != null, 10), "the daily dungeon again");
@@ -147,7 +161,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
     }
 
     [Fact]
-    public void TheUndergroundPrisonsFirstFloorIsPlayedUnderAutoBattleAndItsRetryShowsTheNextFloorOpen()
+    public void TheUndergroundPrisonsFirstFloorIsPlayedUnderAutoBattleAndItsRetryShowsTheNextFloorOpenWhichIsPlayedToo()
     {
         StageBaseTemplateData first = Stage(300, 1, 1);
         Click(OpenModeList().transform.Find("Scroll/Infinity"));
@@ -196,6 +210,22 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => info.Find("Count").GetComponent<UILabel>().text == "(1/1)", 5), "the entry was not given back");
         Assert.Equal(crystals - 10, Count(Crystal));
         Assert.Equal(1, Played(first).DAILY_INIT_COUNT);
+
+        // Floor 2, now open, is selected and played under auto battle to its result.
+        StageBaseTemplateData second = Stage(300, 2, 1);
+        Click(Floor(prison, 2));
+        Assert.True(Floor(prison, 2).Find("Select").gameObject.activeSelf);
+        Assert.Same(second, info.GetComponent<UI_InfiniteDungeon_StageInfo_EventHandler>().STAGE_TEMPLATE);
+        Click(info.Find("DeckSetting"));
+        Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
+        PlayingUnderAutoBattle();
+        Assert.Equal(1, Played(second).DAILY_JOIN_COUNT);
+        result = WaitFor<GameResult_Stage_EventHandler>("floor 2's result", 30);
+        Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/Retry").gameObject.activeInHierarchy, 15), "floor 2's result buttons");
+        Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
+        Assert.Equal(1, Played(second).CLEAR_COUNT);
+        Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
     }
 
     [Fact]
