@@ -158,14 +158,29 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
-    public void AStageDiscoversAnEmergenceRaidWhoseBossIsFoughtFromTheRaidListAndWhosePauseEndsThePlayWithNoDamage()
+    public void OnceThePrisonsFirstFloorIsClearedTheRaidListIsEmptyUntilAStageDiscoversAnEmergenceRaidWhoseBossIsFoughtFromTheRaidListAndWhosePauseEndsThePlayWithNoDamage()
     {
         ToLobby();
         try
         {
-            // The game's admin tool clears story stage 1-3-1 for the player: the raid's discover condition holds.
-            BaseManager<NetworkManager>.Instance.SendCheatMessage(new[] { "STAGECLEAR", "1", "3", "1" });
-            Assert.True(RunUntil(() => BaseManager<UserManager>.Instance.GetSelf().STAGE_INFO.GetStageInfo(BaseManager<StageTemplateManager>.Instance.GetStage(1, 3, 1), Self.User_Instance.SelectTreeIndex) != null, 5), "stage 1-3-1 was not cleared");
+            // The raid's discover condition: the underground prison's first floor, from the mode list, cleared under auto
+            // battle.
+            Click(OpenModeList().transform.Find("Scroll/Infinity"));
+            Click(WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison").transform.Find("StageInfo/DeckSetting"));
+            Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
+            PlayUnderAutoBattle();
+            GameResult_Stage_EventHandler floor = WaitFor<GameResult_Stage_EventHandler>("the floor's result", 30);
+            Assert.True(RunUntil(() => floor.transform.Find("Result/Panel/Buttons/Lobby").gameObject.activeInHierarchy, 15), "the floor's result buttons");
+            Assert.True(floor.transform.Find("Result/Success").gameObject.activeSelf);
+            Click(floor.transform.Find("Result/Panel/Buttons/Lobby"));
+
+            // No raid is discovered yet: the mode list's emergence raids say so.
+            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby");
+            Click(OpenModeList().transform.Find("Scroll/EmergenceRaid"));
+            UI_Emergence_Raid_EventHandler raids = WaitFor<UI_Emergence_Raid_EventHandler>("the emergence raids");
+            Assert.True(RunUntil(() => raids.transform.Find("Empty").gameObject.activeSelf, 5), "the empty list");
+            Assert.Equal("No raid is open. Clear stages to discover one.", Text(raids, "Empty/Tooltip"));
+            ToLobby();
 
             // Story stage 1-1-3 from the world map, repeated under auto battle: its first win's result shows the raid's
             // discovery (which ends the repeat), whose OK goes to the emergence raids.

@@ -5,7 +5,8 @@ using Xunit;
 /// The emergence raid in the virtual mode, on VirtualJobsTests' logged-in user: the virtual server
 /// takes the raid's packets and hands its requests (register, list, start, end) to the friend
 /// side, which runs in the client's process (FriendServerMessage's local path). EMERGENCE_TABLE's
-/// discover condition is story stage 1-3-1, whose clear always discovers the raid (boss 500-1-1).
+/// discover condition is the underground prison's floor 1 cleared; story stage 1-3-1's clear then
+/// always discovers the raid (boss 500-1-1).
 /// </summary>
 public partial class VirtualJobsTests
 {
@@ -18,6 +19,8 @@ public partial class VirtualJobsTests
 
         // The raid list (the mode list's raid screen) is refused until the discover condition holds.
         Assert.Equal(ePacketResult.PACKET_RESULT_CONDITION_FAILED, list());
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Cheat("STAGECLEAR", "300", "1", "1"));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, list());
 
         // The stage's clear discovers the raid: its reply names the boss stage that the result
         // screen's direction effect shows, the discovery's cooldown starts, and the raid is listed.
