@@ -81,6 +81,6 @@ public class UI_GameResult_Arena_EventHandler : UI_GameResult_Base_EventHandler
         m_SelfInfo._RefreshSelf();
         // The battle target is cleared once the result has been shown. RefreshArena therefore
         // expects to be called only once per match.
-        BaseManager<UserManager>.Instance.GetSelf().Arena_Instance.SetBattleTarget(null);
+        BaseManager<UserManager>.Instance.GetSelf().Arena_Instance.ClearBattleTarget();
     }
 }

@@ -260,14 +260,16 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
 
         // He attacks him.
         Attack(enemy, rival);
+        string target = Self.Arena_Instance.GetBattleTargetNickName();
 
         // The arena's spawn: both corps fight under auto battle until the enemy's falls; the game trigger's clear adds the
         // arena's result, which sends the battle's end; the server records the win (ARENA_BATTLE_COMPLETE) and the
-        // result shows it.
+        // result shows it, and leaves no battle target.
         GameResult_Arena_EventHandler result = Result(() => Self.Arena_Instance.ArenaData.WinCount == 1);
         Assert.True(BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear);
-        Assert.True(BaseManager<SwapCharacterManager>.Instance.GetSwapCharacterByName(Self.Arena_Instance.GetBattleTargetNickName() + eCampIndexType.CAMP_INDEX_ARENA_DEFENCE_TEAM).IsAllDie(), "the enemy's corps fell");
+        Assert.True(BaseManager<SwapCharacterManager>.Instance.GetSwapCharacterByName(target + eCampIndexType.CAMP_INDEX_ARENA_DEFENCE_TEAM).IsAllDie(), "the enemy's corps fell");
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Win").gameObject.activeSelf, 5), "the result's win");
+        Assert.Null(Self.Arena_Instance.BattleTarget);
         Assert.Equal(losses, Self.Arena_Instance.ArenaData.LoseCount);
 
         // The result's exit goes back to the arena, which shows the win: the left view his win, his new score and his
