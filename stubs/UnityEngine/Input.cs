@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's devices: Input (no device is attached: nothing is pressed or
-// touched, the mouse rests at the origin), Screen, SystemInfo, Handheld, TouchScreenKeyboard.
+// Stand-in for the Unity engine's devices: Input (no device is attached: nothing is touched, the
+// mouse rests at the origin, a key is pressed only by the stand-in's caller), Screen, SystemInfo,
+// Handheld, TouchScreenKeyboard.
 using System;
 
 namespace UnityEngine
@@ -38,9 +39,13 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    /// <summary>No input device is attached: no key, button or touch is ever down.</summary>
+    /// <summary>No input device is attached: no button or touch is ever down; a key is down only when the caller presses it.</summary>
     public static class Input
     {
+        static KeyCode s_pressed;
+        static int s_downFrame = -2;
+        /// <summary>The caller presses a key, as a player would: it is down in the next frame and up in the frame after.</summary>
+        public static void PressKey(KeyCode key) { s_pressed = key; s_downFrame = Time.frameCount; }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
@@ -51,9 +56,9 @@ namespace UnityEngine
         public static Vector3 acceleration { get { return Vector3.zero; } }
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKey(string name) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetKeyDown(KeyCode key) { return key == s_pressed && Time.frameCount == s_downFrame; }
         public static bool GetKeyDown(string name) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static bool GetKeyUp(KeyCode key) { return key == s_pressed && Time.frameCount == s_downFrame + 1; }
         public static bool GetKeyUp(string name) { return false; }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }

@@ -224,6 +224,14 @@ public class LobbyFixture : IDisposable
         button.SendMessage("OnClick");
     }
 
+    /// <summary>The player presses the device's back key (Android's back is Escape): it is down for a frame, then up.</summary>
+    public static void PressBack()
+    {
+        Input.PressKey(KeyCode.Escape);
+        EngineLoop.RunFrame();
+        EngineLoop.RunFrame();
+    }
+
     /// <summary>Runs frames until the screen with the script is shown.</summary>
     public static T WaitFor<T>(string what, double seconds = 5) where T : UnityEngine.Object
     {

@@ -1,11 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static LobbyFixture;
 
 /// <summary>
-/// The smith, the refinery and the item popups, from the lobby a new player reaches (LobbyFixture), by clicks.
+/// The smith, the refinery, the item popups and the back key's popups, from the lobby a new player reaches (LobbyFixture), by clicks.
 /// Each test goes back to the lobby at its end (and one that stopped on its way, when it is disposed).
 /// </summary>
 public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
@@ -131,6 +132,53 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => popup == null, 5), "item info closed");
         Click(info.transform.Find("Panel/Close"));
         BackToLobby();
+    }
+
+    [Fact]
+    public void TheBackKeyClosesAPopupElseAsksToQuitTheGame()
+    {
+        // The lobby takes the back key once its announcement (none is shown here) is done, half a second later, and no
+        // screen is loading.
+        Assert.True(RunUntil(() => !BaseManager<PopupManager>.Instance.IgnoreEsc && !UIGateKeeper.IsClosed, 10), "back key taken");
+
+        // With a popup over the lobby, back closes that popup and asks nothing.
+        Click(Lobby.transform.Find("Menu/MenuButton"));
+        Click(Lobby.transform.Find("Menu/HotTime"));
+        UI_HotTimePopup_Eventhandler hotTime = WaitFor<UI_HotTimePopup_Eventhandler>("hot time popup");
+        PressBack();
+        Assert.True(RunUntil(() => hotTime == null, 5), "popup closed");
+        Assert.Null(Object.FindObjectOfType<MessageBox_EventHandler>());
+
+        // Each press closes a popup still on the game's popup stack (the running events' popup that the day's first lobby
+        // shows; a screen's pages kept hidden, such as the masters' level page once that screen was open); then back
+        // asks to quit. Cancel closes the prompt, and the lobby stays.
+        MessageBox_EventHandler prompt = null;
+        for (int press = 0; press < 10 && prompt == null; press++)
+        {
+            PressBack();
+            prompt = Object.FindObjectOfType<MessageBox_EventHandler>();
+        }
+        Assert.Null(Object.FindObjectOfType<UI_EventPopup_EventHandler>());
+        Assert.Equal("Pf_Gui_MessageBox_OKCANCEL", prompt.name);
+        Assert.Equal(new[] { "Quit", "Quit the game?" },
+            new[] { prompt.transform.Find("Title").GetComponent<UILabel>().text, prompt.transform.Find("Text").GetComponent<UILabel>().text });
+        Click(prompt.transform.Find("Cancel"));
+        Assert.True(RunUntil(() => prompt == null, 5), "prompt closed");
+        Assert.True(Lobby.gameObject.activeInHierarchy);
+
+        // The cancel was a click, not a touch (there is no touch device), so the next press is taken as the one that
+        // closed the prompt (StateManager.DestroyExitDialogPupUp); the press after it asks again, and OK quits: the
+        // engine's frame loop ends at its quit request, which is taken back so that the tests go on.
+        PressBack();
+        prompt = BoxAfter(PressBack, "Pf_Gui_MessageBox_OKCANCEL");
+        FieldInfo quit = typeof(EngineLoop).GetField("QuitRequested", BindingFlags.NonPublic | BindingFlags.Static);
+        try
+        {
+            Click(prompt.transform.Find("OK"));
+            Assert.True((bool)quit.GetValue(null), "quit requested");
+        }
+        finally { quit.SetValue(null, false); }
+        Assert.True(RunUntil(() => prompt == null, 5), "prompt closed");
     }
 
     /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>

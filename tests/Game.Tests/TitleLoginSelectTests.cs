@@ -51,6 +51,13 @@ public class TitleLoginSelectTests : System.IDisposable
         Assert.StartsWith("guest_", m_guestId);
         Assert.Equal(eLoginType.GUEST, PublisherManager.Instance.LOGIN_TYPE);
 
+        // Logged in, the title waits for a touch; back there shows the game's close prompt, whose Cancel closes it.
+        Assert.True(RunUntil(() => title.transform.Find("Touch").gameObject.activeInHierarchy, 10), "touch prompt");
+        PressBack();
+        EndGame_EventHandler closePrompt = WaitFor<EndGame_EventHandler>("close prompt");
+        Click(closePrompt.transform.Find("Cancel"));
+        Assert.True(RunUntil(() => closePrompt == null, 5), "close prompt closed");
+
         // The new guest goes on as a new player: the title's touch, character creation with a nickname, the lobby.
         TouchTheTitle(title);
         EnterTheLobby(AskForNickname(), GuestNickname);
