@@ -443,7 +443,7 @@ public class BaseAI : BaseObject
     {
         stGetCustomData stGetSkill = new stGetCustomData();
         stGetSkill.Temp_Int1 = (int)eCharacterState.E_CHARACTER_STATE_SILENCE;
-        // A damage-over-time state of this type blocks every skill. The reservation is cleared and
+        // A silence state blocks every skill. The reservation is cleared and
         // IDLE is queued, not forced.
         bool dotNoAttackType = m_baseObject.Parent.GetCustomDataBool(eCustomDataType.E_CUSTOM_DATA_TYPE_DOT_STATE, stGetSkill);
         if(dotNoAttackType == true)

@@ -5,7 +5,7 @@ using System.Collections;
 
 /// <summary>
 /// Time-limited raids keyed by the discoverer's nickname. Their damage rankings are keyed by raid
-/// UUID in a separate map. Init and the placeholder setup are replaced with no-ops.
+/// UUID in a separate map. Init is a no-op; AddOrGetRankingID gives each raid's table its placeholder.
 /// </summary>
 public abstract class BaseEmergenceRaidRankingManager<T> : BaseRankingManager<T, string, int> where T : BaseManager<T>, IEmergenceRaidRankingManager
 {

@@ -163,7 +163,7 @@ public class BaseMasterList_EventHandler : CacheObject
             if (instanceData == null)
                 continue;
 
-            // Characters of category BARN are left out of the list.
+            // Characters of category TOWER are left out of the list.
             if (instanceData.CharacterTemplate.GetInteger(eCharacterTemplateDataType.TYPE_CATEGORY) == (int)eCharacterCategory.E_CHARACTER_CATEGORY_TOWER)
                 continue;
 

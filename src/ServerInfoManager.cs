@@ -333,14 +333,14 @@ public class ServerInfoManager : ServerBaseManager<ServerInfoManager>
 
 	/// <summary>
 	/// Where this machine's public IP is read: "PublicIPUrl" of the game mode's general info (a URL,
-	/// or a file under the data folder); with no setting, a file that holds the game mode's IP.
+	/// or a file under the data folder); with no setting, checkip.dyndns.org.
 	/// </summary>
 	static Uri PublicIPUrl()
 	{
 		JSONObject info;
 		string url = m_generalServerTemplateDic.TryGetValue(eGameMode.E_GAME_MODE_GAME, out info) ? info["PublicIPUrl"].Value : null;
 		if (string.IsNullOrEmpty(url))
-			System.IO.File.WriteAllText(url = System.IO.Path.Combine(Application.persistentDataPath, "public_ip.txt"), GetInitIPAddress(eGameMode.E_GAME_MODE_GAME));
+			url = "http://checkip.dyndns.org/";
 
 		Uri uri;
 		return Uri.TryCreate(url, UriKind.Absolute, out uri) ? uri : new Uri(System.IO.Path.Combine(Application.dataPath, url));

@@ -409,7 +409,7 @@ public class SubCharacterCustomAI : SubCharacterAI
     }
 
     /// <summary>
-    /// Reserves only when the cooldown has run out, the dot state is not inactive, and a Skill
+    /// Reserves only when the cooldown has run out, the character is not silenced, and a Skill
     /// status can be added. Returns whether a Skill status was queued.
     /// </summary>
     public bool SkillReservation(SkillInstance instance)
@@ -552,8 +552,8 @@ public class SubCharacterCustomAI : SubCharacterAI
 
         if (BaseManager<ConditionManager>.Instance.RunConditionActiveSkill(m_gameCharacter, null, eConditionSkillCheckData.E_CONDITION_ACTIVE_SKILL, m_usedSkillList[0]))
         {
-            // No skill is reserved while a social action is pending or while the dot state reports
-            // inactive.
+            // No skill is reserved while a social action is pending or while the character is
+            // silenced.
             if (m_bReadySocial)
                 return;
 
