@@ -25,8 +25,7 @@ namespace Lidgren.Network
 
     public class NetPeerConfiguration
     {
-        public NetPeerConfiguration(string appIdentifier) { AppIdentifier = appIdentifier; }
-        public string AppIdentifier { get; private set; }
+        public NetPeerConfiguration(string appIdentifier) { }
         public int DefaultOutgoingMessageCapacity { get; set; } = 16;
         /// <summary>Bytes the socket may hold for sending.</summary>
         public int SendBufferSize { get; set; } = 131071;

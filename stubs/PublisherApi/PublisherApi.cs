@@ -5,7 +5,6 @@
 // without a player or a code is a bad request (400), and any other API is not found (404).
 //   mono PublisherApi.exe [port]   (default 7900)
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -19,12 +18,8 @@ public sealed class PublisherApi
     const int BadRequest = 400, InvalidCoupon = 403, NotFound = 404;
 
     readonly HttpListener m_listener;
-    readonly List<string> m_asked = new List<string>();
 
     PublisherApi(HttpListener listener) { m_listener = listener; }
-
-    /// <summary>The coupon codes asked for so far, each as "player code".</summary>
-    public string[] Asked { get { lock (m_asked) return m_asked.ToArray(); } }
 
     public static int Main(string[] args)
     {
@@ -87,7 +82,6 @@ public sealed class PublisherApi
                 }
                 else
                 {
-                    lock (m_asked) m_asked.Add(player + " " + Regex.Unescape(code.Groups[1].Value));
                     status = InvalidCoupon;
                     desc = "invalid coupon";
                 }

@@ -13,13 +13,6 @@ namespace SPStudios.SerializableDictionary
     [AttributeUsage(AttributeTargets.Field)]
     public class InspectionaryAttribute : Attribute
     {
-        public InspectionaryAttribute(string keyName, string valueName)
-        {
-            KeyName = keyName;
-            ValueName = valueName;
-        }
-
-        public string KeyName { get; }
-        public string ValueName { get; }
+        public InspectionaryAttribute(string keyName, string valueName) { }
     }
 }

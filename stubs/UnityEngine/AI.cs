@@ -77,7 +77,6 @@ namespace UnityEngine.AI
         public NavMeshPath path
         {
             get { var p = new NavMeshPath(); if (m_hasPath) NavMesh.CalculatePath(transform.position, m_destination, areaMask, p); return p; }
-            set { SetPath(value); }
         }
 
         public bool SetDestination(Vector3 target)
@@ -85,13 +84,7 @@ namespace UnityEngine.AI
             m_destination = target; m_hasPath = true; m_lastStepFrame = Time.frameCount;
             return true;
         }
-        public bool SetPath(NavMeshPath p)
-        {
-            if (p == null || p.m_corners.Count == 0) { ResetPath(); return false; }
-            return SetDestination(p.m_corners[p.m_corners.Count - 1]);
-        }
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath p) { return NavMesh.CalculatePath(transform.position, targetPosition, areaMask, p); }
-        public void ResetPath() { m_hasPath = false; velocity = Vector3.zero; }
         public void Stop() { isStopped = true; }
         public bool Warp(Vector3 newPosition) { transform.position = newPosition; m_hasPath = false; return true; }
         public void Move(Vector3 offset) { transform.position += offset; }

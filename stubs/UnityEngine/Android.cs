@@ -11,8 +11,6 @@ namespace UnityEngine
         public T GetStatic<T>(string fieldName) { throw new NotSupportedException(); }
         public T Call<T>(string methodName, params object[] args) { throw new NotSupportedException(); }
         public void Call(string methodName, params object[] args) { throw new NotSupportedException(); }
-        public T CallStatic<T>(string methodName, params object[] args) { throw new NotSupportedException(); }
-        public void CallStatic(string methodName, params object[] args) { throw new NotSupportedException(); }
         public void Dispose() { }
     }
 

@@ -169,10 +169,6 @@ namespace UnityEngine
         public void SetBool(int id, bool value) { m_params[id] = value; }
         public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
         public bool GetBool(int id) { return Get<bool>(id); }
-        public void SetTrigger(string name) { m_params[StringToHash(name)] = true; }
-        public void SetTrigger(int id) { m_params[id] = true; }
-        public void ResetTrigger(string name) { m_params[StringToHash(name)] = false; }
-        public void ResetTrigger(int id) { m_params[id] = false; }
 
         LayerState Layer(int layer)
         {
@@ -240,7 +236,6 @@ namespace UnityEngine
         readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
         public float length { get; set; } = 1f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; }
         public AnimationEvent[] events { get { return m_events.ToArray(); } set { m_events.Clear(); if (value != null) m_events.AddRange(value); } }
     }
 
@@ -281,7 +276,6 @@ namespace UnityEngine
             m_states.Add(new AnimationState { clip = c, name = newName, wrapMode = c != null ? c.wrapMode : WrapMode.Default });
         }
         public void RemoveClip(string clipName) { m_states.RemoveAll(s => s.name == clipName); }
-        public void RemoveClip(AnimationClip c) { m_states.RemoveAll(s => s.clip == c); }
 
         AnimationState StateOf(AnimationClip c)
         {
@@ -305,7 +299,6 @@ namespace UnityEngine
         public void Stop() { if (m_playing != null) m_playing.enabled = false; m_playing = null; }
         public void Stop(string name) { if (m_playing != null && m_playing.name == name) Stop(); }
         public void Sample() { }
-        public bool IsPlaying(string name) { return isPlaying && m_playing.name == name; }
         public bool isPlaying
         {
             get

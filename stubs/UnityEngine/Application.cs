@@ -51,7 +51,6 @@ namespace UnityEngine
         public static void Quit() { EngineLoop.QuitRequested = true; }
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
-        public static bool isFocused { get { return true; } }
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }

@@ -18,10 +18,8 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public int priority { get; set; } = 128;
         public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
         public float time { get { return m_startedAt < 0f ? 0f : Time.time - m_startedAt; } set { if (m_startedAt >= 0f) m_startedAt = Time.time - value; } }
         public bool isPlaying
         {

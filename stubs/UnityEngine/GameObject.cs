@@ -54,7 +54,6 @@ namespace UnityEngine
             bool now = activeInHierarchy;
             if (was != now) EngineLoop.ActiveChanged(this, now);
         }
-        public void SetActiveRecursively(bool state) { SetActive(state); foreach (Transform c in m_transform) c.gameObject.SetActiveRecursively(state); }
         public bool CompareTag(string t) { return tag == t; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -62,7 +61,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(type)) return ReplaceTransform(type);
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type needed in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                foreach (Type needed in new[] { r.m_Type0, r.m_Type1 })
                     if (needed != null && GetComponent(needed) == null) AddComponent(needed);
             var c = (Component)Activator.CreateInstance(type, true);
             Object.InitSerializedFields(c);
@@ -117,13 +116,6 @@ namespace UnityEngine
             for (Transform t = m_transform; t != null; t = t.parent) { Component c = t.gameObject.GetComponent(type); if (c != null) return c; }
             return null;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = m_transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -136,13 +128,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (Transform t = m_transform; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
             if (!activeInHierarchy) return;

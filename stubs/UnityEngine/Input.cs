@@ -49,8 +49,6 @@ namespace UnityEngine
         public static bool anyKeyDown { get { return false; } }
         public static string inputString { get { return ""; } }
         public static Vector3 acceleration { get { return Vector3.zero; } }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKey(string name) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetKeyDown(string name) { return false; }
         public static bool GetKeyUp(KeyCode key) { return false; }
@@ -118,7 +116,6 @@ namespace UnityEngine
     /// <summary>The on-screen keyboard: there is no touch screen, so it opens already done with the text it was given.</summary>
     public class TouchScreenKeyboard
     {
-        public static bool isSupported { get { return false; } }
         public static bool visible { get { return false; } }
         public string text { get; set; }
         public bool active { get; set; }

@@ -63,13 +63,10 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
-        public const string kHttpVerbPUT = "PUT";
         public const string kHttpVerbDELETE = "DELETE";
 
         readonly Dictionary<string, string> m_requestHeaders = new Dictionary<string, string>();
-        Dictionary<string, string> m_responseHeaders;
         UnityWebRequestAsyncOperation m_operation;
         HttpWebRequest m_http;
         long m_received, m_expected = -1;
@@ -85,12 +82,6 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
         public static UnityWebRequest Delete(string uri) { return new UnityWebRequest(uri, kHttpVerbDELETE); }
-        public static UnityWebRequest Head(string uri) { return new UnityWebRequest(uri, kHttpVerbHEAD); }
-        public static UnityWebRequest Put(string uri, string bodyData) { return Put(uri, Encoding.UTF8.GetBytes(bodyData ?? "")); }
-        public static UnityWebRequest Put(string uri, byte[] bodyData)
-        {
-            return new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData) { contentType = "application/octet-stream" });
-        }
         /// <summary>A form post of url-encoded text.</summary>
         public static UnityWebRequest Post(string uri, string postData)
         {
@@ -133,7 +124,6 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public ulong downloadedBytes { get { return (ulong)Interlocked.Read(ref m_received); } }
-        public ulong uploadedBytes { get; private set; }
         public float downloadProgress
         {
             get
@@ -149,7 +139,6 @@ namespace UnityEngine.Networking
             if (string.IsNullOrEmpty(name)) throw new ArgumentException("Cannot set a Request Header with a null or empty name");
             m_requestHeaders[name] = value;
         }
-        public Dictionary<string, string> GetResponseHeaders() { return m_responseHeaders; }
 
         public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -193,7 +182,6 @@ namespace UnityEngine.Networking
                     if (http.ContentType == null) http.ContentType = uploadHandler.contentType ?? "application/octet-stream";
                     http.ContentLength = body.Length;
                     using (Stream s = http.GetRequestStream()) s.Write(body, 0, body.Length);
-                    uploadedBytes = (ulong)body.Length;
                 }
                 HttpWebResponse response;
                 try { response = (HttpWebResponse)http.GetResponse(); }
@@ -201,9 +189,6 @@ namespace UnityEngine.Networking
                 using (response)
                 {
                     responseCode = (long)response.StatusCode;
-                    var headers = new Dictionary<string, string>();
-                    foreach (string k in response.Headers.AllKeys) headers[k] = response.Headers[k];
-                    m_responseHeaders = headers;
                     Interlocked.Exchange(ref m_expected, response.ContentLength);
                     if (downloadHandler != null && !string.IsNullOrEmpty(response.CharacterSet))
                         try { downloadHandler.m_encoding = Encoding.GetEncoding(response.CharacterSet); } catch (ArgumentException) { }
@@ -281,7 +266,6 @@ namespace UnityEngine
         public string error { get { return !isDone ? null : m_request.error; } }
         public string text { get { return isDone ? m_request.downloadHandler.text ?? "" : ""; } }
         public byte[] bytes { get { return isDone ? m_request.downloadHandler.data ?? new byte[0] : new byte[0]; } }
-        public Dictionary<string, string> responseHeaders { get { return m_request.GetResponseHeaders() ?? new Dictionary<string, string>(); } }
         public override bool keepWaiting { get { return !isDone; } }
         public void Dispose() { m_request.Dispose(); }
     }

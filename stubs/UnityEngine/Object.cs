@@ -7,9 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         static int s_nextId;
@@ -18,7 +15,6 @@ namespace UnityEngine
         internal bool m_destroyed;
 
         public virtual string name { get { return m_name ?? ""; } set { m_name = value; } }
-        public HideFlags hideFlags { get; set; }
         public override int GetHashCode() { return m_id; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && !IsAlive(this); }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }

@@ -3,23 +3,17 @@
 namespace UnityEngine
 {
     public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
-    public enum ParticleSystemSimulationSpace { Local, World, Custom }
-    public enum ParticleSystemScalingMode { Hierarchy, Local, Shape }
     public enum ParticleSystemShapeType { Sphere = 0, Hemisphere = 2, Cone = 4, Box = 5, Mesh = 6, Circle = 10, Edge = 12, MeshRenderer = 13, SkinnedMeshRenderer = 14 }
 
     public class ParticleSystem : Component
     {
         internal sealed class Settings
         {
-            public float duration = 5f, startLifetime = 5f, startSpeed = 5f, startSize = 1f, startDelay;
-            public bool loop = true, playOnAwake = true, shapeEnabled = true;
-            public Color startColor = Color.white;
+            public float duration = 5f, startLifetime = 5f, startSize = 1f, startDelay;
+            public bool loop = true, shapeEnabled = true;
             public float radius = 1f, angle = 25f;
             public Vector3 scale = Vector3.one;
             public ParticleSystemShapeType shapeType = ParticleSystemShapeType.Cone;
-            public ParticleSystemSimulationSpace simulationSpace;
-            public ParticleSystemScalingMode scalingMode = ParticleSystemScalingMode.Local;
-            public int maxParticles = 1000;
             public MeshRenderer meshRenderer;
             public SkinnedMeshRenderer skinnedMeshRenderer;
             public Settings Clone() { return (Settings)MemberwiseClone(); }
@@ -31,17 +25,8 @@ namespace UnityEngine
         public struct MinMaxCurve
         {
             public float constant { get; set; }
-            public float constantMin { get; set; }
-            public float constantMax { get; set; }
-            public MinMaxCurve(float constant) { this.constant = constant; constantMin = constant; constantMax = constant; }
-            public MinMaxCurve(float min, float max) { constant = max; constantMin = min; constantMax = max; }
+            public MinMaxCurve(float constant) { this.constant = constant; }
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
-        }
-        public struct MinMaxGradient
-        {
-            public Color color { get; set; }
-            public MinMaxGradient(Color color) { this.color = color; }
-            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
         }
         public struct MainModule
         {
@@ -49,15 +34,9 @@ namespace UnityEngine
             internal MainModule(Settings s) { this.s = s; }
             public float duration { get { return s.duration; } set { s.duration = value; } }
             public bool loop { get { return s.loop; } set { s.loop = value; } }
-            public bool playOnAwake { get { return s.playOnAwake; } set { s.playOnAwake = value; } }
             public MinMaxCurve startLifetime { get { return s.startLifetime; } set { s.startLifetime = value.constant; } }
-            public MinMaxCurve startSpeed { get { return s.startSpeed; } set { s.startSpeed = value.constant; } }
             public MinMaxCurve startSize { get { return s.startSize; } set { s.startSize = value.constant; } }
             public MinMaxCurve startDelay { get { return s.startDelay; } set { s.startDelay = value.constant; } }
-            public MinMaxGradient startColor { get { return s.startColor; } set { s.startColor = value.color; } }
-            public ParticleSystemSimulationSpace simulationSpace { get { return s.simulationSpace; } set { s.simulationSpace = value; } }
-            public ParticleSystemScalingMode scalingMode { get { return s.scalingMode; } set { s.scalingMode = value; } }
-            public int maxParticles { get { return s.maxParticles; } set { s.maxParticles = value; } }
         }
         public struct ShapeModule
         {
@@ -78,8 +57,6 @@ namespace UnityEngine
         public bool loop { get { return m_settings.loop; } set { m_settings.loop = value; } }
         public float startLifetime { get { return m_settings.startLifetime; } set { m_settings.startLifetime = value; } }
         public float startSize { get { return m_settings.startSize; } set { m_settings.startSize = value; } }
-        public float startSpeed { get { return m_settings.startSpeed; } set { m_settings.startSpeed = value; } }
-        public Color startColor { get { return m_settings.startColor; } set { m_settings.startColor = value; } }
         public float time { get { return m_startedAt < 0f ? 0f : Time.time - m_startedAt; } set { m_startedAt = Time.time - value; } }
 
         public bool isStopped { get { return !isPlaying && !m_paused; } }

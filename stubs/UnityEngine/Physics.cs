@@ -23,7 +23,6 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public struct ContactPoint
@@ -37,7 +36,6 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
         public Vector3 relativeVelocity { get; internal set; }
         public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
     }
@@ -47,7 +45,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         internal virtual Vector3 LocalSize { get { return Vector3.zero; } }
         internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
         public Bounds bounds
@@ -58,7 +55,6 @@ namespace UnityEngine
                 return new Bounds(transform.TransformPoint(LocalCenter), new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
             }
         }
-        public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
         /// <summary>No physics world: a ray meets no collider.</summary>
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
     }
@@ -109,7 +105,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public bool useGravity { get; set; } = true;
@@ -132,7 +127,6 @@ namespace UnityEngine
                 default: velocity += force * Time.fixedDeltaTime; break;
             }
         }
-        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
     }
 
     /// <summary>Scene queries: there is no physics world, so nothing is hit.</summary>

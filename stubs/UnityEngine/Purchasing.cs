@@ -1,7 +1,6 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing), a billing service: there is no store here, so
 // initialisation fails (PurchasingUnavailable) and nothing is ever bought.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Purchasing.Extension;
@@ -18,20 +17,15 @@ namespace UnityEngine.Purchasing
     public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
     public enum PurchaseProcessingResult { Complete, Pending }
 
-    /// <summary>A product's store-specific ids, each for the stores named with it.</summary>
-    public class IDs : IEnumerable<KeyValuePair<string, string>>
+    /// <summary>A product's store-specific ids; no store here reads them.</summary>
+    public class IDs
     {
-        readonly Dictionary<string, string> m_byStore = new Dictionary<string, string>();
-        public void Add(string id, params string[] stores) { foreach (string s in stores) m_byStore[s] = id; }
-        internal string For(string store) { return m_byStore.TryGetValue(store, out string id) ? id : null; }
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() { return m_byStore.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+        public void Add(string id, params string[] stores) { }
     }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId ?? id; this.type = type; }
-        public ProductDefinition(string id, ProductType type) : this(id, id, type) { }
+        public ProductDefinition(string id, ProductType type) { this.id = id; storeSpecificId = id; this.type = type; }
         public string id { get; }
         public string storeSpecificId { get; }
         public ProductType type { get; }
@@ -98,19 +92,12 @@ namespace UnityEngine.Purchasing
         public static StandardPurchasingModule Instance() { return s_instance; }
     }
 
+    /// <summary>The products to sell; the failing store reads none of them.</summary>
     public class ConfigurationBuilder
     {
-        readonly List<ProductDefinition> m_products = new List<ProductDefinition>();
         ConfigurationBuilder() { }
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
-        public HashSet<ProductDefinition> products { get { return new HashSet<ProductDefinition>(m_products); } }
-        public ConfigurationBuilder AddProduct(string id, ProductType type) { return AddProduct(id, type, null); }
-        public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
-        {
-            m_products.RemoveAll(p => p.id == id);
-            m_products.Add(new ProductDefinition(id, storeIDs?.For("GooglePlay") ?? id, type));
-            return this;
-        }
+        public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs) { return this; }
     }
 
     public static class UnityPurchasing

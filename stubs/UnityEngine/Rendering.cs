@@ -62,7 +62,6 @@ namespace UnityEngine
             var c = new Vector3((position.x - 0.5f) * 2f * hw, (position.y - 0.5f) * 2f * hh, position.z);
             return transform.position + transform.rotation * c;
         }
-        public Vector3 ViewportToScreenPoint(Vector3 p) { Rect r = pixelRect; return new Vector3(r.x + p.x * r.width, r.y + p.y * r.height, p.z); }
         public Vector3 ScreenToViewportPoint(Vector3 p)
         {
             Rect r = pixelRect;
@@ -92,7 +91,6 @@ namespace UnityEngine
         }
         internal static string NameOf(int id) { lock (s_ids) return s_ids.FirstOrDefault(p => p.Value == id).Key; }
         public int renderQueue { get; set; } = 2000;
-        public bool isSupported { get { return true; } }
     }
 
     /// <summary>A material keeps its shader and the properties set on it; "_Color" and "_MainTex" back color and mainTexture.</summary>
@@ -129,10 +127,6 @@ namespace UnityEngine
         public void SetInt(int id, int value) { SetInt(Shader.NameOf(id), value); }
         public int GetInt(string name) { return (int)GetFloat(name); }
         public int GetInt(int id) { return GetInt(Shader.NameOf(id)); }
-        public void SetVector(string name, Vector4 value) { m_props[name] = value; }
-        public void SetVector(int id, Vector4 value) { SetVector(Shader.NameOf(id), value); }
-        public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
-        public Vector4 GetVector(int id) { return GetVector(Shader.NameOf(id)); }
         public void SetTexture(string name, Texture value) { m_props[name] = value; }
         public void SetTexture(int id, Texture value) { SetTexture(Shader.NameOf(id), value); }
         public Texture GetTexture(string name) { return Get<Texture>(name, null); }
@@ -142,7 +136,6 @@ namespace UnityEngine
         public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
         public void SetTextureScale(string name, Vector2 value) { m_props[name + "_ST.scale"] = value; }
         public void SetTextureScale(int id, Vector2 value) { SetTextureScale(Shader.NameOf(id), value); }
-        public Vector2 GetTextureScale(string name) { return Get(name + "_ST.scale", Vector2.one); }
         public void CopyPropertiesFromMaterial(Material mat) { if (mat != null) foreach (var p in mat.m_props) m_props[p.Key] = p.Value; }
     }
 
@@ -157,7 +150,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { m_props[name] = value; }
         public void SetFloat(int id, float value) { m_props[Shader.NameOf(id) ?? id.ToString()] = value; }
         public void SetTexture(string name, Texture value) { m_props[name] = value; }
-        public void SetVector(string name, Vector4 value) { m_props[name] = value; }
         public Color GetColor(string name) { return m_props.TryGetValue(name, out object v) && v is Color c ? c : Color.clear; }
         public float GetFloat(string name) { return m_props.TryGetValue(name, out object v) && v is float f ? f : 0f; }
     }
@@ -298,8 +290,6 @@ namespace UnityEngine
     {
         public float time { get; set; } = 5f;
         public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
         public bool autodestruct { get; set; }
         public void Clear() { }
@@ -313,7 +303,6 @@ namespace UnityEngine
         public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
         public Vector3 GetPosition(int index) { return m_positions[index]; }
         public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
     }
 
     /// <summary>A mesh keeps its vertex data.</summary>
@@ -323,10 +312,8 @@ namespace UnityEngine
         readonly List<int[]> m_subMeshes = new List<int[]> { new int[0] };
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
-        public Vector4[] tangents { get; set; } = new Vector4[0];
         public Color[] colors { get; set; } = new Color[0];
         public Vector2[] uv { get { return GetUV(0); } set { m_uvs[0] = new List<Vector2>(value ?? new Vector2[0]); } }
-        public Vector2[] uv2 { get { return GetUV(1); } set { m_uvs[1] = new List<Vector2>(value ?? new Vector2[0]); } }
         Vector2[] GetUV(int channel) { return m_uvs.TryGetValue(channel, out var l) ? l.ToArray() : new Vector2[0]; }
         public int[] triangles { get { return m_subMeshes.SelectMany(s => s).ToArray(); } set { m_subMeshes.Clear(); m_subMeshes.Add(value ?? new int[0]); } }
         public int subMeshCount
@@ -336,7 +323,7 @@ namespace UnityEngine
         }
         public Bounds bounds { get; set; }
         public bool isReadable { get { return true; } }
-        public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; tangents = new Vector4[0]; colors = new Color[0]; m_uvs.Clear(); triangles = new int[0]; }
+        public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; colors = new Color[0]; m_uvs.Clear(); triangles = new int[0]; }
         public int[] GetTriangles(int submesh) { return (int[])m_subMeshes[submesh].Clone(); }
         public void SetTriangles(int[] tris, int submesh) { if (submesh >= m_subMeshes.Count) subMeshCount = submesh + 1; m_subMeshes[submesh] = tris ?? new int[0]; }
         public void SetTriangles(List<int> tris, int submesh) { SetTriangles(tris?.ToArray(), submesh); }
@@ -357,12 +344,9 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-        public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
         }
     }
 
@@ -375,16 +359,14 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static int qualityLevel { get; private set; } = 3;
-        public static void SetQualityLevel(int index) { qualityLevel = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { qualityLevel = index; }
+        public static void SetQualityLevel(int index) { }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
     }
 
     /// <summary>Gizmos draw in the editor only; the colour is kept.</summary>
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }

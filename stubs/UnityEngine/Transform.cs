@@ -20,7 +20,6 @@ namespace UnityEngine
         public int childCount { get { return m_children.Count; } }
         public Transform GetChild(int index) { return m_children[index]; }
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
-        public bool hasChanged { get; set; }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -75,9 +74,9 @@ namespace UnityEngine
         }
         public Transform FindChild(string n) { return Find(n); }
 
-        public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; hasChanged = true; } }
-        public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; hasChanged = true; } }
-        public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; hasChanged = true; } }
+        public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
+        public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
+        public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); } }
 

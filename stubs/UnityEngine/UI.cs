@@ -78,11 +78,7 @@ namespace UnityEngine
         public Vector3 normal;
         public Vector4 tangent;
         public Color32 color;
-        public Vector2 uv0, uv1, uv2;
-        public static UIVertex simpleVert
-        {
-            get { return new UIVertex { position = Vector3.zero, normal = Vector3.back, tangent = new Vector4(1f, 0f, 0f, -1f), color = (Color32)Color.white }; }
-        }
+        public Vector2 uv0, uv1;
     }
 
 
@@ -126,12 +122,6 @@ namespace UnityEngine.UI
         public virtual Material material { get; set; }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         public virtual Texture mainTexture { get { return null; } }
-        /// <summary>Marks the mesh for a rebuild: the mesh effects on this object run over it at once.</summary>
-        public virtual void SetVerticesDirty()
-        {
-            var vh = new VertexHelper();
-            foreach (IMeshModifier m in GetComponents<IMeshModifier>()) if (!(m is Behaviour b) || b.enabled) m.ModifyMesh(vh);
-        }
     }
     public abstract class MaskableGraphic : Graphic
     {
@@ -165,21 +155,12 @@ namespace UnityEngine.UI
 
     public struct ColorBlock
     {
-        public Color normalColor { get; set; }
-        public Color highlightedColor { get; set; }
-        public Color pressedColor { get; set; }
         public Color disabledColor { get; set; }
-        public float colorMultiplier { get; set; }
-        public float fadeDuration { get; set; }
         public static ColorBlock defaultColorBlock
         {
             get
             {
-                return new ColorBlock
-                {
-                    normalColor = new Color32(255, 255, 255, 255), highlightedColor = new Color32(245, 245, 245, 255), pressedColor = new Color32(200, 200, 200, 255),
-                    disabledColor = new Color32(200, 200, 200, 128), colorMultiplier = 1f, fadeDuration = 0.1f,
-                };
+                return new ColorBlock { disabledColor = new Color32(200, 200, 200, 128) };
             }
         }
     }
@@ -188,7 +169,6 @@ namespace UnityEngine.UI
     {
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public bool interactable { get; set; } = true;
-        public virtual bool IsInteractable() { return interactable && isActiveAndEnabled; }
     }
 
     public class Button : Selectable
@@ -196,16 +176,11 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
         internal override void ResetForClone() { base.ResetForClone(); onClick = new ButtonClickedEvent(); }
-        /// <summary>What a click does: the listeners run when the button is active and interactable.</summary>
-        public void Press() { if (IsInteractable()) onClick.Invoke(); }
     }
 
     public class Toggle : Selectable
     {
-        public class ToggleEvent : UnityEvent<bool> { }
         bool m_isOn;
-        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        internal override void ResetForClone() { base.ResetForClone(); onValueChanged = new ToggleEvent(); }
     }
 
     public class Scrollbar : Selectable
@@ -225,7 +200,6 @@ namespace UnityEngine.UI
         public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
         public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
         public class OnChangeEvent : UnityEvent<string> { }
-        public class SubmitEvent : UnityEvent<string> { }
 
         string m_text = "";
         public string text
@@ -248,11 +222,8 @@ namespace UnityEngine.UI
         public InputType inputType { get; set; }
         public CharacterValidation characterValidation { get; set; }
         public LineType lineType { get; set; }
-        public TouchScreenKeyboardType keyboardType { get; set; }
-        public bool isFocused { get { return false; } }
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        internal override void ResetForClone() { base.ResetForClone(); onValueChanged = new OnChangeEvent(); onEndEdit = new SubmitEvent(); }
+        internal override void ResetForClone() { base.ResetForClone(); onValueChanged = new OnChangeEvent(); }
     }
 
     public interface IMeshModifier { void ModifyMesh(VertexHelper verts); }
@@ -268,7 +239,6 @@ namespace UnityEngine.UI
     {
         public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
         public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
-        public bool useGraphicAlpha { get; set; } = true;
         /// <summary>Adds a copy of every triangle, moved by the distance and in the effect colour, under the original.</summary>
         public override void ModifyMesh(VertexHelper vh)
         {
@@ -281,7 +251,7 @@ namespace UnityEngine.UI
                 UIVertex s = v;
                 s.position += (Vector3)effectDistance;
                 Color32 c = effectColor;
-                if (useGraphicAlpha) c.a = (byte)(c.a * v.color.a / 255);
+                c.a = (byte)(c.a * v.color.a / 255);
                 s.color = c;
                 shadow.Add(s);
             }
@@ -298,11 +268,6 @@ namespace UnityEngine.UI
         readonly List<UIVertex> m_vertices = new List<UIVertex>();
         readonly List<int> m_indices = new List<int>();
         public void Clear() { m_vertices.Clear(); m_indices.Clear(); }
-        public void AddVert(UIVertex v) { m_vertices.Add(v); }
-        public void AddVert(Vector3 position, Color32 color, Vector2 uv0)
-        {
-            UIVertex v = UIVertex.simpleVert; v.position = position; v.color = color; v.uv0 = uv0; m_vertices.Add(v);
-        }
         public void AddTriangle(int idx0, int idx1, int idx2) { m_indices.Add(idx0); m_indices.Add(idx1); m_indices.Add(idx2); }
         /// <summary>Every triangle's three vertices in order.</summary>
         public void GetUIVertexStream(List<UIVertex> stream)

@@ -30,7 +30,6 @@ namespace uLink
         {
             if (s_pump != null) return;
             var go = new GameObject("uLink Network");
-            go.hideFlags = HideFlags.HideAndDontSave;
             s_pump = go.AddComponent<NetworkPump>();
             DontDestroyOnLoad(go);
         }

@@ -3,18 +3,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public abstract class UnityEventBase
-    {
-        public abstract int GetPersistentEventCount();
-    }
+    public abstract class UnityEventBase { }
 
     public class UnityEvent : UnityEventBase
     {
         readonly List<UnityAction> m_calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { m_calls.Add(call); }
         public void RemoveListener(UnityAction call) { m_calls.Remove(call); }
-        public void RemoveAllListeners() { m_calls.Clear(); }
-        public override int GetPersistentEventCount() { return 0; }
         public void Invoke() { foreach (UnityAction c in m_calls.ToArray()) c(); }
     }
 
@@ -23,8 +18,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> m_calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { m_calls.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { m_calls.Remove(call); }
-        public void RemoveAllListeners() { m_calls.Clear(); }
-        public override int GetPersistentEventCount() { return 0; }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in m_calls.ToArray()) c(arg0); }
     }
 }
