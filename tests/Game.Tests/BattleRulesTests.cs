@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Threading;
 using UnityEngine;
 using Xunit;
+using static LobbyFixture;
 
 /// <summary>
 /// The rest of a stage's battle: a monster's aggro (AGGRO_TEMPLATE), a master's buff skill
@@ -18,7 +17,7 @@ public class BattleRulesTests : IDisposable
     public BattleRulesTests()
     {
         // The skill objects are pooled and the boards' data set is loaded a few frames after the start.
-        Run(() => BaseManager<SkillManager>.Instance.INIT_LOADED && BaseManager<BoardManager>.Instance.INIT_LOADED, 5);
+        RunUntil(() => BaseManager<SkillManager>.Instance.INIT_LOADED && BaseManager<BoardManager>.Instance.INIT_LOADED, 5);
         BaseManager<FormulaTableManager>.Instance.MakeDamage0 = false;
     }
 
@@ -59,19 +58,6 @@ public class BattleRulesTests : IDisposable
 
     static int HP(HaObject haObject) { return haObject.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP); }
 
-    /// <summary>Runs frames (about 100 a second) until the condition holds or the seconds run out.</summary>
-    static bool Run(Func<bool> until, float seconds)
-    {
-        Stopwatch clock = Stopwatch.StartNew();
-        while (clock.Elapsed.TotalSeconds < seconds)
-        {
-            if (until()) return true;
-            EngineLoop.RunFrame();
-            Thread.Sleep(10);
-        }
-        return until();
-    }
-
     /// <summary>One hit of the attacker's normal attack on the target, as the skill that hits throws it.</summary>
     static void Hit(HaObject attacker, HaObject target)
     {
@@ -107,16 +93,16 @@ public class BattleRulesTests : IDisposable
         Time.timeScale = 4f;
 
         // Before its first blow the monster goes for the nearest player: the hero, and hits it.
-        Assert.True(Run(() => HP(hero) < 1000, 10f), "the monster did not hit the hero");
+        Assert.True(RunUntil(() => HP(hero) < 1000, 10f), "the monster did not hit the hero");
         Assert.Same(hero.OBJECT_DATA, AggroTarget(monster));
         Assert.Equal(1000, HP(knight));
 
         // The knight comes in and hits it (the hero stands): a defence master's hit takes the monster's
         // aggro, and its blows now fall on the knight.
         knight.GetAI().SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
-        Assert.True(Run(() => AggroTarget(monster) == knight.OBJECT_DATA, 10f), "the monster did not turn to the knight");
+        Assert.True(RunUntil(() => AggroTarget(monster) == knight.OBJECT_DATA, 10f), "the monster did not turn to the knight");
         int heroHP = HP(hero);
-        Assert.True(Run(() => HP(knight) <= 900, 10f), "the monster did not hit the knight");
+        Assert.True(RunUntil(() => HP(knight) <= 900, 10f), "the monster did not hit the knight");
         Assert.Equal(heroHP, HP(hero));
     }
 
@@ -135,7 +121,7 @@ public class BattleRulesTests : IDisposable
         Assert.Equal(2.5f, AggroOf(monster, knight).aggro);
 
         // Its first blow falls on the nearest, which then leads by one.
-        Assert.True(Run(() => HP(hero) < 1000, 5f), "the monster did not hit the hero");
+        Assert.True(RunUntil(() => HP(hero) < 1000, 5f), "the monster did not hit the hero");
         Assert.Equal(8.5f, AggroOf(monster, hero).aggro);
 
         // The hits of a player that is not aiming at the monster count for nothing.
@@ -149,16 +135,16 @@ public class BattleRulesTests : IDisposable
         Hit(hero, monster);
         Assert.Equal(10f, AggroOf(monster, hero).behitdamage);
         Assert.Equal(9.5f, AggroOf(monster, hero).aggro);
-        Run(() => false, 0.7f);
+        PlayFor(0.7f);
         Assert.Same(hero.OBJECT_DATA, AggroTarget(monster));
         Hit(knight, monster);
-        Run(() => false, 0.7f);
+        PlayFor(0.7f);
         Assert.Same(knight.OBJECT_DATA, AggroTarget(monster));
 
         // A dead target is dropped for the living one of most aggro.
         BaseObject.ThrowObject(knight, eThrowEventType.E_THROW_EVENT_TYPE_SET_HP, new stGetCustomData { Temp_Int1 = 0 });
-        Assert.True(Run(() => knight.ObjectState == eBaseObjectState.E_OBJECT_STATE_DIE, 2f), "the knight did not die");
-        Assert.True(Run(() => AggroTarget(monster) == hero.OBJECT_DATA, 2f), "the monster kept its dead target");
+        Assert.True(RunUntil(() => knight.ObjectState == eBaseObjectState.E_OBJECT_STATE_DIE, 2f), "the knight did not die");
+        Assert.True(RunUntil(() => AggroTarget(monster) == hero.OBJECT_DATA, 2f), "the monster kept its dead target");
     }
 
     // ---------------------------------------------------------------- buffs and master skills
@@ -175,12 +161,12 @@ public class BattleRulesTests : IDisposable
         // Fired as its skill button fires it: the knight casts it on itself, and its attack gains the
         // buff's 100 for the buff's 2 seconds.
         BaseManager<SkillManager>.Instance.SkillImmediateFire(buff);
-        Assert.True(Run(() => knight.FactorTable.GetValue(eGrowStatusType.CHA_DAMAGE) == 200f, 3f), "the buff did not raise the attack");
+        Assert.True(RunUntil(() => knight.FactorTable.GetValue(eGrowStatusType.CHA_DAMAGE) == 200f, 3f), "the buff did not raise the attack");
         Assert.Equal(eSkillStatType.E_SKILL_STAT_TYPE_BUFF, BaseManager<SkillManager>.Instance.GetSkillStat(knight.OBJECT_DATA)[0].Skill_Stat_Type);
         Assert.True(buff.GetRestCooltime() > 8.5f && buff.GetRestCooltime() <= 10f, "cool time " + buff.GetRestCooltime());
-        Stopwatch clock = Stopwatch.StartNew();
-        Assert.True(Run(() => knight.FactorTable.GetValue(eGrowStatusType.CHA_DAMAGE) == 100f, 4f), "the buff did not end");
-        Assert.True(clock.Elapsed.TotalSeconds > 1.5 && clock.Elapsed.TotalSeconds < 2.5, "the buff lasted " + clock.Elapsed.TotalSeconds);
+        float raised = Time.time;
+        Assert.True(RunUntil(() => knight.FactorTable.GetValue(eGrowStatusType.CHA_DAMAGE) == 100f, 30f), "the buff did not end");
+        Assert.InRange(Time.time - raised, 1.5f, 2.5f);
         Assert.Empty(BaseManager<SkillManager>.Instance.GetSkillStat(knight.OBJECT_DATA));
         Assert.InRange(buff.GetRestCooltime(), 7f, 9f);
     }
@@ -226,7 +212,7 @@ public class BattleRulesTests : IDisposable
         foreach (HaObject main in mains)
             swap.AddSwapCharacter(main.OBJECT_DATA);
         BaseManager<StateManager>.Instance.StartCoroutine(swap.ApplySwapPrefab());
-        Run(() => false, 0.1f);
+        PlayFor(0.1f);
         return swap;
     }
 
@@ -245,24 +231,24 @@ public class BattleRulesTests : IDisposable
             BaseSwapCharacter team = Team(hero, hero2);
             Assert.Same(hero.OBJECT_DATA, team.GetCurrentSwapCharacter());
             Assert.Same(team, hero.OBJECT_DATA.SwapObject);
-            Run(() => false, 0.2f);
+            PlayFor(0.2f);
             Assert.True(stage.m_bCountTime);
 
             // The main character dies: the team marks it dead, the next living one comes in (the
             // death handler's swap to the team's first living index) and the stage goes on.
             BaseObject.ThrowObject(hero, eThrowEventType.E_THROW_EVENT_TYPE_SET_HP, new stGetCustomData { Temp_Int1 = 0 });
-            Assert.True(Run(() => team.IsDieCheck(hero.OBJECT_DATA), 2f), "the team did not mark its main character dead");
+            Assert.True(RunUntil(() => team.IsDieCheck(hero.OBJECT_DATA), 2f), "the team did not mark its main character dead");
             Assert.Equal(eBaseObjectState.E_OBJECT_STATE_DIE, hero.ObjectState);
             Assert.False(team.IsMainAllDie());
             BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(team, team.GetValidCharacterIndex());
             Assert.Same(hero2.OBJECT_DATA, team.GetCurrentSwapCharacter());
             Assert.Same(hero2, BaseManager<CharacterManager>.Instance.MainCharacter);
-            Run(() => false, 0.3f);
+            PlayFor(0.3f);
             Assert.True(stage.m_bCountTime);
 
             // The last one dies: none is left and the stage is lost.
             BaseObject.ThrowObject(hero2, eThrowEventType.E_THROW_EVENT_TYPE_SET_HP, new stGetCustomData { Temp_Int1 = 0 });
-            Assert.True(Run(() => !stage.m_bCountTime, 3f), "the stage was not lost");
+            Assert.True(RunUntil(() => !stage.m_bCountTime, 3f), "the stage was not lost");
             Assert.True(team.IsMainAllDie());
             Assert.False(stage.m_bStageClear);
             Assert.Equal(eBaseObjectState.E_OBJECT_STATE_ACTIVE, monster.ObjectState);

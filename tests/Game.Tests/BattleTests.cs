@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Threading;
 using UnityEngine;
 using Xunit;
+using static LobbyFixture;
 
 /// <summary>
 /// The battle of a stage: characters made from their templates (CHARACTER_TEMPLATE, GROW_TEMPLATE,
@@ -19,7 +18,7 @@ public class BattleTests : IDisposable
     public BattleTests()
     {
         // The skill objects are pooled once the skill manager has loaded its prefabs (a few frames).
-        Run(() => BaseManager<SkillManager>.Instance.INIT_LOADED, 5);
+        RunUntil(() => BaseManager<SkillManager>.Instance.INIT_LOADED, 5);
         BaseManager<FormulaTableManager>.Instance.MakeDamage0 = false;
     }
 
@@ -57,19 +56,6 @@ public class BattleTests : IDisposable
 
     static int HP(HaObject haObject) { return haObject.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP); }
 
-    /// <summary>Runs frames (about 100 a second) until the condition holds or the seconds run out.</summary>
-    static bool Run(Func<bool> until, float seconds)
-    {
-        Stopwatch clock = Stopwatch.StartNew();
-        while (clock.Elapsed.TotalSeconds < seconds)
-        {
-            if (until()) return true;
-            EngineLoop.RunFrame();
-            Thread.Sleep(10);
-        }
-        return until();
-    }
-
     /// <summary>One hit of the attacker's normal attack on the target; the HP it took.</summary>
     static int Hit(HaObject attacker, HaObject target)
     {
@@ -102,7 +88,7 @@ public class BattleTests : IDisposable
         SpawnGroupTrigger trigger = group.GetComponent<SpawnGroupTrigger>();
         HaObject monster = group.transform.Find("Monster").GetComponent<HaObject>();
 
-        Assert.True(Run(() => monster.OBJECT_DATA != null, 5f), "the spawn group did not spawn its monster");
+        Assert.True(RunUntil(() => monster.OBJECT_DATA != null, 5f), "the spawn group did not spawn its monster");
         Assert.Equal(eHavanaTeamType.E_TEAM_MONSTER, monster.TeamType);
         Assert.Equal(300, HP(monster));
         Assert.IsType<DefaultAI>(monster.GetAI());    // MONSTER_TEMPLATE's AI_INDEX 1
@@ -111,11 +97,11 @@ public class BattleTests : IDisposable
         Assert.True(group.activeInHierarchy);
 
         // The trigger waits while its wave lives and ends (destroying itself) once it is dead.
-        Run(() => false, 0.3f);
+        PlayFor(0.3f);
         Assert.True(trigger != null);
         while (monster.ObjectState != eBaseObjectState.E_OBJECT_STATE_DIE)
             Hit(hero, monster);
-        Assert.True(Run(() => trigger == null, 5f), "the spawn group did not end after its wave died");
+        Assert.True(RunUntil(() => trigger == null, 5f), "the spawn group did not end after its wave died");
     }
 
     [Fact]
@@ -174,16 +160,16 @@ public class BattleTests : IDisposable
         m_made.Add(spawn);
         HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
         HaObject monster = spawn.transform.Find("Wave1/Monster").GetComponent<HaObject>();
-        Assert.True(Run(() => monster.OBJECT_DATA != null, 5f), "the wave was not spawned");
+        Assert.True(RunUntil(() => monster.OBJECT_DATA != null, 5f), "the wave was not spawned");
         Assert.Equal(1000, HP(hero));
         Assert.Equal(300, HP(monster));
 
         // The player's hero fights by itself once auto battle is on; the monster's AI always does.
         hero.GetAI().SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
         Time.timeScale = 4f;
-        Run(() => false, 0.3f);
+        PlayFor(1.2f);
         Assert.False(BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear);
-        Assert.True(Run(() => BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear, 20f), "the stage was not cleared; the monster's HP is " + HP(monster));
+        Assert.True(RunUntil(() => BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear, 20f), "the stage was not cleared; the monster's HP is " + HP(monster));
         Assert.Equal(eBaseObjectState.E_OBJECT_STATE_DIE, monster.ObjectState);
         Assert.False(BaseManager<UserManager>.Instance.PlayStageInfo.m_bCountTime);
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static LobbyFixture;
 
 /// <summary>
 /// The client's start from its first scene (as the host loads it), and the version check against
@@ -9,13 +10,6 @@ using Xunit;
 /// </summary>
 public class ClientStartTests
 {
-    static bool RunUntil(Func<bool> done, int maxFrames)
-    {
-        for (int i = 0; i < maxFrames && !done(); ++i)
-            EngineLoop.RunFrame();
-        return done();
-    }
-
     [Fact]
     public void TheFirstSceneStartsThePublisherWithNoOneSignedInInVirtualModeOnTheCdnOfTheSetting()
     {
@@ -29,7 +23,7 @@ public class ClientStartTests
 
             // The publisher's web server (the setting's 127.0.0.1) does not answer: the CDN is the
             // setting's folder under data/.
-            Assert.True(RunUntil(() => !string.IsNullOrEmpty(firstUI.GotCDNAddress), 300));
+            Assert.True(RunUntil(() => !string.IsNullOrEmpty(firstUI.GotCDNAddress), 30));
             Assert.Equal(new Uri(Path.Combine(Application.dataPath, "CDN") + "/").AbsoluteUri, firstUI.GotCDNAddress);
             Assert.Equal(ePublisherType.DEFAULT, PublisherManager.Instance.GetCurPublisherType());
             Assert.Equal(ePublisherState.START_SUCCESSED_NO_LOGIN, PublisherManager.Instance.PUBLISHER_STATE);
@@ -38,7 +32,8 @@ public class ClientStartTests
 
             // The package check (native library, classes, code) stays in force: off Android it
             // cannot pass, and the loader goes no further than it.
-            RunUntil(() => false, 30);
+            int frame = Time.frameCount + 30;
+            RunUntil(() => Time.frameCount >= frame, 30);
             Assert.Null(DataLoader.s_Loader);
             Assert.Equal(eGameMode.E_GAME_MODE_CLIENT, StateManager.GameMode);
         }
@@ -69,7 +64,7 @@ public class ClientStartTests
             Func<bool> check = () =>
             {
                 checker.StartCoroutine(checker.CheckVersion(url));
-                return RunUntil(() => checker.AssetState != eVCstate.TRY_LOAD_SERVER_XML, 300);
+                return RunUntil(() => checker.AssetState != eVCstate.TRY_LOAD_SERVER_XML, 30);
             };
 
             // Nothing in the cache: every bundle of the list is fetched.
@@ -80,7 +75,7 @@ public class ClientStartTests
             Assert.Equal(6d, checker.NEED_SIZE);
 
             checker.StartCoroutine(checker.LoadAssets(null));
-            Assert.True(RunUntil(() => checker.NEED_DOWNLOAD == 0 || checker.AssetState == eVCstate.ASSET_DOWN_FAILED, 300));
+            Assert.True(RunUntil(() => checker.NEED_DOWNLOAD == 0 || checker.AssetState == eVCstate.ASSET_DOWN_FAILED, 30));
             Assert.Equal("aaaa", File.ReadAllText(Path.Combine(cache, "test_bundle_a")));
             Assert.Equal("2.0.1", checker.GetCurVerString());
 

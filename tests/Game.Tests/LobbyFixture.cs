@@ -253,6 +253,13 @@ public class LobbyFixture : IDisposable
         return done();
     }
 
+    /// <summary>Runs frames until the game's clock (Time.time, sped by Time.timeScale) has gone on by the given seconds.</summary>
+    public static void PlayFor(float seconds)
+    {
+        float end = Time.time + seconds;
+        Assert.True(RunUntil(() => Time.time >= end, 60), "the game's clock stood still");
+    }
+
     /// <summary>DataLoader.Start's steps after the package check, as it runs them.</summary>
     static IEnumerator AfterThePackageCheck(DataLoader loader, FirstUI_EventHandler firstUI)
     {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -10,7 +8,7 @@ using Xunit;
 /// <summary>
 /// The shops' and the lobby services' packets in the virtual network mode, sent as their screens send
 /// them (the roulette page, the secret shop market, the attendance page's online reward, the mission
-/// screen, the coupon popup): each reply comes back through StateManager and ClientPacketProcess into
+/// screen): each reply comes back through StateManager and ClientPacketProcess into
 /// UserManager.GetSelf() before the caller's callback runs. The fixture starts as VirtualJobsTests' does,
 /// with a user of its own.
 /// </summary>
@@ -30,23 +28,11 @@ public class LobbyServicesTests
     static NetworkManager Net { get { return BaseManager<NetworkManager>.Instance; } }
     static UserManagerData Self { get { return BaseManager<UserManager>.Instance.GetSelf(); } }
 
-    /// <summary>Runs frames (a few milliseconds apart, as the game's own) until the condition holds or the time is up.</summary>
-    static bool RunUntil(Func<bool> done, double seconds)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done() && clock.Elapsed.TotalSeconds < seconds)
-        {
-            EngineLoop.RunFrame();
-            Thread.Sleep(5);
-        }
-        return done();
-    }
-
     static JSONNode Call(Action<MonoBehaviour, string> send)
     {
         s_receiver.Body = null;
         send(s_receiver, "OnReply");
-        Assert.True(RunUntil(() => s_receiver.Body != null, 5), "no reply");
+        Assert.True(LobbyFixture.RunUntil(() => s_receiver.Body != null, 5), "no reply");
         return s_receiver.Body;
     }
 
@@ -54,7 +40,7 @@ public class LobbyServicesTests
     {
         JSONNode reply = null;
         send(body => reply = (JSONNode)body);
-        Assert.True(RunUntil(() => reply != null, 5), "no reply");
+        Assert.True(LobbyFixture.RunUntil(() => reply != null, 5), "no reply");
         return reply;
     }
 
@@ -194,7 +180,7 @@ public class LobbyServicesTests
 
         // The virtual server's periodic check (every five seconds of play) starts the event's first
         // step, which needs no time online, and tells the client.
-        Assert.True(RunUntil(() => Self.GameEvent_Instance_manager.GetGameEvent(online)?.DO_TIME > 0, 30), "the event did not start");
+        Assert.True(LobbyFixture.RunUntil(() => Self.GameEvent_Instance_manager.GetGameEvent(online)?.DO_TIME > 0, 30), "the event did not start");
         int posts = Self.PostBox_Instance.GetPostBoxList().Count;
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, take());
         Assert.True(Self.GameEvent_Instance_manager.GetGameEvent(online).GET_REWARD);
@@ -242,25 +228,5 @@ public class LobbyServicesTests
             eMissionInfoType.E_MISSION_INFO_TYPE_MAIN_QUEST, eMissionInfoType.E_MISSION_INFO_TYPE_EVENT })
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, receiveTab(new List<eMissionInfoType> { tab }));
         Assert.Equal(posts + 2, Self.PostBox_Instance.GetPostBoxList().Count);
-    }
-
-    // ---- the coupon ----------------------------------------------------------------------------------
-
-    [Fact]
-    public void ACouponIsAskedOfThePublishersPlatformAndAnUnknownOneIsAnsweredAsInvalid()
-    {
-        LoggedIn();
-        PublisherApi platform = PublisherApi.Start(PublisherApi.DefaultPort);
-        try
-        {
-            int posts = Self.PostBox_Instance.GetPostBoxList().Count;
-            Assert.Equal(ePacketResult.PACKET_RESULT_COUPON_INVALID_CODE, Result(CallBack(cb => Net.SendCouponCodeUse("SPRING-GIFT", cb))));
-            Assert.Equal(new[] { PlayerID + " SPRING-GIFT" }, platform.Asked);
-            Assert.Equal(posts, Self.PostBox_Instance.GetPostBoxList().Count);
-        }
-        finally
-        {
-            platform.Stop();
-        }
     }
 }

@@ -28,7 +28,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         }
         // The lobby's refresh, which its entry asks the server for, is answered before the next test (or the next
         // class's new start) goes on.
-        RunUntil(() => false, 2);
+        PlayFor(2f);
     }
 
     static bool InState(eStateType state)

@@ -47,15 +47,17 @@ public class RealLobbyFixture : LobbyFixture
     static string StartServers(string playerId)
     {
         Servers.Database();
+        // The lobby's address as the client reads it (its QA setting), the game server's as the game server reads it.
+        JSONNode lobby = JSON.Parse(File.ReadAllText(Path.Combine(Servers.Root, "data/StreamingAssets/client/QA.json")));
         try
         {
             foreach (string word in ServerWords)
             {
                 s_servers.Add(Servers.Start(word, 9000));
-                if (word == "lobby") Servers.Pump(() => Servers.Listening("127.0.0.1", 7100), 30);
+                if (word == "lobby") Servers.Pump(() => Servers.Listening(lobby["HOST"].Value, lobby["PORT"].AsInt), 30);
             }
             // The game server takes players once it is ready (it listens from the start, and refuses them before).
-            Servers.Pump(() => Servers.Listening("127.0.0.1", 7200), 60);
+            Servers.Pump(() => Servers.Listening(ServerInfoIP("E_GAME_MODE_GAME"), ServerInfoPort("E_GAME_MODE_GAME", "1")), 60);
             Servers.Wait(3);
         }
         catch

@@ -395,14 +395,14 @@ public class ServerRunTests
     }
 
     /// <summary>A server's port in the general server info (of the server index, where it has several).</summary>
-    static int ServerInfoPort(string mode, string index = null)
+    internal static int ServerInfoPort(string mode, string index = null)
     {
         JSONNode port = ServerInfo("GENERAL_SERVER_INFO")[mode]["Port"];
         return index == null ? port.AsInt : port.AsArray.Children.First(p => p[index] != null)[index].AsInt;
     }
 
     /// <summary>A server's address in the general server info.</summary>
-    static string ServerInfoIP(string mode) { return ServerInfo("GENERAL_SERVER_INFO")[mode]["IP"].Value; }
+    internal static string ServerInfoIP(string mode) { return ServerInfo("GENERAL_SERVER_INFO")[mode]["IP"].Value; }
 
     /// <summary>MariaDB (host/mariadb.sh), the database relay stand-in (in this process unless one
     /// runs already), and server processes started as the start command does.</summary>

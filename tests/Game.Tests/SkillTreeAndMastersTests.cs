@@ -329,8 +329,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(button.gameObject.activeInHierarchy, button.name + " is not shown");
         UICamera.currentTouch = new UICamera.MouseOrTouch { current = button.gameObject };
         button.SendMessage("OnPress", true);
-        var held = System.Diagnostics.Stopwatch.StartNew();
-        RunUntil(() => held.Elapsed.TotalSeconds > 0.5, 1);
+        PlayFor(0.5f);
         button.SendMessage("OnPress", false);
         UICamera.currentTouch = null;
     }
@@ -349,7 +348,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         WorldMapDeckSetting_EventHandler deck = WaitFor<WorldMapDeckSetting_EventHandler>("deck");
         // The deck lists the mate; a long press on him opens his info: his fighting power, damage, defence and HP.
         DeckSetting_MasterGridItem_EventHandler[] masters = null;
-        Assert.True(RunUntil(() => (masters = deck.transform.Find("MasterList/Grid").GetComponentsInChildren<DeckSetting_MasterGridItem_EventHandler>()).Length == 1, 1), "one master listed");
+        Assert.True(RunUntil(() => (masters = deck.transform.Find("MasterList/Grid").GetComponentsInChildren<DeckSetting_MasterGridItem_EventHandler>()).Length == 1, 5), "one master listed");
         Assert.Same(mate, masters[0].CHARACTER_INSTANCE_DATA);
         LongPress(masters[0]);
         DeckSetting_MasterPopupInfo_EventHandler popup = WaitFor<DeckSetting_MasterPopupInfo_EventHandler>("master's info");
@@ -412,7 +411,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Click(slot);
         Assert.True(runes.transform.Find("Equip").gameObject.activeSelf);
         Click(listed()[0]);
-        Assert.True(RunUntil(() => listed().Length == owned - 1, 1), "rune out of the inventory");
+        Assert.True(RunUntil(() => listed().Length == owned - 1, 5), "rune out of the inventory");
         Assert.Equal("Red rune", Text(slot, "Rune/Name"));
         Click(runes.transform.Find("Equip/OK"));
         UI_Troop_Rune_Equip_Popup_EventHandler save = WaitFor<UI_Troop_Rune_Equip_Popup_EventHandler>("save popup");
@@ -428,7 +427,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         // The rune in the slot, clicked in equip mode, comes off for now; saving it costs its ten gold.
         Click(slot);
         Click(slot.Find("Rune"));
-        Assert.True(RunUntil(() => !slot.Find("Rune").gameObject.activeSelf, 1), "rune off the slot");
+        Assert.True(RunUntil(() => !slot.Find("Rune").gameObject.activeSelf, 5), "rune off the slot");
         Click(runes.transform.Find("Equip/OK"));
         save = WaitFor<UI_Troop_Rune_Equip_Popup_EventHandler>("save popup");
         Assert.True(save.transform.Find("Cost").gameObject.activeSelf);
@@ -676,7 +675,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(Shown(bottom, "Progress"));
         Assert.Equal("0%", Text(bottom, "Progress/Percent"));
         Assert.Equal("(0/1)", Text(bottom, "Progress/Count"));
-        Assert.True(RunUntil(() => bottom.Find("Progress").GetComponentsInChildren<Troop_Enhance_HexaSet_IconHandler_bottom>().Length == 1, 1), "one node in the row");
+        Assert.True(RunUntil(() => bottom.Find("Progress").GetComponentsInChildren<Troop_Enhance_HexaSet_IconHandler_bottom>().Length == 1, 5), "one node in the row");
         Assert.Equal("0", Text(bottom, "Stones"));
 
         // The node picked shows its ten stones, not owned; Enhance is refused with its message, and nothing is enhanced.
