@@ -58,7 +58,7 @@ public class RealLobbyFixture : LobbyFixture
             }
             // The game server takes players once it is ready (it listens from the start, and refuses them before).
             Servers.Pump(() => Servers.Listening(ServerInfoIP("E_GAME_MODE_GAME"), ServerInfoPort("E_GAME_MODE_GAME", "1")), 60);
-            Servers.Wait(3);
+            Servers.Wait(200);
         }
         catch
         {

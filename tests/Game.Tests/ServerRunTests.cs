@@ -37,7 +37,7 @@ public class ServerRunTests
                 // with the lobby), and the client makes the account: it is written to MySQL with the game
                 // database the lobby gave it, and the client is sent to the game server.
                 Servers.Pump(() => Servers.Listening(ServerInfoIP("E_GAME_MODE_GAME"), ServerInfoPort("E_GAME_MODE_GAME", "1")), 30);
-                Servers.Wait(1.5);
+                Servers.Wait(100);
                 Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, device.Answer(d => d.CreateAccount(nickName)));
                 Assert.Equal(nickName, device.Client.NickName);
                 Assert.Equal(ServerInfoPort("E_GAME_MODE_GAME", "1"), device.Client.GameServerPort);
@@ -285,12 +285,14 @@ public class ServerRunTests
             devices[0].Chat("hello");
             Assert.True(runUntil(() => devices[0].Chats.Length == 1 && devices[1].Chats.Length == 1));
             Assert.Equal("Nick0: hello", devices[1].Chats[0]);
-            Servers.PumpWith(() => false, 0.5, () => devices.ForEach(d => d.Frame()), false);
+            int end = Time.frameCount + 30;
+            Servers.PumpWith(() => Time.frameCount >= end, 30, () => devices.ForEach(d => d.Frame()));
             Assert.Empty(devices[2].Chats);
 
             // A full channel takes nobody more: the third stays in channel 2; once one leaves channel 1 it may move.
             devices[2].ChangeChannel(1);
-            Servers.PumpWith(() => false, 0.5, () => devices.ForEach(d => d.Frame()), false);
+            end = Time.frameCount + 30;
+            Servers.PumpWith(() => Time.frameCount >= end, 30, () => devices.ForEach(d => d.Frame()));
             Assert.Equal(2, devices[2].Channel);
             devices[1].Quit();
             AppDomain.Unload(domains[1]);
@@ -500,10 +502,11 @@ public class ServerRunTests
             }
         }
 
-        public static void Wait(double seconds)
+        /// <summary>Runs the given count of this process's frames (15 ms apart at best; a loaded machine's are slower, and the wait longer).</summary>
+        public static void Wait(int frames)
         {
-            var clock = Stopwatch.StartNew();
-            Pump(() => clock.Elapsed.TotalSeconds >= seconds, seconds + 1);
+            int end = Time.frameCount + frames;
+            Pump(() => Time.frameCount >= end, 60);
         }
 
         public static long Scalar(string sql, string p)
