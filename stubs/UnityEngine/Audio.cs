@@ -15,7 +15,6 @@ namespace UnityEngine
         bool m_paused;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
         public int priority { get; set; } = 128;
@@ -26,7 +25,7 @@ namespace UnityEngine
             get
             {
                 if (m_startedAt < 0f || m_paused) return false;
-                if (loop || clip == null || Time.time - m_startedAt < clip.length / (pitch == 0f ? 1f : System.Math.Abs(pitch))) return clip != null;
+                if (loop || clip == null || Time.time - m_startedAt < clip.length) return clip != null;
                 m_startedAt = -1f;
                 return false;
             }
