@@ -11,7 +11,8 @@ using static LobbyFixture;
 /// </summary>
 public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
-    const int Gold = 1001, AbilityTicket = 1007, OptionTicket = 1008, Ring = 3301, RingRank2 = 3302, EnhanceStone = 4101;
+    const int Gold = 1001, AbilityTicket = 1007, OptionTicket = 1008, Ring = 3301, RingRank2 = 3302, EnhanceStone = 4101, Sword = 3001,
+        Armor = 3101, LevelStone = 4001;
 
     public HeroPanelTests(LobbyFixture lobby) { }
 
@@ -79,9 +80,11 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     }
 
     [Fact]
-    public void AnItemIsEquippedFromItsInfoLockedAndTakenOffFromItsSlot()
+    public void AnItemIsEquippedFromItsInfoLockedAndTakenOffFromItsSlotAndASwordLevelledUpOnStonesIsWornFromItsInfo()
     {
-        ItemInstanceInfo ring = Give(Ring, 1)[0];
+        ItemInstanceInfo ring = Give(Ring, 1)[0], sword = Give(Sword, 1)[0];
+        Give(LevelStone, 2);
+        Give(Gold, 100000);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
         Hero_Item_GridItem cell = Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID);
@@ -113,6 +116,49 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING) == null, 5), "ring taken off");
         Assert.True(RunUntil(() => panel.transform.Find("Body/Slots/Ring").childCount == 0, 5), "empty slot");
         Assert.Contains(Cells(panel), c => c.ITEM_INSTANCE.UUID == ring.UUID);
+
+        // The weapons' tab lists the sword, Kei's; its info on the right shows its attack first.
+        int gold = Owned(Gold), stones = Owned(LevelStone);
+        Click(panel.transform.Find("Body/Tabs/Weapon"));
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == sword.UUID));
+        Transform swordInfo = panel.transform.Find("DetailViewPos/Weapon/Right");
+        Assert.True(swordInfo.gameObject.activeInHierarchy, "sword's info");
+        Assert.Equal("Attack", Text(swordInfo, "Main/Name"));
+
+        // Level Up: the level-up stone's click asks how many; Plus twice picks the two the sword's next level takes, OK
+        // puts them in, with their gold.
+        Click(swordInfo.Find("LevelUp"));
+        UI_Hero_Item_UpGrade_EventHandler levelUp = WaitFor<UI_Hero_Item_UpGrade_EventHandler>("level-up");
+        Transform page = levelUp.transform.Find("LevelUp"), choose = page.Find("QuantityChoose");
+        Click(levelUp.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single(c => c.ITEM_INSTANCE.TemplateID == LevelStone));
+        Assert.True(choose.gameObject.activeInHierarchy, "quantity chooser");
+        Assert.Equal("Level-up stone", Text(choose, "Item/Name"));
+        Assert.Equal(stones.ToString(), Text(choose, "Max"));
+        Click(choose.Find("Plus"));
+        Click(choose.Find("Plus"));
+        Assert.Equal("2", Text(choose, "Number"));
+        Click(choose.Find("OK"));
+        Assert.False(choose.gameObject.activeSelf);
+        Assert.Equal("2", Text(page, "NextLevel"));
+        Assert.Equal("x 100000", Text(page, "Cost"));
+
+        // Level Up: the sword is at level 2 for the two stones and their gold.
+        Click(page.Find("LevelUpOn"));
+        UI_Hero_Levelup_Result_Popup_EventHandler result = WaitFor<UI_Hero_Levelup_Result_Popup_EventHandler>("level-up's result");
+        Assert.True(RunUntil(() => result.transform.Find("Result").gameObject.activeSelf, 5), "result shown");
+        Assert.Equal(2, Self.Item_Instance.GetItem(sword.UUID).ItemLevel);
+        Assert.Equal(stones - 2, Owned(LevelStone));
+        Assert.Equal(gold - 100000, Owned(Gold));
+        Click(result.transform.Find("OK"));
+        Assert.True(RunUntil(() => result == null, 5), "result closed");
+        Click(levelUp.transform.Find("Close"));
+        Assert.True(RunUntil(() => levelUp == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
+
+        // Equip: the hero wears the sword, and its slot shows it.
+        Click(swordInfo.Find("Equip"));
+        Assert.True(RunUntil(() => Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON)?.UUID == sword.UUID, 5), "sword worn");
+        Assert.True(RunUntil(() => panel.transform.Find("Body/Slots/Weapon").childCount == 1, 5), "sword's slot");
+        Assert.Equal("Sword", Text(panel.transform.Find("Body/Slots/Weapon").GetChild(0), "Name"));
         BackToLobby();
     }
 
@@ -151,8 +197,9 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     }
 
     [Fact]
-    public void TheCostumePagesSwitchHidesTheHerosHeadCostumeAndShowsItAgain()
+    public void TheCostumePagesSwitchHidesTheHerosHeadCostumeAndShowsItAgainAndAnItemTabListsItsItemsWhenThePanelReopensOnIt()
     {
+        ItemInstanceInfo ring = Give(Ring, 1)[0];
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Pages/Costume"));
         Assert.Equal(eHeroDetailPageType.E_EQUIP_COSTUME, panel.PAGE_TYPE);
@@ -170,8 +217,16 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(head);
         Assert.True(RunUntil(() => head.Find("On").gameObject.activeSelf, 5), "switch on");
         Assert.True(Hero.IsCostumeView(eMainCharacterCostumeViewType.E_MAIN_COSTUME_HEAD));
-        Click(panel.transform.Find("Body/Pages/Item"));
+
+        // Left on the costume page, the panel opens on it again; the accessories' tab turns to the item page, which
+        // lists the rings.
+        BackToLobby();
+        panel = OpenPanel();
+        Assert.Equal(eHeroDetailPageType.E_EQUIP_COSTUME, panel.PAGE_TYPE);
+        Click(panel.transform.Find("Body/Tabs/Acc"));
         Assert.Equal(eHeroDetailPageType.E_EQUIP_ITEM, panel.PAGE_TYPE);
+        Assert.True(panel.transform.Find("Body/Pages/Item").GetComponent<UIToggle>().value);
+        Assert.Contains(Cells(panel), c => c.ITEM_INSTANCE.UUID == ring.UUID);
         BackToLobby();
     }
 
@@ -203,11 +258,11 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     }
 
     [Fact]
-    public void AnItemIsEnhancedWithAStoneForGoldAndNotWithoutTheGoldItsNextGradeTakesWhoseShortcutLeadsToTheGoldShop()
+    public void AnItemIsEnhancedWithAStoneForGoldAndNotWithoutTheGoldItsNextGradeTakesWhoseShortcutLeadsToTheGoldShopAndAnArmorWithoutTheGuardTicket()
     {
-        ItemInstanceInfo ring = Give(Ring, 1)[0];
+        ItemInstanceInfo ring = Give(Ring, 1)[0], armor = Give(Armor, 1)[0];
         Give(EnhanceStone, 2);
-        Give(Gold, 100);
+        Give(Gold, 200);
         int gold = Owned(Gold), stones = Owned(EnhanceStone);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
@@ -258,6 +313,32 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(enhance.transform.Find("Close"));
         Assert.True(RunUntil(() => enhance == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
         Assert.Equal("+ 1", Text(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID), "Enhance"));
+
+        // The armors' tab lists the armor, Kei's; its Enhance: the guard ticket's toggle tells that none is owned, and
+        // stays off.
+        Click(panel.transform.Find("Body/Tabs/Armor"));
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == armor.UUID));
+        Click(panel.transform.Find("DetailViewPos/Armor/Right/Enhance"));
+        enhance = WaitFor<UI_Hero_Item_UpGrade_EventHandler>("armor's enhancement");
+        EngineLoop.RunFrame();
+        Transform ticket = enhance.transform.Find("Enhance/Ticket");
+        Click(ticket);
+        Assert.True(RunUntil(() => Object.FindObjectsOfType<UI_Flexible_LabelPopup>().Any(p => Text(p, "Label") == "You have no enhance guard ticket."), 5), "no ticket told");
+        Assert.False(ticket.GetComponent<UIToggle>().value);
+
+        // A stone put in, Enhance: the armor is +1 for the stone and the gold.
+        Click(enhance.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single());
+        Click(enhance.transform.Find("Enhance/CostOn"));
+        result = WaitFor<UI_Hero_Enhance_Result_Popup_EventHandler>("armor's enhancement's result");
+        Assert.True(RunUntil(() => result.transform.Find("Success").gameObject.activeSelf, 5), "success shown");
+        Assert.Equal(1, Self.Item_Instance.GetItem(armor.UUID).ITEM_ENHANCE_LEVEL);
+        Assert.Equal(gold - 200, Owned(Gold));
+        Assert.Equal(stones - 2, Owned(EnhanceStone));
+        Click(result.transform.Find("OK"));
+        Assert.True(RunUntil(() => result == null, 5), "result closed");
+        Click(enhance.transform.Find("Close"));
+        Assert.True(RunUntil(() => enhance == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
+        Assert.Equal("+ 1", Text(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == armor.UUID), "Enhance"));
         BackToLobby();
     }
 
@@ -338,7 +419,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Hero_Item_GridItem pick = auto.transform.Find("Ring").GetComponentInChildren<Hero_Item_GridItem>();
         Assert.Equal(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING, pick.ITEM_INSTANCE.Template.ItemSubType);
         Assert.True(auto.transform.Find("New/Ring").gameObject.activeSelf);
-        Assert.Equal(0, auto.transform.Find("Weapon").childCount);
+        Assert.False(auto.transform.Find("New/Weapon").gameObject.activeSelf);
         string uuid = pick.ITEM_INSTANCE.UUID;
         Click(auto.transform.Find("OK"));
         Assert.True(RunUntil(() => auto == null, 5), "auto-equip closed");
