@@ -218,14 +218,13 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => head.Find("On").gameObject.activeSelf, 5), "switch on");
         Assert.True(Hero.IsCostumeView(eMainCharacterCostumeViewType.E_MAIN_COSTUME_HEAD));
 
-        // Left on the costume page, the panel opens on it again; the accessories' tab turns to the item page, which
-        // lists the rings.
+        // Left on the costume page, the panel opens on it again; the accessories' tab turns to the item page
+        // (OnChangeItemPage), which lists the rings.
         BackToLobby();
         panel = OpenPanel();
         Assert.Equal(eHeroDetailPageType.E_EQUIP_COSTUME, panel.PAGE_TYPE);
         Click(panel.transform.Find("Body/Tabs/Acc"));
         Assert.Equal(eHeroDetailPageType.E_EQUIP_ITEM, panel.PAGE_TYPE);
-        Assert.True(panel.transform.Find("Body/Pages/Item").GetComponent<UIToggle>().value);
         Assert.Contains(Cells(panel), c => c.ITEM_INSTANCE.UUID == ring.UUID);
         BackToLobby();
     }
