@@ -4,4 +4,5 @@
 public enum HelpContentsKey
 {
 	None = 0,
+	Smith,
 }

@@ -5,5 +5,6 @@
 public enum HelpSubContentsKey
 {
 	None = 0,
+	Smith_Dismantle,
 	Count,
 }

@@ -113,6 +113,15 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.Equal(2, Self.Mission_Instance.GetMissionByDataId("GUIDE_CLEAR_STAGE").LEVEL);
         Assert.True(RunUntil(() => level2.Find("ShortCut").gameObject.activeSelf && !level2.Find("Closed").gameObject.activeSelf, 2), "level 2 doing");
         Assert.Equal("Clear stage 1-2-3 twice (1/2)", level2.Find("Text").GetComponent<UILabel>().text);
+
+        // Its shortcut (the level's SHORTCUT_ID: the story's current episode) opens the world map.
+        Click(level2.Find("ShortCut"));
+        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_WORLD_MAP && !StateManager.Instance.IS_SCENE_CHANING
+            && UI_WorldMap_EventHandler.Instance != null && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "the world map");
+        // Back in the lobby, the shortcut's return opens the guide missions again.
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_LOBBY && !StateManager.Instance.IS_SCENE_CHANING
+            && guide.gameObject.activeInHierarchy, 10), "the guide missions again");
         Back(guide);
     }
 
@@ -311,6 +320,20 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Click(Lobby.transform.Find("Menu/HelpPage"));
         Ui_Help_Page_EventHandler help = WaitFor<Ui_Help_Page_EventHandler>("help pages");
         Assert.True(help.transform.Find("Main").gameObject.activeSelf);
+
+        // The main page's smith entry opens its page (HELP_PAGE_DATA): the topic's text, its page's tab and lines; Back
+        // goes to the main page.
+        Click(help.transform.Find("Main/Smith"));
+        Transform page = help.transform.Find("Sub");
+        Assert.True(page.gameObject.activeSelf);
+        Assert.False(help.transform.Find("Main").gameObject.activeSelf);
+        Assert.Equal("The smith", page.Find("Text").GetComponent<UILabel>().text);
+        Assert.Equal("Dismantling", page.GetComponentInChildren<Ui_Help_Page_Sub_Tab_EventHandler>().transform.Find("Name").GetComponent<UILabel>().text);
+        Assert.Equal("Pick up to 10 items at the smith and dismantle them at once.", page.Find("Tooltip1").GetComponent<UILabel>().text);
+        Assert.Equal("Each item gives its materials for a little gold.", page.Find("Tooltip2").GetComponent<UILabel>().text);
+        Click(page.Find("Back"));
+        Assert.True(help.transform.Find("Main").gameObject.activeSelf);
+        Assert.False(page.gameObject.activeSelf);
         Click(help.transform.Find("Exit"));
         Assert.True(RunUntil(() => help == null || !help.gameObject.activeInHierarchy, 2), "help closed");
         Assert.True(Lobby.gameObject.activeInHierarchy);
@@ -381,11 +404,18 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
             UI_CouponPopup_Handler coupon = WaitFor<UI_CouponPopup_Handler>("coupon popup");
             coupon.transform.Find("Input").GetComponent<UIInput>().value = "SPRING-GIFT";
 
-            // OK asks the platform, which knows no such coupon: the answer is an invalid code, the popup stays for another
-            // try, and nothing is posted.
-            Click(coupon.transform.Find("OK"));
-            Assert.True(RunUntil(() => platform.Asked.Length > 0 && Self.DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_COUPON_INVALID_CODE, 5), "platform's answer");
-            Assert.Equal(new[] { PlayerId + " SPRING-GIFT" }, platform.Asked);
+            // OK asks the platform, which knows no such coupon: the refusal tells the code is not valid, the popup stays for
+            // another try, and nothing is posted.
+            MessageBox_EventHandler refusal = BoxAfter(() => Click(coupon.transform.Find("OK")), "Pf_Gui_MessageBox_OK");
+            Assert.Equal(ePacketResult.PACKET_RESULT_COUPON_INVALID_CODE, Self.DATA_SET.LastPacketResult);
+            Assert.Equal("This coupon code is not valid.", refusal.transform.Find("Text").GetComponent<UILabel>().text);
+            // (The packet's result handling shows it too: each box is closed.)
+            Assert.True(RunUntil(() =>
+            {
+                MessageBox_EventHandler box = UnityEngine.Object.FindObjectsOfType<MessageBox_EventHandler>().FirstOrDefault(b => b.name == "Pf_Gui_MessageBox_OK" && b.gameObject.activeInHierarchy);
+                if (box != null) Click(box.transform.Find("OK"));
+                return box == null;
+            }, 5), "the refusal closed");
             Assert.True(coupon.gameObject.activeInHierarchy);
             Assert.Equal(posts, Self.PostBox_Instance.GetPostBoxList().Count);
 

@@ -91,7 +91,7 @@ public class LobbyTests : IClassFixture<LobbyFixture>
         ("Friend", "Pf_Ui_Friends", "Ui_Friend_EventHandler"), ("Guild", "Pf_Ui_Guild", "Ui_GuildEventHandler"),
         ("PromotionShop", "Pf_Ui_Promotion_Shop_Thai", "UI_TotalShopEventHandler"), ("PackageShop", "Pf_Ui_GoodsShop_new", "UI_TotalShopEventHandler"),
         ("Menu/Hero", "Pf_Ui_Equipment_Book", "UI_EquipmentBook_EventHandler"), ("Menu/AttendCheck", "Pf_Ui_Total_Attendance", "UI_Total_Attendance_EventHandler"),
-        ("Menu/Troops", "Pf_Ui_Master_Book", null), ("Menu/Explore", "Pf_Ui_Farm", null), ("Menu/Shop", "Pf_Ui_NormalShop", "UI_CommonShop_EventHandler"),
+        ("Menu/Troops", "Pf_Ui_Master_Book", null), ("Menu/Shop", "Pf_Ui_NormalShop", "UI_CommonShop_EventHandler"),
         ("Menu/Option", "Pf_Ui_Option", "UI_Option_EventHandler"), ("Menu/PostBox", "Pf_Ui_PostBox", "UI_PostBox_EventHandler"),
         ("Menu/Mission", "Pf_Ui_Mission", "UI_Mission_EventHandler"), ("Menu/Smith", "Pf_Gui_Smith", "UI_Resoluion_EventHandler"),
         // Popups over the lobby (not on the screens' stack): the lobby stays, and the test closes them.

@@ -131,18 +131,22 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         UI_Gacha_EventHandler show = WaitFor<UI_Gacha_EventHandler>("the gacha's show");
         Assert.Equal(tickets - 1, Count(SummonTicket));
         Assert.True(shop.TouchDisableArea.activeSelf);
-        Animator deal = show.transform.Find("Cards").GetComponent<Animator>();
-        Assert.True(RunUntil(() => deal.enabled && deal.GetInteger("State") == 1, 5), "one card dealt");
 
-        // OK turns the card: it shows the drawn item, which the player owns; OK again ends the show.
-        Click(show.transform.Find("OK"));
-        Hero_Item_GridItem item = show.transform.Find("Cards/Card1/Item").GetComponent<Hero_Item_GridItem>();
-        Assert.True(RunUntil(() => item.gameObject.activeInHierarchy, 5), "the drawn item shown");
-        Assert.Equal(Ingot, item.ITEM_INSTANCE.TemplateID);
+        // Once one card is dealt, OK turns it: it shows the drawn item, which the player owns; OK again ends the show.
+        System.Action<UI_Gacha_EventHandler> turnAndEnd = drawn =>
+        {
+            Animator deal = drawn.transform.Find("Cards").GetComponent<Animator>();
+            Assert.True(RunUntil(() => deal.enabled && deal.GetInteger("State") == 1, 5), "one card dealt");
+            Click(drawn.transform.Find("OK"));
+            Hero_Item_GridItem item = drawn.transform.Find("Cards/Card1/Item").GetComponent<Hero_Item_GridItem>();
+            Assert.True(RunUntil(() => item.gameObject.activeInHierarchy, 5), "the drawn item shown");
+            Assert.Equal(Ingot, item.ITEM_INSTANCE.TemplateID);
+            Assert.True(RunUntil(() => { if (drawn != null) LobbyFixture.Click(drawn.transform.Find("OK")); return drawn == null; }, 5), "the show ended");
+            Assert.Null(Object.FindObjectOfType<Gacha_EventHandler>());
+            Assert.False(shop.TouchDisableArea.activeSelf);
+        };
+        turnAndEnd(show);
         Assert.Equal(ingots + 1, Count(Ingot));
-        Assert.True(RunUntil(() => { if (show != null) LobbyFixture.Click(show.transform.Find("OK")); return show == null; }, 5), "the show ended");
-        Assert.Null(Object.FindObjectOfType<Gacha_EventHandler>());
-        Assert.False(shop.TouchDisableArea.activeSelf);
 
         // The draw's ticket filled the mileage's first box; its help popup lists the box, and its reward (asked in a
         // box) is posted.
@@ -158,20 +162,57 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(BoxAfter(() => Click(shop.transform.Find("Mileage/Reward")), "Pf_Gui_MessageBox_OKCANCEL").transform.Find("OK"));
         Assert.True(RunUntil(() => Self.PostBox_Instance.GetPostBoxList().Count == posts + 1, 5), "the mileage's reward posted");
         Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("GACHA_MILEAGE").COMPLETE);
+
+        // Without a ticket (those bought or won in the other tests are drawn first), the draw asks (in a box) to pay the
+        // ticket's crystals instead; OK draws for them.
+        while (Count(SummonTicket) > 0)
+        {
+            Click(shop.transform.Find("Gold/Buy"));
+            Click(WaitFor<UI_GachaBuy_Popup_EventHandler>("gacha buy popup").transform.Find("OK"));
+            turnAndEnd(WaitFor<UI_Gacha_EventHandler>("the ticket's show"));
+        }
+        Given(Crystal, 10);
+        int crystals = Count(Crystal);
+        ingots = Count(Ingot);
+        Click(shop.transform.Find("Gold/Buy"));
+        UI_GachaBuy_Popup_EventHandler confirm = WaitFor<UI_GachaBuy_Popup_EventHandler>("gacha buy popup");
+        MessageBox_EventHandler ask = BoxAfter(() => Click(confirm.transform.Find("OK")), "Pf_Gui_MessageBox_OKCANCEL");
+        Assert.Equal("Not enough to draw", Child<UILabel>(ask, "Title").text);
+        Assert.Equal("Not enough Summon ticket (short by 1). Use 10 Crystal instead?", Child<UILabel>(ask, "Text").text);
+        Click(ask.transform.Find("OK"));
+        turnAndEnd(WaitFor<UI_Gacha_EventHandler>("the second draw's show"));
+        Assert.Equal(crystals - 10, Count(Crystal));
+        Assert.Equal(0, Count(SummonTicket));
+        Assert.Equal(ingots + 1, Count(Ingot));
         Close(shop);
     }
 
     [Fact]
     public void TheSecretShopIsEnteredForItsTicketResetForCrystalsAndSellsACardTurnedFaceDown()
     {
-        Given(SecretShopTicket, 1);
-        Given(Crystal, 15);
-        int crystals = Count(Crystal);
+        Given(Crystal, 25);
 
-        // The lobby's secret shop button opens the entrance, which shows the ticket held; Enter takes it and opens
-        // the market with its three slots.
+        // The lobby's secret shop button opens the entrance; without a ticket it refuses, and its shortcut opens the
+        // goods shop on its recommended page, which sells the ticket for crystals.
+        Assert.Equal(0, Count(SecretShopTicket));
         Click(Lobby.transform.Find("SecretShop"));
         UI_SecretShop_Entrance entrance = WaitFor<UI_SecretShop_Entrance>("secret shop entrance");
+        Assert.False(entrance.transform.Find("Basic").gameObject.activeSelf);
+        Click(entrance.transform.Find("Denied/Shortcut"));
+        UI_TotalShopEventHandler goodsShop = WaitFor<UI_TotalShopEventHandler>("goods shop");
+        Assert.Equal("Pf_Ui_GoodsShop_new", goodsShop.name.Replace("(Clone)", ""));
+        Assert.Contains("Recommended", goodsShop.transform.Find("Menu").GetComponentsInChildren<UI_TotalShopMenuGridItem>().Select(b => Child<UILabel>(b, "Name").text));
+        UI_WealthShopGridItem ticket = Goods(goodsShop, "Secret shop ticket");
+        Assert.Equal("10", Child<UILabel>(ticket, "Cost").text);
+        Click(ticket.transform.Find("Buy"));
+        UI_ShopBuyPopup_EventHandler buy = WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup");
+        Click(BoxAfter(() => Click(buy.transform.Find("OK")), "Pf_Gui_MessageBox_OK").transform.Find("OK"));
+        Assert.Equal(1, Count(SecretShopTicket));
+        int crystals = Count(Crystal);
+        Close(goodsShop);
+
+        // Back at the entrance, it shows the ticket held; Enter takes it and opens the market with its three slots.
+        Assert.True(RunUntil(() => entrance.gameObject.activeInHierarchy, 5), "back at the entrance");
         Assert.False(entrance.transform.Find("Denied").gameObject.activeSelf);
         Assert.Equal("1", Child<UILabel>(entrance, "Basic/Amount").text);
         Click(entrance.transform.Find("Basic/Enter"));

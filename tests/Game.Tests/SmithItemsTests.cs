@@ -59,9 +59,20 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(smith.gameObject.activeInHierarchy);
         BackToLobby();
 
-        // The side menu's Smith opens the same screen.
+        // The side menu's Smith opens the same screen. Ten more items cost 100 gold, more than the player has left: the
+        // dismantling is refused with its message, and nothing is taken.
+        Give(SecretArt, 10);
+        gold = Owned(Gold);
         Click(Lobby.transform.Find("Menu/Smith"));
         Assert.True(RunUntil(() => smith.gameObject.activeInHierarchy, 5), "smith from the side menu");
+        foreach (var slot in smith.GetComponentsInChildren<UI_ResolutionSlot_EventHandler>().Where(s => s.GetComponent<InvenStorageSlot>().ItemInstance != null)) Click(slot);
+        Assert.Equal("100", Text(smith, "Price"));
+        Assert.True(gold < 100, "the gold left");
+        MessageBox_EventHandler refusal = BoxAfter(() => Click(smith.transform.Find("Resolution")), "Pf_Gui_MessageBox_OK");
+        Assert.Equal("You do not have enough gold.", Text(refusal, "Text"));
+        Click(refusal.transform.Find("OK"));
+        Assert.Equal(10, Owned(SecretArt));
+        Assert.Equal(gold, Owned(Gold));
         BackToLobby();
     }
 
@@ -129,6 +140,15 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("10", Text(popup, "MaxSubStat/1/Value"));
         Click(popup.transform.Find("Close"));
         Assert.True(RunUntil(() => popup == null, 5), "item info closed");
+
+        // Gold's click opens the goods info: its name and how much the player owns.
+        Click(info.transform.Find("Panel/Rewards").Cast<Transform>()
+            .Single(t => t.GetComponent<WorldMap_StageInfo_StageReward_GridItem_Eventhandler>().ITEM_TEMPLATE.ItemTemplateID == Gold));
+        popup = WaitFor<StageInfo_ItemPopupInfo_EventHandler>("gold's info");
+        Assert.Equal("Gold", Text(popup, "Name"));
+        Assert.Equal(Owned(Gold).ToString(), Text(popup, "Owned"));
+        Click(popup.transform.Find("Close"));
+        Assert.True(RunUntil(() => popup == null, 5), "gold's info closed");
         Click(info.transform.Find("Panel/Close"));
         BackToLobby();
     }
