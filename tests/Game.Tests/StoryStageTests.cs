@@ -6,12 +6,13 @@ using static LobbyFixture;
 /// <summary>
 /// The story stage from the lobby, as a player plays it by clicks: the world map, a stage's tile, the stage info, the
 /// deck and its start; the stage's scene (Stage_Field) under auto battle, its result and the lobby again; a lost
-/// stage's revival, a three-star stage's fast clear, repeat battle and the pause. Each test plays its own stage of
-/// episode 1 (one weak monster in one wave).
+/// stage's revival, a won stage's additional reward, a three-star stage's fast clear and its buy-back, the episode's star
+/// reward, repeat battle until the stamina is spent, and the pause. Each test plays its own stage of episode 1 (one weak
+/// monster in one wave).
 /// </summary>
 public class StoryStageTests : IClassFixture<LobbyFixture>
 {
-    const int Gold = 1001, Stamina = 1003, FastClearTicket = 1051, RevivalStone = 1071;
+    const int Gold = 1001, Crystal = 1002, Stamina = 1003, FastClearTicket = 1051, RevivalStone = 1071;
 
     public StoryStageTests(LobbyFixture lobby)
     {
@@ -90,6 +91,25 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         return result;
     }
 
+    /// <summary>
+    /// A won stage's result deals the additional reward: the stage's choice reward (5 crystals) on a card. The player picks
+    /// it (free) and its OK closes it; the result, its buttons faded in, is returned.
+    /// </summary>
+    static GameResult_Stage_EventHandler PickTheAdditionalReward(double seconds = 10)
+    {
+        UI_Additional_Reward_EventHandler additional = WaitFor<UI_Additional_Reward_EventHandler>("additional reward", seconds);
+        GameResult_Stage_EventHandler result = Object.FindObjectOfType<GameResult_Stage_EventHandler>();
+        Transform ok = additional.transform.Find("OK");
+        int crystals = Count(Crystal);
+        Click(additional.transform.Find("Card1"));
+        Assert.True(RunUntil(() => ok.gameObject.activeSelf, 5), "OK after the pick");
+        Assert.Equal(crystals + 5, Count(Crystal));
+        Click(ok);
+        UIWidget buttons = result.transform.Find("Result/Panel/Buttons").GetComponent<UIWidget>();
+        Assert.True(RunUntil(() => buttons.alpha == 1f, 10), "the result's buttons");
+        return result;
+    }
+
     [Fact]
     public void AStoryStageFromTheWorldMapIsPlayedUnderAutoBattleClearedAndPaidAndOnceItHasThreeStarsFastCleared()
     {
@@ -157,6 +177,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         GameResult_Stage_EventHandler won = Result();
         Assert.True(won.transform.Find("Result/Success").gameObject.activeSelf);
         Assert.Equal(1, Played(2).CLEAR_COUNT);
+        PickTheAdditionalReward();
         Click(won.transform.Find("Result/Panel/Buttons/Lobby"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY), 10), "the lobby again");
     }
