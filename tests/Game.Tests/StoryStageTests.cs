@@ -183,7 +183,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
-    public void RepeatBattlePlaysTheStageAgainUntilItIsTurnedOffAndThePauseLeavesTheStage()
+    public void RepeatBattlePlaysTheStageAgainUntilItIsTurnedOffOrTheStaminaIsSpentAndThePauseLeavesTheStage()
     {
         try
         {
@@ -214,11 +214,26 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
             Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10), "the world map again");
             Assert.False(RepeatBattle.IsRepeatingBattle());
             Assert.Equal(1, Played(3).CLEAR_COUNT);
+
+            // On again, the repeat plays until the stamina is spent; the last result stops it and deals the additional
+            // reward. Back in the lobby, the top menu shows no stamina left.
+            deck = OpenDeck(3);
+            Click(deck.transform.Find("RepeatOff"));
+            Click(WaitFor<Ui_Repeat_EventHandler>("repeat's exit conditions").transform.Find("Confirm"));
+            Click(deck.transform.Find("Start"));
+            AutoBattle(Playing());
+            GameResult_Stage_EventHandler last = PickTheAdditionalReward(120);
+            Assert.Equal(0, Count(Stamina));
+            Click(last.transform.Find("Result/Panel/Buttons/Lobby"));
+            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
+            Assert.Equal("0/30", UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Stamina").GetComponent<UILabel>().text);
         }
         finally
         {
-            // A repeat left on would play on into the next test.
+            // A repeat left on would play on into the next test; the other tests' plays take stamina.
             RepeatBattle.FlushRepeatData();
+            if (Count(Stamina) < 10)
+                Give(Stamina, 10);
         }
     }
 
