@@ -124,6 +124,10 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         GameResult_Stage_EventHandler result = Result();
         Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Gold").GetComponent<UILabel>().text == "100", 5), "the result's gold");
+        // The exp it paid, and the hero's level after it.
+        Assert.Equal("+100", result.transform.Find("Result/Panel/Exp").GetComponent<UILabel>().text);
+        Assert.Equal(Self.Character_Instance.GetCharacterData(Self.User_Instance.SelectTreeIndex).LEVEL.ToString(),
+            result.transform.Find("Result/Panel/Level").GetComponent<UILabel>().text);
         Assert.Equal(1, Played(1).CLEAR_COUNT);
         Assert.Equal(3, Played(1).STAR_COUNT);
         Assert.Equal(gold + 100, Count(Gold));
