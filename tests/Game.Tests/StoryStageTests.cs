@@ -153,6 +153,27 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Assert.Equal(1, Played(1).FAST_CLEAR_USE_COUNT);
         Assert.Equal("2 / 3", info.transform.Find("Panel/FastClear/Count").GetComponent<UILabel>().text);
         Click(fastClear.transform.Find("OK"));
+
+        // The day's other two clears; then the used clears are bought back: the buy-back popup tells the price (10 gold),
+        // and its OK pays it and gives the three clears back.
+        Give(FastClearTicket, 2);
+        Transform count = info.transform.Find("Panel/FastClear/Count");
+        for (int left = 1; left >= 0; left--)
+        {
+            Click(info.transform.Find("Panel/FastClear"));
+            Click(WaitFor<Popup_FastClearCheck>("fast clear's confirm").transform.Find("OK"));
+            Assert.True(RunUntil(() => count.GetComponent<UILabel>().text == left + " / 3", 5), "the fast clear was not played");
+            Click(WaitFor<UI_FastClear_Result_EventHandler>("fast clear's result").transform.Find("OK"));
+        }
+        gold = Count(Gold);
+        Click(info.transform.Find("Panel/FastClear"));
+        UI_Buy_Recovery_Ticket_Popup buyBack = WaitFor<UI_Buy_Recovery_Ticket_Popup>("the fast clears' buy-back");
+        Assert.Equal("Fast clears used up", buyBack.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("x 10", buyBack.transform.Find("Count").GetComponent<UILabel>().text);
+        Click(buyBack.transform.Find("OK"));
+        Assert.True(RunUntil(() => count.GetComponent<UILabel>().text == "3 / 3", 5), "the fast clears were not given back");
+        Assert.Equal(gold - 10, Count(Gold));
+        Assert.Equal(0, Played(1).FAST_CLEAR_USE_COUNT);
     }
 
     [Fact]
