@@ -111,7 +111,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
-    public void AStoryStageFromTheWorldMapIsPlayedUnderAutoBattleClearedAndPaidAndOnceItHasThreeStarsFastCleared()
+    public void AStoryStageFromTheWorldMapIsPlayedUnderAutoBattleClearedAndPaidAndOnceItHasThreeStarsFastClearedAndItsEpisodesStarRewardClaimed()
     {
         int stamina = Count(Stamina), gold = Count(Gold);
         WorldMapDeckSetting_EventHandler deck = OpenDeck(1);
@@ -174,6 +174,29 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => count.GetComponent<UILabel>().text == "3 / 3", 5), "the fast clears were not given back");
         Assert.Equal(gold - 10, Count(Gold));
         Assert.Equal(0, Played(1).FAST_CLEAR_USE_COUNT);
+
+        // The episode's three stars open the box of its star reward on the world map. The box claims it: the reward's popup
+        // tells it (20 crystals), and the box stays open. The reward waits in the post box, which the popup opens; its row
+        // gives the crystals.
+        Click(info.transform.Find("Panel/Close"));
+        UI_WorldMap_EventHandler map = UI_WorldMap_EventHandler.Instance;
+        Click(map.transform.Find("Box1/Locked"));
+        UI_StarRewardPopup_EventHandler reward = WaitFor<UI_StarRewardPopup_EventHandler>("the star reward", 10);
+        Assert.Equal("Episode 1 (Easy): the reward for 3 stars", reward.transform.Find("Message").GetComponent<UILabel>().text);
+        Assert.Equal("20", reward.transform.Find("Count").GetComponent<UILabel>().text);
+        Assert.True(map.transform.Find("Box1/Opened").gameObject.activeSelf);
+        Assert.False(map.transform.Find("Box1/Locked").gameObject.activeSelf);
+        Click(reward.transform.Find("PostBox"));
+        UI_PostBox_EventHandler box = WaitFor<UI_PostBox_EventHandler>("post box");
+        UI_PostBoxGridItem_EventHandler post = null;
+        Assert.True(RunUntil(() => (post = System.Array.Find(box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>(),
+            r => r.POSTBOX_INSTANCE_DATA.ITEM_TID == Crystal && r.POSTBOX_INSTANCE_DATA.ITEM_COUNT == 20)) != null, 5), "the star reward's post");
+        int crystals = Count(Crystal);
+        Click(post.transform.Find("Recv"));
+        Assert.True(RunUntil(() => Count(Crystal) == crystals + 20, 5), "the star reward was not received");
+        Click(WaitFor<UI_Mission_Reward_EventHandler>("the reward's notice").transform.Find("Back"));
+        Click(box.transform.Find("Close"));
+        Assert.True(RunUntil(() => !box.gameObject.activeInHierarchy, 5), "the post box stayed");
     }
 
     [Fact]
