@@ -6,12 +6,13 @@ using static LobbyFixture;
 /// <summary>
 /// The story stage from the lobby, as a player plays it by clicks: the world map, a stage's tile, the stage info, the
 /// deck and its start; the stage's scene (Stage_Field) under auto battle, its result and the lobby again; a lost
-/// stage's revival, a three-star stage's fast clear, repeat battle and the pause. Each test plays its own stage of
-/// episode 1 (one weak monster in one wave).
+/// stage's revival, a won stage's additional reward, a three-star stage's fast clear and its buy-back, the episode's star
+/// reward, repeat battle until the stamina is spent, and the pause. Each test plays its own stage of episode 1 (one weak
+/// monster in one wave).
 /// </summary>
 public class StoryStageTests : IClassFixture<LobbyFixture>
 {
-    const int Gold = 1001, Stamina = 1003, FastClearTicket = 1051, RevivalStone = 1071;
+    const int Gold = 1001, Crystal = 1002, Stamina = 1003, FastClearTicket = 1051, RevivalStone = 1071;
 
     public StoryStageTests(LobbyFixture lobby)
     {
@@ -90,8 +91,27 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         return result;
     }
 
+    /// <summary>
+    /// A won stage's result deals the additional reward: the stage's choice reward (5 crystals) on a card. The player picks
+    /// it (free) and its OK closes it; the result, its buttons faded in, is returned.
+    /// </summary>
+    static GameResult_Stage_EventHandler PickTheAdditionalReward(double seconds = 10)
+    {
+        UI_Additional_Reward_EventHandler additional = WaitFor<UI_Additional_Reward_EventHandler>("additional reward", seconds);
+        GameResult_Stage_EventHandler result = Object.FindObjectOfType<GameResult_Stage_EventHandler>();
+        Transform ok = additional.transform.Find("OK");
+        int crystals = Count(Crystal);
+        Click(additional.transform.Find("Card1"));
+        Assert.True(RunUntil(() => ok.gameObject.activeSelf, 5), "OK after the pick");
+        Assert.Equal(crystals + 5, Count(Crystal));
+        Click(ok);
+        UIWidget buttons = result.transform.Find("Result/Panel/Buttons").GetComponent<UIWidget>();
+        Assert.True(RunUntil(() => buttons.alpha == 1f, 10), "the result's buttons");
+        return result;
+    }
+
     [Fact]
-    public void AStoryStageFromTheWorldMapIsPlayedUnderAutoBattleClearedAndPaidAndOnceItHasThreeStarsFastCleared()
+    public void AStoryStageFromTheWorldMapIsPlayedUnderAutoBattleClearedAndPaidAndOnceItHasThreeStarsFastClearedAndItsEpisodesStarRewardClaimed()
     {
         int stamina = Count(Stamina), gold = Count(Gold);
         WorldMapDeckSetting_EventHandler deck = OpenDeck(1);
@@ -104,6 +124,10 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         GameResult_Stage_EventHandler result = Result();
         Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Gold").GetComponent<UILabel>().text == "100", 5), "the result's gold");
+        // The exp it paid, and the hero's level after it.
+        Assert.Equal("+100", result.transform.Find("Result/Panel/Exp").GetComponent<UILabel>().text);
+        Assert.Equal(Self.Character_Instance.GetCharacterData(Self.User_Instance.SelectTreeIndex).LEVEL.ToString(),
+            result.transform.Find("Result/Panel/Level").GetComponent<UILabel>().text);
         Assert.Equal(1, Played(1).CLEAR_COUNT);
         Assert.Equal(3, Played(1).STAR_COUNT);
         Assert.Equal(gold + 100, Count(Gold));
@@ -129,6 +153,50 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Assert.Equal(1, Played(1).FAST_CLEAR_USE_COUNT);
         Assert.Equal("2 / 3", info.transform.Find("Panel/FastClear/Count").GetComponent<UILabel>().text);
         Click(fastClear.transform.Find("OK"));
+
+        // The day's other two clears; then the used clears are bought back: the buy-back popup tells the price (10 gold),
+        // and its OK pays it and gives the three clears back.
+        Give(FastClearTicket, 2);
+        Transform count = info.transform.Find("Panel/FastClear/Count");
+        for (int left = 1; left >= 0; left--)
+        {
+            Click(info.transform.Find("Panel/FastClear"));
+            Click(WaitFor<Popup_FastClearCheck>("fast clear's confirm").transform.Find("OK"));
+            Assert.True(RunUntil(() => count.GetComponent<UILabel>().text == left + " / 3", 5), "the fast clear was not played");
+            Click(WaitFor<UI_FastClear_Result_EventHandler>("fast clear's result").transform.Find("OK"));
+        }
+        gold = Count(Gold);
+        Click(info.transform.Find("Panel/FastClear"));
+        UI_Buy_Recovery_Ticket_Popup buyBack = WaitFor<UI_Buy_Recovery_Ticket_Popup>("the fast clears' buy-back");
+        Assert.Equal("Fast clears used up", buyBack.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("x 10", buyBack.transform.Find("Count").GetComponent<UILabel>().text);
+        Click(buyBack.transform.Find("OK"));
+        Assert.True(RunUntil(() => count.GetComponent<UILabel>().text == "3 / 3", 5), "the fast clears were not given back");
+        Assert.Equal(gold - 10, Count(Gold));
+        Assert.Equal(0, Played(1).FAST_CLEAR_USE_COUNT);
+
+        // The episode's three stars open the box of its star reward on the world map. The box claims it: the reward's popup
+        // tells it (20 crystals), and the box stays open. The reward waits in the post box, which the popup opens; its row
+        // gives the crystals.
+        Click(info.transform.Find("Panel/Close"));
+        UI_WorldMap_EventHandler map = UI_WorldMap_EventHandler.Instance;
+        Click(map.transform.Find("Box1/Locked"));
+        UI_StarRewardPopup_EventHandler reward = WaitFor<UI_StarRewardPopup_EventHandler>("the star reward", 10);
+        Assert.Equal("Episode 1 (Easy): the reward for 3 stars", reward.transform.Find("Message").GetComponent<UILabel>().text);
+        Assert.Equal("20", reward.transform.Find("Count").GetComponent<UILabel>().text);
+        Assert.True(map.transform.Find("Box1/Opened").gameObject.activeSelf);
+        Assert.False(map.transform.Find("Box1/Locked").gameObject.activeSelf);
+        Click(reward.transform.Find("PostBox"));
+        UI_PostBox_EventHandler box = WaitFor<UI_PostBox_EventHandler>("post box");
+        UI_PostBoxGridItem_EventHandler post = null;
+        Assert.True(RunUntil(() => (post = System.Array.Find(box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>(),
+            r => r.POSTBOX_INSTANCE_DATA.ITEM_TID == Crystal && r.POSTBOX_INSTANCE_DATA.ITEM_COUNT == 20)) != null, 5), "the star reward's post");
+        int crystals = Count(Crystal);
+        Click(post.transform.Find("Recv"));
+        Assert.True(RunUntil(() => Count(Crystal) == crystals + 20, 5), "the star reward was not received");
+        Click(WaitFor<UI_Mission_Reward_EventHandler>("the reward's notice").transform.Find("Back"));
+        Click(box.transform.Find("Close"));
+        Assert.True(RunUntil(() => !box.gameObject.activeInHierarchy, 5), "the post box stayed");
     }
 
     [Fact]
@@ -157,12 +225,13 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         GameResult_Stage_EventHandler won = Result();
         Assert.True(won.transform.Find("Result/Success").gameObject.activeSelf);
         Assert.Equal(1, Played(2).CLEAR_COUNT);
+        PickTheAdditionalReward();
         Click(won.transform.Find("Result/Panel/Buttons/Lobby"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY), 10), "the lobby again");
     }
 
     [Fact]
-    public void RepeatBattlePlaysTheStageAgainUntilItIsTurnedOffAndThePauseLeavesTheStage()
+    public void RepeatBattlePlaysTheStageAgainUntilItIsTurnedOffOrTheStaminaIsSpentAndThePauseLeavesTheStage()
     {
         try
         {
@@ -193,11 +262,26 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
             Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10), "the world map again");
             Assert.False(RepeatBattle.IsRepeatingBattle());
             Assert.Equal(1, Played(3).CLEAR_COUNT);
+
+            // On again, the repeat plays until the stamina is spent; the last result stops it and deals the additional
+            // reward. Back in the lobby, the top menu shows no stamina left.
+            deck = OpenDeck(3);
+            Click(deck.transform.Find("RepeatOff"));
+            Click(WaitFor<Ui_Repeat_EventHandler>("repeat's exit conditions").transform.Find("Confirm"));
+            Click(deck.transform.Find("Start"));
+            AutoBattle(Playing());
+            GameResult_Stage_EventHandler last = PickTheAdditionalReward(120);
+            Assert.Equal(0, Count(Stamina));
+            Click(last.transform.Find("Result/Panel/Buttons/Lobby"));
+            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
+            Assert.Equal("0/30", UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Stamina").GetComponent<UILabel>().text);
         }
         finally
         {
-            // A repeat left on would play on into the next test.
+            // A repeat left on would play on into the next test; the other tests' plays take stamina.
             RepeatBattle.FlushRepeatData();
+            if (Count(Stamina) < 10)
+                Give(Stamina, 10);
         }
     }
 
