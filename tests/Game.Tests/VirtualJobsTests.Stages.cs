@@ -164,10 +164,21 @@ public partial class VirtualJobsTests
     /// </summary>
     static ePacketResult Revive(eStageTemplateTypeData type, int count)
     {
-        Self.DATA_SET.LastPacketResult = (ePacketResult)(-1);
+        // The revival's own reply's result (the virtual server's periodic ECHO records a success too, at any frame).
+        ePacketResult result = (ePacketResult)(-1);
+        StateManager state = BaseManager<StateManager>.Instance;
+        Net.RegisterTcp(eTCP_MessageType.NONE, (messageType, body) =>
+        {
+            if (messageType == eTCP_MessageType.GAME_REVIVAL) result = Result(body);
+            return state._OnReceivedTCPMessage(messageType, body);
+        });
         Net.SendGameRevival(type, count);
-        for (int i = 0; i < 10 && Self.DATA_SET.LastPacketResult == (ePacketResult)(-1); ++i) EngineLoop.RunFrame();
-        return Self.DATA_SET.LastPacketResult;
+        for (int i = 0; i < 10 && result == (ePacketResult)(-1); ++i) EngineLoop.RunFrame();
+        // The client takes the reply in at the next frame.
+        EngineLoop.RunFrame();
+        EngineLoop.RunFrame();
+        Net.RegisterTcp(eTCP_MessageType.NONE, state._OnReceivedTCPMessage);
+        return result;
     }
 
     [Fact]
