@@ -376,6 +376,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("5", Text(change, "Current/1/Value"));
         Assert.Equal(tickets.ToString(), Text(change, "Tickets"));
         MessageBox_EventHandler ask = BoxAfter(() => Click(change.transform.Find("OK")), "Pf_Gui_MessageBox_OKCANCEL");
+        Assert.Equal("Change the option", Text(ask, "Title"));
+        Assert.Equal("Change this option for an option change ticket?", Text(ask, "Text"));
         Click(ask.transform.Find("OK"));
         Assert.True(RunUntil(() => Owned(OptionTicket) == tickets - 1, 5), "ticket spent");
         Assert.Equal(5f, Self.Item_Instance.GetItem(ring.UUID).GetStat(eItemGrowType.E_ITEM_GROW_TYPE_DYNAMIC_1, 2));
@@ -403,6 +405,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("5", Text(change, "Current/1/Value"));
         Assert.Equal(tickets.ToString(), Text(change, "Tickets"));
         MessageBox_EventHandler ask = BoxAfter(() => Click(change.transform.Find("OK")), "Pf_Gui_MessageBox_OKCANCEL");
+        Assert.Equal("Change the value", Text(ask, "Title"));
+        Assert.Equal("Roll this option's value again for an ability change ticket?", Text(ask, "Text"));
         Click(ask.transform.Find("OK"));
         Assert.True(RunUntil(() => Owned(AbilityTicket) == tickets - 1, 5), "ticket spent");
         Assert.Equal(5f, Self.Item_Instance.GetItem(ring.UUID).GetStat(eItemGrowType.E_ITEM_GROW_TYPE_DYNAMIC_1, 2));
@@ -479,7 +483,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(sell.transform.Find("Plus"));
         Click(sell.transform.Find("Plus"));
         Assert.Equal("2", Text(sell, "Number"));
-        Assert.Contains("]10[-]", Text(sell, "Price"));
+        Assert.EndsWith("]10[-] gold will be received.", Text(sell, "Price"));
         Click(sell.transform.Find("Sell"));
         Assert.True(RunUntil(() => Owned(EnhanceStone) == stones - 2, 5), "stones sold");
         Assert.Equal(gold + 10, Owned(Gold));

@@ -71,6 +71,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         // Its receive button takes the reward: it goes to the post box, the notice tells so, and the row is done.
         UI_Mission_Reward_EventHandler notice = NoticeAfter(row.transform.Find("Recv"));
         Assert.Equal(UI_Mission_Reward_EventHandler.eRewardType.SendPostBox, notice.LIST_ITEM_INSTANCE_INFO.Single().rewardType);
+        Assert.Equal("Crystal x20 was sent to your post box.", notice.transform.Find("Name").GetComponent<UILabel>().text);
         Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("CLEAR_STAGE").COMPLETE);
         Assert.Equal(posts + 1, MissionRewardPosts());
         Assert.True(MissionRow(screen, "CLEAR_STAGE").transform.Find("Complete").gameObject.activeSelf);
@@ -109,6 +110,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         // cleared twice (the first clear counts).
         UI_Mission_Reward_EventHandler notice = NoticeAfter(level1.Find("Complete"));
         Assert.Equal(UI_Mission_Reward_EventHandler.eRewardType.SendPostBox, notice.LIST_ITEM_INSTANCE_INFO.Single().rewardType);
+        Assert.Equal("Crystal x20 was sent to your post box.", notice.transform.Find("Name").GetComponent<UILabel>().text);
         Assert.Equal(posts + 1, MissionRewardPosts());
         Assert.Equal(2, Self.Mission_Instance.GetMissionByDataId("GUIDE_CLEAR_STAGE").LEVEL);
         Assert.True(RunUntil(() => level2.Find("ShortCut").gameObject.activeSelf && !level2.Find("Closed").gameObject.activeSelf, 2), "level 2 doing");
@@ -132,6 +134,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         // The receive-all button takes every completed mission of the tab's four kinds: the reward is posted and shown.
         UI_Mission_Reward_EventHandler notice = NoticeAfter(screen.transform.Find("AllRecv"));
         Assert.Equal(Crystal, notice.LIST_ITEM_INSTANCE_INFO.Single().itemInstanceInfo.TemplateID);
+        Assert.Equal("Crystal x20 was sent to your post box.", notice.transform.Find("Name").GetComponent<UILabel>().text);
         Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("HISTORY_CLEAR_STAGE").COMPLETE);
         Assert.Equal(posts + 1, MissionRewardPosts());
         Assert.True(MissionRow(screen, "HISTORY_CLEAR_STAGE").transform.Find("Complete").gameObject.activeSelf);
@@ -162,6 +165,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         UI_Mission_Reward_EventHandler notice = NoticeAfter(seven.transform.Find("Recv"));
         Assert.Equal(crystals + 7, Self.Item_Instance.GetItemCount(Crystal));
         Assert.Equal(7, notice.LIST_ITEM_INSTANCE_INFO.Single().itemInstanceInfo.Count);
+        Assert.Equal("You got Crystal x7.", notice.transform.Find("Name").GetComponent<UILabel>().text);
         Assert.True(RunUntil(() => box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>().Length == posts - 1, 2), "row gone");
 
         // Receive all takes the rest: the result shows their items, and the box is empty.

@@ -155,7 +155,9 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => help == null || !help.gameObject.activeInHierarchy, 5), "the help closed");
         MissionInstanceData mileage = Self.Mission_Instance.GetMissionByDataId("GACHA_MILEAGE");
         int posts = Self.PostBox_Instance.GetPostBoxList().Count;
-        Click(BoxAfter(() => Click(shop.transform.Find("Mileage/Reward")), "Pf_Gui_MessageBox_OKCANCEL").transform.Find("OK"));
+        MessageBox_EventHandler ask = BoxAfter(() => Click(shop.transform.Find("Mileage/Reward")), "Pf_Gui_MessageBox_OKCANCEL");
+        Assert.Equal("Take the mileage box's reward? It is sent to your post box.", Child<UILabel>(ask, "Text").text);
+        Click(ask.transform.Find("OK"));
         Assert.True(RunUntil(() => Self.PostBox_Instance.GetPostBoxList().Count == posts + 1, 5), "the mileage's reward posted");
         Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("GACHA_MILEAGE").COMPLETE);
         Close(shop);
@@ -227,13 +229,21 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         return shop;
     }
 
-    static void Page(UI_TotalShopEventHandler shop, string page)
+    static void Page(UI_TotalShopEventHandler shop, string name)
     {
-        string name = BaseManager<StringTable>.Instance.GetString("STRING_" + page);
         System.Func<UI_TotalShopMenuGridItem[]> buttons = () => shop.transform.Find("Menu").GetComponentsInChildren<UI_TotalShopMenuGridItem>()
             .Where(b => Child<UILabel>(b, "Name").text == name).ToArray();
-        Assert.True(RunUntil(() => buttons().Length == 1, 5), page);
+        Assert.True(RunUntil(() => buttons().Length == 1, 5), name);
         Click(buttons()[0]);
+    }
+
+    /// <summary>The box that the purchase's answer brings: it tells the purchase.</summary>
+    static MessageBox_EventHandler Bought(System.Action buy)
+    {
+        MessageBox_EventHandler box = BoxAfter(buy, "Pf_Gui_MessageBox_OK");
+        Assert.Equal("Notice", Child<UILabel>(box, "Title").text);
+        Assert.Equal("Purchase complete.", Child<UILabel>(box, "Text").text);
+        return box;
     }
 
     static UI_WealthShopGridItem Goods(UI_TotalShopEventHandler shop, string name)
@@ -260,13 +270,13 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         UI_ShopBuyPopup_EventHandler popup = WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup");
         Assert.Equal("Gold", Child<UILabel>(popup, "Info").text);
         // The purchase is told in a box, and the gold is owned for its price.
-        Click(BoxAfter(() => Click(popup.transform.Find("OK")), "Pf_Gui_MessageBox_OK").transform.Find("OK"));
+        Click(Bought(() => Click(popup.transform.Find("OK"))).transform.Find("OK"));
         Assert.Equal(gold + 1000, Count(Gold));
         Assert.Equal(crystals - 10, Count(Crystal));
 
         // The buy on the gold page fills the crystal mileage's first box; the mileage page's box opens its package
         // popup, whose OK takes the box's reward (posted).
-        Page(shop, "SHOP_PROMOTION_CRYSTAL_MILEAGE_TH");
+        Page(shop, "Crystal mileage");
         Ui_Goods_Shop_Mileage_Grid_Item_Eventhandler box = null;
         Assert.True(RunUntil(() => (box = shop.GetComponentInChildren<Ui_Goods_Shop_Mileage_Grid_Item_Eventhandler>()) != null, 5), "the mileage's box");
         Assert.Equal("First mileage box", Child<UILabel>(box, "Name").text);
@@ -300,7 +310,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
     public void TheLuckyWheelSpinsForATicketAndShowsThePrizeWonAndRefusesASpinWithoutOne()
     {
         UI_TotalShopEventHandler shop = OpenTotalShop();
-        Page(shop, "SHOP_PROMOTION_LUCKY_WHEEL_TH");
+        Page(shop, "Lucky wheel");
         Ui_Roulette_EventHandler wheel = WaitFor<Ui_Roulette_EventHandler>("the lucky wheel");
         Assert.Equal("x500", Child<UILabel>(wheel, "Prizes/Prize1/Count").text);
         Assert.Equal("0", Child<UILabel>(wheel, "Ticket/Count").text);
@@ -333,11 +343,11 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Given(Crystal, 10);
         int crystals = Count(Crystal);
         UI_TotalShopEventHandler shop = OpenTotalShop();
-        Page(shop, "SHOP_MEMBER_PACKAGE_TH");
+        Page(shop, "Member package");
         Assert.False(Self.Login_Instance.HasLoginRewardInstance(eLogInRewardType.LOGIN_REWARD_WEEKLY_FLAT_RATE_1));
         Click(Goods(shop, "Weekly package").transform.Find("Buy"));
         UI_ShopBuyPopup_EventHandler buy = WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup");
-        Click(BoxAfter(() => Click(buy.transform.Find("OK")), "Pf_Gui_MessageBox_OK").transform.Find("OK"));
+        Click(Bought(() => Click(buy.transform.Find("OK"))).transform.Find("OK"));
         Assert.Equal(crystals - 10, Count(Crystal));
         Assert.True(Self.Login_Instance.HasLoginRewardInstance(eLogInRewardType.LOGIN_REWARD_WEEKLY_FLAT_RATE_1), "the package owned");
         Close(shop);
@@ -371,7 +381,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         int tickets = Count(SummonTicket);
         Click(goods.transform.Find("Buy"));
         UI_ShopBuyPopup_EventHandler buy = WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup");
-        Click(BoxAfter(() => Click(buy.transform.Find("OK")), "Pf_Gui_MessageBox_OK").transform.Find("OK"));
+        Click(Bought(() => Click(buy.transform.Find("OK"))).transform.Find("OK"));
         Assert.Equal(tickets + 1, Count(SummonTicket));
         Assert.Equal(crystals - 10, Count(Crystal));
         Close(shop);
@@ -384,10 +394,10 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         // The total shop's growth package page sells the growth package for crystals, which makes its missions.
         Given(Crystal, 10);
         UI_TotalShopEventHandler shop = OpenTotalShop();
-        Page(shop, "SHOP_GROWTH_PACKAGE_TH");
+        Page(shop, "Growth package");
         Click(Goods(shop, "Growth package").transform.Find("Buy"));
         UI_ShopBuyPopup_EventHandler buy = WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup");
-        Click(BoxAfter(() => Click(buy.transform.Find("OK")), "Pf_Gui_MessageBox_OK").transform.Find("OK"));
+        Click(Bought(() => Click(buy.transform.Find("OK"))).transform.Find("OK"));
         Assert.Single(Self.Mission_Instance.GetMissionList(eMissionInfoType.E_MISSION_INFO_TYPE_GROWTH_PACKAGE_1));
         Close(shop);
 
@@ -414,7 +424,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("total shop");
         Click(Goods(shop, "Stamina").transform.Find("Buy"));
         UI_ShopBuyPopup_EventHandler buy = WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup");
-        Click(BoxAfter(() => Click(buy.transform.Find("OK")), "Pf_Gui_MessageBox_OK").transform.Find("OK"));
+        Click(Bought(() => Click(buy.transform.Find("OK"))).transform.Find("OK"));
         Assert.Equal(stamina + 30, Count(Stamina));
         Assert.Equal(crystals - 10, Count(Crystal));
         Close(shop);

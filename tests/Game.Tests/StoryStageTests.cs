@@ -145,6 +145,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Transform revival = lost.transform.Find("Revival");
         Assert.True(RunUntil(() => revival.gameObject.activeInHierarchy, 5), "the revival was not offered");
         Assert.Equal("1", revival.Find("Held").GetComponent<UILabel>().text);
+        Assert.Equal("Revive the team for 1?", revival.Find("Message").GetComponent<UILabel>().text);
 
         // Revived, the hero is back with its HP and the play goes on to the clear.
         Click(revival.Find("Revive"));
