@@ -178,10 +178,10 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         ingots = Count(Ingot);
         Click(shop.transform.Find("Gold/Buy"));
         UI_GachaBuy_Popup_EventHandler confirm = WaitFor<UI_GachaBuy_Popup_EventHandler>("gacha buy popup");
-        MessageBox_EventHandler ask = BoxAfter(() => Click(confirm.transform.Find("OK")), "Pf_Gui_MessageBox_OKCANCEL");
-        Assert.Equal("Not enough to draw", Child<UILabel>(ask, "Title").text);
-        Assert.Equal("Not enough Summon ticket (short by 1). Use 10 Crystal instead?", Child<UILabel>(ask, "Text").text);
-        Click(ask.transform.Find("OK"));
+        MessageBox_EventHandler pay = BoxAfter(() => Click(confirm.transform.Find("OK")), "Pf_Gui_MessageBox_OKCANCEL");
+        Assert.Equal("Not enough to draw", Child<UILabel>(pay, "Title").text);
+        Assert.Equal("Not enough Summon ticket (short by 1). Use 10 Crystal instead?", Child<UILabel>(pay, "Text").text);
+        Click(pay.transform.Find("OK"));
         turnAndEnd(WaitFor<UI_Gacha_EventHandler>("the second draw's show"));
         Assert.Equal(crystals - 10, Count(Crystal));
         Assert.Equal(0, Count(SummonTicket));
