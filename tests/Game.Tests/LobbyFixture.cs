@@ -79,6 +79,8 @@ public class LobbyFixture : IDisposable
         // A new start: no user is known yet (as after the user manager's own reset), no packet waits for its answer, and
         // the state manager is the first scene's own, made in client mode (not one that another test made in its mode).
         ((IManagerEntity)UserManager.Instance).ResetManager();
+        // Nor his guild (a real-mode player's, whose exp bonus a later player's result would add).
+        ((IManagerEntity)BaseManager<ClientGuildManager>.Instance).ResetManager();
         PacketGateKeeper.Clear();
         // No emergence raid that an earlier player discovered is shown again by a stage's result.
         BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaid_Discovery_StageTemplate = null;

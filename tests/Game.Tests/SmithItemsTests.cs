@@ -167,7 +167,7 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
         UI_HotTimePopup_Eventhandler hotTime = WaitFor<UI_HotTimePopup_Eventhandler>("hot time popup");
         PressBack();
         Assert.True(RunUntil(() => hotTime == null, 5), "popup closed");
-        Assert.Null(Object.FindObjectOfType<MessageBox_EventHandler>());
+        Assert.Null(Prompt());
 
         // Each press closes a popup still on the game's popup stack (the running events' popup that the day's first lobby
         // shows; a screen's pages kept hidden, such as the masters' level page once that screen was open); then back
@@ -176,10 +176,10 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
         for (int press = 0; press < 10 && prompt == null; press++)
         {
             PressBack();
-            prompt = Object.FindObjectOfType<MessageBox_EventHandler>();
+            prompt = Prompt();
         }
         Assert.Null(Object.FindObjectOfType<UI_EventPopup_EventHandler>());
-        Assert.Equal("Pf_Gui_MessageBox_OKCANCEL", prompt.name);
+        Assert.NotNull(prompt);
         Assert.Equal(new[] { "Quit", "Quit the game?" },
             new[] { prompt.transform.Find("Title").GetComponent<UILabel>().text, prompt.transform.Find("Text").GetComponent<UILabel>().text });
         Click(prompt.transform.Find("Cancel"));
@@ -199,6 +199,12 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
         }
         finally { quit.SetValue(null, false); }
         Assert.True(RunUntil(() => prompt == null, 5), "prompt closed");
+    }
+
+    /// <summary>The close prompt (an OK box of a message that came meanwhile is another).</summary>
+    static MessageBox_EventHandler Prompt()
+    {
+        return Object.FindObjectsOfType<MessageBox_EventHandler>().FirstOrDefault(b => b.name == "Pf_Gui_MessageBox_OKCANCEL");
     }
 
     /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
