@@ -82,6 +82,10 @@ public class LobbyFixture : IDisposable
         // Nor his guild (a real-mode player's, whose exp bonus a later player's result would add).
         ((IManagerEntity)BaseManager<ClientGuildManager>.Instance).ResetManager();
         PacketGateKeeper.Clear();
+        // Nor a mini-loading of a request whose answer never came (a virtual-mode guild screen's), which keeps the input
+        // gate closed: cleared as the network's reconnect clears them.
+        BaseManager<MiniLoadingManager>.Instance.AllFinishMiniLoading();
+        UIGateKeeper.ForceOpen();
         // No emergence raid that an earlier player discovered is shown again by a stage's result.
         BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaid_Discovery_StageTemplate = null;
         StateManager made = UnityEngine.Object.FindObjectOfType<StateManager>();
