@@ -7,7 +7,7 @@ using static LobbyFixture;
 /// <summary>
 /// A master summoned with his stones from the masters' panel, by clicks, by a player from the lobby (LobbyFixture) who
 /// owns another master (the tower, made for him through the virtual server's summon packet) but not the mate; the
-/// tower's skill page.
+/// tower's skill page and the mate's.
 /// </summary>
 public class MasterSummonTests : IClassFixture<LobbyFixture>
 {
@@ -169,6 +169,13 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Assert.True(mate.IS_REAL_MASTER);
         Assert.True(mate.transform.Find("Real").gameObject.activeSelf);
         Assert.False(mate.transform.Find("Virtual").gameObject.activeSelf);
+
+        // His skill page shows his skill (his skill row's condition, of the level one) at level 1.
+        Click(panel.transform.Find("MasterInfo/Tabs/SkillsTab"));
+        Transform skills = panel.transform.Find("MasterInfo/Tabs/Skills");
+        Assert.True(skills.gameObject.activeInHierarchy);
+        Assert.Equal("Battle cry", Text(skills, "Active/Name"));
+        Assert.Equal("LV.1", Text(skills, "Active/Level"));
         PreviewMade();
         UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
         Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "lobby");
