@@ -270,6 +270,29 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
             .GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON).TemplateID);
         Assert.Equal("0/50", Text(equipment, "SlotCount"));
         Assert.Equal("Mate's blade", Text(equipment.transform.Find("Weapon").GetComponentInChildren<UI_Troop_Equipment_GridItem>(), "Name"));
+
+        // The worn blade clicked shows its info's left side; its UnEquip takes it off: the mate wears no weapon, on the
+        // server too, and the info closes with the blade back in the grid.
+        Func<CharacterInstanceData> onServer = () => BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID);
+        Click(equipment.transform.Find("Weapon").GetComponentInChildren<UI_Troop_Equipment_GridItem>());
+        Transform info = equipment.transform.Find("WeaponInfo");
+        Assert.True(info.Find("Left").gameObject.activeInHierarchy);
+        Assert.False(info.Find("Right").gameObject.activeSelf);
+        Assert.Equal("Mate's blade", Text(info.Find("Left/Item").GetChild(0), "Name"));
+        Click(info.Find("Left/UnEquip"));
+        Assert.True(RunUntil(() => mate.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON) == null && !info.gameObject.activeSelf, 5), "blade taken off");
+        Assert.Null(onServer().GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON));
+        Assert.Equal("1/50", Text(equipment, "SlotCount"));
+        Assert.Equal(new[] { "Mate's blade" }, equipment.transform.Find("Grid").GetComponentsInChildren<UI_Troop_Equipment_GridItem>().Select(i => Text(i, "Name")));
+
+        // The blade clicked in the grid shows its info's right side; its Equip puts it on again.
+        Click(equipment.transform.Find("Grid").GetComponentInChildren<UI_Troop_Equipment_GridItem>());
+        Assert.True(info.Find("Right").gameObject.activeInHierarchy);
+        Click(info.Find("Right/Equip"));
+        Assert.True(RunUntil(() => mate.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON) != null && !info.gameObject.activeSelf, 5), "blade worn again");
+        Assert.Equal(MateBlade, onServer().GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON).TemplateID);
+        Assert.Equal("0/50", Text(equipment, "SlotCount"));
+        Assert.Equal("Mate's blade", Text(equipment.transform.Find("Weapon").GetComponentInChildren<UI_Troop_Equipment_GridItem>(), "Name"));
         BackToLobby();
     }
 
