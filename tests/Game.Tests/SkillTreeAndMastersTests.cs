@@ -200,6 +200,17 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal("TroopView_2(Clone)", view.name);
         Assert.Same(mate, view.TROOP_CHARACTER.GetComponent<HaObject>().InstanceData);
 
+        // The master info shows the mate's name, level, life and defence (his level's), and his attack and combat power
+        // (more with a weapon worn).
+        Transform info = panel.transform.Find("MasterInfo/Tabs/Info");
+        Assert.True(info.gameObject.activeInHierarchy);
+        Assert.Equal("Mate", Text(info, "Name"));
+        Assert.Equal(mate.LEVEL.ToString(), Text(info, "Level"));
+        Assert.Equal("1,000", Text(info, "Life"));
+        Assert.Equal("1,000", Text(info, "Defence"));
+        Assert.Matches("^[1-9][0-9,]*$", Text(info, "Attack"));
+        Assert.Matches("^[1-9][0-9,]*$", Text(info, "Power"));
+
         // The top menu's Back leaves it for the lobby, and the preview goes.
         UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
         Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy && view == null, 5), "lobby");
