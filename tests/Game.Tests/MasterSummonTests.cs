@@ -170,12 +170,15 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Assert.True(mate.transform.Find("Real").gameObject.activeSelf);
         Assert.False(mate.transform.Find("Virtual").gameObject.activeSelf);
 
-        // His skill page shows his skill (his skill row's condition, of the level one) at level 1.
+        // His skill page shows his skill (his skill row's condition, of the level one) at level 1, its next level's ten
+        // gold, and the level limit (he is at level 1).
         Click(panel.transform.Find("MasterInfo/Tabs/SkillsTab"));
         Transform skills = panel.transform.Find("MasterInfo/Tabs/Skills");
         Assert.True(skills.gameObject.activeInHierarchy);
         Assert.Equal("Battle cry", Text(skills, "Active/Name"));
         Assert.Equal("LV.1", Text(skills, "Active/Level"));
+        Assert.Equal("10", Text(skills, "Active/Cost"));
+        Assert.True(skills.Find("Active/LevelUpOff").gameObject.activeSelf);
         PreviewMade();
         UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
         Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "lobby");
