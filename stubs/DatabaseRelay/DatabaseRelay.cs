@@ -23,7 +23,7 @@ public sealed class DatabaseRelay
 
     const int CommonDBIndex = 100;
     const int Success = 1, Failed = 2;
-    const int Get = 1, GetAll = 2, Set = 3, Delete = 4, Bulk = 5, GetRDB = 6;
+    const int Get = 1, GetAll = 2, Set = 3, Delete = 4, GetRDB = 6;
 
     /// <summary>Each request and its answer are written to the console (environment variable RELAY_TRACE set).</summary>
     static readonly bool Trace = Environment.GetEnvironmentVariable("RELAY_TRACE") != null;
@@ -53,12 +53,6 @@ public sealed class DatabaseRelay
         var relay = new DatabaseRelay(listener, connection ?? DefaultConnection);
         new Thread(relay.AcceptLoop) { IsBackground = true, Name = "relay accept" }.Start();
         return relay;
-    }
-
-    public void Stop()
-    {
-        m_running = false;
-        try { m_listener.Stop(); } catch (Exception) { }
     }
 
     void AcceptLoop()

@@ -19,11 +19,11 @@ namespace Google
     /// <summary>A signed-in user; this stand-in never hands one out.</summary>
     public class GoogleSignInUser
     {
-        public string UserId { get; internal set; }
-        public string Email { get; internal set; }
-        public string DisplayName { get; internal set; }
-        public string GivenName { get; internal set; }
-        public string FamilyName { get; internal set; }
+        public string UserId { get; }
+        public string Email { get; }
+        public string DisplayName { get; }
+        public string GivenName { get; }
+        public string FamilyName { get; }
     }
 
     public class GoogleSignIn

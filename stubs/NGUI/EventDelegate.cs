@@ -26,7 +26,7 @@ public class EventDelegate
 
     /// <summary>The behaviour whose method is called (null for a delegate of another object).</summary>
     public MonoBehaviour target { get { return mTarget; } set { mTarget = value; mHasTarget = !ReferenceEquals(value, null); mCallback = null; } }
-    public string methodName { get { return mMethodName; } set { mMethodName = value; mCallback = null; } }
+    public string methodName { get { return mMethodName; } }
 
     public void Set(Callback call)
     {

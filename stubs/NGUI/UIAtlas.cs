@@ -7,8 +7,8 @@ public class UIAtlas : MonoBehaviour
     Material material;
     List<UISpriteData> mSprites = new List<UISpriteData>();
 
-    public Material spriteMaterial { get { return material; } set { material = value; } }
-    public List<UISpriteData> spriteList { get { return mSprites; } set { mSprites = value ?? new List<UISpriteData>(); } }
+    public Material spriteMaterial { get { return material; } }
+    public List<UISpriteData> spriteList { get { return mSprites; } }
 
     /// <summary>The sprite of that name, or null.</summary>
     public UISpriteData GetSprite(string name)

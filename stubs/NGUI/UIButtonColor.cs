@@ -60,7 +60,6 @@ public class UIButtonColor : MonoBehaviour
         if (isEnabled) SetState(isPressed ? State.Pressed : State.Normal, false);
     }
 
-    protected virtual void OnDragOver() { if (isEnabled) SetState(State.Pressed, false); }
     protected virtual void OnDragOut() { if (isEnabled) SetState(State.Normal, false); }
 
     /// <summary>Puts the button into a state and tints its target at once.</summary>

@@ -15,7 +15,7 @@ public class UIPanel : MonoBehaviour
 
     public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
     public int depth { get { return mDepth; } set { mDepth = value; } }
-    public UIDrawCall.Clipping clipping { get { return mClipping; } set { mClipping = value; } }
+    public UIDrawCall.Clipping clipping { get { return mClipping; } }
 
     /// <summary>The clip region: centre (x, y) and size (z, w), in the panel's local space.</summary>
     public Vector4 baseClipRegion { get { return mClipRange; } set { mClipRange = value; } }

@@ -1,6 +1,5 @@
 // Stands in for NGUI (UITable): lays its children out in rows of `columns`, each cell as large
-// as the widgets of its child, when Reposition() is called or on the next Update after
-// repositionNow is set.
+// as the widgets of its child, when Reposition() is called.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,12 +24,7 @@ public class UITable : MonoBehaviour
     public Vector2 padding = Vector2.zero;
     public OnReposition onReposition;
 
-    protected bool mReposition;
-
-    public bool repositionNow { set { if (value) { mReposition = true; enabled = true; } } }
-
     protected virtual void Start() { Reposition(); }
-    protected virtual void Update() { if (mReposition) Reposition(); }
 
     /// <summary>The children that take cells, in layout order.</summary>
     public List<Transform> GetChildList()
@@ -49,7 +43,6 @@ public class UITable : MonoBehaviour
     /// <summary>Places every child now: left to right, then row under row (or above, going Up).</summary>
     public void Reposition()
     {
-        mReposition = false;
         List<Transform> children = GetChildList();
         int n = children.Count;
         if (n == 0) { if (onReposition != null) onReposition(); return; }

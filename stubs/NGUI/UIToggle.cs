@@ -31,7 +31,7 @@ public class UIToggle : MonoBehaviour
         }
     }
 
-    public bool isChecked { get { return value; } set { this.value = value; } }
+    public bool isChecked { get { return value; } }
 
     /// <summary>The toggle of the group that is on, or null.</summary>
     public static UIToggle GetActiveToggle(int group)

@@ -39,7 +39,6 @@ public class UIWidget : MonoBehaviour
     protected Pivot mPivot = Pivot.Center;
     protected int mWidth = 100;
     protected int mHeight = 100;
-    protected int mDepth = 0;
 
     public AnchorPoint leftAnchor = new AnchorPoint(0f);
     public AnchorPoint rightAnchor = new AnchorPoint(1f);
@@ -50,12 +49,10 @@ public class UIWidget : MonoBehaviour
     bool mPanelFound;
 
     public GameObject cachedGameObject { get { return gameObject; } }
-    public Transform cachedTransform { get { return transform; } }
 
     public virtual Color color { get { return mColor; } set { mColor = value; } }
     public virtual float alpha { get { return mColor.a; } set { Color c = mColor; c.a = value; color = c; } }
-    public virtual int depth { get { return mDepth; } set { mDepth = value; } }
-    public virtual Pivot pivot { get { return mPivot; } set { mPivot = value; } }
+    public virtual Pivot pivot { get { return mPivot; } }
     public virtual int width { get { return mWidth; } set { mWidth = value; } }
     public virtual int height { get { return mHeight; } set { mHeight = value; } }
 

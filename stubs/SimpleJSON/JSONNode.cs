@@ -24,18 +24,17 @@ namespace SimpleJSON
     {
         public abstract JSONNodeType Tag { get; }
 
-        public virtual JSONNode this[int aIndex] { get { return new JSONLazyCreator(this, aIndex); } set { } }
+        public virtual JSONNode this[int aIndex] { get { return new JSONLazyCreator(this, aIndex); } }
         public virtual JSONNode this[string aKey] { get { return new JSONLazyCreator(this, aKey); } set { } }
 
         /// <summary>The node as text: a string's text, a number or bool written out, "" for the rest.</summary>
-        public virtual string Value { get { return ""; } set { } }
+        public virtual string Value { get { return ""; } }
         public virtual int Count { get { return 0; } }
 
         public virtual void Add(string aKey, JSONNode aItem) { }
         public virtual void Add(JSONNode aItem) { Add(null, aItem); }
         public virtual JSONNode Remove(string aKey) { return null; }
         public virtual JSONNode Remove(int aIndex) { return null; }
-        public virtual JSONNode Remove(JSONNode aNode) { return aNode; }
 
         /// <summary>Removes every item of an object or array.</summary>
         public virtual void Clear() { }
@@ -43,7 +42,6 @@ namespace SimpleJSON
         public void Dispose() { }
 
         public virtual IEnumerable<JSONNode> Children { get { yield break; } }
-        public virtual IEnumerable<string> Keys { get { yield break; } }
 
         /// <summary>An object gives its KeyValuePair&lt;string, JSONNode&gt; entries, an array its nodes.</summary>
         public IEnumerator GetEnumerator() { return EnumerateNode(); }
@@ -59,12 +57,10 @@ namespace SimpleJSON
                 if (double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out v)) return v;
                 return 0.0;
             }
-            set { Value = value.ToString("R", CultureInfo.InvariantCulture); }
         }
         public virtual int AsInt
         {
             get { return (int)AsDouble; }
-            set { AsDouble = value; }
         }
         public virtual long AsLong
         {
@@ -74,12 +70,10 @@ namespace SimpleJSON
                 if (long.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out v)) return v;
                 return (long)AsDouble;
             }
-            set { Value = value.ToString(CultureInfo.InvariantCulture); }
         }
         public virtual float AsFloat
         {
             get { return (float)AsDouble; }
-            set { AsDouble = value; }
         }
         /// <summary>true/false text, or a number that is not 0 (tables write flags as 1 and 0).</summary>
         public virtual bool AsBool
@@ -92,7 +86,6 @@ namespace SimpleJSON
                 if (double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) return d != 0.0;
                 return false;
             }
-            set { Value = value ? "true" : "false"; }
         }
         /// <summary>
         /// Three numbers: an array [x, y, z], an object {"x":..,"y":..,"z":..}, or text such as
@@ -139,7 +132,6 @@ namespace SimpleJSON
         public static implicit operator long(JSONNode d) { return IsNullNode(d) ? 0L : d.AsLong; }
         public static implicit operator JSONNode(bool b) { return new JSONBool(b); }
         public static implicit operator bool(JSONNode d) { return IsNullNode(d) ? false : d.AsBool; }
-        public static implicit operator JSONNode(KeyValuePair<string, JSONNode> aKeyValue) { return aKeyValue.Value; }
 
         /// <summary>A C# null, a JSON null and a placeholder for a missing key all count as null.</summary>
         static bool IsNullNode(object o) { return ReferenceEquals(o, null) || o is JSONNull || o is JSONLazyCreator; }
@@ -244,11 +236,6 @@ namespace SimpleJSON
                 if (aIndex < 0 || aIndex >= m_Order.Count) return new JSONLazyCreator(this, aIndex);
                 return m_Dict[m_Order[aIndex]];
             }
-            set
-            {
-                if (aIndex < 0 || aIndex >= m_Order.Count) return;
-                m_Dict[m_Order[aIndex]] = value ?? new JSONNull();
-            }
         }
         public override int Count { get { return m_Order.Count; } }
 
@@ -273,17 +260,10 @@ namespace SimpleJSON
             if (aIndex < 0 || aIndex >= m_Order.Count) return null;
             return Remove(m_Order[aIndex]);
         }
-        public override JSONNode Remove(JSONNode aNode)
-        {
-            foreach (string key in m_Order)
-                if (ReferenceEquals(m_Dict[key], aNode)) { Remove(key); return aNode; }
-            return null;
-        }
         public bool HasKey(string aKey) { return aKey != null && m_Dict.ContainsKey(aKey); }
         public override void Clear() { m_Dict.Clear(); m_Order.Clear(); }
 
         public override IEnumerable<JSONNode> Children { get { foreach (string key in m_Order.ToArray()) yield return m_Dict[key]; } }
-        public override IEnumerable<string> Keys { get { return m_Order.ToArray(); } }
 
         public struct Enumerator : IEnumerator<KeyValuePair<string, JSONNode>>
         {
@@ -332,12 +312,6 @@ namespace SimpleJSON
                 if (aIndex < 0 || aIndex >= m_List.Count) return new JSONLazyCreator(this, aIndex);
                 return m_List[aIndex];
             }
-            set
-            {
-                if (value == null && !(value is JSONNull)) value = new JSONNull();
-                if (aIndex < 0 || aIndex >= m_List.Count) m_List.Add(value);
-                else m_List[aIndex] = value;
-            }
         }
         public override JSONNode this[string aKey]
         {
@@ -358,11 +332,6 @@ namespace SimpleJSON
             JSONNode node = m_List[aIndex];
             m_List.RemoveAt(aIndex);
             return node;
-        }
-        public override JSONNode Remove(JSONNode aNode)
-        {
-            int index = m_List.FindIndex(n => ReferenceEquals(n, aNode));
-            return index < 0 ? null : Remove(index);
         }
 
         public override void Clear() { m_List.Clear(); }
@@ -391,7 +360,7 @@ namespace SimpleJSON
         string m_Data;
         public JSONString(string aData) { m_Data = aData ?? ""; }
         public override JSONNodeType Tag { get { return JSONNodeType.String; } }
-        public override string Value { get { return m_Data; } set { m_Data = value ?? ""; } }
+        public override string Value { get { return m_Data; } }
         public override bool Equals(object obj)
         {
             if (base.Equals(obj)) return true;
@@ -415,20 +384,14 @@ namespace SimpleJSON
         public JSONNumber(long aData) { m_Data = aData; }
         /// <summary>Keeps the float's own shortest digits (0.1f is written 0.1, not 0.10000000149011612).</summary>
         public JSONNumber(float aData) { m_Data = double.Parse(aData.ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture); }
-        public JSONNumber(string aData) { Value = aData; }
         public override JSONNodeType Tag { get { return JSONNodeType.Number; } }
         public override string Value
         {
             get { return m_Data.ToString("R", CultureInfo.InvariantCulture); }
-            set
-            {
-                double v;
-                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out v)) m_Data = v;
-            }
         }
-        public override double AsDouble { get { return m_Data; } set { m_Data = value; } }
-        public override long AsLong { get { return (long)m_Data; } set { m_Data = value; } }
-        public override bool AsBool { get { return m_Data != 0.0; } set { m_Data = value ? 1 : 0; } }
+        public override double AsDouble { get { return m_Data; } }
+        public override long AsLong { get { return (long)m_Data; } }
+        public override bool AsBool { get { return m_Data != 0.0; } }
         public override bool Equals(object obj)
         {
             if (base.Equals(obj)) return true;
@@ -450,18 +413,11 @@ namespace SimpleJSON
         public override string Value
         {
             get { return m_Data.ToString(CultureInfo.InvariantCulture); }
-            set
-            {
-                long v;
-                double d;
-                if (long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out v)) m_Data = v;
-                else if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) m_Data = (long)d;
-            }
         }
-        public override double AsDouble { get { return m_Data; } set { m_Data = (long)value; } }
-        public override int AsInt { get { return (int)m_Data; } set { m_Data = value; } }
-        public override long AsLong { get { return m_Data; } set { m_Data = value; } }
-        public override bool AsBool { get { return m_Data != 0; } set { m_Data = value ? 1 : 0; } }
+        public override double AsDouble { get { return m_Data; } }
+        public override int AsInt { get { return (int)m_Data; } }
+        public override long AsLong { get { return m_Data; } }
+        public override bool AsBool { get { return m_Data != 0; } }
         public override bool Equals(object obj)
         {
             if (base.Equals(obj)) return true;
@@ -477,15 +433,13 @@ namespace SimpleJSON
     {
         bool m_Data;
         public JSONBool(bool aData) { m_Data = aData; }
-        public JSONBool(string aData) { Value = aData; }
         public override JSONNodeType Tag { get { return JSONNodeType.Boolean; } }
         public override string Value
         {
             get { return m_Data ? "true" : "false"; }
-            set { bool v; if (bool.TryParse(value, out v)) m_Data = v; }
         }
-        public override bool AsBool { get { return m_Data; } set { m_Data = value; } }
-        public override double AsDouble { get { return m_Data ? 1 : 0; } set { m_Data = value != 0; } }
+        public override bool AsBool { get { return m_Data; } }
+        public override double AsDouble { get { return m_Data ? 1 : 0; } }
         public override bool Equals(object obj)
         {
             if (base.Equals(obj)) return true;
@@ -500,8 +454,8 @@ namespace SimpleJSON
     public class JSONNull : JSONNode
     {
         public override JSONNodeType Tag { get { return JSONNodeType.NullValue; } }
-        public override string Value { get { return "null"; } set { } }
-        public override bool AsBool { get { return false; } set { } }
+        public override string Value { get { return "null"; } }
+        public override bool AsBool { get { return false; } }
         public override bool Equals(object obj) { return ReferenceEquals(this, obj) || obj == null || obj is JSONNull || obj is JSONLazyCreator; }
         public override int GetHashCode() { return 0; }
         internal override void WriteToStringBuilder(StringBuilder aSB, int aIndent, int aIndentInc) { aSB.Append("null"); }
@@ -536,7 +490,6 @@ namespace SimpleJSON
         public override JSONNode this[int aIndex]
         {
             get { return new JSONLazyCreator(this, aIndex); }
-            set { Set(new JSONArray()).Add(value); }
         }
         public override JSONNode this[string aKey]
         {

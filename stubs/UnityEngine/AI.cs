@@ -60,11 +60,11 @@ namespace UnityEngine.AI
         public float angularSpeed { get; set; } = 120f;
         public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
-        public float radius { get; set; } = 0.5f;
+        public float radius { get; } = 0.5f;
         public float height { get; set; } = 2f;
         public bool autoBraking { get; set; } = true;
-        public bool updatePosition { get; set; } = true;
-        public bool updateRotation { get; set; } = true;
+        public bool updatePosition { get; } = true;
+        public bool updateRotation { get; } = true;
         public bool isStopped { get; set; }
         public int areaMask { get; set; } = NavMesh.AllAreas;
         public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
@@ -74,10 +74,6 @@ namespace UnityEngine.AI
         public bool hasPath { get { Step(); return m_hasPath; } }
         public Vector3 destination { get { return m_destination; } set { SetDestination(value); } }
         public float remainingDistance { get { Step(); return m_hasPath ? Vector3.Distance(transform.position, m_destination) : 0f; } }
-        public NavMeshPath path
-        {
-            get { var p = new NavMeshPath(); if (m_hasPath) NavMesh.CalculatePath(transform.position, m_destination, areaMask, p); return p; }
-        }
 
         public bool SetDestination(Vector3 target)
         {
@@ -87,7 +83,6 @@ namespace UnityEngine.AI
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath p) { return NavMesh.CalculatePath(transform.position, targetPosition, areaMask, p); }
         public void Stop() { isStopped = true; }
         public bool Warp(Vector3 newPosition) { transform.position = newPosition; m_hasPath = false; return true; }
-        public void Move(Vector3 offset) { transform.position += offset; }
 
         void IFrameUpdate.FrameUpdate() { Step(); }
         // Walks toward the destination, once per frame.
@@ -109,9 +104,7 @@ namespace UnityEngine.AI
     public sealed class NavMeshObstacle : Behaviour
     {
         public bool carving { get; set; }
-        public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 1f;
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
         public T Get<T>(string fieldName) { throw new NotSupportedException(); }
         public T GetStatic<T>(string fieldName) { throw new NotSupportedException(); }
         public T Call<T>(string methodName, params object[] args) { throw new NotSupportedException(); }
-        public void Call(string methodName, params object[] args) { throw new NotSupportedException(); }
         public void Dispose() { }
     }
 

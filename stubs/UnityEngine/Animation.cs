@@ -13,7 +13,6 @@ namespace UnityEngine
     public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
     public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
     public struct AnimatorStateInfo
     {
@@ -24,7 +23,6 @@ namespace UnityEngine
         public int tagHash { get { return m_Tag; } }
         public float normalizedTime { get { return m_NormalizedTime; } }
         public float length { get { return m_Length; } }
-        public float speed { get { return m_Speed; } }
         /// <summary>A state with no clip does not loop.</summary>
         public bool loop { get { return false; } }
         public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_FullPath || h == m_Name; }
@@ -167,7 +165,6 @@ namespace UnityEngine
         public float GetFloat(int id) { return Get<float>(id); }
         public void SetBool(string name, bool value) { m_params[StringToHash(name)] = value; }
         public void SetBool(int id, bool value) { m_params[id] = value; }
-        public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
         public bool GetBool(int id) { return Get<bool>(id); }
 
         LayerState Layer(int layer)
@@ -176,8 +173,6 @@ namespace UnityEngine
             if (!m_layers.TryGetValue(layer, out LayerState s)) m_layers[layer] = s = new LayerState { start = Time.time };
             return s;
         }
-        public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
         public void Play(string stateName, int layer, float normalizedTime)
         {
             LayerState s = Layer(layer);
@@ -191,9 +186,7 @@ namespace UnityEngine
             s.hash = hash;
             if (!same || !float.IsNegativeInfinity(normalizedTime)) { s.start = Time.time; s.offset = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime; }
         }
-        public void CrossFade(string stateName, float transitionDuration) { Play(stateName, -1, float.NegativeInfinity); }
         public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer, float.NegativeInfinity); }
-        public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
         public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(stateNameHash, layer, normalizedTime); }
         public void Rebind() { m_params.Clear(); m_layers.Clear(); }
         public void Update(float deltaTime) { }
@@ -235,7 +228,7 @@ namespace UnityEngine
     {
         readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
         public float length { get; set; } = 1f;
-        public WrapMode wrapMode { get; set; }
+        public WrapMode wrapMode { get; }
         public AnimationEvent[] events { get { return m_events.ToArray(); } set { m_events.Clear(); if (value != null) m_events.AddRange(value); } }
     }
 
@@ -250,7 +243,6 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
         public float length { get { return clip != null ? clip.length : 0f; } }
         public float time { get { return (Time.time - m_start) * speed; } set { m_start = Time.time - value / (speed == 0f ? 1f : speed); } }
-        public float normalizedTime { get { return length > 0f ? time / length : 1f; } set { time = value * length; } }
     }
 
     /// <summary>The legacy Animation component: a named set of clips; a clip plays for its length unless it loops.</summary>
@@ -285,20 +277,15 @@ namespace UnityEngine
             return s;
         }
         public bool Play() { return Play(clip != null ? StateOf(clip) : m_states.FirstOrDefault()); }
-        public bool Play(PlayMode mode) { return Play(); }
         public bool Play(string animation) { return Play(this[animation]); }
-        public bool Play(string animation, PlayMode mode) { return Play(this[animation]); }
         bool Play(AnimationState s)
         {
             if (s == null) return false;
             m_playing = s; s.enabled = true; s.time = 0f;
             return true;
         }
-        public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
         public void Stop() { if (m_playing != null) m_playing.enabled = false; m_playing = null; }
         public void Stop(string name) { if (m_playing != null && m_playing.name == name) Stop(); }
-        public void Sample() { }
         public bool isPlaying
         {
             get
@@ -321,8 +308,8 @@ namespace UnityEngine
         public Keyframe(float time, float value, float inTangent, float outTangent) { m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent; }
         public float time { get { return m_Time; } set { m_Time = value; } }
         public float value { get { return m_Value; } set { m_Value = value; } }
-        public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
-        public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
+        public float inTangent { get { return m_InTangent; } }
+        public float outTangent { get { return m_OutTangent; } }
     }
 
     /// <summary>A curve of keys evaluated as cubic Hermite segments (clamped at both ends).</summary>
@@ -333,12 +320,10 @@ namespace UnityEngine
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { if (keys != null) { m_keys.AddRange(keys); Sort(); } }
         void Sort() { m_keys.Sort((a, b) => a.time.CompareTo(b.time)); }
-        public Keyframe[] keys { get { return m_keys.ToArray(); } set { m_keys.Clear(); if (value != null) m_keys.AddRange(value); Sort(); } }
+        public Keyframe[] keys { get { return m_keys.ToArray(); } }
         public int length { get { return m_keys.Count; } }
-        public Keyframe this[int index] { get { return m_keys[index]; } }
         public WrapMode preWrapMode { get; set; }
         public WrapMode postWrapMode { get; set; }
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
         public int AddKey(Keyframe key)
         {
             if (m_keys.Any(k => k.time == key.time)) return -1;
@@ -361,11 +346,6 @@ namespace UnityEngine
             float m0 = a.outTangent * dt, m1 = b.inTangent * dt;
             if (float.IsInfinity(m0) || float.IsInfinity(m1)) return a.value;
             return (2 * t3 - 3 * t2 + 1) * a.value + (t3 - 2 * t2 + t) * m0 + (-2 * t3 + 3 * t2) * b.value + (t3 - t2) * m1;
-        }
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float s = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, s), new Keyframe(timeEnd, valueEnd, s, 0f));
         }
     }
 

@@ -54,9 +54,8 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static string version { get; set; } = "1.0.0";
-        public static string identifier { get; set; } = "com.game.client";
-        public static string productName { get; set; } = "Game";
+        public static string version { get; } = "1.0.0";
+        public static string identifier { get; } = "com.game.client";
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
     }

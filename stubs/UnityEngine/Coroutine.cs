@@ -41,25 +41,12 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) { m_until = Time.realtimeSinceStartup + time; }
         public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_until; } }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting { get { return !m_predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting { get { return m_predicate(); } }
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         volatile bool m_isDone;
         public bool isDone { get { return m_isDone; } internal set { m_isDone = value; } }
         public virtual float progress { get { return isDone ? 1f : 0f; } }
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }

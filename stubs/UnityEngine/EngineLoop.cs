@@ -27,7 +27,6 @@ namespace UnityEngine
         static readonly Dictionary<int, string> s_loadedScenes = new Dictionary<int, string>();
         static int s_lastHandle, s_buildingHandle;
         internal static int CurrentSceneHandle;
-        internal static string CurrentSceneName { get { return SceneName(CurrentSceneHandle); } }
         /// <summary>The scene a new object belongs to: the one being built, else the active one.</summary>
         internal static int SceneForNewObjects { get { return s_buildingHandle != 0 ? s_buildingHandle : CurrentSceneHandle; } }
         internal static string SceneName(int handle) { return s_loadedScenes.TryGetValue(handle, out string n) ? n : ""; }
@@ -35,7 +34,6 @@ namespace UnityEngine
 
         /// <summary>Registers a scene by name: <paramref name="build"/> creates its objects.</summary>
         public static void RegisterScene(string name, Action build) { if (!s_scenes.ContainsKey(name)) s_sceneOrder.Add(name); s_scenes[name] = build; }
-        internal static string SceneNameAt(int index) { return index >= 0 && index < s_sceneOrder.Count ? s_sceneOrder[index] : null; }
 
         internal static IEnumerable<GameObject> LiveObjects() { return s_objects.Where(g => !g.m_destroyed).ToArray(); }
 

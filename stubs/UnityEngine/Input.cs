@@ -32,11 +32,10 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
+        public int fingerId { get; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public TouchPhase phase { get; set; }
+        public Vector2 deltaPosition { get; }
+        public TouchPhase phase { get; }
     }
 
     /// <summary>No input device is attached: no button or touch is ever down; a key is down only when the caller presses it.</summary>
@@ -52,7 +51,6 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
         public static bool anyKey { get { return false; } }
         public static bool anyKeyDown { get { return false; } }
-        public static string inputString { get { return ""; } }
         public static Vector3 acceleration { get { return Vector3.zero; } }
         public static bool GetKeyDown(KeyCode key) { return key == s_pressed && Time.frameCount == s_downFrame; }
         public static bool GetKeyUp(KeyCode key) { return key == s_pressed && Time.frameCount == s_downFrame + 1; }
@@ -66,8 +64,8 @@ namespace UnityEngine
     /// <summary>The screen: a fixed window size that the code may change.</summary>
     public static class Screen
     {
-        public static int width { get; set; } = 1280;
-        public static int height { get; set; } = 720;
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
     }
@@ -110,21 +108,16 @@ namespace UnityEngine
     /// <summary>Handheld device features: there is no handheld, so a movie plays no frames and vibration does nothing.</summary>
     public static class Handheld
     {
-        public static bool PlayFullScreenMovie(string path) { return false; }
-        public static bool PlayFullScreenMovie(string path, Color bgColor) { return false; }
-        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return false; }
         public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { return false; }
     }
 
     /// <summary>The on-screen keyboard: there is no touch screen, so it opens already done with the text it was given.</summary>
     public class TouchScreenKeyboard
     {
-        public static bool visible { get { return false; } }
         public string text { get; set; }
         public bool active { get; set; }
         public bool done { get { return true; } }
         public bool wasCanceled { get { return false; } }
-        public static TouchScreenKeyboard Open(string text) { return Open(text, TouchScreenKeyboardType.Default); }
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "")
         {
             return new TouchScreenKeyboard { text = text ?? "" };

@@ -15,7 +15,6 @@ namespace UnityEngine.Networking
         internal byte[] m_data;
         public byte[] data { get { return m_data; } }
         public string contentType { get; set; }
-        public float progress { get; internal set; }
         public void Dispose() { }
     }
     public sealed class UploadHandlerRaw : UploadHandler
@@ -73,7 +72,6 @@ namespace UnityEngine.Networking
         volatile bool m_done;
 
         public UnityWebRequest() : this(null, kHttpVerbGET) { }
-        public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) : this(url, method)
         {
@@ -81,13 +79,6 @@ namespace UnityEngine.Networking
         }
 
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
-        public static UnityWebRequest Delete(string uri) { return new UnityWebRequest(uri, kHttpVerbDELETE); }
-        /// <summary>A form post of url-encoded text.</summary>
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(),
-                new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = "application/x-www-form-urlencoded" });
-        }
         /// <summary>A multipart/form-data post of the given sections.</summary>
         public static UnityWebRequest Post(string uri, List<IMultipartFormSection> multipartFormSections)
         {
@@ -111,11 +102,11 @@ namespace UnityEngine.Networking
 
         public string url { get; set; }
         public string method { get; set; }
-        public int timeout { get; set; }
-        public bool useHttpContinue { get; set; } = true;
-        public int redirectLimit { get; set; } = 32;
-        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
-        public bool disposeUploadHandlerOnDispose { get; set; } = true;
+        public int timeout { get; }
+        public bool useHttpContinue { get; } = true;
+        public int redirectLimit { get; } = 32;
+        public bool disposeDownloadHandlerOnDispose { get; } = true;
+        public bool disposeUploadHandlerOnDispose { get; } = true;
         public UploadHandler uploadHandler { get; set; }
         public DownloadHandler downloadHandler { get; set; }
 
@@ -251,7 +242,6 @@ namespace UnityEngine
     {
         readonly UnityWebRequest m_request;
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -262,7 +252,6 @@ namespace UnityEngine
         }
         public string url { get; }
         public bool isDone { get { return m_request.isDone; } }
-        public float progress { get { return Math.Max(0f, m_request.downloadProgress); } }
         public string error { get { return !isDone ? null : m_request.error; } }
         public string text { get { return isDone ? m_request.downloadHandler.text ?? "" : ""; } }
         public byte[] bytes { get { return isDone ? m_request.downloadHandler.data ?? new byte[0] : new byte[0]; } }

@@ -52,11 +52,9 @@ namespace UnityEngine
         internal void NewIdentity() { m_id = System.Threading.Interlocked.Increment(ref s_nextId); }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, true, null, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null, null); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays, null, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, true, position, rotation); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, true, position, rotation); }
-        public static Object Instantiate(Object original) { return Clone(original, null, true, null, null); }
         public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, position, rotation); }
 

@@ -11,7 +11,6 @@ namespace UnityEngine
         {
             public float duration = 5f, startLifetime = 5f, startSize = 1f, startDelay;
             public bool loop = true, shapeEnabled = true;
-            public float radius = 1f, angle = 25f;
             public Vector3 scale = Vector3.one;
             public ParticleSystemShapeType shapeType = ParticleSystemShapeType.Cone;
             public MeshRenderer meshRenderer;
@@ -33,10 +32,8 @@ namespace UnityEngine
             readonly Settings s;
             internal MainModule(Settings s) { this.s = s; }
             public float duration { get { return s.duration; } set { s.duration = value; } }
-            public bool loop { get { return s.loop; } set { s.loop = value; } }
-            public MinMaxCurve startLifetime { get { return s.startLifetime; } set { s.startLifetime = value.constant; } }
-            public MinMaxCurve startSize { get { return s.startSize; } set { s.startSize = value.constant; } }
-            public MinMaxCurve startDelay { get { return s.startDelay; } set { s.startDelay = value.constant; } }
+            public MinMaxCurve startLifetime { get { return s.startLifetime; } }
+            public MinMaxCurve startDelay { get { return s.startDelay; } }
         }
         public struct ShapeModule
         {
@@ -44,8 +41,6 @@ namespace UnityEngine
             internal ShapeModule(Settings s) { this.s = s; }
             public bool enabled { get { return s.shapeEnabled; } set { s.shapeEnabled = value; } }
             public ParticleSystemShapeType shapeType { get { return s.shapeType; } set { s.shapeType = value; } }
-            public float radius { get { return s.radius; } set { s.radius = value; } }
-            public float angle { get { return s.angle; } set { s.angle = value; } }
             public Vector3 scale { get { return s.scale; } set { s.scale = value; } }
             public MeshRenderer meshRenderer { get { return s.meshRenderer; } set { s.meshRenderer = value; } }
             public SkinnedMeshRenderer skinnedMeshRenderer { get { return s.skinnedMeshRenderer; } set { s.skinnedMeshRenderer = value; } }
@@ -55,11 +50,10 @@ namespace UnityEngine
         public ShapeModule shape { get { return new ShapeModule(m_settings); } }
         public float duration { get { return m_settings.duration; } }
         public bool loop { get { return m_settings.loop; } set { m_settings.loop = value; } }
-        public float startLifetime { get { return m_settings.startLifetime; } set { m_settings.startLifetime = value; } }
+        public float startLifetime { get { return m_settings.startLifetime; } }
         public float startSize { get { return m_settings.startSize; } set { m_settings.startSize = value; } }
         public float time { get { return m_startedAt < 0f ? 0f : Time.time - m_startedAt; } set { m_startedAt = Time.time - value; } }
 
-        public bool isStopped { get { return !isPlaying && !m_paused; } }
         public bool isPlaying
         {
             get
@@ -91,8 +85,6 @@ namespace UnityEngine
         public void Pause(bool withChildren) { Each(withChildren, p => p.m_paused = p.m_startedAt >= 0f); }
         public void Clear() { }
         public void Clear(bool withChildren) { }
-        public void Simulate(float t) { Simulate(t, true, true); }
-        public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
         public void Simulate(float t, bool withChildren, bool restart) { Each(withChildren, p => { p.m_startedAt = Time.time - t; p.m_paused = true; }); }
 
         internal override void ResetForClone()
@@ -105,7 +97,6 @@ namespace UnityEngine
 
     public class ParticleSystemRenderer : Renderer
     {
-        public Mesh mesh { get; set; }
         public float lengthScale { get; set; } = 2f;
         public float velocityScale { get; set; }
     }

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
     public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
     public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
@@ -20,7 +19,6 @@ namespace UnityEngine
     {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
@@ -33,11 +31,8 @@ namespace UnityEngine
 
     public class Collision
     {
-        public Collider collider { get; internal set; }
-        public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Vector3 relativeVelocity { get; internal set; }
-        public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
+        public Vector3 relativeVelocity { get; }
+        public ContactPoint[] contacts { get; } = new ContactPoint[0];
     }
 
     /// <summary>A collider keeps enabled, isTrigger and its shape; its bounds follow the transform.</summary>
@@ -67,17 +62,17 @@ namespace UnityEngine
     }
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
+        public Vector3 center { get; }
         public float radius { get; set; } = 0.5f;
         internal override Vector3 LocalSize { get { return Vector3.one * radius * 2f; } }
         internal override Vector3 LocalCenter { get { return center; } }
     }
     public class CapsuleCollider : Collider
     {
-        public Vector3 center { get; set; }
+        public Vector3 center { get; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
+        public int direction { get; } = 1;
         internal override Vector3 LocalSize
         {
             get { var s = Vector3.one * radius * 2f; s[direction] = Math.Max(height, radius * 2f); return s; }
@@ -93,7 +88,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
     }
     public class BoxCollider2D : Collider2D
@@ -105,17 +99,13 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public float mass { get; set; } = 1f;
-        public float drag { get; set; }
+        public float mass { get; } = 1f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
         public RigidbodyConstraints constraints { get; set; }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
@@ -133,21 +123,9 @@ namespace UnityEngine
     public static class Physics
     {
         static readonly HashSet<int> s_ignored = new HashSet<int>();
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-        public static bool Raycast(Ray ray, float maxDistance, int layerMask) { return false; }
-        public static bool Raycast(Ray ray, float maxDistance) { return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return false; }
-        public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return new RaycastHit[0]; }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return new RaycastHit[0]; }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return new RaycastHit[0]; }
         public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
         {

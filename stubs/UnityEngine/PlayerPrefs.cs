@@ -67,13 +67,11 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static float GetFloat(string key) { return Get(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static string GetString(string key) { return Get(key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
         public static bool HasKey(string key) { lock (s_lock) return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { lock (s_lock) { if (Values.Remove(key)) Write(); } }
-        public static void DeleteAll() { lock (s_lock) { Values.Clear(); Write(); } }
         public static void Save() { lock (s_lock) { if (s_values != null) Write(); } }
     }
 }

@@ -35,39 +35,33 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        public string localizedPriceString { get; internal set; } = "";
-        public string isoCurrencyCode { get; internal set; } = "";
-        public decimal localizedPrice { get; internal set; }
+        public string localizedPriceString { get; } = "";
+        public string isoCurrencyCode { get; } = "";
+        public decimal localizedPrice { get; }
     }
 
     public class Product
     {
-        internal Product(ProductDefinition definition) { this.definition = definition; }
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; } = new ProductMetadata();
-        public bool availableToPurchase { get; internal set; }
-        public string receipt { get; internal set; }
+        public bool availableToPurchase { get; }
+        public string receipt { get; }
     }
 
     public class ProductCollection
     {
         readonly List<Product> m_products;
-        internal ProductCollection(List<Product> products) { m_products = products; }
         public Product WithID(string id) { return m_products.FirstOrDefault(p => p.definition.id == id); }
     }
 
     public class PurchaseEventArgs
     {
-        internal PurchaseEventArgs(Product purchasedProduct) { this.purchasedProduct = purchasedProduct; }
         public Product purchasedProduct { get; }
     }
 
     public interface IStoreListener
     {
         void OnInitializeFailed(InitializationFailureReason error);
-        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
-        void OnPurchaseFailed(Product i, PurchaseFailureReason p);
-        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
     }
 
     public interface IStoreController

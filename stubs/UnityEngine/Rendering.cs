@@ -9,7 +9,6 @@ namespace UnityEngine
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
     [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
 
     public class Camera : Behaviour
     {
@@ -23,9 +22,9 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float nearClipPlane { get; set; } = 0.3f;
+        public float nearClipPlane { get; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
+        public float depth { get; }
         public int cullingMask { get; set; } = -1;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
@@ -36,7 +35,6 @@ namespace UnityEngine
         public float aspect
         {
             get { return m_aspect > 0f ? m_aspect : pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; }
-            set { m_aspect = value; }
         }
         public Rect pixelRect { get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); } }
         public int pixelWidth { get { return (int)pixelRect.width; } }
@@ -90,7 +88,7 @@ namespace UnityEngine
             }
         }
         internal static string NameOf(int id) { lock (s_ids) return s_ids.FirstOrDefault(p => p.Value == id).Key; }
-        public int renderQueue { get; set; } = 2000;
+        public int renderQueue { get; } = 2000;
     }
 
     /// <summary>A material keeps its shader and the properties set on it; "_Color" and "_MainTex" back color and mainTexture.</summary>
@@ -130,7 +128,6 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) { m_props[name] = value; }
         public void SetTexture(int id, Texture value) { SetTexture(Shader.NameOf(id), value); }
         public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-        public Texture GetTexture(int id) { return GetTexture(Shader.NameOf(id)); }
         public void SetTextureOffset(string name, Vector2 value) { m_props[name + "_ST.offset"] = value; }
         public void SetTextureOffset(int id, Vector2 value) { SetTextureOffset(Shader.NameOf(id), value); }
         public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
@@ -143,22 +140,14 @@ namespace UnityEngine
     public sealed class MaterialPropertyBlock
     {
         internal readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
-        public bool isEmpty { get { return m_props.Count == 0; } }
-        public void Clear() { m_props.Clear(); }
-        public void SetColor(string name, Color value) { m_props[name] = value; }
         public void SetColor(int id, Color value) { m_props[Shader.NameOf(id) ?? id.ToString()] = value; }
-        public void SetFloat(string name, float value) { m_props[name] = value; }
         public void SetFloat(int id, float value) { m_props[Shader.NameOf(id) ?? id.ToString()] = value; }
-        public void SetTexture(string name, Texture value) { m_props[name] = value; }
-        public Color GetColor(string name) { return m_props.TryGetValue(name, out object v) && v is Color c ? c : Color.clear; }
-        public float GetFloat(string name) { return m_props.TryGetValue(name, out object v) && v is float f ? f : 0f; }
     }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     /// <summary>A texture keeps its pixels in memory.</summary>
@@ -172,7 +161,6 @@ namespace UnityEngine
             m_pixels = new Color[Math.Max(0, width * height)];
         }
         public TextureFormat format { get; private set; }
-        public bool isReadable { get { return true; } }
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_pixels[y * width + x] = color; }
         public Color[] GetPixels() { return (Color[])m_pixels.Clone(); }
         /// <summary>The pixels of a mip level: level n is the texture halved n times (at least 1x1), each pixel the mean of the block it covers.</summary>
@@ -199,14 +187,12 @@ namespace UnityEngine
         public void SetPixels(Color[] colors) { if (colors != null) Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length)); }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-        public bool Resize(int width, int height) { base.width = width; base.height = height; m_pixels = new Color[width * height]; return true; }
         /// <summary>Reads from the screen: nothing is drawn, so the pixels read are clear.</summary>
         public void ReadPixels(Rect source, int destX, int destY)
         {
             for (int y = 0; y < (int)source.height; y++)
                 for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.clear);
         }
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { ReadPixels(source, destX, destY); }
         /// <summary>The pixels as a PNG file (8-bit RGBA, rows from the top as PNG stores them).</summary>
         public byte[] EncodeToPNG()
         {
@@ -290,7 +276,6 @@ namespace UnityEngine
     {
         public float time { get; set; } = 5f;
         public float startWidth { get; set; } = 1f;
-        public Color endColor { get; set; } = Color.white;
         public bool autodestruct { get; set; }
         public void Clear() { }
     }
@@ -301,8 +286,6 @@ namespace UnityEngine
         public int positionCount { get { return m_positions.Length; } set { Array.Resize(ref m_positions, value); } }
         public void SetVertexCount(int count) { positionCount = count; }
         public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
-        public Vector3 GetPosition(int index) { return m_positions[index]; }
-        public float startWidth { get; set; } = 1f;
     }
 
     /// <summary>A mesh keeps its vertex data.</summary>
@@ -326,7 +309,6 @@ namespace UnityEngine
         public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; colors = new Color[0]; m_uvs.Clear(); triangles = new int[0]; }
         public int[] GetTriangles(int submesh) { return (int[])m_subMeshes[submesh].Clone(); }
         public void SetTriangles(int[] tris, int submesh) { if (submesh >= m_subMeshes.Count) subMeshCount = submesh + 1; m_subMeshes[submesh] = tris ?? new int[0]; }
-        public void SetTriangles(List<int> tris, int submesh) { SetTriangles(tris?.ToArray(), submesh); }
         public void SetUVs(int channel, List<Vector2> uvs) { m_uvs[channel] = new List<Vector2>(uvs); }
         public void GetUVs(int channel, List<Vector2> uvs) { uvs.Clear(); if (m_uvs.TryGetValue(channel, out var l)) uvs.AddRange(l); }
         public void RecalculateNormals() { if (normals.Length != vertices.Length) normals = new Vector3[vertices.Length]; }
@@ -335,7 +317,6 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         Mesh m_mesh;
-        public Mesh sharedMesh { get { return m_mesh; } set { m_mesh = value; } }
         public Mesh mesh { get { if (m_mesh == null) m_mesh = new Mesh(); return m_mesh; } set { m_mesh = value; } }
     }
 
@@ -353,14 +334,12 @@ namespace UnityEngine
     public static class RenderSettings
     {
         public static Material skybox { get; set; }
-        public static float ambientIntensity { get; set; } = 1f;
-        public static bool fog { get; set; }
+        public static float ambientIntensity { get; } = 1f;
     }
 
     public static class QualitySettings
     {
         public static void SetQualityLevel(int index) { }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
     }
 
     /// <summary>Gizmos draw in the editor only; the colour is kept.</summary>

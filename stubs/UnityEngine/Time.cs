@@ -12,9 +12,9 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        public static float maximumDeltaTime { get; } = 0.3333333f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get { return (float)s_clock.Elapsed.TotalSeconds; } }

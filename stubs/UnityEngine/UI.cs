@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's uGUI (UnityEngine.UI) and canvas types: nothing is drawn; widgets
-// keep their values, buttons run their onClick listeners, and mesh effects edit real vertex lists.
+// keep their values, buttons keep their onClick listeners, and mesh effects edit real vertex lists.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         public Font() { }
         public Font(string name) { this.name = name; }
-        public int fontSize { get; set; }
     }
 
     /// <summary>The transform of a UI element: anchors, pivot and size kept as set; its rect follows from them.</summary>
@@ -38,7 +37,6 @@ namespace UnityEngine
                 return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
             }
         }
-        public enum Axis { Horizontal, Vertical }
         internal void CopyLayout(RectTransform o) { anchorMin = o.anchorMin; anchorMax = o.anchorMax; pivot = o.pivot; sizeDelta = o.sizeDelta; }
     }
 
@@ -68,7 +66,6 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
     }
 
@@ -76,17 +73,14 @@ namespace UnityEngine
     {
         public Vector3 position;
         public Vector3 normal;
-        public Vector4 tangent;
         public Color32 color;
-        public Vector2 uv0, uv1;
     }
 
 
     /// <summary>The legacy screen-space texture component: keeps its texture, colour and pixel inset.</summary>
     public sealed class GUITexture : Behaviour
     {
-        public Texture texture { get; set; }
-        public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
+        public Texture texture { get; }
     }
 
     public sealed class GUISkin : ScriptableObject { }
@@ -94,14 +88,8 @@ namespace UnityEngine
     /// <summary>Immediate-mode GUI: nothing is drawn and no click ever arrives.</summary>
     public static class GUI
     {
-        public static Color color { get; set; } = Color.white;
-        public static int depth { get; set; }
-        public static GUISkin skin { get; set; }
-        public static void DrawTexture(Rect position, Texture image) { }
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
         public static bool Button(Rect position, string text) { return false; }
-        public static void Label(Rect position, string text) { }
     }
 }
 
@@ -120,8 +108,6 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public virtual Material material { get; set; }
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public virtual Texture mainTexture { get { return null; } }
     }
     public abstract class MaskableGraphic : Graphic
     {
@@ -141,16 +127,12 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite { get; set; }
         public Type type { get; set; }
-        public float fillAmount { get; set; } = 1f;
         public bool preserveAspect { get; set; }
-        public override Texture mainTexture { get { return sprite != null ? sprite.texture : null; } }
     }
 
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public override Texture mainTexture { get { return texture; } }
     }
 
     public struct ColorBlock
@@ -180,7 +162,6 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        bool m_isOn;
     }
 
     public class Scrollbar : Selectable
@@ -215,8 +196,8 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-        public Text textComponent { get; set; }
-        public Graphic placeholder { get; set; }
+        public Text textComponent { get; }
+        public Graphic placeholder { get; }
         public int characterLimit { get; set; }
         public ContentType contentType { get; set; }
         public InputType inputType { get; set; }
@@ -226,12 +207,10 @@ namespace UnityEngine.UI
         internal override void ResetForClone() { base.ResetForClone(); onValueChanged = new OnChangeEvent(); }
     }
 
-    public interface IMeshModifier { void ModifyMesh(VertexHelper verts); }
+    public interface IMeshModifier { }
 
     public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
     {
-        Graphic m_graphic;
-        protected Graphic graphic { get { return m_graphic ?? (m_graphic = GetComponent<Graphic>()); } }
         public abstract void ModifyMesh(VertexHelper vh);
     }
 

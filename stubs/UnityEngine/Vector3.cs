@@ -30,7 +30,6 @@ namespace UnityEngine
         public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
         public Vector3 normalized { get { return Normalize(this); } }
         public void Normalize() { this = Normalize(this); }
-        public void Set(float nx, float ny, float nz) { x = nx; y = ny; z = nz; }
         public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
 
         public static Vector3 Normalize(Vector3 v) { float m = v.magnitude; return m > kEpsilon ? v / m : zero; }
@@ -58,13 +57,6 @@ namespace UnityEngine
         {
             Vector3 d = target - current; float m = d.magnitude;
             return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta;
-        }
-        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
-        {
-            float angle = Angle(current, target) * Mathf.Deg2Rad;
-            float t = angle > 0 ? Mathf.Min(1f, maxRadiansDelta / angle) : 1f;
-            Vector3 dir = Slerp(current.normalized, target.normalized, t).normalized;
-            return dir * Mathf.MoveTowards(current.magnitude, target.magnitude, maxMagnitudeDelta);
         }
         public static float Angle(Vector3 from, Vector3 to)
         {

@@ -164,7 +164,6 @@ namespace uLink
 
         // ---- internals used by the views and the player struct ----
 
-        internal static bool IsServer { get { return s_isServer; } }
         internal static NetworkPlayer LocalPlayer { get { return new NetworkPlayer(s_isServer ? 0 : s_localId); } }
 
         internal static NetworkEndPoint EndPointOf(NetworkPlayer player)

@@ -113,8 +113,6 @@ namespace uLink
             m_deny = deny;
         }
 
-        internal bool answered { get { return m_answered; } }
-
         /// <summary>The values the player gave to Network.Connect, read from the start.</summary>
         public BitStream loginData { get { return new BitStream(m_loginData); } }
 

@@ -19,7 +19,6 @@ namespace uZone
     public struct InstanceID
     {
         readonly long m_value;
-        internal InstanceID(long value) { m_value = value; }
         public override string ToString() { return m_value.ToString(); }
         public override bool Equals(object obj) { return obj is InstanceID && ((InstanceID)obj).m_value == m_value; }
         public override int GetHashCode() { return m_value.GetHashCode(); }
@@ -70,15 +69,12 @@ namespace uZone
         /// <summary>The states, by name.</summary>
         public static class State
         {
-            public const InstanceState Starting = InstanceState.Starting;
-            public const InstanceState Running = InstanceState.Running;
-            public const InstanceState Stopping = InstanceState.Stopping;
             public const InstanceState Stopped = InstanceState.Stopped;
         }
 
         public delegate void OnStateChangedHandler(InstanceProcess instance, InstanceState originalState);
 
-        public InstanceID id { get; internal set; }
+        public InstanceID id { get; }
         public InstanceState state { get; internal set; } = InstanceState.Stopped;
         public event OnStateChangedHandler onStateChanged;
 

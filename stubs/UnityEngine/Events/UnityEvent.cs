@@ -9,15 +9,11 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> m_calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { m_calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_calls.Remove(call); }
-        public void Invoke() { foreach (UnityAction c in m_calls.ToArray()) c(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         readonly List<UnityAction<T0>> m_calls = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) { m_calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_calls.Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in m_calls.ToArray()) c(arg0); }
     }
 }

@@ -11,11 +11,7 @@ namespace UnityEngine.SceneManagement
     {
         readonly int m_handle;
         internal Scene(int handle) { m_handle = handle; }
-        public int handle { get { return m_handle; } }
         public string name { get { return EngineLoop.SceneName(m_handle); } }
-        public bool IsValid() { return m_handle != 0; }
-        public static bool operator ==(Scene a, Scene b) { return a.m_handle == b.m_handle; }
-        public static bool operator !=(Scene a, Scene b) { return a.m_handle != b.m_handle; }
         public override bool Equals(object o) { return o is Scene s && s.m_handle == m_handle; }
         public override int GetHashCode() { return m_handle; }
     }
@@ -25,11 +21,8 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         internal static void RaiseLoaded(Scene scene, LoadSceneMode mode) { sceneLoaded?.Invoke(scene, mode); }
         public static void LoadScene(string sceneName) { EngineLoop.RequestScene(sceneName, false); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineLoop.RequestScene(sceneName, mode == LoadSceneMode.Additive); }
-        public static void LoadScene(int sceneBuildIndex) { EngineLoop.RequestScene(EngineLoop.SceneNameAt(sceneBuildIndex) ?? ("#" + sceneBuildIndex), false); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return EngineLoop.RequestScene(sceneName, false); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return EngineLoop.RequestScene(sceneName, mode == LoadSceneMode.Additive); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return EngineLoop.RequestScene(EngineLoop.SceneNameAt(sceneBuildIndex) ?? ("#" + sceneBuildIndex), false); }
         /// <summary>Unloads an additively loaded scene (destroying its objects); false if it is not loaded or is the only scene.</summary>
         public static bool UnloadScene(string sceneName) { return EngineLoop.UnloadScene(sceneName); }
     }
