@@ -41,30 +41,31 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         UI_Hero_SkillTree_EventHandler tree = WaitFor<UI_Hero_SkillTree_EventHandler>("skill tree");
         string hero = tree.CHAR_INSTANCE_DATA.UUID;
 
-        // The level 1 hero has two points (his level and the one he starts with), one spent on the skill he starts
-        // with; the active page's node is not learned: its level of the top, and its description.
+        // The level 1 hero has two points (his level and the one he starts with), one spent on the node he starts
+        // with (CHARACTER_CREATE_TEMPLATE's INIT_SKILLID): the active page's node, learned at level 1 of the top 2, and
+        // its description.
         Assert.Equal("2", Text(tree, "TotalPoint"));
         Assert.Equal("1", Text(tree, "RestPoint"));
-        Assert.Equal("[-]0[-] / 2", Text(tree, "Active/1/Level"));
+        Assert.Equal("[-]1[-] / 2", Text(tree, "Active/1/Level"));
         Click(tree.transform.Find("Active/1"));
         Assert.True(tree.transform.Find("Active/1/Select").gameObject.activeSelf);
         Assert.Equal("Sharp blade", Text(tree, "Desc/Name"));
-        Assert.Equal("00", Text(tree, "Desc/Level"));
-        Assert.Equal("01", Text(tree, "Desc/NextLevel"));
+        Assert.Equal("01", Text(tree, "Desc/Level"));
+        Assert.Equal("02", Text(tree, "Desc/NextLevel"));
 
         // Upgrade raises it for now with the point left (shown green, to apply); the next upgrade has no point.
         Click(tree.transform.Find("Upgrade"));
         Assert.Equal("0", Text(tree, "RestPoint"));
-        Assert.Equal("[73ff3c]1[-] / 2", Text(tree, "Active/1/Level"));
-        Assert.Equal("01", Text(tree, "Desc/Level"));
+        Assert.Equal("[73ff3c]2[-] / 2", Text(tree, "Active/1/Level"));
+        Assert.Equal("02", Text(tree, "Desc/Level"));
         Assert.False(tree.transform.Find("Upgrade").GetComponent<UIButton>().isEnabled);
         Assert.True(tree.transform.Find("Apply/Active").gameObject.activeSelf);
 
-        // Apply asks, and its OK sends the level: the hero owns the node at level 1.
+        // Apply asks, and its OK sends the level: the hero owns the node at its top, level 2.
         Click(BoxAfter(() => Click(tree.transform.Find("Apply")), "Pf_Gui_MessageBox_OKCANCEL").transform.Find("OK"));
-        Assert.True(RunUntil(() => Text(tree, "Active/1/Level") == "[-]1[-] / 2", 5), "applied");
-        Assert.Equal(1, Self.Skill_Tree_Instance.GetSkillTreeData(hero, TreeSkill).SKILL_LEVEL);
-        Assert.Equal(1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Skill_Tree_Instance_Manager.GetSkillTreeData(hero, TreeSkill).SKILL_LEVEL);
+        Assert.True(RunUntil(() => Text(tree, "Active/1/Level") == "[-]2[-] / 2", 5), "applied");
+        Assert.Equal(2, Self.Skill_Tree_Instance.GetSkillTreeData(hero, TreeSkill).SKILL_LEVEL);
+        Assert.Equal(2, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Skill_Tree_Instance_Manager.GetSkillTreeData(hero, TreeSkill).SKILL_LEVEL);
         Assert.False(tree.transform.Find("Apply/Active").gameObject.activeSelf);
 
         // The point-buy popup: none bought of two, one to buy for ten crystals; Buy buys it.
