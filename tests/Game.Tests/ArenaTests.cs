@@ -134,9 +134,20 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         return enemy;
     }
 
-    /// <summary>The enemy's attack button shows his defence deck; its OK opens the attack deck against him, whose start
-    /// sends the arena battle's start: the arena's stage begins against him.</summary>
-    static void Attack(UI_PVP_EnemyInfo_EventHandler enemy, string rival)
+    /// <summary>A player's tap on a pressed-and-released widget: NGUI's camera sends OnPress down and up with the touch.</summary>
+    static void Tap(Component widget)
+    {
+        Assert.True(widget.gameObject.activeInHierarchy, widget.name + " is not shown");
+        UICamera.currentTouch = new UICamera.MouseOrTouch { current = widget.gameObject };
+        widget.SendMessage("OnPress", true);
+        widget.SendMessage("OnPress", false);
+        UICamera.currentTouch = null;
+    }
+
+    /// <summary>The enemy's attack button shows his defence deck; its OK opens the attack deck against him, where the
+    /// master given (if any) is tapped in the masters' list into the attack camp's slot; its start sends the arena
+    /// battle's start: the arena's stage begins against him.</summary>
+    static void Attack(UI_PVP_EnemyInfo_EventHandler enemy, string rival, int master = 0)
     {
         Click(enemy.transform.Find("Attack"));
         Popup_PVP_Enemy_DefenceDeckInfo_EventHandler defence = WaitFor<Popup_PVP_Enemy_DefenceDeckInfo_EventHandler>("the enemy's defence deck", 10);
@@ -144,6 +155,16 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         Click(defence.transform.Find("Two/OK"));
         PVP_Decksetting_EventHandler deck = WaitFor<PVP_Decksetting_EventHandler>("the attack deck", 10);
         Assert.Equal(rival, deck.ArenaEnemyInstanceInfo.ArenaInfo.RepresentInfo.VIEW_NICKNAME);
+        if (master != 0)
+        {
+            DeckSetting_MasterGridItem_EventHandler listed = null;
+            Assert.True(RunUntil(() => (listed = Array.Find(deck.transform.Find("MasterList/Grid").GetComponentsInChildren<DeckSetting_MasterGridItem_EventHandler>(),
+                m => m.CHARACTER_INSTANCE_DATA.TreeIndex == master)) != null, 5), "the master in the deck's list");
+            Assert.False(deck.transform.Find("Formation/Master1/Master").gameObject.activeSelf);
+            Tap(listed);
+            Assert.Equal(master, Self.SwapDataInfo.GetCamp(eCampIndexType.CAMP_INDEX_ARENA_ATTACK_TEAM).GetSubSlot(0));
+            Assert.True(deck.transform.Find("Formation/Master1/Master").gameObject.activeSelf);
+        }
         Click(deck.transform.Find("Start"));
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_STAGE && !StateManager.Instance.IS_SCENE_CHANING, 15), "the arena's stage");
         Assert.Equal(eStageTemplateTypeData.STAGE_TYPE_ARENA_PVP, BaseManager<UserManager>.Instance.PlayStageInfo.m_playStageTemplate.STAGE_TYPE);
@@ -200,19 +221,21 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
     }
 
     [Fact]
-    public void TheDefenceDeckSavesTheTowerHePicksForHisDefenceCampAndTheTowersLevelUpAboveTheHerosLevelIsRefused()
+    public void TheDefenceDeckShowsAndSavesHisDefenceCampsTowerAndTheTowersLevelUpAboveTheHerosLevelIsRefused()
     {
-        // The arena's making gave him his defence tower (tree 30) and his defence camp.
+        // The arena's making gave him his defence tower (tree 30, ARENA_DEFENCE_TOWER_INIT_INFO's first row), which his
+        // defence camp has, and the master of its second (tree 3).
         UI_PVP_EventHandler arena = Arena();
         Assert.True(RunUntil(() => !Self.Arena_Instance.ArenaData.IsEmpty && Self.Character_Instance.GetTowerCharacterList(false).Count == 1, 10), "the player's tower");
         CampDataInfo camp = Self.SwapDataInfo.GetCamp(eCampIndexType.CAMP_INDEX_ARENA_DEFENCE_TEAM);
-        Assert.Equal(3, camp.GetTowerSlot(0));
+        Assert.Equal(30, camp.GetTowerSlot(0));
+        Assert.NotNull(Self.Character_Instance.GetCharacterData(3));
 
-        // The left view's defence deck button opens the defence camp with the tower he owns, not yet the camp's.
+        // The left view's defence deck button opens the defence camp with the tower he owns, the camp's, picked.
         Click(arena.transform.Find("Left/DefenceDeck"));
         PVP_Defence_DeckSetting_EventHandler deck = WaitFor<PVP_Defence_DeckSetting_EventHandler>("the defence deck", 10);
         Transform tower = deck.transform.Find("Towers/Tower1");
-        Assert.False(tower.GetComponent<UIToggle>().value);
+        Assert.True(tower.GetComponent<UIToggle>().value);
 
         // The level-up shows the tower's skill, its level and the gold of the next; its + keeps a level-up, which OK
         // sends and closes it: the server refuses a tower above the hero's level (the popup shows no message for it),
@@ -230,8 +253,7 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         Assert.Equal(gold, Self.Item_Instance.GetItemCount(1001));
         Assert.True(RunUntil(() => levelUp == null || !levelUp.gameObject.activeInHierarchy, 5), "the level-up closed");
 
-        // He picks the tower; Save sends the camp, and the server keeps the tower as his defence camp's.
-        Click(tower);
+        // Save sends the camp, and the server keeps the tower as his defence camp's.
         MessageBox_EventHandler saved = BoxAfter(() => Click(deck.transform.Find("Save")), "Pf_Gui_MessageBox_OK");
         Assert.Equal("Your defence team is saved.", Text(saved, "Text"));
         Assert.True(RunUntil(() => Self.SwapDataInfo.GetCamp(eCampIndexType.CAMP_INDEX_ARENA_DEFENCE_TEAM).GetTowerSlot(0) == 30, 10), "the defence camp's tower");
@@ -258,16 +280,24 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         Assert.Equal("0", Text(arena, "Left/Win"));
         Assert.True(Self.Arena_Instance.ArenaData.Ranking > 1, "the player's place, below the other's");
 
-        // He attacks him.
-        Attack(enemy, rival);
+        // He attacks him with his master (tree 3), whom his attack deck's list puts in his corps beside his hero.
+        Attack(enemy, rival, 3);
         string target = Self.Arena_Instance.GetBattleTargetNickName();
 
-        // The arena's spawn: both corps fight under auto battle until the enemy's falls; the game trigger's clear adds the
-        // arena's result, which sends the battle's end; the server records the win (ARENA_BATTLE_COMPLETE) and the
-        // result shows it, and leaves no battle target.
+        // The enemy's corps is his defence camp: his hero, who comes with the node he starts with (CHARACTER_CREATE_TEMPLATE's
+        // INIT_SKILLID, SKILL_TREE_TEMPLATE 1), and his defence tower.
+        GameCharacter enemyHero = null;
+        Assert.True(RunUntil(() => (enemyHero = BaseManager<SwapCharacterManager>.Instance.GetSwapCharacterByName(target + eCampIndexType.CAMP_INDEX_ARENA_DEFENCE_TEAM)
+            ?.GetAllCharacterArray().Find(c => c != null && c.CategoryType == eCharacterCategory.E_CHARACTER_CATEGORY_MAIN)) != null, 15), "the enemy's hero");
+        Assert.NotNull(enemyHero.GetSkillBySkillDataID(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_ADD, 1));
+
+        // The arena's spawn: both corps fight under auto battle until the enemy's falls (his tower is no part of it) while
+        // the player's stands; the game trigger's clear adds the arena's result, which sends the battle's end; the server
+        // records the win (ARENA_BATTLE_COMPLETE) and the result shows it, and leaves no battle target.
         GameResult_Arena_EventHandler result = Result(() => Self.Arena_Instance.ArenaData.WinCount == 1);
         Assert.True(BaseManager<UserManager>.Instance.PlayStageInfo.m_bStageClear);
         Assert.True(BaseManager<SwapCharacterManager>.Instance.GetSwapCharacterByName(target + eCampIndexType.CAMP_INDEX_ARENA_DEFENCE_TEAM).IsAllDie(), "the enemy's corps fell");
+        Assert.False(BaseManager<SwapCharacterManager>.Instance.GetSwapCharacterByName(BaseManager<UserManager>.Instance.SELF_LOGIN_ID).IsAllDie(), "the player's corps stands");
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Win").gameObject.activeSelf, 5), "the result's win");
         Assert.Null(Self.Arena_Instance.BattleTarget);
         Assert.Equal(losses, Self.Arena_Instance.ArenaData.LoseCount);
