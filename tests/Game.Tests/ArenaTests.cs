@@ -124,8 +124,6 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         return back;
     }
 
-    static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
-
     /// <summary>The other player in the arena's enemy list, whose arena data came with his defence tower and team.</summary>
     static UI_PVP_EnemyInfo_EventHandler Enemy(UI_PVP_EventHandler arena, string rival)
     {

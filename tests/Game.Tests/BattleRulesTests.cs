@@ -10,10 +10,8 @@ using static LobbyFixture;
 /// death, the next one coming in and the stage lost when none is left, and the auto switch. Characters
 /// are placed as in BattleTests; time runs faster where a fight is waited for.
 /// </summary>
-public class BattleRulesTests : IDisposable
+public class BattleRulesTests : BattleTestBase
 {
-    readonly List<GameObject> m_made = new List<GameObject>();
-
     public BattleRulesTests()
     {
         // The skill objects are pooled and the boards' data set is loaded a few frames after the start.
@@ -21,53 +19,8 @@ public class BattleRulesTests : IDisposable
         BaseManager<FormulaTableManager>.Instance.MakeDamage0 = false;
     }
 
-    public void Dispose()
-    {
-        Time.timeScale = 1f;
-        StageScene.Unload();
-        BaseManager<TriggerManager>.Instance.RemoveTriggerAll();
-        BaseManager<SkillManager>.Instance.ClearSkill();
-        BaseManager<SkillManager>.Instance.ClearSkillStat();
-        foreach (GameObject go in m_made)
-            if (go != null) UnityEngine.Object.Destroy(go);
-        EngineLoop.RunFrame();
-        BaseManager<CharacterManager>.Instance.ClearCharacter();
-    }
-
-    GameObject Place(string prefab, Vector3 position)
-    {
-        GameObject asset = AssetBundleManager.LoadAssetAsync("character", prefab, typeof(GameObject)).GetAsset<GameObject>();
-        GameObject go = UnityEngine.Object.Instantiate(asset, position, Quaternion.identity);
-        m_made.Add(go);
-        return go;
-    }
-
-    /// <summary>Made from its template at level 1, as HaObjectManager makes a character from its prefab.</summary>
-    HaObject Make(string prefab, Vector3 position, eHavanaTeamType team, eAIType ai)
-    {
-        HaObject haObject = Place(prefab, position).GetComponent<HaObject>();
-        CharacterFactorTable factorTable = BaseManager<CharacterManager>.Instance.GetGrowFactor(haObject.CharacterTemplateID, 1);
-        haObject.InitObject(factorTable, haObject.CharacterTemplateID, team,
-            team == eHavanaTeamType.E_TEAM_PLAYER ? eLanlefenObjectType.E_OBJECT_TYPE_CHARACTER : eLanlefenObjectType.E_OBJECT_TYPE_MONSTER, ai);
-        BaseManager<HaObjectManager>.Instance.AddObject(haObject);
-        return haObject;
-    }
-
     /// <summary>The stage's scene, with its game camera rig.</summary>
     static void CameraRig() { StageScene.LoadScene(); }
-
-    static int HP(HaObject haObject) { return haObject.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP); }
-
-    /// <summary>One hit of the attacker's normal attack on the target, as the skill that hits throws it.</summary>
-    static void Hit(HaObject attacker, HaObject target)
-    {
-        SkillInstance attack = attacker.OBJECT_DATA.GetNormalAttackSkill(1);
-        stGetCustomData hit = new stGetCustomData();
-        hit.Temp_Object1 = attacker.OBJECT_DATA;
-        hit.Temp_Object2 = BaseManager<SkillManager>.Instance.GetTemplateData(attack.DataSet.Value.SKILL_START[0]);
-        hit.Temp_Object3 = attack;
-        BaseObject.ThrowObject(target, eThrowEventType.E_THROW_EVENT_TYPE_SKILL_HIT, hit);
-    }
 
     static GrowTemplateData Stat(eGrowStatusType type, float value)
     {

@@ -4,30 +4,18 @@ using UnityEngine;
 using Xunit;
 using static LobbyFixture;
 
-/// <summary>
-/// The battle of a stage: characters made from their templates (CHARACTER_TEMPLATE, GROW_TEMPLATE,
-/// CHARACTER_TEMPLATE_SKILL), their AI finding the enemy and attacking with its skill (SKILL_DATA,
-/// SKILL_TEMPLATE) through the animator (data/AssetBundles/character), CombatFormula's damage, death,
-/// a spawn group trigger spawning its wave, and the game trigger clearing the stage. Time runs faster (Time.timeScale) so that a fight takes
-/// a second or two.
-/// </summary>
-public class BattleTests : IDisposable
+/// <summary>A battle's characters made on the stage's scene, and their clean-up, for BattleTests and BattleRulesTests.</summary>
+public abstract class BattleTestBase : IDisposable
 {
-    readonly List<GameObject> m_made = new List<GameObject>();
+    protected readonly List<GameObject> m_made = new List<GameObject>();
 
-    public BattleTests()
-    {
-        // The skill objects are pooled once the skill manager has loaded its prefabs (a few frames).
-        RunUntil(() => BaseManager<SkillManager>.Instance.INIT_LOADED, 5);
-        BaseManager<FormulaTableManager>.Instance.MakeDamage0 = false;
-    }
-
-    public void Dispose()
+    public virtual void Dispose()
     {
         Time.timeScale = 1f;
         StageScene.Unload();
         BaseManager<TriggerManager>.Instance.RemoveTriggerAll();
         BaseManager<SkillManager>.Instance.ClearSkill();
+        BaseManager<SkillManager>.Instance.ClearSkillStat();
         foreach (GameObject go in m_made)
             if (go != null) UnityEngine.Object.Destroy(go);
         EngineLoop.RunFrame();
@@ -35,7 +23,7 @@ public class BattleTests : IDisposable
     }
 
     /// <summary>The character's prefab, placed as a stage scene places it.</summary>
-    GameObject Place(string prefab, Vector3 position)
+    protected GameObject Place(string prefab, Vector3 position)
     {
         GameObject asset = AssetBundleManager.LoadAssetAsync("character", prefab, typeof(GameObject)).GetAsset<GameObject>();
         GameObject go = UnityEngine.Object.Instantiate(asset, position, Quaternion.identity);
@@ -44,7 +32,7 @@ public class BattleTests : IDisposable
     }
 
     /// <summary>Made from its template at level 1, as HaObjectManager makes a character from its prefab.</summary>
-    HaObject Make(string prefab, Vector3 position, eHavanaTeamType team, eAIType ai)
+    protected HaObject Make(string prefab, Vector3 position, eHavanaTeamType team, eAIType ai)
     {
         HaObject haObject = Place(prefab, position).GetComponent<HaObject>();
         CharacterFactorTable factorTable = BaseManager<CharacterManager>.Instance.GetGrowFactor(haObject.CharacterTemplateID, 1);
@@ -54,10 +42,10 @@ public class BattleTests : IDisposable
         return haObject;
     }
 
-    static int HP(HaObject haObject) { return haObject.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP); }
+    protected static int HP(HaObject haObject) { return haObject.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP); }
 
     /// <summary>One hit of the attacker's normal attack on the target; the HP it took.</summary>
-    static int Hit(HaObject attacker, HaObject target)
+    protected static int Hit(HaObject attacker, HaObject target)
     {
         SkillInstance attack = attacker.OBJECT_DATA.GetNormalAttackSkill(1);
         stGetCustomData hit = new stGetCustomData();
@@ -68,6 +56,24 @@ public class BattleTests : IDisposable
         BaseObject.ThrowObject(target, eThrowEventType.E_THROW_EVENT_TYPE_SKILL_HIT, hit);
         return before - HP(target);
     }
+}
+
+/// <summary>
+/// The battle of a stage: characters made from their templates (CHARACTER_TEMPLATE, GROW_TEMPLATE,
+/// CHARACTER_TEMPLATE_SKILL), their AI finding the enemy and attacking with its skill (SKILL_DATA,
+/// SKILL_TEMPLATE) through the animator (data/AssetBundles/character), CombatFormula's damage, death,
+/// a spawn group trigger spawning its wave, and the game trigger clearing the stage. Time runs faster (Time.timeScale) so that a fight takes
+/// a second or two.
+/// </summary>
+public class BattleTests : BattleTestBase
+{
+    public BattleTests()
+    {
+        // The skill objects are pooled once the skill manager has loaded its prefabs (a few frames).
+        RunUntil(() => BaseManager<SkillManager>.Instance.INIT_LOADED, 5);
+        BaseManager<FormulaTableManager>.Instance.MakeDamage0 = false;
+    }
+
 
     static GrowTemplateData Stat(eGrowStatusType type, float value)
     {

@@ -20,16 +20,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaid_Discovery_StageTemplate = null;
     }
 
-    static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
-
-    /// <summary>What the game's admin tool makes for the player.</summary>
-    static void Give(int templateID, int count)
-    {
-        int before = Count(templateID);
-        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } });
-        Assert.True(RunUntil(() => Count(templateID) == before + count, 5), "the item was not made");
-    }
-
     static bool InState(eStateType state)
     {
         return StateManager.Instance.GetCurrentStateType() == state && !StateManager.Instance.IS_SCENE_CHANING;
@@ -259,8 +249,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             RepeatBattle.FlushRepeatData();
         }
     }
-
-    static string Text(Component item, string path) { return item.transform.Find(path).GetComponent<UILabel>().text; }
 
     /// <summary>The emergence raids' screen, once it lists the raid the player discovered.</summary>
     static UI_Emergence_Raid_StageGridItem_EventHandler ListedRaid()

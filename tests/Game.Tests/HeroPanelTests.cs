@@ -18,19 +18,15 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
 
     public void Dispose() { BackToLobby(false); }
 
-    static int Owned(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
-
     static CharacterInstanceData Hero { get { return Self.Character_Instance.GetCharacterData(Self.User_Instance.SelectTreeIndex); } }
-
-    static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
 
     /// <summary>The items, made for the player through the virtual server's admin packet.</summary>
     static List<ItemInstanceInfo> Give(int templateID, int count)
     {
-        int before = Owned(templateID);
+        int before = Count(templateID);
         var had = new HashSet<string>(Self.Item_Instance.GetItemAll().Select(i => i.UUID));
         BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } });
-        Assert.True(RunUntil(() => Owned(templateID) == before + count, 5), "made " + templateID);
+        Assert.True(RunUntil(() => Count(templateID) == before + count, 5), "made " + templateID);
         return Self.Item_Instance.GetItemAll().Where(i => i.TemplateID == templateID && !had.Contains(i.UUID)).ToList();
     }
 
@@ -69,8 +65,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         // The accessories' tab lists the rings the player owns (and those of rank 2 ranked up); nothing is worn.
         Click(panel.transform.Find("Body/Tabs/Acc"));
         Hero_Item_GridItem[] cells = Cells(panel);
-        Assert.Equal(Owned(Ring) + Owned(RingRank2), cells.Length);
-        Assert.Equal(Owned(Ring), cells.Count(c => Text(c, "Name") == "Ring"));
+        Assert.Equal(Count(Ring) + Count(RingRank2), cells.Length);
+        Assert.Equal(Count(Ring), cells.Count(c => Text(c, "Name") == "Ring"));
         Assert.Equal(0, panel.transform.Find("Body/Slots/Ring").childCount);
 
         // Back in the lobby, the main character is back at its spot.
@@ -118,7 +114,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Contains(Cells(panel), c => c.ITEM_INSTANCE.UUID == ring.UUID);
 
         // The weapons' tab lists the sword, Kei's; its info on the right shows its attack first.
-        int gold = Owned(Gold), stones = Owned(LevelStone);
+        int gold = Count(Gold), stones = Count(LevelStone);
         Click(panel.transform.Find("Body/Tabs/Weapon"));
         Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == sword.UUID));
         Transform swordInfo = panel.transform.Find("DetailViewPos/Weapon/Right");
@@ -147,8 +143,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         UI_Hero_Levelup_Result_Popup_EventHandler result = WaitFor<UI_Hero_Levelup_Result_Popup_EventHandler>("level-up's result");
         Assert.True(RunUntil(() => result.transform.Find("Result").gameObject.activeSelf, 5), "result shown");
         Assert.Equal(2, Self.Item_Instance.GetItem(sword.UUID).ItemLevel);
-        Assert.Equal(stones - 2, Owned(LevelStone));
-        Assert.Equal(gold - 100000, Owned(Gold));
+        Assert.Equal(stones - 2, Count(LevelStone));
+        Assert.Equal(gold - 100000, Count(Gold));
         Click(result.transform.Find("OK"));
         Assert.True(RunUntil(() => result == null, 5), "result closed");
         Click(levelUp.transform.Find("Close"));
@@ -166,7 +162,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     public void AnItemIsSoldForItsPriceAndAnotherDismantledIntoItsMaterials()
     {
         List<ItemInstanceInfo> rings = Give(Ring, 2);
-        int gold = Owned(Gold), stones = Owned(EnhanceStone);
+        int gold = Count(Gold), stones = Count(EnhanceStone);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
 
@@ -178,7 +174,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("100", Text(sell, "Result"));
         Click(sell.transform.Find("OK"));
         Assert.True(RunUntil(() => Self.Item_Instance.GetItem(rings[0].UUID) == null, 5), "ring sold");
-        Assert.Equal(gold + 100, Owned(Gold));
+        Assert.Equal(gold + 100, Count(Gold));
         Assert.True(RunUntil(() => sell == null && panel.transform.Find("DetailViewPos").childCount == 0, 5), "popup and info closed");
         Assert.DoesNotContain(Cells(panel), c => c.ITEM_INSTANCE.UUID == rings[0].UUID);
 
@@ -190,8 +186,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("Enhance stone", Text(dismantle, "Material/Name"));
         Click(dismantle.transform.Find("OK"));
         Assert.True(RunUntil(() => Self.Item_Instance.GetItem(rings[1].UUID) == null, 5), "ring dismantled");
-        Assert.Equal(stones + 3, Owned(EnhanceStone));
-        Assert.Equal(gold + 100 - 10, Owned(Gold));
+        Assert.Equal(stones + 3, Count(EnhanceStone));
+        Assert.Equal(gold + 100 - 10, Count(Gold));
         Assert.DoesNotContain(Cells(panel), c => c.ITEM_INSTANCE.UUID == rings[1].UUID);
         BackToLobby();
     }
@@ -262,7 +258,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         ItemInstanceInfo ring = Give(Ring, 1)[0], armor = Give(Armor, 1)[0];
         Give(EnhanceStone, 2);
         Give(Gold, 200);
-        int gold = Owned(Gold), stones = Owned(EnhanceStone);
+        int gold = Count(Gold), stones = Count(EnhanceStone);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
         Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID));
@@ -283,8 +279,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => result.transform.Find("Success").gameObject.activeSelf, 5), "success shown");
         Assert.Equal("+ 1", Text(result.transform.Find("Success/Item").GetChild(0), "Enhance"));
         Assert.Equal(1, Self.Item_Instance.GetItem(ring.UUID).ITEM_ENHANCE_LEVEL);
-        Assert.Equal(gold - 100, Owned(Gold));
-        Assert.Equal(stones - 1, Owned(EnhanceStone));
+        Assert.Equal(gold - 100, Count(Gold));
+        Assert.Equal(stones - 1, Count(EnhanceStone));
         Click(result.transform.Find("OK"));
         Assert.True(RunUntil(() => result == null, 5), "result closed");
 
@@ -296,8 +292,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("Not enough gold", Text(refusal, "Title"));
         Assert.Equal("You do not have enough gold.", Text(refusal, "Message1"));
         Assert.Equal(1, Self.Item_Instance.GetItem(ring.UUID).ITEM_ENHANCE_LEVEL);
-        Assert.Equal(gold - 100, Owned(Gold));
-        Assert.Equal(stones - 1, Owned(EnhanceStone));
+        Assert.Equal(gold - 100, Count(Gold));
+        Assert.Equal(stones - 1, Count(EnhanceStone));
 
         // Its OK follows gold's shortcut: the total shop on its gold page, which sells gold; Back leaves it.
         Click(refusal.transform.Find("OK"));
@@ -331,8 +327,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         result = WaitFor<UI_Hero_Enhance_Result_Popup_EventHandler>("armor's enhancement's result");
         Assert.True(RunUntil(() => result.transform.Find("Success").gameObject.activeSelf, 5), "success shown");
         Assert.Equal(1, Self.Item_Instance.GetItem(armor.UUID).ITEM_ENHANCE_LEVEL);
-        Assert.Equal(gold - 200, Owned(Gold));
-        Assert.Equal(stones - 2, Owned(EnhanceStone));
+        Assert.Equal(gold - 200, Count(Gold));
+        Assert.Equal(stones - 2, Count(EnhanceStone));
         Click(result.transform.Find("OK"));
         Assert.True(RunUntil(() => result == null, 5), "result closed");
         Click(enhance.transform.Find("Close"));
@@ -346,7 +342,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     {
         List<ItemInstanceInfo> rings = Give(Ring, 3);
         Give(Gold, 150);
-        int gold = Owned(Gold), ranked = Owned(RingRank2);
+        int gold = Count(Gold), ranked = Count(RingRank2);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
         Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == rings[0].UUID));
@@ -371,7 +367,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("Lv. Max", Text(result, "Result/Level"));
         Assert.Equal(2, Self.Item_Instance.GetItem(rings[0].UUID).ItemLevel);
         Assert.Null(Self.Item_Instance.GetItem(rings[1].UUID));
-        Assert.Equal(gold - 50, Owned(Gold));
+        Assert.Equal(gold - 50, Count(Gold));
         Click(result.transform.Find("OK"));
         Assert.True(RunUntil(() => result == null && levelUp == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
 
@@ -392,10 +388,10 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => ranks.transform.Find("Result").gameObject.activeSelf, 5), "result shown");
         Assert.Equal("Ring", Text(ranks.transform.Find("Result/Before").GetChild(0), "Name"));
         Assert.Equal("Ring of rank 2", Text(ranks.transform.Find("Result/After").GetChild(0), "Name"));
-        Assert.Equal(ranked + 1, Owned(RingRank2));
+        Assert.Equal(ranked + 1, Count(RingRank2));
         Assert.Null(Self.Item_Instance.GetItem(rings[0].UUID));
         Assert.Null(Self.Item_Instance.GetItem(rings[2].UUID));
-        Assert.Equal(gold - 150, Owned(Gold));
+        Assert.Equal(gold - 150, Count(Gold));
 
         // OK goes back to the panel, whose list holds the ring of rank 2.
         Click(ranks.transform.Find("OK"));
@@ -443,7 +439,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     {
         ItemInstanceInfo ring = Give(Ring, 1)[0];
         Give(OptionTicket, 1);
-        int tickets = Owned(OptionTicket);
+        int tickets = Count(OptionTicket);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
         Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID));
@@ -459,7 +455,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("Change the option", Text(ask, "Title"));
         Assert.Equal("Change this option for an option change ticket?", Text(ask, "Text"));
         Click(ask.transform.Find("OK"));
-        Assert.True(RunUntil(() => Owned(OptionTicket) == tickets - 1, 5), "ticket spent");
+        Assert.True(RunUntil(() => Count(OptionTicket) == tickets - 1, 5), "ticket spent");
         Assert.Equal(5f, Self.Item_Instance.GetItem(ring.UUID).GetStat(eItemGrowType.E_ITEM_GROW_TYPE_DYNAMIC_1, 2));
         Assert.True(RunUntil(() => Text(change, "Next/1/Value") == "5", 5), "new option shown");
         Assert.Equal((tickets - 1).ToString(), Text(change, "Tickets"));
@@ -474,7 +470,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     {
         ItemInstanceInfo ring = Give(Ring, 1)[0];
         Give(AbilityTicket, 1);
-        int tickets = Owned(AbilityTicket);
+        int tickets = Count(AbilityTicket);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
         Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID));
@@ -488,7 +484,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("Change the value", Text(ask, "Title"));
         Assert.Equal("Roll this option's value again for an ability change ticket?", Text(ask, "Text"));
         Click(ask.transform.Find("OK"));
-        Assert.True(RunUntil(() => Owned(AbilityTicket) == tickets - 1, 5), "ticket spent");
+        Assert.True(RunUntil(() => Count(AbilityTicket) == tickets - 1, 5), "ticket spent");
         Assert.Equal(5f, Self.Item_Instance.GetItem(ring.UUID).GetStat(eItemGrowType.E_ITEM_GROW_TYPE_DYNAMIC_1, 2));
         Assert.True(RunUntil(() => Text(change, "Next/1/Value") == "5", 5), "new value shown");
         Assert.Equal((tickets - 1).ToString(), Text(change, "Tickets"));
@@ -501,7 +497,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     public void PickedItemsAreSoldAtOnceFromTheSellListAndDismantledAtOnceFromTheDismantleList()
     {
         List<ItemInstanceInfo> rings = Give(Ring, 4);
-        int gold = Owned(Gold), stones = Owned(EnhanceStone);
+        int gold = Count(Gold), stones = Count(EnhanceStone);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
         System.Func<ItemInstanceInfo, Hero_Item_GridItem> cell = ring => Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID);
@@ -520,7 +516,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => !sell.gameObject.activeSelf, 5), "sell list closed");
         Assert.Null(Self.Item_Instance.GetItem(rings[0].UUID));
         Assert.Null(Self.Item_Instance.GetItem(rings[1].UUID));
-        Assert.Equal(gold + 200, Owned(Gold));
+        Assert.Equal(gold + 200, Count(Gold));
 
         // Select Dismantle: the other two picked show the six stones they break into; Dismantle breaks both.
         Click(panel.transform.Find("Body/SelectResolutionButton"));
@@ -536,8 +532,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => !dismantle.gameObject.activeSelf, 5), "dismantle list closed");
         Assert.Null(Self.Item_Instance.GetItem(rings[2].UUID));
         Assert.Null(Self.Item_Instance.GetItem(rings[3].UUID));
-        Assert.Equal(stones + 6, Owned(EnhanceStone));
-        Assert.Equal(gold + 200 - 20, Owned(Gold));
+        Assert.Equal(stones + 6, Count(EnhanceStone));
+        Assert.Equal(gold + 200 - 20, Count(Gold));
         Assert.DoesNotContain(Cells(panel), c => rings.Any(r => r.UUID == c.ITEM_INSTANCE.UUID));
         BackToLobby();
     }
@@ -546,7 +542,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     public void SomeOfAMaterialAreSoldFromTheMaterialsTabForTheirPrice()
     {
         Give(EnhanceStone, 3);
-        int gold = Owned(Gold), stones = Owned(EnhanceStone);
+        int gold = Count(Gold), stones = Count(EnhanceStone);
         UI_HeroDetail_EventHandler panel = OpenPanel();
 
         // The materials' tab lists the stones; a click shows them with how many are owned.
@@ -565,8 +561,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("2", Text(sell, "Number"));
         Assert.EndsWith("]10[-] gold will be received.", Text(sell, "Price"));
         Click(sell.transform.Find("Sell"));
-        Assert.True(RunUntil(() => Owned(EnhanceStone) == stones - 2, 5), "stones sold");
-        Assert.Equal(gold + 10, Owned(Gold));
+        Assert.True(RunUntil(() => Count(EnhanceStone) == stones - 2, 5), "stones sold");
+        Assert.Equal(gold + 10, Count(Gold));
         Assert.True(RunUntil(() => sell == null, 5), "sell popup closed");
         Assert.Equal((stones - 2).ToString(), Text(window, "Count"));
         BackToLobby();

@@ -15,8 +15,6 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
 
     public MasterSummonTests(LobbyFixture lobby) { }
 
-    static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
-
     /// <summary>The preview of the master picked, made (its making starts on the frame after it is asked for).</summary>
     static void PreviewMade()
     {

@@ -54,16 +54,6 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
 
     static StageInfoData Played(StageBaseTemplateData stage) { return Self.STAGE_INFO.GetStageInfo(stage, Self.User_Instance.SelectTreeIndex); }
 
-    static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
-
-    /// <summary>What the game's admin tool makes for the player (a mode's tickets, the crystals of a reset).</summary>
-    static void Give(int templateID, int count)
-    {
-        int before = Count(templateID);
-        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } });
-        Assert.True(RunUntil(() => Count(templateID) == before + count, 5), "the item was not made");
-    }
-
     /// <summary>The stage's scene is up and its play has begun; the player turns on the hero's auto battle.</summary>
     static GameGUI PlayingUnderAutoBattle()
     {

@@ -25,8 +25,6 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         }
     }
 
-    static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
-
     /// <summary>What the player is given by the virtual server's admin make (as a reward would), before he clicks.</summary>
     static void Given(int templateID, int count)
     {

@@ -19,24 +19,12 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
 
     public void Dispose() { BackToLobby(false); }
 
-    static int Owned(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
-
-    static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
-
-    /// <summary>The items, made for the player through the virtual server's admin packet.</summary>
-    static void Give(int templateID, int count)
-    {
-        int before = Owned(templateID);
-        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } });
-        Assert.True(RunUntil(() => Owned(templateID) == before + count, 5), "made " + templateID);
-    }
-
     [Fact]
     public void TheSkillTreeRaisesANodeAppliesItBuysAPointResetsForGoldAndBuysNoPointBeyondTheCrystals()
     {
         Give(Crystal, 10);
         Give(Gold, 100);
-        int crystals = Owned(Crystal), gold = Owned(Gold);
+        int crystals = Count(Crystal), gold = Count(Gold);
         Click(Lobby.transform.Find("SkillTree"));
         UI_Hero_SkillTree_EventHandler tree = WaitFor<UI_Hero_SkillTree_EventHandler>("skill tree");
         string hero = tree.CHAR_INSTANCE_DATA.UUID;
@@ -77,7 +65,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal("x10", Text(buy, "Price"));
         Click(buy.transform.Find("Buy"));
         Assert.True(RunUntil(() => buy == null || !buy.gameObject.activeInHierarchy, 5), "point-buy popup closed");
-        Assert.Equal(crystals - 10, Owned(Crystal));
+        Assert.Equal(crystals - 10, Count(Crystal));
         Assert.Equal(1, Self.Skill_Tree_Instance.BUY_SKILL_POINT);
         Assert.Equal("3", Text(tree, "TotalPoint"));
         Assert.Equal("1", Text(tree, "RestPoint"));
@@ -88,7 +76,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal("100", Text(reset, "Price"));
         Click(reset.transform.Find("Reset"));
         Assert.True(RunUntil(() => reset == null, 5), "reset popup closed");
-        Assert.Equal(gold - 100, Owned(Gold));
+        Assert.Equal(gold - 100, Count(Gold));
         Assert.Null(Self.Skill_Tree_Instance.GetSkillTreeData(hero, TreeSkill));
         Assert.Equal("[-]0[-] / 2", Text(tree, "Active/1/Level"));
         Assert.Equal("3", Text(tree, "TotalPoint"));
@@ -224,7 +212,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         // The mate's first awakening step takes 200 gold (the awakening table): the tab shows it beside the gold owned.
         CharacterInstanceData mate = OwnedMate();
         Give(Gold, 200);
-        int gold = Owned(Gold);
+        int gold = Count(Gold);
         Click(Lobby.transform.Find("Master"));
         TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
         Assert.True(RunUntil(() => panel.transform.Find("MasterInfo").gameObject.activeInHierarchy, 5), "master info");
@@ -244,7 +232,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal("Awakened to step 1.", Text(effect, "Tooltip"));
         Click(effect.transform.Find("OK"));
         Assert.True(RunUntil(() => effect == null, 5), "awakening effect closed");
-        Assert.Equal(gold - 200, Owned(Gold));
+        Assert.Equal(gold - 200, Count(Gold));
         Assert.Equal(1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID).AwakeningRank);
         Assert.True(page.Find("Max").gameObject.activeSelf);
         Assert.False(page.Find("NoMax").gameObject.activeSelf);
@@ -315,7 +303,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Give(MateBlade, 1);
         Give(MateRankStone, 1);
         Give(Gold, 100);
-        int gold = Owned(Gold), blades = Owned(MateBlade), stones = Owned(MateRankStone), ranked = Owned(MateBladeRank2);
+        int gold = Count(Gold), blades = Count(MateBlade), stones = Count(MateRankStone), ranked = Count(MateBladeRank2);
         Click(Lobby.transform.Find("Master"));
         TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
         Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
@@ -346,10 +334,10 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(RunUntil(() => result.transform.Find("Result").gameObject.activeSelf, 5), "result shown");
         Assert.Equal("Mate's blade", Text(result.transform.Find("Result/Before").GetChild(0), "Name"));
         Assert.Equal("Mate's blade of rank 2", Text(result.transform.Find("Result/After").GetChild(0), "Name"));
-        Assert.Equal(ranked + 1, Owned(MateBladeRank2));
-        Assert.Equal(blades - 1, Owned(MateBlade));
-        Assert.Equal(stones - 1, Owned(MateRankStone));
-        Assert.Equal(gold - 100, Owned(Gold));
+        Assert.Equal(ranked + 1, Count(MateBladeRank2));
+        Assert.Equal(blades - 1, Count(MateBlade));
+        Assert.Equal(stones - 1, Count(MateRankStone));
+        Assert.Equal(gold - 100, Count(Gold));
         Assert.Equal(ranked + 1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Item_Instance.GetItemCount(MateBladeRank2));
         Click(result.transform.Find("OK"));
         Assert.True(RunUntil(() => result == null && rankUp == null, 5), "result and rank-up closed");
@@ -419,7 +407,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(book.transform.Find("Info/Grade").gameObject.activeSelf);
         Assert.True(items[0].transform.Find("Recent").gameObject.activeSelf);
         // The book shows what can be had; the player owns no such sword.
-        Assert.Equal(0, Owned(SixthGradeSword));
+        Assert.Equal(0, Count(SixthGradeSword));
         BackToLobby();
     }
 
@@ -429,7 +417,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         CharacterInstanceData mate = OwnedMate();
         Give(RedRune, 1);
         Give(Gold, 10);
-        int gold = Owned(Gold);
+        int gold = Count(Gold);
         Click(Lobby.transform.Find("Master"));
         TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
         Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
@@ -437,7 +425,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         UI_Troop_Rune_EventHandler runes = WaitFor<UI_Troop_Rune_EventHandler>("master's runes");
         Transform inventory = runes.transform.Find("Rune/Inventory/Grid"), slot = runes.transform.Find("Rune/Slots/R1");
         Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
-        int owned = Owned(RedRune);
+        int owned = Count(RedRune);
         Assert.Equal("LV. 1 / 6", Text(runes, "Level"));
         Assert.Equal(owned, listed().Length);
         Assert.False(slot.Find("Rune").gameObject.activeSelf);
@@ -457,7 +445,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(RunUntil(() => mate.GetEquipedRuneItemInstanceInfo(1) != null, 5), "rune worn");
         Assert.Equal(RedRune, mate.GetEquipedRuneItemInstanceInfo(1).TemplateID);
         Assert.Equal(RedRune, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID).GetEquipedRuneItemInstanceInfo(1).TemplateID);
-        Assert.Equal(gold, Owned(Gold));
+        Assert.Equal(gold, Count(Gold));
 
         // The rune in the slot, clicked in equip mode, comes off for now; saving it costs its ten gold.
         Click(slot);
@@ -469,7 +457,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal("10", Text(save, "Cost/Gold"));
         Click(save.transform.Find("OK"));
         Assert.True(RunUntil(() => mate.GetEquipedRuneItemInstanceInfo(1) == null, 5), "rune taken off");
-        Assert.Equal(gold - 10, Owned(Gold));
+        Assert.Equal(gold - 10, Count(Gold));
         Assert.Equal(owned, listed().Length);
         BackToLobby();
     }
@@ -490,7 +478,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         OwnedMate();
         Give(RedRune, 2);
         Give(Gold, 10);
-        int gold = Owned(Gold), runes = Owned(RedRune), ranked = Owned(RedRuneRank2);
+        int gold = Count(Gold), runes = Count(RedRune), ranked = Count(RedRuneRank2);
         UI_Troop_Rune_EventHandler screen = OpenRunes();
         Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), rankUp = screen.transform.Find("Rune/RankUp");
         Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
@@ -507,8 +495,8 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Click(rankUp.Find("Go"));
         Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<UI_Flexible_LabelPopup>()
             .Any(p => Text(p, "Label") == "The rank-up takes a rune of its group."), 5), "refusal");
-        Assert.Equal(runes, Owned(RedRune));
-        Assert.Equal(gold, Owned(Gold));
+        Assert.Equal(runes, Count(RedRune));
+        Assert.Equal(gold, Count(Gold));
 
         // The other red rune is the material: the button shows its ten gold; the rank-up makes the rune of rank 2.
         Click(listed().Last());
@@ -516,9 +504,9 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(rankUp.Find("Go/On").gameObject.activeSelf);
         Assert.Equal("X 10", Text(rankUp, "Go/On/Cost"));
         Click(rankUp.Find("Go"));
-        Assert.True(RunUntil(() => Owned(RedRuneRank2) == ranked + 1, 5), "ranked up");
-        Assert.Equal(runes - 2, Owned(RedRune));
-        Assert.Equal(gold - 10, Owned(Gold));
+        Assert.True(RunUntil(() => Count(RedRuneRank2) == ranked + 1, 5), "ranked up");
+        Assert.Equal(runes - 2, Count(RedRune));
+        Assert.Equal(gold - 10, Count(Gold));
         Transform result = screen.transform.Find("Rune/RankUpResult");
         Assert.True(result.gameObject.activeSelf);
         Assert.Equal("Ranked up", Text(result, "Title"));
@@ -536,7 +524,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         OwnedMate();
         Give(RedRune, 2);
         Give(Gold, 10);
-        int gold = Owned(Gold), runes = Owned(RedRune), ranked = Owned(RedRuneRank2);
+        int gold = Count(Gold), runes = Count(RedRune), ranked = Count(RedRuneRank2);
         UI_Troop_Rune_EventHandler screen = OpenRunes();
         Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), compound = screen.transform.Find("Rune/Compound");
         Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
@@ -555,9 +543,9 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
 
         // The compound takes both and the gold, and makes a rune of the next group, which its result shows.
         Click(compound.Find("Go"));
-        Assert.True(RunUntil(() => Owned(RedRuneRank2) == ranked + 1, 5), "compounded");
-        Assert.Equal(runes - 2, Owned(RedRune));
-        Assert.Equal(gold - 10, Owned(Gold));
+        Assert.True(RunUntil(() => Count(RedRuneRank2) == ranked + 1, 5), "compounded");
+        Assert.Equal(runes - 2, Count(RedRune));
+        Assert.Equal(gold - 10, Count(Gold));
         Transform result = screen.transform.Find("Rune/CompoundResult");
         Assert.True(result.gameObject.activeSelf);
         Assert.Equal("Compounded", Text(result, "Title"));
@@ -574,7 +562,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     {
         OwnedMate();
         Give(RedRune, 1);
-        int gold = Owned(Gold), runes = Owned(RedRune);
+        int gold = Count(Gold), runes = Count(RedRune);
         UI_Troop_Rune_EventHandler screen = OpenRunes();
         Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), sell = screen.transform.Find("Rune/Sell");
         Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
@@ -592,8 +580,8 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
 
         // Sold: the rune goes, its five gold come, and the screen is back to its slots and inventory.
         Click(sell.Find("Go"));
-        Assert.True(RunUntil(() => Owned(RedRune) == runes - 1, 5), "sold");
-        Assert.Equal(gold + 5, Owned(Gold));
+        Assert.True(RunUntil(() => Count(RedRune) == runes - 1, 5), "sold");
+        Assert.Equal(gold + 5, Count(Gold));
         Assert.False(sell.gameObject.activeSelf);
         Assert.Equal(runes - 1, listed().Length);
         BackToLobby();
@@ -615,7 +603,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         CharacterInstanceData mate = OwnedMate();
         Give(GrowDrink, 2);
         long exp = mate.EXP;
-        int drinks = Owned(GrowDrink);
+        int drinks = Count(GrowDrink);
         Click(Lobby.transform.Find("Master"));
         TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
         Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
@@ -638,7 +626,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
         Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy && BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE
             .Character_Instance.GetCharacterData(mate.UUID).EXP == exp + 30, 5), "drink sent");
-        Assert.Equal(drinks - 1, Owned(GrowDrink));
+        Assert.Equal(drinks - 1, Count(GrowDrink));
         Assert.Equal(drinks - 1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Item_Instance.GetItemCount(GrowDrink));
     }
 
@@ -694,7 +682,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     {
         CharacterInstanceData mate = OwnedMate();
         Assert.Equal(1, mate.Rank);
-        Assert.Equal(0, Owned(MateStone));
+        Assert.Equal(0, Count(MateStone));
         Transform info = OpenMasterInfo();
         Click(info.Find("Tabs/EvolutionTab"));
         Transform page = info.Find("Tabs/Evolution"), hexa = page.Find("Hexa"), bottom = page.Find("NoMax/Bottom");
@@ -733,7 +721,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(Shown(bottom, "Node/Enhance/Enough"));
         Click(bottom.Find("Node/Enhance"));
         Assert.True(RunUntil(() => mate.TryGetGroupLevel(1, out level) && level == 1, 5), "enhanced");
-        Assert.Equal(10, Owned(MateStone));
+        Assert.Equal(10, Count(MateStone));
         Assert.True(BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID).TryGetGroupLevel(1, out level) && level == 1);
         Assert.True(RunUntil(() => nodes[0].transform.Find("Icon").GetComponent<UISprite>().spriteName == "Ui_Icon_Mate_Attack_On", 5), "node shown enhanced");
         Click(nodes[0]);
@@ -756,7 +744,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(RunUntil(() => effect.transform.Find("Master").GetComponentInChildren<HaObject>() != null, 5), "mate's model revealed");
         Click(effect.transform.Find("OK"));
         Assert.True(RunUntil(() => effect == null, 5), "rank-up effect closed");
-        Assert.Equal(0, Owned(MateStone));
+        Assert.Equal(0, Count(MateStone));
         Assert.Equal(2, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID).Rank);
         Assert.True(RunUntil(() => Shown(page, "Max"), 5), "top rank shown");
         Assert.False(Shown(page, "NoMax"));
@@ -767,11 +755,11 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         // The ex-enhance node picked, its button takes its hundred gold: the mate owns its first level, and the node
         // shows it.
         Give(Gold, 100);
-        int gold = Owned(Gold);
+        int gold = Count(Gold);
         Click(nodes[0]);
         Click(page.Find("Max/ExEnhance"));
         Assert.True(RunUntil(() => mate.TryGetExGroupLevel(1, out level) && level == 1, 5), "ex-enhanced");
-        Assert.Equal(gold - 100, Owned(Gold));
+        Assert.Equal(gold - 100, Count(Gold));
         Assert.True(RunUntil(() => nodes[0].transform.Find("Icon").GetComponent<UISprite>().spriteName == "Ui_Icon_Mate_Defence_On", 5), "node shown enhanced");
         BackToLobby();
     }

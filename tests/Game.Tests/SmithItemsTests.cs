@@ -17,23 +17,11 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
 
     public void Dispose() { BackToLobby(false); }
 
-    static int Owned(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
-
-    static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
-
-    /// <summary>The items, made for the player through the virtual server's admin packet.</summary>
-    static void Give(int templateID, int count)
-    {
-        int before = Owned(templateID);
-        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } });
-        Assert.True(RunUntil(() => Owned(templateID) == before + count, 5), "made " + templateID);
-    }
-
     [Fact]
     public void TheSmithDismantlesTwoItemsAtOnceIntoTheirMaterialsForGold()
     {
         Give(SecretArt, 2);
-        int gold = Owned(Gold), stones = Owned(EnhanceStone);
+        int gold = Count(Gold), stones = Count(EnhanceStone);
         Click(Lobby.transform.Find("Smith"));
         UI_Resoluion_EventHandler smith = WaitFor<UI_Resoluion_EventHandler>("smith");
 
@@ -52,9 +40,9 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(smith.transform.Find("Resolution"));
         UI_ResolutionResult_EventHandler result = WaitFor<UI_ResolutionResult_EventHandler>("dismantling result");
         Assert.Equal("6", Text(result, "Count"));
-        Assert.Equal(0, Owned(SecretArt));
-        Assert.Equal(stones + 6, Owned(EnhanceStone));
-        Assert.Equal(gold - 20, Owned(Gold));
+        Assert.Equal(0, Count(SecretArt));
+        Assert.Equal(stones + 6, Count(EnhanceStone));
+        Assert.Equal(gold - 20, Count(Gold));
         Assert.Equal("0 / 10", Text(smith, "SelectCount"));
         Click(result.transform.Find("Exit"));
         Assert.True(smith.gameObject.activeInHierarchy);
@@ -63,7 +51,7 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
         // The side menu's Smith opens the same screen. Ten more items cost 100 gold, more than the player has left: the
         // dismantling is refused with its message, and nothing is taken.
         Give(SecretArt, 10);
-        gold = Owned(Gold);
+        gold = Count(Gold);
         Click(Lobby.transform.Find("Menu/Smith"));
         Assert.True(RunUntil(() => smith.gameObject.activeInHierarchy, 5), "smith from the side menu");
         foreach (var slot in smith.GetComponentsInChildren<UI_ResolutionSlot_EventHandler>().Where(s => s.GetComponent<InvenStorageSlot>().ItemInstance != null)) Click(slot);
@@ -72,8 +60,8 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
         MessageBox_EventHandler refusal = BoxAfter(() => Click(smith.transform.Find("Resolution")), "Pf_Gui_MessageBox_OK");
         Assert.Equal("You do not have enough gold.", Text(refusal, "Text"));
         Click(refusal.transform.Find("OK"));
-        Assert.Equal(10, Owned(SecretArt));
-        Assert.Equal(gold, Owned(Gold));
+        Assert.Equal(10, Count(SecretArt));
+        Assert.Equal(gold, Count(Gold));
         BackToLobby();
     }
 
@@ -81,7 +69,7 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
     public void TheRefineryRefinesOreIntoAnIngotForGoldAndNotBeyondTheOreOwned()
     {
         Give(Ore, 3);
-        int gold = Owned(Gold), ingots = Owned(Ingot);
+        int gold = Count(Gold), ingots = Count(Ingot);
         Click(Lobby.transform.Find("Refinery"));
         Click(WaitFor<UI_RefineryEventhandler>("refinery").transform.Find("Complex"));
         UI_RefineryComplexPage page = WaitFor<UI_RefineryComplexPage>("complex refinery");
@@ -102,9 +90,9 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
 
         // Apply refines two of the three ore into an ingot for the gold; the page shows what is owned now.
         Click(recipe.Find("Apply"));
-        Assert.True(RunUntil(() => Owned(Ingot) == ingots + 1, 5), "ingot");
-        Assert.Equal(1, Owned(Ore));
-        Assert.Equal(gold - 10, Owned(Gold));
+        Assert.True(RunUntil(() => Count(Ingot) == ingots + 1, 5), "ingot");
+        Assert.Equal(1, Count(Ore));
+        Assert.Equal(gold - 10, Count(Gold));
         Assert.Equal((ingots + 1).ToString(), Text(cell, "Count"));
         Assert.Equal("x1", Text(recipe, "Require/Count"));
 
@@ -112,9 +100,9 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
         MessageBox_EventHandler refusal = BoxAfter(() => Click(recipe.Find("Apply")), "Pf_Gui_MessageBox_OK");
         Assert.Equal("You do not have enough of the items it takes.", Text(refusal, "Text"));
         Click(refusal.transform.Find("OK"));
-        Assert.Equal(1, Owned(Ore));
-        Assert.Equal(ingots + 1, Owned(Ingot));
-        Assert.Equal(gold - 10, Owned(Gold));
+        Assert.Equal(1, Count(Ore));
+        Assert.Equal(ingots + 1, Count(Ingot));
+        Assert.Equal(gold - 10, Count(Gold));
         BackToLobby();
     }
 
@@ -147,7 +135,7 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
             .Single(t => t.GetComponent<WorldMap_StageInfo_StageReward_GridItem_Eventhandler>().ITEM_TEMPLATE.ItemTemplateID == Gold));
         popup = WaitFor<StageInfo_ItemPopupInfo_EventHandler>("gold's info");
         Assert.Equal("Gold", Text(popup, "Name"));
-        Assert.Equal(Owned(Gold).ToString(), Text(popup, "Owned"));
+        Assert.Equal(Count(Gold).ToString(), Text(popup, "Owned"));
         Click(popup.transform.Find("Close"));
         Assert.True(RunUntil(() => popup == null, 5), "gold's info closed");
         Click(info.transform.Find("Panel/Close"));

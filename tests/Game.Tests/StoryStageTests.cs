@@ -26,16 +26,6 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         return Self.STAGE_INFO.GetStageInfo(BaseManager<StageTemplateManager>.Instance.GetStage(1, 1, stage), Self.User_Instance.SelectTreeIndex);
     }
 
-    static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
-
-    /// <summary>What the game's admin tool makes for the player (a stage's tickets, its revival stones).</summary>
-    static void Give(int templateID, int count)
-    {
-        int before = Count(templateID);
-        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } });
-        Assert.True(RunUntil(() => Count(templateID) == before + count, 5), "the item was not made");
-    }
-
     internal static bool InState(eStateType state)
     {
         return StateManager.Instance.GetCurrentStateType() == state && !StateManager.Instance.IS_SCENE_CHANING;

@@ -54,8 +54,6 @@ public class WorldBossRankingTests : IClassFixture<WorldBossRankingTests.WorldBo
         return info;
     }
 
-    static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
-
     [Fact]
     public void TheWeeklyBossesInfinityModeIsFoughtUnderAutoBattleAndTheServersKeepItsWaveAndDamageWhichTheRankingShowsAsThePlayersRow()
     {
