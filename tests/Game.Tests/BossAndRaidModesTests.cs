@@ -40,10 +40,11 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     {
         Assert.True(RunUntil(() =>
         {
-            if (InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy)
+            bool settled = !StateManager.Instance.IS_SCENE_CHANING && BaseManager<FadeManager>.Instance.IsFadeEnd();
+            if (InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy && settled)
                 return true;
             UI_TopMenu_EventHandler top = UI_TopMenu_EventHandler.TOP_MENU_EVENT;
-            if (!StateManager.Instance.IS_SCENE_CHANING && BaseManager<FadeManager>.Instance.IsFadeEnd() && top != null && top.transform.Find("Back").gameObject.activeInHierarchy)
+            if (settled && top != null && top.transform.Find("Back").gameObject.activeInHierarchy)
                 Click(top.transform.Find("Back"));
             return false;
         }, 15), "the lobby again");

@@ -86,6 +86,11 @@ public class LobbyFixture : IDisposable
         // gate closed: cleared as the network's reconnect clears them.
         BaseManager<MiniLoadingManager>.Instance.AllFinishMiniLoading();
         UIGateKeeper.ForceOpen();
+        // Nor the message boxes that an earlier client's refusals left open (kept across scenes), on the popup stack that
+        // the back key closes first.
+        foreach (MessageBox_EventHandler box in UnityEngine.Object.FindObjectsOfType<MessageBox_EventHandler>())
+            UnityEngine.Object.DestroyImmediate(box.gameObject);
+        BaseManager<PopupManager>.Instance.ClearPopupStack();
         // No emergence raid that an earlier player discovered is shown again by a stage's result.
         BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaid_Discovery_StageTemplate = null;
         StateManager made = UnityEngine.Object.FindObjectOfType<StateManager>();
