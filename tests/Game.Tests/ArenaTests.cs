@@ -132,16 +132,6 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         return enemy;
     }
 
-    /// <summary>A player's tap on a pressed-and-released widget: NGUI's camera sends OnPress down and up with the touch.</summary>
-    static void Tap(Component widget)
-    {
-        Assert.True(widget.gameObject.activeInHierarchy, widget.name + " is not shown");
-        UICamera.currentTouch = new UICamera.MouseOrTouch { current = widget.gameObject };
-        widget.SendMessage("OnPress", true);
-        widget.SendMessage("OnPress", false);
-        UICamera.currentTouch = null;
-    }
-
     /// <summary>The enemy's attack button shows his defence deck; its OK opens the attack deck against him, where the
     /// master given (if any) is tapped in the masters' list into the attack camp's slot; its start sends the arena
     /// battle's start: the arena's stage begins against him.</summary>

@@ -257,6 +257,16 @@ public class LobbyFixture : IDisposable
         EngineLoop.RunFrame();
     }
 
+    /// <summary>A player's tap on a pressed-and-released widget: NGUI's camera sends OnPress down and up with the touch.</summary>
+    public static void Tap(Component widget)
+    {
+        Assert.True(widget.gameObject.activeInHierarchy, widget.name + " is not shown");
+        UICamera.currentTouch = new UICamera.MouseOrTouch { current = widget.gameObject };
+        widget.SendMessage("OnPress", true);
+        widget.SendMessage("OnPress", false);
+        UICamera.currentTouch = null;
+    }
+
     /// <summary>Runs frames until the screen with the script is shown.</summary>
     public static T WaitFor<T>(string what, double seconds = 5) where T : UnityEngine.Object
     {

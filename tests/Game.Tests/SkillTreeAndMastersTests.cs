@@ -587,16 +587,6 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         BackToLobby();
     }
 
-    /// <summary>A player's tap on a pressed-and-released widget: NGUI's camera sends OnPress down and up with the touch.</summary>
-    static void Tap(Component widget)
-    {
-        Assert.True(widget.gameObject.activeInHierarchy, widget.name + " is not shown");
-        UICamera.currentTouch = new UICamera.MouseOrTouch { current = widget.gameObject };
-        widget.SendMessage("OnPress", true);
-        widget.SendMessage("OnPress", false);
-        UICamera.currentTouch = null;
-    }
-
     [Fact]
     public void AGrowDrinkTappedGivesTheMateItsExpWhichIsSentAsThePanelIsLeft()
     {
