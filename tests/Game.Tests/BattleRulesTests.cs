@@ -4,12 +4,7 @@ using UnityEngine;
 using Xunit;
 using static LobbyFixture;
 
-/// <summary>
-/// The rest of a stage's battle: a monster's aggro (AGGRO_TEMPLATE), a master's buff skill
-/// (SKILL_ALONE_BUFF) and its cool time (SKILL_COOLTIME_INFO_DATA), the swap team: its main character's
-/// death, the next one coming in and the stage lost when none is left, and the auto switch. Characters
-/// are placed as in BattleTests; time runs faster where a fight is waited for.
-/// </summary>
+/// <summary>The rest of a stage's battle: aggro, a master's buff and cool time, the swap team and the auto switch.</summary>
 public class BattleRulesTests : BattleTestBase
 {
     public BattleRulesTests()
@@ -45,13 +40,12 @@ public class BattleRulesTests : BattleTestBase
         monster.FactorTable.AddGrowTemplateData("TEST", Stat(eGrowStatusType.CHA_DEFENSE, 9000f));
         Time.timeScale = 4f;
 
-        // Before its first blow the monster goes for the nearest player: the hero, and hits it.
+        // Before its first blow the monster goes for the nearest player.
         Assert.True(RunUntil(() => HP(hero) < 1000, 10f), "the monster did not hit the hero");
         Assert.Same(hero.OBJECT_DATA, AggroTarget(monster));
         Assert.Equal(1000, HP(knight));
 
-        // The knight comes in and hits it (the hero stands): a defence master's hit takes the monster's
-        // aggro, and its blows now fall on the knight.
+        // A defence master's hit takes the monster's aggro.
         knight.GetAI().SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
         Assert.True(RunUntil(() => AggroTarget(monster) == knight.OBJECT_DATA, 10f), "the monster did not turn to the knight");
         int heroHP = HP(hero);
@@ -68,8 +62,7 @@ public class BattleRulesTests : BattleTestBase
         HaObject monster = Make("pf_monster", Vector3.zero, eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_DEFAULT);
         monster.FactorTable.AddGrowTemplateData("TEST", Stat(eGrowStatusType.CHA_DEFENSE, 9000f));
 
-        // The row of an attack monster: the hero (the main character Kei, a knight) 3, a defence master 1,
-        // so 10 x 3/4 and 10 x 1/4.
+        // The attack monster's row: the hero (Kei, a knight) 3, a defence master 1, so 10 x 3/4 and 10 x 1/4.
         Assert.Equal(7.5f, AggroOf(monster, hero).aggro);
         Assert.Equal(2.5f, AggroOf(monster, knight).aggro);
 
@@ -111,8 +104,7 @@ public class BattleRulesTests : BattleTestBase
         Assert.Equal(0f, buff.GetRestCooltime());
         Assert.Equal(100f, knight.FactorTable.GetValue(eGrowStatusType.CHA_DAMAGE));
 
-        // Fired as its skill button fires it: the knight casts it on itself, and its attack gains the
-        // buff's 100 for the buff's 2 seconds.
+        // Fired as its skill button fires it: the buff's 100 for its 2 seconds.
         BaseManager<SkillManager>.Instance.SkillImmediateFire(buff);
         Assert.True(RunUntil(() => knight.FactorTable.GetValue(eGrowStatusType.CHA_DAMAGE) == 200f, 3f), "the buff did not raise the attack");
         Assert.Equal(eSkillStatType.E_SKILL_STAT_TYPE_BUFF, BaseManager<SkillManager>.Instance.GetSkillStat(knight.OBJECT_DATA)[0].Skill_Stat_Type);
@@ -139,8 +131,7 @@ public class BattleRulesTests : BattleTestBase
         Assert.Equal(8f, knightSkill.GetCooltime());
         knight.FactorTable.RemoveGrowTemplateData("TEST");
 
-        // The monster's attack names a cool time row: each of its hits takes 2 seconds off a
-        // master's skills, and nothing off a main character's.
+        // Each hit of the monster's attack (its row names a cool time row) takes 2 seconds off a master's skills, nothing off a main character's.
         knightSkill.UseSkill();
         heroSkill.UseSkill();
         SkillInstance attack = monster.OBJECT_DATA.GetNormalAttackSkill(1);
@@ -158,7 +149,7 @@ public class BattleRulesTests : BattleTestBase
 
     // ---------------------------------------------------------------- the swap team, death and the stage lost
 
-    /// <summary>The player's team, with the calls CampDataInfo.Apply makes: the team by the player's name, its main characters, then its formation.</summary>
+    /// <summary>The player's team, with the calls CampDataInfo.Apply makes.</summary>
     BaseSwapCharacter Team(params HaObject[] mains)
     {
         BaseSwapCharacter swap = BaseManager<SwapCharacterManager>.Instance.AddSwapCharacter(BaseManager<UserManager>.Instance.SELF_LOGIN_ID, eSwapType.E_SWAP_TYPE_RANDOM);
@@ -172,7 +163,7 @@ public class BattleRulesTests : BattleTestBase
     [Fact]
     public void WhenTheMainCharacterDiesTheNextComesInAndWithNoneLeftTheStageIsLost()
     {
-        // The stage's scene and its spawn: the game trigger, won when the wave is done, lost when the team is dead.
+        // The stage's trigger: won when the wave is done, lost when the team is dead.
         GameObject spawn = StageScene.Load();
         m_made.Add(spawn);
         HaObject monster = spawn.transform.Find("Wave1/Monster").GetComponent<HaObject>();
@@ -187,8 +178,7 @@ public class BattleRulesTests : BattleTestBase
             PlayFor(0.2f);
             Assert.True(stage.m_bCountTime);
 
-            // The main character dies: the team marks it dead, the next living one comes in (the
-            // death handler's swap to the team's first living index) and the stage goes on.
+            // The next living one comes in (the death handler's swap to the first living index); the stage goes on.
             BaseObject.ThrowObject(hero, eThrowEventType.E_THROW_EVENT_TYPE_SET_HP, new stGetCustomData { Temp_Int1 = 0 });
             Assert.True(RunUntil(() => team.IsDieCheck(hero.OBJECT_DATA), 2f), "the team did not mark its main character dead");
             Assert.Equal(eBaseObjectState.E_OBJECT_STATE_DIE, hero.ObjectState);
@@ -199,7 +189,6 @@ public class BattleRulesTests : BattleTestBase
             PlayFor(0.3f);
             Assert.True(stage.m_bCountTime);
 
-            // The last one dies: none is left and the stage is lost.
             BaseObject.ThrowObject(hero2, eThrowEventType.E_THROW_EVENT_TYPE_SET_HP, new stGetCustomData { Temp_Int1 = 0 });
             Assert.True(RunUntil(() => !stage.m_bCountTime, 3f), "the stage was not lost");
             Assert.True(team.IsMainAllDie());
@@ -234,7 +223,6 @@ public class BattleRulesTests : BattleTestBase
             Assert.False(ai.IsAuto);
             Assert.False(auto.IsUsingAuto());
 
-            // The hero's auto switch turns the main character's own skill use on and off.
             auto.HeroAuto = true;
             Assert.True(ai.IsAuto);
             Assert.True(auto.IsUsingAuto());

@@ -58,18 +58,12 @@ public abstract class BattleTestBase : IDisposable
     }
 }
 
-/// <summary>
-/// The battle of a stage: characters made from their templates (CHARACTER_TEMPLATE, GROW_TEMPLATE,
-/// CHARACTER_TEMPLATE_SKILL), their AI finding the enemy and attacking with its skill (SKILL_DATA,
-/// SKILL_TEMPLATE) through the animator (data/AssetBundles/character), CombatFormula's damage, death,
-/// a spawn group trigger spawning its wave, and the game trigger clearing the stage. Time runs faster (Time.timeScale) so that a fight takes
-/// a second or two.
-/// </summary>
+/// <summary>The battle of a stage: characters from their templates, their AI and skills, damage, death, spawn and game triggers; time runs faster.</summary>
 public class BattleTests : BattleTestBase
 {
     public BattleTests()
     {
-        // The skill objects are pooled once the skill manager has loaded its prefabs (a few frames).
+        // The skill objects are pooled a few frames after the start.
         RunUntil(() => BaseManager<SkillManager>.Instance.INIT_LOADED, 5);
         BaseManager<FormulaTableManager>.Instance.MakeDamage0 = false;
     }
@@ -85,7 +79,7 @@ public class BattleTests : BattleTestBase
     [Fact]
     public void ASpawnGroupTriggerSpawnsItsWaveAndEndsWhenTheWaveIsDead()
     {
-        // The stage's spawn group (its scene's spawn prefab): the trigger with its monster beneath it, spawned at once.
+        // The stage's spawn group: the trigger with its monster beneath it, spawned at once.
         int monstersBefore = BaseManager<HaObjectManager>.Instance.GetMonster().Count;
         GameObject spawn = StageScene.Load();
         m_made.Add(spawn);
@@ -121,7 +115,7 @@ public class BattleTests : BattleTestBase
         Assert.Equal(100, Hit(hero, monster));
         Assert.Equal(50, Hit(monster, hero));
 
-        // Defence: twice the defence halves the damage.
+        // Twice the defence halves the damage.
         CharacterFactorTable monsterStats = monster.FactorTable;
         monsterStats.AddGrowTemplateData("TEST", Stat(eGrowStatusType.CHA_DEFENSE, 1000f));
         Assert.Equal(50, Hit(hero, monster));
@@ -132,8 +126,7 @@ public class BattleTests : BattleTestBase
         Assert.Equal(0, Hit(hero, monster));
         monsterStats.RemoveGrowTemplateData("TEST");
 
-        // Critical: a sure critical multiplies the damage by 1 + the critical damage percent; the
-        // 150 left go with it and the monster dies.
+        // A sure critical multiplies the damage by 1 + the critical damage percent.
         CharacterFactorTable heroStats = hero.FactorTable;
         GrowTemplateData critical = Stat(eGrowStatusType.CHA_PER_CRITICAL, 100f);
         critical.SetValue(eGrowStatusType.CHA_PER_CRITICAL_DAMAGE, 50f);
@@ -151,8 +144,7 @@ public class BattleTests : BattleTestBase
         HaObject monster = Make("pf_monster", new Vector3(1f, 0f, 0f), eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_NONE);
         HaObject natureMonster = Make("pf_nature_monster", new Vector3(-1f, 0f, 0f), eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_NONE);
 
-        // The hero's attack is of fire: plain against a character with no property, x1.5 against
-        // nature; the monster's attack has no property, so it does the same to anyone.
+        // The hero's attack is of fire: x1.5 against nature; the monster's has no property.
         Assert.Equal(100, Hit(hero, monster));
         Assert.Equal(150, Hit(hero, natureMonster));
         Assert.Equal(50, Hit(natureMonster, hero));
@@ -161,7 +153,7 @@ public class BattleTests : BattleTestBase
     [Fact]
     public void TheStageIsWonWhenTheMonsterItMustClearIsDead()
     {
-        // The stage's scene with its game camera rig, and its spawn: the wave and the game trigger, cleared once the wave is done.
+        // The wave and the game trigger, cleared once the wave is done.
         GameObject spawn = StageScene.Load();
         m_made.Add(spawn);
         HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_MAIN_CHARACTER);
@@ -170,7 +162,7 @@ public class BattleTests : BattleTestBase
         Assert.Equal(1000, HP(hero));
         Assert.Equal(300, HP(monster));
 
-        // The player's hero fights by itself once auto battle is on; the monster's AI always does.
+        // The hero fights by itself once auto battle is on; the monster's AI always does.
         hero.GetAI().SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
         Time.timeScale = 4f;
         PlayFor(1.2f);
@@ -188,16 +180,11 @@ public class BattleTests : BattleTestBase
     }
 }
 
-/// <summary>
-/// A story stage's own scene as the stage state loads it: the row (1-1-1) begun, the scene its TERRAIN_NAME names (the
-/// game camera rig, the main character's spawn, the game GUI) and its spawn prefab (SPAWN_ID in SPAWN_BUNDLE_ID: the
-/// wave with its monster and the game trigger, cleared once the wave is done and lost once the team is dead).
-/// </summary>
+/// <summary>Story stage 1-1-1's scene and spawn prefab as the stage state loads them.</summary>
 static class StageScene
 {
     static StageBaseTemplateData Stage { get { return BaseManager<StageTemplateManager>.Instance.GetStage(1, 1, 1); } }
 
-    /// <summary>The row begun and its scene loaded.</summary>
     public static void LoadScene()
     {
         BaseManager<UserManager>.Instance.BeginStage(Stage);
@@ -205,7 +192,6 @@ static class StageScene
         EngineLoop.LoadSceneNow(Stage.TERRAIN_NAME);
     }
 
-    /// <summary>The scene with the row's spawn in it.</summary>
     public static GameObject Load()
     {
         LoadScene();
@@ -214,7 +200,7 @@ static class StageScene
         return UnityEngine.Object.Instantiate(spawn);
     }
 
-    /// <summary>The stage's end: its result (added by the game trigger) goes, the play info is left for the next stage, the scene is emptied.</summary>
+    /// <summary>The stage's end: its result goes, the play info is left for the next stage, the scene is emptied.</summary>
     public static void Unload()
     {
         foreach (GameResult_Base_EventHandler result in UnityEngine.Object.FindObjectsOfType<GameResult_Base_EventHandler>())

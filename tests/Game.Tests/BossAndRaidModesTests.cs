@@ -3,19 +3,14 @@ using UnityEngine;
 using Xunit;
 using static LobbyFixture;
 
-/// <summary>
-/// The boss and raid modes from the lobby's mode button, as a player plays them by clicks under auto battle: the world
-/// boss's weekly boss (its list, its stage info, the world boss deck, the battle against the boss and its result, the
-/// used entry bought back) and the emergence raid's screens.
-/// </summary>
+/// <summary>The boss and raid modes from the lobby's mode button, played by clicks under auto battle.</summary>
 public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
 {
     const int Gold = 1001, Crystal = 1002, WeeklyBoss = 420;
 
     public BossAndRaidModesTests(LobbyFixture lobby)
     {
-        // A gacha of an earlier player in this process leaves a market review pending, which ends a play; the raid
-        // that a test discovered would be shown again by the next test's stage result.
+        // An earlier gacha's pending market review would end a play; an earlier test's discovered raid would show again.
         BaseManager<MarketReviewManager>.Instance.SAVEDKEY = false;
         BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaid_Discovery_StageTemplate = null;
     }
@@ -50,7 +45,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         }, 15), "the lobby again");
     }
 
-    /// <summary>The world boss's screen, its weekly bosses and the first one's stage info.</summary>
     static UI_WeeklyWorldBoss_StageInfo_EventHandler OpenWeeklyBoss()
     {
         UI_WeeklyWorldBoss_SelectMode_Eventhandler select = Object.FindObjectOfType<UI_WeeklyWorldBoss_SelectMode_Eventhandler>();
@@ -68,7 +62,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         return info;
     }
 
-    /// <summary>The stage's scene is up and its play has begun; the player turns on the hero's auto battle.</summary>
+    /// <summary>Once the stage's play has begun, the player turns on the hero's auto battle.</summary>
     static void PlayUnderAutoBattle()
     {
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation
@@ -84,7 +78,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     [Fact]
     public void TheWeeklyWorldBossIsFoughtFromTheModeListUnderAutoBattleItsDamageKeptAndItsUsedEntryBoughtBackForCrystals()
     {
-        // The world boss's weekly boss: its stage info opens the world boss's deck, whose start enters the battle.
         ToLobby();
         UI_WeeklyWorldBoss_StageInfo_EventHandler info = OpenWeeklyBoss();
         Click(info.transform.Find("DeckSetting"));
@@ -94,7 +87,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         PlayUnderAutoBattle();
         Assert.Equal(1, Self.STAGE_INFO.GetTotalWeeklyBossJoinCount(WeeklyBoss));
 
-        // The boss outlasts the hero: the result keeps the boss's HP left, which the end sends and the server keeps.
+        // The boss outlasts the hero: the boss's HP left is kept by the server.
         GameResult_WorldBoss_EventHandler result = WaitFor<GameResult_WorldBoss_EventHandler>("world boss result", 30);
         Transform panel = result.transform.Find("Result/Panel");
         Assert.True(RunUntil(() => panel.gameObject.activeInHierarchy, 10), "the result was not shown");
@@ -103,8 +96,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Assert.InRange(left, 1f, 99.99f);
         Assert.Equal(left, Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER);
 
-        // The result's stage button goes back to the world boss; the week's one entry is used, so the deck button offers
-        // to buy it back. Without the crystals it costs, the buy is refused with its message.
+        // The week's one entry is used, so the deck button offers to buy it back, refused without its crystals.
         Click(panel.Find("Buttons/StageSelect"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && Object.FindObjectOfType<UI_WeeklyWorldBoss_SelectMode_Eventhandler>() != null, 10), "the world boss again");
         info = OpenWeeklyBoss();
@@ -120,7 +112,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Assert.Equal("Not enough crystals", shortage.transform.Find("Label").GetComponent<UILabel>().text);
         Assert.Equal(0, Self.STAGE_INFO.GetTotalWeeklyBossInitCount(WeeklyBoss));
 
-        // With the crystals the entry is bought back, and the deck opens again.
         Give(Crystal, 10 - crystals);
         Click(buy.transform.Find("OK"));
         Assert.True(RunUntil(() => Self.STAGE_INFO.GetTotalWeeklyBossInitCount(WeeklyBoss) == 1, 5), "the entry was not bought back");
@@ -133,7 +124,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     [Fact]
     public void TheModeListsOlderWorldBossScreenFindsItsSeasonOverShowsTheResetsMessageAndClosesBackToTheModeList()
     {
-        // No season is ever set for the older world boss screen: its info answers a season already over.
+        // No season is ever set for the older world boss screen: it answers a season already over.
         ToLobby();
         UI_ModeList_EventHandler list = OpenModeList();
         MessageBox_EventHandler box = BoxAfter(() => Click(list.transform.Find("Scroll/WorldBoss")), "Pf_Gui_MessageBox_OK");
@@ -154,8 +145,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         ToLobby();
         try
         {
-            // The raid's discover condition: the underground prison's first floor, from the mode list, cleared under auto
-            // battle.
+            // The raid's discover condition: the underground prison's first floor cleared.
             Click(OpenModeList().transform.Find("Scroll/Infinity"));
             Click(WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison").transform.Find("StageInfo/DeckSetting"));
             Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
@@ -165,7 +155,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Assert.True(floor.transform.Find("Result/Success").gameObject.activeSelf);
             Click(floor.transform.Find("Result/Panel/Buttons/Lobby"));
 
-            // No raid is discovered yet: the mode list's emergence raids say so.
             Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby");
             Click(OpenModeList().transform.Find("Scroll/EmergenceRaid"));
             UI_Emergence_Raid_EventHandler raids = WaitFor<UI_Emergence_Raid_EventHandler>("the emergence raids");
@@ -173,8 +162,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Assert.Equal("No raid is open. Clear stages to discover one.", Text(raids, "Empty/Tooltip"));
             ToLobby();
 
-            // Story stage 1-1-3 from the world map, repeated under auto battle: its first win's result shows the raid's
-            // discovery (which ends the repeat), whose OK goes to the emergence raids.
+            // Story stage 1-1-3 on repeat: its first win's result shows the raid's discovery (which ends the repeat).
             Click(Lobby.transform.Find("WorldMap"));
             Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP) && UI_WorldMap_EventHandler.Instance != null
                 && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "world map");
@@ -194,15 +182,13 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Assert.Equal("Raid boss Lv.1", Text(raid, "BossName"));
             Assert.Equal("100.0 %", Text(raid, "RemainHP"));
             Assert.Equal(Nickname, Text(raid, "Discoverer"));
-            // Its info popup: nobody has fought the boss yet.
             Click(raid.transform.Find("Info"));
             UI_Emergence_Raid_Info_EventHandler info = WaitFor<UI_Emergence_Raid_Info_EventHandler>("raid's info");
             Assert.Empty(info.GetComponentsInChildren<UI_Emergence_Raid_Info_RankingGridItem_EventHandler>());
             Click(info.transform.Find("Close"));
             Assert.True(RunUntil(() => info == null || !info.gameObject.activeInHierarchy, 5), "the raid's info stayed");
 
-            // The raid's deck starts the raid; the boss outlasts the hero under auto battle, and the result sends its damage:
-            // the boss's HP left, the stage's gold paid.
+            // The boss outlasts the hero; the result sends its damage and pays the stage's gold.
             int gold = Count(Gold);
             Click(raid.transform.Find("DeckSetting"));
             Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
@@ -217,7 +203,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Assert.Equal(string.Format("{0:#,##0}/{1:#,##0}", played.CurrentBossHP, played.MaxBossHP), panel.Find("BossHP").GetComponent<UILabel>().text);
             Assert.Equal(gold + 100, Count(Gold));
 
-            // Back to the raids: the boss's HP left, and the player's part of it in the raid's info.
             Click(panel.Find("Buttons/StageSelect"));
             raid = ListedRaid();
             string left = string.Format("{0:f1} %", played.CurrentBossHP * 100f / played.MaxBossHP);
@@ -230,8 +215,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Click(info.transform.Find("Close"));
             Assert.True(RunUntil(() => info == null || !info.gameObject.activeInHierarchy, 5), "the raid's info stayed");
 
-            // Played again, the raid's pause leaves it: its box asks to end the raid, whose OK ends the play with no damage
-            // and goes back to the raids.
+            // Played again, the pause's exit ends the play with no damage.
             Click(raid.transform.Find("DeckSetting"));
             Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
             Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation, 10), "the raid's play did not begin");
@@ -251,7 +235,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         }
     }
 
-    /// <summary>The emergence raids' screen, once it lists the raid the player discovered.</summary>
     static UI_Emergence_Raid_StageGridItem_EventHandler ListedRaid()
     {
         UI_Emergence_Raid_StageGridItem_EventHandler raid = null;

@@ -8,20 +8,14 @@ using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// The bot program (BotStarter: bots through BotStateManager's states) and the match program
-/// (MatchStarter and RealServerManager: GameRoomManager's rooms). Each program, the lobby and each
-/// player runs in an AppDomain of its own, as in a process of its own: the engine loop, uLink and
-/// uLobby are process-wide, and they talk over loopback sockets.
-/// </summary>
+/// <summary>The bot and match programs; each program, the lobby and each player in an AppDomain of its own (the engine loop, uLink and uLobby are process-wide).</summary>
 public class BotMatchTests
 {
-    /// <summary>One program or player in its own AppDomain; the test calls it across the domain.</summary>
+    /// <summary>One program or player in its own AppDomain.</summary>
     public class Process : MarshalByRefObject
     {
         public override object InitializeLifetimeService() { return null; }
 
-        /// <summary>Ends the program as the engine does at quit (its connections close).</summary>
         public void Quit() { EngineLoop.Quit(); }
 
         /// <summary>The first scene of a host program, as Host.exe loads it.</summary>
@@ -49,15 +43,14 @@ public class BotMatchTests
         // ---- the lobby the bot joins ----
         public bool HostLobby(int port) { return uLobby.Lobby.InitializeLobby(10, port) == uLobby.LobbyConnectionError.NoError; }
 
-        // ---- a player of the match server: the client's NetworkManager in the real mode, whose
-        // GameServerMessage (view 486) connects to the match server and takes its messages ----
+        // ---- a player of the match server (GameServerMessage, view 486) ----
         public void Join(string uuid, int grade, int episode, int stage)
         {
             ServerInfoManager.LoadJSONFile();
             NetworkManager network = BaseManager<NetworkManager>.Instance;
             network.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_REAL;
             BaseManager<UserManager>.Instance.GetSelf().User_Instance.UUID = uuid;
-            // The instance (match) server is at the game mode's IP, on the match server's port.
+            // The match server is at the game mode's IP.
             var match = new IPEndPoint(IPAddress.Parse(ServerInfoManager.GetInitIPAddress(eGameMode.E_GAME_MODE_GAME)), 8350);
             network.GAME_SERVER_MESSAGE.SetServerInfo(match, StageTemplateManager.Instance.GetStage(grade, episode, stage));
             network.GAME_SERVER_MESSAGE.ConnectServer();
@@ -69,7 +62,7 @@ public class BotMatchTests
 
         public void Leave() { uLink.Network.Disconnect(); }
 
-        /// <summary>The room the client was told of (ROOM_INFO): host, grade, episode and stage.</summary>
+        /// <summary>The room the client was told of (ROOM_INFO).</summary>
         public string Room
         {
             get
@@ -121,7 +114,6 @@ public class BotMatchTests
         return process;
     }
 
-    /// <summary>Quits every process, the last started first, and unloads its domain.</summary>
     void StopAll()
     {
         for (int i = m_processes.Count - 1; i >= 0; --i)
@@ -154,8 +146,7 @@ public class BotMatchTests
     {
         try
         {
-            // The lobby of data/StreamingAssets/client/QA.json (the client info the bot reads); when a
-            // lobby server of this machine holds that port already, the bot joins that one.
+            // The lobby of QA.json (the bot's client info); a lobby server already on that port serves as well.
             Process lobby = Start("lobby");
             lobby.HostLobby(7100);
 
@@ -164,7 +155,7 @@ public class BotMatchTests
             bot.Frame();
             Assert.Equal(eBot_StateType.Login, bot.BotState);
 
-            // Login's ECHO connects to the lobby; the lobby's welcome is its reply and Login goes on to Lobby.
+            // Login's ECHO connects to the lobby; the lobby's welcome is its reply.
             Assert.True(RunUntil(() => bot.BotState == eBot_StateType.Lobby, bot, lobby));
             Assert.Equal(uLobby.LobbyConnectionStatus.Connected, bot.LobbyStatus);
         }
@@ -185,8 +176,7 @@ public class BotMatchTests
             bot.CancelLobbyConnect();
             Assert.Equal(eBot_StateType.Login, bot.BotState);
 
-            // A save result of another request than the one in flight (ECHO), and a message that is
-            // no save result, leave the bot where it is.
+            // A save result of another request than the one in flight (ECHO), or no save result, leaves the bot where it is.
             bot.BotReceives(eTCP_MessageType.DB_SAVE_COMPLETE, "{\"DB_SAVE_RESULT\":{\"RESULT\":true,\"MESSAGE_TYPE\":\"LOGIN_LOBBY\"}}");
             bot.BotReceives(eTCP_MessageType.LOGIN_LOBBY, "{\"RESULT\":true}");
             Frames(3, bot);
@@ -216,7 +206,7 @@ public class BotMatchTests
             Frames(5, server, a);
             b.Join("BBB", 1, 1, 1);
 
-            // Both are told of the room: stage 1-1-1, the first to come is host; both are in it.
+            // The first to come is host.
             Assert.True(RunUntil(() => a.Room != null && b.Room != null, server, a, b));
             Assert.Equal("AAA,1,1,1", b.Room);
             Assert.Equal("AAA,1,1,1", a.Room);

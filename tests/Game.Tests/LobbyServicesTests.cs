@@ -5,13 +5,7 @@ using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// The shops' and the lobby services' packets in the virtual network mode, sent as their screens send
-/// them (the roulette page, the secret shop market, the attendance page's online reward, the mission
-/// screen): each reply comes back through StateManager and ClientPacketProcess into
-/// UserManager.GetSelf() before the caller's callback runs. The fixture starts as VirtualJobsTests' does,
-/// with a user of its own.
-/// </summary>
+/// <summary>The shops' and lobby services' packets in the virtual network mode, sent as their screens send them, for a user of its own.</summary>
 public class LobbyServicesTests
 {
     const string PlayerID = "lobby1-player";
@@ -57,7 +51,7 @@ public class LobbyServicesTests
             Result(Call((t, m) => Net.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } }, t, m))));
     }
 
-    /// <summary>As VirtualJobsTests.LoggedIn: the tables and the virtual mode once, then this fixture's user logged in with its hero.</summary>
+    /// <summary>As VirtualJobsTests.LoggedIn, for this fixture's user.</summary>
     static void LoggedIn()
     {
         if (s_receiver == null)
@@ -74,7 +68,7 @@ public class LobbyServicesTests
 
         ((IManagerEntity)BaseManager<UserManager>.Instance).ResetManager();
         Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
-        // The title's end: network updates on (the virtual server's periodic checks among them), the public handler set.
+        // The title's end: network updates on (the virtual server's periodic checks among them).
         Net.RUN_UPDATE = true;
         Net.RegisterTcp(eTCP_MessageType.NONE, BaseManager<StateManager>.Instance._OnReceivedTCPMessage);
         if (Result(Call((t, m) => Net.SendLoginLobby(PlayerID, string.Empty, t, m))) == ePacketResult.PACKET_RESULT_NEW_ACCOUNT)
@@ -90,7 +84,7 @@ public class LobbyServicesTests
     public void TheLuckyWheelSpinsForATicketWithinItsEventAndPurchasesWithinTheEventEarnTicketsOnce()
     {
         LoggedIn();
-        // The roulette page's keys: the wheel's gacha and its event, from the roulette table.
+        // The roulette page's keys, from the roulette table.
         stRouletteData wheel = BaseManager<RouletteManager>.Instance.DicRouletteData[LuckyWheel];
         Func<ePacketResult> spin = () => Result(Call((t, m) => Net.SendBuyRouletteItem(wheel.GACHA_TEMPLATE_ID, LuckyWheel, t, m)));
 
@@ -98,7 +92,7 @@ public class LobbyServicesTests
         Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM, spin());
         Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, Result(Call((t, m) => Net.SendBuyRouletteItem(wheel.GACHA_TEMPLATE_ID, "NO_WHEEL", t, m))));
 
-        // A spin takes the ticket and gives the prize it lands on, straight into the inventory.
+        // A spin takes the ticket and gives the prize it lands on.
         Make(LuckyTicket, 1);
         int[] prizes = { 1001, 1002, 1003, 4101, 4103, 4104, 4105, 7001 };
         Dictionary<int, int> before = prizes.ToDictionary(p => p, Count);
@@ -115,8 +109,7 @@ public class LobbyServicesTests
         Assert.Equal(ePacketResult.PACKET_RESULT_NOT_SUBJECT, change());
         Assert.Equal(0, Count(LuckyTicket));
 
-        // A purchase of 25,000 (as a validated receipt records it; the billing stand-in validates none)
-        // earns one ticket per 10,000 of the benefit, once; the tickets end with the event.
+        // A purchase of 25,000 (as a validated receipt records it) earns one ticket per 10,000 of the benefit, once.
         VirtualDatabase db = Net.VIRTUAL_SERVER.DATA_BASE;
         db.Billing_Instance_Manager.AddBillInstance(new BillingInstance(db.USER_UUID, DateTime.Now.Ticks,
             InAppPurchaseInfoDataSet.eProductMarketType.GooglePlay, "crystal_pack", 25000, "THB") { UUID = HavanaGlobal.GenerateID() });
@@ -154,8 +147,7 @@ public class LobbyServicesTests
         Assert.Equal(crystals - 5, Count(Crystal));
         Assert.Equal(3, Self.Shop_Instance.SecretShop.RemainSlot);
 
-        // A buy draws one of the slots for 10 crystals and gives its goods; the next costs 20, and a
-        // shop bought from is not reset.
+        // A buy draws a slot for 10 crystals; the next costs 20, and a shop bought from is not reset.
         SecretShopInstanceData[] slots = Self.Shop_Instance.SecretShop.SlotData.ToArray();
         Dictionary<int, int> before = slots.ToDictionary(s => s.SelectedPack.DATA_ID_INT, s => Count(s.SelectedPack.DATA_ID_INT));
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, buy());
@@ -178,8 +170,7 @@ public class LobbyServicesTests
         const int online = 1;
         Func<ePacketResult> take = () => Result(CallBack(cb => Net.SendGetOnLineEventReward(online, cb)));
 
-        // The virtual server's periodic check (every five seconds of play) starts the event's first
-        // step, which needs no time online, and tells the client.
+        // The virtual server's periodic check (every five seconds of play) starts the event's first step.
         Assert.True(LobbyFixture.RunUntil(() => Self.GameEvent_Instance_manager.GetGameEvent(online)?.DO_TIME > 0, 30), "the event did not start");
         int posts = Self.PostBox_Instance.GetPostBoxList().Count;
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, take());

@@ -13,8 +13,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
     [Fact]
     public void ANewPlayerLogsInToTheGame()
     {
-        // The lobby server knew no such account; the nickname made it, and the game server logged the player in
-        // (LOGIN_GAME) with a new user of the chosen main character.
+        // A new account; the game server logged the player in with a new user of the chosen main character.
         Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, m_lobby.LoginResult);
         Assert.Equal(eNetworkMode.E_NETWORK_MODE_REAL, BaseManager<NetworkManager>.Instance.NETWORK_MODE);
         Assert.True(BaseManager<NetworkManager>.Instance.IsConnected(eNetworkConnectType.E_NETWORK_CONNECT_GAME_SERVER));
@@ -26,8 +25,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
     [Fact]
     public void AChatMessageReachesThePlayerInTheSameChannelAndTheOthersMessageIsShownOnTheChatScreen()
     {
-        // The game server sent the player on to the chat server, which put him in a channel; another player's client
-        // (on a device of its own) enters the same channel.
+        // The chat server put the player in a channel; another player's client enters the same channel.
         Assert.True(RunUntil(() => UI_Chat_Total_EventHandler.CUR_CHANNEL != 0, 10), "the player's channel");
         using (var other = new OtherDevice<ServerRunTests.ChatDevice>("chat device"))
         {
@@ -36,7 +34,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.True(other.RunUntil(() => other.Client.Channel != 0, 10), "the other's channel");
             Assert.Equal(UI_Chat_Total_EventHandler.CUR_CHANNEL, other.Client.Channel);
 
-            // The player opens the chat from the top menu: the channel page is chosen and shows its channel.
+            // The chat opens on the channel page.
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Chat"));
             UI_Chat_Total_EventHandler chat = WaitFor<UI_Chat_Total_EventHandler>("chat");
             Transform channel = chat.transform.Find("Channel");
@@ -44,12 +42,12 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.False(chat.transform.Find("Guild").gameObject.activeInHierarchy);
             Assert.Equal("Ch." + UI_Chat_Total_EventHandler.CUR_CHANNEL, channel.Find("ChannelNumber").GetComponent<UILabel>().text);
 
-            // He types a message and sends it: it reaches the other player with his nickname.
+            // His message reaches the other player with his nickname.
             channel.Find("Input").GetComponent<UIInput>().value = "hello there";
             Click(channel.Find("Send"));
             Assert.True(other.RunUntil(() => other.Client.Chats.Contains(m_lobby.RealNickname + ": hello there"), 10), "the other got the message");
 
-            // The other player's answer is shown on the player's chat page, with its sender.
+            // The other's answer shows with its sender.
             other.Client.Chat("hi back");
             Func<UI_Chat_Grid_Handler> line = () => channel.GetComponentsInChildren<UI_Chat_Grid_Handler>()
                 .FirstOrDefault(l => l.transform.Find("Normal/TextLabel").GetComponent<UILabel>().text == "hi back");
@@ -65,7 +63,6 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
     [Fact]
     public void AFriendRequestToAPlayerFoundBySearchIsSentCancelledSentAgainAcceptedListedAndDeleted()
     {
-        // Another player has logged in to the game on a device of his own.
         using (var other = new OtherDevice<GameDevice>("friend device"))
         {
             string otherId = "friend-" + m_lobby.RealPlayerId, otherNickname = "F" + m_lobby.RealNickname.Substring(1);
@@ -73,8 +70,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the other's game login");
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
 
-            // The player opens the friends from the lobby, goes to the recommended page and searches: his own nickname is
-            // refused with its message; the found player's row shows the other's nickname and level.
+            // A search for his own nickname is refused; the found row shows the other's nickname and level.
             Click(Lobby.transform.Find("Friend"));
             Ui_Friend_EventHandler friends = WaitFor<Ui_Friend_EventHandler>("friends");
             Click(friends.transform.Find("Tabs/RecommendedOff"));
@@ -90,8 +86,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.Equal(otherNickname, found.transform.Find("Nickname").GetComponent<UILabel>().text);
             Assert.Equal("Lv.1", found.transform.Find("Level").GetComponent<UILabel>().text);
 
-            // The request goes to the found player (the row has no button of its own in the code): the sent page lists it,
-            // and the other player has received it.
+            // The row has no request button of its own in the code: the request is sent as the game does.
             string key = found.FRIEND_INSTANCE.REPRESENT_INSTANCE.NICKNAME;
             ePacketResult sent = (ePacketResult)(-1);
             BaseManager<NetworkManager>.Instance.SendGameFriend_SendRequest(key, body => sent = Self.DATA_SET.LastPacketResult);
@@ -103,8 +98,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.Equal(otherNickname, request.transform.Find("Nickname").GetComponent<UILabel>().text);
             Assert.True(other.RunUntil(() => other.Client.Received.Contains(m_lobby.RealPlayerId), 10), "the other received the request");
 
-            // The player cancels it by the row's cancel button: the sent page is empty, with its message, and the other
-            // player no longer has it. He sends it again.
+            // The row's cancel empties the sent page and the other's list; the request is sent again.
             Click(request.transform.Find("Cancel"));
             Assert.True(RunUntil(() => PassingMessage("The friend request was cancelled."), 5), "the cancel's message");
             Assert.True(RunUntil(() => friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>() == null, 5), "the sent row gone");
@@ -116,13 +110,12 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.True(other.RunUntil(() => sent != (ePacketResult)(-1) && other.Client.Received.Contains(m_lobby.RealPlayerId), 10), "the request again");
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, sent);
 
-            // The other player accepts it; the player's friend list lists him.
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.Accept(m_lobby.RealPlayerId)));
             Assert.Contains(m_lobby.RealPlayerId, other.Client.Friends);
             Assert.True(other.RunUntil(() => Self.Friend_Instance.GetFriendData(key) != null
                 && Self.Friend_Instance.GetFriendData(key).FRIEND_INSTANCE_TYPE == eFriendInstanceType.FRIEND, 10), "the game server told the player");
 
-            // He searches him again once the search button is back: the found row is now a friend's row, with his nickname.
+            // A search once the search button is back finds a friend's row.
             Click(friends.transform.Find("Tabs/RecommendedOff"));
             Assert.True(RunUntil(() => search.Find("Button").gameObject.activeSelf, 6), "the search button back");
             search.Find("Input").GetComponent<UIInput>().value = otherNickname;
@@ -138,8 +131,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.Null(friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>());
             Assert.False(friends.transform.Find("FriendList/Empty").gameObject.activeSelf);
 
-            // The player deletes him by his row's delete button: the popup names him, and its OK deletes him. The list is
-            // empty, with its message; the other player's list no longer holds the player.
+            // Deleting through the popup empties both players' lists.
             Click(listed.transform.Find("Delete"));
             Transform delete = friends.transform.Find("Delete");
             Assert.True(delete.Find("Popup").gameObject.activeSelf);
@@ -152,7 +144,6 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.True(friends.transform.Find("FriendList/Empty").gameObject.activeSelf);
             Assert.True(other.RunUntil(() => !other.Client.Friends.Contains(m_lobby.RealPlayerId), 10), "the other's list");
 
-            // The top menu's back button closes the friends; the lobby shows again.
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
             Assert.True(RunUntil(() => friends == null || !friends.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "friends closed");
         }
@@ -161,7 +152,6 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
     [Fact]
     public void AFriendRequestReceivedLightsTheLobbysFriendButtonsRedPointWhenTheLobbyShowsAgain()
     {
-        // Another player sends the player a friend request.
         using (var other = new OtherDevice<GameDevice>("sender device"))
         {
             other.Client.LogIn("sender-" + m_lobby.RealPlayerId, "S" + m_lobby.RealNickname.Substring(1));
@@ -171,7 +161,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.Request(m_lobby.RealPlayerId)));
             Assert.True(other.RunUntil(() => Self.Friend_Instance.GetFriendDataList(eFriendInstanceType.RECV_REQUEST).Count == 1, 10), "the request received");
 
-            // The lobby shows it when it shows again: the player opens the friends and goes back.
+            // The red point shows when the lobby shows again.
             Click(Lobby.transform.Find("Friend"));
             Ui_Friend_EventHandler friends = WaitFor<Ui_Friend_EventHandler>("friends");
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
@@ -190,7 +180,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the other's game login");
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
 
-            // A third player has founded a guild that asks for approval of each applicant.
+            // A third player's guild asks for approval of each applicant.
             string listedName = "L" + m_lobby.RealNickname.Substring(1, 8);
             using (var founder = new OtherDevice<GameDevice>("guild list device"))
             {
@@ -201,9 +191,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
                 Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, founder.Answer(d => d.AskForApproval()));
             }
 
-            // The player without a guild opens the guild from the lobby: its entrance. On its guild list he searches the
-            // third player's guild by name: its row shows its level, members and rule. He applies: the row shows his
-            // application, which he cancels. The top menu's back button goes back to the entrance.
+            // The guild list's search finds the third player's guild; he applies and cancels, then goes back to the entrance.
             Click(Lobby.transform.Find("Guild"));
             Ui_GuildEventHandler guild = WaitFor<Ui_GuildEventHandler>("guild");
             Assert.True(RunUntil(() => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy, 5), "guild entrance");
@@ -227,7 +215,6 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
             Assert.True(RunUntil(() => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy && !list.gameObject.activeInHierarchy, 5), "guild entrance again");
 
-            // The create button shows the default emblems, and he chooses the second.
             Click(guild.transform.Find("None/Entrance/Create"));
             Transform create = guild.transform.Find("None/Create");
             Ui_GuildEmblem_GridItem[] emblems = null;
@@ -238,7 +225,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.False(emblems[0].transform.Find("Selected").gameObject.activeSelf);
             Assert.Equal("50", create.Find("CostAmount").GetComponent<UILabel>().text);
 
-            // A name of three letters is refused with its message; the player founds the guild under a name of nine.
+            // A name of three letters is refused.
             create.Find("Input").GetComponent<UIInput>().value = "abc";
             MessageBox_EventHandler refusal = BoxAfter(() => Click(create.Find("Foundation")), "Pf_Gui_MessageBox_OK");
             Assert.Equal("This guild name cannot be used. Use 4 to 12 letters or digits, with no banned words.", refusal.transform.Find("Text").GetComponent<UILabel>().text);
@@ -250,7 +237,6 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.Equal("[" + guildName + "]", create.Find("Created/Name").GetComponent<UILabel>().text);
             Assert.Equal(gold - 50, Self.Item_Instance.GetItem(1001).Count);
 
-            // Its OK shows the guild's info: its name, the chosen emblem, the founder as leader, one member of twenty.
             Click(create.Find("Created/OK"));
             Transform info = guild.transform.Find("Member/Info");
             Assert.True(RunUntil(() => info.gameObject.activeInHierarchy, 5), "guild info");
@@ -259,8 +245,6 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.Equal(m_lobby.RealNickname, info.Find("Leader").GetComponent<UILabel>().text);
             Assert.Equal("1 / 20", info.Find("Members").GetComponent<UILabel>().text);
 
-            // On the join rule page the founder asks for approval of each applicant, lowers the level restriction from 1
-            // to 0 and saves it.
             Click(guild.transform.Find("Member/Tabs/JoinRuleOff"));
             Transform joinRule = guild.transform.Find("Member/JoinRule");
             Click(joinRule.Find("ApprovalOff"));
@@ -272,8 +256,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.True(RunUntil(() => BaseManager<ClientGuildManager>.Instance.MyGuildData.JoinRule.Type == eGuildMemberJoinRule.Approval
                 && BaseManager<ClientGuildManager>.Instance.MyGuildData.JoinRule.RestrictionLv == 0, 10), "join rule saved");
 
-            // The other player applies. The founder leaves the guild and opens it again (its info is asked for anew, with
-            // the applicants), sees him on the join rule page and accepts him.
+            // Leaving and opening the guild again asks for its info anew, with the new applicant.
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.ApplyToGuild(guildName)));
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
             Assert.True(other.RunUntil(() => !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed");
@@ -292,7 +275,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             long exp = BaseManager<ClientGuildManager>.Instance.MyGuildData.CurExp;
             Assert.Equal(string.Format("{0:n0} / {1:n0}", exp, 1000), info.Find("Exp").GetComponent<UILabel>().text);
 
-            // On the donation page the founder donates 10 gold: the guild gains 100 exp.
+            // 10 gold donated: the guild gains 100 exp.
             Click(guild.transform.Find("Member/Tabs/DonationOff"));
             Ui_GuildDonation_GridItem donation = guild.transform.Find("Member/Donation").GetComponentInChildren<Ui_GuildDonation_GridItem>();
             Assert.Equal("10", donation.transform.Find("CostAmount").GetComponent<UILabel>().text);
@@ -302,8 +285,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Click(guild.transform.Find("Member/Tabs/InfoOff"));
             Assert.True(RunUntil(() => info.Find("Exp").GetComponent<UILabel>().text == string.Format("{0:n0} / {1:n0}", exp + 100, 1000), 10), "the guild's exp");
 
-            // The members page lists the founder, master, with the exp he brought (100 for his attendance, 100 donated), and
-            // the other, member. The founder opens the other's detail and makes him sub master: his row shows the new rank.
+            // The founder's exp: 100 for his attendance, 100 donated. The other is made sub master.
             Click(guild.transform.Find("Member/Tabs/MemberListOff"));
             Transform members = guild.transform.Find("Member/MemberList");
             Func<string[]> rows = () => members.GetComponentsInChildren<Ui_GuildMember_GridItem>().Select(r => string.Join(" ",
@@ -316,12 +298,11 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.True(RunUntil(() => rows().Contains(otherNickname + " Sub master 0"), 10), "the other's new rank");
             Assert.False(members.Find("Detail").gameObject.activeSelf);
 
-            // The journal shows the donation.
             Click(guild.transform.Find("Member/Tabs/JournalOff"));
             Ui_GuildJournal_GridItem entry = guild.transform.Find("Member/Journal").GetComponentInChildren<Ui_GuildJournal_GridItem>();
             Assert.Equal(m_lobby.RealNickname + " donated 10 Gold.", entry.transform.Find("Content").GetComponent<UILabel>().text);
 
-            // On the skills page the guild's one point raises the experience bonus to level 1 of 5.
+            // The guild's one point raises the experience bonus.
             Click(guild.transform.Find("Member/Tabs/SkillOff"));
             Transform skills = guild.transform.Find("Member/Skill");
             Assert.Equal("1", skills.Find("Remained").GetComponent<UILabel>().text);
@@ -332,7 +313,6 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.Equal("0", skills.Find("Remained").GetComponent<UILabel>().text);
             Assert.Equal("1", skills.GetComponentInChildren<Ui_GuildSkill_GridItem>().transform.Find("Icon1/CurLevel").GetComponent<UILabel>().text);
 
-            // The top menu's back button closes the guild; the lobby shows again.
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
             Assert.True(RunUntil(() => guild == null || !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed");
         }
@@ -344,8 +324,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
         return UnityEngine.Object.FindObjectsOfType<UI_Flexible_LabelPopup>().Any(p => p.transform.Find("Label").GetComponent<UILabel>().text == text);
     }
 
-    /// <summary>Another player's game client: NetworkManager in the real mode logs in to the lobby, makes the account and
-    /// goes on to the game server; it sends the friend requests' packets and keeps the friends the game server tells it.</summary>
+    /// <summary>Another player's game client, logged in to the game server through the lobby.</summary>
     public class GameDevice : ServerRunTests.LobbyDevice
     {
         public void LogIn(string playerID, string nickName)
@@ -356,7 +335,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
 
         string m_nickName;
 
-        /// <summary>After the lobby's answer, the account is made; after that, the game server is connected.</summary>
+        /// <summary>Makes the account after the lobby's answer, then connects the game server.</summary>
         public bool LoggedIn
         {
             get
@@ -395,7 +374,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
         }
     }
 
-    /// <summary>Another player's client in an AppDomain of its own (as on a device of its own), run beside this one.</summary>
+    /// <summary>Another player's client in an AppDomain of its own, run beside this one.</summary>
     sealed class OtherDevice<T> : IDisposable where T : MarshalByRefObject
     {
         readonly AppDomain m_domain;
@@ -414,7 +393,6 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             return LobbyFixture.RunUntil(() => { client.Frame(); return done(); }, seconds);
         }
 
-        /// <summary>Makes a request and runs both clients until its answer's result is in.</summary>
         public ePacketResult Answer(Action<T> request)
         {
             var device = (ServerRunTests.IDevice)Client;

@@ -9,11 +9,7 @@ using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// The server programs as they run: a server process started from the host (Host.exe server word),
-/// on MariaDB and the database relay stand-in, and this process on the other end of the
-/// connection, as the client or as the other server.
-/// </summary>
+/// <summary>Server processes started from Host.exe, with this process as the client or the other server.</summary>
 public class ServerRunTests
 {
     // ---------------------------------------------------------------- the lobby
@@ -28,14 +24,12 @@ public class ServerRunTests
         using (Servers.Start("lobby"))
         using (Servers.Start("game"))
         {
-            // An unknown player: the lobby looks the account up in MySQL and finds none.
+            // An unknown player: no account yet.
             using (var device = new Device<LobbyDevice>("lobby device"))
             {
                 Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, device.Answer(d => d.Login(playerID)));
 
-                // The player picks a nickname (a moment, in which the game server, listening by now, registers
-                // with the lobby), and the client makes the account: it is written to MySQL with the game
-                // database the lobby gave it, and the client is sent to the game server.
+                // The game server must be listening and registered with the lobby before the account is made.
                 Servers.Pump(() => Servers.Listening(ServerInfoIP("E_GAME_MODE_GAME"), ServerInfoPort("E_GAME_MODE_GAME", "1")), 30);
                 Servers.Wait(100);
                 Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, device.Answer(d => d.CreateAccount(nickName)));
@@ -46,15 +40,14 @@ public class ServerRunTests
                 Servers.Pump(() => Servers.Scalar("SELECT UserCount FROM GameDBInfo WHERE DBIndex = @p", "1") == accounts + 1, 10);
             }
 
-            // The player comes back on the same device: the lobby knows the account.
+            // Back on the same device: the lobby knows the account.
             using (var device = new Device<LobbyDevice>("lobby device"))
             {
                 Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, device.Answer(d => d.Login(playerID)));
                 Assert.Equal(nickName, device.Client.NickName);
             }
 
-            // Another player may not take a nickname that an account holds, nor one of fewer than 4 or more
-            // than 12 letters and digits (a Thai mark is no letter of its own), or with a word the filtering table bans.
+            // Refused: a held nickname, under 4 or over 12 letters and digits (a Thai mark is no letter), a banned word.
             string otherID = playerID + "-2";
             using (var device = new Device<LobbyDevice>("lobby device"))
             {
@@ -67,8 +60,7 @@ public class ServerRunTests
         }
     }
 
-    /// <summary>A player's client in an AppDomain of its own, as on a device of its own (the engine loop, uLink and
-    /// uLobby are process-wide); it ends with its domain.</summary>
+    /// <summary>A client in an AppDomain of its own (the engine loop, uLink and uLobby are process-wide).</summary>
     sealed class Device<T> : IDisposable where T : MarshalByRefObject, IDevice
     {
         readonly AppDomain m_domain;
@@ -103,8 +95,7 @@ public class ServerRunTests
         ePacketResult Result { get; set; }
     }
 
-    /// <summary>The client's lobby link: NetworkManager in the real mode connects to the lobby of the client's
-    /// settings and logs in as the publisher's player; the lobby's answers reach the client's GameServerMessage.</summary>
+    /// <summary>The client's lobby link (NetworkManager in the real mode).</summary>
     public class LobbyDevice : MarshalByRefObject, IDevice
     {
         public override object InitializeLifetimeService() { return null; }
@@ -113,7 +104,6 @@ public class ServerRunTests
 
         public void Quit() { EngineLoop.Quit(); }
 
-        /// <summary>The result of the last answer, as the client keeps it.</summary>
         public ePacketResult Result
         {
             get { return UserManager.Instance.GetSelf().DATA_SET.LastPacketResult; }
@@ -144,17 +134,16 @@ public class ServerRunTests
     public void TheRankingServerGivesAGameServerItsOwnPortAndAnswersAWorldBossRankingRequest()
     {
         Servers.Database();
-        // The world boss ranking the answer goes to, made outside server mode (as the client's tests here share it).
+        // Made outside server mode (the client's tests here share it).
         WorldBossRanking worldBossRanking = BaseManager<WorldBossRanking>.Instance;
-        // No world boss record of an earlier run (the player of WorldBossRankingTests would stand in this ranking).
+        // No world boss record of an earlier run (WorldBossRankingTests' player would rank).
         Servers.Scalar("DELETE FROM RelayData WHERE MessageType = @p", "WorldBoss");
         using (Servers.Start("ranking"))
         {
             AsGameServer(() =>
             {
                 RankingServerMessage.Instance.Init();
-                // The first link only hands out the port of this game server's own link, on which the
-                // ranking server is ready.
+                // The first link only hands out the port of this game server's own link.
                 Servers.Pump(() => ServerBaseManager<Server_GameManager>.Instance.IsRankReady, 30);
 
                 bool answered = false;
@@ -182,7 +171,7 @@ public class ServerRunTests
                 int firstPort = connector.port;
                 Servers.Pump(() => connector.port != firstPort && connector.GetStatus() == uLink.NetworkStatus.Connected, 30);
 
-                // A player's friend list (a new player: an empty one), asked for until the friend server has its data loaded.
+                // A new player's friend list.
                 JSONObject answer = null;
                 string nickName = "Nick" + Guid.NewGuid().ToString("N").Substring(0, 8);
                 Servers.Ask(() => FriendServerMessage.Instance.SendFriendMessage(nickName, eFriendMessageType.GET_USER_FRIEND,
@@ -203,7 +192,7 @@ public class ServerRunTests
         {
             AsGameServer(() =>
             {
-                // Client_GuildMessage (internal to the game's assembly) links a game server with the guild server.
+                // Client_GuildMessage is internal to the game's assembly.
                 Type linkType = typeof(IGuildMessageManager).Assembly.GetType("Client_GuildMessage");
                 var link = (UnityEngine.MonoBehaviour)linkType.GetProperty("Instance").GetValue(null);
                 linkType.GetMethod("Init").Invoke(link, null);
@@ -253,7 +242,7 @@ public class ServerRunTests
     [Fact]
     public void TheChatServerPassesAMessageToTheClientsOfTheSendersChannelAndKeepsChannelsToTheirSize()
     {
-        // The chat server's settings, with room for two users a channel; this process runs its scene.
+        // Room for two users a channel; this process runs the chat server's scene.
         Assert.True(ServerInfoManager.LoadJSONFile());
         JSONNode chatInfo = ServerInfoManager.GetSpecificInfo(eGameMode.E_GAME_MODE_CHAT, "Chat");
         int channelSize = chatInfo["MaxChannelUserCount"].AsInt;
@@ -269,7 +258,7 @@ public class ServerRunTests
             EngineLoop.LoadSceneNow("Server_ChatScene");
             Servers.Pump(() => ChatServerMessage.Instance.GetComponent<uLink.NetworkP2P>() != null, 10);
 
-            // Each player's client enters the first channel with room as it connects: two in channel 1, the third in channel 2.
+            // Each client enters the first channel with room.
             for (int i = 0; i < 3; i++)
             {
                 AppDomain domain = AppDomain.CreateDomain("chat device " + i, null, AppDomain.CurrentDomain.SetupInformation);
@@ -318,9 +307,7 @@ public class ServerRunTests
         }
     }
 
-    /// <summary>A player's client in an AppDomain of its own, as on a device of its own: NetworkManager's chat
-    /// connector links it with the chat server of the settings (as the game server's CHAT_SERVER_INFO starts it)
-    /// and carries its chats; the client shows its channel and the chat lines it takes in.</summary>
+    /// <summary>A chat client in an AppDomain of its own (as Device).</summary>
     public class ChatDevice : MarshalByRefObject
     {
         public override object InitializeLifetimeService() { return null; }
@@ -368,8 +355,7 @@ public class ServerRunTests
                 Servers.Pump(() => UnityEngine.Object.FindObjectsOfType<Lobby_P2P_Message>().Any(m => m.GetConnectEndPoint(out lobby)), 30);
                 Assert.True(UnityEngine.Object.FindObjectsOfType<uLink.NetworkP2P>().Any(p => p.listenPort > masterPort + 2 && p.connections.Length == 1));
 
-                // A chat of another lobby goes through the master to the lobby (which passes it on to its clients;
-                // the client's handler of a channel chat reads it and keeps nothing).
+                // Another lobby's chat goes through the master to this lobby's clients (whose handler keeps nothing).
                 using (var device = new Device<LobbyDevice>("lobby device"))
                 {
                     Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, device.Answer(d => d.Login("player-" + Guid.NewGuid().ToString("N").Substring(0, 12))));
@@ -403,19 +389,15 @@ public class ServerRunTests
         return index == null ? port.AsInt : port.AsArray.Children.First(p => p[index] != null)[index].AsInt;
     }
 
-    /// <summary>A server's address in the general server info.</summary>
     internal static string ServerInfoIP(string mode) { return ServerInfo("GENERAL_SERVER_INFO")[mode]["IP"].Value; }
 
-    /// <summary>MariaDB (host/mariadb.sh), the database relay stand-in (in this process unless one
-    /// runs already), and server processes started as the start command does.</summary>
+    /// <summary>MariaDB, the database relay stand-in (here unless one runs) and server processes.</summary>
     internal static class Servers
     {
         static bool s_database;
         static DatabaseRelay s_relay;
         public static readonly string Root = FindRoot();
-        /// <summary>The servers' MySQL login (the lobby's common database setting).</summary>
         static readonly string Connection = MySqlLogin(ServerInfo("LOBBY_SERVER_INFO")["Common"]);
-        /// <summary>The database relay the game servers reach (their relay setting).</summary>
         static readonly JSONNode Relay = ServerInfo("GAME_SERVER_INFO")["Relay"][0];
 
         static string MySqlLogin(JSONNode db)
@@ -502,7 +484,7 @@ public class ServerRunTests
             }
         }
 
-        /// <summary>Runs the given count of this process's frames (15 ms apart at best; a loaded machine's are slower, and the wait longer).</summary>
+        /// <summary>Runs the given count of this process's frames (slower on a loaded machine).</summary>
         public static void Wait(int frames)
         {
             int end = Time.frameCount + frames;

@@ -4,24 +4,14 @@ using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// The client's packets of the lobby's contents in the default virtual network mode: each Send*
-/// method of NetworkManager goes to VirtualServerManager's registered handler, VirtualDatabase keeps
-/// the user's data, and the reply comes back through StateManager and ClientPacketProcess into
-/// UserManager.GetSelf() before the caller's callback runs.
-/// </summary>
+/// <summary>The client's packets of the lobby's contents in the default virtual network mode.</summary>
 public class VirtualContentTests
 {
     const string PlayerID = "vjobs2";
     const int CostItem = 1001;
     static bool s_bCreated;
 
-    /// <summary>
-    /// The virtual server as the client brings it up: a client game mode, the tables the jobs read
-    /// loaded by their managers, the network manager in virtual mode with the state manager taking
-    /// the replies, and a user logged in through the lobby, account and game login packets (the
-    /// first time on a fresh account, whose INIT_INFO gives it 100 of the cost item 1001).
-    /// </summary>
+    /// <summary>The virtual server as the client brings it up, with a user logged in (a fresh account's INIT_INFO gives 100 of item 1001).</summary>
     static NetworkManager Net
     {
         get
@@ -30,8 +20,7 @@ public class VirtualContentTests
             if (net.NETWORK_MODE == eNetworkMode.E_NETWORK_MODE_VIRTUAL && net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == PlayerID)
                 return net;
 
-            // Another test's user was logged in: the client forgets that user before this one logs in,
-            // as it does on a logout.
+            // Another test's user was logged in: the client forgets it, as on a logout.
             ((IManagerEntity)BaseManager<UserManager>.Instance).ResetManager();
             StateManager.GameMode = eGameMode.E_GAME_MODE_CLIENT;
             object manager = BaseManager<StateManager>.Instance;
@@ -47,8 +36,6 @@ public class VirtualContentTests
             if (!s_bCreated)
                 net.VIRTUAL_SERVER.DATA_BASE.DeleteAll(PlayerID);
 
-            // Another test class's user may be the client's self: an account change starts the
-            // client's user over, as the logout's reset does.
             ((IManagerEntity)BaseManager<UserManager>.Instance).ResetManager();
             net.SendLoginLobby(PlayerID, "token", null, string.Empty);
             Frames(3);
@@ -112,8 +99,7 @@ public class VirtualContentTests
     [Fact]
     public void PostBoxAndLobbyRefreshBringTheUsersNewPostsAndDropTheExpiredWhenTheGiftServerDoesNotAnswer()
     {
-        // Posts the server put in the user's box (as a reward does) that the client does not know of yet:
-        // one that never expires and one already expired.
+        // Posts the server put in the box that the client does not know of yet: one never expiring, one expired.
         string post = HavanaGlobal.GenerateID(), expired = HavanaGlobal.GenerateID();
         Database.PostBox_Instance.CreatePostBox(post, -1, default(ePostBoxStringType), default(ePostBoxStringType), "", "", "", CostItem, 5);
         Database.PostBox_Instance.CreatePostBox(expired, DateTime.Now.Ticks - 1, default(ePostBoxStringType), default(ePostBoxStringType), "", "", "", CostItem, 6);
@@ -141,7 +127,7 @@ public class VirtualContentTests
 
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Send((n, cb) => n.SendSaveReviewUsed("REVIEW", true, cb))));
         Assert.True(Database.Operate_Manager.marketReviewManager.MarketReviewUsedDictionary["REVIEW"]);
-        // The client's copy of the user's reviews comes with the reply.
+        // The client's copy comes with the reply.
         Assert.True(BaseManager<MarketReviewManager>.Instance.MarketReviewUsedDictionary["REVIEW"]);
 
         // The next request's empty key is its own, not the key the last request left behind.

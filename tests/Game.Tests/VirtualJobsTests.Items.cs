@@ -4,11 +4,7 @@ using System.Linq;
 using SimpleJSON;
 using Xunit;
 
-/// <summary>
-/// Item, rune, destiny, skill and shop jobs through the virtual server, on VirtualJobsTests' fixture:
-/// each test builds what it needs with the admin make-item packet and spends or puts back what it
-/// took, so the others find the user as it was.
-/// </summary>
+/// <summary>Item, rune, destiny, skill and shop jobs; each test puts back what it took, so the others find the user as it was.</summary>
 public partial class VirtualJobsTests
 {
     const int AbilityTicket = 1007, OptionTicket = 1008, Armor = 3101, ArmorRank2 = 3102, MateBlade = 3111, MateBladeRank2 = 3112,
@@ -357,10 +353,7 @@ public partial class VirtualJobsTests
         Assert.Equal(ingots + tickets, Self.Item_Instance.GetItemCount(Ingot));
     }
 
-    /// <summary>
-    /// The packets' refusals that the normal shop's screen does not send (ShopsTests buys, refreshes and resets
-    /// through it): a slot bought beyond its count, a slot or page unknown, a reset without the page's ticket.
-    /// </summary>
+    /// <summary>Refusals that the normal shop's screen does not send (ShopsTests takes its path).</summary>
     [Fact]
     public void AShopSlotIsNotBoughtBeyondItsCountAndAListIsNotResetWithoutItsTicket()
     {

@@ -5,12 +5,7 @@ using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// The stage jobs in the virtual mode, on VirtualJobsTests' logged-in user: a stage starts from the
-/// deck screen's SendGameStart (the hero in the stage's camp), BeginStage sets up the play as the stage
-/// state does, and the result screens send the play's end. Each test plays its own stage of
-/// STAGE_TEMPLATE, so none depends on another's counts.
-/// </summary>
+/// <summary>Stage jobs on VirtualJobsTests' user; each test plays its own stage, so none depends on another's counts.</summary>
 public partial class VirtualJobsTests
 {
     const int Stamina = 1003, GoblinTicket = 1006, FastClearTicket = 1051, DailyResetTicket = 1061,
@@ -157,11 +152,7 @@ public partial class VirtualJobsTests
 
     // ---- revival ----------------------------------------------------------------------------------
 
-    /// <summary>
-    /// The result screen's revival. The stage state revives the spawned team on the reply, which a
-    /// test without a battle does not have (the state stops there, before the callbacks), so it is
-    /// sent without a callback and the reply is read from the data it brought.
-    /// </summary>
+    /// <summary>The result screen's revival, sent without a callback (the stage state's revives a spawned team, which a test has not).</summary>
     static ePacketResult Revive(eStageTemplateTypeData type, int count)
     {
         // The revival's own reply's result (the virtual server's periodic ECHO records a success too, at any frame).
@@ -321,9 +312,7 @@ public partial class VirtualJobsTests
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(reply));
         Assert.Equal(3, reply["WORLD_BOSS_END_STATE"]["WAVES"].AsInt);
 
-        // The infinity end keeps its score in the player's world boss record, which the ranking
-        // server's relay hands to the game server's database; the virtual client has no relay
-        // manager (RankingClientMessageProcess is given one by Server_GameStarter only).
+        // The infinity end's record goes through the ranking server's relay, which the virtual client has not.
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendWorldBossInfo(410, 1, cb))));
         Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_DATA,
             Result(CallBack(cb => Net.SendWorldBossInfinityModeEnd(410, 1, 2, 0.5f, 0f, new Dictionary<int, float>(), cb))));
@@ -343,7 +332,7 @@ public partial class VirtualJobsTests
         Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_MISSION, bonus());
         Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_MISSION, Result(Call((t, m) => Net.SendMissionRecv("no-such-mission", t, m))));
 
-        // Clearing stage 1-2-3 counts the mission; the reply brings the count to the client.
+        // Clearing a stage counts the mission.
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Start(Stage(1, 2, 3)));
         End(true);
         mission = Self.Mission_Instance.GetMissionByDataId("CLEAR_STAGE");

@@ -5,20 +5,13 @@ using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// The client's packets in the virtual network mode: each NetworkManager.Send* call reaches the handler
-/// that VirtualServerManager.InitHandler registered, the virtual database keeps the user's data, and the
-/// reply comes back through StateManager and ClientPacketProcess into UserManager.GetSelf() before the
-/// caller's callback runs. The fixture starts as the client does (tables loaded, NetworkManager in
-/// virtual mode, the public handler registered as MainTitle_EventHandler does) and logs one user in
-/// through the login packets; the tests build the rest of their state through packets too.
-/// </summary>
+/// <summary>The client's packets in the virtual network mode, for one user logged in through the login packets.</summary>
 public partial class VirtualJobsTests
 {
     const string PlayerID = "vjobs1-player";
     const int Hero = 1, Mate = 2, Gold = 1001, Sword = 3001, LevelStone = 4001, MateStone = 5001;
 
-    /// <summary>A reply target, as the screens are: the packet's callback is sent to OnReply.</summary>
+    /// <summary>A reply target, as the screens are.</summary>
     public class Receiver : MonoBehaviour
     {
         public JSONNode Body;
@@ -55,11 +48,7 @@ public partial class VirtualJobsTests
         return (ePacketResult)reply["RESULT"]["PACKET_RESULT"].AsInt;
     }
 
-    /// <summary>
-    /// The client's start in virtual mode, once per process: the tables, the network mode, the public
-    /// handler; then a fresh account of PlayerID logs in and creates its hero. A test run after another
-    /// user logged in (another test class) logs this one in again.
-    /// </summary>
+    /// <summary>The client's start in virtual mode, once per process; logs this user in again after another class's user.</summary>
     static void LoggedIn()
     {
         if (s_receiver == null)
@@ -112,12 +101,11 @@ public partial class VirtualJobsTests
         LoggedIn();
         Assert.Equal("Tester", Self.User_Instance.VIEW_NICKNAME);
 
-        // The account was saved: the lobby now knows it and sends the game server to go to.
+        // The lobby now knows the account.
         JSONNode lobby = Call((t, m) => Net.SendLoginLobby(PlayerID, string.Empty, t, m));
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(lobby));
         Assert.Equal(PlayerID, (string)lobby["ACCOUNT_INFO"]["PlayerId"]);
 
-        // A login without a player is refused; an unknown player is a new account.
         Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, Result(Call((t, m) => Net.SendLoginLobby(string.Empty, string.Empty, t, m))));
         Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, Result(Call((t, m) => Net.SendLoginLobby("vjobs1-nobody", string.Empty, t, m))));
     }
@@ -235,7 +223,6 @@ public partial class VirtualJobsTests
         Assert.Null(Self.Item_Instance.GetItem(swords[2].UUID));
         Assert.Equal(gold + 300, Self.Item_Instance.GetItemCount(Gold));
 
-        // A sold item is no longer there to sell.
         Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_ITEM, Result(Call((t, m) => Net.SendSellItem(swords[0], 1, t, m))));
     }
 

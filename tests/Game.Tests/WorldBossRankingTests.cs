@@ -2,15 +2,10 @@ using UnityEngine;
 using Xunit;
 using static LobbyFixture;
 
-/// <summary>
-/// The weekly world boss's infinity mode, which keeps its wave and damage in the player's world boss record on the
-/// ranking server: played against the real servers (RealLobbyFixture), as the record comes to the game server only by
-/// the ranking server's relay (RealWorldBossMessageManager) and the virtual mode shows an empty ranking.
-/// </summary>
+/// <summary>The weekly world boss's infinity mode on the real servers, as its record comes only by the ranking server's relay.</summary>
 public class WorldBossRankingTests : IClassFixture<WorldBossRankingTests.WorldBossLobbyFixture>
 {
-    /// <summary>RealLobbyFixture on servers that keep no world boss records of earlier runs (the ranking server ranks
-    /// every player's record, so an earlier run's player would stand in this one's ranking).</summary>
+    /// <summary>RealLobbyFixture with no world boss records of earlier runs (their players would stand in the ranking).</summary>
     public class WorldBossLobbyFixture : RealLobbyFixture
     {
         readonly long m_cleared = ClearWorldBoss();
@@ -32,8 +27,7 @@ public class WorldBossRankingTests : IClassFixture<WorldBossRankingTests.WorldBo
         return StateManager.Instance.GetCurrentStateType() == state && !StateManager.Instance.IS_SCENE_CHANING;
     }
 
-    /// <summary>The world boss's mode choice (from the lobby's mode button and the mode list), its weekly bosses, and
-    /// the second one's stage info (the infinity mode's).</summary>
+    /// <summary>The weekly bosses' second one's stage info (the infinity mode's).</summary>
     static UI_WeeklyWorldBoss_StageInfo_EventHandler OpenInfinityBoss()
     {
         UI_WeeklyWorldBoss_SelectMode_Eventhandler select = Object.FindObjectOfType<UI_WeeklyWorldBoss_SelectMode_Eventhandler>();
@@ -64,7 +58,7 @@ public class WorldBossRankingTests : IClassFixture<WorldBossRankingTests.WorldBo
         Assert.Equal(0, record.TopClearWave);
         Assert.Equal(-1, record.Ranking);
 
-        // The deck's start; the boss outlasts the hero under auto battle, whose fall ends the infinity mode's play.
+        // The boss outlasts the hero under auto battle, whose fall ends the infinity mode's play.
         Click(info.transform.Find("DeckSetting"));
         Click(WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck", 10).transform.Find("Start"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation
@@ -75,8 +69,7 @@ public class WorldBossRankingTests : IClassFixture<WorldBossRankingTests.WorldBo
             Click(gui.transform.Find("Auto/Hero"));
         Click(gui.transform.Find("Auto/Confirm"));
 
-        // The infinity result sends the wave and the damage done (WORLD_BOSS_INFINITY_END): the ranking server keeps them
-        // in the record and ranks the player.
+        // The ranking server keeps the wave and damage of the result and ranks the player.
         GameResult_WorldBoss_EventHandler result = WaitFor<GameResult_WorldBoss_EventHandler>("world boss's infinity result", 40);
         float damage = BaseManager<WorldBossManager>.Instance.WorldBossInfinityDamageRatio;
         Assert.True(RunUntil(() => (record = Self.WorldBoss_Instance_Manager.GetWorldBossInstance(WeeklyBoss, InfinityEpisode)).TopClearWave == 1, 15), "the record's wave");
@@ -91,7 +84,7 @@ public class WorldBossRankingTests : IClassFixture<WorldBossRankingTests.WorldBo
         string done = (10000 * damage * 0.01f).ToString("#,##0");
         Assert.True(RunUntil(() => Text(panel, "Score") == "SCORE : " + (10000 * damage * 0.01f).ToString("#,000"), 10), "the result's score");
 
-        // Back to the weekly boss: the ranking shows the player's row with his wave and damage, and so does his record.
+        // Back to the weekly boss: the ranking shows the player's row.
         Click(panel.Find("Buttons/StageSelect"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && Object.FindObjectOfType<UI_WeeklyWorldBoss_SelectMode_Eventhandler>() != null, 15), "the world boss again");
         info = OpenInfinityBoss();
