@@ -198,6 +198,8 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(Lobby.transform.Find("SecretShop"));
         UI_SecretShop_Entrance entrance = WaitFor<UI_SecretShop_Entrance>("secret shop entrance");
         Assert.False(entrance.transform.Find("Basic").gameObject.activeSelf);
+        Assert.Equal("No secret shop ticket", Text(entrance, "Denied/Title"));
+        Assert.Equal("You need a secret shop ticket to enter. The shop sells it.", Text(entrance, "Denied/Desc"));
         Click(entrance.transform.Find("Denied/Shortcut"));
         UI_TotalShopEventHandler goodsShop = WaitFor<UI_TotalShopEventHandler>("goods shop");
         Assert.Equal("Pf_Ui_GoodsShop_new", goodsShop.name.Replace("(Clone)", ""));
@@ -215,6 +217,9 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => entrance.gameObject.activeInHierarchy, 5), "back at the entrance");
         Assert.False(entrance.transform.Find("Denied").gameObject.activeSelf);
         Assert.Equal("1", Child<UILabel>(entrance, "Basic/Amount").text);
+        Assert.Equal("Secret shop", Text(entrance, "Basic/Title"));
+        Assert.Equal("A market of hidden goods opens for your secret shop ticket.", Text(entrance, "Basic/Desc1"));
+        Assert.Equal("Entering uses the ticket.", Text(entrance, "Basic/Desc2"));
         Click(entrance.transform.Find("Basic/Enter"));
         UI_SecretShop_Market market = WaitFor<UI_SecretShop_Market>("secret shop market");
         Transform grid = market.transform.Find("Grid");
@@ -224,11 +229,24 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal(0, Count(SecretShopTicket));
         string[] goods = cards().Select(c => Child<UILabel>(c, "Title").text).ToArray();
         Assert.Equal(new[] { "Enhance stone", "Ingot", "Revival stone" }, goods.OrderBy(n => n));
+        Dictionary<string, string> counts = new Dictionary<string, string> { { "Enhance stone", "x2" }, { "Ingot", "x3" }, { "Revival stone", "x1" } };
+        Assert.All(cards(), c => Assert.Equal(counts[Text(c, "Title")], Text(c, "Item/Count")));
+
+        // Each card shows its goods' count; a card clicked shows its goods' name and description in a popup, which closes.
+        Click(cards()[0].transform.Find("Card"));
+        Assert.True(market.transform.Find("ItemDesc").gameObject.activeSelf);
+        Assert.Equal(Text(cards()[0], "Title"), Text(market, "ItemDesc/Title"));
+        Dictionary<string, string> tooltips = new Dictionary<string, string> { { "Enhance stone", "Used to enhance an item." }, { "Ingot", "Refined from ore at the refinery." }, { "Revival stone", "Revives your team in a lost stage." } };
+        Assert.Equal(tooltips[Text(cards()[0], "Title")], Text(market, "ItemDesc/Tooltip"));
+        Click(market.transform.Find("ItemDesc/Close"));
+        Assert.False(market.transform.Find("ItemDesc").gameObject.activeSelf);
 
         // Reset, in its popup, takes its crystals and deals the slots anew.
         Click(market.transform.Find("Reset"));
         Assert.True(market.transform.Find("ResetPopup").gameObject.activeSelf);
         Assert.Equal("5", Child<UILabel>(market, "ResetPopup/Cost").text);
+        Assert.Equal("Reset the goods", Text(market, "ResetPopup/Title"));
+        Assert.Equal("New goods are dealt to every card.", Text(market, "ResetPopup/Tooltip"));
         Click(market.transform.Find("ResetPopup/OK"));
         Assert.True(RunUntil(() => Count(Crystal) == crystals - 5, 5), "the reset");
         EngineLoop.RunFrame();
@@ -238,6 +256,9 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         // Purchase, in its popup, turns the cards face down; the card clicked is bought for 10 crystals and shows its
         // goods, which are owned.
         Click(market.transform.Find("Purchase"));
+        Assert.Equal("Buy a card", Text(market, "PurchasePopup/Title"));
+        Assert.Equal("The cards turn face down; the card you pick is bought.", Text(market, "PurchasePopup/Tooltip"));
+        Assert.Equal("After a buy the goods can no longer be reset.", Text(market, "PurchasePopup/Warning"));
         Click(market.transform.Find("PurchasePopup/OK"));
         Assert.True(RunUntil(() => cards().All(c => c.transform.Find("Mask").gameObject.activeSelf) && market.iSemaphore == 0, 5), "face down");
         SecretShopInstance shop = Self.Shop_Instance.SecretShop;
@@ -253,6 +274,9 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
 
         // Exit, with goods left, asks first.
         Click(market.transform.Find("Exit"));
+        Assert.Equal("Leave the secret shop", Text(market, "ExitPopup/Title"));
+        Assert.Equal("2 goods are still left.", Text(market, "ExitPopup/Tooltip1"));
+        Assert.Equal("Once you leave, they are gone.", Text(market, "ExitPopup/Tooltip2"));
         Click(market.transform.Find("ExitPopup/OK"));
         Assert.True(RunUntil(() => market == null || !market.gameObject.activeInHierarchy, 5), "the market left");
         Click(WaitFor<UI_SecretShop_Entrance>("back at the entrance").transform.Find("Exit"));
