@@ -120,11 +120,12 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Assert.Equal("Not enough crystals", shortage.transform.Find("Label").GetComponent<UILabel>().text);
         Assert.Equal(0, Self.STAGE_INFO.GetTotalWeeklyBossInitCount(WeeklyBoss));
 
-        // With the crystals the entry is bought back, and the deck opens again.
+        // With the crystals the entry is bought back (the top menu shows none left), and the deck opens again.
         Give(Crystal, 10 - crystals);
         Click(buy.transform.Find("OK"));
         Assert.True(RunUntil(() => Self.STAGE_INFO.GetTotalWeeklyBossInitCount(WeeklyBoss) == 1, 5), "the entry was not bought back");
         Assert.Equal(0, Count(Crystal));
+        Assert.True(RunUntil(() => Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Crystal") == "0", 5), "the top menu's crystals");
         Assert.True(buy == null);
         Click(info.transform.Find("DeckSetting"));
         WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck again");
@@ -202,7 +203,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Assert.True(RunUntil(() => info == null || !info.gameObject.activeInHierarchy, 5), "the raid's info stayed");
 
             // The raid's deck starts the raid; the boss outlasts the hero under auto battle, and the result sends its damage:
-            // the boss's HP left, the stage's gold paid.
+            // the boss's name and HP left, the stage's gold paid.
             int gold = Count(Gold);
             Click(raid.transform.Find("DeckSetting"));
             Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
@@ -215,9 +216,10 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Assert.InRange(damage, 1, played.MaxBossHP - 1);
             Assert.Equal(played.MaxBossHP - damage, played.CurrentBossHP);
             Assert.Equal(string.Format("{0:#,##0}/{1:#,##0}", played.CurrentBossHP, played.MaxBossHP), panel.Find("BossHP").GetComponent<UILabel>().text);
+            Assert.Equal("Raid boss Lv.1", Text(panel, "BossName"));
             Assert.Equal(gold + 100, Count(Gold));
 
-            // Back to the raids: the boss's HP left, and the player's part of it in the raid's info.
+            // Back to the raids: the boss's HP left, and the player's part of it in the raid's info, under its header.
             Click(panel.Find("Buttons/StageSelect"));
             raid = ListedRaid();
             string left = string.Format("{0:f1} %", played.CurrentBossHP * 100f / played.MaxBossHP);
@@ -225,6 +227,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Click(raid.transform.Find("Info"));
             info = WaitFor<UI_Emergence_Raid_Info_EventHandler>("raid's info");
             UI_Emergence_Raid_Info_RankingGridItem_EventHandler row = Assert.Single(info.GetComponentsInChildren<UI_Emergence_Raid_Info_RankingGridItem_EventHandler>());
+            Assert.Equal("Share of damage", Text(info, "AttributionHeader"));
             Assert.Equal(Nickname, Text(row, "Name"));
             Assert.Equal(string.Format("{0:f1}%", damage * 100f / played.MaxBossHP), Text(row, "Attribution"));
             Click(info.transform.Find("Close"));

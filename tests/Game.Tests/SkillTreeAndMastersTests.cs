@@ -189,8 +189,9 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal("TroopView_2(Clone)", view.name);
         Assert.Same(mate, view.TROOP_CHARACTER.GetComponent<HaObject>().InstanceData);
 
-        // The master info shows the mate's name, level, life and defence (his level's), and his attack and combat power
-        // (more with a weapon worn).
+        // The top info and the master info show the mate's name; the master info his level, life and defence (his level's),
+        // and his attack and combat power (more with a weapon worn).
+        Assert.Equal("Mate", Text(panel, "MasterInfo/TopInfo/Name"));
         Transform info = panel.transform.Find("MasterInfo/Tabs/Info");
         Assert.True(info.gameObject.activeInHierarchy);
         Assert.Equal("Mate", Text(info, "Name"));
@@ -532,6 +533,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         // The compound window lists the red runes; two of them go into its slots, and its button shows the ten gold.
         Click(screen.transform.Find("Default/Compound"));
         Assert.True(compound.gameObject.activeSelf);
+        Assert.Equal("Put in two runes of a group to make a rune of the next group.", Text(compound, "Tip"));
         Assert.Equal(runes, listed().Length);
         Assert.False(compound.Find("Go/On").gameObject.activeSelf);
         Click(listed()[0]);
