@@ -116,6 +116,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Click(buy.transform.Find("OK"));
         Assert.True(RunUntil(() => Self.STAGE_INFO.GetTotalWeeklyBossInitCount(WeeklyBoss) == 1, 5), "the entry was not bought back");
         Assert.Equal(0, Count(Crystal));
+        Assert.True(RunUntil(() => Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Crystal") == "0", 5), "the top menu's crystals");
         Assert.True(buy == null);
         Click(info.transform.Find("DeckSetting"));
         WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck again");
@@ -201,6 +202,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Assert.InRange(damage, 1, played.MaxBossHP - 1);
             Assert.Equal(played.MaxBossHP - damage, played.CurrentBossHP);
             Assert.Equal(string.Format("{0:#,##0}/{1:#,##0}", played.CurrentBossHP, played.MaxBossHP), panel.Find("BossHP").GetComponent<UILabel>().text);
+            Assert.Equal("Raid boss Lv.1", Text(panel, "BossName"));
             Assert.Equal(gold + 100, Count(Gold));
 
             Click(panel.Find("Buttons/StageSelect"));
@@ -210,6 +212,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Click(raid.transform.Find("Info"));
             info = WaitFor<UI_Emergence_Raid_Info_EventHandler>("raid's info");
             UI_Emergence_Raid_Info_RankingGridItem_EventHandler row = Assert.Single(info.GetComponentsInChildren<UI_Emergence_Raid_Info_RankingGridItem_EventHandler>());
+            Assert.Equal("Share of damage", Text(info, "AttributionHeader"));
             Assert.Equal(Nickname, Text(row, "Name"));
             Assert.Equal(string.Format("{0:f1}%", damage * 100f / played.MaxBossHP), Text(row, "Attribution"));
             Click(info.transform.Find("Close"));
