@@ -1110,6 +1110,7 @@ public class MissionInstance : BaseInstanceManager
         applyData.dicConData.Add(eMissionTemplateDataType.CON_EPISODE, nConEpisode);
         applyData.dicConData.Add(eMissionTemplateDataType.CON_STAGE, nConStage);
         applyData.dicConData.Add(eMissionTemplateDataType.CON_STAGE_TYPE, nConStageType);
+        applyData.dicReqData.Add(eMissionTemplateDataType.REQ_STAR_COUNT, nCount);
         applyData.nCount = nCount;
         this.Apply(ref applyData, database);
     }

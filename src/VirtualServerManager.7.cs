@@ -453,7 +453,7 @@ public partial class VirtualServerManager : MonoBehaviour
 		infoData.CLEAR_TIME = fElapsedTime;
 		infoData.CLEAR_COUNT++;
 		DATA_BASE.Mission_Instance.ApplyStageClear(DATA_BASE.User_Instance.SelectTreeIndex, infoData.GRADE, infoData.EPISODE, infoData.STAGE, (int)templateData.STAGE_TYPE, 1, DATA_BASE);
-		int clearStarCount = DATA_BASE.Stage_Info.CountClearStar(infoData.GRADE, infoData.EPISODE, m_DataBase.User_Instance.SelectTreeIndex);
+		int clearStarCount = DATA_BASE.Stage_Info.CountClearStar(infoData.GRADE, infoData.EPISODE, infoData.OWNER_TREE_INDEX);
 		DATA_BASE.Mission_Instance.ApplyStageStarCount(DATA_BASE.User_Instance.SelectTreeIndex, infoData.GRADE, infoData.EPISODE, infoData.STAGE, (int)templateData.STAGE_TYPE, clearStarCount, DATA_BASE);
 		DATA_BASE.Mission_Instance.ApplyStageEpisodeClear(DATA_BASE.User_Instance.SelectTreeIndex, infoData.GRADE, infoData.EPISODE, (int)templateData.STAGE_TYPE, 1, DATA_BASE);
 		if (infoData.STAR_COUNT >= 3)
