@@ -46,6 +46,8 @@ public class UI_Emergence_Raid_Direction_Eventhandler : CacheObject
 
 		m_nDiscoveryEpisodeID = BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaid_Discovery_StageTemplate.EPISODE_ID;
 		m_nDiscoveryStageID = BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaid_Discovery_StageTemplate.STAGE_ID;
+		// Shown once: a later result shows no discovery until a stage end's reply names a new one.
+		BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaid_Discovery_StageTemplate = null;
 
 		m_strBossSpriteName = m_Discovery_EmergenceRaid_StageTemplate.BOSS_STAGE_IMAGE;
 

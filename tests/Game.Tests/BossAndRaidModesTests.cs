@@ -10,9 +10,8 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
 
     public BossAndRaidModesTests(LobbyFixture lobby)
     {
-        // An earlier gacha's pending market review would end a play; an earlier test's discovered raid would show again.
+        // An earlier gacha's pending market review would end a play.
         BaseManager<MarketReviewManager>.Instance.SAVEDKEY = false;
-        BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaid_Discovery_StageTemplate = null;
     }
 
     static bool InState(eStateType state)
@@ -164,18 +163,22 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             ToLobby();
 
             // Story stage 1-1-3 on repeat: its first win's result shows the raid's discovery (which ends the repeat).
-            Click(Lobby.transform.Find("WorldMap"));
-            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP) && UI_WorldMap_EventHandler.Instance != null
-                && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "world map");
-            Click(WorldMapManager.Instance.transform.Find("Episode1/Stage3"));
-            WorldMap_StageInfo_EventHandler stageInfo = WaitFor<WorldMap_StageInfo_EventHandler>("stage info");
-            Assert.True(RunUntil(() => stageInfo.IsLoadBossImageEnd(), 5), "the stage info did not open");
-            Click(stageInfo.transform.Find("Panel/DeckSetting"));
-            WorldMapDeckSetting_EventHandler storyDeck = WaitFor<WorldMapDeckSetting_EventHandler>("deck");
-            Click(storyDeck.transform.Find("RepeatOff"));
-            Click(WaitFor<Ui_Repeat_EventHandler>("repeat's exit conditions").transform.Find("Confirm"));
-            Click(storyDeck.transform.Find("Start"));
-            PlayUnderAutoBattle();
+            System.Action repeatStage3 = () =>
+            {
+                Click(Lobby.transform.Find("WorldMap"));
+                Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP) && UI_WorldMap_EventHandler.Instance != null
+                    && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "world map");
+                Click(WorldMapManager.Instance.transform.Find("Episode1/Stage3"));
+                WorldMap_StageInfo_EventHandler stageInfo = WaitFor<WorldMap_StageInfo_EventHandler>("stage info");
+                Assert.True(RunUntil(() => stageInfo.IsLoadBossImageEnd(), 5), "the stage info did not open");
+                Click(stageInfo.transform.Find("Panel/DeckSetting"));
+                WorldMapDeckSetting_EventHandler storyDeck = WaitFor<WorldMapDeckSetting_EventHandler>("deck");
+                Click(storyDeck.transform.Find("RepeatOff"));
+                Click(WaitFor<Ui_Repeat_EventHandler>("repeat's exit conditions").transform.Find("Confirm"));
+                Click(storyDeck.transform.Find("Start"));
+                PlayUnderAutoBattle();
+            };
+            repeatStage3();
             UI_Emergence_Raid_Direction_Eventhandler discovery = WaitFor<UI_Emergence_Raid_Direction_Eventhandler>("the raid's discovery", 30);
             Assert.True(RunUntil(() => discovery.transform.Find("BossName").GetComponent<UILabel>().text == "Raid boss Lv.1", 5), "the discovered boss");
             Click(discovery.transform.Find("OK"));
@@ -230,6 +233,22 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             raid = ListedRaid();
             Assert.Equal(left, Text(raid, "RemainHP"));
             Assert.Equal(played.MaxBossHP - damage, BaseManager<EmergenceRaid_Manager>.Instance.GetStartEmergenceRaidInfo(played.EmergenceID).CurrentBossHP);
+
+            // The discovery shows once: 1-1-3 on repeat again (in the discovery's cooldown) wins with no discovery, and the
+            // repeat plays it a second time.
+            ToLobby();
+            repeatStage3();
+            GameGUI firstPlay = Object.FindObjectOfType<GameGUI>();
+            WaitFor<GameResult_Stage_EventHandler>("the stage's result", 30);
+            Assert.True(RunUntil(() => Object.FindObjectOfType<UI_Emergence_Raid_Direction_Eventhandler>() != null
+                || firstPlay == null && Object.FindObjectOfType<GameGUI>() != null, 40), "the stage was not played again");
+            Assert.Null(Object.FindObjectOfType<UI_Emergence_Raid_Direction_Eventhandler>());
+            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation, 10), "the second play did not begin");
+            GameGUI gui = Object.FindObjectOfType<GameGUI>();
+            Click(gui.transform.Find("Repeat/On"));
+            Click(gui.transform.Find("Pause"));
+            Click(WaitFor<Pause_Handler>("pause").transform.Find("Exit"));
+            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10), "the world map again");
         }
         finally
         {
