@@ -138,6 +138,8 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Click(WaitFor<Popup_FastClearCheck>("fast clear's confirm").transform.Find("OK"));
         UI_FastClear_Result_EventHandler fastClear = WaitFor<UI_FastClear_Result_EventHandler>("fast clear's result");
         Assert.Equal("100", fastClear.transform.Find("Gold").GetComponent<UILabel>().text);
+        Assert.Equal("+100", Text(fastClear, "Exp"));
+        Assert.Equal(Self.Character_Instance.GetCharacterData(Self.User_Instance.SelectTreeIndex).LEVEL.ToString(), Text(fastClear, "Level"));
         Assert.Equal(0, Count(FastClearTicket));
         Assert.Equal(gold + 100, Count(Gold));
         Assert.Equal(1, Played(1).FAST_CLEAR_USE_COUNT);
@@ -170,6 +172,13 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         // gives the crystals.
         Click(info.transform.Find("Panel/Close"));
         UI_WorldMap_EventHandler map = UI_WorldMap_EventHandler.Instance;
+        // The star reward list names the episode and each reward's stars.
+        Click(map.transform.Find("StarReward"));
+        UI_WorldMap_Star_Reward_Popup list = WaitFor<UI_WorldMap_Star_Reward_Popup>("the star reward list");
+        Assert.Equal("Episode 1 (Easy): star rewards", Text(list, "Title"));
+        Assert.Equal("Episode 1 (Easy): 3 stars", Text(list, "Rewards/0/Title"));
+        Click(list.transform.Find("Close"));
+        Assert.True(RunUntil(() => list == null || !list.gameObject.activeInHierarchy, 5), "the star reward list stayed");
         Click(map.transform.Find("Box1/Locked"));
         UI_StarRewardPopup_EventHandler reward = WaitFor<UI_StarRewardPopup_EventHandler>("the star reward", 10);
         Assert.Equal("Episode 1 (Easy): the reward for 3 stars", reward.transform.Find("Message").GetComponent<UILabel>().text);
@@ -266,6 +275,17 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
             Click(last.transform.Find("Result/Panel/Buttons/Lobby"));
             Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
             Assert.Equal("0/30", UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Stamina").GetComponent<UILabel>().text);
+
+            // With no stamina, the deck's start is refused by the shortage popup, whose Cancel leaves the deck open.
+            deck = OpenDeck(3);
+            Click(deck.transform.Find("Start"));
+            UI_Not_Enough_Wealth_Popup refusal = WaitFor<UI_Not_Enough_Wealth_Popup>("not enough stamina");
+            Assert.Equal("Not enough stamina or tickets", Text(refusal, "Title"));
+            Assert.Equal("You do not have enough stamina or tickets to start.", Text(refusal, "Message1"));
+            Click(refusal.transform.Find("Cancel"));
+            Assert.True(RunUntil(() => refusal == null, 5), "the refusal stayed");
+            Assert.True(deck.gameObject.activeInHierarchy && InState(eStateType.E_STATE_TYPE_WORLD_MAP));
+            Click(deck.transform.Find("Back"));
         }
         finally
         {
