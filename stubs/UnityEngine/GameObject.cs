@@ -136,7 +136,8 @@ namespace UnityEngine
                 string path = name.TrimStart('/');
                 int slash = path.IndexOf('/');
                 string first = slash < 0 ? path : path.Substring(0, slash);
-                foreach (GameObject root in EngineLoop.LiveObjects().Where(g => g.transform.parent == null && g.name == first && g.activeInHierarchy))
+                // A path with a leading '/' starts at a root object; any other starts at an object of any depth.
+                foreach (GameObject root in EngineLoop.LiveObjects().Where(g => (g.transform.parent == null || !name.StartsWith("/")) && g.name == first && g.activeInHierarchy))
                 {
                     if (slash < 0) return root;
                     Transform t = root.transform.Find(path.Substring(slash + 1));

@@ -136,8 +136,8 @@ namespace UnityEngine
 
         static bool IsEngineType(Type t) { return t.Assembly == typeof(Object).Assembly; }
 
-        /// <summary>Engine components: references (and arrays of references) into the copied hierarchy are pointed at
-        /// the copies. Scripts: every serialized field is copied as the engine serializes it.</summary>
+        /// <summary>Engine components: references (and arrays of references, and events' persistent calls) into the copied
+        /// hierarchy are pointed at the copies. Scripts: every serialized field is copied as the engine serializes it.</summary>
         static void CopyComponent(Component src, Component dst, Dictionary<Object, Object> map)
         {
             bool engine = IsEngineType(src.GetType());
@@ -151,6 +151,10 @@ namespace UnityEngine
                         if (f.IsInitOnly) continue;
                         object v = f.GetValue(src);
                         if (v is Object || v is Object[]) f.SetValue(dst, CopyValue(v, f.FieldType, map, 0));
+                        // An event's persistent calls go with the copy, to the copies of their scripts.
+                        else if (v is Events.UnityEventBase e)
+                            foreach (var c in e.m_PersistentCalls)
+                                ((Events.UnityEventBase)f.GetValue(dst)).m_PersistentCalls.Add(new KeyValuePair<Object, string>((Object)CopyValue(c.Key, typeof(Object), map, 0), c.Value));
                     }
                     else if (IsSerializedField(f)) f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map, 0));
                 }

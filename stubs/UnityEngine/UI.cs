@@ -151,6 +151,7 @@ namespace UnityEngine.UI
     {
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public bool interactable { get; set; } = true;
+        public virtual bool IsInteractable() { return interactable && isActiveAndEnabled; }
     }
 
     public class Button : Selectable
@@ -158,6 +159,8 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
         internal override void ResetForClone() { base.ResetForClone(); onClick = new ButtonClickedEvent(); }
+        /// <summary>What a click does: the listeners run when the button is active and interactable.</summary>
+        public void Press() { if (IsInteractable()) onClick.Invoke(); }
     }
 
     public class Toggle : Selectable
@@ -196,8 +199,8 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-        public Text textComponent { get; }
-        public Graphic placeholder { get; }
+        public Text textComponent { get; set; }
+        public Graphic placeholder { get; set; }
         public int characterLimit { get; set; }
         public ContentType contentType { get; set; }
         public InputType inputType { get; set; }

@@ -148,11 +148,23 @@ public class LobbyFixture : IDisposable
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_LOBBY, 10), "lobby");
         Assert.True(RunUntil(() => !StateManager.Instance.IS_SCENE_CHANING && UI_Lobby_EventHandler.UI_LOBBY_EVENT != null, 10), "lobby screen");
 
+        // The first lobby shows the publisher's announcement: its main tab opens the notice (kept for the tests), whose
+        // close hands the lobby back (the UI camera and the back key).
+        FendeVio.Announcement announcement = WaitFor<FendeVio.Announcement>("announcement");
+        Assert.True(RunUntil(() => announcement.announcementMain.activeInHierarchy, 5), "announcement shown");
+        Press(announcement.announcementMainTabs.transform.GetChild(0));
+        Announcement = announcement.announcementNoticeText.GetComponent<UnityEngine.UI.Text>().text;
+        Press(announcement.announcementNotice.transform.Find("Base/Close"));
+        Assert.True(RunUntil(() => !announcement.announcementNotice.activeSelf && !UIGateKeeper.IsClosed && !BaseManager<PopupManager>.Instance.IgnoreEsc, 5), "announcement closed");
+
         // The day's first login shows the attendance book over the lobby (the day's reward); the player closes it.
         Click(WaitFor<UI_Total_Attendance_EventHandler>("attendance book").transform.Find("Back"));
         Assert.True(RunUntil(() => UI_Lobby_EventHandler.UI_LOBBY_EVENT.gameObject.activeInHierarchy, 5), "lobby shown");
         return tutorial;
     }
+
+    /// <summary>The notice of the announcement that the last first lobby showed.</summary>
+    public static string Announcement { get; private set; }
 
     /// <summary>What the battle tutorial showed the new player.</summary>
     public class TutorialPlay
@@ -247,6 +259,15 @@ public class LobbyFixture : IDisposable
     {
         Assert.True(button.activeInHierarchy, button.name + " is not shown");
         button.SendMessage("OnClick");
+    }
+
+    /// <summary>A player's click on a shown uGUI button (the publisher's pages), which no canvas group over it blocks.</summary>
+    public static void Press(Component button)
+    {
+        for (Transform t = button.transform; t != null; t = t.parent)
+            Assert.True(t.GetComponent<CanvasGroup>()?.blocksRaycasts ?? true, button.name + " is blocked");
+        Assert.True(button.GetComponent<UnityEngine.UI.Button>().IsInteractable(), button.name + " is not shown or not interactable");
+        button.GetComponent<UnityEngine.UI.Button>().Press();
     }
 
     /// <summary>The player presses the device's back key (Android's back is Escape): it is down for a frame, then up.</summary>

@@ -5,7 +5,7 @@ using Xunit;
 using static LobbyFixture;
 
 /// <summary>The lobby's services as a player clicks them (LobbyFixture): the post box, missions, attendance, events,
-/// the option screen and its coupon, the help pages.</summary>
+/// the option screen and its coupon, the help pages, the publisher's announcement and event page.</summary>
 public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
 {
     const int Gold = 1001, Crystal = 1002;
@@ -432,6 +432,66 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         {
             platform.Stop();
         }
+    }
+
+    [Fact]
+    public void TheFirstLobbysAnnouncementAndTheEventPageAreAnsweredByThePublishersEventServer()
+    {
+        // The first lobby showed the announcement, whose notice the player read and closed (LobbyFixture).
+        Assert.Equal("Welcome to the spring event! Take your gift and enter your gift codes on the lobby's Event page.", Announcement);
+        PublisherEventApi server = PublisherEventApi.Start(PublisherEventApi.DefaultPort);
+        try
+        {
+            // The lobby's Event button opens the event page on its event: the tab and the description.
+            Click(Lobby.transform.Find("Event"));
+            FendeVio.Event page = WaitFor<FendeVio.Event>("event page", 10);
+            Assert.True(RunUntil(() => page.isInitializationDone && page.eventMain.activeInHierarchy, 10), "event page shown");
+            Assert.NotNull(page.eventMainTab.transform.Find("SpringEvent"));
+            Transform content = page.eventMainContent.transform.Find("SpringEventDesc");
+            Assert.True(content.gameObject.activeSelf);
+            Assert.Equal("The spring event: take one gift a player, and enter a gift code for more.", content.Find("SpringEventText").GetComponent<UnityEngine.UI.Text>().text);
+
+            // The gift's button asks the server, which grants it (once): the popup tells so, and the button is done.
+            Transform gift = content.Find("SpringEventGift");
+            Press(gift);
+            Assert.True(RunUntil(() => EventPopup() == "ได้รับแล้ว ไอเทมส่งเข้ากล่องจดหมาย", 5), "gift taken");  // "received: sent to the post box"
+            Assert.False(gift.gameObject.activeSelf);
+            CloseEventPopup();
+
+            // The code's button with no code is refused at once; an unknown code is refused by the server.
+            Transform submit = content.Find("SpringEventCodeSubmit");
+            Press(submit);
+            Assert.Equal("กรอกรหัสไอเทม", EventPopup());  // "enter the item code"
+            CloseEventPopup();
+            content.Find("SpringEventCode").GetComponent<UnityEngine.UI.InputField>().text = "NO-SUCH-CODE";
+            Press(submit);
+            Assert.True(RunUntil(() => EventPopup() == "คุณกรอกรหัสผิด", 5), "code refused");  // "the code is wrong"
+            CloseEventPopup();
+
+            // Closing the page hands the lobby back: the back key closes a popup again.
+            Press(page.eventMain.transform.Find("Base/Close"));
+            Assert.False(page.eventMain.activeSelf);
+            Assert.True(RunUntil(() => !BaseManager<PopupManager>.Instance.IgnoreEsc && !UIGateKeeper.IsClosed, 5), "back key taken");
+            Click(Lobby.transform.Find("Menu/MenuButton"));
+            Click(Lobby.transform.Find("Menu/HotTime"));
+            UI_HotTimePopup_Eventhandler hotTime = WaitFor<UI_HotTimePopup_Eventhandler>("hot time popup");
+            PressBack();
+            Assert.True(RunUntil(() => hotTime == null, 5), "popup closed by the back key");
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    /// <summary>The text of the event page's result popup, if one shows.</summary>
+    static string EventPopup() { return GameObject.Find("Popup/Desc")?.GetComponent<UnityEngine.UI.Text>().text; }
+
+    static void CloseEventPopup()
+    {
+        GameObject popup = GameObject.Find("Popup");
+        Press(popup.transform.Find("Button"));
+        Assert.True(RunUntil(() => popup == null, 2), "result popup closed");
     }
 
     [Fact]
