@@ -157,11 +157,11 @@ public class LobbyFixture : IDisposable
     /// <summary>What the battle tutorial showed the new player.</summary>
     public class TutorialPlay
     {
-        /// <summary>The tutorial's stage (grade-episode-stage), the hero's level and the items he wore in it, the speaker and
+        /// <summary>The tutorial's stage (grade-episode-stage), the hero (his tree), his level and the items he wore in it, the speaker and
         /// the line the player tapped on, the text that refused the auto battle's switch, and whether the tutorial's monster
         /// fell.</summary>
         public string Stage, Speaker, Line, AutoRefusal;
-        public int HeroLevel;
+        public int HeroLevel, HeroTree;
         public int[] HeroItems;
         public bool MonsterFell;
     }
@@ -183,6 +183,7 @@ public class LobbyFixture : IDisposable
         GameCharacter hero = null;
         Assert.True(RunUntil(() => (hero = BaseManager<SwapCharacterManager>.Instance.GetCurrentMainCharacter(BaseManager<UserManager>.Instance.SELF_LOGIN_ID)) != null, 10), "the tutorial's hero");
         play.HeroLevel = hero.CHAR_INSTANCE_DATA.LEVEL;
+        play.HeroTree = hero.CHAR_INSTANCE_DATA.TreeIndex;
         play.HeroItems = hero.CHAR_INSTANCE_DATA.GetPartItems().ConvertAll(item => item.TemplateID).ToArray();
 
         GameGUI gui = UnityEngine.Object.FindObjectOfType<GameGUI>();

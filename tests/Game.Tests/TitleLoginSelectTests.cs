@@ -58,11 +58,18 @@ public class TitleLoginSelectTests : System.IDisposable
         Click(closePrompt.transform.Find("Cancel"));
         Assert.True(RunUntil(() => closePrompt == null, 5), "close prompt closed");
 
-        // The new guest goes on as a new player: the title's touch, character creation with a nickname, the lobby.
+        // The new guest goes on as a new player: the title's touch, character creation of Irene (tree 101) with a
+        // nickname, her battle tutorial, the lobby.
         TouchTheTitle(title);
-        EnterTheLobby(AskForNickname(), GuestNickname);
+        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_CHARACTER_CREATE, 10), "character creation");
+        Click(WaitFor<UI_CharCreate_EventHandler>("character creation screen", 10).transform.Find("Irene"));
+        TutorialPlay tutorial = EnterTheLobby(AskForNickname(), GuestNickname);
+        Assert.Equal(101, tutorial.HeroTree);
+        Assert.True(tutorial.MonsterFell);
         Assert.Equal(m_guestId, Self.User_Instance.PLAYER_ID);
         Assert.Equal(GuestNickname, Self.User_Instance.VIEW_NICKNAME);
+        Assert.Equal(101, Self.User_Instance.SelectTreeIndex);
+        Assert.Equal(101, LobbyCharacterTrigger.LOBBY_CHARACTER_TRIGGER.GetMainCharacterTreeIndex());
     }
 
     public void Dispose()
