@@ -75,6 +75,51 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(stage.Find("CharacterPosition").gameObject.activeSelf);
     }
 
+    /// <summary>The lobby's Change opens character creation, on Kei.</summary>
+    static UI_CharCreate_EventHandler OpenCreate()
+    {
+        Click(Lobby.transform.Find("Change"));
+        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_CHARACTER_CREATE && !StateManager.Instance.IS_SCENE_CHANING, 10), "character creation");
+        return WaitFor<UI_CharCreate_EventHandler>("character creation screen", 10);
+    }
+
+    static void WaitForLobby()
+    {
+        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_LOBBY && !StateManager.Instance.IS_SCENE_CHANING && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "lobby");
+    }
+
+    [Fact]
+    public void LeahIsMadeFromTheLobbyAndThePanelSwitchesToKeiAndBackAndKeiIsStartedAgain()
+    {
+        // Character creation, opened from the lobby, goes back to it by its Back.
+        Click(OpenCreate().transform.Find("Back"));
+        WaitForLobby();
+
+        // Leah is picked and made; the lobby's hero is Leah.
+        UI_CharCreate_EventHandler create = OpenCreate();
+        Click(create.transform.Find("Leah"));
+        Click(create.transform.Find("FirstMake"));
+        WaitForLobby();
+        Assert.Equal(201, Self.User_Instance.SelectTreeIndex);
+        Assert.Equal(201, LobbyCharacterTrigger.LOBBY_CHARACTER_TRIGGER.GetMainCharacterTreeIndex());
+
+        // The panel opens on Leah; Right switches it to Kei, Left back to Leah.
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+        Assert.Equal("Leah", Text(panel, "Body/Info/Name"));
+        Click(panel.transform.Find("Body/Right"));
+        Assert.Equal(1, panel.SELECT_TREEINDEX);
+        Assert.Equal("Kei", Text(panel, "Body/Info/Name"));
+        Click(panel.transform.Find("Body/Left"));
+        Assert.Equal(201, panel.SELECT_TREEINDEX);
+        Assert.Equal("Leah", Text(panel, "Body/Info/Name"));
+        BackToLobby();
+
+        // Kei, whom creation shows first and the player has, is started again as the lobby's hero.
+        Click(OpenCreate().transform.Find("Start"));
+        WaitForLobby();
+        Assert.Equal(1, Self.User_Instance.SelectTreeIndex);
+    }
+
     [Fact]
     public void AnItemIsEquippedFromItsInfoLockedAndTakenOffFromItsSlotAndASwordLevelledUpOnStonesIsWornFromItsInfo()
     {
