@@ -58,11 +58,13 @@ public class TitleLoginSelectTests : System.IDisposable
         Click(closePrompt.transform.Find("Cancel"));
         Assert.True(RunUntil(() => closePrompt == null, 5), "close prompt closed");
 
-        // The new guest goes on as a new player: the title's touch, character creation of Irene (tree 101) with a
-        // nickname, her battle tutorial, the lobby.
+        // The new guest goes on as a new player: the title's touch, character creation (with no Back, there is nowhere to go
+        // back to) of Irene (tree 101) with a nickname, her battle tutorial, the lobby.
         TouchTheTitle(title);
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_CHARACTER_CREATE, 10), "character creation");
-        Click(WaitFor<UI_CharCreate_EventHandler>("character creation screen", 10).transform.Find("Irene"));
+        UI_CharCreate_EventHandler create = WaitFor<UI_CharCreate_EventHandler>("character creation screen", 10);
+        Assert.False(create.transform.Find("Back").gameObject.activeSelf);
+        Click(create.transform.Find("Irene"));
         TutorialPlay tutorial = EnterTheLobby(AskForNickname(), GuestNickname);
         Assert.Equal(101, tutorial.HeroTree);
         Assert.True(tutorial.MonsterFell);
