@@ -14,8 +14,13 @@ public class ClientStartTests
     public void TheFirstSceneStartsThePublisherWithNoOneSignedInInVirtualModeOnTheCdnOfTheSetting()
     {
         eGameMode gameMode = StateManager.GameMode;
+        // The error report's dump server (host/dumpserver.py), which the client's log goes to on an exception.
+        string root = ServerRunTests.Servers.Root, day = Path.Combine(root, "run/ftp/dump", DateTime.Now.ToString("yy_MM_dd"));
+        if (Directory.Exists(day)) Directory.Delete(day, true);
+        var dump = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("/usr/bin/python3", "host/dumpserver.py") { WorkingDirectory = root, UseShellExecute = false });
         try
         {
+            Assert.True(RunUntil(() => ServerRunTests.Servers.Listening("127.0.0.1", 2121), 30), "dump server");
             Host.RegisterScenes();
             EngineLoop.LoadSceneNow("FirstScene");
             FirstUI_EventHandler firstUI = FirstUI_EventHandler.Instance;
@@ -36,9 +41,12 @@ public class ClientStartTests
             RunUntil(() => Time.frameCount >= frame, 30);
             Assert.Null(DataLoader.s_Loader);
             Assert.Equal(eGameMode.E_GAME_MODE_CLIENT, StateManager.GameMode);
+            Assert.Contains(Directory.GetFiles(day, "*.log"), f => File.ReadAllText(f).Contains("AndroidJavaObject com.unity3d.player.UnityPlayer"));
         }
         finally
         {
+            dump.Kill();
+            dump.WaitForExit();
             EngineLoop.LoadSceneNow("EmptyScene");
             StateManager.GameMode = gameMode;
         }
