@@ -64,6 +64,8 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Click(Lobby.transform.Find("Explore"));
         UI_Mission_EventHandler screen = WaitFor<UI_Mission_EventHandler>("missions");
         UI_MissionGridItem_EventHandler row = MissionRow(screen, "CLEAR_STAGE");
+        Assert.Equal("Today's stage", row.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("Clear stage 1-2-3 today.", row.transform.Find("Text").GetComponent<UILabel>().text);
         Assert.Equal("(1 / 1)", row.transform.Find("Progress").GetComponent<UILabel>().text);
         Assert.Equal("(0/1)", screen.transform.Find("DailyWeek/Rate/Label").GetComponent<UILabel>().text);
         Assert.False(row.transform.Find("Ing").gameObject.activeSelf);
@@ -139,6 +141,8 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.True(screen.transform.Find("AchievementQuest").gameObject.activeSelf);
         Assert.False(screen.transform.Find("DailyWeek").gameObject.activeSelf);
         Assert.True(MissionRow(screen, "HISTORY_CLEAR_STAGE").transform.Find("Recv").gameObject.activeSelf);
+        Assert.Equal("Stage 1-2-3 conquered", MissionRow(screen, "HISTORY_CLEAR_STAGE").transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("Clear stage 1-2-3.", MissionRow(screen, "HISTORY_CLEAR_STAGE").transform.Find("Text").GetComponent<UILabel>().text);
 
         // The receive-all button takes every completed mission of the tab's four kinds: the reward is posted and shown.
         UI_Mission_Reward_EventHandler notice = NoticeAfter(screen.transform.Find("AllRecv"));

@@ -74,6 +74,8 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("Ingot", Child<UILabel>(slot(), "Name").text);
         Assert.Equal("10", Child<UILabel>(slot(), "Cost").text);
         Assert.False(soldOut());
+        // The tooltip counts down to the page's reset hour.
+        Assert.True(RunUntil(() => System.Text.RegularExpressions.Regex.IsMatch(Child<UILabel>(shop, "Tooltip").text, @"^New goods in \d\d:\d\d:\d\d$"), 5), "the reset's countdown");
 
         // The slot's buy button asks, and OK buys: the ingot is owned, its price in gold taken, and the slot sold out.
         int gold = Count(Gold), ingots = Count(Ingot);

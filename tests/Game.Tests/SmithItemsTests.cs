@@ -135,6 +135,7 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
             .Single(t => t.GetComponent<WorldMap_StageInfo_StageReward_GridItem_Eventhandler>().ITEM_TEMPLATE.ItemTemplateID == Gold));
         popup = WaitFor<StageInfo_ItemPopupInfo_EventHandler>("gold's info");
         Assert.Equal("Gold", Text(popup, "Name"));
+        Assert.Equal("The common coin: buys goods and pays for enhancing.", Text(popup, "Desc"));
         Assert.Equal(Count(Gold).ToString(), Text(popup, "Owned"));
         Click(popup.transform.Find("Close"));
         Assert.True(RunUntil(() => popup == null, 5), "gold's info closed");
