@@ -144,6 +144,14 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             Assert.True(friends.transform.Find("FriendList/Empty").gameObject.activeSelf);
             Assert.True(other.RunUntil(() => !other.Client.Friends.Contains(m_lobby.RealPlayerId), 10), "the other's list");
 
+            // A search for a nickname that no player has is refused.
+            Click(friends.transform.Find("Tabs/RecommendedOff"));
+            Assert.True(RunUntil(() => search.Find("Button").gameObject.activeSelf, 6), "the search button back again");
+            search.Find("Input").GetComponent<UIInput>().value = "U" + m_lobby.RealNickname.Substring(1);
+            MessageBox_EventHandler unknown = BoxAfter(() => Click(search.Find("Button")), "Pf_Gui_MessageBox_OK");
+            Assert.Equal("No player has this nickname.", unknown.transform.Find("Text").GetComponent<UILabel>().text);
+            Click(unknown.transform.Find("OK"));
+
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
             Assert.True(RunUntil(() => friends == null || !friends.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "friends closed");
         }
@@ -229,6 +237,11 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             create.Find("Input").GetComponent<UIInput>().value = "abc";
             MessageBox_EventHandler refusal = BoxAfter(() => Click(create.Find("Foundation")), "Pf_Gui_MessageBox_OK");
             Assert.Equal("This guild name cannot be used. Use 4 to 12 letters or digits, with no banned words.", refusal.transform.Find("Text").GetComponent<UILabel>().text);
+            Click(refusal.transform.Find("OK"));
+            // So is the name of the third player's guild.
+            create.Find("Input").GetComponent<UIInput>().value = listedName;
+            refusal = BoxAfter(() => Click(create.Find("Foundation")), "Pf_Gui_MessageBox_OK");
+            Assert.Equal("This guild name is already taken.", refusal.transform.Find("Text").GetComponent<UILabel>().text);
             Click(refusal.transform.Find("OK"));
             long gold = Self.Item_Instance.GetItem(1001).Count;
             create.Find("Input").GetComponent<UIInput>().value = guildName;
