@@ -217,6 +217,10 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Assert.True(won.transform.Find("Result/Success").gameObject.activeSelf);
         Assert.Equal(1, Played(2).CLEAR_COUNT);
         PickTheAdditionalReward();
+        // The result's reward list holds the picked reward alone: the crystal's cell with its 5.
+        Transform tile = Assert.Single(won.transform.Find("Result/Panel/Items").GetComponentsInChildren<WorldMap_StageInfo_StageReward_GridItem_Eventhandler>()).transform;
+        Assert.True(tile.Find("Item/Icon").gameObject.activeSelf);
+        Assert.Equal("x5", tile.Find("Item/Count").GetComponent<UILabel>().text);
         Click(won.transform.Find("Result/Panel/Buttons/Lobby"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY), 10), "the lobby again");
     }
