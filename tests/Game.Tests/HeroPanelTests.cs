@@ -12,7 +12,7 @@ using static LobbyFixture;
 public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
     const int Gold = 1001, AbilityTicket = 1007, OptionTicket = 1008, Ring = 3301, RingRank2 = 3302, EnhanceStone = 4101, Sword = 3001,
-        Armor = 3101, LevelStone = 4001;
+        Armor = 3101, LevelStone = 4001, GuardTicket = 1009;
 
     public HeroPanelTests(LobbyFixture lobby) { }
 
@@ -80,7 +80,6 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     {
         ItemInstanceInfo ring = Give(Ring, 1)[0], sword = Give(Sword, 1)[0];
         Give(LevelStone, 2);
-        Give(Gold, 100000);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
         Hero_Item_GridItem cell = Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID);
@@ -138,7 +137,17 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("2", Text(page, "NextLevel"));
         Assert.Equal("x 100000", Text(page, "Cost"));
 
-        // Level Up: the sword is at level 2 for the two stones and their gold.
+        // Level Up without the gold: refused with the not-enough-gold popup, whose Cancel closes it.
+        Click(page.Find("LevelUpOn"));
+        UI_Not_Enough_Wealth_Popup refusal = WaitFor<UI_Not_Enough_Wealth_Popup>("not enough gold");
+        Assert.Equal("You do not have enough gold.", Text(refusal, "Message1"));
+        Click(refusal.transform.Find("Cancel"));
+        Assert.True(RunUntil(() => refusal == null, 5), "refusal closed");
+        Assert.Equal(1, Self.Item_Instance.GetItem(sword.UUID).ItemLevel);
+
+        // With the gold, Level Up: the sword is at level 2 for the two stones and their gold.
+        Give(Gold, 100000);
+        gold = Count(Gold);
         Click(page.Find("LevelUpOn"));
         UI_Hero_Levelup_Result_Popup_EventHandler result = WaitFor<UI_Hero_Levelup_Result_Popup_EventHandler>("level-up's result");
         Assert.True(RunUntil(() => result.transform.Find("Result").gameObject.activeSelf, 5), "result shown");
@@ -155,6 +164,13 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON)?.UUID == sword.UUID, 5), "sword worn");
         Assert.True(RunUntil(() => panel.transform.Find("Body/Slots/Weapon").childCount == 1, 5), "sword's slot");
         Assert.Equal("Sword", Text(panel.transform.Find("Body/Slots/Weapon").GetChild(0), "Name"));
+        Assert.True(RunUntil(() => Text(panel, "Body/Info/Attack") == "150", 5), "the sword's attack added");
+
+        // The slot's sword taken off, the hero's attack is back at 100.
+        Click(panel.transform.Find("Body/Slots/Weapon").GetChild(0));
+        Click(panel.transform.Find("DetailViewPos/Weapon/Left/UnEquip"));
+        Assert.True(RunUntil(() => Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON) == null, 5), "sword taken off");
+        Assert.True(RunUntil(() => Text(panel, "Body/Info/Attack") == "100", 5), "attack back");
         BackToLobby();
     }
 
@@ -253,7 +269,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     }
 
     [Fact]
-    public void AnItemIsEnhancedWithAStoneForGoldAndNotWithoutTheGoldItsNextGradeTakesWhoseShortcutLeadsToTheGoldShopAndAnArmorWithoutTheGuardTicket()
+    public void AnItemIsEnhancedWithAStoneForGoldAndNotWithoutTheGoldItsNextGradeTakesWhoseShortcutLeadsToTheGoldShopAndAnArmorWhoseResultShowsItsDefence()
     {
         ItemInstanceInfo ring = Give(Ring, 1)[0], armor = Give(Armor, 1)[0];
         Give(EnhanceStone, 2);
@@ -322,15 +338,28 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.False(ticket.GetComponent<UIToggle>().value);
 
         // A stone put in, Enhance: the armor is +1 for the stone and the gold.
+        Give(GuardTicket, 1);
         Click(enhance.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single());
         Click(enhance.transform.Find("Enhance/CostOn"));
         result = WaitFor<UI_Hero_Enhance_Result_Popup_EventHandler>("armor's enhancement's result");
         Assert.True(RunUntil(() => result.transform.Find("Success").gameObject.activeSelf, 5), "success shown");
+        Assert.Equal("Defence", Text(result, "Success/Before/Main/Name"));
+        Assert.Equal("50", Text(result, "Success/Before/Main/Value"));
+        Assert.Equal("+55", Text(result, "Success/After/Main/Value"));
+        Assert.Equal("HP", Text(result, "Success/Before/Stat/2/Name"));
         Assert.Equal(1, Self.Item_Instance.GetItem(armor.UUID).ITEM_ENHANCE_LEVEL);
         Assert.Equal(gold - 200, Count(Gold));
         Assert.Equal(stones - 2, Count(EnhanceStone));
         Click(result.transform.Find("OK"));
         Assert.True(RunUntil(() => result == null, 5), "result closed");
+
+        // With a guard ticket owned, the toggle tells that the armor cannot lose a level here, and stays off; the
+        // enhancement stays open.
+        Click(ticket);
+        Assert.True(RunUntil(() => Object.FindObjectsOfType<UI_Flexible_LabelPopup>().Any(p => Text(p, "Label") == "The item cannot lose a level at this grade: no guard ticket is needed."), 5), "ticket told");
+        Assert.False(ticket.GetComponent<UIToggle>().value);
+        PlayFor(3);
+        Assert.True(enhance != null && enhance.gameObject.activeInHierarchy, "enhancement open");
         Click(enhance.transform.Find("Close"));
         Assert.True(RunUntil(() => enhance == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
         Assert.Equal("+ 1", Text(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == armor.UUID), "Enhance"));
@@ -542,11 +571,13 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     public void SomeOfAMaterialAreSoldFromTheMaterialsTabForTheirPrice()
     {
         Give(EnhanceStone, 3);
+        Give(GuardTicket, 1);
         int gold = Count(Gold), stones = Count(EnhanceStone);
         UI_HeroDetail_EventHandler panel = OpenPanel();
 
-        // The materials' tab lists the stones; a click shows them with how many are owned.
+        // The materials' tab lists the stones and the guard tickets by name; a click shows the stones with how many are owned.
         Click(panel.transform.Find("Body/Tabs/Material"));
+        Assert.Contains(Cells(panel), c => Text(c, "Name") == "Enhance guard ticket");
         Click(Cells(panel).Single(c => c.ITEM_INSTANCE.TemplateID == EnhanceStone));
         Transform window = panel.transform.Find("DetailViewPos/Material/Right");
         Assert.Equal("Enhance stone", Text(window, "Name"));
