@@ -12,7 +12,7 @@ public class UILabel : UIWidget
         Outline8,
     }
 
-    string mText = "";
+    [SerializeField] string mText = "";
     int mFontSize = 16;
     NGUIText.Alignment mAlignment = NGUIText.Alignment.Automatic;
     Effect mEffectStyle = Effect.None;

@@ -12,7 +12,7 @@ using static LobbyFixture;
 public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
 {
     const int Gold = 1001, AbilityTicket = 1007, OptionTicket = 1008, Ring = 3301, RingRank2 = 3302, EnhanceStone = 4101, Sword = 3001,
-        Armor = 3101, LevelStone = 4001, GuardTicket = 1009;
+        Armor = 3101, LevelStone = 4001, GuardTicket = 1009, Havana = 3401, Costume = 3501;
 
     public HeroPanelTests(LobbyFixture lobby) { }
 
@@ -209,12 +209,27 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     }
 
     [Fact]
-    public void TheCostumePagesSwitchHidesTheHerosHeadCostumeAndShowsItAgainAndAnItemTabListsItsItemsWhenThePanelReopensOnIt()
+    public void AHavanaStoneAndACostumeAreWornAndTheCostumePagesSwitchHidesTheHerosHeadCostumeAndShowsItAgainAndAnItemTabListsItsItemsWhenThePanelReopensOnIt()
     {
-        ItemInstanceInfo ring = Give(Ring, 1)[0];
+        ItemInstanceInfo ring = Give(Ring, 1)[0], stone = Give(Havana, 1)[0], costume = Give(Costume, 1)[0];
         UI_HeroDetail_EventHandler panel = OpenPanel();
+
+        // The Havana stones' tab lists the stone; its info shows its stat, and Equip wears it in its slot.
+        Click(panel.transform.Find("Body/Tabs/Havana"));
+        Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == stone.UUID));
+        Assert.Equal("Search range", Text(panel, "DetailViewPos/Havana/Right/Stat/1/Name"));
+        Click(panel.transform.Find("DetailViewPos/Havana/Right/Equip"));
+        Assert.True(RunUntil(() => Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_HAVANASTONE)?.UUID == stone.UUID, 5), "stone worn");
+        Assert.True(RunUntil(() => panel.transform.Find("Body/Slots/Havana").childCount == 1, 5), "stone's slot");
+
+        // The costume page lists the costume; its info's Equip wears it in its slot.
         Click(panel.transform.Find("Body/Pages/Costume"));
         Assert.Equal(eHeroDetailPageType.E_EQUIP_COSTUME, panel.PAGE_TYPE);
+        Click(panel.transform.Find("Body/Costume/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single(c => c.ITEM_INSTANCE.UUID == costume.UUID));
+        Assert.Equal("Kei's costume", Text(panel.transform.Find("DetailViewPos/Costume/Right/Item").GetChild(0), "Name"));
+        Click(panel.transform.Find("DetailViewPos/Costume/Right/Equip"));
+        Assert.True(RunUntil(() => Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_COSTUME)?.UUID == costume.UUID, 5), "costume worn");
+        Assert.True(RunUntil(() => panel.transform.Find("Body/Slots/Costume").childCount == 1, 5), "costume's slot");
         Transform head = panel.transform.Find("Body/Costume/OnOff/Head");
         Assert.True(head.GetComponent<UIToggle>().value);
         Assert.True(Hero.IsCostumeView(eMainCharacterCostumeViewType.E_MAIN_COSTUME_HEAD));
@@ -346,7 +361,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("Defence", Text(result, "Success/Before/Main/Name"));
         Assert.Equal("50", Text(result, "Success/Before/Main/Value"));
         Assert.Equal("+55", Text(result, "Success/After/Main/Value"));
-        Assert.Equal("HP", Text(result, "Success/Before/Stat/2/Name"));
+        Assert.Equal("HP", Text(result, "Success/Before/Stat/1/Name"));
         Assert.Equal(1, Self.Item_Instance.GetItem(armor.UUID).ITEM_ENHANCE_LEVEL);
         Assert.Equal(gold - 200, Count(Gold));
         Assert.Equal(stones - 2, Count(EnhanceStone));

@@ -50,7 +50,10 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(tree.transform.Find("Apply/Active").gameObject.activeSelf);
 
         // Apply asks, and its OK sends the level: the hero owns the node at its top, level 2.
-        Click(BoxAfter(() => Click(tree.transform.Find("Apply")), "Pf_Gui_MessageBox_OKCANCEL").transform.Find("OK"));
+        MessageBox_EventHandler ask = BoxAfter(() => Click(tree.transform.Find("Apply")), "Pf_Ui_Hero_SkillTree_Apply_Popup");
+        Assert.Equal("Apply the skills", Text(ask, "Title"));
+        Assert.Equal("Learn the skill levels you have set?", Text(ask, "Text"));
+        Click(ask.transform.Find("OK"));
         Assert.True(RunUntil(() => Text(tree, "Active/1/Level") == "[-]2[-] / 2", 5), "applied");
         Assert.Equal(2, Self.Skill_Tree_Instance.GetSkillTreeData(hero, TreeSkill).SKILL_LEVEL);
         Assert.Equal(2, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Skill_Tree_Instance_Manager.GetSkillTreeData(hero, TreeSkill).SKILL_LEVEL);
@@ -294,6 +297,11 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal(MateBlade, onServer().GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON).TemplateID);
         Assert.Equal("0/50", Text(equipment, "SlotCount"));
         Assert.Equal("Mate's blade", Text(equipment.transform.Find("Weapon").GetComponentInChildren<UI_Troop_Equipment_GridItem>(), "Name"));
+
+        // Taken off again, the mate is left as the other tests find him (the blade adds to his attack).
+        Click(equipment.transform.Find("Weapon").GetComponentInChildren<UI_Troop_Equipment_GridItem>());
+        Click(info.Find("Left/UnEquip"));
+        Assert.True(RunUntil(() => mate.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_WEAPON) == null, 5), "blade taken off again");
         BackToLobby();
     }
 
