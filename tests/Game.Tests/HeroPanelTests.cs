@@ -125,7 +125,9 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(swordInfo.Find("LevelUp"));
         UI_Hero_Item_UpGrade_EventHandler levelUp = WaitFor<UI_Hero_Item_UpGrade_EventHandler>("level-up");
         Transform page = levelUp.transform.Find("LevelUp"), choose = page.Find("QuantityChoose");
-        Click(levelUp.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single(c => c.ITEM_INSTANCE.TemplateID == LevelStone));
+        Hero_Item_GridItem stoneCell = levelUp.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single(c => c.ITEM_INSTANCE.TemplateID == LevelStone);
+        Assert.Equal("x" + stones, Text(stoneCell, "Quantity"));
+        Click(stoneCell);
         Assert.True(choose.gameObject.activeInHierarchy, "quantity chooser");
         Assert.Equal("Level-up stone", Text(choose, "Item/Name"));
         Assert.Equal(stones.ToString(), Text(choose, "Max"));
