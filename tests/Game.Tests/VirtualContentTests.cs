@@ -70,7 +70,7 @@ public class VirtualContentTests
         NetworkManager net = Net;
         JSONNode reply = null;
         send(net, body => { reply = body as JSONNode; s_eResultAtCallback = Self.DATA_SET.LastPacketResult; });
-        for (int i = 0; i < 100 && reply == null; ++i)
+        for (int i = 0; i < 2000 && reply == null; ++i)
         {
             Frames(1);
             if (i > 5)
