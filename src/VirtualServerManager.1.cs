@@ -512,7 +512,8 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 
             if (bFirstClear)
             {
-                firstReward = _SetStageFirstReward(templateData, templateData.STAGE_FIRST_REWARD_SEND_TYPE, string.Empty, string.Empty, string.Empty,
+                firstReward = _SetStageFirstReward(templateData, templateData.STAGE_FIRST_REWARD_SEND_TYPE, BaseManager<StringTable>.Instance.GetString(templateData.STAGE_FIRST_REWARD_TITLE),
+                    BaseManager<StringTable>.Instance.GetString(templateData.STAGE_FIRST_REWARD_DESC), templateData.STAGE_FIRST_REWARD_ICON_NAME,
                     SydeRex_Log_WriteCnRLog.eAddReason.A_PLAY, SydeRex_Log_WriteCnRLog.GetA_PLAY_SubReason(templateData));
             }
 

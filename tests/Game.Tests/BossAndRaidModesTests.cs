@@ -53,9 +53,12 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Click(OpenModeList().transform.Find("Scroll/WorldBossRenewal"));
             select = WaitFor<UI_WeeklyWorldBoss_SelectMode_Eventhandler>("world boss");
         }
+        Assert.Equal("World Boss Season 1", Text(select, "Title"));
         Click(select.transform.Find("Weekly"));
         UI_WeeklyWorldBoss_Eventhandler weekly = WaitFor<UI_WeeklyWorldBoss_Eventhandler>("weekly bosses");
         Assert.True(weekly.transform.Find("Boss1").GetComponent<UIButton>().isEnabled);
+        Assert.Equal("Weekly Boss", Text(weekly, "Boss1/Name"));
+        Assert.Equal("Its HP stays down all week", Text(weekly, "Boss1/ToolTip"));
         Click(weekly.transform.Find("Boss1"));
         UI_WeeklyWorldBoss_StageInfo_EventHandler info = WaitFor<UI_WeeklyWorldBoss_StageInfo_EventHandler>("weekly boss's stage info");
         Assert.Equal(WeeklyBoss, info.STAGE_TEMPLATE.GRADE_ID);
@@ -80,6 +83,9 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     {
         ToLobby();
         UI_WeeklyWorldBoss_StageInfo_EventHandler info = OpenWeeklyBoss();
+        Assert.Equal("Entries reset every week", Text(info, "RestTime"));
+        Assert.True(RunUntil(() => Text(info, "StageName") == "Weekly Boss", 5), "the stage info's name");
+        Assert.Equal("Every play takes the boss HP lower.", Text(info, "Tip"));
         Click(info.transform.Find("DeckSetting"));
         UI_WorldBoss_Decksetting_EventHandler deck = WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck");
         Assert.Equal(eCampIndexType.CAMP_INDEX_WORLD_BOSS_1, deck.CAMP_INDEX);
@@ -192,7 +198,9 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             // The boss outlasts the hero; the result sends its damage and pays the stage's gold.
             int gold = Count(Gold);
             Click(raid.transform.Find("DeckSetting"));
-            Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
+            EmergenceRaid_Decksetting_EventHandler raidDeck = WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck");
+            Assert.Equal("-5", Text(raidDeck, "Start/Cost"));
+            Click(raidDeck.transform.Find("Start"));
             PlayUnderAutoBattle();
             GameResult_Emergence_EventHandler result = WaitFor<GameResult_Emergence_EventHandler>("raid's result", 30);
             Transform panel = result.transform.Find("Result/Panel");

@@ -97,12 +97,20 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         UI_InfiniteDungeon_EventHandler rune = WaitFor<UI_InfiniteDungeon_EventHandler>("infinite rune");
         Assert.Equal("Infinite Rune", rune.transform.Find("Title").GetComponent<UILabel>().text);
         Assert.True(rune.GetFloorEventHandler(1).transform.Find("Select").gameObject.activeSelf);
+        Assert.Equal("Clear the floor for its reward", Text(rune, "StageInfo/RewardTooltip"));
         Click(rune.transform.Find("StageInfo/DeckSetting"));
-        Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("the rune's deck").transform.Find("Start"));
+        UnderGround_Prison_Decksetting_EventHandler runeDeck = WaitFor<UnderGround_Prison_Decksetting_EventHandler>("the rune's deck");
+        Assert.Equal("-5", Text(runeDeck, "Start/Cost"));
+        int held = Count(Gold);
+        Click(runeDeck.transform.Find("Start"));
         PlayingUnderAutoBattle();
         GameResult_Stage_EventHandler result = WaitFor<GameResult_Stage_EventHandler>("result", 30);
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/Retry").gameObject.activeInHierarchy, 15), "the result's buttons");
         Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
+        // The floor's name, and its reward's 100 gold paid.
+        Assert.Equal("Rune Floor 1", Text(result, "Result/Panel/StageName"));
+        Assert.True(RunUntil(() => Text(result, "Result/Panel/Gold") == "100", 5), "the result's gold");
+        Assert.Equal(held + 100, Count(Gold));
         Assert.Equal(1, Played(Stage(301, 1, 1)).CLEAR_COUNT);
         Click(result.transform.Find("Result/Panel/Buttons/Retry"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && (rune = Object.FindObjectOfType<UI_InfiniteDungeon_EventHandler>()) != null
@@ -123,6 +131,8 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("Forest of Trials", levels.transform.Find("Title").GetComponent<UILabel>().text);
         Assert.Equal("Beginner", levels.transform.Find("Level1/Open/Title").GetComponent<UILabel>().text);
         Assert.True(levels.transform.Find("Level1/Select").gameObject.activeSelf);
+        Assert.Equal("Rewards: exp potions", Text(levels, "Tooltip1"));
+        Assert.Equal("One entry a day", Text(levels, "Tooltip2"));
         Click(levels.transform.Find("DeckSetting"));
         BaseDeckSetting_EventHandler deck = WaitFor<BaseDeckSetting_EventHandler>("daily dungeon's deck");
         Assert.Equal("-5", deck.transform.Find("Start/Cost").GetComponent<UILabel>().text);
@@ -137,7 +147,9 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal(1, Played(daily).CLEAR_COUNT);
         // The level's reward, two exp potions, is the player's and the result lists it.
         Assert.Equal(potions + 2, Count(ExpPotion));
-        Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Items").GetComponentsInChildren<WorldMap_StageInfo_StageReward_GridItem_Eventhandler>().Length == 1, 5), "the result's reward");
+        WorldMap_StageInfo_StageReward_GridItem_Eventhandler[] items = null;
+        Assert.True(RunUntil(() => (items = result.transform.Find("Result/Panel/Items").GetComponentsInChildren<WorldMap_StageInfo_StageReward_GridItem_Eventhandler>()).Length == 1, 5), "the result's reward");
+        Assert.Equal("x2", Text(items[0], "Count"));
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/StageSelect").gameObject.activeInHierarchy, 10), "the result's buttons");
         Click(result.transform.Find("Result/Panel/Buttons/StageSelect"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && Object.FindObjectOfType<UI_DailyDungeon_Stage_EventHandler>() != null, 10), "the daily dungeon again");
@@ -163,9 +175,11 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(Floor(prison, 2).Find("Close").gameObject.activeSelf);
         Transform info = prison.transform.Find("StageInfo");
         Assert.Equal("(1/1)", info.Find("Count").GetComponent<UILabel>().text);
+        Assert.Equal("Clear the floor for its reward", Text(info, "RewardTooltip"));
         Click(info.Find("DeckSetting"));
         UnderGround_Prison_Decksetting_EventHandler deck = WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck");
         Assert.Equal("Underground Prison", deck.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("-5", Text(deck, "Start/Cost"));
         Assert.True(deck.transform.Find("KeyInfo").gameObject.activeSelf);
         Click(deck.transform.Find("StarInfo"));
         Popup_StageClearCondition_EventHandler stars = WaitFor<Popup_StageClearCondition_EventHandler>("the floor's star conditions");
@@ -180,6 +194,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/Retry").gameObject.activeInHierarchy, 15), "the result's buttons");
         Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
         Assert.True(result.transform.Find("KeyInfo").gameObject.activeSelf);
+        Assert.Equal("Floor 1", Text(result, "Result/Panel/StageName"));
         Assert.Equal(1, Played(first).CLEAR_COUNT);
         Click(result.transform.Find("Result/Panel/Buttons/Retry"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && (prison = Object.FindObjectOfType<UI_InfiniteDungeon_EventHandler>()) != null
@@ -207,12 +222,16 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(Floor(prison, 2).Find("Select").gameObject.activeSelf);
         Assert.Same(second, info.GetComponent<UI_InfiniteDungeon_StageInfo_EventHandler>().STAGE_TEMPLATE);
         Click(info.Find("DeckSetting"));
+        int gold = Count(Gold);
         Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
         PlayingUnderAutoBattle();
         Assert.Equal(1, Played(second).DAILY_JOIN_COUNT);
         result = WaitFor<GameResult_Stage_EventHandler>("floor 2's result", 30);
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/Retry").gameObject.activeInHierarchy, 15), "floor 2's result buttons");
         Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
+        Assert.Equal("Floor 2", Text(result, "Result/Panel/StageName"));
+        Assert.True(RunUntil(() => Text(result, "Result/Panel/Gold") == "100", 5), "the result's gold");
+        Assert.Equal(gold + 100, Count(Gold));
         Assert.Equal(1, Played(second).CLEAR_COUNT);
         Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");

@@ -93,6 +93,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         int crystals = Count(Crystal);
         Click(additional.transform.Find("Card1"));
         Assert.True(RunUntil(() => ok.gameObject.activeSelf, 5), "OK after the pick");
+        Assert.Equal("x5", Text(additional, "Card1/Item/Count"));
         Assert.Equal(crystals + 5, Count(Crystal));
         Click(ok);
         UIWidget buttons = result.transform.Find("Result/Panel/Buttons").GetComponent<UIWidget>();
@@ -135,7 +136,11 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         WorldMap_StageInfo_EventHandler info = OpenStageInfo(1);
         Assert.Equal("3 / 3", info.transform.Find("Panel/FastClear/Count").GetComponent<UILabel>().text);
         Click(info.transform.Find("Panel/FastClear"));
-        Click(WaitFor<Popup_FastClearCheck>("fast clear's confirm").transform.Find("OK"));
+        Popup_FastClearCheck confirm = WaitFor<Popup_FastClearCheck>("fast clear's confirm");
+        Assert.Equal("Fast clear", Text(confirm, "Title"));
+        Assert.Equal("Clear the stage at once for a ticket?", Text(confirm, "Tip1"));
+        Assert.Equal("Tickets held: 1", Text(confirm, "Tip2"));
+        Click(confirm.transform.Find("OK"));
         UI_FastClear_Result_EventHandler fastClear = WaitFor<UI_FastClear_Result_EventHandler>("fast clear's result");
         Assert.Equal("100", fastClear.transform.Find("Gold").GetComponent<UILabel>().text);
         Assert.Equal(0, Count(FastClearTicket));
@@ -181,6 +186,12 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         UI_PostBoxGridItem_EventHandler post = null;
         Assert.True(RunUntil(() => (post = System.Array.Find(box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>(),
             r => r.POSTBOX_INSTANCE_DATA.ITEM_TID == Crystal && r.POSTBOX_INSTANCE_DATA.ITEM_COUNT == 20)) != null, 5), "the star reward's post");
+        Assert.Equal("Episode 1 star reward", Text(post, "Title"));
+        Assert.Equal("For the episode's stars: Crystal x20", Text(post, "Text"));
+        // The first clear's post (its 50 crystals) tells its own title and text.
+        UI_PostBoxGridItem_EventHandler first = System.Array.Find(box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>(), r => r.POSTBOX_INSTANCE_DATA.ITEM_COUNT == 50);
+        Assert.Equal("Episode 1 first clear", Text(first, "Title"));
+        Assert.Equal("For the first clear: Crystal x50", Text(first, "Text"));
         int crystals = Count(Crystal);
         Click(post.transform.Find("Recv"));
         Assert.True(RunUntil(() => Count(Crystal) == crystals + 20, 5), "the star reward was not received");

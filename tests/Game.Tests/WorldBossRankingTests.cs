@@ -42,9 +42,14 @@ public class WorldBossRankingTests : IClassFixture<WorldBossRankingTests.WorldBo
             select = WaitFor<UI_WeeklyWorldBoss_SelectMode_Eventhandler>("world boss", 10);
         }
         Click(select.transform.Find("Weekly"));
-        Click(WaitFor<UI_WeeklyWorldBoss_Eventhandler>("weekly bosses", 10).transform.Find("Boss2"));
+        UI_WeeklyWorldBoss_Eventhandler weekly = WaitFor<UI_WeeklyWorldBoss_Eventhandler>("weekly bosses", 10);
+        Assert.Equal("Infinity Boss", Text(weekly, "Boss2/Name"));
+        Assert.Equal("Waves without end, ranked", Text(weekly, "Boss2/ToolTip"));
+        Click(weekly.transform.Find("Boss2"));
         UI_WeeklyWorldBoss_StageInfo_EventHandler info = WaitFor<UI_WeeklyWorldBoss_StageInfo_EventHandler>("the infinity boss's stage info", 10);
         Assert.Equal(InfinityEpisode, info.STAGE_TEMPLATE.EPISODE_ID);
+        Assert.True(RunUntil(() => Text(info, "StageName") == "Infinity Boss", 10), "the stage info's name");
+        Assert.Equal("Outlast the waves for a place in the ranking.", Text(info, "Tip"));
         return info;
     }
 
