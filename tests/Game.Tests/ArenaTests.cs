@@ -140,6 +140,9 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         Click(enemy.transform.Find("Attack"));
         Popup_PVP_Enemy_DefenceDeckInfo_EventHandler defence = WaitFor<Popup_PVP_Enemy_DefenceDeckInfo_EventHandler>("the enemy's defence deck", 10);
         Assert.Equal(rival, Text(defence, "Name"));
+        // His team: his hero (Kei) and his defence tower at its level.
+        Assert.Equal("Icon_Kei", defence.transform.Find("Hero").GetComponent<UISprite>().spriteName);
+        Assert.Equal("Lv1", Text(defence, "Tower/Level"));
         Click(defence.transform.Find("Two/OK"));
         PVP_Decksetting_EventHandler deck = WaitFor<PVP_Decksetting_EventHandler>("the attack deck", 10);
         Assert.Equal(rival, deck.ArenaEnemyInstanceInfo.ArenaInfo.RepresentInfo.VIEW_NICKNAME);
@@ -269,6 +272,7 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         Assert.True(Self.Arena_Instance.ArenaData.Ranking > 1, "the player's place, below the other's");
 
         // He attacks him with his master (tree 3), whom his attack deck's list puts in his corps beside his hero.
+        string before = Text(arena, "Left/Score");
         Attack(enemy, rival, 3);
         string target = Self.Arena_Instance.GetBattleTargetNickName();
 
@@ -287,6 +291,11 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
         Assert.True(BaseManager<SwapCharacterManager>.Instance.GetSwapCharacterByName(target + eCampIndexType.CAMP_INDEX_ARENA_DEFENCE_TEAM).IsAllDie(), "the enemy's corps fell");
         Assert.False(BaseManager<SwapCharacterManager>.Instance.GetSwapCharacterByName(BaseManager<UserManager>.Instance.SELF_LOGIN_ID).IsAllDie(), "the player's corps stands");
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Win").gameObject.activeSelf, 5), "the result's win");
+        // His own card: his score before and after the battle, and the crystals the win paid.
+        Transform card = result.transform.Find("Result/Panel/Self");
+        Assert.Equal(before, Text(card, "PrevScore"));
+        Assert.Equal(Mathf.RoundToInt(Self.Arena_Instance.ArenaData.ArenaScore - 0.49f).ToString("#,##0"), Text(card, "Score"));
+        Assert.Equal("10", Text(card, "Crystal"));
         Assert.Null(Self.Arena_Instance.BattleTarget);
         Assert.Equal(losses, Self.Arena_Instance.ArenaData.LoseCount);
 
