@@ -170,8 +170,13 @@ public class LobbyServicesTests
         const int online = 1;
         Func<ePacketResult> take = () => Result(CallBack(cb => Net.SendGetOnLineEventReward(online, cb)));
 
-        // The virtual server's periodic check (every five seconds of play) starts the event's first step.
-        Assert.True(LobbyFixture.RunUntil(() => Self.GameEvent_Instance_manager.GetGameEvent(online)?.DO_TIME > 0, 30), "the event did not start");
+        // The virtual server's periodic check (every five seconds of play, its events at most once a minute after the last,
+        // m_lastCheckTime) starts the event's first step.
+        GameEventInstanceManager events = Net.VIRTUAL_SERVER.DATA_BASE.GameEvent_Instance_Manager;
+        long due = events.m_lastCheckTime + TimeSpan.FromSeconds(60).Ticks;
+        Func<bool> started = () => Self.GameEvent_Instance_manager.GetGameEvent(online)?.DO_TIME > 0;
+        Assert.True(LobbyFixture.RunUntil(() => started() || events.m_lastCheckTime > due, 120), "no event check");
+        Assert.True(LobbyFixture.RunUntil(started, 5), "the event did not start");
         int posts = Self.PostBox_Instance.GetPostBoxList().Count;
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, take());
         Assert.True(Self.GameEvent_Instance_manager.GetGameEvent(online).GET_REWARD);
