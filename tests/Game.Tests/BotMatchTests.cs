@@ -148,7 +148,7 @@ public class BotMatchTests
         {
             // The lobby of QA.json (the bot's client info); a lobby server already on that port serves as well.
             Process lobby = Start("lobby");
-            lobby.HostLobby(7100);
+            lobby.HostLobby(JSON.Parse(System.IO.File.ReadAllText(ServerRunTests.Servers.Root + "/data/StreamingAssets/client/QA.json"))["PORT"].AsInt);
 
             Process bot = Start("bot");
             bot.Load("BotScene");
