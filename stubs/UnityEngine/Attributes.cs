@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: the attributes that scripts put on their classes and fields. They
-// carry what they are given; SerializeField also marks a field for JsonUtility.
+// Stand-in for the Unity engine: the attributes that scripts put on their classes and fields. RequireComponent
+// carries its types; SerializeField also marks a field for JsonUtility.
 using System;
 
 namespace UnityEngine
@@ -15,22 +15,19 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class TooltipAttribute : PropertyAttribute
     {
-        public readonly string tooltip;
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+        public TooltipAttribute(string tooltip) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : PropertyAttribute
     {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -20,8 +20,5 @@ namespace UnityEngine
         public void Pause() { }
     }
 
-    public sealed class AudioListener : Behaviour
-    {
-        public static bool pause { get; set; }
-    }
+    public sealed class AudioListener : Behaviour { }
 }

@@ -61,7 +61,7 @@ namespace UnityEngine
         public static void ResetInputAxes() { }
     }
 
-    /// <summary>The screen: a fixed window size that the code may change.</summary>
+    /// <summary>The screen: a fixed window size.</summary>
     public static class Screen
     {
         public static int width { get; } = 1280;
@@ -105,7 +105,7 @@ namespace UnityEngine
     public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
     public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
 
-    /// <summary>Handheld device features: there is no handheld, so a movie plays no frames and vibration does nothing.</summary>
+    /// <summary>Handheld device features: there is no handheld, so a movie plays no frames.</summary>
     public static class Handheld
     {
         public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { return false; }
