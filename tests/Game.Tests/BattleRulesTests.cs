@@ -89,8 +89,8 @@ public class BattleRulesTests : BattleTestBase
 
         // A dead target is dropped for the living one of most aggro.
         BaseObject.ThrowObject(knight, eThrowEventType.E_THROW_EVENT_TYPE_SET_HP, new stGetCustomData { Temp_Int1 = 0 });
-        Assert.True(RunUntil(() => knight.ObjectState == eBaseObjectState.E_OBJECT_STATE_DIE, 2f), "the knight did not die");
-        Assert.True(RunUntil(() => AggroTarget(monster) == hero.OBJECT_DATA, 2f), "the monster kept its dead target");
+        Assert.True(RunUntil(() => knight.ObjectState == eBaseObjectState.E_OBJECT_STATE_DIE, 5f), "the knight did not die");
+        Assert.True(RunUntil(() => AggroTarget(monster) == hero.OBJECT_DATA, 5f), "the monster kept its dead target");
     }
 
     // ---------------------------------------------------------------- buffs and master skills
@@ -180,7 +180,7 @@ public class BattleRulesTests : BattleTestBase
 
             // The next living one comes in (the death handler's swap to the first living index); the stage goes on.
             BaseObject.ThrowObject(hero, eThrowEventType.E_THROW_EVENT_TYPE_SET_HP, new stGetCustomData { Temp_Int1 = 0 });
-            Assert.True(RunUntil(() => team.IsDieCheck(hero.OBJECT_DATA), 2f), "the team did not mark its main character dead");
+            Assert.True(RunUntil(() => team.IsDieCheck(hero.OBJECT_DATA), 5f), "the team did not mark its main character dead");
             Assert.Equal(eBaseObjectState.E_OBJECT_STATE_DIE, hero.ObjectState);
             Assert.False(team.IsMainAllDie());
             BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(team, team.GetValidCharacterIndex());

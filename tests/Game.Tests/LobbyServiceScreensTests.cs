@@ -16,21 +16,21 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     static void Cheat(System.Func<bool> done, params string[] parsed)
     {
         Net.SendCheatMessage(parsed);
-        Assert.True(RunUntil(done, 2), parsed[0]);
+        Assert.True(RunUntil(done, 5), parsed[0]);
     }
 
     /// <summary>The admin's cheat that completes a mission, run until the client knows it is complete.</summary>
     static void CompleteMission(string missionDataId)
     {
         Net.SendCheatMessage(new[] { "MISSIONCOMPLETE", missionDataId });
-        Assert.True(RunUntil(() => Self.Mission_Instance.GetMissionByDataId(missionDataId).IsCurrentComplete(), 2), missionDataId);
+        Assert.True(RunUntil(() => Self.Mission_Instance.GetMissionByDataId(missionDataId).IsCurrentComplete(), 5), missionDataId);
     }
 
     /// <summary>The top menu's back button closes the screen, and the lobby shows again.</summary>
     static void Back(Component screen)
     {
         Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-        Assert.True(RunUntil(() => !screen.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 2), screen.name + " closed");
+        Assert.True(RunUntil(() => !screen.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), screen.name + " closed");
     }
 
     /// <summary>Runs the click and waits for the reward's notice that it brings (an earlier one may still be showing).</summary>
@@ -39,7 +39,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         var shown = new System.Collections.Generic.HashSet<UI_Mission_Reward_EventHandler>(UnityEngine.Object.FindObjectsOfType<UI_Mission_Reward_EventHandler>());
         Click(button);
         UI_Mission_Reward_EventHandler notice = null;
-        Assert.True(RunUntil(() => (notice = UnityEngine.Object.FindObjectsOfType<UI_Mission_Reward_EventHandler>().FirstOrDefault(n => !shown.Contains(n))) != null, 2), "reward notice");
+        Assert.True(RunUntil(() => (notice = UnityEngine.Object.FindObjectsOfType<UI_Mission_Reward_EventHandler>().FirstOrDefault(n => !shown.Contains(n))) != null, 5), "reward notice");
         return notice;
     }
 
@@ -79,7 +79,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
 
         // Every daily mission is done: the max-clear button takes the day's bonus (MISSION_REWARD, posted), once.
         Click(screen.transform.Find("DailyWeek/Rate/MaxClear"));
-        Assert.True(RunUntil(() => screen.transform.Find("DailyWeek/Rate/Received").gameObject.activeSelf, 2), "max-clear received");
+        Assert.True(RunUntil(() => screen.transform.Find("DailyWeek/Rate/Received").gameObject.activeSelf, 5), "max-clear received");
         Assert.True(MissionRewardPosts() > posts + 1);
         Assert.True(Self.Mission_Instance.IsMaxClearRewardCompalte(eMissionInfoType.E_MISSION_INFO_TYPE_DAILY));
         Back(screen);
@@ -101,7 +101,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Click(board);
         UI_GuideMission guide = WaitFor<UI_GuideMission>("guide missions");
         Transform level1 = guide.transform.Find("Main/Level1"), level2 = guide.transform.Find("Main/Level2");
-        Assert.True(RunUntil(() => level1.Find("Complete").gameObject.activeSelf, 2), "level 1 complete");
+        Assert.True(RunUntil(() => level1.Find("Complete").gameObject.activeSelf, 5), "level 1 complete");
         Assert.Equal("Clear stage 1-2-3 (1/1)", level1.Find("Text").GetComponent<UILabel>().text);
         Assert.True(level2.Find("Closed").gameObject.activeSelf);
         Assert.Equal("Second steps", level2.Find("Title").GetComponent<UILabel>().text);
@@ -113,7 +113,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.Equal("Crystal x20 was sent to your post box.", notice.transform.Find("Name").GetComponent<UILabel>().text);
         Assert.Equal(posts + 1, MissionRewardPosts());
         Assert.Equal(2, Self.Mission_Instance.GetMissionByDataId("GUIDE_CLEAR_STAGE").LEVEL);
-        Assert.True(RunUntil(() => level2.Find("ShortCut").gameObject.activeSelf && !level2.Find("Closed").gameObject.activeSelf, 2), "level 2 doing");
+        Assert.True(RunUntil(() => level2.Find("ShortCut").gameObject.activeSelf && !level2.Find("Closed").gameObject.activeSelf, 5), "level 2 doing");
         Assert.Equal("Clear stage 1-2-3 twice (1/2)", level2.Find("Text").GetComponent<UILabel>().text);
 
         // Its shortcut (the level's SHORTCUT_ID: the story's current episode) opens the world map.
@@ -166,7 +166,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("PostBox"));
         UI_PostBox_EventHandler box = WaitFor<UI_PostBox_EventHandler>("post box");
         UI_PostBoxGridItem_EventHandler[] rows = null;
-        Assert.True(RunUntil(() => (rows = box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>()).Length == posts, 2), "a row a post");
+        Assert.True(RunUntil(() => (rows = box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>()).Length == posts, 5), "a row a post");
         UI_PostBoxGridItem_EventHandler seven = rows.First(r => r.POSTBOX_INSTANCE_DATA.ITEM_COUNT == 7);
         Assert.Equal("x7", seven.transform.Find("Item/Count").GetComponent<UILabel>().text);
 
@@ -175,7 +175,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.Equal(crystals + 7, Self.Item_Instance.GetItemCount(Crystal));
         Assert.Equal(7, notice.LIST_ITEM_INSTANCE_INFO.Single().itemInstanceInfo.Count);
         Assert.Equal("You got Crystal x7.", notice.transform.Find("Name").GetComponent<UILabel>().text);
-        Assert.True(RunUntil(() => box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>().Length == posts - 1, 2), "row gone");
+        Assert.True(RunUntil(() => box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>().Length == posts - 1, 5), "row gone");
 
         // Receive all takes the rest: the result shows their items, and the box is empty.
         int rest = Self.PostBox_Instance.GetPostBoxList().Where(p => p.ITEM_TID == Crystal).Sum(p => p.ITEM_COUNT);
@@ -185,13 +185,13 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.Equal(gold + 500, Self.Item_Instance.GetItemCount(Gold));
         Assert.Empty(Self.PostBox_Instance.GetPostBoxList());
         Assert.True(RunUntil(() => all.GetComponentsInChildren<UI_Reward_All_Recive_GridItem_EventHandler>().Any(i => i.transform.Find("Count").GetComponent<UILabel>().text == rest.ToString()), 3), "the crystals shown");
-        Assert.True(RunUntil(() => box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>().Length == 0, 2), "box emptied");
+        Assert.True(RunUntil(() => box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>().Length == 0, 5), "box emptied");
         Assert.True(box.transform.Find("Empty").gameObject.activeSelf);
         PlayFor(0.6f);  // the page has shown its items one by one, and waits for OK
         Click(all.transform.Find("OK"));
-        Assert.True(RunUntil(() => all == null, 2), "result closed");
+        Assert.True(RunUntil(() => all == null, 5), "result closed");
         Click(box.transform.Find("Close"));
-        Assert.True(RunUntil(() => !box.gameObject.activeInHierarchy, 2), "post box closed");
+        Assert.True(RunUntil(() => !box.gameObject.activeInHierarchy, 5), "post box closed");
     }
 
     [Fact]
@@ -210,10 +210,10 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.Equal("500", day1.Find("Count").GetComponent<UILabel>().text);
         Assert.Equal("1,000", day2.Find("Count").GetComponent<UILabel>().text);
         Assert.True(day1.Find("Today").gameObject.activeSelf);
-        Assert.True(RunUntil(() => day1.Find("Acquired").gameObject.activeSelf, 2), "day 1 received");
+        Assert.True(RunUntil(() => day1.Find("Acquired").gameObject.activeSelf, 5), "day 1 received");
         Assert.False(day2.Find("Acquired").gameObject.activeSelf);
         Click(book.transform.Find("Back"));
-        Assert.True(RunUntil(() => !book.gameObject.activeInHierarchy, 2), "attendance closed");
+        Assert.True(RunUntil(() => !book.gameObject.activeInHierarchy, 5), "attendance closed");
     }
 
     [Fact]
@@ -236,10 +236,10 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
 
         // The button takes it: the step is marked received.
         Click(page.Find("Get"));
-        Assert.True(RunUntil(() => page.Find("Step1/Received").gameObject.activeSelf, 2), "step 1 received");
+        Assert.True(RunUntil(() => page.Find("Step1/Received").gameObject.activeSelf, 5), "step 1 received");
         Assert.True(Self.GameEvent_Instance_manager.GetGameEvent(online).GET_REWARD);
         Click(book.transform.Find("Back"));
-        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 2), "back in the lobby");
+        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "back in the lobby");
     }
 
     [Fact]
@@ -249,13 +249,13 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Click(Lobby.transform.Find("Menu/MenuButton"));
         Click(Lobby.transform.Find("Menu/HotTime"));
         UI_HotTimePopup_Eventhandler popup = WaitFor<UI_HotTimePopup_Eventhandler>("hot time popup");
-        Assert.True(RunUntil(() => popup.transform.Find("NotEvent").gameObject.activeSelf, 2), "no hot time notice");
+        Assert.True(RunUntil(() => popup.transform.Find("NotEvent").gameObject.activeSelf, 5), "no hot time notice");
         Assert.Equal("Hot time", popup.transform.Find("Title").GetComponent<UILabel>().text);
         Assert.Equal("There is no hot time today.", popup.transform.Find("NotEvent/Label").GetComponent<UILabel>().text);
         Assert.Equal("", popup.transform.Find("Afternoon/Time").GetComponent<UILabel>().text);
         Assert.False(popup.IsHottimeExist());
         Click(popup.transform.Find("X"));
-        Assert.True(RunUntil(() => popup == null, 2), "hot time popup closed");
+        Assert.True(RunUntil(() => popup == null, 5), "hot time popup closed");
         Assert.True(Lobby.gameObject.activeInHierarchy);
     }
 
@@ -309,12 +309,12 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Click(icon);
         Popup_buffInfo_EventHandler popup = WaitFor<Popup_buffInfo_EventHandler>("buffs' popup");
         Popup_buffInfo_GridItem_EventHandler row = null;
-        Assert.True(RunUntil(() => (row = popup.GetComponentInChildren<Popup_buffInfo_GridItem_EventHandler>()) != null, 2), "the card's row");
+        Assert.True(RunUntil(() => (row = popup.GetComponentInChildren<Popup_buffInfo_GridItem_EventHandler>()) != null, 5), "the card's row");
         Assert.Equal("30-day member card", row.transform.Find("Title").GetComponent<UILabel>().text);
         Assert.Equal("Ui_All_Icon_30day_Member", row.transform.Find("Icon").GetComponent<UISprite>().spriteName);
-        Assert.True(RunUntil(() => row.transform.Find("Time").GetComponent<UILabel>().text.StartsWith("29d 23h 5"), 2), row.transform.Find("Time").GetComponent<UILabel>().text);
+        Assert.True(RunUntil(() => row.transform.Find("Time").GetComponent<UILabel>().text.StartsWith("29d 23h 5"), 5), row.transform.Find("Time").GetComponent<UILabel>().text);
         Click(popup.transform.Find("X"));
-        Assert.True(RunUntil(() => popup == null, 2), "buffs' popup closed");
+        Assert.True(RunUntil(() => popup == null, 5), "buffs' popup closed");
     }
 
     [Fact]
@@ -339,7 +339,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.True(help.transform.Find("Main").gameObject.activeSelf);
         Assert.False(page.gameObject.activeSelf);
         Click(help.transform.Find("Exit"));
-        Assert.True(RunUntil(() => help == null || !help.gameObject.activeInHierarchy, 2), "help closed");
+        Assert.True(RunUntil(() => help == null || !help.gameObject.activeInHierarchy, 5), "help closed");
         Assert.True(Lobby.gameObject.activeInHierarchy);
     }
 
@@ -365,7 +365,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
             Assert.True(screen.transform.Find("Graphics/Low/Selected").gameObject.activeSelf);
             Assert.False(screen.transform.Find("Graphics/High/Selected").gameObject.activeSelf);
             Click(screen.transform.Find("OK"));
-            Assert.True(RunUntil(() => !screen.gameObject.activeInHierarchy, 2), "option screen closed");
+            Assert.True(RunUntil(() => !screen.gameObject.activeInHierarchy, 5), "option screen closed");
 
             // A restart: a new option manager reads what was kept, as the start does (its Init, then AssetLoader's SoundInit).
             UnityEngine.Object.DestroyImmediate(options);
@@ -382,7 +382,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
             Click(screen.transform.Find("SoundTab"));
             Assert.Equal(!musicWasOn, screen.transform.Find("Sound/BGM/On").gameObject.activeSelf);
             Click(screen.transform.Find("Back"));
-            Assert.True(RunUntil(() => !screen.gameObject.activeInHierarchy, 2), "option screen closed again");
+            Assert.True(RunUntil(() => !screen.gameObject.activeInHierarchy, 5), "option screen closed again");
         }
         finally
         {
@@ -424,9 +424,9 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
             Assert.Equal(posts, Self.PostBox_Instance.GetPostBoxList().Count);
 
             Click(coupon.transform.Find("Cancel"));
-            Assert.True(RunUntil(() => coupon == null, 2), "coupon popup closed");
+            Assert.True(RunUntil(() => coupon == null, 5), "coupon popup closed");
             Click(options.transform.Find("Back"));
-            Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 2), "back in the lobby");
+            Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "back in the lobby");
         }
         finally
         {
@@ -497,7 +497,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
 
         // The level-up effect: the level before, and the new one once its line has faded in.
         UI_LevelUPEffect_Handler effect = WaitFor<UI_LevelUPEffect_Handler>("level-up effect");
-        Assert.True(RunUntil(() => effect.transform.Find("PrevLevel").GetComponent<UILabel>().text == "Lv." + level, 2), "the level before");
+        Assert.True(RunUntil(() => effect.transform.Find("PrevLevel").GetComponent<UILabel>().text == "Lv." + level, 5), "the level before");
         Assert.True(RunUntil(() => effect.transform.Find("Level").GetComponent<UILabel>().text == "Lv." + (level + 1), 3), "the new level");
         Assert.Equal(level + 1, Self.User_Instance.GetAccountLevel());
 

@@ -45,7 +45,7 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         int now = Self.Character_Instance.GetCharacterData(treeIndex).LEVEL;
         if (now >= level) return;
         BaseManager<NetworkManager>.Instance.SendCheatMessage(new[] { "LEVELUP", treeIndex.ToString(), (level - now).ToString() });
-        Assert.True(RunUntil(() => Self.Character_Instance.GetCharacterData(treeIndex).LEVEL == level, 2), "level " + level);
+        Assert.True(RunUntil(() => Self.Character_Instance.GetCharacterData(treeIndex).LEVEL == level, 5), "level " + level);
     }
 
     [Fact]

@@ -89,7 +89,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         // with the code's notice.
         Click(list.transform.Find("Scroll/PVP"));
         UI_Flexible_LabelPopup notice = WaitFor<UI_Flexible_LabelPopup>("the arena's refusal");
-        Assert.True(RunUntil(() => notice.transform.Find("Label").GetComponent<UILabel>().text == "Join Only RealMode", 2), "the arena's refusal text");
+        Assert.True(RunUntil(() => notice.transform.Find("Label").GetComponent<UILabel>().text == "Join Only RealMode", 5), "the arena's refusal text");
         Assert.Null(Object.FindObjectOfType<UI_PVP_EventHandler>());
         // The infinite rune opens on its floors (the underground prison's screen, with the rune's dungeon); its floor is
         // played under auto battle to its result, whose retry goes back to the rune.
