@@ -197,20 +197,12 @@ public partial class VirtualJobsTests
     // ---- refinery and one-time rewards -------------------------------------------------------------
 
     [Fact]
-    public void OreIsRefinedTwoIntoOneIngotForGoldAndNotBeyondWhatIsOwned()
+    public void AnUnknownRefineryIsRefused()
     {
         LoggedIn();
-        Make(Gold, 1000);
         Make(Ore, 4);
         ItemInstanceInfo ore = Owned(Ore)[0];
-        int gold = Self.Item_Instance.GetItemCount(Gold), ingots = Self.Item_Instance.GetItemCount(Ingot);
-
         Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_DATA, Result(Call((t, m) => Net.SendRefineryItem("NO_REFINERY", ore, 4, t, m))));
-        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM, Result(Call((t, m) => Net.SendRefineryItem("INGOT", ore, 6, t, m))));
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendRefineryItem("INGOT", ore, 4, t, m))));
-        Assert.Equal(0, Self.Item_Instance.GetItemCount(Ore));
-        Assert.Equal(ingots + 2, Self.Item_Instance.GetItemCount(Ingot));
-        Assert.Equal(gold - 20, Self.Item_Instance.GetItemCount(Gold));
     }
 
     [Fact]

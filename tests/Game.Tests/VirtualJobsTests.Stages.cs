@@ -356,25 +356,14 @@ public partial class VirtualJobsTests
     // ---- post box ---------------------------------------------------------------------------------
 
     [Fact]
-    public void PostsAreReceivedOneByOneOrAllAtOnce()
+    public void AReceivedPostAndAnEmptyBoxAreUnknownPosts()
     {
         LoggedIn();
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Cheat("SENDPOST", Crystal.ToString(), "7"));
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Cheat("SENDPOST", Crystal.ToString(), "8"));
         PostBoxInstanceData post = Self.PostBox_Instance.GetPostBoxList().First(p => p.ITEM_TID == Crystal && p.ITEM_COUNT == 7);
-        int crystals = Self.Item_Instance.GetItemCount(Crystal);
-
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendPostBoxRecv(post.UUID, t, m))));
-        Assert.Equal(crystals + 7, Self.Item_Instance.GetItemCount(Crystal));
-        Assert.Null(Self.PostBox_Instance.GetPostBox(post.UUID));
-        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_POST_BOX, Result(Call((t, m) => Net.SendPostBoxRecv(post.UUID, t, m))));
-
-        // Everything else in the box (at least the 8 crystals) is received at once.
-        List<PostBoxInstanceData> rest = Self.PostBox_Instance.GetPostBoxList();
-        int expected = Self.Item_Instance.GetItemCount(Crystal) + rest.Where(p => p.ITEM_TID == Crystal).Sum(p => p.ITEM_COUNT);
+        // Receive all empties the box (LobbyServiceScreensTests receives a post and then the rest from the screen).
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendPostBoxGroupRecv(0, t, m))));
-        Assert.Equal(expected, Self.Item_Instance.GetItemCount(Crystal));
-        Assert.Empty(Self.PostBox_Instance.GetPostBoxList());
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_POST_BOX, Result(Call((t, m) => Net.SendPostBoxRecv(post.UUID, t, m))));
         Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_POST_BOX, Result(Call((t, m) => Net.SendPostBoxGroupRecv(0, t, m))));
     }
 
