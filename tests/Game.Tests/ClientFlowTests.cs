@@ -3,6 +3,7 @@ using System.Collections;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static LobbyFixture;
 
 /// <summary>
 /// The rules of the client's way to the lobby (the way itself is LobbyFixture's, and LobbyTests'): the nickname's
@@ -11,9 +12,6 @@ using Xunit;
 public class ClientFlowTests
 {
     const string Nickname = "NewPlayer";
-
-    /// <summary>Runs frames until done, for at most the given seconds (the engine's time is the real clock's).</summary>
-    static bool RunUntil(Func<bool> done, double seconds) { return LobbyFixture.RunUntil(done, seconds); }
 
     [Fact]
     public void TheNicknamesConfirmBoxCancelClearsTheNicknameAndClosesTheBox()

@@ -284,14 +284,15 @@ public class LobbyFixture : IDisposable
         return box;
     }
 
-    /// <summary>Runs frames until done, for at most the given seconds (the engine's time is the real clock's).</summary>
-    public static bool RunUntil(Func<bool> done, double seconds)
+    /// <summary>Runs frames (and <paramref name="others"/>, a pause apart) until done, for at most the given seconds (the engine's time is the real clock's).</summary>
+    public static bool RunUntil(Func<bool> done, double seconds, Action others = null, int pause = 2)
     {
         var clock = System.Diagnostics.Stopwatch.StartNew();
         while (!done() && clock.Elapsed.TotalSeconds < seconds)
         {
             EngineLoop.RunFrame();
-            System.Threading.Thread.Sleep(2);
+            others?.Invoke();
+            System.Threading.Thread.Sleep(pause);
         }
         return done();
     }

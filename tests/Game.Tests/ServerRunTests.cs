@@ -440,48 +440,26 @@ public class ServerRunTests
         }
 
         /// <summary>Runs frames of this process until <paramref name="done"/> or the time is up (then the test fails).</summary>
-        public static void Pump(Func<bool> done, double seconds)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
-                EngineLoop.RunFrame();
-                System.Threading.Thread.Sleep(15);
-            }
-        }
+        public static void Pump(Func<bool> done, double seconds) { PumpWith(done, seconds, null); }
 
         /// <summary>Runs frames of this process and of <paramref name="others"/> until <paramref name="done"/>; past the time it fails
         /// the test, or (<paramref name="fail"/> false) gives false.</summary>
         public static bool PumpWith(Func<bool> done, double seconds, Action others, bool fail = true)
         {
-            var clock = Stopwatch.StartNew();
-            while (!done())
-            {
-                if (clock.Elapsed.TotalSeconds >= seconds) { Assert.False(fail, "timed out"); return false; }
-                EngineLoop.RunFrame();
-                others();
-                System.Threading.Thread.Sleep(15);
-            }
-            return true;
+            bool ok = LobbyFixture.RunUntil(done, seconds, others, 15);
+            Assert.False(fail && !ok, "timed out");
+            return ok;
         }
 
         /// <summary>Sends a request, again every two seconds (a server starting up may not answer yet), until it is answered.</summary>
         public static void Ask(Action send, Func<bool> answered)
         {
-            var clock = Stopwatch.StartNew();
-            while (true)
+            for (int i = 0; i < 10; ++i)
             {
                 send();
-                var attempt = Stopwatch.StartNew();
-                while (!answered() && attempt.Elapsed.TotalSeconds < 2)
-                {
-                    EngineLoop.RunFrame();
-                    System.Threading.Thread.Sleep(15);
-                }
-                if (answered()) return;
-                Assert.True(clock.Elapsed.TotalSeconds < 20, "not answered");
+                if (PumpWith(answered, 2, null, false)) return;
             }
+            Assert.True(answered(), "not answered");
         }
 
         /// <summary>Runs the given count of this process's frames (slower on a loaded machine).</summary>
