@@ -567,15 +567,4 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal((stones - 2).ToString(), Text(window, "Count"));
         BackToLobby();
     }
-
-    /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
-    static void BackToLobby(bool assert = true)
-    {
-        for (int i = 0; i < 5 && !Lobby.gameObject.activeInHierarchy; ++i)
-        {
-            UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
-            RunUntil(() => Lobby.gameObject.activeInHierarchy, 1);
-        }
-        if (assert) Assert.True(Lobby.gameObject.activeInHierarchy, "lobby");
-    }
 }

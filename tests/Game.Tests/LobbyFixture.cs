@@ -227,6 +227,17 @@ public class LobbyFixture : IDisposable
     /// <summary>The lobby screen, and the side menu on it.</summary>
     public static UI_Lobby_EventHandler Lobby { get { return UI_Lobby_EventHandler.UI_LOBBY_EVENT; } }
 
+    /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
+    public static void BackToLobby(bool assert = true)
+    {
+        for (int i = 0; i < 5 && !Lobby.gameObject.activeInHierarchy; ++i)
+        {
+            UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
+            RunUntil(() => Lobby.gameObject.activeInHierarchy, 1);
+        }
+        if (assert) Assert.True(Lobby.gameObject.activeInHierarchy, "lobby");
+    }
+
     /// <summary>How many of the item the player owns.</summary>
     public static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
 

@@ -794,15 +794,4 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.False(Shown(page, "Main/Buttons/Complete"));
         BackToLobby();
     }
-
-    /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
-    static void BackToLobby(bool assert = true)
-    {
-        for (int i = 0; i < 5 && !Lobby.gameObject.activeInHierarchy; ++i)
-        {
-            UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
-            RunUntil(() => Lobby.gameObject.activeInHierarchy, 1);
-        }
-        if (assert) Assert.True(Lobby.gameObject.activeInHierarchy, "lobby");
-    }
 }

@@ -194,15 +194,4 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
     {
         return Object.FindObjectsOfType<MessageBox_EventHandler>().FirstOrDefault(b => b.name == "Pf_Gui_MessageBox_OKCANCEL");
     }
-
-    /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
-    static void BackToLobby(bool assert = true)
-    {
-        for (int i = 0; i < 5 && !Lobby.gameObject.activeInHierarchy; ++i)
-        {
-            UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
-            RunUntil(() => Lobby.gameObject.activeInHierarchy, 1);
-        }
-        if (assert) Assert.True(Lobby.gameObject.activeInHierarchy, "lobby");
-    }
 }
