@@ -62,19 +62,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         return info;
     }
 
-    /// <summary>Once the stage's play has begun, the player turns on the hero's auto battle.</summary>
-    static void PlayUnderAutoBattle()
-    {
-        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation
-            && BaseManager<CharacterManager>.Instance.MainCharacter != null, 10), "the stage's play did not begin");
-        GameGUI gui = Object.FindObjectOfType<GameGUI>();
-        Click(gui.transform.Find(gui.transform.Find("AutoOn").gameObject.activeInHierarchy ? "AutoOn" : "AutoOff"));
-        if (!gui.transform.Find("Auto/HeroOn").gameObject.activeInHierarchy)
-            Click(gui.transform.Find("Auto/Hero"));
-        Click(gui.transform.Find("Auto/Confirm"));
-        Assert.True(BaseManager<AutoSkillManager>.Instance.HeroAuto);
-    }
-
     [Fact]
     public void TheWeeklyWorldBossIsFoughtFromTheModeListUnderAutoBattleItsDamageKeptAndItsUsedEntryBoughtBackForCrystals()
     {
@@ -84,7 +71,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         UI_WorldBoss_Decksetting_EventHandler deck = WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck");
         Assert.Equal(eCampIndexType.CAMP_INDEX_WORLD_BOSS_1, deck.CAMP_INDEX);
         Click(deck.transform.Find("Start"));
-        PlayUnderAutoBattle();
+        StoryStageTests.AutoBattle(StoryStageTests.Playing());
         Assert.Equal(1, Self.STAGE_INFO.GetTotalWeeklyBossJoinCount(WeeklyBoss));
 
         // The boss outlasts the hero: the boss's HP left is kept by the server.
@@ -150,7 +137,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Click(OpenModeList().transform.Find("Scroll/Infinity"));
             Click(WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison").transform.Find("StageInfo/DeckSetting"));
             Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
-            PlayUnderAutoBattle();
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
             GameResult_Stage_EventHandler floor = WaitFor<GameResult_Stage_EventHandler>("the floor's result", 30);
             Assert.True(RunUntil(() => floor.transform.Find("Result/Panel/Buttons/Lobby").gameObject.activeInHierarchy, 15), "the floor's result buttons");
             Assert.True(floor.transform.Find("Result/Success").gameObject.activeSelf);
@@ -175,7 +162,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Click(storyDeck.transform.Find("RepeatOff"));
             Click(WaitFor<Ui_Repeat_EventHandler>("repeat's exit conditions").transform.Find("Confirm"));
             Click(storyDeck.transform.Find("Start"));
-            PlayUnderAutoBattle();
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
             UI_Emergence_Raid_Direction_Eventhandler discovery = WaitFor<UI_Emergence_Raid_Direction_Eventhandler>("the raid's discovery", 30);
             Assert.True(RunUntil(() => discovery.transform.Find("BossName").GetComponent<UILabel>().text == "Raid boss Lv.1", 5), "the discovered boss");
             Click(discovery.transform.Find("OK"));
@@ -193,7 +180,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             int gold = Count(Gold);
             Click(raid.transform.Find("DeckSetting"));
             Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
-            PlayUnderAutoBattle();
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
             GameResult_Emergence_EventHandler result = WaitFor<GameResult_Emergence_EventHandler>("raid's result", 30);
             Transform panel = result.transform.Find("Result/Panel");
             Assert.True(RunUntil(() => panel.gameObject.activeInHierarchy, 10), "the raid's result was not shown");

@@ -54,20 +54,6 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
 
     static StageInfoData Played(StageBaseTemplateData stage) { return Self.STAGE_INFO.GetStageInfo(stage, Self.User_Instance.SelectTreeIndex); }
 
-    /// <summary>The stage's scene is up and its play has begun; the player turns on the hero's auto battle.</summary>
-    static GameGUI PlayingUnderAutoBattle()
-    {
-        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation
-            && BaseManager<CharacterManager>.Instance.MainCharacter != null, 10), "the stage's play did not begin");
-        GameGUI gui = Object.FindObjectOfType<GameGUI>();
-        Click(gui.transform.Find(gui.transform.Find("AutoOn").gameObject.activeInHierarchy ? "AutoOn" : "AutoOff"));
-        if (!gui.transform.Find("Auto/HeroOn").gameObject.activeInHierarchy)
-            Click(gui.transform.Find("Auto/Hero"));
-        Click(gui.transform.Find("Auto/Confirm"));
-        Assert.True(BaseManager<AutoSkillManager>.Instance.HeroAuto);
-        return gui;
-    }
-
     /// <summary>The daily dungeon's level select, from the mode list's daily button and the dungeon's door.</summary>
     static UI_DailyDungeon_Stage_EventHandler OpenDailyLevels()
     {
@@ -99,7 +85,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(rune.GetFloorEventHandler(1).transform.Find("Select").gameObject.activeSelf);
         Click(rune.transform.Find("StageInfo/DeckSetting"));
         Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("the rune's deck").transform.Find("Start"));
-        PlayingUnderAutoBattle();
+        StoryStageTests.AutoBattle(StoryStageTests.Playing());
         GameResult_Stage_EventHandler result = WaitFor<GameResult_Stage_EventHandler>("result", 30);
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/Retry").gameObject.activeInHierarchy, 15), "the result's buttons");
         Assert.True(result.transform.Find("Result/Success").gameObject.activeSelf);
@@ -127,7 +113,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         BaseDeckSetting_EventHandler deck = WaitFor<BaseDeckSetting_EventHandler>("daily dungeon's deck");
         Assert.Equal("-5", deck.transform.Find("Start/Cost").GetComponent<UILabel>().text);
         Click(deck.transform.Find("Start"));
-        PlayingUnderAutoBattle();
+        StoryStageTests.AutoBattle(StoryStageTests.Playing());
         Assert.Equal(1, Played(daily).DAILY_JOIN_COUNT);
         Assert.Equal(stamina - 5, Count(Stamina));
 
@@ -172,7 +158,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(stars.transform.Find("Close"));
         Assert.True(RunUntil(() => stars == null || !stars.gameObject.activeInHierarchy, 5), "the star conditions stayed");
         Click(deck.transform.Find("Start"));
-        PlayingUnderAutoBattle();
+        StoryStageTests.AutoBattle(StoryStageTests.Playing());
         Assert.NotNull(Object.FindObjectOfType<InfinityTrigger>());
         Assert.Equal(1, Played(first).DAILY_JOIN_COUNT);
 
@@ -208,7 +194,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Same(second, info.GetComponent<UI_InfiniteDungeon_StageInfo_EventHandler>().STAGE_TEMPLATE);
         Click(info.Find("DeckSetting"));
         Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
-        PlayingUnderAutoBattle();
+        StoryStageTests.AutoBattle(StoryStageTests.Playing());
         Assert.Equal(1, Played(second).DAILY_JOIN_COUNT);
         result = WaitFor<GameResult_Stage_EventHandler>("floor 2's result", 30);
         Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/Retry").gameObject.activeInHierarchy, 15), "floor 2's result buttons");
@@ -233,7 +219,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(item);
         BaseDeckSetting_EventHandler deck = WaitFor<BaseDeckSetting_EventHandler>("gold goblin's deck");
         Click(deck.transform.Find("Start"));
-        PlayingUnderAutoBattle();
+        StoryStageTests.AutoBattle(StoryStageTests.Playing());
         Assert.Equal(0, Count(GoblinTicket));
 
         // The goblin's boss bar counts the gold of the damage done while it is fought.

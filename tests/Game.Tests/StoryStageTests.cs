@@ -60,7 +60,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
     internal static GameGUI Playing()
     {
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation
-            && BaseManager<CharacterManager>.Instance.MainCharacter != null, 10), "the stage's play did not begin");
+            && BaseManager<CharacterManager>.Instance.MainCharacter != null, 20), "the stage's play did not begin");
         return Object.FindObjectOfType<GameGUI>();
     }
 

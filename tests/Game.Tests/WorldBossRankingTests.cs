@@ -61,13 +61,7 @@ public class WorldBossRankingTests : IClassFixture<WorldBossRankingTests.WorldBo
         // The boss outlasts the hero under auto battle, whose fall ends the infinity mode's play.
         Click(info.transform.Find("DeckSetting"));
         Click(WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck", 10).transform.Find("Start"));
-        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation
-            && BaseManager<CharacterManager>.Instance.MainCharacter != null, 20), "the stage's play did not begin");
-        GameGUI gui = Object.FindObjectOfType<GameGUI>();
-        Click(gui.transform.Find(gui.transform.Find("AutoOn").gameObject.activeInHierarchy ? "AutoOn" : "AutoOff"));
-        if (!gui.transform.Find("Auto/HeroOn").gameObject.activeInHierarchy)
-            Click(gui.transform.Find("Auto/Hero"));
-        Click(gui.transform.Find("Auto/Confirm"));
+        StoryStageTests.AutoBattle(StoryStageTests.Playing());
 
         // The ranking server keeps the wave and damage of the result and ranks the player.
         GameResult_WorldBoss_EventHandler result = WaitFor<GameResult_WorldBoss_EventHandler>("world boss's infinity result", 40);
