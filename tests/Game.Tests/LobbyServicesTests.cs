@@ -4,6 +4,7 @@ using System.Linq;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
+using static VirtualJobsTests;
 
 /// <summary>The shops' and lobby services' packets in the virtual network mode, sent as their screens send them, for a user of its own.</summary>
 public class LobbyServicesTests
@@ -12,31 +13,9 @@ public class LobbyServicesTests
     const int Hero = 1, Crystal = 1002, SecretShopTicket = 1021, LuckyTicket = 1052;
     const string LuckyWheel = "SHOP_PROMOTION_LUCKY_WHEEL_TH";
 
-    public class Receiver : MonoBehaviour
-    {
-        public JSONNode Body;
-        public void OnReply(JSONNode body) { Body = body; }
-    }
-
-    static Receiver s_receiver;
+    static bool s_started;
     static NetworkManager Net { get { return BaseManager<NetworkManager>.Instance; } }
     static UserManagerData Self { get { return BaseManager<UserManager>.Instance.GetSelf(); } }
-
-    static JSONNode Call(Action<MonoBehaviour, string> send)
-    {
-        s_receiver.Body = null;
-        send(s_receiver, "OnReply");
-        Assert.True(LobbyFixture.RunUntil(() => s_receiver.Body != null, 5), "no reply");
-        return s_receiver.Body;
-    }
-
-    static JSONNode CallBack(Action<OnCBMethod> send)
-    {
-        JSONNode reply = null;
-        send(body => reply = (JSONNode)body);
-        Assert.True(LobbyFixture.RunUntil(() => reply != null, 5), "no reply");
-        return reply;
-    }
 
     static ePacketResult Result(JSONNode reply)
     {
@@ -54,13 +33,13 @@ public class LobbyServicesTests
     /// <summary>As VirtualJobsTests.LoggedIn, for this fixture's user.</summary>
     static void LoggedIn()
     {
-        if (s_receiver == null)
+        if (!s_started)
         {
             while (JSONDataStruct.LoadTextAssets().MoveNext()) { }
             LogInRewardTemplate.LoadTemplateData();
             GameEventTemplate.LoadTemplateData();
             Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
-            s_receiver = new GameObject("LobbyServicesTests").AddComponent<Receiver>();
+            s_started = true;
             Net.VIRTUAL_SERVER.DATA_BASE.DeleteAll(PlayerID);
         }
         if (Net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == PlayerID && Self.Character_Instance.GetCharacterData(Hero) != null)

@@ -11,7 +11,7 @@ public partial class VirtualJobsTests
     const string PlayerID = "vjobs1-player";
     const int Hero = 1, Mate = 2, Gold = 1001, Sword = 3001, LevelStone = 4001, MateStone = 5001;
 
-    /// <summary>A reply target, as the screens are.</summary>
+    /// <summary>A reply target, as the screens are (LobbyServicesTests' too).</summary>
     public class Receiver : MonoBehaviour
     {
         public JSONNode Body;
@@ -19,13 +19,15 @@ public partial class VirtualJobsTests
     }
 
     static Receiver s_receiver;
+    static bool s_started;
     static NetworkManager Net { get { return BaseManager<NetworkManager>.Instance; } }
     static UserManagerData Self { get { return BaseManager<UserManager>.Instance.GetSelf(); } }
     static CharacterInstanceData HeroData { get { return Self.Character_Instance.GetCharacterData(Hero); } }
 
-    /// <summary>Sends through a Send* method with a reply target and runs frames until the reply.</summary>
-    static JSONNode Call(Action<MonoBehaviour, string> send)
+    /// <summary>Sends through a Send* method with a reply target (made again after a scene's load) and runs frames until the reply.</summary>
+    internal static JSONNode Call(Action<MonoBehaviour, string> send)
     {
+        if (s_receiver == null) s_receiver = new GameObject("Receiver").AddComponent<Receiver>();
         s_receiver.Body = null;
         send(s_receiver, "OnReply");
         for (int i = 0; i < 10 && s_receiver.Body == null; ++i) EngineLoop.RunFrame();
@@ -34,7 +36,7 @@ public partial class VirtualJobsTests
     }
 
     /// <summary>Sends through a Send* method that takes a callback method and runs frames until the reply.</summary>
-    static JSONNode CallBack(Action<OnCBMethod> send)
+    internal static JSONNode CallBack(Action<OnCBMethod> send)
     {
         JSONNode reply = null;
         send(body => reply = (JSONNode)body);
@@ -51,13 +53,13 @@ public partial class VirtualJobsTests
     /// <summary>The client's start in virtual mode, once per process; logs this user in again after another class's user.</summary>
     static void LoggedIn()
     {
-        if (s_receiver == null)
+        if (!s_started)
         {
             IEnumeratorRun(JSONDataStruct.LoadTextAssets());
             LogInRewardTemplate.LoadTemplateData();
             GameEventTemplate.LoadTemplateData();
             Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
-            s_receiver = new GameObject("VirtualJobsTests").AddComponent<Receiver>();
+            s_started = true;
             Net.VIRTUAL_SERVER.DATA_BASE.DeleteAll(PlayerID);
         }
         if (Net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == PlayerID && HeroData != null)
