@@ -64,19 +64,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         return info;
     }
 
-    /// <summary>Once the stage's play has begun, the player turns on the hero's auto battle.</summary>
-    static void PlayUnderAutoBattle()
-    {
-        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation
-            && BaseManager<CharacterManager>.Instance.MainCharacter != null, 10), "the stage's play did not begin");
-        GameGUI gui = Object.FindObjectOfType<GameGUI>();
-        Click(gui.transform.Find(gui.transform.Find("AutoOn").gameObject.activeInHierarchy ? "AutoOn" : "AutoOff"));
-        if (!gui.transform.Find("Auto/HeroOn").gameObject.activeInHierarchy)
-            Click(gui.transform.Find("Auto/Hero"));
-        Click(gui.transform.Find("Auto/Confirm"));
-        Assert.True(BaseManager<AutoSkillManager>.Instance.HeroAuto);
-    }
-
     [Fact]
     public void TheWeeklyWorldBossIsFoughtFromTheModeListUnderAutoBattleItsDamageKeptAndItsUsedEntryBoughtBackForCrystals()
     {
@@ -89,7 +76,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         UI_WorldBoss_Decksetting_EventHandler deck = WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck");
         Assert.Equal(eCampIndexType.CAMP_INDEX_WORLD_BOSS_1, deck.CAMP_INDEX);
         Click(deck.transform.Find("Start"));
-        PlayUnderAutoBattle();
+        StoryStageTests.AutoBattle(StoryStageTests.Playing());
         Assert.Equal(1, Self.STAGE_INFO.GetTotalWeeklyBossJoinCount(WeeklyBoss));
 
         // The boss outlasts the hero: the boss's HP left is kept by the server.
@@ -155,7 +142,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Click(OpenModeList().transform.Find("Scroll/Infinity"));
             Click(WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison").transform.Find("StageInfo/DeckSetting"));
             Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
-            PlayUnderAutoBattle();
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
             GameResult_Stage_EventHandler floor = WaitFor<GameResult_Stage_EventHandler>("the floor's result", 30);
             Assert.True(RunUntil(() => floor.transform.Find("Result/Panel/Buttons/Lobby").gameObject.activeInHierarchy, 15), "the floor's result buttons");
             Assert.True(floor.transform.Find("Result/Success").gameObject.activeSelf);
@@ -182,7 +169,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
                 Click(storyDeck.transform.Find("RepeatOff"));
                 Click(WaitFor<Ui_Repeat_EventHandler>("repeat's exit conditions").transform.Find("Confirm"));
                 Click(storyDeck.transform.Find("Start"));
-                PlayUnderAutoBattle();
+                StoryStageTests.AutoBattle(StoryStageTests.Playing());
             };
             repeatStage3();
             UI_Emergence_Raid_Direction_Eventhandler discovery = WaitFor<UI_Emergence_Raid_Direction_Eventhandler>("the raid's discovery", 30);
@@ -204,7 +191,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             EmergenceRaid_Decksetting_EventHandler raidDeck = WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck");
             Assert.Equal("-5", Text(raidDeck, "Start/Cost"));
             Click(raidDeck.transform.Find("Start"));
-            PlayUnderAutoBattle();
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
             GameResult_Emergence_EventHandler result = WaitFor<GameResult_Emergence_EventHandler>("raid's result", 30);
             Transform panel = result.transform.Find("Result/Panel");
             Assert.True(RunUntil(() => panel.gameObject.activeInHierarchy, 10), "the raid's result was not shown");

@@ -240,6 +240,17 @@ public class LobbyFixture : IDisposable
     /// <summary>The lobby screen, and the side menu on it.</summary>
     public static UI_Lobby_EventHandler Lobby { get { return UI_Lobby_EventHandler.UI_LOBBY_EVENT; } }
 
+    /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
+    public static void BackToLobby(bool assert = true)
+    {
+        for (int i = 0; i < 5 && !Lobby.gameObject.activeInHierarchy; ++i)
+        {
+            UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
+            RunUntil(() => Lobby.gameObject.activeInHierarchy, 1);
+        }
+        if (assert) Assert.True(Lobby.gameObject.activeInHierarchy, "lobby");
+    }
+
     /// <summary>How many of the item the player owns.</summary>
     public static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
 
@@ -306,14 +317,15 @@ public class LobbyFixture : IDisposable
         return box;
     }
 
-    /// <summary>Runs frames until done, for at most the given seconds (the engine's time is the real clock's).</summary>
-    public static bool RunUntil(Func<bool> done, double seconds)
+    /// <summary>Runs frames (and <paramref name="others"/>, a pause apart) until done, for at most the given seconds (the engine's time is the real clock's).</summary>
+    public static bool RunUntil(Func<bool> done, double seconds, Action others = null, int pause = 2)
     {
         var clock = System.Diagnostics.Stopwatch.StartNew();
         while (!done() && clock.Elapsed.TotalSeconds < seconds)
         {
             EngineLoop.RunFrame();
-            System.Threading.Thread.Sleep(2);
+            others?.Invoke();
+            System.Threading.Thread.Sleep(pause);
         }
         return done();
     }

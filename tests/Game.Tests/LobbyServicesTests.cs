@@ -4,6 +4,7 @@ using System.Linq;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
+using static VirtualJobsTests;
 
 /// <summary>The shops' and lobby services' packets in the virtual network mode, sent as their screens send them, for a user of its own.</summary>
 public class LobbyServicesTests
@@ -12,31 +13,9 @@ public class LobbyServicesTests
     const int Hero = 1, Crystal = 1002, SecretShopTicket = 1021, LuckyTicket = 1052;
     const string LuckyWheel = "SHOP_PROMOTION_LUCKY_WHEEL_TH";
 
-    public class Receiver : MonoBehaviour
-    {
-        public JSONNode Body;
-        public void OnReply(JSONNode body) { Body = body; }
-    }
-
-    static Receiver s_receiver;
+    static bool s_started;
     static NetworkManager Net { get { return BaseManager<NetworkManager>.Instance; } }
     static UserManagerData Self { get { return BaseManager<UserManager>.Instance.GetSelf(); } }
-
-    static JSONNode Call(Action<MonoBehaviour, string> send)
-    {
-        s_receiver.Body = null;
-        send(s_receiver, "OnReply");
-        Assert.True(LobbyFixture.RunUntil(() => s_receiver.Body != null, 5), "no reply");
-        return s_receiver.Body;
-    }
-
-    static JSONNode CallBack(Action<OnCBMethod> send)
-    {
-        JSONNode reply = null;
-        send(body => reply = (JSONNode)body);
-        Assert.True(LobbyFixture.RunUntil(() => reply != null, 5), "no reply");
-        return reply;
-    }
 
     static ePacketResult Result(JSONNode reply)
     {
@@ -54,13 +33,13 @@ public class LobbyServicesTests
     /// <summary>As VirtualJobsTests.LoggedIn, for this fixture's user.</summary>
     static void LoggedIn()
     {
-        if (s_receiver == null)
+        if (!s_started)
         {
             while (JSONDataStruct.LoadTextAssets().MoveNext()) { }
             LogInRewardTemplate.LoadTemplateData();
             GameEventTemplate.LoadTemplateData();
             Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
-            s_receiver = new GameObject("LobbyServicesTests").AddComponent<Receiver>();
+            s_started = true;
             Net.VIRTUAL_SERVER.DATA_BASE.DeleteAll(PlayerID);
         }
         if (Net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == PlayerID && Self.Character_Instance.GetCharacterData(Hero) != null)
@@ -89,18 +68,11 @@ public class LobbyServicesTests
         Func<ePacketResult> spin = () => Result(Call((t, m) => Net.SendBuyRouletteItem(wheel.GACHA_TEMPLATE_ID, LuckyWheel, t, m)));
 
         Assert.Equal(0, Count(LuckyTicket));
-        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM, spin());
         Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, Result(Call((t, m) => Net.SendBuyRouletteItem(wheel.GACHA_TEMPLATE_ID, "NO_WHEEL", t, m))));
 
-        // A spin takes the ticket and gives the prize it lands on.
+        // A spin (ShopsTests spins from the page) counts in the event.
         Make(LuckyTicket, 1);
-        int[] prizes = { 1001, 1002, 1003, 4101, 4103, 4104, 4105, 7001 };
-        Dictionary<int, int> before = prizes.ToDictionary(p => p, Count);
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, spin());
-        Assert.Equal(0, Count(LuckyTicket));
-        ItemInstanceInfo prize = Self.DATA_SET.m_listLotteryReward.Single();
-        Assert.Contains(prize.TemplateID, prizes);
-        Assert.Equal(before[prize.TemplateID] + prize.Count, Count(prize.TemplateID));
+        spin();
         Assert.Equal(1, Self.GameEvent_Instance_manager.GetGameEvent(wheel.EVENT_ID).CURRNET_JOIN_TIME);
 
         // The page's ticket change: with nothing bought in the event's time nothing is owed.
@@ -170,8 +142,13 @@ public class LobbyServicesTests
         const int online = 1;
         Func<ePacketResult> take = () => Result(CallBack(cb => Net.SendGetOnLineEventReward(online, cb)));
 
-        // The virtual server's periodic check (every five seconds of play) starts the event's first step.
-        Assert.True(LobbyFixture.RunUntil(() => Self.GameEvent_Instance_manager.GetGameEvent(online)?.DO_TIME > 0, 30), "the event did not start");
+        // The virtual server's periodic check (every five seconds of play, its events at most once a minute after the last,
+        // m_lastCheckTime) starts the event's first step.
+        GameEventInstanceManager events = Net.VIRTUAL_SERVER.DATA_BASE.GameEvent_Instance_Manager;
+        long due = events.m_lastCheckTime + TimeSpan.FromSeconds(60).Ticks;
+        Func<bool> started = () => Self.GameEvent_Instance_manager.GetGameEvent(online)?.DO_TIME > 0;
+        Assert.True(LobbyFixture.RunUntil(() => started() || events.m_lastCheckTime > due, 120), "no event check");
+        Assert.True(LobbyFixture.RunUntil(started, 5), "the event did not start");
         int posts = Self.PostBox_Instance.GetPostBoxList().Count;
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, take());
         Assert.True(Self.GameEvent_Instance_manager.GetGameEvent(online).GET_REWARD);
