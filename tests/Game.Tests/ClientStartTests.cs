@@ -21,6 +21,9 @@ public class ClientStartTests
         try
         {
             Assert.True(RunUntil(() => ServerRunTests.Servers.Listening("127.0.0.1", 2121), 30), "dump server");
+            // A new process's string table, which the loading fills once (a second fill throws before the package check).
+            StringTable strings = UnityEngine.Object.FindObjectOfType<StringTable>();
+            if (strings != null) UnityEngine.Object.DestroyImmediate(strings.gameObject);
             Host.RegisterScenes();
             EngineLoop.LoadSceneNow("FirstScene");
             FirstUI_EventHandler firstUI = FirstUI_EventHandler.Instance;

@@ -24,13 +24,13 @@ public partial class VirtualJobsTests
     static UserManagerData Self { get { return BaseManager<UserManager>.Instance.GetSelf(); } }
     static CharacterInstanceData HeroData { get { return Self.Character_Instance.GetCharacterData(Hero); } }
 
-    /// <summary>Sends through a Send* method with a reply target (made again after a scene's load) and runs frames until the reply.</summary>
+    /// <summary>Sends through a Send* method with a reply target (made again after a scene's load) and runs frames until the reply (a post refresh's waits for the gift server's refused connection).</summary>
     internal static JSONNode Call(Action<MonoBehaviour, string> send)
     {
         if (s_receiver == null) s_receiver = new GameObject("Receiver").AddComponent<Receiver>();
         s_receiver.Body = null;
         send(s_receiver, "OnReply");
-        for (int i = 0; i < 10 && s_receiver.Body == null; ++i) EngineLoop.RunFrame();
+        LobbyFixture.RunUntil(() => s_receiver.Body != null, 10);
         Assert.NotNull(s_receiver.Body);
         return s_receiver.Body;
     }
@@ -40,7 +40,7 @@ public partial class VirtualJobsTests
     {
         JSONNode reply = null;
         send(body => reply = (JSONNode)body);
-        for (int i = 0; i < 10 && reply == null; ++i) EngineLoop.RunFrame();
+        LobbyFixture.RunUntil(() => reply != null, 10);
         Assert.NotNull(reply);
         return reply;
     }
