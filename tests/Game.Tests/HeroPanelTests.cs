@@ -334,8 +334,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     public void AnItemIsEnhancedWithAStoneForGoldAndNotWithoutTheGoldItsNextGradeTakesWhoseShortcutLeadsToTheGoldShopAndAnArmorWhoseResultShowsItsDefence()
     {
         ItemInstanceInfo ring = Give(Ring, 1)[0], armor = Give(Armor, 1)[0];
-        Give(EnhanceStone, 2);
-        Give(Gold, 200);
+        Give(EnhanceStone, 3);
+        Give(Gold, 300);
         int gold = Count(Gold), stones = Count(EnhanceStone);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
@@ -415,16 +415,24 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(result.transform.Find("OK"));
         Assert.True(RunUntil(() => result == null, 5), "result closed");
 
-        // With a guard ticket owned, the toggle tells that the armor cannot lose a level here, and stays off; the
-        // enhancement stays open.
+        // With a guard ticket owned, the toggle tells that the armor cannot lose a level here, and stays off; a stone
+        // put in and Enhance clicked while the notice shows: the armor is +2 (its top) and its result shows; once the
+        // notice is gone the enhancement is still open.
         Click(ticket);
         Assert.True(RunUntil(() => Object.FindObjectsOfType<UI_Flexible_LabelPopup>().Any(p => Text(p, "Label") == "The item cannot lose a level at this grade: no guard ticket is needed."), 5), "ticket told");
         Assert.False(ticket.GetComponent<UIToggle>().value);
-        PlayFor(3);
+        Click(enhance.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single());
+        Click(enhance.transform.Find("Enhance/CostOn"));
+        result = WaitFor<UI_Hero_Enhance_Result_Popup_EventHandler>("enhancement's result under the notice");
+        Assert.True(RunUntil(() => result.transform.Find("Success").gameObject.activeSelf, 5), "second success shown");
+        Assert.Equal(2, Self.Item_Instance.GetItem(armor.UUID).ITEM_ENHANCE_LEVEL);
+        Click(result.transform.Find("OK"));
+        Assert.True(RunUntil(() => result == null && !Object.FindObjectsOfType<UI_Flexible_LabelPopup>().Any(), 10), "result and notice gone");
+        PlayFor(1);
         Assert.True(enhance != null && enhance.gameObject.activeInHierarchy, "enhancement open");
         Click(enhance.transform.Find("Close"));
         Assert.True(RunUntil(() => enhance == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");
-        Assert.Equal("+ 1", Text(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == armor.UUID), "Enhance"));
+        Assert.Equal("+ Max", Text(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == armor.UUID), "Enhance"));
         BackToLobby();
     }
 
