@@ -61,6 +61,8 @@ public class LobbyFixture : IDisposable
             Click(refusal.transform.Find("OK"));
             Assert.True(RunUntil(() => refusal == null, 5), "refusal box closed");
             Tutorial = EnterTheLobby(nickname, nickName);
+            // The contents still locked are this player's (the manager keeps them for the process, from its first player).
+            BaseManager<ContentsInfoManager>.Instance.ArrangementContents();
         }
         catch
         {
