@@ -38,18 +38,18 @@ public class BattleRulesTests : BattleTestBase
         HaObject monster = Make("pf_monster", Vector3.zero, eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_DEFAULT);
         // A monster that takes 10 a hit lives long enough to change its mind.
         monster.FactorTable.AddGrowTemplateData("TEST", Stat(eGrowStatusType.CHA_DEFENSE, 9000f));
-        Time.timeScale = 4f;
+        // (At the time scale of 1: a faster one takes the game's time in steps that a slow frame makes too long for a blow.)
 
         // Before its first blow the monster goes for the nearest player.
-        Assert.True(RunUntil(() => HP(hero) < 1000, 10f), "the monster did not hit the hero");
+        Assert.True(RunUntil(() => HP(hero) < 1000, 20f), "the monster did not hit the hero");
         Assert.Same(hero.OBJECT_DATA, AggroTarget(monster));
         Assert.Equal(1000, HP(knight));
 
         // A defence master's hit takes the monster's aggro.
         knight.GetAI().SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
-        Assert.True(RunUntil(() => AggroTarget(monster) == knight.OBJECT_DATA, 10f), "the monster did not turn to the knight");
+        Assert.True(RunUntil(() => AggroTarget(monster) == knight.OBJECT_DATA, 20f), "the monster did not turn to the knight");
         int heroHP = HP(hero);
-        Assert.True(RunUntil(() => HP(knight) <= 900, 10f), "the monster did not hit the knight");
+        Assert.True(RunUntil(() => HP(knight) <= 900, 20f), "the monster did not hit the knight");
         Assert.Equal(heroHP, HP(hero));
     }
 

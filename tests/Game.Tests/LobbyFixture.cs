@@ -103,6 +103,10 @@ public class LobbyFixture : IDisposable
         // So is the touch effect's (a test without the first scene makes a bare one, without its drag particle).
         TouchEffectManager touch = UnityEngine.Object.FindObjectOfType<TouchEffectManager>();
         if (touch != null) UnityEngine.Object.DestroyImmediate(touch.gameObject);
+        // And the string table, which the loading fills once (a second fill throws): one that a test without a loader
+        // made stays when the loader goes.
+        StringTable strings = UnityEngine.Object.FindObjectOfType<StringTable>();
+        if (strings != null) UnityEngine.Object.DestroyImmediate(strings.gameObject);
 
         Host.RegisterScenes();
         EngineLoop.LoadSceneNow("FirstScene");

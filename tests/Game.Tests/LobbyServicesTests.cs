@@ -47,8 +47,13 @@ public class LobbyServicesTests
 
         ((IManagerEntity)BaseManager<UserManager>.Instance).ResetManager();
         Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
-        // The title's end: network updates on (the virtual server's periodic checks among them).
+        // The title's end: network updates on (the virtual server's periodic checks among them), with a new start's
+        // connection flags, no scene change of an earlier class's pending and the lobby's time scale (the checks run on
+        // the game's time).
         Net.RUN_UPDATE = true;
+        Net.InitializeConnectControlFlags();
+        BaseManager<StateManager>.Instance.IS_SCENE_CHANING = false;
+        Time.timeScale = 1f;
         Net.RegisterTcp(eTCP_MessageType.NONE, BaseManager<StateManager>.Instance._OnReceivedTCPMessage);
         if (Result(Call((t, m) => Net.SendLoginLobby(PlayerID, string.Empty, t, m))) == ePacketResult.PACKET_RESULT_NEW_ACCOUNT)
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendCreateAccount(PlayerID, string.Empty, "Lobbyist", t, m))));
@@ -147,7 +152,7 @@ public class LobbyServicesTests
         GameEventInstanceManager events = Net.VIRTUAL_SERVER.DATA_BASE.GameEvent_Instance_Manager;
         long due = events.m_lastCheckTime + TimeSpan.FromSeconds(60).Ticks;
         Func<bool> started = () => Self.GameEvent_Instance_manager.GetGameEvent(online)?.DO_TIME > 0;
-        Assert.True(LobbyFixture.RunUntil(() => started() || events.m_lastCheckTime > due, 120), "no event check");
+        Assert.True(LobbyFixture.RunUntil(() => started() || events.m_lastCheckTime > due, 120), "no event check; time scale " + Time.timeScale);
         Assert.True(LobbyFixture.RunUntil(started, 5), "the event did not start");
         int posts = Self.PostBox_Instance.GetPostBoxList().Count;
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, take());
