@@ -17,9 +17,7 @@ public sealed class PublisherApi
 
     const int BadRequest = 400, InvalidCoupon = 403, NotFound = 404;
 
-    readonly HttpListener m_listener;
-
-    PublisherApi(HttpListener listener) { m_listener = listener; }
+    HttpListener m_listener;
 
     public static int Main(string[] args)
     {
@@ -33,29 +31,12 @@ public sealed class PublisherApi
     /// <summary>Listens on http://127.0.0.1:<paramref name="port"/>/; each request is answered on a pool thread.</summary>
     public static PublisherApi Start(int port)
     {
-        var listener = new HttpListener();
-        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-        listener.Start();
-        var api = new PublisherApi(listener);
-        new Thread(api.AcceptLoop) { IsBackground = true, Name = "publisher api" }.Start();
+        var api = new PublisherApi();
+        api.m_listener = HttpListening.Start(port, "publisher api", api.Answer);
         return api;
     }
 
-    public void Stop()
-    {
-        try { m_listener.Stop(); m_listener.Close(); } catch (ObjectDisposedException) { }
-    }
-
-    void AcceptLoop()
-    {
-        while (m_listener.IsListening)
-        {
-            HttpListenerContext context;
-            try { context = m_listener.GetContext(); }
-            catch (Exception) { return; }
-            ThreadPool.QueueUserWorkItem(_ => Answer(context));
-        }
-    }
+    public void Stop() { HttpListening.Stop(m_listener); }
 
     void Answer(HttpListenerContext context)
     {

@@ -19,12 +19,12 @@ public sealed class PublisherEventApi
 {
     public const int DefaultPort = 7920;
 
-    readonly HttpListener m_listener;
+    HttpListener m_listener;
     readonly HashSet<string> m_codes;
     /// <summary>Each user's taken actions and used codes ("action:id", "code:id").</summary>
     readonly Dictionary<string, HashSet<string>> m_progress = new Dictionary<string, HashSet<string>>();
 
-    PublisherEventApi(HttpListener listener, IEnumerable<string> codes) { m_listener = listener; m_codes = new HashSet<string>(codes); }
+    PublisherEventApi(IEnumerable<string> codes) { m_codes = new HashSet<string>(codes); }
 
     public static int Main(string[] args)
     {
@@ -39,29 +39,12 @@ public sealed class PublisherEventApi
     /// <summary>Listens on http://127.0.0.1:<paramref name="port"/>/, holding the codes; each request is answered on a pool thread.</summary>
     public static PublisherEventApi Start(int port, params string[] codes)
     {
-        var listener = new HttpListener();
-        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-        listener.Start();
-        var api = new PublisherEventApi(listener, codes);
-        new Thread(api.AcceptLoop) { IsBackground = true, Name = "publisher event api" }.Start();
+        var api = new PublisherEventApi(codes);
+        api.m_listener = HttpListening.Start(port, "publisher event api", api.Answer);
         return api;
     }
 
-    public void Stop()
-    {
-        try { m_listener.Stop(); m_listener.Close(); } catch (ObjectDisposedException) { }
-    }
-
-    void AcceptLoop()
-    {
-        while (m_listener.IsListening)
-        {
-            HttpListenerContext context;
-            try { context = m_listener.GetContext(); }
-            catch (Exception) { return; }
-            ThreadPool.QueueUserWorkItem(_ => Answer(context));
-        }
-    }
+    public void Stop() { HttpListening.Stop(m_listener); }
 
     static string Field(string body, string name)
     {

@@ -18,10 +18,8 @@ public sealed class PublisherUserApi
 
     const int Ok = 200, BadRequest = 400, Unauthorized = 401, NotFound = 404;
 
-    readonly HttpListener m_listener;
+    HttpListener m_listener;
     readonly Dictionary<string, string> m_tokens = new Dictionary<string, string>();
-
-    PublisherUserApi(HttpListener listener) { m_listener = listener; }
 
     public static int Main(string[] args)
     {
@@ -35,29 +33,12 @@ public sealed class PublisherUserApi
     /// <summary>Listens on http://127.0.0.1:<paramref name="port"/>/; each request is answered on a pool thread.</summary>
     public static PublisherUserApi Start(int port)
     {
-        var listener = new HttpListener();
-        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-        listener.Start();
-        var api = new PublisherUserApi(listener);
-        new Thread(api.AcceptLoop) { IsBackground = true, Name = "publisher user api" }.Start();
+        var api = new PublisherUserApi();
+        api.m_listener = HttpListening.Start(port, "publisher user api", api.Answer);
         return api;
     }
 
-    public void Stop()
-    {
-        try { m_listener.Stop(); m_listener.Close(); } catch (ObjectDisposedException) { }
-    }
-
-    void AcceptLoop()
-    {
-        while (m_listener.IsListening)
-        {
-            HttpListenerContext context;
-            try { context = m_listener.GetContext(); }
-            catch (Exception) { return; }
-            ThreadPool.QueueUserWorkItem(_ => Answer(context));
-        }
-    }
+    public void Stop() { HttpListening.Stop(m_listener); }
 
     void Answer(HttpListenerContext context)
     {

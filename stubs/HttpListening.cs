@@ -1,0 +1,32 @@
+// Part of the publisher's HTTP stand-ins (PublisherApi, PublisherUserApi, PublisherEventApi), linked into each of
+// their projects: the listener on 127.0.0.1 and its loop, which hands each request to the stand-in on a pool thread.
+using System;
+using System.Net;
+using System.Threading;
+
+static class HttpListening
+{
+    /// <summary>Listens on http://127.0.0.1:<paramref name="port"/>/; each request is answered on a pool thread.</summary>
+    public static HttpListener Start(int port, string name, Action<HttpListenerContext> answer)
+    {
+        var listener = new HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        listener.Start();
+        new Thread(() =>
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = listener.GetContext(); }
+                catch (Exception) { return; }
+                ThreadPool.QueueUserWorkItem(_ => answer(context));
+            }
+        }) { IsBackground = true, Name = name }.Start();
+        return listener;
+    }
+
+    public static void Stop(HttpListener listener)
+    {
+        try { listener.Stop(); listener.Close(); } catch (ObjectDisposedException) { }
+    }
+}
