@@ -1,7 +1,9 @@
 // Part of the publisher's HTTP stand-ins (PublisherApi, PublisherUserApi, PublisherEventApi), linked into each of
-// their projects: the listener on 127.0.0.1 and its loop, which hands each request to the stand-in on a pool thread.
+// their projects: the listener on 127.0.0.1 and its loop, which hands each request to the stand-in on a pool thread,
+// and the JSON reply.
 using System;
 using System.Net;
+using System.Text;
 using System.Threading;
 
 static class HttpListening
@@ -28,5 +30,20 @@ static class HttpListening
     public static void Stop(HttpListener listener)
     {
         try { listener.Stop(); listener.Close(); } catch (ObjectDisposedException) { }
+    }
+
+    /// <summary>Answers the request with the status and the JSON text (a client that has gone is let go).</summary>
+    public static void Reply(HttpListenerContext context, int status, string json)
+    {
+        try
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(json);
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "application/json";
+            context.Response.ContentLength64 = bytes.Length;
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+        catch (Exception) { }
     }
 }

@@ -73,15 +73,6 @@ public sealed class PublisherApi
             status = 500;
             desc = e.Message;
         }
-        try
-        {
-            byte[] answer = Encoding.UTF8.GetBytes("{\"desc\":\"" + desc.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}");
-            context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json";
-            context.Response.ContentLength64 = answer.Length;
-            context.Response.OutputStream.Write(answer, 0, answer.Length);
-            context.Response.Close();
-        }
-        catch (Exception) { }
+        HttpListening.Reply(context, status, "{\"desc\":\"" + desc.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}");
     }
 }

@@ -103,15 +103,6 @@ public sealed class PublisherEventApi
             status = 500;
             answer = "{\"status\":\"Fail\",\"code\":0,\"message\":" + Quote(e.Message) + "}";
         }
-        try
-        {
-            byte[] bytes = Encoding.UTF8.GetBytes(answer);
-            context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json";
-            context.Response.ContentLength64 = bytes.Length;
-            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            context.Response.Close();
-        }
-        catch (Exception) { }
+        HttpListening.Reply(context, status, answer);
     }
 }

@@ -77,16 +77,7 @@ public sealed class PublisherUserApi
             status = 500;
             answer = Failed(e.Message);
         }
-        try
-        {
-            byte[] bytes = Encoding.UTF8.GetBytes(answer);
-            context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json";
-            context.Response.ContentLength64 = bytes.Length;
-            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            context.Response.Close();
-        }
-        catch (Exception) { }
+        HttpListening.Reply(context, status, answer);
     }
 
     /// <summary>The user signed in, with a new token for the next auto login.</summary>
