@@ -154,19 +154,26 @@ public class LobbyFixture : IDisposable
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_LOBBY, 10), "lobby");
         Assert.True(RunUntil(() => !StateManager.Instance.IS_SCENE_CHANING && UI_Lobby_EventHandler.UI_LOBBY_EVENT != null, 10), "lobby screen");
 
-        // The first lobby shows the publisher's announcement: its main tab opens the notice (kept for the tests), whose
-        // close hands the lobby back (the UI camera and the back key).
-        FendeVio.Announcement announcement = WaitFor<FendeVio.Announcement>("announcement");
-        Assert.True(RunUntil(() => announcement.announcementMain.activeInHierarchy, 5), "announcement shown");
-        Press(announcement.announcementMainTabs.transform.GetChild(0));
-        Announcement = announcement.announcementNoticeText.GetComponent<UnityEngine.UI.Text>().text;
-        Press(announcement.announcementNotice.transform.Find("Base/Close"));
-        Assert.True(RunUntil(() => !announcement.announcementNotice.activeSelf && !UIGateKeeper.IsClosed && !BaseManager<PopupManager>.Instance.IgnoreEsc, 5), "announcement closed");
+        // The first lobby shows the publisher's announcement (its notice kept for the tests).
+        Announcement = ReadTheAnnouncement();
 
         // The day's first login shows the attendance book over the lobby (the day's reward); the player closes it.
         Click(WaitFor<UI_Total_Attendance_EventHandler>("attendance book").transform.Find("Back"));
         Assert.True(RunUntil(() => UI_Lobby_EventHandler.UI_LOBBY_EVENT.gameObject.activeInHierarchy, 5), "lobby shown");
         return tutorial;
+    }
+
+    /// <summary>The publisher's announcement shows: its main tab opens the notice, whose text is returned; its close hands
+    /// the lobby back (the UI camera and the back key).</summary>
+    public static string ReadTheAnnouncement()
+    {
+        FendeVio.Announcement announcement = WaitFor<FendeVio.Announcement>("announcement");
+        Assert.True(RunUntil(() => announcement.announcementMain.activeInHierarchy, 5), "announcement shown");
+        Press(announcement.announcementMainTabs.transform.GetChild(0));
+        string notice = announcement.announcementNoticeText.GetComponent<UnityEngine.UI.Text>().text;
+        Press(announcement.announcementNotice.transform.Find("Base/Close"));
+        Assert.True(RunUntil(() => !announcement.announcementNotice.activeSelf && !UIGateKeeper.IsClosed && !BaseManager<PopupManager>.Instance.IgnoreEsc, 5), "announcement closed");
+        return notice;
     }
 
     /// <summary>The notice of the announcement that the last first lobby showed.</summary>

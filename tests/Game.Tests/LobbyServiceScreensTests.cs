@@ -360,6 +360,9 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
             // picks the low graphics, and keeps them with OK.
             Click(Lobby.transform.Find("Option"));
             UI_Option_EventHandler screen = WaitFor<UI_Option_EventHandler>("option screen");
+            // Its five tabs are named.
+            Assert.Equal(new[] { "Graphics", "Sound", "Info", "Account", "Language" },
+                new[] { "Graphics", "Sound", "Info", "Account", "Language" }.Select(t => screen.transform.Find(t + "Tab/Label").GetComponent<UILabel>().text));
             Click(screen.transform.Find("SoundTab"));
             Click(screen.transform.Find("Sound/BGM"));
             Assert.Equal(!musicWasOn, screen.transform.Find("Sound/BGM/On").gameObject.activeSelf);
@@ -443,6 +446,9 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     {
         // The first lobby showed the announcement, whose notice the player read and closed (LobbyFixture).
         Assert.Equal("Welcome to the spring event! Take your gift and enter your gift codes on the lobby's Event page.", Announcement);
+        // The lobby's Notice button shows it again.
+        Click(Lobby.transform.Find("Notice"));
+        Assert.Equal(Announcement, ReadTheAnnouncement());
         PublisherEventApi server = PublisherEventApi.Start(PublisherEventApi.DefaultPort);
         try
         {
