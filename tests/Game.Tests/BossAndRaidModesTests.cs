@@ -201,6 +201,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Assert.Equal(played.MaxBossHP - damage, played.CurrentBossHP);
             Assert.Equal(string.Format("{0:#,##0}/{1:#,##0}", played.CurrentBossHP, played.MaxBossHP), panel.Find("BossHP").GetComponent<UILabel>().text);
             Assert.Equal("Raid boss Lv.1", Text(panel, "BossName"));
+            Assert.Equal("Emergence Raid", Text(panel, "StageName"));
             Assert.Equal(gold + 100, Count(Gold));
 
             Click(panel.Find("Buttons/StageSelect"));

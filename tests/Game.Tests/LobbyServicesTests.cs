@@ -188,14 +188,14 @@ public class LobbyServicesTests
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendMissionRecv(daily, t, m))));
         Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("CLEAR_STAGE").COMPLETE);
         Assert.Equal(posts + 1, Self.PostBox_Instance.GetPostBoxList().Count);
-        Assert.Contains(Self.PostBox_Instance.GetPostBoxList(), p => p.TITLE == "Daily mission reward");
+        Assert.Contains(Self.PostBox_Instance.GetPostBoxList(), p => p.TITLE == "Daily mission reward" && p.TEXT == "Your reward for today's mission.");
 
         // The achievement tab's missions, received together (the tab's first type holds none).
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, complete("HISTORY_CLEAR_STAGE"));
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, receiveTab(achievements));
         Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("HISTORY_CLEAR_STAGE").COMPLETE);
         Assert.Equal(posts + 2, Self.PostBox_Instance.GetPostBoxList().Count);
-        Assert.Contains(Self.PostBox_Instance.GetPostBoxList(), p => p.TITLE == "Achievement reward");
+        Assert.Contains(Self.PostBox_Instance.GetPostBoxList(), p => p.TITLE == "Achievement reward" && p.TEXT == "Your reward for the achievement.");
         Assert.Equal(Crystal, Self.DATA_SET.m_listMissionSendPostBoxReceiveReward.Single().TemplateID);
 
         // Every other tab is answered, with nothing to receive.

@@ -300,6 +300,14 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
             Click(refusal.transform.Find("Cancel"));
             Assert.True(RunUntil(() => refusal == null, 5), "the refusal stayed");
             Assert.True(deck.gameObject.activeInHierarchy && InState(eStateType.E_STATE_TYPE_WORLD_MAP));
+            // Again, its OK opens the total shop on its stamina page; Back leaves it.
+            Click(deck.transform.Find("Start"));
+            refusal = WaitFor<UI_Not_Enough_Wealth_Popup>("not enough stamina");
+            Click(refusal.transform.Find("OK"));
+            UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("stamina shop");
+            Assert.True(RunUntil(() => System.Array.Exists(shop.GetComponentsInChildren<UI_WealthShopGridItem>(), g => Text(g, "Name") == "Stamina"), 5), "stamina sold");
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            Assert.True(RunUntil(() => shop == null || !shop.gameObject.activeInHierarchy, 5), "the shop stayed");
             Click(deck.transform.Find("Back"));
         }
         finally
