@@ -1,6 +1,6 @@
-// Part of the publisher's HTTP stand-ins (PublisherApi, PublisherUserApi, PublisherEventApi), linked into each of
-// their projects: the listener on 127.0.0.1 and its loop, which hands each request to the stand-in on a pool thread,
-// and the JSON reply.
+// Part of the HTTP stand-ins (the publisher's PublisherApi, PublisherUserApi, PublisherEventApi, and the game's
+// WebServer), linked into each of their projects: the listener on 127.0.0.1 and its loop, which hands each request
+// to the stand-in on a pool thread, and the JSON reply.
 using System;
 using System.Net;
 using System.Text;

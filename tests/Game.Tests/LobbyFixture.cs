@@ -39,13 +39,22 @@ public class LobbyFixture : IDisposable
             ForgetPlayer();
             MainTitle_EventHandler title = StartToTheTitle();
 
-            // Once the title's intro has played, the player picks the login without a publisher and types an ID.
-            Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
-            Click(title.transform.Find("PublisherSelect/Debug"));
-            NonePublisherLogin login = WaitFor<NonePublisherLogin>("login screen");
-            login.GetComponent<UIInput>().value = playerId;
-            Click(login.transform.Find("Submit"));
-            Assert.Equal(playerId, PublisherManager.Instance.GetPlayerID());
+            // Once the title's intro has played, the player picks the login without a publisher and types an ID (with no ID,
+            // the default publisher's guest login, whose question he answers OK).
+            if (playerId == null)
+            {
+                Click(BoxAfter(() => Click(OpenLoginSelect(title).transform.Find("Guest")), "Pf_Gui_MessageBox_OKCANCEL").transform.Find("OK"));
+                Assert.True(RunUntil(() => PublisherManager.Instance.PUBLISHER_STATE == ePublisherState.LOGIN_DONE, 5), "guest login");
+            }
+            else
+            {
+                Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
+                Click(title.transform.Find("PublisherSelect/Debug"));
+                NonePublisherLogin login = WaitFor<NonePublisherLogin>("login screen");
+                login.GetComponent<UIInput>().value = playerId;
+                Click(login.transform.Find("Submit"));
+                Assert.Equal(playerId, PublisherManager.Instance.GetPlayerID());
+            }
 
             // The virtual lobby login knows no such account: the player taps the title once it asks for a touch,
             // and goes to the prologue, then to character creation.
@@ -84,6 +93,8 @@ public class LobbyFixture : IDisposable
         // Nor his guild (a real-mode player's, whose exp bonus a later player's result would add).
         ((IManagerEntity)BaseManager<ClientGuildManager>.Instance).ResetManager();
         PacketGateKeeper.Clear();
+        // The network manager asks for the lobby's address again (an earlier real-mode client's is kept for the process).
+        typeof(NetworkManager).GetField("m_bNetworkConfigLoaded", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(BaseManager<NetworkManager>.Instance, false);
         // Nor a mini-loading of a request whose answer never came (a virtual-mode guild screen's), which keeps the input
         // gate closed: cleared as the network's reconnect clears them.
         BaseManager<MiniLoadingManager>.Instance.AllFinishMiniLoading();
@@ -122,6 +133,28 @@ public class LobbyFixture : IDisposable
         Assert.True(firstUI.IS_TERM_AGREED);
         Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 20), "title");
         return MainTitle_EventHandler.instance;
+    }
+
+    /// <summary>The title's publisher choice picks the default publisher, which shows its login select.</summary>
+    public static DefaultPublisherLogin OpenLoginSelect(MainTitle_EventHandler title)
+    {
+        Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
+        Click(title.transform.Find("PublisherSelect/Kakao"));
+        return WaitFor<DefaultPublisherLogin>("login select");
+    }
+
+    /// <summary>
+    /// The guest logs out of the publisher, which forgets his account, and the device forgets him. The publisher is the one
+    /// without a platform again, as the other classes' title leaves it (a later class's login would write its account into
+    /// the default publisher's).
+    /// </summary>
+    public static void ForgetGuest()
+    {
+        FendeVio.User.BranovikUser.Instance.Logout();
+        PublisherManager.Instance.InitCommonSavedData();
+        PublisherManager.Instance.SelectPublisher(ePublisherType.NONE);
+        PlayerPrefs.DeleteKey("BRANOVIK_GUEST_ID");
+        PlayerPrefs.DeleteKey("BRANOVIK_DEVICE_ID");
     }
 
     /// <summary>The player, logged in, taps the title once it asks for a touch, and leaves the title.</summary>

@@ -23,12 +23,30 @@ public class RealLobbyFixture : LobbyFixture
     public readonly string RealPlayerId;
     public readonly string RealNickname;
 
-    public RealLobbyFixture() : this(Guid.NewGuid().ToString("N").Substring(0, 10)) { }
+    static WebServer s_webServer;
+    static PublisherUserApi s_userService;
 
-    RealLobbyFixture(string id) : base(StartServers("real-" + id), "R" + id)
+    public RealLobbyFixture() : this(Guid.NewGuid().ToString("N").Substring(0, 10), false) { }
+
+    RealLobbyFixture(string id, bool guest) : base(StartServers(guest ? null : "real-" + id), "R" + id)
     {
-        RealPlayerId = "real-" + id;
+        RealPlayerId = guest ? PublisherManager.Instance.GetPlayerID() : "real-" + id;
         RealNickname = "R" + id;
+    }
+
+    /// <summary>
+    /// The same new player logged in as a guest through the default publisher: its user service makes his ID, and the
+    /// game's web server names the lobby to the publisher (their stand-ins, on this machine).
+    /// </summary>
+    public class Guest : RealLobbyFixture
+    {
+        public Guest() : base(Guid.NewGuid().ToString("N").Substring(0, 10), true) { }
+
+        public override void Dispose()
+        {
+            ForgetGuest();
+            base.Dispose();
+        }
     }
 
     public override void Dispose()
@@ -43,10 +61,16 @@ public class RealLobbyFixture : LobbyFixture
         JSONDataStruct.UpdateTextAssetFromDirectory(new DirectoryInfo(Path.Combine(Servers.Root, "data/Resources/Datas/Templates")), "CLIENT_SETTING", out setting);
     }
 
-    /// <summary>The servers (each for at most five minutes) and the device's setting of the real mode; the player's ID.</summary>
+    /// <summary>The servers (each for at most five minutes) and the device's setting of the real mode; the player's ID (none: a
+    /// guest's, with the publisher's user service and the game's web server).</summary>
     static string StartServers(string playerId)
     {
         Servers.Database();
+        if (playerId == null)
+        {
+            s_userService = PublisherUserApi.Start(PublisherUserApi.DefaultPort);
+            s_webServer = WebServer.Start(WebServer.DefaultPort, Path.Combine(Servers.Root, WebServer.DefaultClientInfo));
+        }
         // The lobby's address as the client reads it (its QA setting), the game server's as the game server reads it.
         JSONNode lobby = JSON.Parse(File.ReadAllText(Path.Combine(Servers.Root, "data/StreamingAssets/client/QA.json")));
         try
@@ -79,5 +103,9 @@ public class RealLobbyFixture : LobbyFixture
     {
         for (int i = s_servers.Count - 1; i >= 0; --i) s_servers[i].Dispose();
         s_servers.Clear();
+        s_webServer?.Stop();
+        s_userService?.Stop();
+        s_webServer = null;
+        s_userService = null;
     }
 }

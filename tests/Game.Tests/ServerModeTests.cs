@@ -4,16 +4,20 @@ using UnityEngine;
 using Xunit;
 using static LobbyFixture;
 
-/// <summary>A client in the real network mode (RealLobbyFixture), against the servers on this machine, as a player clicks.</summary>
-public class ServerModeTests : IClassFixture<RealLobbyFixture>
+/// <summary>A client in the real network mode (RealLobbyFixture, its guest), against the servers on this machine, as a player clicks.</summary>
+public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
 {
     readonly RealLobbyFixture m_lobby;
-    public ServerModeTests(RealLobbyFixture lobby) { m_lobby = lobby; }
+    public ServerModeTests(RealLobbyFixture.Guest lobby) { m_lobby = lobby; }
 
     [Fact]
     public void ANewPlayerLogsInToTheGame()
     {
-        // A new account; the game server logged the player in with a new user of the chosen main character.
+        // A new guest account of the publisher, which the game's web server sent to the lobby; the game server logged the
+        // player in with a new user of the chosen main character.
+        Assert.Equal(eLoginType.GUEST, PublisherManager.Instance.LOGIN_TYPE);
+        Assert.StartsWith("guest_", m_lobby.RealPlayerId);
+        Assert.Equal(m_lobby.RealPlayerId, Self.User_Instance.PLAYER_ID);
         Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, m_lobby.LoginResult);
         Assert.Equal(eNetworkMode.E_NETWORK_MODE_REAL, BaseManager<NetworkManager>.Instance.NETWORK_MODE);
         Assert.True(BaseManager<NetworkManager>.Instance.IsConnected(eNetworkConnectType.E_NETWORK_CONNECT_GAME_SERVER));
@@ -79,6 +83,9 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture>
             search.Find("Input").GetComponent<UIInput>().value = m_lobby.RealNickname;
             Click(search.Find("Button"));
             Assert.True(RunUntil(() => PassingMessage("You cannot search for yourself."), 5), "his own nickname refused");
+            search.Find("Input").GetComponent<UIInput>().value = "ab";
+            Click(search.Find("Button"));
+            Assert.True(RunUntil(() => PassingMessage("This is not a valid nickname: use 4 to 12 letters or digits, with no banned words."), 5), "a nickname too short refused");
             search.Find("Input").GetComponent<UIInput>().value = otherNickname;
             Click(search.Find("Button"));
             Ui_Friend_BaseGridItem found = null;

@@ -21,14 +21,6 @@ public class TitleLoginSelectTests : System.IDisposable
         BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.InitData();
     }
 
-    /// <summary>The title's publisher choice picks the default publisher, which shows its login select.</summary>
-    static DefaultPublisherLogin OpenLoginSelect(MainTitle_EventHandler title)
-    {
-        Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
-        Click(title.transform.Find("PublisherSelect/Kakao"));
-        return WaitFor<DefaultPublisherLogin>("login select");
-    }
-
     [Fact]
     public void APlayerToldNotSignedInOnGoogleLogsInAsAGuestThroughTheLoginSelectAndReachesTheLobby()
     {
@@ -76,14 +68,8 @@ public class TitleLoginSelectTests : System.IDisposable
 
     public void Dispose()
     {
-        // The guest logs out of the publisher, which forgets his account, and the device forgets him; the virtual server
-        // forgets his account. The publisher is the one without a platform again, as the other classes' title leaves it
-        // (a later class's login would write its account into the default publisher's).
-        FendeVio.User.BranovikUser.Instance.Logout();
-        PublisherManager.Instance.InitCommonSavedData();
-        PublisherManager.Instance.SelectPublisher(ePublisherType.NONE);
-        PlayerPrefs.DeleteKey("BRANOVIK_GUEST_ID");
-        PlayerPrefs.DeleteKey("BRANOVIK_DEVICE_ID");
+        // The publisher and the device forget the guest; the virtual server forgets his account.
+        ForgetGuest();
         m_userService.Stop();
         ClearScreens();
         if (DataLoader.s_Loader != null) Object.DestroyImmediate(DataLoader.s_Loader.gameObject);
