@@ -76,14 +76,14 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     }
 
     /// <summary>The lobby's Change opens character creation, on Kei.</summary>
-    static UI_CharCreate_EventHandler OpenCreate()
+    internal static UI_CharCreate_EventHandler OpenCreate()
     {
         Click(Lobby.transform.Find("Change"));
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_CHARACTER_CREATE && !StateManager.Instance.IS_SCENE_CHANING, 10), "character creation");
         return WaitFor<UI_CharCreate_EventHandler>("character creation screen", 10);
     }
 
-    static void WaitForLobby()
+    internal static void WaitForLobby()
     {
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_LOBBY && !StateManager.Instance.IS_SCENE_CHANING && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "lobby");
     }

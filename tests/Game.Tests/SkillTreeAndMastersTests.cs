@@ -100,6 +100,56 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     }
 
     [Fact]
+    public void IrenesSkillTreeShowsHerOwnNodeWithHerStartingPointAndUpgradeSpendsHerPointOnIt()
+    {
+        const int IreneSkill = 101;
+        var thrown = new List<string>();
+        Application.LogCallback caught = (text, stack, type) => { if (type == LogType.Exception) thrown.Add(text); };
+        Application.logMessageReceived += caught;
+        try
+        {
+            // Irene, made from the lobby, has her starting point on her own node, none on Kei's.
+            UI_CharCreate_EventHandler create = HeroPanelTests.OpenCreate();
+            Click(create.transform.Find("Irene"));
+            Click(create.transform.Find("FirstMake"));
+            HeroPanelTests.WaitForLobby();
+            Click(Lobby.transform.Find("SkillTree"));
+            UI_Hero_SkillTree_EventHandler tree = WaitFor<UI_Hero_SkillTree_EventHandler>("skill tree");
+            string irene = tree.CHAR_INSTANCE_DATA.UUID;
+            Assert.Equal(101, tree.CHAR_INSTANCE_DATA.TreeIndex);
+            Assert.Equal(1, Self.Skill_Tree_Instance.GetSkillTreeData(irene, IreneSkill).SKILL_LEVEL);
+            Assert.Null(Self.Skill_Tree_Instance.GetSkillTreeData(irene, TreeSkill));
+
+            // The active page shows her node at level 1 of 2; clicked, it is named in the description.
+            Assert.Equal("[-]1[-] / 2", Text(tree, "Active/1/Level"));
+            Click(tree.transform.Find("Active/1"));
+            Assert.Equal("Swift strike", Text(tree, "Desc/Name"));
+            Assert.Equal("01", Text(tree, "Desc/Level"));
+
+            // Upgrade puts a point left on it, and Apply's OK sends it: she owns it at level 2.
+            int rest = int.Parse(Text(tree, "RestPoint"));
+            Click(tree.transform.Find("Upgrade"));
+            Assert.Equal((rest - 1).ToString(), Text(tree, "RestPoint"));
+            Click(BoxAfter(() => Click(tree.transform.Find("Apply")), "Pf_Ui_Hero_SkillTree_Apply_Popup").transform.Find("OK"));
+            Assert.True(RunUntil(() => Text(tree, "Active/1/Level") == "[-]2[-] / 2", 5), "applied");
+            Assert.Equal(2, Self.Skill_Tree_Instance.GetSkillTreeData(irene, IreneSkill).SKILL_LEVEL);
+
+            // The passive page names her passive node.
+            Click(tree.transform.Find("PassiveTab"));
+            Assert.Equal("Light step", Text(tree, "Desc/Name"));
+            Assert.Empty(thrown);
+        }
+        finally
+        {
+            // Kei is started again as the lobby's hero, for the other tests.
+            Application.logMessageReceived -= caught;
+            BackToLobby(false);
+            Click(HeroPanelTests.OpenCreate().transform.Find("Start"));
+            HeroPanelTests.WaitForLobby();
+        }
+    }
+
+    [Fact]
     public void TheSkillTreesPassivePageShowsTheHerosPassiveAndTeamPassiveNodesAndTheOnePicked()
     {
         Click(Lobby.transform.Find("SkillTree"));
