@@ -59,12 +59,16 @@ public class TitleLoginSelectTests : System.IDisposable
         Assert.True(RunUntil(() => closePrompt == null, 5), "close prompt closed");
 
         // The new guest goes on as a new player: the title's touch, character creation (with no Back, there is nowhere to go
-        // back to) of Irene (tree 101) with a nickname, her battle tutorial, the lobby.
+        // back to) of Irene (tree 101), whose name, words and description the screen shows, with a nickname, her battle
+        // tutorial, the lobby.
         TouchTheTitle(title);
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_CHARACTER_CREATE, 10), "character creation");
         UI_CharCreate_EventHandler create = WaitFor<UI_CharCreate_EventHandler>("character creation screen", 10);
         Assert.False(create.transform.Find("Back").gameObject.activeSelf);
         Click(create.transform.Find("Irene"));
+        Assert.Equal("Irene", Text(create, "Name"));
+        Assert.Equal("Keep up if you can!", Text(create, "Dialogue"));
+        Assert.StartsWith("Irene darts", Text(create, "Desc/Description"));
         TutorialPlay tutorial = EnterTheLobby(AskForNickname(), GuestNickname);
         Assert.Equal(101, tutorial.HeroTree);
         Assert.True(tutorial.MonsterFell);
