@@ -1,9 +1,10 @@
 // Part of the HTTP stand-ins (the publisher's PublisherApi, PublisherUserApi, PublisherEventApi, and the game's
 // WebServer), linked into each of their projects: the listener on 127.0.0.1 and its loop, which hands each request
-// to the stand-in on a pool thread, and the JSON reply.
+// to the stand-in on a pool thread, the JSON reply, and the reading and quoting of a JSON string.
 using System;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 static class HttpListening
@@ -46,4 +47,14 @@ static class HttpListening
         }
         catch (Exception) { }
     }
+
+    /// <summary>The string value of the field <paramref name="name"/> in the JSON body ("" when there is none).</summary>
+    public static string Field(string body, string name)
+    {
+        Match m = Regex.Match(body, "\"" + name + "\"\\s*:\\s*\"((?:[^\"\\\\]|\\\\.)*)\"");
+        return m.Success ? Regex.Unescape(m.Groups[1].Value) : "";
+    }
+
+    /// <summary>The text as a JSON string, quoted.</summary>
+    public static string Quote(string s) { return "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\""; }
 }

@@ -8,7 +8,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 
 public sealed class PublisherApi
@@ -55,8 +54,7 @@ public sealed class PublisherApi
             else
             {
                 string player = context.Request.Headers["playerId"];
-                Match code = Regex.Match(body, "\"couponCode\"\\s*:\\s*\"((?:[^\"\\\\]|\\\\.)*)\"");
-                if (string.IsNullOrEmpty(player) || !code.Success || code.Groups[1].Value.Length == 0)
+                if (string.IsNullOrEmpty(player) || HttpListening.Field(body, "couponCode").Length == 0)
                 {
                     status = BadRequest;
                     desc = "player and coupon code required";
@@ -73,6 +71,6 @@ public sealed class PublisherApi
             status = 500;
             desc = e.Message;
         }
-        HttpListening.Reply(context, status, "{\"desc\":\"" + desc.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}");
+        HttpListening.Reply(context, status, "{\"desc\":" + HttpListening.Quote(desc) + "}");
     }
 }

@@ -12,7 +12,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 
 public sealed class PublisherEventApi
@@ -46,14 +45,6 @@ public sealed class PublisherEventApi
 
     public void Stop() { HttpListening.Stop(m_listener); }
 
-    static string Field(string body, string name)
-    {
-        Match m = Regex.Match(body, "\"" + name + "\"\\s*:\\s*\"((?:[^\"\\\\]|\\\\.)*)\"");
-        return m.Success ? Regex.Unescape(m.Groups[1].Value) : "";
-    }
-
-    static string Quote(string s) { return "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\""; }
-
     static string Result(bool success, int code) { return "{\"status\":\"" + (success ? "Success" : "Fail") + "\",\"code\":" + code + ",\"message\":\"\"}"; }
 
     /// <summary>Takes the user's action or code once: true the first time.</summary>
@@ -76,7 +67,7 @@ public sealed class PublisherEventApi
             using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
             string api = context.Request.Url.AbsolutePath.TrimEnd('/');
             api = api.Substring(api.LastIndexOf('/') + 1);
-            string user = Field(body, "userId"), action = Field(body, "action"), code = Field(body, "code");
+            string user = HttpListening.Field(body, "userId"), action = HttpListening.Field(body, "action"), code = HttpListening.Field(body, "code");
             if (context.Request.HttpMethod != "POST") api = "";
             switch (api)
             {
@@ -84,7 +75,7 @@ public sealed class PublisherEventApi
                     string[] done;
                     lock (m_progress) done = m_progress.TryGetValue(user, out HashSet<string> taken) ? taken.Where(t => t.StartsWith("action:")).ToArray() : new string[0];
                     answer = "{\"status\":\"Success\",\"code\":0,\"message\":\"\",\"data\":["
-                        + string.Join(",", done.Select(d => "{\"id\":" + Quote(d.Substring(7)) + ",\"objectType\":\"Button\",\"status\":\"Completed\",\"text\":\"\"}")) + "]}";
+                        + string.Join(",", done.Select(d => "{\"id\":" + HttpListening.Quote(d.Substring(7)) + ",\"objectType\":\"Button\",\"status\":\"Completed\",\"text\":\"\"}")) + "]}";
                     break;
                 case "action":
                     answer = action.Length == 0 ? Result(false, 22001) : TakeOnce(user, "action:" + action) ? Result(true, 12001) : Result(false, 22002);
@@ -101,7 +92,7 @@ public sealed class PublisherEventApi
         catch (Exception e)
         {
             status = 500;
-            answer = "{\"status\":\"Fail\",\"code\":0,\"message\":" + Quote(e.Message) + "}";
+            answer = "{\"status\":\"Fail\",\"code\":0,\"message\":" + HttpListening.Quote(e.Message) + "}";
         }
         HttpListening.Reply(context, status, answer);
     }

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 
 public sealed class PublisherUserApi
@@ -49,7 +48,7 @@ public sealed class PublisherUserApi
             string body;
             using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
             string path = context.Request.Url.AbsolutePath;
-            string userId = Field(body, "userId");
+            string userId = HttpListening.Field(body, "userId");
             if (context.Request.HttpMethod == "POST" && path.EndsWith("/guest/new"))
             {
                 answer = SignedIn("guest_" + Guid.NewGuid().ToString("N").Substring(0, 12));
@@ -61,8 +60,8 @@ public sealed class PublisherUserApi
             }
             else if (context.Request.HttpMethod == "POST" && path.EndsWith("/auto"))
             {
-                string token = Field(body, "token");
-                lock (m_tokens) m_tokens.TryGetValue(token ?? string.Empty, out userId);
+                string token = HttpListening.Field(body, "token");
+                lock (m_tokens) m_tokens.TryGetValue(token, out userId);
                 if (userId == null) { status = Unauthorized; answer = Failed("token not known, log in again"); }
                 else answer = SignedIn(userId);
             }
@@ -90,12 +89,6 @@ public sealed class PublisherUserApi
 
     static string Failed(string message)
     {
-        return "{\"status\":\"Failed\",\"code\":2000,\"message\":\"" + message.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}";
-    }
-
-    static string Field(string body, string name)
-    {
-        Match m = Regex.Match(body, "\"" + name + "\"\\s*:\\s*\"((?:[^\"\\\\]|\\\\.)*)\"");
-        return m.Success ? Regex.Unescape(m.Groups[1].Value) : null;
+        return "{\"status\":\"Failed\",\"code\":2000,\"message\":" + HttpListening.Quote(message) + "}";
     }
 }

@@ -56,7 +56,7 @@ public sealed class WebServer
         }
         catch (Exception e)
         {
-            HttpListening.Reply(context, 500, "{\"message\":\"" + e.Message.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}");
+            HttpListening.Reply(context, 500, "{\"message\":" + HttpListening.Quote(e.Message) + "}");
         }
     }
 }
