@@ -159,8 +159,6 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
         internal override void ResetForClone() { base.ResetForClone(); onClick = new ButtonClickedEvent(); }
-        /// <summary>What a click does: the listeners run when the button is active and interactable.</summary>
-        public void Press() { if (IsInteractable()) onClick.Invoke(); }
     }
 
     public class Toggle : Selectable

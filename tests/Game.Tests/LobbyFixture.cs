@@ -324,8 +324,9 @@ public class LobbyFixture : IDisposable
     {
         for (Transform t = button.transform; t != null; t = t.parent)
             Assert.True(t.GetComponent<CanvasGroup>()?.blocksRaycasts ?? true, button.name + " is blocked");
-        Assert.True(button.GetComponent<UnityEngine.UI.Button>().IsInteractable(), button.name + " is not shown or not interactable");
-        button.GetComponent<UnityEngine.UI.Button>().Press();
+        var ui = button.GetComponent<UnityEngine.UI.Button>();
+        Assert.True(ui.IsInteractable(), button.name + " is not shown or not interactable");
+        ui.onClick.Invoke();
     }
 
     /// <summary>The player presses the device's back key (Android's back is Escape): it is down for a frame, then up.</summary>
