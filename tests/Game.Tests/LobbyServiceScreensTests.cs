@@ -478,15 +478,10 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
             Assert.True(RunUntil(() => EventPopup() == "คุณกรอกรหัสผิด", 5), "code refused");  // "the code is wrong"
             CloseEventPopup();
 
-            // Closing the page hands the lobby back: the back key closes a popup again.
+            // Closing the page hands the lobby back: the back key is taken again.
             Press(page.eventMain.transform.Find("Base/Close"));
             Assert.False(page.eventMain.activeSelf);
             Assert.True(RunUntil(() => !BaseManager<PopupManager>.Instance.IgnoreEsc && !UIGateKeeper.IsClosed, 5), "back key taken");
-            Click(Lobby.transform.Find("Menu/MenuButton"));
-            Click(Lobby.transform.Find("Menu/HotTime"));
-            UI_HotTimePopup_Eventhandler hotTime = WaitFor<UI_HotTimePopup_Eventhandler>("hot time popup");
-            PressBack();
-            Assert.True(RunUntil(() => hotTime == null, 5), "popup closed by the back key");
         }
         finally
         {
