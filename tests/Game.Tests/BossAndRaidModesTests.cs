@@ -104,7 +104,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Assert.Equal("Not enough crystals", shortage.transform.Find("Label").GetComponent<UILabel>().text);
         Assert.Equal(0, Self.STAGE_INFO.GetTotalWeeklyBossInitCount(WeeklyBoss));
 
-        Give(Crystal, 10 - crystals);
+        VirtualJobsTests.Make(Crystal, 10 - crystals);
         Click(buy.transform.Find("OK"));
         Assert.True(RunUntil(() => Self.STAGE_INFO.GetTotalWeeklyBossInitCount(WeeklyBoss) == 1, 5), "the entry was not bought back");
         Assert.Equal(0, Count(Crystal));

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static LobbyFixture;
+using static VirtualJobsTests;
 
 /// <summary>
 /// The hero panel (the lobby's Hero), from the lobby a new player reaches (LobbyFixture), by clicks: the hero's level,
@@ -19,16 +20,6 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     public void Dispose() { BackToLobby(false); }
 
     static CharacterInstanceData Hero { get { return Self.Character_Instance.GetCharacterData(Self.User_Instance.SelectTreeIndex); } }
-
-    /// <summary>The items, made for the player through the virtual server's admin packet.</summary>
-    static List<ItemInstanceInfo> Give(int templateID, int count)
-    {
-        int before = Count(templateID);
-        var had = new HashSet<string>(Self.Item_Instance.GetItemAll().Select(i => i.UUID));
-        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } });
-        Assert.True(RunUntil(() => Count(templateID) == before + count, 5), "made " + templateID);
-        return Self.Item_Instance.GetItemAll().Where(i => i.TemplateID == templateID && !had.Contains(i.UUID)).ToList();
-    }
 
     /// <summary>The lobby's Hero opens the panel on the lobby's main character.</summary>
     static UI_HeroDetail_EventHandler OpenPanel()
@@ -49,7 +40,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void ThePanelShowsTheHerosLevelStatsAndTheItemsOfATab()
     {
-        Give(Ring, 1);
+        Make(Ring, 1);
         UI_HeroDetail_EventHandler panel = OpenPanel();
 
         // The lobby's main character stands at the panel's spot, its own spot closed; the hero's level and stats.
@@ -123,8 +114,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void AnItemIsEquippedFromItsInfoLockedAndTakenOffFromItsSlotAndASwordLevelledUpOnStonesIsWornFromItsInfo()
     {
-        ItemInstanceInfo ring = Give(Ring, 1)[0], sword = Give(Sword, 1)[0];
-        Give(LevelStone, 2);
+        ItemInstanceInfo ring = Make(Ring, 1)[0], sword = Make(Sword, 1)[0];
+        Make(LevelStone, 2);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
         Hero_Item_GridItem cell = Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID);
@@ -193,7 +184,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal(1, Self.Item_Instance.GetItem(sword.UUID).ItemLevel);
 
         // With the gold, Level Up: the sword is at level 2 for the two stones and their gold.
-        Give(Gold, 100000);
+        Make(Gold, 100000);
         gold = Count(Gold);
         Click(page.Find("LevelUpOn"));
         UI_Hero_Levelup_Result_Popup_EventHandler result = WaitFor<UI_Hero_Levelup_Result_Popup_EventHandler>("level-up's result");
@@ -224,7 +215,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void AnItemIsSoldForItsPriceAndAnotherDismantledIntoItsMaterials()
     {
-        List<ItemInstanceInfo> rings = Give(Ring, 2);
+        List<ItemInstanceInfo> rings = Make(Ring, 2);
         int gold = Count(Gold), stones = Count(EnhanceStone);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
@@ -258,7 +249,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void AHavanaStoneAndACostumeAreWornAndTheCostumePagesSwitchHidesTheHerosHeadCostumeAndShowsItAgainAndAnItemTabListsItsItemsWhenThePanelReopensOnIt()
     {
-        ItemInstanceInfo ring = Give(Ring, 1)[0], stone = Give(Havana, 1)[0], costume = Give(Costume, 1)[0];
+        ItemInstanceInfo ring = Make(Ring, 1)[0], stone = Make(Havana, 1)[0], costume = Make(Costume, 1)[0];
         UI_HeroDetail_EventHandler panel = OpenPanel();
 
         // The Havana stones' tab lists the stone; its info shows its stat, and Equip wears it in its slot.
@@ -306,7 +297,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void AnItemsInfoOpensTheItemSetsPopupWhichGoesBackToThePanelWhosePreviewOpensTheEquipmentBook()
     {
-        ItemInstanceInfo ring = Give(Ring, 1)[0];
+        ItemInstanceInfo ring = Make(Ring, 1)[0];
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
         Click(Cells(panel).Single(c => c.ITEM_INSTANCE.UUID == ring.UUID));
@@ -333,9 +324,9 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void AnItemIsEnhancedWithAStoneForGoldAndNotWithoutTheGoldItsNextGradeTakesWhoseShortcutLeadsToTheGoldShopAndAnArmorWhoseResultShowsItsDefence()
     {
-        ItemInstanceInfo ring = Give(Ring, 1)[0], armor = Give(Armor, 1)[0];
-        Give(EnhanceStone, 3);
-        Give(Gold, 300);
+        ItemInstanceInfo ring = Make(Ring, 1)[0], armor = Make(Armor, 1)[0];
+        Make(EnhanceStone, 3);
+        Make(Gold, 300);
         int gold = Count(Gold), stones = Count(EnhanceStone);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
@@ -400,7 +391,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.False(ticket.GetComponent<UIToggle>().value);
 
         // A stone put in, Enhance: the armor is +1 for the stone and the gold.
-        Give(GuardTicket, 1);
+        Make(GuardTicket, 1);
         Click(enhance.transform.Find("Materials/Simple/Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single());
         Click(enhance.transform.Find("Enhance/CostOn"));
         result = WaitFor<UI_Hero_Enhance_Result_Popup_EventHandler>("armor's enhancement's result");
@@ -439,8 +430,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void ARingLevelsUpOnAnotherRingToItsTopLevelAndThenRanksUpOnAThirdForGold()
     {
-        List<ItemInstanceInfo> rings = Give(Ring, 3);
-        Give(Gold, 150);
+        List<ItemInstanceInfo> rings = Make(Ring, 3);
+        Make(Gold, 150);
         int gold = Count(Gold), ranked = Count(RingRank2);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
@@ -502,7 +493,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void AutoEquipWearsTheBestRingAndThenFindsNothingBetterToWear()
     {
-        Give(Ring, 2);
+        Make(Ring, 2);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Assert.Null(Hero.GetPartItem(eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_RING));
 
@@ -536,8 +527,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void AnItemsOptionIsChangedForAnOptionChangeTicket()
     {
-        ItemInstanceInfo ring = Give(Ring, 1)[0];
-        Give(OptionTicket, 1);
+        ItemInstanceInfo ring = Make(Ring, 1)[0];
+        Make(OptionTicket, 1);
         int tickets = Count(OptionTicket);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
@@ -567,8 +558,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void AnItemsOptionValueIsRolledAgainForAnAbilityChangeTicket()
     {
-        ItemInstanceInfo ring = Give(Ring, 1)[0];
-        Give(AbilityTicket, 1);
+        ItemInstanceInfo ring = Make(Ring, 1)[0];
+        Make(AbilityTicket, 1);
         int tickets = Count(AbilityTicket);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
@@ -595,7 +586,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void PickedItemsAreSoldAtOnceFromTheSellListAndDismantledAtOnceFromTheDismantleList()
     {
-        List<ItemInstanceInfo> rings = Give(Ring, 4);
+        List<ItemInstanceInfo> rings = Make(Ring, 4);
         int gold = Count(Gold), stones = Count(EnhanceStone);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
@@ -640,8 +631,8 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void SomeOfAMaterialAreSoldFromTheMaterialsTabForTheirPrice()
     {
-        Give(EnhanceStone, 3);
-        Give(GuardTicket, 1);
+        Make(EnhanceStone, 3);
+        Make(GuardTicket, 1);
         int gold = Count(Gold), stones = Count(EnhanceStone);
         UI_HeroDetail_EventHandler panel = OpenPanel();
 

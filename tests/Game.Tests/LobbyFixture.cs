@@ -300,14 +300,6 @@ public class LobbyFixture : IDisposable
     /// <summary>How many of the item the player owns.</summary>
     public static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
 
-    /// <summary>What the game's admin tool makes for the player.</summary>
-    public static void Give(int templateID, int count)
-    {
-        int before = Count(templateID);
-        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new System.Collections.Generic.Dictionary<int, int> { { templateID, count } });
-        Assert.True(RunUntil(() => Count(templateID) == before + count, 5), "made " + templateID);
-    }
-
     /// <summary>The text of a label under the screen.</summary>
     public static string Text(Component screen, string path) { return screen.transform.Find(path).GetComponent<UILabel>().text; }
 

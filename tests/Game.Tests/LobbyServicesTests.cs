@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SimpleJSON;
 using UnityEngine;
 using Xunit;
 using static VirtualJobsTests;
@@ -17,18 +16,7 @@ public class LobbyServicesTests
     static NetworkManager Net { get { return BaseManager<NetworkManager>.Instance; } }
     static UserManagerData Self { get { return BaseManager<UserManager>.Instance.GetSelf(); } }
 
-    static ePacketResult Result(JSONNode reply)
-    {
-        return (ePacketResult)reply["RESULT"]["PACKET_RESULT"].AsInt;
-    }
-
     static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
-
-    static void Make(int templateID, int count)
-    {
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED,
-            Result(Call((t, m) => Net.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } }, t, m))));
-    }
 
     /// <summary>As VirtualJobsTests.LoggedIn, for this fixture's user.</summary>
     static void LoggedIn()

@@ -190,7 +190,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal("(0/1)", info.Find("Count").GetComponent<UILabel>().text);
 
         // The day's entry is used: the deck button offers the entry's reset for 10 crystals, and bought, the entry is back.
-        Give(Crystal, 10);
+        VirtualJobsTests.Make(Crystal, 10);
         int crystals = Count(Crystal);
         Click(info.Find("DeckSetting"));
         UI_Buy_Recovery_Ticket_Popup reset = WaitFor<UI_Buy_Recovery_Ticket_Popup>("the entry's reset");
@@ -227,7 +227,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
     public void TheGoldGoblinIsFoughtUnderAutoBattleForItsTicketAndPaysTheGoldOfTheDamageDone()
     {
         StageBaseTemplateData goblin = Stage(100, 1, 1);
-        Give(GoblinTicket, 1);
+        VirtualJobsTests.Make(GoblinTicket, 1);
         int gold = Count(Gold);
         Click(OpenModeList().transform.Find("Scroll/Gold"));
         UI_Goblin_Stage_EventHandler stages = WaitFor<UI_Goblin_Stage_EventHandler>("gold goblin's stages");

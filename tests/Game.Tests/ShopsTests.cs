@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static LobbyFixture;
+using static VirtualJobsTests;
 
 /// <summary>
 /// The shops as a player in the lobby uses them (LobbyFixture): the normal shop, the total shop of the top menu,
@@ -25,22 +26,6 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         }
     }
 
-    /// <summary>What the player is given by the virtual server's admin make (as a reward would), before he clicks.</summary>
-    static void Given(int templateID, int count)
-    {
-        Receiver receiver = new GameObject("Given").AddComponent<Receiver>();
-        BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { templateID, count } }, receiver, "OnReply");
-        Assert.True(RunUntil(() => receiver.Body != null, 5), "no reply");
-        Object.Destroy(receiver.gameObject);
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, (ePacketResult)receiver.Body["RESULT"]["PACKET_RESULT"].AsInt);
-    }
-
-    public class Receiver : MonoBehaviour
-    {
-        public SimpleJSON.JSONNode Body;
-        public void OnReply(SimpleJSON.JSONNode body) { Body = body; }
-    }
-
     static T Child<T>(Component screen, string path) where T : Component
     {
         Transform child = screen.transform.Find(path);
@@ -57,8 +42,8 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void TheNormalShopSellsASlotOnceAndItsListIsRefreshedAtItsHourAndResetForCrystalsAndATicket()
     {
-        Given(Crystal, 10);
-        Given(ShopResetTicket, 1);
+        Make(Crystal, 10);
+        Make(ShopResetTicket, 1);
         int crystals = Count(Crystal);
 
         // The lobby's shop button opens the normal shop on its common page.
@@ -116,7 +101,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void AGachaDrawTakesItsTicketAndItsShowTurnsTheDrawnItemWhichIsOwned()
     {
-        Given(SummonTicket, 1);
+        Make(SummonTicket, 1);
 
         // The lobby's gacha button opens the gacha shop, whose gold gacha costs a summon ticket.
         Click(Lobby.transform.Find("GachaShop"));
@@ -173,7 +158,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
             Click(WaitFor<UI_GachaBuy_Popup_EventHandler>("gacha buy popup").transform.Find("OK"));
             turnAndEnd(WaitFor<UI_Gacha_EventHandler>("the ticket's show"));
         }
-        Given(Crystal, 10);
+        Make(Crystal, 10);
         int crystals = Count(Crystal);
         ingots = Count(Ingot);
         Click(shop.transform.Find("Gold/Buy"));
@@ -192,7 +177,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void TheSecretShopIsEnteredForItsTicketResetForCrystalsAndSellsACardTurnedFaceDown()
     {
-        Given(Crystal, 25);
+        Make(Crystal, 25);
 
         // The lobby's secret shop button opens the entrance; without a ticket it refuses, and its shortcut opens the
         // goods shop on its recommended page, which sells the ticket for crystals.
@@ -322,7 +307,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
     public void TheTotalShopSellsGoldForCrystalsAndItsCrystalMileageBoxIsTakenAfter()
     {
         // The top menu's gold button opens the total shop on its gold page.
-        Given(Crystal, 10);
+        Make(Crystal, 10);
         int crystals = Count(Crystal);
         Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("GoldShop"));
         UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("total shop");
@@ -388,7 +373,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
 
         // With a ticket, the wheel spins (Skip stops it at once) and shows the prize won, which is owned; the event
         // counts the spin.
-        Given(LuckyTicket, 1);
+        Make(LuckyTicket, 1);
         Dictionary<int, int> before = new[] { 1001, 1002, 1003, 4101, 4103, 4104, 4105, 7001 }.ToDictionary(p => p, Count);
         Click(wheel.transform.Find("Buy"));
         Assert.True(RunUntil(() => wheel.transform.Find("Skip").gameObject.activeSelf, 5), "the wheel spinning");
@@ -405,7 +390,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
     public void ABoughtLoginPackageShowsInTheLobbyAndOpensItsRewardPopup()
     {
         // The total shop's member package page sells the weekly login package for crystals.
-        Given(Crystal, 10);
+        Make(Crystal, 10);
         int crystals = Count(Crystal);
         UI_TotalShopEventHandler shop = OpenTotalShop();
         Page(shop, "Member package");
@@ -435,7 +420,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
     public void OverTheGachaShopTheTopMenusGoldButtonOpensTheGoodsShopThatSellsSummonTickets()
     {
         // Over the gacha shop the top menu shows the gacha's tickets, and its gold button opens the goods shop.
-        Given(Crystal, 10);
+        Make(Crystal, 10);
         int crystals = Count(Crystal);
         Click(Lobby.transform.Find("GachaShop"));
         UI_GachaShop_EventHandler gacha = WaitFor<UI_GachaShop_EventHandler>("gacha shop");
@@ -457,7 +442,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
     public void ABoughtGrowthPackageShowsInTheLobbyAndOpensItsMissions()
     {
         // The total shop's growth package page sells the growth package for crystals, which makes its missions.
-        Given(Crystal, 10);
+        Make(Crystal, 10);
         UI_TotalShopEventHandler shop = OpenTotalShop();
         Page(shop, "Growth package");
         Click(Goods(shop, "Growth package").transform.Find("Buy"));
@@ -483,7 +468,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void TheTopMenusStaminaButtonOpensTheStaminaPageThatSellsStaminaForCrystals()
     {
-        Given(Crystal, 10);
+        Make(Crystal, 10);
         int crystals = Count(Crystal), stamina = Count(Stamina);
         Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("StaminaShop"));
         UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("total shop");

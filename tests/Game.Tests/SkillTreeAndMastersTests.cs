@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static LobbyFixture;
+using static VirtualJobsTests;
 
 /// <summary>
 /// The hero's skill tree, the masters' screens, the books and the represent change, from the lobby a new player
@@ -22,8 +23,8 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     [Fact]
     public void TheSkillTreeRaisesANodeAppliesItBuysAPointResetsForGoldAndBuysNoPointBeyondTheCrystals()
     {
-        Give(Crystal, 10);
-        Give(Gold, 100);
+        Make(Crystal, 10);
+        Make(Gold, 100);
         int crystals = Count(Crystal), gold = Count(Gold);
         Click(Lobby.transform.Find("SkillTree"));
         UI_Hero_SkillTree_EventHandler tree = WaitFor<UI_Hero_SkillTree_EventHandler>("skill tree");
@@ -219,7 +220,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     {
         if (Self.Character_Instance.GetCharacterData(Mate) == null)
         {
-            Give(MateStone, 10);
+            Make(MateStone, 10);
             BaseManager<NetworkManager>.Instance.SendCharacterCreate(Mate, null, body => { });
             Assert.True(RunUntil(() => Self.Character_Instance.GetCharacterData(Mate) != null, 5), "mate summoned");
         }
@@ -265,7 +266,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     {
         // The mate's first awakening step takes 200 gold (the awakening table): the tab shows it beside the gold owned.
         CharacterInstanceData mate = OwnedMate();
-        Give(Gold, 200);
+        Make(Gold, 200);
         int gold = Count(Gold);
         Click(Lobby.transform.Find("Master"));
         TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
@@ -297,7 +298,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     public void TheMastersEquipmentListsTheMatesBladeAndAutoEquipPutsItOnTheMate()
     {
         CharacterInstanceData mate = OwnedMate();
-        Give(MateBlade, 1);
+        Make(MateBlade, 1);
         Click(Lobby.transform.Find("Master"));
         TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
         Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
@@ -359,9 +360,9 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     public void TheMatesBladeAtItsTopLevelRanksUpWithItsRankUpStoneForGold()
     {
         OwnedMate();
-        Give(MateBlade, 1);
-        Give(MateRankStone, 1);
-        Give(Gold, 100);
+        Make(MateBlade, 1);
+        Make(MateRankStone, 1);
+        Make(Gold, 100);
         int gold = Count(Gold), blades = Count(MateBlade), stones = Count(MateRankStone), ranked = Count(MateBladeRank2);
         Click(Lobby.transform.Find("Master"));
         TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
@@ -474,8 +475,8 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     public void AMastersRuneGoesIntoARedSlotForFreeAndComesOffForItsGold()
     {
         CharacterInstanceData mate = OwnedMate();
-        Give(RedRune, 1);
-        Give(Gold, 10);
+        Make(RedRune, 1);
+        Make(Gold, 10);
         int gold = Count(Gold);
         Click(Lobby.transform.Find("Master"));
         TroopDetail_BasePanel_EventHandler panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
@@ -535,8 +536,8 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     public void ARuneRanksUpOnARuneOfItsGroupForGoldAndNotWithoutOne()
     {
         OwnedMate();
-        Give(RedRune, 2);
-        Give(Gold, 10);
+        Make(RedRune, 2);
+        Make(Gold, 10);
         int gold = Count(Gold), runes = Count(RedRune), ranked = Count(RedRuneRank2);
         UI_Troop_Rune_EventHandler screen = OpenRunes();
         Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), rankUp = screen.transform.Find("Rune/RankUp");
@@ -581,8 +582,8 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     public void TwoRunesOfAGroupAreCompoundedForGoldIntoARuneOfTheNextGroup()
     {
         OwnedMate();
-        Give(RedRune, 2);
-        Give(Gold, 10);
+        Make(RedRune, 2);
+        Make(Gold, 10);
         int gold = Count(Gold), runes = Count(RedRune), ranked = Count(RedRuneRank2);
         UI_Troop_Rune_EventHandler screen = OpenRunes();
         Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), compound = screen.transform.Find("Rune/Compound");
@@ -621,7 +622,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     public void ARunePickedInTheSellWindowIsSoldForItsPrice()
     {
         OwnedMate();
-        Give(RedRune, 1);
+        Make(RedRune, 1);
         int gold = Count(Gold), runes = Count(RedRune);
         UI_Troop_Rune_EventHandler screen = OpenRunes();
         Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), sell = screen.transform.Find("Rune/Sell");
@@ -651,7 +652,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     public void AGrowDrinkTappedGivesTheMateItsExpWhichIsSentAsThePanelIsLeft()
     {
         CharacterInstanceData mate = OwnedMate();
-        Give(GrowDrink, 2);
+        Make(GrowDrink, 2);
         long exp = mate.EXP;
         int drinks = Count(GrowDrink);
         Click(Lobby.transform.Find("Master"));
@@ -766,7 +767,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         // With twenty stones, the node picked again shows them enough; Enhance takes ten and the mate owns the node: its
         // icon lights up (the masters' list, whose notice of stones enough changed, picks him again and the page goes back
         // to its progress), the node picked again shows it owned, the rank-up is ready.
-        Give(MateStone, 20);
+        Make(MateStone, 20);
         Click(nodes[0]);
         Assert.True(Shown(bottom, "Node/Enhance/Enough"));
         Click(bottom.Find("Node/Enhance"));
@@ -804,7 +805,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
 
         // The ex-enhance node picked, its button takes its hundred gold: the mate owns its first level, and the node
         // shows it.
-        Give(Gold, 100);
+        Make(Gold, 100);
         int gold = Count(Gold);
         Click(nodes[0]);
         Click(page.Find("Max/ExEnhance"));

@@ -4,6 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static LobbyFixture;
+using static VirtualJobsTests;
 
 /// <summary>
 /// The smith, the refinery, the item popups and the back key's popups, from the lobby a new player reaches (LobbyFixture), by clicks.
@@ -20,7 +21,7 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void TheSmithDismantlesTwoItemsAtOnceIntoTheirMaterialsForGold()
     {
-        Give(SecretArt, 2);
+        Make(SecretArt, 2);
         int gold = Count(Gold), stones = Count(EnhanceStone);
         Click(Lobby.transform.Find("Smith"));
         UI_Resoluion_EventHandler smith = WaitFor<UI_Resoluion_EventHandler>("smith");
@@ -50,7 +51,7 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
 
         // The side menu's Smith opens the same screen. Ten more items cost 100 gold, more than the player has left: the
         // dismantling is refused with its message, and nothing is taken.
-        Give(SecretArt, 10);
+        Make(SecretArt, 10);
         gold = Count(Gold);
         Click(Lobby.transform.Find("Menu/Smith"));
         Assert.True(RunUntil(() => smith.gameObject.activeInHierarchy, 5), "smith from the side menu");
@@ -68,7 +69,7 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void TheRefineryRefinesOreIntoAnIngotForGoldAndNotBeyondTheOreOwned()
     {
-        Give(Ore, 3);
+        Make(Ore, 3);
         int gold = Count(Gold), ingots = Count(Ingot);
         Click(Lobby.transform.Find("Refinery"));
         Click(WaitFor<UI_RefineryEventhandler>("refinery").transform.Find("Complex"));

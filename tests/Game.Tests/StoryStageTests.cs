@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static LobbyFixture;
+using static VirtualJobsTests;
 
 /// <summary>
 /// The story stage from the lobby, as a player plays it by clicks: the world map, a stage's tile, the stage info, the
@@ -131,7 +132,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
 
         // Three stars: the stage info offers the fast clear, which takes a ticket and pays the stage at once.
-        Give(FastClearTicket, 1);
+        Make(FastClearTicket, 1);
         gold = Count(Gold);
         WorldMap_StageInfo_EventHandler info = OpenStageInfo(1);
         Assert.Equal("3 / 3", info.transform.Find("Panel/FastClear/Count").GetComponent<UILabel>().text);
@@ -153,7 +154,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
 
         // The day's other two clears; then the used clears are bought back: the buy-back popup tells the price (10 gold),
         // and its OK pays it and gives the three clears back.
-        Give(FastClearTicket, 2);
+        Make(FastClearTicket, 2);
         Transform count = info.transform.Find("Panel/FastClear/Count");
         for (int left = 1; left >= 0; left--)
         {
@@ -212,7 +213,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
     [Fact]
     public void ALostStageOffersTheRevivalWhichTakesItsStoneAndThePlayGoesOn()
     {
-        Give(RevivalStone, 1);
+        Make(RevivalStone, 1);
         Click(OpenDeck(2).transform.Find("Start"));
         GameGUI gui = Playing();
 
@@ -315,7 +316,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
             // A repeat left on would play on into the next test; the other tests' plays take stamina.
             RepeatBattle.FlushRepeatData();
             if (Count(Stamina) < 10)
-                Give(Stamina, 10);
+                Make(Stamina, 10);
         }
     }
 

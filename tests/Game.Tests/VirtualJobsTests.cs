@@ -45,7 +45,7 @@ public partial class VirtualJobsTests
         return reply;
     }
 
-    static ePacketResult Result(JSONNode reply)
+    internal static ePacketResult Result(JSONNode reply)
     {
         return (ePacketResult)reply["RESULT"]["PACKET_RESULT"].AsInt;
     }
@@ -82,7 +82,7 @@ public partial class VirtualJobsTests
     }
 
     /// <summary>Makes items through the admin packet and gives the new instances of the template.</summary>
-    static List<ItemInstanceInfo> Make(int templateID, int count)
+    internal static List<ItemInstanceInfo> Make(int templateID, int count)
     {
         var before = new HashSet<string>(Owned(templateID).Select(i => i.UUID));
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED,
