@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Reflection;
-using System.Threading;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
+using static LobbyFixture;
 
 /// <summary>The bot and match programs; each program, the lobby and each player in an AppDomain of its own (the engine loop, uLink and uLobby are process-wide).</summary>
 public class BotMatchTests
@@ -124,22 +124,8 @@ public class BotMatchTests
         m_processes.Clear();
     }
 
-    /// <summary>Runs a frame in every process until the condition holds (at most about five seconds).</summary>
-    static bool RunUntil(Func<bool> condition, params Process[] processes)
-    {
-        for (int i = 0; i < 500; ++i)
-        {
-            if (condition()) return true;
-            foreach (Process p in processes) p.Frame();
-            Thread.Sleep(10);
-        }
-        return condition();
-    }
-
-    static void Frames(int count, params Process[] processes)
-    {
-        for (int i = 0; i < count; ++i) { foreach (Process p in processes) p.Frame(); Thread.Sleep(10); }
-    }
+    /// <summary>A frame in every process (RunUntil's others, ten milliseconds apart).</summary>
+    static Action Frame(params Process[] processes) { return () => { foreach (Process p in processes) p.Frame(); }; }
 
     [Fact]
     public void ABotConnectsToTheLobbyOfItsSettingAndGoesFromLoginToLobbyWhenConnected()
@@ -156,7 +142,7 @@ public class BotMatchTests
             Assert.Equal(eBot_StateType.Login, bot.BotState);
 
             // Login's ECHO connects to the lobby; the lobby's welcome is its reply.
-            Assert.True(RunUntil(() => bot.BotState == eBot_StateType.Lobby, bot, lobby));
+            Assert.True(RunUntil(() => bot.BotState == eBot_StateType.Lobby, 5, Frame(bot, lobby), 10));
             Assert.Equal(uLobby.LobbyConnectionStatus.Connected, bot.LobbyStatus);
         }
         finally
@@ -179,13 +165,13 @@ public class BotMatchTests
             // A save result of another request than the one in flight (ECHO), or no save result, leaves the bot where it is.
             bot.BotReceives(eTCP_MessageType.DB_SAVE_COMPLETE, "{\"DB_SAVE_RESULT\":{\"RESULT\":true,\"MESSAGE_TYPE\":\"LOGIN_LOBBY\"}}");
             bot.BotReceives(eTCP_MessageType.LOGIN_LOBBY, "{\"RESULT\":true}");
-            Frames(3, bot);
+            int frames = 3;
+            RunUntil(() => frames-- == 0, 5, Frame(bot), 10);
             Assert.Equal(eBot_StateType.Login, bot.BotState);
 
             // The request's own result moves it on even when the save failed.
             bot.BotReceives(eTCP_MessageType.DB_SAVE_COMPLETE, "{\"DB_SAVE_RESULT\":{\"RESULT\":false,\"MESSAGE_TYPE\":\"ECHO\"}}");
-            Frames(3, bot);
-            Assert.Equal(eBot_StateType.Lobby, bot.BotState);
+            Assert.True(RunUntil(() => bot.BotState == eBot_StateType.Lobby, 5, Frame(bot), 10));
         }
         finally
         {
@@ -203,11 +189,11 @@ public class BotMatchTests
             Process a = Start("player A");
             Process b = Start("player B");
             a.Join("AAA", 1, 1, 1);
-            Frames(5, server, a);
+            Assert.True(RunUntil(() => server.UsersInRoomWith("AAA") != null, 5, Frame(server, a), 10));
             b.Join("BBB", 1, 1, 1);
 
             // The first to come is host.
-            Assert.True(RunUntil(() => a.Room != null && b.Room != null, server, a, b));
+            Assert.True(RunUntil(() => a.Room != null && b.Room != null, 5, Frame(server, a, b), 10));
             Assert.Equal("AAA,1,1,1", b.Room);
             Assert.Equal("AAA,1,1,1", a.Room);
             Assert.Equal(new[] { "AAA", "BBB" }, server.UsersInRoomWith("AAA"));
@@ -215,14 +201,15 @@ public class BotMatchTests
             // The room is ready only when everyone in it is.
             Assert.True(a.Connected && b.Connected);
             a.Ready();
-            Frames(10, server, a, b);
+            int frames = 10;
+            RunUntil(() => frames-- == 0, 5, Frame(server, a, b), 10);
             Assert.False(server.AllReadyInRoomWith("AAA"));
             b.Ready();
-            Assert.True(RunUntil(() => server.AllReadyInRoomWith("AAA"), server, a, b));
+            Assert.True(RunUntil(() => server.AllReadyInRoomWith("AAA"), 5, Frame(server, a, b), 10));
 
             // The host leaves: the one left is told the room with itself as host.
             a.Leave();
-            Assert.True(RunUntil(() => b.Room == "BBB,1,1,1", server, b));
+            Assert.True(RunUntil(() => b.Room == "BBB,1,1,1", 5, Frame(server, b), 10));
             Assert.Equal(new[] { "BBB" }, server.UsersInRoomWith("BBB"));
         }
         finally

@@ -37,16 +37,13 @@ public class VirtualContentTests
                 net.VIRTUAL_SERVER.DATA_BASE.DeleteAll(PlayerID);
 
             ((IManagerEntity)BaseManager<UserManager>.Instance).ResetManager();
-            net.SendLoginLobby(PlayerID, "token", null, string.Empty);
-            Frames(3);
+            VirtualJobsTests.Call((t, m) => net.SendLoginLobby(PlayerID, "token", t, m));
             if (!s_bCreated)
             {
-                net.SendCreateAccount(PlayerID, "token", "VContent", null, string.Empty);
-                Frames(3);
+                VirtualJobsTests.Call((t, m) => net.SendCreateAccount(PlayerID, "token", "VContent", t, m));
                 s_bCreated = true;
             }
-            net.SendLoginGame(PlayerID, "VContent", 0, false, null, string.Empty);
-            Frames(5);
+            VirtualJobsTests.Call((t, m) => net.SendLoginGame(PlayerID, "VContent", 0, false, t, m));
             Assert.Equal(PlayerID, net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID);
             return net;
         }
@@ -54,12 +51,6 @@ public class VirtualContentTests
 
     static UserManagerData Self { get { return BaseManager<UserManager>.Instance.GetSelf(); } }
     static VirtualDatabase Database { get { return Net.VIRTUAL_SERVER.DATA_BASE; } }
-
-    static void Frames(int count)
-    {
-        for (int i = 0; i < count; ++i)
-            EngineLoop.RunFrame();
-    }
 
     /// <summary>The result the client recorded when the last Send's callback ran (a later packet's reply may record another).</summary>
     static ePacketResult s_eResultAtCallback;
@@ -70,12 +61,7 @@ public class VirtualContentTests
         NetworkManager net = Net;
         JSONNode reply = null;
         send(net, body => { reply = body as JSONNode; s_eResultAtCallback = Self.DATA_SET.LastPacketResult; });
-        for (int i = 0; i < 2000 && reply == null; ++i)
-        {
-            Frames(1);
-            if (i > 5)
-                System.Threading.Thread.Sleep(5);
-        }
+        LobbyFixture.RunUntil(() => reply != null, 10);
         return reply;
     }
 
