@@ -29,21 +29,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         return list;
     }
 
-    /// <summary>Back to the lobby by the top menu's back button, from any screen the tests leave open.</summary>
-    static void ToLobby()
-    {
-        Assert.True(RunUntil(() =>
-        {
-            bool settled = !StateManager.Instance.IS_SCENE_CHANING && BaseManager<FadeManager>.Instance.IsFadeEnd();
-            if (InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy && settled)
-                return true;
-            UI_TopMenu_EventHandler top = UI_TopMenu_EventHandler.TOP_MENU_EVENT;
-            if (settled && top != null && top.transform.Find("Back").gameObject.activeInHierarchy)
-                Click(top.transform.Find("Back"));
-            return false;
-        }, 15), "the lobby again");
-    }
-
     static UI_WeeklyWorldBoss_StageInfo_EventHandler OpenWeeklyBoss()
     {
         UI_WeeklyWorldBoss_SelectMode_Eventhandler select = Object.FindObjectOfType<UI_WeeklyWorldBoss_SelectMode_Eventhandler>();
@@ -67,7 +52,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     [Fact]
     public void TheWeeklyWorldBossIsFoughtFromTheModeListUnderAutoBattleItsDamageKeptAndItsUsedEntryBoughtBackForCrystals()
     {
-        ToLobby();
+        BackToLobby();
         UI_WeeklyWorldBoss_StageInfo_EventHandler info = OpenWeeklyBoss();
         Assert.Equal("Entries reset every week", Text(info, "RestTime"));
         Assert.True(RunUntil(() => Text(info, "StageName") == "Weekly Boss", 5), "the stage info's name");
@@ -118,7 +103,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     public void TheModeListsOlderWorldBossScreenFindsItsSeasonOverShowsTheResetsMessageAndClosesBackToTheModeList()
     {
         // No season is ever set for the older world boss screen: it answers a season already over.
-        ToLobby();
+        BackToLobby();
         UI_ModeList_EventHandler list = OpenModeList();
         MessageBox_EventHandler box = BoxAfter(() => Click(list.transform.Find("Scroll/WorldBoss")), "Pf_Gui_MessageBox_OK");
         Assert.Equal("The world boss season is being reset. Try again later.", box.transform.Find("Text").GetComponent<UILabel>().text);
@@ -129,13 +114,13 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         UI_WorldBoss_EventHandler season = Object.FindObjectOfType<UI_WorldBoss_EventHandler>();
         Assert.True(season == null || !season.gameObject.activeInHierarchy, "the season screen stayed");
         Assert.True(RunUntil(() => list.gameObject.activeInHierarchy, 5), "the mode list again");
-        ToLobby();
+        BackToLobby();
     }
 
     [Fact]
     public void OnceThePrisonsFirstFloorIsClearedTheRaidListIsEmptyUntilAStageDiscoversAnEmergenceRaidWhoseBossIsFoughtFromTheRaidListAndWhosePauseEndsThePlayWithNoDamage()
     {
-        ToLobby();
+        BackToLobby();
         try
         {
             // The raid's discover condition: the underground prison's first floor cleared.
@@ -153,7 +138,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             UI_Emergence_Raid_EventHandler raids = WaitFor<UI_Emergence_Raid_EventHandler>("the emergence raids");
             Assert.True(RunUntil(() => raids.transform.Find("Empty").gameObject.activeSelf, 5), "the empty list");
             Assert.Equal("No raid is open. Clear stages to discover one.", Text(raids, "Empty/Tooltip"));
-            ToLobby();
+            BackToLobby();
 
             // Story stage 1-1-3 on repeat: its first win's result shows the raid's discovery (which ends the repeat).
             System.Action repeatStage3 = () =>
@@ -232,7 +217,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
 
             // The discovery shows once: 1-1-3 on repeat again (in the discovery's cooldown) wins with no discovery, and the
             // repeat plays it a second time.
-            ToLobby();
+            BackToLobby();
             repeatStage3();
             GameGUI firstPlay = Object.FindObjectOfType<GameGUI>();
             WaitFor<GameResult_Stage_EventHandler>("the stage's result", 30);

@@ -20,15 +20,10 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
     /// <summary>Each test goes back to the lobby by the top menu's back button (through the mode's screens and the mode list).</summary>
     public void Dispose()
     {
-        for (int i = 0; i < 6 && !(InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy); ++i)
-        {
-            Transform back = UI_TopMenu_EventHandler.TOP_MENU_EVENT != null ? UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back") : null;
-            if (back != null && back.gameObject.activeInHierarchy && BaseManager<FadeManager>.Instance.IsFadeEnd()) back.SendMessage("OnClick");
-            RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 2);
-        }
-        // The lobby's refresh, which its entry asks the server for, is answered before the next test (or the next
-        // class's new start) goes on.
-        PlayFor(2f);
+        BackToLobby(false);
+        // The lobby's refresh, which its entry asks the server for, is answered (its packet's gate, closed until then,
+        // lets it pass again) before the next test (or the next class's new start) goes on.
+        RunUntil(() => PacketGateKeeper.TryPass(eTCP_MessageType.LOBBY_REFRESH), 5);
     }
 
     static bool InState(eStateType state)

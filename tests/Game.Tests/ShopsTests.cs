@@ -15,15 +15,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
     public ShopsTests(LobbyFixture lobby) { }
 
     /// <summary>A test that stopped on its way goes back to the lobby by the top menu's back button.</summary>
-    public void Dispose()
-    {
-        for (int i = 0; i < 5 && !Lobby.gameObject.activeInHierarchy; ++i)
-        {
-            Transform back = UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back");
-            if (back.gameObject.activeInHierarchy) back.SendMessage("OnClick");
-            RunUntil(() => Lobby.gameObject.activeInHierarchy, 1);
-        }
-    }
+    public void Dispose() { BackToLobby(false); }
 
     /// <summary>What the player is given by the virtual server's admin make (as a reward would), before he clicks.</summary>
     static void Given(int templateID, int count)
