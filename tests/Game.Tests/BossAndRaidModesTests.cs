@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static LobbyFixture;
+using static ModesTests;
+using static StoryStageTests;
 
 /// <summary>The boss and raid modes from the lobby's mode button, played by clicks under auto battle.</summary>
 public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
@@ -12,21 +14,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     {
         // An earlier gacha's pending market review would end a play.
         BaseManager<MarketReviewManager>.Instance.SAVEDKEY = false;
-    }
-
-    static bool InState(eStateType state)
-    {
-        return StateManager.Instance.GetCurrentStateType() == state && !StateManager.Instance.IS_SCENE_CHANING;
-    }
-
-    static UI_ModeList_EventHandler OpenModeList()
-    {
-        if (!InState(eStateType.E_STATE_TYPE_MODE_LIST))
-            Click(Lobby.transform.Find("ModeList"));
-        UI_ModeList_EventHandler list = null;
-        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && (list = Object.FindObjectOfType<UI_ModeList_EventHandler>()) != null
-            && list.gameObject.activeInHierarchy, 10), "mode list");
-        return list;
     }
 
     static UI_WeeklyWorldBoss_StageInfo_EventHandler OpenWeeklyBoss()
@@ -133,7 +120,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Assert.True(floor.transform.Find("Result/Success").gameObject.activeSelf);
             Click(floor.transform.Find("Result/Panel/Buttons/Lobby"));
 
-            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby");
             Click(OpenModeList().transform.Find("Scroll/EmergenceRaid"));
             UI_Emergence_Raid_EventHandler raids = WaitFor<UI_Emergence_Raid_EventHandler>("the emergence raids");
             Assert.True(RunUntil(() => raids.transform.Find("Empty").gameObject.activeSelf, 5), "the empty list");

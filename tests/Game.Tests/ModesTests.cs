@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static LobbyFixture;
+using static StoryStageTests;
 
 /// <summary>
 /// The modes from the lobby's mode button, as a player plays them by clicks: the mode list, each mode's screen and deck,
@@ -26,13 +27,8 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         RunUntil(() => PacketGateKeeper.TryPass(eTCP_MessageType.LOBBY_REFRESH), 5);
     }
 
-    static bool InState(eStateType state)
-    {
-        return StateManager.Instance.GetCurrentStateType() == state && !StateManager.Instance.IS_SCENE_CHANING;
-    }
-
     /// <summary>From the lobby (or a mode's screen) to the mode list, by the lobby's mode button.</summary>
-    static UI_ModeList_EventHandler OpenModeList()
+    internal static UI_ModeList_EventHandler OpenModeList()
     {
         if (!InState(eStateType.E_STATE_TYPE_MODE_LIST))
         {

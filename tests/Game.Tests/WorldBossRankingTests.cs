@@ -1,6 +1,8 @@
 using UnityEngine;
 using Xunit;
 using static LobbyFixture;
+using static ModesTests;
+using static StoryStageTests;
 
 /// <summary>The weekly world boss's infinity mode on the real servers, as its record comes only by the ranking server's relay.</summary>
 public class WorldBossRankingTests : IClassFixture<WorldBossRankingTests.WorldBossLobbyFixture>
@@ -22,23 +24,13 @@ public class WorldBossRankingTests : IClassFixture<WorldBossRankingTests.WorldBo
     readonly RealLobbyFixture m_lobby;
     public WorldBossRankingTests(WorldBossLobbyFixture lobby) { m_lobby = lobby; }
 
-    static bool InState(eStateType state)
-    {
-        return StateManager.Instance.GetCurrentStateType() == state && !StateManager.Instance.IS_SCENE_CHANING;
-    }
-
     /// <summary>The weekly bosses' second one's stage info (the infinity mode's).</summary>
     static UI_WeeklyWorldBoss_StageInfo_EventHandler OpenInfinityBoss()
     {
         UI_WeeklyWorldBoss_SelectMode_Eventhandler select = Object.FindObjectOfType<UI_WeeklyWorldBoss_SelectMode_Eventhandler>();
         if (select == null || !select.gameObject.activeInHierarchy)
         {
-            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby");
-            Click(Lobby.transform.Find("ModeList"));
-            UI_ModeList_EventHandler list = null;
-            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && (list = Object.FindObjectOfType<UI_ModeList_EventHandler>()) != null
-                && list.gameObject.activeInHierarchy, 10), "the mode list");
-            Click(list.transform.Find("Scroll/WorldBossRenewal"));
+            Click(OpenModeList().transform.Find("Scroll/WorldBossRenewal"));
             select = WaitFor<UI_WeeklyWorldBoss_SelectMode_Eventhandler>("world boss", 10);
         }
         Click(select.transform.Find("Weekly"));
