@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static LobbyFixture;
+using static ModesTests;
+using static StoryStageTests;
 
 /// <summary>The boss and raid modes from the lobby's mode button, played by clicks under auto battle.</summary>
 public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
@@ -12,36 +14,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     {
         // An earlier gacha's pending market review would end a play.
         BaseManager<MarketReviewManager>.Instance.SAVEDKEY = false;
-    }
-
-    static bool InState(eStateType state)
-    {
-        return StateManager.Instance.GetCurrentStateType() == state && !StateManager.Instance.IS_SCENE_CHANING;
-    }
-
-    static UI_ModeList_EventHandler OpenModeList()
-    {
-        if (!InState(eStateType.E_STATE_TYPE_MODE_LIST))
-            Click(Lobby.transform.Find("ModeList"));
-        UI_ModeList_EventHandler list = null;
-        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && (list = Object.FindObjectOfType<UI_ModeList_EventHandler>()) != null
-            && list.gameObject.activeInHierarchy, 10), "mode list");
-        return list;
-    }
-
-    /// <summary>Back to the lobby by the top menu's back button, from any screen the tests leave open.</summary>
-    static void ToLobby()
-    {
-        Assert.True(RunUntil(() =>
-        {
-            bool settled = !StateManager.Instance.IS_SCENE_CHANING && BaseManager<FadeManager>.Instance.IsFadeEnd();
-            if (InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy && settled)
-                return true;
-            UI_TopMenu_EventHandler top = UI_TopMenu_EventHandler.TOP_MENU_EVENT;
-            if (settled && top != null && top.transform.Find("Back").gameObject.activeInHierarchy)
-                Click(top.transform.Find("Back"));
-            return false;
-        }, 15), "the lobby again");
     }
 
     static UI_WeeklyWorldBoss_StageInfo_EventHandler OpenWeeklyBoss()
@@ -67,7 +39,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     [Fact]
     public void TheWeeklyWorldBossIsFoughtFromTheModeListUnderAutoBattleItsDamageKeptAndItsUsedEntryBoughtBackForCrystals()
     {
-        ToLobby();
+        BackToLobby();
         UI_WeeklyWorldBoss_StageInfo_EventHandler info = OpenWeeklyBoss();
         Assert.Equal("Entries reset every week", Text(info, "RestTime"));
         Assert.True(RunUntil(() => Text(info, "StageName") == "Weekly Boss", 5), "the stage info's name");
@@ -118,7 +90,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     public void TheModeListsOlderWorldBossScreenFindsItsSeasonOverShowsTheResetsMessageAndClosesBackToTheModeList()
     {
         // No season is ever set for the older world boss screen: it answers a season already over.
-        ToLobby();
+        BackToLobby();
         UI_ModeList_EventHandler list = OpenModeList();
         MessageBox_EventHandler box = BoxAfter(() => Click(list.transform.Find("Scroll/WorldBoss")), "Pf_Gui_MessageBox_OK");
         Assert.Equal("The world boss season is being reset. Try again later.", box.transform.Find("Text").GetComponent<UILabel>().text);
@@ -129,13 +101,13 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         UI_WorldBoss_EventHandler season = Object.FindObjectOfType<UI_WorldBoss_EventHandler>();
         Assert.True(season == null || !season.gameObject.activeInHierarchy, "the season screen stayed");
         Assert.True(RunUntil(() => list.gameObject.activeInHierarchy, 5), "the mode list again");
-        ToLobby();
+        BackToLobby();
     }
 
     [Fact]
     public void OnceThePrisonsFirstFloorIsClearedTheRaidListIsEmptyUntilAStageDiscoversAnEmergenceRaidWhoseBossIsFoughtFromTheRaidListAndWhosePauseEndsThePlayWithNoDamage()
     {
-        ToLobby();
+        BackToLobby();
         try
         {
             // The raid's discover condition: the underground prison's first floor cleared.
@@ -148,12 +120,11 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Assert.True(floor.transform.Find("Result/Success").gameObject.activeSelf);
             Click(floor.transform.Find("Result/Panel/Buttons/Lobby"));
 
-            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby");
             Click(OpenModeList().transform.Find("Scroll/EmergenceRaid"));
             UI_Emergence_Raid_EventHandler raids = WaitFor<UI_Emergence_Raid_EventHandler>("the emergence raids");
             Assert.True(RunUntil(() => raids.transform.Find("Empty").gameObject.activeSelf, 5), "the empty list");
             Assert.Equal("No raid is open. Clear stages to discover one.", Text(raids, "Empty/Tooltip"));
-            ToLobby();
+            BackToLobby();
 
             // Story stage 1-1-3 on repeat: its first win's result shows the raid's discovery (which ends the repeat).
             System.Action repeatStage3 = () =>
@@ -232,7 +203,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
 
             // The discovery shows once: 1-1-3 on repeat again (in the discovery's cooldown) wins with no discovery, and the
             // repeat plays it a second time.
-            ToLobby();
+            BackToLobby();
             repeatStage3();
             GameGUI firstPlay = Object.FindObjectOfType<GameGUI>();
             WaitFor<GameResult_Stage_EventHandler>("the stage's result", 30);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static LobbyFixture;
+using static StoryStageTests;
 
 /// <summary>
 /// The modes from the lobby's mode button, as a player plays them by clicks: the mode list, each mode's screen and deck,
@@ -20,24 +21,14 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
     /// <summary>Each test goes back to the lobby by the top menu's back button (through the mode's screens and the mode list).</summary>
     public void Dispose()
     {
-        for (int i = 0; i < 6 && !(InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy); ++i)
-        {
-            Transform back = UI_TopMenu_EventHandler.TOP_MENU_EVENT != null ? UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back") : null;
-            if (back != null && back.gameObject.activeInHierarchy && BaseManager<FadeManager>.Instance.IsFadeEnd()) back.SendMessage("OnClick");
-            RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 2);
-        }
-        // The lobby's refresh, which its entry asks the server for, is answered before the next test (or the next
-        // class's new start) goes on.
-        PlayFor(2f);
-    }
-
-    static bool InState(eStateType state)
-    {
-        return StateManager.Instance.GetCurrentStateType() == state && !StateManager.Instance.IS_SCENE_CHANING;
+        BackToLobby(false);
+        // The lobby's refresh, which its entry asks the server for, is answered (its packet's gate, closed until then,
+        // lets it pass again) before the next test (or the next class's new start) goes on.
+        RunUntil(() => PacketGateKeeper.TryPass(eTCP_MessageType.LOBBY_REFRESH), 5);
     }
 
     /// <summary>From the lobby (or a mode's screen) to the mode list, by the lobby's mode button.</summary>
-    static UI_ModeList_EventHandler OpenModeList()
+    internal static UI_ModeList_EventHandler OpenModeList()
     {
         if (!InState(eStateType.E_STATE_TYPE_MODE_LIST))
         {

@@ -16,15 +16,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
     public ShopsTests(LobbyFixture lobby) { }
 
     /// <summary>A test that stopped on its way goes back to the lobby by the top menu's back button.</summary>
-    public void Dispose()
-    {
-        for (int i = 0; i < 5 && !Lobby.gameObject.activeInHierarchy; ++i)
-        {
-            Transform back = UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back");
-            if (back.gameObject.activeInHierarchy) back.SendMessage("OnClick");
-            RunUntil(() => Lobby.gameObject.activeInHierarchy, 1);
-        }
-    }
+    public void Dispose() { BackToLobby(false); }
 
     static T Child<T>(Component screen, string path) where T : Component
     {
