@@ -15,8 +15,8 @@ public class ClientStartTests
     {
         eGameMode gameMode = StateManager.GameMode;
         // The error report's dump server (host/dumpserver.py), which the client's log goes to on an exception.
-        string root = ServerRunTests.Servers.Root, day = Path.Combine(root, "run/ftp/dump", DateTime.Now.ToString("yy_MM_dd"));
-        if (Directory.Exists(day)) Directory.Delete(day, true);
+        string root = ServerRunTests.Servers.Root, dumps = Path.Combine(root, "run/ftp/dump");
+        if (Directory.Exists(dumps)) Directory.Delete(dumps, true);
         var dump = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("/usr/bin/python3", "host/dumpserver.py") { WorkingDirectory = root, UseShellExecute = false });
         try
         {
@@ -44,7 +44,7 @@ public class ClientStartTests
             RunUntil(() => Time.frameCount >= frame, 30);
             Assert.Null(DataLoader.s_Loader);
             Assert.Equal(eGameMode.E_GAME_MODE_CLIENT, StateManager.GameMode);
-            Assert.Contains(Directory.GetFiles(day, "*.log"), f => File.ReadAllText(f).Contains("AndroidJavaObject com.unity3d.player.UnityPlayer"));
+            Assert.Contains(Directory.GetFiles(dumps, "*.log", SearchOption.AllDirectories), f => File.ReadAllText(f).Contains("AndroidJavaObject com.unity3d.player.UnityPlayer"));
         }
         finally
         {

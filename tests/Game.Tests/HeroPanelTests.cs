@@ -428,7 +428,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal(2, Self.Item_Instance.GetItem(armor.UUID).ITEM_ENHANCE_LEVEL);
         Click(result.transform.Find("OK"));
         Assert.True(RunUntil(() => result == null && !Object.FindObjectsOfType<UI_Flexible_LabelPopup>().Any(), 10), "result and notice gone");
-        PlayFor(1);
+        EngineLoop.RunFrame();
         Assert.True(enhance != null && enhance.gameObject.activeInHierarchy, "enhancement open");
         Click(enhance.transform.Find("Close"));
         Assert.True(RunUntil(() => enhance == null && panel.transform.Find("Body").gameObject.activeSelf, 5), "back on the panel");

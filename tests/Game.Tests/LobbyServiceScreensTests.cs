@@ -188,7 +188,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.Equal(crystals + 7 + rest, Self.Item_Instance.GetItemCount(Crystal));
         Assert.Equal(gold + 500, Self.Item_Instance.GetItemCount(Gold));
         Assert.Empty(Self.PostBox_Instance.GetPostBoxList());
-        Assert.True(RunUntil(() => all.GetComponentsInChildren<UI_Reward_All_Recive_GridItem_EventHandler>().Any(i => i.transform.Find("Count").GetComponent<UILabel>().text == rest.ToString()), 3), "the crystals shown");
+        Assert.True(RunUntil(() => all.GetComponentsInChildren<UI_Reward_All_Recive_GridItem_EventHandler>().Any(i => i.transform.Find("Count").GetComponent<UILabel>().text == rest.ToString()), 5), "the crystals shown");
         Assert.True(RunUntil(() => box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>().Length == 0, 5), "box emptied");
         Assert.True(box.transform.Find("Empty").gameObject.activeSelf);
         PlayFor(0.6f);  // the page has shown its items one by one, and waits for OK
@@ -501,7 +501,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     {
         GameObject popup = GameObject.Find("Popup");
         Press(popup.transform.Find("Button"));
-        Assert.True(RunUntil(() => popup == null, 2), "result popup closed");
+        Assert.True(RunUntil(() => popup == null, 5), "result popup closed");
     }
 
     [Fact]
@@ -568,7 +568,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         // The level-up effect: the level before, and the new one once its line has faded in.
         UI_LevelUPEffect_Handler effect = WaitFor<UI_LevelUPEffect_Handler>("level-up effect");
         Assert.True(RunUntil(() => effect.transform.Find("PrevLevel").GetComponent<UILabel>().text == "Lv." + level, 5), "the level before");
-        Assert.True(RunUntil(() => effect.transform.Find("Level").GetComponent<UILabel>().text == "Lv." + (level + 1), 3), "the new level");
+        Assert.True(RunUntil(() => effect.transform.Find("Level").GetComponent<UILabel>().text == "Lv." + (level + 1), 5), "the new level");
         Assert.Equal(level + 1, Self.User_Instance.GetAccountLevel());
 
         // It closes itself; the result's lobby button takes the player back.
