@@ -146,8 +146,7 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void TheBackKeyClosesAPopupElseAsksToQuitTheGame()
     {
-        // The lobby takes the back key once its announcement (none is shown here) is done, half a second later, and no
-        // screen is loading.
+        // The lobby takes the back key half a second after the fixture closed its announcement, once no screen is loading.
         Assert.True(RunUntil(() => !BaseManager<PopupManager>.Instance.IgnoreEsc && !UIGateKeeper.IsClosed, 10), "back key taken");
 
         // With a popup over the lobby, back closes that popup and asks nothing.
