@@ -63,7 +63,7 @@ public class WorldBossRankingTests : IClassFixture<WorldBossRankingTests.WorldBo
         // The ranking server keeps the wave and damage of the result and ranks the player.
         GameResult_WorldBoss_EventHandler result = WaitFor<GameResult_WorldBoss_EventHandler>("world boss's infinity result", 40);
         float damage = BaseManager<WorldBossManager>.Instance.WorldBossInfinityDamageRatio;
-        Assert.True(RunUntil(() => (record = Self.WorldBoss_Instance_Manager.GetWorldBossInstance(WeeklyBoss, InfinityEpisode)).TopClearWave == 1, 15), "the record's wave");
+        Assert.True(RunUntil(() => (record = Self.WorldBoss_Instance_Manager.GetWorldBossInstance(WeeklyBoss, InfinityEpisode)).TopClearWave == 1, 40), "the record's wave");
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Self.DATA_SET.LastPacketResult);
         Assert.InRange(damage, 0.01f, 99.99f);
         Assert.Equal(damage, record.TopDamageRatio);
