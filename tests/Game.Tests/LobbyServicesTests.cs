@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static LobbyFixture;
 using static VirtualJobsTests;
 
 /// <summary>The shops' and lobby services' packets in the virtual network mode, sent as their screens send them, for a user of its own.</summary>
@@ -14,9 +15,6 @@ public class LobbyServicesTests
 
     static bool s_started;
     static NetworkManager Net { get { return BaseManager<NetworkManager>.Instance; } }
-    static UserManagerData Self { get { return BaseManager<UserManager>.Instance.GetSelf(); } }
-
-    static int Count(int templateID) { return Self.Item_Instance.GetItemCount(templateID); }
 
     /// <summary>As VirtualJobsTests.LoggedIn, for this fixture's user.</summary>
     static void LoggedIn()
