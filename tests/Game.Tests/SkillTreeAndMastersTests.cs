@@ -406,13 +406,15 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         BackToLobby();
     }
 
-    /// <summary>A player's long press on a button: NGUI's camera sends OnPress with the touch, held past the long press's time.</summary>
-    static void LongPress(Component button)
+    /// <summary>A player's long press on a button: NGUI's camera sends OnPress with the touch, held past the long press's
+    /// time (while held, what the screen shows is checked), then released.</summary>
+    static void LongPress(Component button, Action held = null)
     {
         Assert.True(button.gameObject.activeInHierarchy, button.name + " is not shown");
         UICamera.currentTouch = new UICamera.MouseOrTouch { current = button.gameObject };
         button.SendMessage("OnPress", true);
         PlayFor(0.5f);
+        held?.Invoke();
         button.SendMessage("OnPress", false);
         UICamera.currentTouch = null;
     }
@@ -496,6 +498,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Click(listed()[0]);
         Assert.True(RunUntil(() => listed().Length == owned - 1, 5), "rune out of the inventory");
         Assert.Equal("Red rune", Text(slot, "Rune/Name"));
+        Assert.True(runes.transform.Find("Equip/Unequip").gameObject.activeSelf);
         Click(runes.transform.Find("Equip/OK"));
         UI_Troop_Rune_Equip_Popup_EventHandler save = WaitFor<UI_Troop_Rune_Equip_Popup_EventHandler>("save popup");
         Assert.Equal("Save the runes", Text(save, "Title"));
@@ -507,10 +510,11 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal(RedRune, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(mate.UUID).GetEquipedRuneItemInstanceInfo(1).TemplateID);
         Assert.Equal(gold, Count(Gold));
 
-        // The rune in the slot, clicked in equip mode, comes off for now; saving it costs its ten gold.
+        // The slot with the rune, clicked, shows Unequip, which takes the rune off for now; saving it costs its ten gold.
         Click(slot);
-        Click(slot.Find("Rune"));
+        Click(runes.transform.Find("Equip/Unequip"));
         Assert.True(RunUntil(() => !slot.Find("Rune").gameObject.activeSelf, 5), "rune off the slot");
+        Assert.False(runes.transform.Find("Equip/Unequip").gameObject.activeSelf);
         Click(runes.transform.Find("Equip/OK"));
         save = WaitFor<UI_Troop_Rune_Equip_Popup_EventHandler>("save popup");
         Assert.True(save.transform.Find("Cost").gameObject.activeSelf);
@@ -530,6 +534,52 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
         Click(panel.transform.Find("Rune"));
         return WaitFor<UI_Troop_Rune_EventHandler>("master's runes");
+    }
+
+    [Fact]
+    public void ARunesLongPressShowsItsInfoAndTheRuneListSortsAndKeepsTheRunesOfAnOption()
+    {
+        OwnedMate();
+        Make(RedRune, 1);
+        Make(RedRuneRank2, 1);
+        Transform screen = OpenRunes().transform, inventory = screen.Find("Rune/Inventory"), info = screen.Find("Rune/Info");
+        Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.Find("Grid").GetComponentsInChildren<Ui_RuneGridItem_EventHandler>();
+        Func<string[]> names = () => listed().Select(r => Text(r, "Name")).ToArray();
+
+        // A long press on a red rune shows its info, its name and attack; the release closes it.
+        LongPress(listed().First(r => Text(r, "Name") == "Red rune"), () =>
+        {
+            Assert.True(info.gameObject.activeSelf);
+            Assert.Equal("Red rune", Text(info, "Name"));
+            Assert.Equal("Attack", Text(info, "Stat/Name"));
+            Assert.Equal("50", Text(info, "Stat/Value"));
+        });
+        Assert.False(info.gameObject.activeSelf);
+
+        // By grade the rune of rank 2 comes last; the sort list's Type (one colour, then the names) puts it first, its
+        // Grade last again, and Order first.
+        Assert.Equal("Red rune of rank 2", names().Last());
+        Click(inventory.Find("Sort/Base"));
+        Click(inventory.Find("Sort/List/0"));
+        Assert.Equal("Type", Text(inventory, "Sort/Base/Name"));
+        Assert.Equal("Red rune of rank 2", names().First());
+        Click(inventory.Find("Sort/Base"));
+        Click(inventory.Find("Sort/List/0"));
+        Assert.Equal("Grade", Text(inventory, "Sort/Base/Name"));
+        Assert.Equal("Red rune of rank 2", names().Last());
+        Click(inventory.Find("Sort/Order"));
+        Assert.Equal("Red rune of rank 2", names().First());
+
+        // The option's Next lists the runes with an attack (not the one of rank 2); Prev all again.
+        Assert.Equal("All options", Text(inventory, "Option/Label"));
+        Click(inventory.Find("Option/Next"));
+        Assert.Equal("Attack", Text(inventory, "Option/Label"));
+        Assert.Contains("Red rune", names());
+        Assert.DoesNotContain("Red rune of rank 2", names());
+        Click(inventory.Find("Option/Prev"));
+        Assert.Equal("All options", Text(inventory, "Option/Label"));
+        Assert.Contains("Red rune of rank 2", names());
+        BackToLobby();
     }
 
     [Fact]
@@ -633,6 +683,22 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(sell.gameObject.activeSelf);
         Assert.Equal("0", Text(sell, "Count"));
         Assert.False(sell.Find("Go/On").gameObject.activeSelf);
+
+        // Its auto-pick, red and grade 1 ticked and applied, picks the red runes of grade 1; none ticked, none.
+        Transform auto = sell.Find("AutoFilter");
+        Click(sell.Find("Auto"));
+        Click(auto.Find("Red"));
+        Click(auto.Find("Grade1"));
+        Assert.True(auto.Find("Red/Check").gameObject.activeSelf);
+        Click(auto.Find("Apply"));
+        Assert.False(auto.gameObject.activeSelf);
+        Assert.Equal(runes.ToString(), Text(sell, "Count"));
+        Assert.Equal(Enumerable.Repeat("Red rune", runes), sell.Find("Grid").GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Select(r => Text(r, "Name")));
+        Click(sell.Find("Auto"));
+        Click(auto.Find("Red"));
+        Click(auto.Find("Grade1"));
+        Click(auto.Find("Apply"));
+        Assert.Equal("0", Text(sell, "Count"));
         Click(listed()[0]);
         Assert.Equal("1", Text(sell, "Count"));
         Assert.Equal("5", Text(sell, "Price"));
