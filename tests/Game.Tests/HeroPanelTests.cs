@@ -597,6 +597,24 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Transform sell = panel.transform.Find("Body/SelectSell");
         Assert.True(sell.gameObject.activeInHierarchy, "sell list");
         Assert.Equal("10", Text(sell, "Max"));
+
+        // Its auto-pick, accessories and grade 1 ticked and applied, picks rings of grade 1; none ticked, none.
+        Transform auto = sell.Find("AutoFilter");
+        Click(sell.Find("Auto"));
+        Click(auto.Find("Acc"));
+        Click(auto.Find("Grade1"));
+        Assert.True(auto.Find("Acc/Check").gameObject.activeSelf);
+        Click(auto.Find("Apply"));
+        Assert.False(auto.gameObject.activeSelf);
+        Hero_Item_GridItem[] picked = sell.Find("Grid").GetComponentsInChildren<Hero_Item_GridItem>();
+        Assert.NotEmpty(picked);
+        Assert.All(picked, p => Assert.Equal(Ring, p.ITEM_INSTANCE.TemplateID));
+        Assert.Equal(picked.Length.ToString("D2"), Text(sell, "Count"));
+        Click(sell.Find("Auto"));
+        Click(auto.Find("Acc"));
+        Click(auto.Find("Grade1"));
+        Click(auto.Find("Apply"));
+        Assert.Equal("00", Text(sell, "Count"));
         Click(cell(rings[0]));
         Click(cell(rings[1]));
         Assert.Equal("02", Text(sell, "Count"));

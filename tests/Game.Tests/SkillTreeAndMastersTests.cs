@@ -255,6 +255,16 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Matches("^[1-9][0-9,]*$", Text(info, "Attack"));
         Assert.Matches("^[1-9][0-9,]*$", Text(info, "Power"));
 
+        // The list's Fold steps the element listed: fire lists none (the mate has no element), and on to all the mate again.
+        Func<DeckSetting_MasterGridItem_EventHandler[]> listed = () => panel.transform.Find("TroopView/Grid").GetComponentsInChildren<DeckSetting_MasterGridItem_EventHandler>();
+        Assert.Equal("All", Text(panel, "TroopView/Fold/Label"));
+        Click(panel.transform.Find("TroopView/Fold"));
+        Assert.Equal("Fire", Text(panel, "TroopView/Fold/Label"));
+        Assert.True(RunUntil(() => listed().Length == 0, 5), "no fire master listed");
+        for (int i = 0; i < 3; ++i) Click(panel.transform.Find("TroopView/Fold"));
+        Assert.Equal("All", Text(panel, "TroopView/Fold/Label"));
+        Assert.True(RunUntil(() => listed().Any(m => m.CHARACTER_INSTANCE_DATA == mate), 5), "the mate listed again");
+
         // The top menu's Back leaves it for the lobby, and the preview goes.
         UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
         Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy && view == null, 5), "lobby");
