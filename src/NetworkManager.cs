@@ -1589,6 +1589,7 @@ public class NetworkManager : BaseManager<NetworkManager>
         {
             // NOT_SUPPORTED_VIRTUAL 오류 발생으로 인한 팝업 출력
             case eTCP_MessageType.FRIEND_REFRESH:
+            case eTCP_MessageType.FRIEND_REFRESH_RECOMMENDED:
             case eTCP_MessageType.FRIEND_SEND_GIFT_ALL:
             case eTCP_MessageType.FRIEND_SEND_GIFT:
             case eTCP_MessageType.FRIEND_DELETE_REGISTED:

@@ -183,6 +183,7 @@ public class VirtualContentTests
     {
         Assert.Equal(ePacketResult.PACKET_RESULT_NOT_SUPPORTED_VIRTUAL, Result(Send((n, cb) => n.SendGameFriend_Refresh(cb))));
         Assert.Equal(ePacketResult.PACKET_RESULT_NOT_SUPPORTED_VIRTUAL, Result(Send((n, cb) => n.SendGameFriend_SendRequest("Someone", cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_SUPPORTED_VIRTUAL, Result(Send((n, cb) => n.SendGameFriend_Recommend_Refresh(cb))));
     }
 
     [Fact]
