@@ -67,6 +67,18 @@ public class Ui_Friend_EventHandler : MonoBehaviour
         return BaseManager<UserManager>.Instance.GetSelf().Friend_Instance.GetFriendDataList(eFriendInstanceType.SEND_REQUEST);
     }
 
+    public List<FriendInstanceData> GetReceivedList()
+    {
+        return BaseManager<UserManager>.Instance.GetSelf().Friend_Instance.GetFriendDataList(eFriendInstanceType.RECV_REQUEST);
+    }
+
+    /// <summary>The recommendations kept from the last answer, less the players already asked or related since.</summary>
+    public List<FriendInstanceData> GetRecommendList()
+    {
+        FriendInstanceManager friendInstance = BaseManager<UserManager>.Instance.GetSelf().Friend_Instance;
+        return friendInstance.GetRecommendList().FindAll(data => friendInstance.HasFriendData(data.FRIEND_NICK_NAME) == false);
+    }
+
     public void ShowDeleteConfirmPopup(Ui_FriendList_GridItem targetGrid)
     {
         if (m_DeleteHandler != null)

@@ -65,7 +65,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
     }
 
     [Fact]
-    public void AFriendRequestToAPlayerFoundBySearchIsSentCancelledSentAgainAcceptedListedAndDeleted()
+    public void AFriendRequestFromAFoundPlayersRowIsSentAndCancelledTwoReceivedAreAcceptedByRowAndAllSortedAndOneDeletedAndARecommendedPlayerIsAsked()
     {
         using (var other = new OtherDevice<GameDevice>("friend device"))
         {
@@ -74,10 +74,26 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the other's game login");
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
 
-            // A search for his own nickname is refused; the found row shows the other's nickname and level.
+            // A third player, who logs in later, asks the player's friendship.
+            string thirdNickname = "T" + m_lobby.RealNickname.Substring(1);
+            using (var third = new OtherDevice<GameDevice>("third friend device"))
+            {
+                third.Client.LogIn("third-" + m_lobby.RealPlayerId, thirdNickname);
+                Assert.True(third.RunUntil(() => third.Client.LoggedIn, 20), "the third player's game login");
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, third.Answer(d => d.CreateMainCharacter()));
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, third.Answer(d => d.Request(m_lobby.RealPlayerId)));
+            }
+
+            // The friend list is empty; the recommended page lists players that the friend server knows.
             Click(Lobby.transform.Find("Friend"));
             Ui_Friend_EventHandler friends = WaitFor<Ui_Friend_EventHandler>("friends");
+            Assert.Equal("No friends yet.", Text(friends, "FriendList/Empty"));
+            Assert.True(friends.transform.Find("FriendList/Empty").gameObject.activeSelf);
             Click(friends.transform.Find("Tabs/RecommendedOff"));
+            Transform recommended = friends.transform.Find("Recommended/Scroll");
+            Assert.True(other.RunUntil(() => recommended.GetComponentsInChildren<Ui_Friend_Recommended_GridItem>().Length > 0, 10), "the recommended players");
+
+            // A search for his own nickname is refused; the found row shows the other's nickname and level.
             Transform search = friends.transform.Find("Recommended/Search");
             Assert.True(search.gameObject.activeInHierarchy);
             search.Find("Input").GetComponent<UIInput>().value = m_lobby.RealNickname;
@@ -88,39 +104,61 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.True(RunUntil(() => PassingMessage("This is not a valid nickname: use 4 to 12 letters or digits, with no banned words."), 5), "a nickname too short refused");
             search.Find("Input").GetComponent<UIInput>().value = otherNickname;
             Click(search.Find("Button"));
-            Ui_Friend_BaseGridItem found = null;
-            Assert.True(other.RunUntil(() => (found = search.GetComponentInChildren<Ui_Friend_BaseGridItem>()) != null, 10), "the found player's row");
+            Ui_Friend_Recommended_GridItem found = null;
+            Assert.True(other.RunUntil(() => (found = search.GetComponentInChildren<Ui_Friend_Recommended_GridItem>()) != null, 10), "the found player's row");
             Assert.Equal(otherNickname, found.transform.Find("Nickname").GetComponent<UILabel>().text);
             Assert.Equal("Lv.1", found.transform.Find("Level").GetComponent<UILabel>().text);
 
-            // The row has no request button of its own in the code: the request is sent as the game does.
-            string key = found.FRIEND_INSTANCE.REPRESENT_INSTANCE.NICKNAME;
-            ePacketResult sent = (ePacketResult)(-1);
-            BaseManager<NetworkManager>.Instance.SendGameFriend_SendRequest(key, body => sent = Self.DATA_SET.LastPacketResult);
-            Assert.True(other.RunUntil(() => sent != (ePacketResult)(-1), 10), "the request's answer");
-            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, sent);
+            // The row's request reaches the other; a second is refused.
+            Click(found.transform.Find("Request"));
+            Assert.True(other.RunUntil(() => PassingMessage("The friend request was sent.") && other.Client.Received.Contains(m_lobby.RealPlayerId), 10), "the request");
+            MessageBox_EventHandler again = BoxAfter(() => Click(found.transform.Find("Request")), "Pf_Gui_MessageBox_OK");
+            Assert.Equal("A request is already pending with this player, or he is your friend.", again.transform.Find("Text").GetComponent<UILabel>().text);
+            Click(again.transform.Find("OK"));
             Click(friends.transform.Find("Tabs/SentOff"));
             Ui_Friend_Sent_GridItem request = null;
             Assert.True(RunUntil(() => (request = friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>()) != null, 5), "the sent request's row");
             Assert.Equal(otherNickname, request.transform.Find("Nickname").GetComponent<UILabel>().text);
-            Assert.True(other.RunUntil(() => other.Client.Received.Contains(m_lobby.RealPlayerId), 10), "the other received the request");
 
-            // The row's cancel empties the sent page and the other's list; the request is sent again.
+            // The row's cancel empties the sent page and the other's list.
             Click(request.transform.Find("Cancel"));
             Assert.True(RunUntil(() => PassingMessage("The friend request was cancelled."), 5), "the cancel's message");
             Assert.True(RunUntil(() => friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>() == null, 5), "the sent row gone");
             Assert.True(friends.transform.Find("Sent/Empty").gameObject.activeSelf);
             Assert.Equal("No requests sent.", friends.transform.Find("Sent/Empty").GetComponent<UILabel>().text);
             Assert.True(other.RunUntil(() => !other.Client.Received.Contains(m_lobby.RealPlayerId), 10), "the other's request gone");
-            sent = (ePacketResult)(-1);
-            BaseManager<NetworkManager>.Instance.SendGameFriend_SendRequest(key, body => sent = Self.DATA_SET.LastPacketResult);
-            Assert.True(other.RunUntil(() => sent != (ePacketResult)(-1) && other.Client.Received.Contains(m_lobby.RealPlayerId), 10), "the request again");
-            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, sent);
 
-            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.Accept(m_lobby.RealPlayerId)));
-            Assert.Contains(m_lobby.RealPlayerId, other.Client.Friends);
-            Assert.True(other.RunUntil(() => Self.Friend_Instance.GetFriendData(key) != null
-                && Self.Friend_Instance.GetFriendData(key).FRIEND_INSTANCE_TYPE == eFriendInstanceType.FRIEND, 10), "the game server told the player");
+            // The other asks in turn: the received page lists both players; the other's Accept and then accept-all make
+            // them friends on both lists.
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.Request(m_lobby.RealPlayerId)));
+            Assert.True(other.RunUntil(() => Self.Friend_Instance.GetFriendDataList(eFriendInstanceType.RECV_REQUEST).Count == 2, 10), "both requests received");
+            Click(friends.transform.Find("Tabs/ReceivedOff"));
+            Transform received = friends.transform.Find("Received");
+            Func<Ui_Friend_Received_GridItem, string> nickname = row => row.transform.Find("Nickname").GetComponent<UILabel>().text;
+            Assert.Equal(new[] { otherNickname, thirdNickname }, received.GetComponentsInChildren<Ui_Friend_Received_GridItem>().Select(nickname).OrderBy(n => n));
+            Click(received.GetComponentsInChildren<Ui_Friend_Received_GridItem>().First(row => nickname(row) == otherNickname).transform.Find("Accept"));
+            Assert.True(other.RunUntil(() => PassingMessage("You are friends now.") && other.Client.Friends.Contains(m_lobby.RealPlayerId), 10), "the acceptance");
+            Assert.Equal(new[] { thirdNickname }, received.GetComponentsInChildren<Ui_Friend_Received_GridItem>().Select(nickname));
+            Click(received.Find("AcceptAll"));
+            Assert.True(RunUntil(() => PassingMessage("Every friend request was accepted."), 10), "accept-all");
+            Assert.Empty(received.GetComponentsInChildren<Ui_Friend_Received_GridItem>());
+            Assert.Equal("No requests received.", Text(friends, "Received/Empty"));
+
+            // The friend list's sort: by nickname, then by the last login (the third player's first), then in the other order.
+            Click(friends.transform.Find("Tabs/FriendListOff"));
+            Transform list = friends.transform.Find("FriendList");
+            Func<string[]> listed = () => list.GetComponentsInChildren<Ui_FriendList_GridItem>().Select(row => row.transform.Find("Nickname").GetComponent<UILabel>().text).ToArray();
+            Assert.Equal(new[] { otherNickname, thirdNickname }, listed());
+            Assert.True(list.Find("Sort/NickName").gameObject.activeSelf);
+            Click(list.Find("Sort"));
+            Click(list.Find("SortTypes/ConnectTime"));
+            Assert.Equal(new[] { thirdNickname, otherNickname }, listed());
+            Assert.True(RunUntil(() => !list.Find("SortTypes").gameObject.activeSelf, 5), "the sort menu folded");
+            Assert.True(list.Find("Sort/ConnectTime").gameObject.activeSelf);
+            Assert.False(list.Find("Sort/NickName").gameObject.activeSelf);
+            Click(list.Find("Descending"));
+            Assert.Equal(new[] { otherNickname, thirdNickname }, listed());
+            Assert.True(list.Find("Ascending").gameObject.activeSelf);
 
             // A search once the search button is back finds a friend's row.
             Click(friends.transform.Find("Tabs/RecommendedOff"));
@@ -131,24 +169,20 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.True(other.RunUntil(() => (foundFriend = search.GetComponentInChildren<Ui_FriendList_GridItem>()) != null, 10), "the found friend's row");
             Assert.Equal(otherNickname, foundFriend.transform.Find("Nickname").GetComponent<UILabel>().text);
             Click(friends.transform.Find("Tabs/FriendListOff"));
-            Ui_FriendList_GridItem listed = friends.transform.Find("FriendList").GetComponentInChildren<Ui_FriendList_GridItem>();
-            Assert.NotNull(listed);
-            Assert.Equal(otherNickname, listed.transform.Find("Nickname").GetComponent<UILabel>().text);
-            Assert.Equal("Lv.1", listed.transform.Find("Level").GetComponent<UILabel>().text);
+            Ui_FriendList_GridItem listedFriend = list.GetComponentsInChildren<Ui_FriendList_GridItem>().First(row => row.transform.Find("Nickname").GetComponent<UILabel>().text == otherNickname);
+            Assert.Equal("Lv.1", listedFriend.transform.Find("Level").GetComponent<UILabel>().text);
             Assert.Null(friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>());
             Assert.False(friends.transform.Find("FriendList/Empty").gameObject.activeSelf);
 
-            // Deleting through the popup empties both players' lists.
-            Click(listed.transform.Find("Delete"));
+            // Deleting through the popup takes the other from both players' lists.
+            Click(listedFriend.transform.Find("Delete"));
             Transform delete = friends.transform.Find("Delete");
             Assert.True(delete.Find("Popup").gameObject.activeSelf);
             Assert.Equal("Lv.1 " + otherNickname, delete.Find("Popup/Target").GetComponent<UILabel>().text);
             Click(delete.Find("Popup/OK"));
             Assert.True(other.RunUntil(() => !delete.Find("Popup").gameObject.activeSelf, 10), "the deletion's answer");
             Assert.Equal("The friend was deleted.", delete.Find("Message").GetComponent<UILabel>().text);
-            Assert.True(RunUntil(() => friends.transform.Find("FriendList").GetComponentInChildren<Ui_FriendList_GridItem>() == null, 5), "the row gone");
-            Assert.Equal("No friends yet.", friends.transform.Find("FriendList/Empty").GetComponent<UILabel>().text);
-            Assert.True(friends.transform.Find("FriendList/Empty").gameObject.activeSelf);
+            Assert.True(RunUntil(() => listed().SequenceEqual(new[] { thirdNickname }), 5), "the row gone");
             Assert.True(other.RunUntil(() => !other.Client.Friends.Contains(m_lobby.RealPlayerId), 10), "the other's list");
 
             // A search for a nickname that no player has is refused.
@@ -159,17 +193,28 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.Equal("No player has this nickname.", unknown.transform.Find("Text").GetComponent<UILabel>().text);
             Click(unknown.transform.Find("OK"));
 
+            // A recommended player's row asks him: the row leaves the page, and the sent page lists him.
+            Ui_Friend_Recommended_GridItem asked = null;
+            Assert.True(other.RunUntil(() => (asked = recommended.GetComponentInChildren<Ui_Friend_Recommended_GridItem>()) != null, 10), "a recommended player");
+            string askedNickname = asked.transform.Find("Nickname").GetComponent<UILabel>().text;
+            Click(asked.transform.Find("Request"));
+            Assert.True(other.RunUntil(() => PassingMessage("The friend request was sent.") && asked == null, 10), "the recommended player asked");
+            Assert.DoesNotContain(askedNickname, recommended.GetComponentsInChildren<Ui_Friend_Recommended_GridItem>().Select(row => row.transform.Find("Nickname").GetComponent<UILabel>().text));
+            Click(friends.transform.Find("Tabs/SentOff"));
+            Assert.Equal(askedNickname, Text(friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>(), "Nickname"));
+
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
             Assert.True(RunUntil(() => friends == null || !friends.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "friends closed");
         }
     }
 
     [Fact]
-    public void AFriendRequestReceivedLightsTheLobbysFriendButtonsRedPointWhenTheLobbyShowsAgain()
+    public void AFriendRequestReceivedLightsTheLobbysFriendButtonsRedPointWhenTheLobbyShowsAgainAndIsRefusedOnTheReceivedPage()
     {
         using (var other = new OtherDevice<GameDevice>("sender device"))
         {
-            other.Client.LogIn("sender-" + m_lobby.RealPlayerId, "S" + m_lobby.RealNickname.Substring(1));
+            string senderNickname = "S" + m_lobby.RealNickname.Substring(1);
+            other.Client.LogIn("sender-" + m_lobby.RealPlayerId, senderNickname);
             Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the other's game login");
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
             Assert.False(Lobby.transform.Find("Friend/RedPoint").gameObject.activeSelf);
@@ -182,6 +227,20 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
             Assert.True(RunUntil(() => !friends.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "friends closed");
             Assert.True(Lobby.transform.Find("Friend/RedPoint").gameObject.activeSelf);
+
+            // The received page lists the sender; the refusal takes the request from both players' lists.
+            Click(Lobby.transform.Find("Friend"));
+            friends = WaitFor<Ui_Friend_EventHandler>("friends again");
+            Click(friends.transform.Find("Tabs/ReceivedOff"));
+            Ui_Friend_Received_GridItem request = friends.transform.Find("Received").GetComponentInChildren<Ui_Friend_Received_GridItem>();
+            Assert.Equal(senderNickname, Text(request, "Nickname"));
+            Click(request.transform.Find("Refuse"));
+            Assert.True(other.RunUntil(() => PassingMessage("The friend request was refused.") && other.Client.Sent.Length == 0, 10), "the refusal");
+            Assert.Null(friends.transform.Find("Received").GetComponentInChildren<Ui_Friend_Received_GridItem>());
+            Assert.Equal("No requests received.", Text(friends, "Received/Empty"));
+            Assert.Empty(Self.Friend_Instance.GetFriendDataList(eFriendInstanceType.RECV_REQUEST));
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            Assert.True(RunUntil(() => !friends.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "friends closed again");
         }
     }
 
@@ -382,9 +441,9 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
 
         public void Request(string friend) { BaseManager<NetworkManager>.Instance.SendGameFriend_SendRequest(friend); }
 
-        public void Accept(string friend) { BaseManager<NetworkManager>.Instance.SendGameFriend_AcceptRequest(friend); }
-
         public string[] Received { get { return Listed(eFriendInstanceType.RECV_REQUEST); } }
+
+        public string[] Sent { get { return Listed(eFriendInstanceType.SEND_REQUEST); } }
 
         public string[] Friends { get { return Listed(eFriendInstanceType.FRIEND); } }
 
