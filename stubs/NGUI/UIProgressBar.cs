@@ -1,5 +1,5 @@
 // Stands in for NGUI (UIProgressBar): a value from 0 to 1 (snapped to numberOfSteps when set),
-// shown by the fill of its foreground widget; every change runs onChange.
+// shown by the fill of its foreground widget; every change runs onChange, and so does its start.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,7 +14,7 @@ public class UIProgressBar : MonoBehaviour
     public int numberOfSteps = 0;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
-    protected float mValue = 1f;
+    [SerializeField] protected float mValue = 1f;
     int mFullWidth = -1;
 
     public float value
@@ -38,6 +38,15 @@ public class UIProgressBar : MonoBehaviour
                 finally { current = null; }
             }
         }
+    }
+
+    /// <summary>As NGUI's: the bar runs onChange once when it starts.</summary>
+    protected virtual void Start()
+    {
+        if (current != null) return;
+        current = this;
+        try { EventDelegate.Execute(onChange); }
+        finally { current = null; }
     }
 
     /// <summary>Shows the value on the foreground widget.</summary>

@@ -659,4 +659,35 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal((stones - 2).ToString(), Text(window, "Count"));
         BackToLobby();
     }
+
+    [Fact]
+    public void AMaterialSlotIsBoughtForItsGoldFromTheMaterialsTab()
+    {
+        Make(Gold, 10);
+        int gold = Count(Gold);
+        UI_HeroDetail_EventHandler panel = OpenPanel();
+
+        // The materials' tab shows the slots owned of their inventory; More opens the purchase popup, none picked yet.
+        Click(panel.transform.Find("Body/Tabs/Material"));
+        int slots = Self.Item_Instance.GetRestrictCount(eItemRestrictCategory.COMMON_MATERIAL);
+        Transform info = panel.transform.Find("Body/Equip/SlotInfo");
+        Assert.Equal(slots.ToString(), Text(info, "Max"));
+        Click(info.Find("More"));
+        UI_Buy_ItemSlot_PopupHandler buy = WaitFor<UI_Buy_ItemSlot_PopupHandler>("slot purchase");
+        Assert.True(RunUntil(() => Text(buy, "Title") == "Buy slots", 5), "popup shown");
+        Assert.Equal("For the materials", Text(buy, "Range"));
+        Assert.Equal("0", Text(buy, "Count"));
+
+        // Plus picks one slot for its ten gold; Buy buys it: the slots owned rise by one, on the server too.
+        Click(buy.transform.Find("Plus"));
+        Assert.Equal("1", Text(buy, "Count"));
+        Assert.Equal("x10", Text(buy, "Cost"));
+        Click(buy.transform.Find("Buy"));
+        Assert.True(RunUntil(() => buy == null, 5), "popup closed");
+        Assert.Equal(slots + 1, Self.Item_Instance.GetRestrictCount(eItemRestrictCategory.COMMON_MATERIAL));
+        Assert.Equal(slots + 1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Item_Instance.GetRestrictCount(eItemRestrictCategory.COMMON_MATERIAL));
+        Assert.Equal(gold - 10, Count(Gold));
+        Assert.Equal((slots + 1).ToString(), Text(info, "Max"));
+        BackToLobby();
+    }
 }
