@@ -468,6 +468,18 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(items[0].transform.Find("Recent").gameObject.activeSelf);
         // The book shows what can be had; the player owns no such sword.
         Assert.Equal(0, Count(SixthGradeSword));
+
+        // Each hero tab, touched, shows the weapons of its hero's class.
+        Func<string, IEnumerable<string>> tab = hero =>
+        {
+            UICamera.currentTouch = new UICamera.MouseOrTouch { current = book.transform.Find("Heroes/" + hero).gameObject };
+            Click(UICamera.currentTouch.current);
+            UICamera.currentTouch = null;
+            return book.transform.Find("Panel/Grid").GetComponentsInChildren<EquipmentBook_GridItem>().Select(i => Text(i, "Name"));
+        };
+        Assert.Equal(new[] { "Irene's weapon of the sixth grade" }, tab("Irene"));
+        Assert.Equal(new[] { "Leah's weapon of the sixth grade" }, tab("Leah"));
+        Assert.Equal(new[] { "Sword of the sixth grade" }, tab("Kei"));
         BackToLobby();
     }
 
