@@ -124,7 +124,7 @@ public class Troop_Route_EventHandler : BasePopup
             // Each row is an instance of m_GridPrefab; a prefab with no Troop_Route_GridItem is
             // destroyed and skipped.
             GameObject prefab = NGUITools.AddChild(m_Grid.gameObject, m_GridPrefab);
-            Troop_Route_GridItem gridItem = prefab.GetComponentInChildren<Troop_Route_GridItem>();
+            Troop_Route_GridItem gridItem = prefab.GetComponentInChildren<Troop_Route_GridItem>(true);
 
             if (gridItem == null)
             {

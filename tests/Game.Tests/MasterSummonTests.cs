@@ -136,6 +136,16 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Assert.True(top.Find("Unsummon/Route").gameObject.activeSelf);
         Assert.False(top.Find("Unsummon/Summon").gameObject.activeSelf);
 
+        // The route shows where to get his stones: none owned, the story's stages; X closes it.
+        Click(top.Find("Unsummon/Route"));
+        Transform route = panel.transform.Find("Route");
+        Assert.True(route.gameObject.activeSelf);
+        Assert.Equal("Mate's stone", Text(route, "Name"));
+        Assert.Equal("0", Text(route, "Count"));
+        Assert.Equal("Story stages", Text(route.GetComponentInChildren<Troop_Route_GridItem>(), "Title"));
+        Click(route.Find("X"));
+        Assert.False(route.gameObject.activeSelf);
+
         // Given the stones, the mate picked again (after the tower) shows them enough, and Summon.
         BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { MateStone, 10 } });
         Assert.True(RunUntil(() => Self.Item_Instance.GetItemCount(MateStone) == 10, 5), "stones given");

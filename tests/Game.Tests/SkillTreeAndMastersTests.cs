@@ -278,6 +278,22 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal(gold + " / 200", Text(page.Find("NoMax/Require").GetChild(0), "Exist/Count"));
         Assert.True(page.Find("NoMax/Go/On").gameObject.activeSelf);
 
+        // The gold clicked shows where to get it: the gold owned and the gold shop, whose Go leaves the panel for the
+        // shop; the shop's Back brings the panel back, and its Awakening tab the page.
+        Click(page.Find("NoMax/Require").GetChild(0));
+        Transform route = panel.transform.Find("Route");
+        Assert.Equal("Gold", Text(route, "Name"));
+        Assert.Equal(gold.ToString(), Text(route, "Count"));
+        Troop_Route_GridItem shortcut = route.GetComponentInChildren<Troop_Route_GridItem>();
+        Assert.Equal("Gold shop", Text(shortcut, "Title"));
+        Click(shortcut.transform.Find("Go"));
+        UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("gold shop");
+        Assert.False(route.gameObject.activeSelf);
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+        Assert.True(RunUntil(() => !shop.gameObject.activeInHierarchy && panel.transform.Find("MasterInfo").gameObject.activeInHierarchy, 10), "back on the panel");
+        Click(panel.transform.Find("MasterInfo/Tabs/AwakeningTab"));
+        Assert.True(page.Find("NoMax/Go/On").gameObject.activeInHierarchy);
+
         // Its button awakens him one step, for the gold: the awakening's effect shows the mate and his step until its OK;
         // the page shows the awakening at its top.
         Click(page.Find("NoMax/Go"));
