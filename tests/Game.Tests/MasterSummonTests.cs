@@ -79,6 +79,7 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Transform desc = page.Find("Desc");
         Assert.True(desc.gameObject.activeSelf);
         Assert.Equal("Tower shot", Text(desc, "Name"));
+        Assert.Equal("The tower shoots the nearest enemy.", Text(desc, "Description"));
         Assert.Equal("Lv.1", Text(desc, "CurLevel"));
         Click(desc.Find("Plus"));
         Assert.Equal("Lv.2", Text(desc, "ToLevel"));

@@ -138,6 +138,10 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
             // The passive page names her passive node.
             Click(tree.transform.Find("PassiveTab"));
             Assert.Equal("Light step", Text(tree, "Desc/Name"));
+
+            // The camp page describes her stone skill.
+            Click(tree.transform.Find("CampTab"));
+            Assert.Equal("Spins and strikes everyone around.", Text(tree, "CampPassive/Description"));
             Assert.Empty(thrown);
         }
         finally
