@@ -86,9 +86,10 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(OpenCreate().transform.Find("Back"));
         WaitForLobby();
 
-        // Leah is picked and made; the lobby's hero is Leah.
+        // Leah is picked (she has no price, and none is shown) and made; the lobby's hero is Leah.
         UI_CharCreate_EventHandler create = OpenCreate();
         Click(create.transform.Find("Leah"));
+        Assert.False(create.transform.Find("Require").gameObject.activeSelf);
         Click(create.transform.Find("FirstMake"));
         WaitForLobby();
         Assert.Equal(201, Self.User_Instance.SelectTreeIndex);
