@@ -79,6 +79,7 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Transform desc = page.Find("Desc");
         Assert.True(desc.gameObject.activeSelf);
         Assert.Equal("Tower shot", Text(desc, "Name"));
+        Assert.Equal("The tower shoots the nearest enemy.", Text(desc, "Description"));
         Assert.Equal("Lv.1", Text(desc, "CurLevel"));
         Click(desc.Find("Plus"));
         Assert.Equal("Lv.2", Text(desc, "ToLevel"));
@@ -135,6 +136,16 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Assert.Equal("0/10", Text(top, "Unsummon/Count"));
         Assert.True(top.Find("Unsummon/Route").gameObject.activeSelf);
         Assert.False(top.Find("Unsummon/Summon").gameObject.activeSelf);
+
+        // The route shows where to get his stones: none owned, the story's stages; X closes it.
+        Click(top.Find("Unsummon/Route"));
+        Transform route = panel.transform.Find("Route");
+        Assert.True(route.gameObject.activeSelf);
+        Assert.Equal("Mate's stone", Text(route, "Name"));
+        Assert.Equal("0", Text(route, "Count"));
+        Assert.Equal("Story stages", Text(route.GetComponentInChildren<Troop_Route_GridItem>(), "Title"));
+        Click(route.Find("X"));
+        Assert.False(route.gameObject.activeSelf);
 
         // Given the stones, the mate picked again (after the tower) shows them enough, and Summon.
         BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { MateStone, 10 } });

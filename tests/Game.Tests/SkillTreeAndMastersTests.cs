@@ -138,6 +138,10 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
             // The passive page names her passive node.
             Click(tree.transform.Find("PassiveTab"));
             Assert.Equal("Light step", Text(tree, "Desc/Name"));
+
+            // The camp page describes her stone skill.
+            Click(tree.transform.Find("CampTab"));
+            Assert.Equal("Spins and strikes everyone around.", Text(tree, "CampPassive/Description"));
             Assert.Empty(thrown);
         }
         finally
@@ -287,6 +291,22 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(page.gameObject.activeSelf);
         Assert.Equal(gold + " / 200", Text(page.Find("NoMax/Require").GetChild(0), "Exist/Count"));
         Assert.True(page.Find("NoMax/Go/On").gameObject.activeSelf);
+
+        // The gold clicked shows where to get it: the gold owned and the gold shop, whose Go leaves the panel for the
+        // shop; the shop's Back brings the panel back, and its Awakening tab the page.
+        Click(page.Find("NoMax/Require").GetChild(0));
+        Transform route = panel.transform.Find("Route");
+        Assert.Equal("Gold", Text(route, "Name"));
+        Assert.Equal(gold.ToString(), Text(route, "Count"));
+        Troop_Route_GridItem shortcut = route.GetComponentInChildren<Troop_Route_GridItem>();
+        Assert.Equal("Gold shop", Text(shortcut, "Title"));
+        Click(shortcut.transform.Find("Go"));
+        UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("gold shop");
+        Assert.False(route.gameObject.activeSelf);
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+        Assert.True(RunUntil(() => !shop.gameObject.activeInHierarchy && panel.transform.Find("MasterInfo").gameObject.activeInHierarchy, 10), "back on the panel");
+        Click(panel.transform.Find("MasterInfo/Tabs/AwakeningTab"));
+        Assert.True(page.Find("NoMax/Go/On").gameObject.activeInHierarchy);
 
         // Its button awakens him one step, for the gold: the awakening's effect shows the mate and his step until its OK;
         // the page shows the awakening at its top.
@@ -480,6 +500,18 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(items[0].transform.Find("Recent").gameObject.activeSelf);
         // The book shows what can be had; the player owns no such sword.
         Assert.Equal(0, Count(SixthGradeSword));
+
+        // Each hero tab, touched, shows the weapons of its hero's class.
+        Func<string, IEnumerable<string>> tab = hero =>
+        {
+            UICamera.currentTouch = new UICamera.MouseOrTouch { current = book.transform.Find("Heroes/" + hero).gameObject };
+            Click(UICamera.currentTouch.current);
+            UICamera.currentTouch = null;
+            return book.transform.Find("Panel/Grid").GetComponentsInChildren<EquipmentBook_GridItem>().Select(i => Text(i, "Name"));
+        };
+        Assert.Equal(new[] { "Irene's weapon of the sixth grade" }, tab("Irene"));
+        Assert.Equal(new[] { "Leah's weapon of the sixth grade" }, tab("Leah"));
+        Assert.Equal(new[] { "Sword of the sixth grade" }, tab("Kei"));
         BackToLobby();
     }
 
