@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's devices: Input (no device is attached: nothing is touched, the
 // mouse rests at the origin, a key is pressed only by the stand-in's caller), Screen, SystemInfo,
-// Handheld, TouchScreenKeyboard.
+// Handheld, TouchScreenKeyboard (its text is typed only by the stand-in's caller).
 using System;
 
 namespace UnityEngine
@@ -111,17 +111,21 @@ namespace UnityEngine
         public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { return false; }
     }
 
-    /// <summary>The on-screen keyboard: there is no touch screen, so it opens already done with the text it was given.</summary>
+    /// <summary>The on-screen keyboard: there is no touch screen, so the last one opened takes the text that the stand-in's
+    /// caller types (Type), as a player would, and is done.</summary>
     public class TouchScreenKeyboard
     {
+        static TouchScreenKeyboard s_open;
         public string text { get; set; }
         public bool active { get; set; }
-        public bool done { get { return true; } }
+        public bool done { get; private set; }
         public bool wasCanceled { get { return false; } }
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "")
         {
-            return new TouchScreenKeyboard { text = text ?? "" };
+            return s_open = new TouchScreenKeyboard { text = text ?? "", active = true };
         }
+        /// <summary>The caller types the text on the open keyboard and presses done: it is done in the next frame.</summary>
+        public static void Type(string typed) { s_open.text = typed; s_open.done = true; }
     }
 
     public static class ColorUtility
