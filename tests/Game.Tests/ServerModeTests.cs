@@ -4,7 +4,10 @@ using UnityEngine;
 using Xunit;
 using static LobbyFixture;
 
-/// <summary>A client in the real network mode (RealLobbyFixture, its guest), against the servers on this machine, as a player clicks.</summary>
+/// <summary>A client in the real network mode (RealLobbyFixture, its guest), against the servers on this machine, as a player clicks.
+/// The tests run in the order of their names: the guild played to its leader's banishment (after which he may join again)
+/// before the guild disbanded (after which he may join or found none for a day).</summary>
+[TestCaseOrderer("ArenaTests+ByName", "Game.Tests")]
 public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
 {
     readonly RealLobbyFixture m_lobby;
@@ -186,7 +189,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
     }
 
     [Fact]
-    public void AGuildFoundOnTheListIsAppliedToAndCancelledThenAGuildFoundedWithAnEmblemAcceptsAnotherPlayerPromotesHimAndGainsADonationAndASkill()
+    public void AGuildFoundOnTheListIsAppliedToAndCancelledThenAGuildFoundedWithAnEmblemAcceptsAnotherPlayerPromotesHimGainsADonationAndASkillChangesItsNoticeAndEmblemSortsItsMembersAndHandsOverToTheOtherWhoBanishesTheOldMaster()
     {
         using (var other = new OtherDevice<GameDevice>("guild device"))
         {
@@ -333,8 +336,122 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.Equal("0", skills.Find("Remained").GetComponent<UILabel>().text);
             Assert.Equal("1", skills.GetComponentInChildren<Ui_GuildSkill_GridItem>().transform.Find("Icon1/CurLevel").GetComponent<UILabel>().text);
 
+            // The notice typed on the touch keyboard and posted: the member reads it (and gains his attendance's 100 exp).
+            Click(guild.transform.Find("Member/Tabs/InfoOff"));
+            Click(info.Find("EditNotice"));
+            MessageBox_EventHandler post = BoxAfter(() => TouchScreenKeyboard.Type("Raid at nine"), "Pf_Gui_MessageBox_OKCANCEL");
+            Assert.Equal("Post this notice to the guild?", Text(post, "Text"));
+            Click(post.transform.Find("OK"));
+            Assert.True(RunUntil(() => PassingMessage("The guild notice is changed."), 10), "the notice's message");
+            Assert.Equal("Raid at nine", Text(info, "Notice"));
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.RefreshGuild()));
+            Assert.Equal("Raid at nine", other.Client.GuildNotice);
+
+            // The emblem picker marks the guild's emblem; the first one is chosen instead.
+            Click(info.Find("EditEmblem"));
+            Transform picker = info.Find("ChangeEmblem");
+            emblems = picker.GetComponentsInChildren<Ui_GuildEmblem_GridItem>();
+            Assert.Equal(2, emblems.Length);
+            Assert.True(emblems[1].transform.Find("Selected").gameObject.activeSelf);
+            Click(emblems[0]);
+            Click(picker.Find("Apply"));
+            Assert.True(RunUntil(() => !picker.gameObject.activeSelf, 10), "the emblem changed");
+            Assert.Equal("Guild_Emblem_01", info.Find("Emblem").GetComponent<UISprite>().spriteName);
+
+            // Ascending by donation; the sort menu chooses the rank; descending again.
+            Click(guild.transform.Find("Member/Tabs/MemberListOff"));
+            string master = m_lobby.RealNickname + " Master 200", subMaster = otherNickname + " Sub master 100";
+            Assert.Equal(new[] { master, subMaster }, rows());
+            Click(members.Find("Sort/Descend"));
+            Assert.Equal(new[] { subMaster, master }, rows());
+            Click(members.Find("Sort/Using"));
+            Click(members.Find("Sort/Menu/NotUsing2"));
+            Assert.Equal("Rank", Text(members, "Sort/Using/Label"));
+            Click(members.Find("Sort/Ascend"));
+            Assert.Equal(new[] { master, subMaster }, rows());
+
+            // He hands the guild over to the other, who banishes him: he is told so when he opens the guild, and is out of it.
+            Click(members.GetComponentsInChildren<Ui_GuildMember_GridItem>()[1]);
+            Click(members.Find("Detail/Delegate"));
+            Assert.Equal("Hand over the guild to " + otherNickname + "?", Text(members, "Detail/DelegatePopup/Text"));
+            Click(members.Find("Detail/DelegatePopup/OK"));
+            Assert.True(RunUntil(() => PassingMessage(otherNickname + " is now the guild master."), 10), "the hand over's message");
+            Assert.True(RunUntil(() => rows().SequenceEqual(new[] { otherNickname + " Master 100", m_lobby.RealNickname + " Member 200" }), 10), "the new master");
+            string uuid = BaseManager<ClientGuildManager>.Instance.MyMemberData.RepresentInfo.UUID;
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            Assert.True(RunUntil(() => !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed again");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.Banish(uuid)));
+            Click(Lobby.transform.Find("Guild"));
+            Assert.True(RunUntil(() => guild.transform.Find("Notice/Banished").gameObject.activeInHierarchy, 10), "the banished notice");
+            Click(guild.transform.Find("Notice/Banished/OK"));
+            Assert.True(RunUntil(() => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy, 10), "out of the guild");
+
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
             Assert.True(RunUntil(() => guild == null || !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed");
+        }
+    }
+
+    [Fact]
+    public void AGuildHandedOverToThePlayerRefusesHisLeavingWhileTheOldMasterRemainsThenHeBanishesHimAndDisbandsItAlone()
+    {
+        using (var other = new OtherDevice<GameDevice>("guild member device"))
+        {
+            string otherNickname = "M" + m_lobby.RealNickname.Substring(1), guildName = "D" + m_lobby.RealNickname.Substring(1, 8);
+            other.Client.LogIn("guildmember-" + m_lobby.RealPlayerId, otherNickname);
+            Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the other's game login");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
+
+            // The other's guild takes him at once (its join rule is auto), and the other hands it over to him.
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.FoundGuild(guildName)));
+            ePacketResult applied = (ePacketResult)(-1);
+            BaseManager<NetworkManager>.Instance.SendGuildApply(guildName, body => applied = Self.DATA_SET.LastPacketResult);
+            Assert.True(other.RunUntil(() => applied != (ePacketResult)(-1), 10), "the application's answer");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, applied);
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.RefreshGuild()));
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.HandOver(m_lobby.RealNickname)));
+
+            // The guild tells him his new rank.
+            Click(Lobby.transform.Find("Guild"));
+            Ui_GuildEventHandler guild = WaitFor<Ui_GuildEventHandler>("guild");
+            Assert.True(RunUntil(() => guild.transform.Find("Notice/RankChanged").gameObject.activeInHierarchy, 10), "the rank's notice");
+            Assert.Equal("Your guild rank is now Master.", Text(guild, "Notice/RankChanged/Text"));
+            Click(guild.transform.Find("Notice/RankChanged/OK"));
+            Transform info = guild.transform.Find("Member/Info");
+            Assert.True(RunUntil(() => info.gameObject.activeInHierarchy, 10), "guild info");
+            Assert.Equal("2 / 20", Text(info, "Members"));
+
+            // The master may not leave while a member remains.
+            Click(info.Find("Quit"));
+            Assert.Equal("Leave the guild?", Text(info, "ConfirmQuit/Title"));
+            MessageBox_EventHandler refusal = BoxAfter(() => Click(info.Find("ConfirmQuit/OK")), "Pf_Gui_MessageBox_OK");
+            Assert.Equal("The guild master cannot leave while members remain: hand over the guild first.", Text(refusal, "Text"));
+            Click(refusal.transform.Find("OK"));
+            Assert.False(info.Find("ConfirmQuit").gameObject.activeSelf);
+
+            // He banishes the old master.
+            Click(guild.transform.Find("Member/Tabs/MemberListOff"));
+            Transform members = guild.transform.Find("Member/MemberList");
+            Click(members.GetComponentsInChildren<Ui_GuildMember_GridItem>().Single(r => Text(r, "Nickname") == otherNickname));
+            Click(members.Find("Detail/Banish"));
+            Assert.Equal("Banish " + otherNickname + " from the guild?", Text(members, "Detail/BanishPopup/Text"));
+            Click(members.Find("Detail/BanishPopup/OK"));
+            Assert.True(RunUntil(() => PassingMessage(otherNickname + " was banished from the guild."), 10), "the banishment's message");
+
+            // Opened again, his guild has him alone: he disbands it, and its notice closes the window.
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            Assert.True(RunUntil(() => !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed");
+            Click(Lobby.transform.Find("Guild"));
+            Assert.True(RunUntil(() => guild.gameObject.activeInHierarchy && info.gameObject.activeInHierarchy, 10), "guild info again");
+            Assert.Equal("1 / 20", Text(info, "Members"));
+            Click(info.Find("Disperse"));
+            Assert.Equal("Disband the guild?", Text(info, "ConfirmDisperse/Text1"));
+            Click(info.Find("ConfirmDisperse/OK"));
+            Assert.True(RunUntil(() => info.Find("NoticeDisperse").gameObject.activeSelf, 10), "the disband's notice");
+            Assert.Equal("The guild is disbanded.", Text(info, "NoticeDisperse/Text1"));
+            Assert.False(info.Find("ConfirmDisperse").gameObject.activeSelf);
+            Click(info.Find("NoticeDisperse/OK"));
+            Assert.True(RunUntil(() => !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed again");
+            Assert.False(BaseManager<ClientGuildManager>.Instance.IsGuildExist());
         }
     }
 
@@ -377,6 +494,18 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
         public void ApplyToGuild(string guildName) { BaseManager<NetworkManager>.Instance.SendGuildApply(guildName); }
 
         public void FoundGuild(string guildName) { BaseManager<NetworkManager>.Instance.SendGuildFoundation(1, guildName); }
+
+        public void RefreshGuild() { BaseManager<NetworkManager>.Instance.SendGuildInfoRefresh(); }
+
+        public string GuildNotice { get { return BaseManager<ClientGuildManager>.Instance.MyGuildData.Notice; } }
+
+        public void Banish(string uuid) { BaseManager<NetworkManager>.Instance.SendGuildMemberBanish(uuid); }
+
+        public void HandOver(string nickname)
+        {
+            GuildMemberData member = BaseManager<ClientGuildManager>.Instance.MyGuildData.MemberList.Values.Single(m => m.RepresentInfo.VIEW_NICKNAME == nickname);
+            BaseManager<NetworkManager>.Instance.SendGuildMasterChange(member.RepresentInfo.UUID);
+        }
 
         public void AskForApproval() { BaseManager<NetworkManager>.Instance.SendGuildJoinRuleChange((int)eGuildMemberJoinRule.Approval, 1); }
 
