@@ -37,7 +37,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
-    public void TheWeeklyWorldBossIsFoughtFromTheModeListUnderAutoBattleItsDamageKeptAndItsUsedEntryBoughtBackForCrystals()
+    public void TheWeeklyWorldBossIsFoughtFromTheModeListWithTheTowersBuffUnderAutoBattleItsDamageKeptAndItsUsedEntryBoughtBackForCrystals()
     {
         BackToLobby();
         UI_WeeklyWorldBoss_StageInfo_EventHandler info = OpenWeeklyBoss();
@@ -48,7 +48,16 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         UI_WorldBoss_Decksetting_EventHandler deck = WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck");
         Assert.Equal(eCampIndexType.CAMP_INDEX_WORLD_BOSS_1, deck.CAMP_INDEX);
         Click(deck.transform.Find("Start"));
-        StoryStageTests.AutoBattle(StoryStageTests.Playing());
+        GameGUI gui = StoryStageTests.Playing();
+
+        // The ally tower's buff panel offers its three buffs; the attack one is cast by the tower.
+        Transform buffs = gui.transform.Find("WorldBossSkillHelper");
+        Assert.True(RunUntil(() => buffs.gameObject.activeSelf, 5), "the tower's buffs were not offered");
+        GameCharacter tower = BaseManager<CharacterManager>.Instance.GetTower();
+        Assert.Equal("weekly_attack_buff", buffs.Find("Attack").GetComponent<UISprite>().spriteName);
+        Click(buffs.Find("Attack"));
+        Assert.True(RunUntil(() => ((HaObject)tower.Parent).FactorTable.GetValue(eGrowStatusType.CHA_DAMAGE) == 200f, 5), "the attack buff was not cast");
+        StoryStageTests.AutoBattle(gui);
         Assert.Equal(1, Self.STAGE_INFO.GetTotalWeeklyBossJoinCount(WeeklyBoss));
 
         // The boss outlasts the hero: the boss's HP left is kept by the server.
