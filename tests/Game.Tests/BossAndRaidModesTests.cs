@@ -37,13 +37,24 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
-    public void TheWeeklyWorldBossIsFoughtFromTheModeListWithTheTowersBuffUnderAutoBattleItsDamageKeptAndItsUsedEntryBoughtBackForCrystals()
+    public void TheWeeklyWorldBossShowsEachGradesRewardIsFoughtFromTheModeListWithTheTowersBuffUnderAutoBattleItsDamageKeptAndItsUsedEntryBoughtBackForCrystals()
     {
         BackToLobby();
         UI_WeeklyWorldBoss_StageInfo_EventHandler info = OpenWeeklyBoss();
         Assert.Equal("Entries reset every week", Text(info, "RestTime"));
         Assert.True(RunUntil(() => Text(info, "StageName") == "Weekly Boss", 5), "the stage info's name");
         Assert.Equal("Every play takes the boss HP lower.", Text(info, "Tip"));
+
+        // The reward tab: each season grade's reward, the highest first.
+        Click(info.transform.Find("RewardTab"));
+        UI_WorldBoss_RewardPopup_GridItem_EventHandler[] grades = info.GetComponentsInChildren<UI_WorldBoss_RewardPopup_GridItem_EventHandler>();
+        Assert.Equal(2, grades.Length);
+        Assert.Equal("Season ranks 1 to 10", Text(grades[0], "Tooltip"));
+        Assert.Equal("100", Text(grades[0], "Reward1/Count"));
+        Assert.Equal("5,000", Text(grades[0], "Reward2/Count"));
+        Assert.Equal("Every other player of the season", Text(grades[1], "Tooltip"));
+        Assert.Equal("1,000", Text(grades[1], "Reward1/Count"));
+        Assert.False(grades[1].transform.Find("Reward2").gameObject.activeSelf);
         Click(info.transform.Find("DeckSetting"));
         UI_WorldBoss_Decksetting_EventHandler deck = WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck");
         Assert.Equal(eCampIndexType.CAMP_INDEX_WORLD_BOSS_1, deck.CAMP_INDEX);
