@@ -125,7 +125,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
-    public void OnceThePrisonsFirstFloorIsClearedTheRaidListIsEmptyUntilAStageDiscoversAnEmergenceRaidWhoseBossIsFoughtFromTheRaidListAndWhosePauseEndsThePlayWithNoDamage()
+    public void OnceThePrisonsFirstFloorIsClearedTheRaidListIsEmptyUntilAStageDiscoversAnEmergenceRaidWhoseInfoListsItsRewardsWhoseBossIsFoughtFromTheRaidListAndWhosePauseEndsThePlayWithNoDamage()
     {
         BackToLobby();
         try
@@ -173,6 +173,19 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Click(raid.transform.Find("Info"));
             UI_Emergence_Raid_Info_EventHandler info = WaitFor<UI_Emergence_Raid_Info_EventHandler>("raid's info");
             Assert.Empty(info.GetComponentsInChildren<UI_Emergence_Raid_Info_RankingGridItem_EventHandler>());
+
+            // Its rewards, the top damage's then the discoverer's; a reward's click opens its item's info.
+            UI_Emergence_Raid_Info_Reward_GridItem_EventHandler[] rewards = info.GetComponentsInChildren<UI_Emergence_Raid_Info_Reward_GridItem_EventHandler>();
+            Assert.Equal(2, rewards.Length);
+            Assert.Equal("Most damage", Text(rewards[0], "Tooltip"));
+            Assert.Equal("x50", Text(rewards[0], "Count"));
+            Assert.Equal("Discoverer", Text(rewards[1], "Tooltip"));
+            Assert.Equal("x100", Text(rewards[1], "Count"));
+            Click(rewards[1].transform);
+            StageInfo_ItemPopupInfo_EventHandler item = WaitFor<StageInfo_ItemPopupInfo_EventHandler>("the reward's info");
+            Assert.Equal("Gold", Text(item, "Name"));
+            Click(item.transform.Find("Close"));
+            Assert.True(RunUntil(() => item == null, 5), "the reward's info stayed");
             Click(info.transform.Find("Close"));
             Assert.True(RunUntil(() => info == null || !info.gameObject.activeInHierarchy, 5), "the raid's info stayed");
 
