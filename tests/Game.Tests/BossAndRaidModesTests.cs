@@ -37,18 +37,38 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
-    public void TheWeeklyWorldBossIsFoughtFromTheModeListUnderAutoBattleItsDamageKeptAndItsUsedEntryBoughtBackForCrystals()
+    public void TheWeeklyWorldBossShowsEachGradesRewardIsFoughtFromTheModeListWithTheTowersBuffUnderAutoBattleItsDamageKeptAndItsUsedEntryBoughtBackForCrystals()
     {
         BackToLobby();
         UI_WeeklyWorldBoss_StageInfo_EventHandler info = OpenWeeklyBoss();
         Assert.Equal("Entries reset every week", Text(info, "RestTime"));
         Assert.True(RunUntil(() => Text(info, "StageName") == "Weekly Boss", 5), "the stage info's name");
         Assert.Equal("Every play takes the boss HP lower.", Text(info, "Tip"));
+
+        // The reward tab: each season grade's reward, the highest first.
+        Click(info.transform.Find("RewardTab"));
+        UI_WorldBoss_RewardPopup_GridItem_EventHandler[] grades = info.GetComponentsInChildren<UI_WorldBoss_RewardPopup_GridItem_EventHandler>();
+        Assert.Equal(2, grades.Length);
+        Assert.Equal("Season ranks 1 to 10", Text(grades[0], "Tooltip"));
+        Assert.Equal("100", Text(grades[0], "Reward1/Count"));
+        Assert.Equal("5,000", Text(grades[0], "Reward2/Count"));
+        Assert.Equal("Every other player of the season", Text(grades[1], "Tooltip"));
+        Assert.Equal("1,000", Text(grades[1], "Reward1/Count"));
+        Assert.False(grades[1].transform.Find("Reward2").gameObject.activeSelf);
         Click(info.transform.Find("DeckSetting"));
         UI_WorldBoss_Decksetting_EventHandler deck = WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck");
         Assert.Equal(eCampIndexType.CAMP_INDEX_WORLD_BOSS_1, deck.CAMP_INDEX);
         Click(deck.transform.Find("Start"));
-        StoryStageTests.AutoBattle(StoryStageTests.Playing());
+        GameGUI gui = StoryStageTests.Playing();
+
+        // The ally tower's buff panel offers its three buffs; the attack one is cast by the tower.
+        Transform buffs = gui.transform.Find("WorldBossSkillHelper");
+        Assert.True(RunUntil(() => buffs.gameObject.activeSelf, 5), "the tower's buffs were not offered");
+        GameCharacter tower = BaseManager<CharacterManager>.Instance.GetTower();
+        Assert.Equal("weekly_attack_buff", buffs.Find("Attack").GetComponent<UISprite>().spriteName);
+        Click(buffs.Find("Attack"));
+        Assert.True(RunUntil(() => ((HaObject)tower.Parent).FactorTable.GetValue(eGrowStatusType.CHA_DAMAGE) == 200f, 5), "the attack buff was not cast");
+        StoryStageTests.AutoBattle(gui);
         Assert.Equal(1, Self.STAGE_INFO.GetTotalWeeklyBossJoinCount(WeeklyBoss));
 
         // The boss outlasts the hero: the boss's HP left is kept by the server.
@@ -105,7 +125,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
-    public void OnceThePrisonsFirstFloorIsClearedTheRaidListIsEmptyUntilAStageDiscoversAnEmergenceRaidWhoseBossIsFoughtFromTheRaidListAndWhosePauseEndsThePlayWithNoDamage()
+    public void OnceThePrisonsFirstFloorIsClearedTheRaidListIsEmptyUntilAStageDiscoversAnEmergenceRaidWhoseInfoListsItsRewardsWhoseBossIsFoughtFromTheRaidListAndWhosePauseEndsThePlayWithNoDamage()
     {
         BackToLobby();
         try
@@ -153,6 +173,19 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Click(raid.transform.Find("Info"));
             UI_Emergence_Raid_Info_EventHandler info = WaitFor<UI_Emergence_Raid_Info_EventHandler>("raid's info");
             Assert.Empty(info.GetComponentsInChildren<UI_Emergence_Raid_Info_RankingGridItem_EventHandler>());
+
+            // Its rewards, the top damage's then the discoverer's; a reward's click opens its item's info.
+            UI_Emergence_Raid_Info_Reward_GridItem_EventHandler[] rewards = info.GetComponentsInChildren<UI_Emergence_Raid_Info_Reward_GridItem_EventHandler>();
+            Assert.Equal(2, rewards.Length);
+            Assert.Equal("Most damage", Text(rewards[0], "Tooltip"));
+            Assert.Equal("x50", Text(rewards[0], "Count"));
+            Assert.Equal("Discoverer", Text(rewards[1], "Tooltip"));
+            Assert.Equal("x100", Text(rewards[1], "Count"));
+            Click(rewards[1].transform);
+            StageInfo_ItemPopupInfo_EventHandler item = WaitFor<StageInfo_ItemPopupInfo_EventHandler>("the reward's info");
+            Assert.Equal("Gold", Text(item, "Name"));
+            Click(item.transform.Find("Close"));
+            Assert.True(RunUntil(() => item == null, 5), "the reward's info stayed");
             Click(info.transform.Find("Close"));
             Assert.True(RunUntil(() => info == null || !info.gameObject.activeInHierarchy, 5), "the raid's info stayed");
 
