@@ -1043,7 +1043,8 @@ public class BaseSwapCharacter : BaseObject
 	
 
 	/// <summary>
-	/// Loads the player's chosen skill-tree skills into the character. Groups 1 to 3 fill "use"
+	/// Loads the character's reserve skills (his RESERVE_SKILL list, the two manual skills' buttons) and the
+	/// player's chosen skill-tree skills into the character. Groups 1 to 3 fill "use"
 	/// slots 0 to 2, and the added skills from all three groups share one running index. Example:
 	/// group 1 adds 2 and group 3 adds 1, giving add slots 0, 1 and 2.
 	/// </summary>
@@ -1060,6 +1061,8 @@ public class BaseSwapCharacter : BaseObject
 			return;
 		}
 		List<string> listReserveSkill = currentData.GetListString(eCharacterSkillProperty.RESERVE_SKILL);
+		for (int i = 0; i < listReserveSkill.Count; ++i)
+			gameCharacter.SetReserveSkill(System.Convert.ToInt32(listReserveSkill[i]));
 		List<SkillTreeTemplate> templateSkillActiveSkill = BaseManager<SkillTreeTemplateManager>.Instance.GetSkillTreeTemplates(gameCharacter.TreeIndex, 1);
 		List<SkillTreeTemplate> templateSkillActiveSkill2 = BaseManager<SkillTreeTemplateManager>.Instance.GetSkillTreeTemplates(gameCharacter.TreeIndex, 2);
 		List<SkillTreeTemplate> templateSkillActiveSkill3 = BaseManager<SkillTreeTemplateManager>.Instance.GetSkillTreeTemplates(gameCharacter.TreeIndex, 3);

@@ -1786,7 +1786,7 @@ public class GameCharacter : BaseObject
 
 	public void	SetReserveSkill( int nReserveSkill , int nSkillLevel = 1 )
 	{
-		string tagIndex1 = "RESERVE_" + nReserveSkill.ToString();
+		string tagIndex1 = "RESERVE_" + m_nReserveSkillDataCount.ToString() + "_0";
 
 		SkillInstance	instance = AddSkillInstance( nReserveSkill, true );
 		if( instance != null )

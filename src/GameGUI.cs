@@ -345,6 +345,9 @@ public class GameGUI : CacheObject
             if (m_maincharacter == null)
             {
                 m_maincharacter = BaseManager<SwapCharacterManager>.Instance.GetCurrentMainCharacter(BaseManager<UserManager>.Instance.SELF_LOGIN_ID);
+                // The team's subs load after the main character: the GUI waits for the whole formation, as its spawn does.
+                if (m_maincharacter != null && m_maincharacter.SwapObject.IS_LOAD_FORMATION == false)
+                    m_maincharacter = null;
                 if (m_maincharacter != null)
                     _InitStart();
             }
@@ -1628,7 +1631,7 @@ public class GameGUI : CacheObject
         if (instance == null || instance.GetRestCooltime() != 0f)
             return;
 
-        BaseManager<StateManager>.Instance.NotifyUIEvent(eUIEvent.E_UI_GAME_RESERVE_SKILL_BUTTON1);
+        BaseManager<StateManager>.Instance.NotifyUIEvent(eUIEvent.E_UI_GAME_RESERVE_SKILL_BUTTON1, instance);
     }
 
     public void OnClickActiveRush2()
@@ -1642,7 +1645,7 @@ public class GameGUI : CacheObject
         if (instance == null || instance.GetRestCooltime() != 0f)
             return;
 
-        BaseManager<StateManager>.Instance.NotifyUIEvent(eUIEvent.E_UI_GAME_RESERVE_SKILL_BUTTON2);
+        BaseManager<StateManager>.Instance.NotifyUIEvent(eUIEvent.E_UI_GAME_RESERVE_SKILL_BUTTON2, instance);
     }
 
     public void ClickSkillToggleButton()

@@ -1,4 +1,4 @@
-// Stands in for NGUI (UIEventTrigger): runs delegates when its object is clicked.
+// Stands in for NGUI (UIEventTrigger): runs delegates when its object is clicked, pressed or released.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,12 +8,18 @@ public class UIEventTrigger : MonoBehaviour
     public static UIEventTrigger current;
 
     public List<EventDelegate> onClick = new List<EventDelegate>();
+    public List<EventDelegate> onPress = new List<EventDelegate>();
+    public List<EventDelegate> onRelease = new List<EventDelegate>();
 
-    void OnClick()
+    void OnClick() { Run(onClick); }
+
+    void OnPress(bool pressed) { Run(pressed ? onPress : onRelease); }
+
+    void Run(List<EventDelegate> delegates)
     {
         if (current != null || !enabled) return;
         current = this;
-        try { EventDelegate.Execute(onClick); }
+        try { EventDelegate.Execute(delegates); }
         finally { current = null; }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's physics: there is no physics world, so raycasts hit nothing;
-// colliders and rigidbodies keep what the code sets and reads back.
+// Stand-in for the Unity engine's physics: there is no simulation; a raycast meets the enabled colliders of the
+// layers asked for by their bounds; colliders and rigidbodies keep what the code sets and reads back.
 using System;
 using System.Collections.Generic;
 
@@ -50,8 +50,30 @@ namespace UnityEngine
                 return new Bounds(transform.TransformPoint(LocalCenter), new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
             }
         }
-        /// <summary>No physics world: a ray meets no collider.</summary>
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
+        /// <summary>The ray's entry into the collider's bounds within the distance (a ray that starts inside meets nothing, as in the engine).</summary>
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = new RaycastHit();
+            Bounds b = bounds;
+            Vector3 min = b.center - b.size * 0.5f, max = b.max;
+            float near = 0f, far = maxDistance;
+            int axis = -1;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = ray.origin[i], d = ray.direction[i];
+                if (d == 0f) { if (o < min[i] || o > max[i]) return false; continue; }
+                float t1 = (min[i] - o) / d, t2 = (max[i] - o) / d;
+                if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+                if (t1 > near) { near = t1; axis = i; }
+                far = Math.Min(far, t2);
+                if (near > far) return false;
+            }
+            if (axis < 0) return false;
+            Vector3 normal = Vector3.zero;
+            normal[axis] = ray.direction[axis] > 0f ? -1f : 1f;
+            hitInfo = new RaycastHit { point = ray.GetPoint(near), normal = normal, collider = this };
+            return true;
+        }
     }
     public class BoxCollider : Collider
     {
@@ -119,13 +141,26 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Scene queries: there is no physics world, so nothing is hit.</summary>
+    /// <summary>Scene queries: a ray meets the enabled colliders of the shown objects on the layers of the mask.</summary>
     public static class Physics
     {
         static readonly HashSet<int> s_ignored = new HashSet<int>();
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return new RaycastHit[0]; }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask);
+            hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
+            return hits.Length > 0;
+        }
+        /// <summary>The hits, nearest first.</summary>
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
+        {
+            var hits = new List<RaycastHit>();
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, out RaycastHit hit, maxDistance)) hits.Add(hit);
+            hits.Sort((a, b) => Vector3.Distance(ray.origin, a.point).CompareTo(Vector3.Distance(ray.origin, b.point)));
+            return hits.ToArray();
+        }
         public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
         {
