@@ -329,11 +329,11 @@ public class LobbyFixture : IDisposable
         EngineLoop.RunFrame();
     }
 
-    /// <summary>A player's tap on a pressed-and-released widget: NGUI's camera sends OnPress down and up with the touch.</summary>
-    public static void Tap(Component widget)
+    /// <summary>A player's tap on a pressed-and-released widget (at the screen's point): NGUI's camera sends OnPress down and up with the touch.</summary>
+    public static void Tap(Component widget, Vector2 point = default)
     {
         Assert.True(widget.gameObject.activeInHierarchy, widget.name + " is not shown");
-        UICamera.currentTouch = new UICamera.MouseOrTouch { current = widget.gameObject };
+        UICamera.currentTouch = new UICamera.MouseOrTouch { current = widget.gameObject, pos = point };
         widget.SendMessage("OnPress", true);
         widget.SendMessage("OnPress", false);
         UICamera.currentTouch = null;

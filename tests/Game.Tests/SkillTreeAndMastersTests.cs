@@ -216,7 +216,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     /// The mate, summoned for its stones through the virtual server's summon packet (the masters' panel of a player who
     /// owns no master picks none and lists none; MasterSummonTests summons him by click for one who owns another).
     /// </summary>
-    static CharacterInstanceData OwnedMate()
+    internal static CharacterInstanceData OwnedMate()
     {
         if (Self.Character_Instance.GetCharacterData(Mate) == null)
         {

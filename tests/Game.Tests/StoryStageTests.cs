@@ -123,6 +123,13 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Assert.Equal(1, Played(1).CLEAR_COUNT);
         Assert.Equal(3, Played(1).STAR_COUNT);
         Assert.Equal(gold + 100, Count(Gold));
+        // The statistics: the hero's row, whose damage is the monster's life; their OK closes them.
+        Click(result.transform.Find("Result/Panel/Buttons/Statistics"));
+        UI_Result_CharacterFactorView_Grid_EventHandler row = Assert.Single(result.transform.Find("Result/Factor/Grid").GetComponentsInChildren<UI_Result_CharacterFactorView_Grid_EventHandler>());
+        Assert.Equal("Icon_Kei", row.transform.Find("Icon").GetComponent<UISprite>().spriteName);
+        Assert.Equal("300", Text(row, "Damage"));
+        Click(result.transform.Find("Result/Factor/OK"));
+        Assert.False(result.transform.Find("Result/Factor").gameObject.activeSelf);
         // The first clear's reward shows first (its crystals wait in the post box), then the additional reward's choice.
         Popup_FirstRewardItem_EventHandler firstReward = WaitFor<Popup_FirstRewardItem_EventHandler>("first clear's reward", 10);
         Assert.Single(firstReward.GetComponentsInChildren<FirstRewardGridItem>());
@@ -317,6 +324,102 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
             RepeatBattle.FlushRepeatData();
             if (Count(Stamina) < 10)
                 Make(Stamina, 10);
+        }
+    }
+
+    /// <summary>
+    /// The battle screen's buttons in a play of stage 2 with the mate, the player's master, put into the camp from the deck's
+    /// list: the team's order (the mate picked, then a touch on the field sends him there), the masters' auto skills (the
+    /// mate casts his), the hero's two skills, the master's call (back into the formation, then its cooldown), the camera's
+    /// distance and the x2 speed; each put back as it was, the pause leaves the play unfinished.
+    /// </summary>
+    [Fact]
+    public void TheBattleScreensButtonsOrderTheTeamTurnTheMastersAutoOnCastTheHerosSkillsCallTheMasterAndSpeedTheGame()
+    {
+        SkillTreeAndMastersTests.OwnedMate();
+        CampDataInfo camp = Self.SwapDataInfo.GetCamp(BaseManager<StageTemplateManager>.Instance.GetStage(1, 1, 2).CAMP_INDEX);
+        try
+        {
+            WorldMapDeckSetting_EventHandler deck = OpenDeck(2);
+            DeckSetting_MasterGridItem_EventHandler listed = null;
+            Assert.True(RunUntil(() => (listed = deck.transform.Find("MasterList/Grid").GetComponentInChildren<DeckSetting_MasterGridItem_EventHandler>()) != null, 5), "the mate in the deck's list");
+            Tap(listed);
+            Assert.True(deck.transform.Find("Formation/Master1/Master").gameObject.activeSelf);
+            Click(deck.transform.Find("Start"));
+            GameGUI gui = Playing();
+            BaseSwapCharacter team = BaseManager<SwapCharacterManager>.Instance.GetMainSwap(BaseManager<UserManager>.Instance.SELF_LOGIN_ID);
+            GameCharacter hero = team.GetCurrentSwapCharacter(), mate = team.GetSubCharacter()[0];
+            BaseAI heroAI = BaseManager<CharacterManager>.Instance.MainCharacter.AI;
+            Transform mateBody = mate.Parent.SelfTransform;
+
+            // The order's switch shows the team's slots, the hero's and the mate's; the mate's slot picks him, and a touch
+            // on the field (its left) sends him there.
+            Click(gui.transform.Find("OrderOff"));
+            Assert.True(gui.transform.Find("OrderOn").gameObject.activeSelf);
+            Assert.Equal(new[] { "Sub1", "Main" }, System.Array.ConvertAll(gui.transform.Find("Order/Grid").GetComponentsInChildren<CharacterOrder_UI>(), s => s.name));
+            Click(gui.transform.Find("Order/Grid/Sub1"));
+            Assert.True(gui.transform.Find("Order/Grid/Sub1/Check").gameObject.activeSelf);
+            Vector3 place = mateBody.position;
+            Tap(Object.FindObjectOfType<GameGUI_Touch_EventHandler>(), new Vector2(0f, Screen.height * 0.45f));
+            Assert.False(gui.transform.Find("Order/Grid/Sub1/Check").gameObject.activeSelf);
+            Assert.True(RunUntil(() => mateBody.position.x < place.x - 1f, 5), "the mate did not go where the touch sent him");
+
+            // The hero's two skills, each cast by its button (the second once the first is over).
+            Click(gui.transform.Find("Skill1"));
+            Assert.True(RunUntil(() => hero.GetReserveSkill(0).GetRestCooltime() > 0f, 5), "the first skill was not cast");
+            Assert.True(RunUntil(() => heroAI.CurrentStatus != eAIStatus.E_AI_STATUS_SKILL, 5), "the first skill did not end");
+            Click(gui.transform.Find("Skill2"));
+            Assert.True(RunUntil(() => hero.GetReserveSkill(1).GetRestCooltime() > 0f, 5), "the second skill was not cast");
+
+            // The masters' auto, turned on in the auto panel and confirmed: the mate casts his skill.
+            Click(gui.transform.Find(gui.transform.Find("AutoOn").gameObject.activeInHierarchy ? "AutoOn" : "AutoOff"));
+            Assert.True(gui.transform.Find("Auto/MasterOff").gameObject.activeSelf);
+            Click(gui.transform.Find("Auto/Master"));
+            Assert.True(gui.transform.Find("Auto/Master/Check").gameObject.activeSelf);
+            Assert.False(gui.transform.Find("Auto/MasterOff").gameObject.activeSelf);
+            Click(gui.transform.Find("Auto/Confirm"));
+            Assert.True(RunUntil(() => mate.GetSocialSkill().GetRestCooltime() > 0f, 5), "the mate did not cast his skill");
+
+            // The master's call brings the mate back into his place in the formation, and shows its cooldown.
+            Vector3 formation = team.SWAP_POSITION.GetFormation(0).position;
+            System.Func<float> off = () => new Vector2(mateBody.position.x - formation.x, mateBody.position.z - formation.z).magnitude;
+            Assert.True(off() > 1f, "the mate stood in his place");
+            Click(gui.transform.Find("CallMaster"));
+            Assert.True(off() < 0.01f, "the mate was not called back");
+            UISprite cooldown = gui.transform.Find("CallMaster/Cooltime").GetComponent<UISprite>();
+            Assert.True(RunUntil(() => cooldown.fillAmount > 0f, 5), "the call's cooldown is not shown");
+
+            // The camera's button switches its distance, and back.
+            eCameraDistanceMode distance = CameraController.Instance.CAMERA_DISTANCE_MODE;
+            Click(gui.transform.Find("Camera"));
+            Assert.NotEqual(distance, CameraController.Instance.CAMERA_DISTANCE_MODE);
+            Click(gui.transform.Find("Camera"));
+            Assert.Equal(distance, CameraController.Instance.CAMERA_DISTANCE_MODE);
+
+            // The x2 speed doubles the game's time scale, and the pause keeps it: its Continue plays on at x2. Off again.
+            Click(gui.transform.Find("Speed/Off"));
+            Assert.Equal(2f, Time.timeScale);
+            Assert.True(gui.transform.Find("Speed/On").gameObject.activeSelf);
+            Click(gui.transform.Find("Pause"));
+            Click(WaitFor<Pause_Handler>("pause").transform.Find("Continue"));
+            Assert.True(RunUntil(() => Object.FindObjectOfType<Pause_Handler>() == null, 5), "the pause stayed");
+            Assert.Equal(2f, Time.timeScale);
+            Click(gui.transform.Find("Speed/On"));
+            Assert.Equal(1f, Time.timeScale);
+
+            // The masters' auto off again; the pause leaves the play.
+            Click(gui.transform.Find(gui.transform.Find("AutoOn").gameObject.activeInHierarchy ? "AutoOn" : "AutoOff"));
+            Click(gui.transform.Find("Auto/Master"));
+            Assert.True(gui.transform.Find("Auto/MasterOff").gameObject.activeSelf);
+            Click(gui.transform.Find("Auto/Confirm"));
+            Click(gui.transform.Find("Pause"));
+            Click(WaitFor<Pause_Handler>("pause").transform.Find("Exit"));
+            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10), "the world map again");
+        }
+        finally
+        {
+            // The other plays are the hero's alone.
+            camp.ClearSubCharacter();
         }
     }
 
