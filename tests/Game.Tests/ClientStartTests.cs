@@ -14,6 +14,7 @@ public class ClientStartTests
     public void TheFirstSceneStartsThePublisherWithNoOneSignedInInVirtualModeOnTheCdnOfTheSetting()
     {
         eGameMode gameMode = StateManager.GameMode;
+        ePublisherType publisher = PublisherManager.Instance.GetCurPublisherType();
         // The error report's dump server (host/dumpserver.py), which the client's log goes to on an exception.
         string root = ServerRunTests.Servers.Root, dumps = Path.Combine(root, "run/ftp/dump");
         if (Directory.Exists(dumps)) Directory.Delete(dumps, true);
@@ -52,6 +53,9 @@ public class ClientStartTests
             dump.WaitForExit();
             EngineLoop.LoadSceneNow("EmptyScene");
             StateManager.GameMode = gameMode;
+            // The publisher that the first scene started reads that scene's web server address, now gone: a manager that a
+            // later class makes would fail in its Init on it.
+            PublisherManager.Instance.SelectPublisher(publisher);
         }
     }
 
