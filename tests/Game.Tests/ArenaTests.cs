@@ -99,7 +99,7 @@ public class ArenaTests : IClassFixture<ArenaTests.ArenaLobbyFixture>
     /// <summary>From the lobby to the arena, by the lobby's mode button and the mode list's arena button.</summary>
     static UI_PVP_EventHandler OpenArena()
     {
-        Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_LOBBY && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby");
+        HeroPanelTests.WaitForLobby();
         Click(Lobby.transform.Find("ModeList"));
         UI_ModeList_EventHandler list = null;
         Assert.True(RunUntil(() => (list = UnityEngine.Object.FindObjectOfType<UI_ModeList_EventHandler>()) != null && list.gameObject.activeInHierarchy

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static LobbyFixture;
 
 /// <summary>
 /// The emergence raid in the virtual mode, on VirtualJobsTests' logged-in user: the virtual server

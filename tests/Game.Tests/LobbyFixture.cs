@@ -283,6 +283,9 @@ public class LobbyFixture : IDisposable
     /// <summary>The player himself, as the client knows him.</summary>
     public static UserManagerData Self { get { return UserManager.Instance.GetSelf(); } }
 
+    /// <summary>The client's network manager.</summary>
+    public static NetworkManager Net { get { return BaseManager<NetworkManager>.Instance; } }
+
     /// <summary>The lobby screen, and the side menu on it.</summary>
     public static UI_Lobby_EventHandler Lobby { get { return UI_Lobby_EventHandler.UI_LOBBY_EVENT; } }
 

@@ -10,8 +10,6 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
 {
     const int Gold = 1001, Crystal = 1002;
 
-    static NetworkManager Net { get { return BaseManager<NetworkManager>.Instance; } }
-
     /// <summary>The admin's cheat packet (what an operator sends), run until the virtual server has answered.</summary>
     static void Cheat(System.Func<bool> done, params string[] parsed)
     {
@@ -569,6 +567,6 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         // It closes itself; the result's lobby button takes the player back.
         Assert.True(RunUntil(() => effect == null, 10), "the effect closed");
         Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
-        Assert.True(RunUntil(() => StoryStageTests.InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
+        HeroPanelTests.WaitForLobby();
     }
 }

@@ -13,40 +13,8 @@ public class LobbyServicesTests
     const int Hero = 1, Crystal = 1002, SecretShopTicket = 1021, LuckyTicket = 1052;
     const string LuckyWheel = "SHOP_PROMOTION_LUCKY_WHEEL_TH";
 
-    static bool s_started;
-    static NetworkManager Net { get { return BaseManager<NetworkManager>.Instance; } }
-
-    /// <summary>As VirtualJobsTests.LoggedIn, for this fixture's user.</summary>
-    static void LoggedIn()
-    {
-        if (!s_started)
-        {
-            while (JSONDataStruct.LoadTextAssets().MoveNext()) { }
-            LogInRewardTemplate.LoadTemplateData();
-            GameEventTemplate.LoadTemplateData();
-            Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
-            s_started = true;
-            Net.VIRTUAL_SERVER.DATA_BASE.DeleteAll(PlayerID);
-        }
-        if (Net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == PlayerID && Self.Character_Instance.GetCharacterData(Hero) != null)
-            return;
-
-        ((IManagerEntity)BaseManager<UserManager>.Instance).ResetManager();
-        Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
-        // The title's end: network updates on (the virtual server's periodic checks among them), with a new start's
-        // connection flags, no scene change of an earlier class's pending and the lobby's time scale (the checks run on
-        // the game's time).
-        Net.RUN_UPDATE = true;
-        Net.InitializeConnectControlFlags();
-        BaseManager<StateManager>.Instance.IS_SCENE_CHANING = false;
-        Time.timeScale = 1f;
-        Net.RegisterTcp(eTCP_MessageType.NONE, BaseManager<StateManager>.Instance._OnReceivedTCPMessage);
-        if (Result(Call((t, m) => Net.SendLoginLobby(PlayerID, string.Empty, t, m))) == ePacketResult.PACKET_RESULT_NEW_ACCOUNT)
-            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendCreateAccount(PlayerID, string.Empty, "Lobbyist", t, m))));
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendLoginGame(PlayerID, "Lobbyist", 0, false, t, m))));
-        if (Self.Character_Instance.GetCharacterData(Hero) == null)
-            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendCharacterCreate(Hero, "Lobbyist", cb))));
-    }
+    /// <summary>VirtualJobsTests.LoggedIn, for this fixture's user.</summary>
+    static void LoggedIn() { VirtualJobsTests.LoggedIn(PlayerID, "Lobbyist"); }
 
     // ---- the roulette --------------------------------------------------------------------------------
 

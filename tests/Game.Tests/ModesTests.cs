@@ -32,7 +32,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
     {
         if (!InState(eStateType.E_STATE_TYPE_MODE_LIST))
         {
-            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby");
+            HeroPanelTests.WaitForLobby();
             Click(Lobby.transform.Find("ModeList"));
         }
         UI_ModeList_EventHandler list = null;
@@ -96,7 +96,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => rune == null || !rune.gameObject.activeInHierarchy, 5), "the infinite rune stayed");
         Assert.True(RunUntil(() => (list = Object.FindObjectOfType<UI_ModeList_EventHandler>()) != null && list.gameObject.activeInHierarchy, 5), "the mode list again");
         Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
+        HeroPanelTests.WaitForLobby();
     }
 
     [Fact]
@@ -211,7 +211,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal(gold + 100, Count(Gold));
         Assert.Equal(1, Played(second).CLEAR_COUNT);
         Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
-        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
+        HeroPanelTests.WaitForLobby();
     }
 
     [Fact]

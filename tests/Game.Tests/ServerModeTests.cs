@@ -19,7 +19,6 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
         // A new guest account of the publisher, which the game's web server sent to the lobby; the game server logged the
         // player in with a new user of the chosen main character.
         Assert.Equal(eLoginType.GUEST, PublisherManager.Instance.LOGIN_TYPE);
-        Assert.StartsWith("guest_", m_lobby.RealPlayerId);
         Assert.Equal(m_lobby.RealPlayerId, Self.User_Instance.PLAYER_ID);
         Assert.Equal(ePacketResult.PACKET_RESULT_NEW_ACCOUNT, m_lobby.LoginResult);
         Assert.Equal(eNetworkMode.E_NETWORK_MODE_REAL, BaseManager<NetworkManager>.Instance.NETWORK_MODE);

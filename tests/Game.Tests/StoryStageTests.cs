@@ -136,7 +136,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Click(firstReward.transform.Find("OK"));
         WaitFor<UI_Additional_Reward_EventHandler>("additional reward");
         Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
-        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
+        HeroPanelTests.WaitForLobby();
 
         // Three stars: the stage info offers the fast clear, which takes a ticket and pays the stage at once.
         Make(FastClearTicket, 1);
@@ -250,7 +250,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Assert.True(tile.Find("Item/Icon").gameObject.activeSelf);
         Assert.Equal("x5", tile.Find("Item/Count").GetComponent<UILabel>().text);
         Click(won.transform.Find("Result/Panel/Buttons/Lobby"));
-        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY), 10), "the lobby again");
+        HeroPanelTests.WaitForLobby();
     }
 
     [Fact]
@@ -296,7 +296,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
             GameResult_Stage_EventHandler last = PickTheAdditionalReward(120);
             Assert.Equal(0, Count(Stamina));
             Click(last.transform.Find("Result/Panel/Buttons/Lobby"));
-            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_LOBBY) && Lobby != null && Lobby.gameObject.activeInHierarchy, 10), "the lobby again");
+            HeroPanelTests.WaitForLobby();
             Assert.Equal("0/30", UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Stamina").GetComponent<UILabel>().text);
 
             // With no stamina, the deck's start is refused by the shortage popup, whose Cancel leaves the deck open.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
+using static LobbyFixture;
 
 /// <summary>The client's packets of the lobby's contents in the default virtual network mode.</summary>
 public class VirtualContentTests
@@ -49,7 +50,6 @@ public class VirtualContentTests
         }
     }
 
-    static UserManagerData Self { get { return BaseManager<UserManager>.Instance.GetSelf(); } }
     static VirtualDatabase Database { get { return Net.VIRTUAL_SERVER.DATA_BASE; } }
 
     /// <summary>The result the client recorded when the last Send's callback ran (a later packet's reply may record another).</summary>

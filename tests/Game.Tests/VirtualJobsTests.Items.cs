@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SimpleJSON;
 using Xunit;
+using static LobbyFixture;
 
 /// <summary>Item, rune, destiny, skill and shop jobs; each test puts back what it took, so the others find the user as it was.</summary>
 public partial class VirtualJobsTests

@@ -4,6 +4,7 @@ using System.Linq;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
+using static LobbyFixture;
 
 /// <summary>Stage jobs on VirtualJobsTests' user; each test plays its own stage, so none depends on another's counts.</summary>
 public partial class VirtualJobsTests

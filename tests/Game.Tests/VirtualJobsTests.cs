@@ -4,6 +4,7 @@ using System.Linq;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
+using static LobbyFixture;
 
 /// <summary>The client's packets in the virtual network mode, for one user logged in through the login packets.</summary>
 public partial class VirtualJobsTests
@@ -19,9 +20,7 @@ public partial class VirtualJobsTests
     }
 
     static Receiver s_receiver;
-    static bool s_started;
-    static NetworkManager Net { get { return BaseManager<NetworkManager>.Instance; } }
-    static UserManagerData Self { get { return BaseManager<UserManager>.Instance.GetSelf(); } }
+    static readonly HashSet<string> s_started = new HashSet<string>();
     static CharacterInstanceData HeroData { get { return Self.Character_Instance.GetCharacterData(Hero); } }
 
     /// <summary>Sends through a Send* method with a reply target (made again after a scene's load) and runs frames until the reply (a post refresh's waits for the gift server's refused connection).</summary>
@@ -50,30 +49,37 @@ public partial class VirtualJobsTests
         return (ePacketResult)reply["RESULT"]["PACKET_RESULT"].AsInt;
     }
 
-    /// <summary>The client's start in virtual mode, once per process; logs this user in again after another class's user.</summary>
-    static void LoggedIn()
+    /// <summary>The client's start in virtual mode, once per process and user; logs the user (this class's, or another
+    /// class's own: LobbyServicesTests') in again after another class's user.</summary>
+    internal static void LoggedIn(string playerID = PlayerID, string nickname = "Tester")
     {
-        if (!s_started)
+        if (s_started.Add(playerID))
         {
             IEnumeratorRun(JSONDataStruct.LoadTextAssets());
             LogInRewardTemplate.LoadTemplateData();
             GameEventTemplate.LoadTemplateData();
             Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
-            s_started = true;
-            Net.VIRTUAL_SERVER.DATA_BASE.DeleteAll(PlayerID);
+            Net.VIRTUAL_SERVER.DATA_BASE.DeleteAll(playerID);
         }
-        if (Net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == PlayerID && HeroData != null)
+        if (Net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == playerID && HeroData != null)
             return;
 
         // The client forgets the last user before this one logs in, as a logout does.
         ((IManagerEntity)BaseManager<UserManager>.Instance).ResetManager();
         Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
+        // The title's end: network updates on (the virtual server's periodic checks among them), with a new start's
+        // connection flags, no scene change of an earlier class's pending and the lobby's time scale (the checks run on
+        // the game's time).
+        Net.RUN_UPDATE = true;
+        Net.InitializeConnectControlFlags();
+        BaseManager<StateManager>.Instance.IS_SCENE_CHANING = false;
+        Time.timeScale = 1f;
         Net.RegisterTcp(eTCP_MessageType.NONE, BaseManager<StateManager>.Instance._OnReceivedTCPMessage);
-        if (Result(Call((t, m) => Net.SendLoginLobby(PlayerID, string.Empty, t, m))) == ePacketResult.PACKET_RESULT_NEW_ACCOUNT)
-            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendCreateAccount(PlayerID, string.Empty, "Tester", t, m))));
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendLoginGame(PlayerID, "Tester", 0, false, t, m))));
+        if (Result(Call((t, m) => Net.SendLoginLobby(playerID, string.Empty, t, m))) == ePacketResult.PACKET_RESULT_NEW_ACCOUNT)
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendCreateAccount(playerID, string.Empty, nickname, t, m))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendLoginGame(playerID, nickname, 0, false, t, m))));
         if (HeroData == null)
-            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendCharacterCreate(Hero, "Tester", cb))));
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendCharacterCreate(Hero, nickname, cb))));
     }
 
     static void IEnumeratorRun(System.Collections.IEnumerator routine)
