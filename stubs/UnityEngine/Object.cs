@@ -237,7 +237,10 @@ namespace UnityEngine
                 foreach (Component c in go.m_components)
                     if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) found.Add(c);
             }
-            return found.ToArray();
+            // The engine's array has the asked element type (callers cast it, as HaObject[]).
+            Array typed = Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
+            return (Object[])typed;
         }
     }
 }
