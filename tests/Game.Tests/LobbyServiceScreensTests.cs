@@ -186,7 +186,14 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.Equal(crystals + 7 + rest, Self.Item_Instance.GetItemCount(Crystal));
         Assert.Equal(gold + 500, Self.Item_Instance.GetItemCount(Gold));
         Assert.Empty(Self.PostBox_Instance.GetPostBoxList());
-        Assert.True(RunUntil(() => all.GetComponentsInChildren<UI_Reward_All_Recive_GridItem_EventHandler>().Any(i => i.transform.Find("Count").GetComponent<UILabel>().text == rest.ToString()), 5), "the crystals shown");
+        UI_Reward_All_Recive_GridItem_EventHandler shown = null;
+        Assert.True(RunUntil(() => (shown = all.GetComponentsInChildren<UI_Reward_All_Recive_GridItem_EventHandler>().FirstOrDefault(i => Text(i, "Count") == rest.ToString())) != null, 5), "the crystals shown");
+        // The crystals' click opens their info: the item's name.
+        Click(shown);
+        StageInfo_ItemPopupInfo_EventHandler info = WaitFor<StageInfo_ItemPopupInfo_EventHandler>("the crystals' info");
+        Assert.Equal("Crystal", Text(info, "Name"));
+        Click(info.transform.Find("Close"));
+        Assert.True(RunUntil(() => info == null, 5), "the crystals' info closed");
         Assert.True(RunUntil(() => box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>().Length == 0, 5), "box emptied");
         Assert.True(box.transform.Find("Empty").gameObject.activeSelf);
         PlayFor(0.6f);  // the page has shown its items one by one, and waits for OK
