@@ -82,6 +82,18 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => screen.transform.Find("DailyWeek/Rate/Received").gameObject.activeSelf, 5), "max-clear received");
         Assert.True(MissionRewardPosts() > posts + 1);
         Assert.True(Self.Mission_Instance.IsMaxClearRewardCompalte(eMissionInfoType.E_MISSION_INFO_TYPE_DAILY));
+
+        // The week tab shows the weekly mission alone, under the weekly reset time; the quest tab, the main quest.
+        Click(screen.transform.Find("Tab/Week"));
+        Assert.Equal("This week's stage", Text(MissionRow(screen, "WEEK_CLEAR_STAGE"), "Title"));
+        Assert.Equal("Clear stage 1-2-3 this week.", Text(MissionRow(screen, "WEEK_CLEAR_STAGE"), "Text"));
+        Assert.Single(screen.GetComponentsInChildren<UI_MissionGridItem_EventHandler>());
+        Assert.Equal("Resets every Sunday at 0:00", Text(screen, "DailyWeek/Time"));
+        Click(screen.transform.Find("Tab/Quest"));
+        Assert.True(screen.transform.Find("AchievementQuest").gameObject.activeSelf);
+        Assert.Equal("The first quest", Text(MissionRow(screen, "QUEST_CLEAR_STAGE"), "Title"));
+        Assert.Equal("Clear stage 1-2-3.", Text(MissionRow(screen, "QUEST_CLEAR_STAGE"), "Text"));
+        Assert.Single(screen.GetComponentsInChildren<UI_MissionGridItem_EventHandler>());
         Back(screen);
     }
 
@@ -170,6 +182,9 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         UI_PostBoxGridItem_EventHandler[] rows = null;
         Assert.True(RunUntil(() => (rows = box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>()).Length == posts, 5), "a row a post");
         UI_PostBoxGridItem_EventHandler seven = rows.First(r => r.POSTBOX_INSTANCE_DATA.ITEM_COUNT == 7);
+        UI_PostBoxGridItem_EventHandler attendance = rows.First(r => r.POSTBOX_INSTANCE_DATA.ITEM_TID == Gold && r.POSTBOX_INSTANCE_DATA.ITEM_COUNT == 500);
+        Assert.Equal("Attendance day 1", Text(attendance, "Title"));
+        Assert.Equal("Your reward for today's attendance.", Text(attendance, "Text"));
         Assert.Equal("x7", seven.transform.Find("Item/Count").GetComponent<UILabel>().text);
 
         // Its receive button takes the 7 crystals; the reward's notice shows them, and the row goes.
@@ -233,6 +248,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Transform page = book.transform.Find("Online");
         Assert.True(page.gameObject.activeSelf);
         Assert.False(book.transform.Find("Monthly").gameObject.activeSelf);
+        Assert.Equal("Stay in the game to earn each step's reward.", Text(page, "Tooltip"));
         Assert.Equal("x10", page.Find("Step1/Count").GetComponent<UILabel>().text);
         Assert.False(page.Find("Step1/Received").gameObject.activeSelf);
 

@@ -117,6 +117,9 @@ public class LobbyServicesTests
         Assert.Equal(posts + 1, Self.PostBox_Instance.GetPostBoxList().Count);
         Assert.Equal(Crystal, post.ITEM_TID);
         Assert.Equal(10, post.ITEM_COUNT);
+        // The post box's row shows its title and text as they stand.
+        Assert.Equal("Online reward", post.TITLE);
+        Assert.Equal("Your reward for your time in the game.", post.TEXT);
 
         Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, take());
         Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, Result(CallBack(cb => Net.SendGetOnLineEventReward(99, cb))));
