@@ -255,9 +255,7 @@ public class FirstUI_EventHandler : MonoBehaviour
 
         if( m_DownSizeLabel != null )
         {
-            // Only a closing parenthesis is added; the opening one and the prefix text must come
-            // from the label's own markup or from sizeText.
-            m_DownSizeLabel.text = string.Concat(sizeText, ")");
+            m_DownSizeLabel.text = string.Concat("(", sizeText, ")");
         }
     }
 

@@ -113,11 +113,72 @@ public class ClientStartTests
         finally
         {
             checker.CDN_CONNECT_FAIL_CALLBACK = null;
-            // The client's version is read again from the cache list, as at a new start.
-            typeof(VersionChecker).GetField("m_strCurVersion", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(checker, null);
-            foreach (string bundle in bundles) File.Delete(Path.Combine(cache, bundle));
-            if (savedList != null) File.WriteAllText(cacheList, savedList); else File.Delete(cacheList);
-            Directory.Delete(cdn, true);
+            GiveBackTheCache(savedList, cdn, bundles);
         }
+    }
+
+    [Fact]
+    public void AStartWithABundleToFetchAsksForThePatchAndAFailedFetchAsksToRetryAndBothGoOnByClicksToTheTitle()
+    {
+        eGameMode gameMode = StateManager.GameMode;
+        ePublisherType publisher = PublisherManager.Instance.GetCurPublisherType();
+        string cdn = Path.Combine(Path.GetTempPath(), "cdn_" + Guid.NewGuid().ToString("N"));
+        string cache = Path.Combine(Application.persistentDataPath, "AssetBundles");
+        string cacheList = Path.Combine(cache, VersionChecker.VERSION_FILE);
+        string savedList = File.Exists(cacheList) ? File.ReadAllText(cacheList) : null;
+        try
+        {
+            // The CDN lists a bundle of 2.5 MB that the cache lacks, and does not hold it yet.
+            Directory.CreateDirectory(cdn);
+            File.WriteAllText(Path.Combine(cdn, VersionChecker.VERSION_FILE), "<version value=\"2.0.1\"><bundle name=\"test_bundle_a\" ver=\"1\" size=\"2621440\"/></version>");
+            StartToTheTitle(firstUI =>
+            {
+                firstUI.GotCDNAddress = new Uri(cdn + "/").AbsoluteUri;
+                // The question tells the size; No asks whether to end the game, whose Cancel goes back to the question.
+                GameObject patch = null, endGame = null, reconnect = null;
+                Assert.True(RunUntil(() => (patch = GameObject.Find("Patch")) != null, 5), "patch question");
+                Assert.Equal("(2.5MB)", patch.transform.Find("Size").GetComponent<UILabel>().text);
+                Click(patch.transform.Find("No"));
+                Assert.True(RunUntil(() => (endGame = GameObject.Find("EndGame")) != null, 5), "end box");
+                Click(endGame.transform.Find("Cancel"));
+                Assert.False(endGame.activeSelf);
+                Assert.True(patch.activeSelf);
+
+                // Download: the fetch fails, and the box asks to retry; once the CDN holds the bundle, Retry fetches it.
+                Click(patch.transform.Find("Download"));
+                Assert.False(patch.activeSelf);
+                Assert.True(RunUntil(() => (reconnect = GameObject.Find("Reconnect")) != null, 5), "reconnect box");
+                File.WriteAllText(Path.Combine(cdn, "test_bundle_a"), "aaaa");
+                Click(reconnect.transform.Find("Retry"));
+                Assert.True(RunUntil(() => !reconnect.activeSelf && VersionChecker.Instance.NEED_DOWNLOAD == 0, 5), "fetched");
+                Assert.False(patch.activeSelf);
+            });
+            Assert.Equal("aaaa", File.ReadAllText(Path.Combine(cache, "test_bundle_a")));
+            Assert.Equal("2.0.1", VersionChecker.Instance.GetCurVerString());
+        }
+        finally
+        {
+            // The start is undone as LobbyFixture's is, and the publisher that the first scene started gives way to the one found.
+            ClearScreens();
+            if (DataLoader.s_Loader != null) UnityEngine.Object.DestroyImmediate(DataLoader.s_Loader.gameObject);
+            DataLoader.s_Loader = null;
+            PacketGateKeeper.Clear();
+            SaveTermsAgreement.InitializeSavedTerms();
+            EngineLoop.LoadSceneNow("EmptyScene");
+            StateManager.GameMode = gameMode;
+            PublisherManager.Instance.SelectPublisher(publisher);
+            GiveBackTheCache(savedList, cdn, "test_bundle_a");
+        }
+    }
+
+    /// <summary>The cache's list as it was, without the test's bundles, and the client's version read again from it, as at a
+    /// new start; the test's CDN goes.</summary>
+    static void GiveBackTheCache(string savedList, string cdn, params string[] bundles)
+    {
+        string cache = Path.Combine(Application.persistentDataPath, "AssetBundles"), cacheList = Path.Combine(cache, VersionChecker.VERSION_FILE);
+        typeof(VersionChecker).GetField("m_strCurVersion", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(VersionChecker.Instance, null);
+        foreach (string bundle in bundles) File.Delete(Path.Combine(cache, bundle));
+        if (savedList != null) File.WriteAllText(cacheList, savedList); else File.Delete(cacheList);
+        Directory.Delete(cdn, true);
     }
 }

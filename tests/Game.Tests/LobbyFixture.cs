@@ -82,9 +82,9 @@ public class LobbyFixture : IDisposable
 
     /// <summary>
     /// A new start up to the title: the first scene, the loading behind the package check, and the terms, which the
-    /// player agrees to.
+    /// player agrees to; then what the start asks of him (<paramref name="agreed"/>: the patch's boxes).
     /// </summary>
-    public static MainTitle_EventHandler StartToTheTitle()
+    public static MainTitle_EventHandler StartToTheTitle(Action<FirstUI_EventHandler> agreed = null)
     {
         SaveTermsAgreement.InitializeSavedTerms();
         // A new start: no user is known yet (as after the user manager's own reset), no packet waits for its answer, and
@@ -131,6 +131,7 @@ public class LobbyFixture : IDisposable
         Click(GameObject.Find("Terms/Essential2"));
         Click(GameObject.Find("Terms/Commit"));
         Assert.True(firstUI.IS_TERM_AGREED);
+        agreed?.Invoke(firstUI);
         Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 20), "title");
         return MainTitle_EventHandler.instance;
     }
@@ -390,9 +391,26 @@ public class LobbyFixture : IDisposable
         DataLoader.s_Loader = loader;
         yield return loader.StartCoroutine((IEnumerator)typeof(BaseLoader).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(loader, null));
         while (firstUI.IS_TERM_AGREED == false) yield return null;
-        yield return loader.StartCoroutine(VersionChecker.Instance.CheckVersion(firstUI.GotCDNAddress));
-        Assert.Equal(0, VersionChecker.Instance.NEED_DOWNLOAD);
-        VersionChecker.Instance.OnFinishDownAsset();
+        // The version check, and the bundles it finds to fetch: the patch question's answer, the fetch, and a failed
+        // fetch's box, whose answer checks again.
+        for (bool? done = null; done != true; )
+        {
+            done = null;
+            yield return loader.StartCoroutine(VersionChecker.Instance.CheckVersion(firstUI.GotCDNAddress));
+            if (VersionChecker.Instance.NEED_DOWNLOAD == 0) { VersionChecker.Instance.OnFinishDownAsset(); break; }
+            firstUI.SetDownSizeLabel(!firstUI.IS_PATCH_DOWN, VersionChecker.Instance.NEED_SIZE_MB);
+            while (!firstUI.IS_PATCH_DOWN) yield return null;
+            loader.StartCoroutine(VersionChecker.Instance.LoadAssets(null));
+            while (VersionChecker.Instance.NEED_DOWNLOAD != 0 && done != false)
+            {
+                if (VersionChecker.Instance.AssetState == eVCstate.ASSET_DOWNLOADING) firstUI.SetDownProgress();
+                else yield return firstUI.ShowConnectionErrorPopup(() => done = false);
+                yield return null;
+            }
+            if (done == false) continue;
+            StateManager.Instance.NotifyUIEvent(eUIEvent.E_UI_LOGO_STATE_CHANGE, new object[] { LogoState.eLogoStateType.E_DOWNLOAD_FINISHED });
+            done = true;
+        }
         yield return loader.StartCoroutine(assetLoader.AssetBundleCheck());
         yield return loader.StartCoroutine(starter.StartGame());
         while (loader.MAIN_TITLE == null) yield return null;
