@@ -135,8 +135,7 @@ public class DataLoader : BaseLoader
             if (VersionChecker.Instance.NEED_DOWNLOAD != 0)//다운로드 있으면 
             {
 
-                // Asked once: a check again after a failed fetch does not show the question that was answered.
-                firstUI.SetDownSizeLabel(!firstUI.IS_PATCH_DOWN, VersionChecker.Instance.NEED_SIZE_MB);
+                firstUI.SetDownSizeLabel(true, VersionChecker.Instance.NEED_SIZE_MB);
 
                 while (!firstUI.IS_PATCH_DOWN)//있는데 클릭하지 않았으면 
                 {

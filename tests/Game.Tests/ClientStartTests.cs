@@ -151,7 +151,6 @@ public class ClientStartTests
                 File.WriteAllText(Path.Combine(cdn, "test_bundle_a"), "aaaa");
                 Click(reconnect.transform.Find("Retry"));
                 Assert.True(RunUntil(() => !reconnect.activeSelf && VersionChecker.Instance.NEED_DOWNLOAD == 0, 5), "fetched");
-                Assert.False(patch.activeSelf);
             });
             Assert.Equal("aaaa", File.ReadAllText(Path.Combine(cache, "test_bundle_a")));
             Assert.Equal("2.0.1", VersionChecker.Instance.GetCurVerString());

@@ -398,7 +398,7 @@ public class LobbyFixture : IDisposable
             done = null;
             yield return loader.StartCoroutine(VersionChecker.Instance.CheckVersion(firstUI.GotCDNAddress));
             if (VersionChecker.Instance.NEED_DOWNLOAD == 0) { VersionChecker.Instance.OnFinishDownAsset(); break; }
-            firstUI.SetDownSizeLabel(!firstUI.IS_PATCH_DOWN, VersionChecker.Instance.NEED_SIZE_MB);
+            firstUI.SetDownSizeLabel(true, VersionChecker.Instance.NEED_SIZE_MB);
             while (!firstUI.IS_PATCH_DOWN) yield return null;
             loader.StartCoroutine(VersionChecker.Instance.LoadAssets(null));
             while (VersionChecker.Instance.NEED_DOWNLOAD != 0 && done != false)
