@@ -10,7 +10,7 @@ using static VirtualJobsTests;
 public class LobbyServicesTests
 {
     const string PlayerID = "lobby1-player";
-    const int Hero = 1, Crystal = 1002, SecretShopTicket = 1021, LuckyTicket = 1052;
+    const int Crystal = 1002, SecretShopTicket = 1021, LuckyTicket = 1052;
     const string LuckyWheel = "SHOP_PROMOTION_LUCKY_WHEEL_TH";
 
     /// <summary>VirtualJobsTests.LoggedIn, for this fixture's user.</summary>
