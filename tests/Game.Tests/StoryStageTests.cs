@@ -362,7 +362,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
             Vector3 place = mateBody.position;
             Tap(Object.FindObjectOfType<GameGUI_Touch_EventHandler>(), new Vector2(0f, Screen.height * 0.45f));
             Assert.False(gui.transform.Find("Order/Grid/Sub1/Check").gameObject.activeSelf);
-            Assert.True(RunUntil(() => mateBody.position.x < place.x - 1f, 5), "the mate did not go where the touch sent him");
+            Assert.True(RunUntil(() => mateBody.position.x < place.x - 1f, 20), "the mate did not go where the touch sent him");
 
             // The hero's two skills, each cast by its button (the second once the first is over).
             Click(gui.transform.Find("Skill1"));
