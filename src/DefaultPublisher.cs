@@ -431,7 +431,7 @@ public class DefaultPublisher : IPublisher
 
 	public string GetGameServerAddress()
 	{
-		string gameServerURL = FirstUI_EventHandler.Instance.WebServerAddress;
+		string gameServerURL = ClientSetting.WEB_SERVER_ADDRESS;
 		gameServerURL += "/api/" + WEB_SERVER_ENUM.LobbyAddress.ToString();
 		string version = Application.version;
 		// Fixed name segment of the lookup path; together with the app version it selects the
@@ -451,6 +451,7 @@ public class DefaultPublisher : IPublisher
 			WebResponse response = request.GetResponse();
 			StreamReader reader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8);
 			respData = reader.ReadToEnd();
+			response.Close();
 
 			if(string.IsNullOrEmpty(respData) == false)
 			{
@@ -507,7 +508,7 @@ public class DefaultPublisher : IPublisher
 	}
 	public string GetCDNAddress()
 	{
-		string cdnURL = FirstUI_EventHandler.Instance.WebServerAddress;
+		string cdnURL = ClientSetting.WEB_SERVER_ADDRESS;
 		cdnURL += "/api/" + WEB_SERVER_ENUM.CDNAddress.ToString();
 		string version = Application.version;
 		

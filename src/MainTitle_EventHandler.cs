@@ -448,7 +448,8 @@ public class MainTitle_EventHandler : MonoBehaviour
             DestroyImmediate(spineObject, false);
         }
 
-        instance = null;
+        if (instance == this)
+            instance = null;
     }
 
     #region Coroutines

@@ -20,6 +20,8 @@ public class MiniLoadingManager : BaseManager<MiniLoadingManager>
 	protected override void OnCleanManager()
 	{
 		base.OnCleanManager();
+		// The clean destroyed the overlays (CLEAN_TARGET): they are loaded again, as at the start.
+		Init();
 	}
 
     public void ClearMiniLoadingUI()

@@ -3019,6 +3019,11 @@ public class SkillManager : BaseManager<SkillManager> {
 	#endregion Target Information
 	protected override void OnCleanManager() {
 		base.OnCleanManager();
+		// The clean destroyed the skills' pool and settings (CLEAN_TARGET): they are made again, as at the start.
+		m_SkillSpawnPool = null;
+		m_DicSkillDummyObject.Clear();
+		LOAD_COUNT++;
+		StartCoroutine(_AddSkill());
 	}
 
 	#region Skill Tool Instance Cast

@@ -159,6 +159,7 @@ public class StateManager : BaseManager<StateManager>
             StartState(eStateType.E_STATE_TYPE_LOGO);
 
             RegisterChild(eStateType.E_STATE_TYPE_LOGO, eStateType.E_STATE_TYPE_TITLE);
+            RegisterChild(eStateType.E_STATE_TYPE_TITLE, eStateType.E_STATE_TYPE_TITLE);
             RegisterChild(eStateType.E_STATE_TYPE_TITLE, eStateType.E_STATE_TYPE_LOBBY);
             RegisterChild(eStateType.E_STATE_TYPE_TITLE, eStateType.E_STATE_TYPE_CHARACTER_CREATE);
             RegisterChild(eStateType.E_STATE_TYPE_TITLE, eStateType.E_STATE_TYPE_BALLTE_TUTOIRAL);

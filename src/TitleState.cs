@@ -43,6 +43,8 @@ public class TitleState : BaseState
 		base.StartState();
 
 		bComplete = false;
+		m_bSend = bTouched = bStart = false;
+		m_NextStateType = eStateType.E_STATE_TYPE_NONE;
 
 		// 누적 시간 초기화
 		m_fElapsedTime = 0.0f;
@@ -79,8 +81,6 @@ public class TitleState : BaseState
         // 누적 시간 초기화
         m_fElapsedTime = 0.0f;
 
-		// StartState does not reset m_bSend, bTouched, bStart or m_NextStateType. If the same
-		// instance is entered again, it keeps the values from the last run.
 		m_NextState = null;
 	}
 

@@ -1231,6 +1231,7 @@ internal class UIManager : BaseManager<UIManager> {
 			}
 		}
 		m_dicPriorityObject.Clear();
+		ClearStackUI(false);
 
 		base.OnCleanManager();
 	}
@@ -1624,7 +1625,7 @@ internal class UIManager : BaseManager<UIManager> {
 
 	public void ResetClient_OnNetworkManager() {
 		Debug.ForceLogError("Reset On ResetClient_OnNetworkManager");
-		BaseManager<NetworkManager>.Instance.ResetClient();
+		BaseManager<PublisherManager>.Instance.ResetApplication();
 	}
 
 	public void FirstUICameraSet(GameObject _uiObject) {

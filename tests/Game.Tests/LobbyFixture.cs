@@ -47,14 +47,7 @@ public class LobbyFixture : IDisposable
                 Assert.True(RunUntil(() => PublisherManager.Instance.PUBLISHER_STATE == ePublisherState.LOGIN_DONE, 5), "guest login");
             }
             else
-            {
-                Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
-                Click(title.transform.Find("PublisherSelect/Debug"));
-                NonePublisherLogin login = WaitFor<NonePublisherLogin>("login screen");
-                login.GetComponent<UIInput>().value = playerId;
-                Click(login.transform.Find("Submit"));
-                Assert.Equal(playerId, PublisherManager.Instance.GetPlayerID());
-            }
+                LogInWithoutPublisher(title, playerId);
 
             // The virtual lobby login knows no such account: the player taps the title once it asks for a touch,
             // and goes to the prologue, then to character creation.
@@ -141,6 +134,17 @@ public class LobbyFixture : IDisposable
         Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
         Click(title.transform.Find("PublisherSelect/Kakao"));
         return WaitFor<DefaultPublisherLogin>("login select");
+    }
+
+    /// <summary>The title's publisher choice picks the login without a publisher, where the player types his ID.</summary>
+    public static void LogInWithoutPublisher(MainTitle_EventHandler title, string playerId)
+    {
+        Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
+        Click(title.transform.Find("PublisherSelect/Debug"));
+        NonePublisherLogin login = WaitFor<NonePublisherLogin>("login screen");
+        login.GetComponent<UIInput>().value = playerId;
+        Click(login.transform.Find("Submit"));
+        Assert.Equal(playerId, PublisherManager.Instance.GetPlayerID());
     }
 
     /// <summary>

@@ -398,9 +398,17 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
-    public void ACouponEnteredFromTheOptionScreenIsAnsweredByThePublishersPlatform()
+    public void TheOptionScreensAccountTabSendsACouponToThePublishersPlatformOpensTheCustomerServiceAndCommunityAddressesAndLogsOutToTheTitle()
     {
         PublisherApi platform = PublisherApi.Start(PublisherApi.DefaultPort);
+        var opened = new System.Collections.Generic.List<string>();
+        var thrown = new System.Collections.Generic.List<string>();
+        Application.LogCallback caught = (text, stack, type) =>
+        {
+            if (type == LogType.Exception) thrown.Add(text);
+            else if (text.StartsWith("Application.OpenURL ")) opened.Add(text.Substring("Application.OpenURL ".Length));
+        };
+        Application.logMessageReceived += caught;
         try
         {
             int posts = Self.PostBox_Instance.GetPostBoxList().Count;
@@ -430,11 +438,25 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
 
             Click(coupon.transform.Find("Cancel"));
             Assert.True(RunUntil(() => coupon == null, 5), "coupon popup closed");
-            Click(options.transform.Find("Back"));
-            Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "back in the lobby");
+
+            // The customer service and community buttons open their addresses (GAME_SETTING's) on the device.
+            Click(options.transform.Find("Account/CustomerService"));
+            Click(options.transform.Find("Account/Community"));
+            Assert.Equal(new[] { "https://support.example/", "https://community.example/" }, opened);
+
+            // Logout starts the client over from the title, where the player logs in again and reaches his lobby.
+            Click(options.transform.Find("Account/Logout"));
+            Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 10), "title");
+            MainTitle_EventHandler title = MainTitle_EventHandler.instance;
+            LogInWithoutPublisher(title, PlayerId);
+            TouchTheTitle(title);
+            HeroPanelTests.WaitForLobby();
+            Assert.Equal(Nickname, Self.User_Instance.VIEW_NICKNAME);
+            Assert.Empty(thrown);
         }
         finally
         {
+            Application.logMessageReceived -= caught;
             platform.Stop();
         }
     }

@@ -69,7 +69,7 @@ public class RealLobbyFixture : LobbyFixture
         if (playerId == null)
         {
             s_userService = PublisherUserApi.Start(PublisherUserApi.DefaultPort);
-            s_webServer = WebServer.Start(WebServer.DefaultPort, Path.Combine(Servers.Root, WebServer.DefaultClientInfo));
+            WebServerUp(true);
         }
         // The lobby's address as the client reads it (its QA setting), the game server's as the game server reads it.
         JSONNode lobby = JSON.Parse(File.ReadAllText(Path.Combine(Servers.Root, "data/StreamingAssets/client/QA.json")));
@@ -97,6 +97,18 @@ public class RealLobbyFixture : LobbyFixture
         JSONNode node;
         JSONDataStruct.UpdateTextAssetFromDirectory(new DirectoryInfo(folder), "CLIENT_SETTING", out node);
         return playerId;
+    }
+
+    /// <summary>The game's web server (a guest's) starts, or stops, unless it already has.</summary>
+    public static void WebServerUp(bool up)
+    {
+        if (up && s_webServer == null)
+            s_webServer = WebServer.Start(WebServer.DefaultPort, Path.Combine(Servers.Root, WebServer.DefaultClientInfo));
+        else if (!up && s_webServer != null)
+        {
+            s_webServer.Stop();
+            s_webServer = null;
+        }
     }
 
     static void StopServers()

@@ -513,6 +513,47 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
         }
     }
 
+    [Fact]
+    public void TheConnectionFailedBoxsOKAfterALogoutWithTheWebServerDownShowsTheTitleAgainWhereTheNextLoginReachesTheLobby()
+    {
+        var thrown = new System.Collections.Generic.List<string>();
+        Application.LogCallback caught = (text, stack, type) => { if (type == LogType.Exception) thrown.Add(text); };
+        Application.logMessageReceived += caught;
+        RealLobbyFixture.WebServerUp(false);
+        try
+        {
+            // With the game's web server down, the player logs out from the option's account tab; at the title his guest login
+            // gets no lobby address, and the publisher's default lobby cannot be reached.
+            Click(Lobby.transform.Find("Option"));
+            UI_Option_EventHandler options = WaitFor<UI_Option_EventHandler>("option screen");
+            Click(options.transform.Find("AccountTab"));
+            Click(options.transform.Find("Account/Logout"));
+            Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 10), "title");
+            MainTitle_EventHandler title = MainTitle_EventHandler.instance;
+            MessageBox_EventHandler guest = BoxAfter(() => Click(OpenLoginSelect(title).transform.Find("Guest")), "Pf_Gui_MessageBox_OKCANCEL");
+            MessageBox_EventHandler failed = BoxAfter(() => Click(guest.transform.Find("OK")), "Pf_Gui_MessageBox_OK");
+            Assert.Equal("Connection failed", Text(failed, "Title"));
+            Assert.Equal("The server could not be reached. Check the network and try again.", Text(failed, "Text"));
+
+            // Its OK starts the client over: the title again, where (the web server up) the guest's login reaches his lobby.
+            Click(failed.transform.Find("OK"));
+            Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null && MainTitle_EventHandler.instance != title, 10), "the title again");
+            title = MainTitle_EventHandler.instance;
+            RealLobbyFixture.WebServerUp(true);
+            Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
+            Click(title.transform.Find("PublisherSelect/Kakao"));
+            TouchTheTitle(title);
+            HeroPanelTests.WaitForLobby();
+            Assert.Equal(m_lobby.RealPlayerId, Self.User_Instance.PLAYER_ID);
+            Assert.Empty(thrown);
+        }
+        finally
+        {
+            Application.logMessageReceived -= caught;
+            RealLobbyFixture.WebServerUp(true);
+        }
+    }
+
     /// <summary>Whether a passing message (Pf_Ui_StringPopup) shows the text.</summary>
     static bool PassingMessage(string text)
     {
