@@ -1,5 +1,6 @@
 // Stands in for NGUI (EventDelegate): a call to a method, kept as a delegate or as a target
-// behaviour and a method name, run by buttons, toggles, inputs and tweens.
+// behaviour and a method name (with the values its method takes, each fixed or bound to an object's
+// field, EventDelegate.Parameter), run by buttons, toggles, inputs and tweens.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -21,8 +22,35 @@ public class EventDelegate
     public EventDelegate(Callback call) { Set(call); }
     public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
     /// <summary>A delegate that a prefab names (the engine stand-in's file form), with the values its method takes.</summary>
-    EventDelegate(MonoBehaviour target, string methodName, object[] parameters) { Set(target, methodName); mParameters = parameters; }
-    [SerializeField] object[] mParameters;
+    EventDelegate(MonoBehaviour target, string methodName, Parameter[] parameters) { Set(target, methodName); mParameters = parameters; }
+    [SerializeField] Parameter[] mParameters;
+
+    /// <summary>A value the method takes: read at each call from the object's field or property named, or fixed.</summary>
+    [Serializable]
+    public class Parameter
+    {
+        public UnityEngine.Object obj;
+        public string field;
+        // A fixed value (the prefab form's "(2)"), which a copy keeps.
+        [SerializeField] object mValue;
+
+        public Parameter() { }
+        public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
+        public Parameter(object val) { mValue = val; }
+
+        public object value
+        {
+            get
+            {
+                string name = this.field;
+                if (obj == null || string.IsNullOrEmpty(name)) return mValue;
+                PropertyInfo p = obj.GetType().GetProperty(name);
+                if (p != null) return p.GetValue(obj, null);
+                FieldInfo f = obj.GetType().GetField(name);
+                return f != null ? f.GetValue(obj) : null;
+            }
+        }
+    }
 
     /// <summary>The behaviour whose method is called (null for a delegate of another object).</summary>
     public MonoBehaviour target { get { return mTarget; } set { mTarget = value; mHasTarget = !ReferenceEquals(value, null); mCallback = null; } }
@@ -69,10 +97,10 @@ public class EventDelegate
                 return false;
             }
             MonoBehaviour target = mTarget;
-            object[] parameters = mParameters;
+            Parameter[] parameters = mParameters;
             mCallback = () =>
             {
-                try { m.Invoke(target, parameters); }
+                try { m.Invoke(target, parameters == null ? null : Array.ConvertAll(parameters, p => p.value)); }
                 catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw(); }
             };
         }

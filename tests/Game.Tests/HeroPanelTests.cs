@@ -41,6 +41,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     public void ThePanelShowsTheHerosLevelStatsAndTheItemsOfATab()
     {
         Make(Ring, 1);
+        Make(RingRank2, 1);
         UI_HeroDetail_EventHandler panel = OpenPanel();
 
         // The lobby's main character stands at the panel's spot, its own spot closed; the hero's level and stats.
@@ -60,10 +61,25 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal(Count(Ring), cells.Count(c => Text(c, "Name") == "Ring"));
         Assert.Equal(0, panel.transform.Find("Body/Slots/Ring").childCount);
 
+        // The list is sorted by the tab's first sort, Grade (the rings of rank 2 first); its button opens the tab's sorts,
+        // and Name sorts the rings by their names.
+        Assert.Equal("Ring of rank 2", Text(cells[0], "Name"));
+        Click(panel.transform.Find("Body/Equip/Sort/Grade"));
+        Click(panel.transform.Find("Body/Equip/Sort/Name"));
+        string[] names = System.Array.ConvertAll(Cells(panel), c => Text(c, "Name"));
+        Assert.Equal(names.OrderBy(n => n, System.StringComparer.Ordinal), names);
+
         // Back in the lobby, the main character is back at its spot.
         BackToLobby();
         Assert.Null(stage.Find("DetailPosition").GetComponentInChildren<HaObject>());
         Assert.True(stage.Find("CharacterPosition").gameObject.activeSelf);
+
+        // Opened again, the tab keeps its sort by name, the one sort shown.
+        panel = OpenPanel();
+        Click(panel.transform.Find("Body/Tabs/Acc"));
+        Assert.Equal(new[] { "Name" }, System.Array.ConvertAll(panel.transform.Find("Body/Equip/Sort").GetComponentsInChildren<UILabel>(), l => l.text));
+        Assert.Equal(names, System.Array.ConvertAll(Cells(panel), c => Text(c, "Name")));
+        BackToLobby();
     }
 
     /// <summary>The lobby's Change opens character creation, on Kei.</summary>

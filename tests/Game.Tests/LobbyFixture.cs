@@ -423,13 +423,14 @@ public class LobbyFixture : IDisposable
 
     /// <summary>
     /// The virtual server forgets the player (what it saved of him, and the user it holds), as on a new install;
-    /// the lobby scene the player's options chose goes too.
+    /// the lobby scene the player's options chose goes too, and the sorts he picked for the hero's item lists.
     /// </summary>
     static void ForgetPlayer()
     {
         BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.DeleteAll(PlayerId);
         PlayerPrefs.DeleteKey(PlayerId + OptionManager.LobbySceneNameKey);
         PlayerPrefs.DeleteKey(PlayerId + OptionManager.ForceChangeUse);
+        foreach (eHeroDetailSelectTab tab in System.Enum.GetValues(typeof(eHeroDetailSelectTab))) PlayerPrefs.DeleteKey(PlayerId + tab);
         // The device forgets the day the events' popup was put off on, and the event it showed last.
         PlayerPrefs.DeleteKey("HAVANA_PROMOTION_SHOW");
         PlayerPrefs.DeleteKey("HAVANA_PROMOTION_SHOW_INDEX");
