@@ -354,6 +354,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
 
             // The order's switch shows the team's slots, the hero's and the mate's; the mate's slot picks him, and a touch
             // on the field (its left) sends him there.
+            Assert.Equal(gui.transform.Find("OrderOn").gameObject.activeSelf, gui.transform.Find("Order").gameObject.activeSelf);
             Click(gui.transform.Find("OrderOff"));
             Assert.True(gui.transform.Find("OrderOn").gameObject.activeSelf);
             Assert.Equal(new[] { "Sub1", "Main" }, System.Array.ConvertAll(gui.transform.Find("Order/Grid").GetComponentsInChildren<CharacterOrder_UI>(), s => s.name));
