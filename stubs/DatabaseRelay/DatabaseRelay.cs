@@ -200,7 +200,11 @@ public sealed class DatabaseRelay
                     // its UUID then names the hash, and the rows are those of the users listed, each a row of the table (its
                     // value in the column VALUE_DATA)
                     string[] users = direction == GetRDB && user.StartsWith("'") ? QuotedList(user) : null;
-                    string userMatch = users == null ? "(@user = '' OR `UserUUID` = @user) AND (@uuid = '' OR `UUID` = @uuid)"
+                    // a key that names the message type itself asks for all its rows (the friend server's pages of every friend
+                    // manager and friend); a user's rows with no key are his and the record named by him with no user (a player's
+                    // managers, which GameDatabaseManager.SetManager writes under his UUID alone)
+                    if (uuid == name) uuid = "";
+                    string userMatch = users == null ? "(@user = '' OR `UserUUID` = @user OR (@uuid = '' AND `UserUUID` = '' AND `UUID` = @user)) AND (@uuid = '' OR `UUID` = @uuid)"
                         : "`UserUUID` IN (" + string.Join(", ", Array.ConvertAll(users, u => "@u" + Array.IndexOf(users, u))) + ")";
                     using (MySqlCommand command = Command(db, "SELECT `UUID`, `Value` FROM `RelayData` WHERE `DatabaseIndex` = @db AND `MessageType` = @name " +
                         "AND " + userMatch + " ORDER BY `UserUUID`, `UUID` LIMIT @offset, @count", dbIndex, name, user, uuid, null))

@@ -80,9 +80,7 @@ public class RealLobbyFixture : LobbyFixture
                 s_servers.Add(Servers.Start(word, 9000));
                 if (word == "lobby") Servers.Pump(() => Servers.Listening(lobby["HOST"].Value, lobby["PORT"].AsInt), 30);
             }
-            // The game server takes players once it is ready (it listens from the start, and refuses them before).
-            Servers.Pump(() => Servers.Listening(ServerInfoIP("E_GAME_MODE_GAME"), ServerInfoPort("E_GAME_MODE_GAME", "1")), 60);
-            Servers.Wait(200);
+            GameServerReady();
         }
         catch
         {
@@ -97,6 +95,21 @@ public class RealLobbyFixture : LobbyFixture
         JSONNode node;
         JSONDataStruct.UpdateTextAssetFromDirectory(new DirectoryInfo(folder), "CLIENT_SETTING", out node);
         return playerId;
+    }
+
+    /// <summary>The game server takes players once it is ready (it listens from the start, and refuses them before).</summary>
+    static void GameServerReady()
+    {
+        Servers.Pump(() => Servers.Listening(ServerInfoIP("E_GAME_MODE_GAME"), ServerInfoPort("E_GAME_MODE_GAME", "1")), 60);
+        Servers.Wait(200);
+    }
+
+    /// <summary>The game server (started last) stops, with the players it held, and starts again.</summary>
+    public static void RestartGameServer()
+    {
+        s_servers[s_servers.Count - 1].Dispose();
+        s_servers[s_servers.Count - 1] = Servers.Start("game", 9000);
+        GameServerReady();
     }
 
     /// <summary>The game's web server (a guest's) starts, or stops, unless it already has.</summary>

@@ -514,16 +514,30 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
     }
 
     [Fact]
-    public void TheConnectionFailedBoxsOKAfterALogoutWithTheWebServerDownShowsTheTitleAgainWhereTheNextLoginReachesTheLobby()
+    public void TheConnectionFailedBoxsOKAfterALogoutWithTheWebServerDownShowsTheTitleAgainWhereTheNextLoginAfterTheGameServersRestartReachesHisLobby()
     {
         var thrown = new System.Collections.Generic.List<string>();
         Application.LogCallback caught = (text, stack, type) => { if (type == LogType.Exception) thrown.Add(text); };
         Application.logMessageReceived += caught;
-        RealLobbyFixture.WebServerUp(false);
         try
         {
+            // The player plays the first story stage (its stamina spent, its gold paid); his lobby shows them and his missions.
+            Click(StoryStageTests.OpenDeck(1).transform.Find("Start"));
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
+            GameResult_Stage_EventHandler result = StoryStageTests.Result();
+            Click(WaitFor<Popup_FirstRewardItem_EventHandler>("first clear's reward", 10).transform.Find("OK"));
+            WaitFor<UI_Additional_Reward_EventHandler>("additional reward");
+            Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
+            HeroPanelTests.WaitForLobby();
+            string[] shown = LobbyShows();
+            Assert.True(shown.Length > 2, "his missions");
+            string missionRows = "SELECT COUNT(*) FROM RelayData WHERE MessageType = 'Mission' AND UserUUID = @p";
+            long missions = ServerRunTests.Servers.Scalar(missionRows, Self.User_Instance.UUID);
+            Assert.True(missions > 0);
+
             // With the game's web server down, the player logs out from the option's account tab; at the title his guest login
             // gets no lobby address, and the publisher's default lobby cannot be reached.
+            RealLobbyFixture.WebServerUp(false);
             Click(Lobby.transform.Find("Option"));
             UI_Option_EventHandler options = WaitFor<UI_Option_EventHandler>("option screen");
             Click(options.transform.Find("AccountTab"));
@@ -535,16 +549,21 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.Equal("Connection failed", Text(failed, "Title"));
             Assert.Equal("The server could not be reached. Check the network and try again.", Text(failed, "Text"));
 
-            // Its OK starts the client over: the title again, where (the web server up) the guest's login reaches his lobby.
+            // Its OK starts the client over: the title again, where (the web server up) the guest's login reaches his lobby. The
+            // game server has restarted meanwhile, and reads him back from the database: his lobby shows what it showed, and
+            // his missions are those he had (none made again).
             Click(failed.transform.Find("OK"));
             Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null && MainTitle_EventHandler.instance != title, 10), "the title again");
             title = MainTitle_EventHandler.instance;
+            RealLobbyFixture.RestartGameServer();
             RealLobbyFixture.WebServerUp(true);
             Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
             Click(title.transform.Find("PublisherSelect/Kakao"));
             TouchTheTitle(title);
             HeroPanelTests.WaitForLobby();
             Assert.Equal(m_lobby.RealPlayerId, Self.User_Instance.PLAYER_ID);
+            Assert.Equal(shown, LobbyShows());
+            Assert.Equal(missions, ServerRunTests.Servers.Scalar(missionRows, Self.User_Instance.UUID));
             Assert.Empty(thrown);
         }
         finally
@@ -552,6 +571,18 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Application.logMessageReceived -= caught;
             RealLobbyFixture.WebServerUp(true);
         }
+    }
+
+    /// <summary>The top menu's gold and stamina, and the title and progress of each row of the missions that the lobby opens.</summary>
+    static string[] LobbyShows()
+    {
+        Click(Lobby.transform.Find("Explore"));
+        UI_Mission_EventHandler screen = WaitFor<UI_Mission_EventHandler>("missions");
+        string[] shown = new[] { Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Gold"), Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Stamina") }
+            .Concat(screen.GetComponentsInChildren<UI_MissionGridItem_EventHandler>().Select(r => Text(r, "Title") + " " + Text(r, "Progress"))).ToArray();
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+        Assert.True(RunUntil(() => !screen.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "missions closed");
+        return shown;
     }
 
     /// <summary>Whether a passing message (Pf_Ui_StringPopup) shows the text.</summary>
