@@ -109,7 +109,7 @@ public class UI_Result_CharacterFactorView_Grid_EventHandler : MonoBehaviour
         name = BaseManager<CharacterManager>.Instance.GetCharacterInfo( m_Character.ObjectData, eCharacterInfoDataType.NAME );
         if ( m_CharacterName != null )
         {
-            m_CharacterName.text = name;
+            m_CharacterName.text = BaseManager<StringTable>.Instance.GetString(name);
         }
     }
 

@@ -8,7 +8,7 @@ using static StoryStageTests;
 /// <summary>The boss and raid modes from the lobby's mode button, played by clicks under auto battle.</summary>
 public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
 {
-    const int Gold = 1001, Crystal = 1002, WeeklyBoss = 420;
+    const int Gold = 1001, Crystal = 1002, BossTicket = 1004, WeeklyBoss = 420;
 
     public BossAndRaidModesTests(LobbyFixture lobby)
     {
@@ -44,6 +44,8 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Assert.Equal("Entries reset every week", Text(info, "RestTime"));
         Assert.True(RunUntil(() => Text(info, "StageName") == "Weekly Boss", 5), "the stage info's name");
         Assert.Equal("Every play takes the boss HP lower.", Text(info, "Tip"));
+        int tickets = Count(BossTicket);
+        Assert.Equal(tickets + "/5", Text(info, "ChallengeCount"));
 
         // The reward tab: each season grade's reward, the highest first.
         Click(info.transform.Find("RewardTab"));
@@ -58,6 +60,8 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Click(info.transform.Find("DeckSetting"));
         UI_WorldBoss_Decksetting_EventHandler deck = WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck");
         Assert.Equal(eCampIndexType.CAMP_INDEX_WORLD_BOSS_1, deck.CAMP_INDEX);
+        // The deck shows the boss tickets held and the one that the play takes.
+        Assert.Equal(new[] { tickets + "/5", "-1" }, new[] { Text(deck, "TicketCount"), Text(deck, "Start/Cost") });
         Click(deck.transform.Find("Start"));
         GameGUI gui = StoryStageTests.Playing();
 
@@ -70,6 +74,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => ((HaObject)tower.Parent).FactorTable.GetValue(eGrowStatusType.CHA_DAMAGE) == 200f, 5), "the attack buff was not cast");
         StoryStageTests.AutoBattle(gui);
         Assert.Equal(1, Self.STAGE_INFO.GetTotalWeeklyBossJoinCount(WeeklyBoss));
+        Assert.Equal(tickets - 1, Count(BossTicket));
 
         // The boss outlasts the hero: the boss's HP left is kept by the server.
         GameResult_WorldBoss_EventHandler result = WaitFor<GameResult_WorldBoss_EventHandler>("world boss result", 30);
@@ -89,6 +94,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Click(info.transform.Find("DeckSetting"));
         UI_Buy_Recovery_Ticket_Popup buy = WaitFor<UI_Buy_Recovery_Ticket_Popup>("the entry's buy-back popup");
         Assert.Equal("Buy back an entry", buy.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal(new[] { "This week's entry is used.", "Buy it back to fight the boss once more." }, new[] { Text(buy, "Tooltip1"), Text(buy, "Tooltip2") });
         Assert.Equal("x 10", buy.transform.Find("Count").GetComponent<UILabel>().text);
         Assert.Equal("Buys left this week: 1 / 1", buy.transform.Find("Limit").GetComponent<UILabel>().text);
         Click(buy.transform.Find("OK"));
@@ -172,6 +178,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Assert.Equal(Nickname, Text(raid, "Discoverer"));
             Click(raid.transform.Find("Info"));
             UI_Emergence_Raid_Info_EventHandler info = WaitFor<UI_Emergence_Raid_Info_EventHandler>("raid's info");
+            Assert.Equal("Raid ranking", Text(info, "Title"));
             Assert.Empty(info.GetComponentsInChildren<UI_Emergence_Raid_Info_RankingGridItem_EventHandler>());
 
             // Its rewards, the top damage's then the discoverer's; a reward's click opens its item's info.

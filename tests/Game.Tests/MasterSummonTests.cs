@@ -147,11 +147,12 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Click(route.Find("X"));
         Assert.False(route.gameObject.activeSelf);
 
-        // Given the stones, the mate picked again (after the tower) shows them enough, and Summon.
+        // Given the stones, the mate picked again (after the tower, whose top info names him) shows them enough, and Summon.
         BaseManager<NetworkManager>.Instance.SendMakeItem_Admin(new Dictionary<int, int> { { MateStone, 10 } });
         Assert.True(RunUntil(() => Self.Item_Instance.GetItemCount(MateStone) == 10, 5), "stones given");
         Pick(listed(Tower));
         Assert.True(RunUntil(() => top.Find("Real").gameObject.activeSelf, 5), "tower's top info");
+        Assert.Equal("Tower", Text(top, "Name"));
         Pick(mate);
         Assert.True(RunUntil(() => top.Find("Unsummon").gameObject.activeSelf, 5), "mate's top info");
         Assert.Equal("10/10", Text(top, "Unsummon/Count"));
@@ -180,11 +181,13 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Assert.False(mate.transform.Find("Virtual").gameObject.activeSelf);
 
         // His skill page shows his skill (his skill row's condition, of the level one) at level 1, its next level's ten
-        // gold, and the level limit (he is at level 1).
+        // gold, and the level limit (he is at level 1); clicked, its description.
         Click(panel.transform.Find("MasterInfo/Tabs/SkillsTab"));
         Transform skills = panel.transform.Find("MasterInfo/Tabs/Skills");
         Assert.True(skills.gameObject.activeInHierarchy);
         Assert.Equal("Battle cry", Text(skills, "Active/Name"));
+        Click(skills.Find("Active"));
+        Assert.Equal("Raises the team's attack for a while.", Text(skills, "Desc/Description"));
         Assert.Equal("LV.1", Text(skills, "Active/Level"));
         Assert.Equal("10", Text(skills, "Active/Cost"));
         Assert.True(skills.Find("Active/LevelUpOff").gameObject.activeSelf);

@@ -123,10 +123,11 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Assert.Equal(1, Played(1).CLEAR_COUNT);
         Assert.Equal(3, Played(1).STAR_COUNT);
         Assert.Equal(gold + 100, Count(Gold));
-        // The statistics: the hero's row, whose damage is the monster's life; their OK closes them.
+        // The statistics: the hero's row, with his name, whose damage is the monster's life; their OK closes them.
         Click(result.transform.Find("Result/Panel/Buttons/Statistics"));
         UI_Result_CharacterFactorView_Grid_EventHandler row = Assert.Single(result.transform.Find("Result/Factor/Grid").GetComponentsInChildren<UI_Result_CharacterFactorView_Grid_EventHandler>());
         Assert.Equal("Icon_Kei", row.transform.Find("Icon").GetComponent<UISprite>().spriteName);
+        Assert.Equal("Kei", Text(row, "Name"));
         Assert.Equal("300", Text(row, "Damage"));
         Click(result.transform.Find("Result/Factor/OK"));
         Assert.False(result.transform.Find("Result/Factor").gameObject.activeSelf);
@@ -138,10 +139,12 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
         HeroPanelTests.WaitForLobby();
 
-        // Three stars: the stage info offers the fast clear, which takes a ticket and pays the stage at once.
+        // Three stars: the stage info (its boss section names the stage's monster) offers the fast clear, which takes a
+        // ticket and pays the stage at once.
         Make(FastClearTicket, 1);
         gold = Count(Gold);
         WorldMap_StageInfo_EventHandler info = OpenStageInfo(1);
+        Assert.Equal("Field monster", Text(info, "Panel/BossName"));
         Assert.Equal("3 / 3", info.transform.Find("Panel/FastClear/Count").GetComponent<UILabel>().text);
         Click(info.transform.Find("Panel/FastClear"));
         Popup_FastClearCheck confirm = WaitFor<Popup_FastClearCheck>("fast clear's confirm");
