@@ -67,7 +67,8 @@ public class ManagerManager : BaseManager<ManagerManager>
 
     /// <summary>
     /// The client starts over: every manager cleans up (OnCleanManager), and those whose data is
-    /// VOLATILE reset it (OnResetManager); STABLE data is kept. A pause ends with it.
+    /// VOLATILE reset it (OnResetManager); STABLE data is kept. A pause ends with it. Then the
+    /// title comes, ready as the first one is once the loading is done (DataLoader).
     /// </summary>
     public static void ApplicationReset()
     {
@@ -83,6 +84,16 @@ public class ManagerManager : BaseManager<ManagerManager>
 
             manager.ReleaseManager();
         }
+
+        BaseManager<StateManager>.Instance.ChangeState(eStateType.E_STATE_TYPE_TITLE);
+        Instance.StartCoroutine(_ReadyNewTitle());
+    }
+
+    private static IEnumerator _ReadyNewTitle()
+    {
+        // The title that was shown (if any) goes at the end of this frame.
+        do yield return null; while (MainTitle_EventHandler.instance == null);
+        MainTitle_EventHandler.instance.ReadyToStart();
     }
 
     public void AwakeDisalbeNavUI()

@@ -583,7 +583,7 @@ public class NetworkManager : BaseManager<NetworkManager>
 
         m_bNetworkConfigLoaded = false;
         m_bIsWhileReconnectProcess = false;
-        IsExistDisPopupCaller = false;
+        InitializeConnectControlFlags();
         IsOKDisPopup = true;
 
         if (null != m_GameServerMessage)

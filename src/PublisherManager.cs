@@ -199,19 +199,13 @@ public class PublisherManager : BaseManager<PublisherManager>
 	/// </summary>
 	public void ResetApplication()
 	{
-		IsLoginStepFinished = false;
-		PUBLISHER_STATE = ePublisherState.IDLE;
 		BaseManager<NetworkManager>.Instance.ResetClient();
-		BaseManager<StateManager>.Instance.ChangeState(eStateType.E_STATE_TYPE_TITLE);
-		StartCoroutine(_ReadyNewTitle());
 	}
 
-	/// <summary>The new title starts as the first one does once the loading is done (DataLoader).</summary>
-	private IEnumerator _ReadyNewTitle()
+	protected override void OnResetManager()
 	{
-		// The title that was shown (if any) goes at the end of this frame.
-		do yield return null; while (MainTitle_EventHandler.instance == null);
-		MainTitle_EventHandler.instance.ReadyToStart();
+		IsLoginStepFinished = false;
+		PUBLISHER_STATE = ePublisherState.IDLE;
 	}
 
 	/// <summary>What is kept of the signed-in account for every publisher is forgotten.</summary>

@@ -1,8 +1,8 @@
 // Stand-in for the game's web server, the one that DefaultPublisher.GetGameServerAddress asks for the lobby's address
 // (a GET of <web server>/api/LobbyAddress/name/<name>/version/<version>); CLIENT_SETTING's WEB_SERVER_ADDRESS points it
 // at 127.0.0.1. It answers that path with LOBBY_ADDRESS and LOBBY_PORT of the lobby server this machine runs, as the
-// client info (data/StreamingAssets/client/QA.json: HOST, PORT) names it, read at each request; any other path is not
-// found.
+// client info (data/StreamingAssets/client/QA.json: HOST, PORT) names it, read at each request, with the operator's
+// maintenance (IS_INSPECTION, INSPECTION_HEAD, INSPECTION_MESSAGE) when the file holds them; any other path is not found.
 //   mono WebServer.exe [port [client info]]   (default 7080, data/StreamingAssets/client/QA.json of the working folder)
 using System;
 using System.IO;
@@ -52,7 +52,13 @@ public sealed class WebServer
             string info = File.ReadAllText(m_clientInfo);
             string host = Regex.Match(info, "\"HOST\"\\s*:\\s*\"([^\"]*)\"").Groups[1].Value;
             int port = int.Parse(Regex.Match(info, "\"PORT\"\\s*:\\s*(\\d+)").Groups[1].Value);
-            HttpListening.Reply(context, 200, "{\"LOBBY_ADDRESS\":\"" + host + "\",\"LOBBY_PORT\":" + port + "}");
+            string answer = "{\"LOBBY_ADDRESS\":\"" + host + "\",\"LOBBY_PORT\":" + port;
+            foreach (string key in new[] { "IS_INSPECTION", "INSPECTION_HEAD", "INSPECTION_MESSAGE" })
+            {
+                Match value = Regex.Match(info, "\"" + key + "\"\\s*:\\s*(\\d+|\"(?:[^\"\\\\]|\\\\.)*\")");
+                if (value.Success) answer += ",\"" + key + "\":" + value.Groups[1].Value;
+            }
+            HttpListening.Reply(context, 200, answer + "}");
         }
         catch (Exception e)
         {

@@ -99,11 +99,11 @@ public class RealLobbyFixture : LobbyFixture
         return playerId;
     }
 
-    /// <summary>The game's web server (a guest's) starts, or stops, unless it already has.</summary>
-    public static void WebServerUp(bool up)
+    /// <summary>The game's web server (a guest's) starts, or stops, unless it already has; it reads the client info file given.</summary>
+    public static void WebServerUp(bool up, string clientInfo = WebServer.DefaultClientInfo)
     {
         if (up && s_webServer == null)
-            s_webServer = WebServer.Start(WebServer.DefaultPort, Path.Combine(Servers.Root, WebServer.DefaultClientInfo));
+            s_webServer = WebServer.Start(WebServer.DefaultPort, Path.Combine(Servers.Root, clientInfo));
         else if (!up && s_webServer != null)
         {
             s_webServer.Stop();

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -514,7 +515,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
     }
 
     [Fact]
-    public void TheConnectionFailedBoxsOKAfterALogoutWithTheWebServerDownShowsTheTitleAgainWhereTheNextLoginReachesTheLobby()
+    public void TheConnectionFailedBoxAfterALogoutWithTheWebServerDownAndTheMaintenanceNoticeStartTheClientOverAtTheTitleWhereTheLoginAfterTheMaintenanceReachesTheLobby()
     {
         var thrown = new System.Collections.Generic.List<string>();
         Application.LogCallback caught = (text, stack, type) => { if (type == LogType.Exception) thrown.Add(text); };
@@ -535,10 +536,25 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.Equal("Connection failed", Text(failed, "Title"));
             Assert.Equal("The server could not be reached. Check the network and try again.", Text(failed, "Text"));
 
-            // Its OK starts the client over: the title again, where (the web server up) the guest's login reaches his lobby.
+            // Its OK starts the client over: the title again, where the web server is up in the operator's maintenance: the
+            // guest's login gets its notice, whose OK starts the client over too.
             Click(failed.transform.Find("OK"));
             Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null && MainTitle_EventHandler.instance != title, 10), "the title again");
             title = MainTitle_EventHandler.instance;
+            string maintenance = Path.Combine(Path.GetTempPath(), "maintenance-client-info.json");
+            File.WriteAllText(maintenance, "{\"TYPE\":1,\"HOST\":\"127.0.0.1\",\"PORT\":7100,\"IS_INSPECTION\":1," +
+                "\"INSPECTION_HEAD\":\"Maintenance\",\"INSPECTION_MESSAGE\":\"The servers are under maintenance until 06:00.\"}");
+            RealLobbyFixture.WebServerUp(true, maintenance);
+            Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
+            MessageBox_EventHandler notice = BoxAfter(() => Click(title.transform.Find("PublisherSelect/Kakao")), "Pf_Gui_MessageBox_OK");
+            Assert.Equal("Maintenance", Text(notice, "Title"));
+            Assert.Equal("The servers are under maintenance until 06:00.", Text(notice, "Text"));
+            Click(notice.transform.Find("OK"));
+            Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null && MainTitle_EventHandler.instance != title, 10), "the title after the notice");
+
+            // With the maintenance over, the guest's login reaches his lobby.
+            title = MainTitle_EventHandler.instance;
+            RealLobbyFixture.WebServerUp(false);
             RealLobbyFixture.WebServerUp(true);
             Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
             Click(title.transform.Find("PublisherSelect/Kakao"));
