@@ -99,7 +99,7 @@ public class Ui_GuildCreatePage : CacheObject
         {
             for (int i = 0; i < m_ListEmblemGrid.Count; ++i)
             {
-                GameObject.Destroy(m_ListEmblemGrid[i].SelfObject);
+                NGUITools.Destroy(m_ListEmblemGrid[i].SelfObject);
             }
         }
         m_ListEmblemGrid.Clear();

@@ -291,10 +291,10 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
             Assert.True(RunUntil(() => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy && !list.gameObject.activeInHierarchy, 5), "guild entrance again");
 
+            // The creation page lists each emblem once as it opens.
             Click(guild.transform.Find("None/Entrance/Create"));
             Transform create = guild.transform.Find("None/Create");
-            Ui_GuildEmblem_GridItem[] emblems = null;
-            Assert.True(RunUntil(() => (emblems = create.GetComponentsInChildren<Ui_GuildEmblem_GridItem>()).Length == 2, 5), "the emblems");
+            Ui_GuildEmblem_GridItem[] emblems = create.GetComponentsInChildren<Ui_GuildEmblem_GridItem>();
             Assert.Equal(new[] { "Guild_Emblem_01", "Guild_Emblem_02" }, emblems.Select(e => e.transform.Find("Icon").GetComponent<UISprite>().spriteName).ToArray());
             Click(emblems[1]);
             Assert.True(emblems[1].transform.Find("Selected").gameObject.activeSelf);
