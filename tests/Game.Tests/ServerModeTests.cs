@@ -450,7 +450,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
     }
 
     [Fact]
-    public void AGuildHandedOverToThePlayerRefusesHisLeavingWhileTheOldMasterRemainsThenHeBanishesHimAndDisbandsItAlone()
+    public void AGuildHandedOverToThePlayerRefusesHisLeavingWhileTheOldMasterRemainsThenHeBanishesHimAndDisbandsItAloneAndMayJoinNoneWithinADay()
     {
         using (var other = new OtherDevice<GameDevice>("guild member device"))
         {
@@ -510,6 +510,27 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Click(info.Find("NoticeDisperse/OK"));
             Assert.True(RunUntil(() => !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed again");
             Assert.False(BaseManager<ClientGuildManager>.Instance.IsGuildExist());
+
+            // Within a day of the disband he may join no guild: his application to the other's new guild is refused with its text.
+            string newName = "E" + m_lobby.RealNickname.Substring(1, 8);
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.FoundGuild(newName)));
+            Click(Lobby.transform.Find("Guild"));
+            Assert.True(RunUntil(() => guild.gameObject.activeInHierarchy && guild.transform.Find("None/Entrance").gameObject.activeInHierarchy, 10), "guild entrance");
+            Click(guild.transform.Find("None/Entrance/List"));
+            Transform list = guild.transform.Find("None/List");
+            Click(list.Find("SearchTab"));
+            list.Find("Input").GetComponent<UIInput>().value = newName;
+            Click(list.Find("Search"));
+            Ui_GuildRecommend_GridItem found = null;
+            Assert.True(RunUntil(() => (found = list.GetComponentInChildren<Ui_GuildRecommend_GridItem>()) != null, 10), "the found guild");
+            refusal = BoxAfter(() => Click(found.transform.Find("Apply")), "Pf_Gui_MessageBox_OK");
+            Assert.Equal("You left or disbanded a guild less than 24 hours ago: you cannot join or found a guild yet.", Text(refusal, "Text"));
+            Click(refusal.transform.Find("OK"));
+            Assert.True(found.transform.Find("Apply").gameObject.activeSelf);
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            Assert.True(RunUntil(() => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy, 5), "guild entrance again");
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+            Assert.True(RunUntil(() => guild == null || !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed at last");
         }
     }
 
