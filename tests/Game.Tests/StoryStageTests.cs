@@ -57,14 +57,21 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         return WaitFor<WorldMapDeckSetting_EventHandler>("deck");
     }
 
-    /// <summary>The stage's scene is up and its play has begun; the player turns on the hero's auto battle.</summary>
+    /// <summary>
+    /// The stage's scene is up and its play has begun: after the start animation the spawn trigger (on its next round, every
+    /// 0.05 s of the game's clock) puts the team into play, which fades the game GUI in. An order given before that is lost:
+    /// the team's entry sets each member's AI back to auto.
+    /// </summary>
     internal static GameGUI Playing()
     {
+        GameGUI gui = null;
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation
-            && BaseManager<CharacterManager>.Instance.MainCharacter != null, 20), "the stage's play did not begin");
-        return Object.FindObjectOfType<GameGUI>();
+            && BaseManager<CharacterManager>.Instance.MainCharacter != null && (gui = Object.FindObjectOfType<GameGUI>()) != null
+            && gui.GetComponent<TweenAlpha>()?.to == 1f, 20), "the stage's play did not begin");
+        return gui;
     }
 
+    /// <summary>The player turns on the hero's auto battle.</summary>
     internal static void AutoBattle(GameGUI gui)
     {
         Click(gui.transform.Find(gui.transform.Find("AutoOn").gameObject.activeInHierarchy ? "AutoOn" : "AutoOff"));
@@ -347,6 +354,10 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
             Assert.True(deck.transform.Find("Formation/Master1/Master").gameObject.activeSelf);
             Click(deck.transform.Find("Start"));
             GameGUI gui = Playing();
+            // The monster holds out (invincible) while the buttons are tried: its 300 HP fall within 3-5 s of the game's
+            // clock, which the steps below may outlast on a slow machine (or with the hero's auto left on by an earlier play).
+            foreach (HaObject monster in BaseManager<HaObjectManager>.Instance.GetMonster())
+                BaseObject.ThrowObject(monster, eThrowEventType.E_THROW_EVENT_TYPE_INVINCIBLE, new stGetCustomData { Temp_Float1 = 600f });
             BaseSwapCharacter team = BaseManager<SwapCharacterManager>.Instance.GetMainSwap(BaseManager<UserManager>.Instance.SELF_LOGIN_ID);
             GameCharacter hero = team.GetCurrentSwapCharacter(), mate = team.GetSubCharacter()[0];
             BaseAI heroAI = BaseManager<CharacterManager>.Instance.MainCharacter.AI;
@@ -418,7 +429,29 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         }
         finally
         {
+            // A failed step leaves no play behind, nor the x2 speed or the masters' auto saved on for the hero's next plays: the
+            // speed's button puts it off, the masters' auto is saved off, and the pause's Exit leaves the play for the world map.
             // The other plays are the hero's alone.
+            GameGUI left = Object.FindObjectOfType<GameGUI>();
+            if (left != null && InState(eStateType.E_STATE_TYPE_STAGE))
+            {
+                if (left.transform.Find("Speed/On").gameObject.activeInHierarchy)
+                    left.transform.Find("Speed/On").SendMessage("OnClick");
+                AutoOptionSave saved = BaseManager<AutoSkillManager>.Instance.LoadAutoOption();
+                if (saved != null && saved.isMasterAuto)
+                {
+                    saved.isMasterAuto = false;
+                    BaseManager<AutoSkillManager>.Instance.SaveAutoOption(saved);
+                }
+                Pause_Handler pause = Object.FindObjectOfType<Pause_Handler>();
+                if (pause == null)
+                    left.transform.Find("Pause").SendMessage("OnClick");
+                if (RunUntil(() => (pause = Object.FindObjectOfType<Pause_Handler>()) != null, 5))
+                {
+                    pause.transform.Find("Exit").SendMessage("OnClick");
+                    RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10);
+                }
+            }
             camp.ClearSubCharacter();
         }
     }
