@@ -25,6 +25,16 @@ public sealed class DatabaseRelay
     const int Success = 1, Failed = 2;
     const int Get = 1, GetAll = 2, Set = 3, Delete = 4, GetRDB = 6;
 
+    /// <summary>The guild server's rows that src writes with the table's name as key and the guild as user: each is the row of
+    /// the members of its value named here (a player is a member of one guild at a time: his row moves with him), and holds
+    /// the guild as its GUILD_UUID (which a member's value leaves out, and the guild server's load reads).</summary>
+    static readonly Dictionary<string, string[]> GuildRows = new Dictionary<string, string[]>
+    {
+        { "guildmember", new[] { "USER_UUID" } },
+        { "guildjournal", new[] { "GUILD_UUID", "JOURNAL_INDEX" } },
+        { "guildskill", new[] { "GUILD_UUID", "LINE" } },
+    };
+
     /// <summary>Each request and its answer are written to the console (environment variable RELAY_TRACE set).</summary>
     static readonly bool Trace = Environment.GetEnvironmentVariable("RELAY_TRACE") != null;
 
@@ -183,12 +193,26 @@ public sealed class DatabaseRelay
         switch (direction)
         {
             case Set:
+                string[] columns;
+                Dictionary<string, string> row;
+                if (uuid == name && GuildRows.TryGetValue(name, out columns) && (row = Json.Object(value)) != null)
+                {
+                    if (!row.ContainsKey("GUILD_UUID"))
+                    {
+                        value = "{\"GUILD_UUID\":" + Json.Quote(user) + (row.Count > 0 ? "," : "") + value.Substring(value.IndexOf('{') + 1);
+                        row["GUILD_UUID"] = Json.Quote(user);
+                    }
+                    uuid = string.Join(":", Array.ConvertAll(columns, c => Json.Text(row, c)));
+                    Execute(db, "DELETE FROM `RelayData` WHERE `DatabaseIndex` = @db AND `MessageType` = @name AND `UUID` = @uuid", dbIndex, name, user, uuid, null);
+                }
                 Execute(db, "INSERT INTO `RelayData` (`DatabaseIndex`, `MessageType`, `UserUUID`, `UUID`, `Value`) VALUES (@db, @name, @user, @uuid, @value) " +
                     "ON DUPLICATE KEY UPDATE `Value` = @value", dbIndex, name, user, uuid, value);
                 return Success;
             case Delete:
-                Execute(db, "DELETE FROM `RelayData` WHERE `DatabaseIndex` = @db AND `MessageType` = @name AND `UserUUID` = @user AND (@uuid = '' OR `UUID` = @uuid)",
-                    dbIndex, name, user, uuid, null);
+                // with no user, the key names the row (a guild's member, an arena's history) or the owner of the rows (a guild,
+                // an arena team, a raid, whose rows src writes with it as user)
+                Execute(db, "DELETE FROM `RelayData` WHERE `DatabaseIndex` = @db AND `MessageType` = @name AND (`UserUUID` = @user AND (@uuid = '' OR `UUID` = @uuid) " +
+                    "OR @user = '' AND @uuid <> '' AND (`UUID` = @uuid OR `UserUUID` = @uuid))", dbIndex, name, user, uuid, null);
                 return Success;
             case Get:
             case GetAll:

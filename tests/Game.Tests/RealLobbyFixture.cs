@@ -107,9 +107,16 @@ public class RealLobbyFixture : LobbyFixture
     /// <summary>The game server (started last) stops, with the players it held, and starts again.</summary>
     public static void RestartGameServer()
     {
-        s_servers[s_servers.Count - 1].Dispose();
-        s_servers[s_servers.Count - 1] = Servers.Start("game", 9000);
+        RestartServer("game");
         GameServerReady();
+    }
+
+    /// <summary>A server stops and starts again (it loads what it keeps from the database).</summary>
+    public static void RestartServer(string word)
+    {
+        int i = Array.IndexOf(ServerWords, word);
+        s_servers[i].Dispose();
+        s_servers[i] = Servers.Start(word, 9000);
     }
 
     /// <summary>The game's web server (a guest's) starts, or stops, unless it already has.</summary>

@@ -468,6 +468,11 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.RefreshGuild()));
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.HandOver(m_lobby.RealNickname)));
 
+            // The guild server restarts (linked again once it answers the other) and loads the guild from the database.
+            RealLobbyFixture.RestartServer("guild");
+            ServerRunTests.Servers.Ask(() => { other.Client.Result = (ePacketResult)(-1); other.Client.RefreshGuild(); },
+                () => { other.Client.Frame(); return other.Client.Result == ePacketResult.PACKET_RESULT_SUCCESSED; });
+
             // The guild tells him his new rank.
             Click(Lobby.transform.Find("Guild"));
             Ui_GuildEventHandler guild = WaitFor<Ui_GuildEventHandler>("guild");
@@ -506,6 +511,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Click(info.Find("ConfirmDisperse/OK"));
             Assert.True(RunUntil(() => info.Find("NoticeDisperse").gameObject.activeSelf, 10), "the disband's notice");
             Assert.Equal("The guild is disbanded.", Text(info, "NoticeDisperse/Text1"));
+            ServerRunTests.Servers.Pump(() => ServerRunTests.Servers.Scalar("SELECT COUNT(*) FROM RelayData WHERE MessageType = 'guild' AND Value LIKE CONCAT('%\"GUILD_NAME\":\"', @p, '\"%')", guildName) == 0, 10);
             Assert.False(info.Find("ConfirmDisperse").gameObject.activeSelf);
             Click(info.Find("NoticeDisperse/OK"));
             Assert.True(RunUntil(() => !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed again");
