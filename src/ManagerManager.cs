@@ -85,7 +85,11 @@ public class ManagerManager : BaseManager<ManagerManager>
             manager.ReleaseManager();
         }
 
-        BaseManager<StateManager>.Instance.ChangeState(eStateType.E_STATE_TYPE_TITLE);
+        // The state the reset came in (a stage, the shop, ...) may have the title neither as parent nor as child: the
+        // title is made its child, so that the change ends it (EndState) as any other change does.
+        StateManager stateManager = BaseManager<StateManager>.Instance;
+        stateManager.RegisterChild(stateManager.GetCurrentStateType(), eStateType.E_STATE_TYPE_TITLE);
+        stateManager.ChangeState(eStateType.E_STATE_TYPE_TITLE);
         Instance.StartCoroutine(_ReadyNewTitle());
     }
 

@@ -433,7 +433,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     }
 
     [Fact]
-    public void TheOptionScreensAccountTabSendsACouponToThePublishersPlatformOpensTheCustomerServiceAndCommunityAddressesAndLogsOutToTheTitle()
+    public void TheOptionScreensAccountTabSendsACouponToThePublishersPlatformOpensTheCustomerServiceAndCommunityAddressesAndLogsOutFromTheWorldMapToTheTitle()
     {
         PublisherApi platform = PublisherApi.Start(PublisherApi.DefaultPort);
         var opened = new System.Collections.Generic.List<string>();
@@ -479,7 +479,14 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
             Click(options.transform.Find("Account/Community"));
             Assert.Equal(new[] { "https://support.example/", "https://community.example/" }, opened);
 
-            // Logout starts the client over from the title, where the player logs in again and reaches his lobby.
+            // Logout, from the world map's top menu, starts the client over from the title, where the player logs in again
+            // and reaches his lobby.
+            Click(options.transform.Find("Back"));
+            Click(Lobby.transform.Find("WorldMap"));
+            Assert.True(RunUntil(() => StoryStageTests.InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10), "world map");
+            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Option"));
+            options = WaitFor<UI_Option_EventHandler>("the world map's option screen");
+            Click(options.transform.Find("AccountTab"));
             Click(options.transform.Find("Account/Logout"));
             Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 10), "title");
             MainTitle_EventHandler title = MainTitle_EventHandler.instance;
