@@ -480,8 +480,9 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
             Assert.Equal(new[] { "https://support.example/", "https://community.example/" }, opened);
 
             // Logout, from the world map's top menu, starts the client over from the title, where the player logs in again
-            // and reaches his lobby.
+            // and reaches his lobby, with the gold he had (the starting items are not given again).
             Click(options.transform.Find("Back"));
+            string gold = Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Gold");
             Click(Lobby.transform.Find("WorldMap"));
             Assert.True(RunUntil(() => StoryStageTests.InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10), "world map");
             Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Option"));
@@ -494,6 +495,7 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
             TouchTheTitle(title);
             HeroPanelTests.WaitForLobby();
             Assert.Equal(Nickname, Self.User_Instance.VIEW_NICKNAME);
+            Assert.Equal(gold, Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Gold"));
             Assert.Empty(thrown);
         }
         finally
