@@ -451,6 +451,7 @@ public class VirtualDatabase : MonoBehaviour
 		}
 		
 		InitUpdate(m_CharacterArrayData, m_ItemData, m_EmblemData);
+		m_CharacterArrayData = m_ItemData = m_EmblemData = null;
 		
 		if (completeFunction != null)
 			completeFunction();
