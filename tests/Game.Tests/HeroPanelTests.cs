@@ -603,7 +603,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void PickedItemsAreSoldAtOnceFromTheSellListAndDismantledAtOnceFromTheDismantleList()
     {
-        List<ItemInstanceInfo> rings = Make(Ring, 4);
+        List<ItemInstanceInfo> rings = Make(Ring, 5);
         int gold = Count(Gold), stones = Count(EnhanceStone);
         UI_HeroDetail_EventHandler panel = OpenPanel();
         Click(panel.transform.Find("Body/Tabs/Acc"));
@@ -615,23 +615,6 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(sell.gameObject.activeInHierarchy, "sell list");
         Assert.Equal("10", Text(sell, "Max"));
 
-        // Its auto-pick, accessories and grade 1 ticked and applied, picks rings of grade 1; none ticked, none.
-        Transform auto = sell.Find("AutoFilter");
-        Click(sell.Find("Auto"));
-        Click(auto.Find("Acc"));
-        Click(auto.Find("Grade1"));
-        Assert.True(auto.Find("Acc/Check").gameObject.activeSelf);
-        Click(auto.Find("Apply"));
-        Assert.False(auto.gameObject.activeSelf);
-        Hero_Item_GridItem[] picked = sell.Find("Grid").GetComponentsInChildren<Hero_Item_GridItem>();
-        Assert.NotEmpty(picked);
-        Assert.All(picked, p => Assert.Equal(Ring, p.ITEM_INSTANCE.TemplateID));
-        Assert.Equal(picked.Length.ToString("D2"), Text(sell, "Count"));
-        Click(sell.Find("Auto"));
-        Click(auto.Find("Acc"));
-        Click(auto.Find("Grade1"));
-        Click(auto.Find("Apply"));
-        Assert.Equal("00", Text(sell, "Count"));
         Click(cell(rings[0]));
         Click(cell(rings[1]));
         Assert.Equal("02", Text(sell, "Count"));
@@ -659,7 +642,24 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Null(Self.Item_Instance.GetItem(rings[3].UUID));
         Assert.Equal(stones + 6, Count(EnhanceStone));
         Assert.Equal(gold + 200 - 20, Count(Gold));
-        Assert.DoesNotContain(Cells(panel), c => rings.Any(r => r.UUID == c.ITEM_INSTANCE.UUID));
+        Assert.DoesNotContain(Cells(panel), c => rings.Take(4).Any(r => r.UUID == c.ITEM_INSTANCE.UUID));
+
+        // Select Sell's auto-pick, accessories and grade 1 ticked and applied, picks the rings of grade 1 (the last one made
+        // among them); Close leaves them unsold.
+        Click(panel.transform.Find("Body/SelectSellButton"));
+        Transform auto = sell.Find("AutoFilter");
+        Click(sell.Find("Auto"));
+        Click(auto.Find("Acc"));
+        Click(auto.Find("Grade1"));
+        Assert.True(auto.Find("Acc/Check").gameObject.activeSelf);
+        Click(auto.Find("Apply"));
+        Assert.False(auto.gameObject.activeSelf);
+        Hero_Item_GridItem[] picked = sell.Find("Grid").GetComponentsInChildren<Hero_Item_GridItem>();
+        Assert.Contains(picked, p => p.ITEM_INSTANCE.UUID == rings[4].UUID);
+        Assert.All(picked, p => Assert.Equal(Ring, p.ITEM_INSTANCE.TemplateID));
+        Assert.Equal(picked.Length.ToString("D2"), Text(sell, "Count"));
+        Click(sell.Find("Close"));
+        Assert.NotNull(Self.Item_Instance.GetItem(rings[4].UUID));
         BackToLobby();
     }
 

@@ -423,7 +423,8 @@ public class LobbyFixture : IDisposable
 
     /// <summary>
     /// The virtual server forgets the player (what it saved of him, and the user it holds), as on a new install;
-    /// the lobby scene the player's options chose goes too, and the sorts he picked for the hero's item lists.
+    /// the lobby scene the player's options chose goes too, the sorts he picked for the hero's item lists, and the kinds he
+    /// ticked for the sell lists' auto-pick.
     /// </summary>
     static void ForgetPlayer()
     {
@@ -431,6 +432,7 @@ public class LobbyFixture : IDisposable
         PlayerPrefs.DeleteKey(PlayerId + OptionManager.LobbySceneNameKey);
         PlayerPrefs.DeleteKey(PlayerId + OptionManager.ForceChangeUse);
         foreach (eHeroDetailSelectTab tab in System.Enum.GetValues(typeof(eHeroDetailSelectTab))) PlayerPrefs.DeleteKey(PlayerId + tab);
+        foreach (string ticked in new[] { "_SellAutoFlag_Types", "_SellAutoFlag_Grades", "_RuneAutoFlag_Types", "_RuneAutoFlag_Grades" }) PlayerPrefs.DeleteKey(PlayerId + ticked);
         // The device forgets the day the events' popup was put off on, and the event it showed last.
         PlayerPrefs.DeleteKey("HAVANA_PROMOTION_SHOW");
         PlayerPrefs.DeleteKey("HAVANA_PROMOTION_SHOW_INDEX");

@@ -137,13 +137,10 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Assert.True(top.Find("Unsummon/Route").gameObject.activeSelf);
         Assert.False(top.Find("Unsummon/Summon").gameObject.activeSelf);
 
-        // The route shows where to get his stones: none owned, the story's stages; X closes it.
+        // The route opens on his stone (its rows are read by the masters' awakening test); X closes it.
         Click(top.Find("Unsummon/Route"));
         Transform route = panel.transform.Find("Route");
-        Assert.True(route.gameObject.activeSelf);
         Assert.Equal("Mate's stone", Text(route, "Name"));
-        Assert.Equal("0", Text(route, "Count"));
-        Assert.Equal("Story stages", Text(route.GetComponentInChildren<Troop_Route_GridItem>(), "Title"));
         Click(route.Find("X"));
         Assert.False(route.gameObject.activeSelf);
 

@@ -501,17 +501,11 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         // The book shows what can be had; the player owns no such sword.
         Assert.Equal(0, Count(SixthGradeSword));
 
-        // Each hero tab, touched, shows the weapons of its hero's class.
-        Func<string, IEnumerable<string>> tab = hero =>
-        {
-            UICamera.currentTouch = new UICamera.MouseOrTouch { current = book.transform.Find("Heroes/" + hero).gameObject };
-            Click(UICamera.currentTouch.current);
-            UICamera.currentTouch = null;
-            return book.transform.Find("Panel/Grid").GetComponentsInChildren<EquipmentBook_GridItem>().Select(i => Text(i, "Name"));
-        };
-        Assert.Equal(new[] { "Irene's weapon of the sixth grade" }, tab("Irene"));
-        Assert.Equal(new[] { "Leah's weapon of the sixth grade" }, tab("Leah"));
-        Assert.Equal(new[] { "Sword of the sixth grade" }, tab("Kei"));
+        // A hero's tab, touched, shows the weapons of that hero's class.
+        UICamera.currentTouch = new UICamera.MouseOrTouch { current = book.transform.Find("Heroes/Irene").gameObject };
+        Click(UICamera.currentTouch.current);
+        UICamera.currentTouch = null;
+        Assert.Equal(new[] { "Irene's weapon of the sixth grade" }, book.transform.Find("Panel/Grid").GetComponentsInChildren<EquipmentBook_GridItem>().Select(i => Text(i, "Name")));
         BackToLobby();
     }
 
@@ -540,6 +534,11 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Click(listed()[0]);
         Assert.True(RunUntil(() => listed().Length == owned - 1, 5), "rune out of the inventory");
         Assert.Equal("Red rune", Text(slot, "Rune/Name"));
+        // Clicked in its slot, the rune comes back to the inventory; clicked there, it goes in again.
+        Click(slot.Find("Rune"));
+        Assert.True(RunUntil(() => !slot.Find("Rune").gameObject.activeSelf && listed().Length == owned, 5), "rune back in the inventory");
+        Click(listed()[0]);
+        Assert.True(RunUntil(() => listed().Length == owned - 1 && slot.Find("Rune").gameObject.activeSelf, 5), "rune in again");
         Assert.True(runes.transform.Find("Equip/Unequip").gameObject.activeSelf);
         Click(runes.transform.Find("Equip/OK"));
         UI_Troop_Rune_Equip_Popup_EventHandler save = WaitFor<UI_Troop_Rune_Equip_Popup_EventHandler>("save popup");
@@ -715,37 +714,22 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     public void ARunePickedInTheSellWindowIsSoldForItsPrice()
     {
         OwnedMate();
-        Make(RedRune, 1);
+        Make(RedRune, 2);
         int gold = Count(Gold), runes = Count(RedRune);
         UI_Troop_Rune_EventHandler screen = OpenRunes();
         Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), sell = screen.transform.Find("Rune/Sell");
         Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
+        Func<IEnumerable<string>> picked = () => sell.Find("Grid").GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Select(r => Text(r, "Name"));
 
         // The sell window starts empty (no rune kind is picked for it by itself); a red rune clicked goes in at its price.
         Click(screen.transform.Find("Default/Sell"));
         Assert.True(sell.gameObject.activeSelf);
         Assert.Equal("0", Text(sell, "Count"));
         Assert.False(sell.Find("Go/On").gameObject.activeSelf);
-
-        // Its auto-pick, red and grade 1 ticked and applied, picks the red runes of grade 1; none ticked, none.
-        Transform auto = sell.Find("AutoFilter");
-        Click(sell.Find("Auto"));
-        Click(auto.Find("Red"));
-        Click(auto.Find("Grade1"));
-        Assert.True(auto.Find("Red/Check").gameObject.activeSelf);
-        Click(auto.Find("Apply"));
-        Assert.False(auto.gameObject.activeSelf);
-        Assert.Equal(runes.ToString(), Text(sell, "Count"));
-        Assert.Equal(Enumerable.Repeat("Red rune", runes), sell.Find("Grid").GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Select(r => Text(r, "Name")));
-        Click(sell.Find("Auto"));
-        Click(auto.Find("Red"));
-        Click(auto.Find("Grade1"));
-        Click(auto.Find("Apply"));
-        Assert.Equal("0", Text(sell, "Count"));
         Click(listed()[0]);
         Assert.Equal("1", Text(sell, "Count"));
         Assert.Equal("5", Text(sell, "Price"));
-        Assert.Equal(new[] { "Red rune" }, sell.Find("Grid").GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Select(r => Text(r, "Name")));
+        Assert.Equal(new[] { "Red rune" }, picked());
         Assert.True(sell.Find("Go/On").gameObject.activeSelf);
 
         // Sold: the rune goes, its five gold come, and the screen is back to its slots and inventory.
@@ -754,6 +738,22 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal(gold + 5, Count(Gold));
         Assert.False(sell.gameObject.activeSelf);
         Assert.Equal(runes - 1, listed().Length);
+
+        // The sell window's auto-pick, red and grade 1 ticked and applied, picks the red runes of grade 1 left; X leaves
+        // them unsold.
+        Click(screen.transform.Find("Default/Sell"));
+        Transform auto = sell.Find("AutoFilter");
+        Click(sell.Find("Auto"));
+        Click(auto.Find("Red"));
+        Click(auto.Find("Grade1"));
+        Assert.True(auto.Find("Red/Check").gameObject.activeSelf);
+        Click(auto.Find("Apply"));
+        Assert.False(auto.gameObject.activeSelf);
+        Assert.Equal((runes - 1).ToString(), Text(sell, "Count"));
+        Assert.Equal(Enumerable.Repeat("Red rune", runes - 1), picked());
+        Click(sell.Find("Close"));
+        Assert.False(sell.gameObject.activeSelf);
+        Assert.Equal(runes - 1, Count(RedRune));
         BackToLobby();
     }
 

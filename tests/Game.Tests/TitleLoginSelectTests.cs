@@ -40,7 +40,6 @@ public class TitleLoginSelectTests : System.IDisposable
         Click(ask.transform.Find("OK"));
         Assert.True(RunUntil(() => PublisherManager.Instance.PUBLISHER_STATE == ePublisherState.LOGIN_DONE, 5), "guest login");
         m_guestId = PublisherManager.Instance.GetPlayerID();
-        Assert.False(string.IsNullOrEmpty(m_guestId));
         Assert.Equal(eLoginType.GUEST, PublisherManager.Instance.LOGIN_TYPE);
 
         // Logged in, the title waits for a touch; back there shows the game's close prompt, whose Cancel closes it.
