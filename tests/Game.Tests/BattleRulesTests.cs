@@ -17,13 +17,6 @@ public class BattleRulesTests : BattleTestBase
     /// <summary>The stage's scene, with its game camera rig.</summary>
     static void CameraRig() { StageScene.LoadScene(); }
 
-    static GrowTemplateData Stat(eGrowStatusType type, float value)
-    {
-        GrowTemplateData data = new GrowTemplateData();
-        data.SetValue(type, value);
-        return data;
-    }
-
     static GameCharacter AggroTarget(HaObject monster) { return BaseManager<CharacterManager>.Instance.GetAggroTargetCharacter(monster.OBJECT_DATA); }
 
     static AggroInfo AggroOf(HaObject monster, HaObject player) { return monster.OBJECT_DATA.GetGameCharacterComponent<Aggro>().m_dicAggroInfo[player.OBJECT_DATA]; }

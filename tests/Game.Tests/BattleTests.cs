@@ -44,6 +44,14 @@ public abstract class BattleTestBase : IDisposable
 
     protected static int HP(HaObject haObject) { return haObject.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP); }
 
+    /// <summary>A grow row of one stat, to add to a character's factor table.</summary>
+    protected static GrowTemplateData Stat(eGrowStatusType type, float value)
+    {
+        GrowTemplateData data = new GrowTemplateData();
+        data.SetValue(type, value);
+        return data;
+    }
+
     /// <summary>One hit of the attacker's normal attack on the target; the HP it took.</summary>
     protected static int Hit(HaObject attacker, HaObject target)
     {
@@ -66,14 +74,6 @@ public class BattleTests : BattleTestBase
         // The skill objects are pooled a few frames after the start.
         RunUntil(() => BaseManager<SkillManager>.Instance.INIT_LOADED, 5);
         BaseManager<FormulaTableManager>.Instance.MakeDamage0 = false;
-    }
-
-
-    static GrowTemplateData Stat(eGrowStatusType type, float value)
-    {
-        GrowTemplateData data = new GrowTemplateData();
-        data.SetValue(type, value);
-        return data;
     }
 
     [Fact]

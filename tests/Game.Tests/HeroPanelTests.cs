@@ -387,8 +387,7 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => refusal == null, 5), "refusal closed");
         Assert.Equal("Pf_Ui_Promotion_Shop_Thai", shop.name.Replace("(Clone)", ""));
         Assert.True(RunUntil(() => shop.GetComponentsInChildren<UI_WealthShopGridItem>().Any(g => Text(g, "Name") == "Gold"), 5), "gold sold");
-        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-        Assert.True(RunUntil(() => shop == null || !shop.gameObject.activeInHierarchy, 5), "shop closed");
+        Back(shop, () => enhance.gameObject.activeInHierarchy);
 
         // Close: back on the panel, whose list shows the ring at +1.
         Click(enhance.transform.Find("Close"));

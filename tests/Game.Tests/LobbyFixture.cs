@@ -294,6 +294,14 @@ public class LobbyFixture : IDisposable
     /// <summary>The lobby screen, and the side menu on it.</summary>
     public static UI_Lobby_EventHandler Lobby { get { return UI_Lobby_EventHandler.UI_LOBBY_EVENT; } }
 
+    /// <summary>The top menu's Back closes the screen (gone or hidden), and the lobby shows again (or what <paramref name="shows"/> waits for).</summary>
+    public static void Back(Component screen, Func<bool> shows = null)
+    {
+        string name = screen.name;
+        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
+        Assert.True(RunUntil(() => (screen == null || !screen.gameObject.activeInHierarchy) && (shows ?? (() => Lobby.gameObject.activeInHierarchy))(), 10), name + " closed");
+    }
+
     /// <summary>The top menu's Back, screen by screen, to the lobby.</summary>
     public static void BackToLobby(bool assert = true)
     {

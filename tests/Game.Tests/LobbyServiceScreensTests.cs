@@ -24,13 +24,6 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => Self.Mission_Instance.GetMissionByDataId(missionDataId).IsCurrentComplete(), 5), missionDataId);
     }
 
-    /// <summary>The top menu's back button closes the screen, and the lobby shows again.</summary>
-    static void Back(Component screen)
-    {
-        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-        Assert.True(RunUntil(() => !screen.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), screen.name + " closed");
-    }
-
     /// <summary>Runs the click and waits for the reward's notice that it brings (an earlier one may still be showing).</summary>
     static UI_Mission_Reward_EventHandler NoticeAfter(Component button)
     {

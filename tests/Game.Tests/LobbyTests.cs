@@ -63,7 +63,7 @@ public class LobbyTests : IClassFixture<LobbyFixture>
         // his.
         Assert.Single(Self.Character_Instance.GetMainCharacterList());
         Assert.Equal(0, Self.Item_Instance.GetItemCount(Armor));
-        Assert.Null(Self.STAGE_INFO.GetStageInfo(BaseManager<StageTemplateManager>.Instance.GetStage(10000, 1, 1), Self.User_Instance.SelectTreeIndex));
+        Assert.Null(VirtualJobsTests.Played(VirtualJobsTests.Stage(10000, 1, 1)));
         Assert.False(BaseManager<BattleTutorialManager>.Instance.PLAY_BATTLE_TUTORIAL);
         Assert.True(Lobby.gameObject.activeInHierarchy);
     }

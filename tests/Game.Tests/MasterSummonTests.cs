@@ -104,8 +104,7 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => refusal == null, 5), "refusal closed");
         Assert.Equal(2, Self.Skill_Instance.GetSkillDataBySkillTag(tower.UUID, "SKILL_1").SKILL_LEVEL);
         PreviewMade();
-        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
-        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "lobby");
+        Back(panel);
     }
 
     [Fact]
@@ -189,7 +188,6 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Assert.Equal("10", Text(skills, "Active/Cost"));
         Assert.True(skills.Find("Active/LevelUpOff").gameObject.activeSelf);
         PreviewMade();
-        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
-        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "lobby");
+        Back(panel);
     }
 }

@@ -3,6 +3,7 @@ using UnityEngine;
 using Xunit;
 using static LobbyFixture;
 using static StoryStageTests;
+using static VirtualJobsTests;
 
 /// <summary>
 /// The modes from the lobby's mode button, as a player plays them by clicks: the mode list, each mode's screen and deck,
@@ -40,10 +41,6 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
             && list.gameObject.activeInHierarchy, 10), "the mode list");
         return list;
     }
-
-    static StageBaseTemplateData Stage(int grade, int episode, int stage) { return BaseManager<StageTemplateManager>.Instance.GetStage(grade, episode, stage); }
-
-    static StageInfoData Played(StageBaseTemplateData stage) { return Self.STAGE_INFO.GetStageInfo(stage, Self.User_Instance.SelectTreeIndex); }
 
     /// <summary>The daily dungeon's level select, from the mode list's daily button and the dungeon's door.</summary>
     static UI_DailyDungeon_Stage_EventHandler OpenDailyLevels()
@@ -92,9 +89,7 @@ public class ModesTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(result.transform.Find("Result/Panel/Buttons/Retry"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && (rune = Object.FindObjectOfType<UI_InfiniteDungeon_EventHandler>()) != null
             && rune.gameObject.activeInHierarchy, 10), "the infinite rune again");
-        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-        Assert.True(RunUntil(() => rune == null || !rune.gameObject.activeInHierarchy, 5), "the infinite rune stayed");
-        Assert.True(RunUntil(() => (list = Object.FindObjectOfType<UI_ModeList_EventHandler>()) != null && list.gameObject.activeInHierarchy, 5), "the mode list again");
+        Back(rune, () => (list = Object.FindObjectOfType<UI_ModeList_EventHandler>()) != null && list.gameObject.activeInHierarchy);
         Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
         HeroPanelTests.WaitForLobby();
     }

@@ -206,8 +206,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Click(friends.transform.Find("Tabs/SentOff"));
             Assert.Equal(askedNickname, Text(friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>(), "Nickname"));
 
-            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-            Assert.True(RunUntil(() => friends == null || !friends.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "friends closed");
+            Back(friends);
         }
     }
 
@@ -227,8 +226,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             // The red point shows when the lobby shows again.
             Click(Lobby.transform.Find("Friend"));
             Ui_Friend_EventHandler friends = WaitFor<Ui_Friend_EventHandler>("friends");
-            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-            Assert.True(RunUntil(() => !friends.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "friends closed");
+            Back(friends);
             Assert.True(Lobby.transform.Find("Friend/RedPoint").gameObject.activeSelf);
 
             // The received page lists the sender; the refusal takes the request from both players' lists.
@@ -242,8 +240,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.Null(friends.transform.Find("Received").GetComponentInChildren<Ui_Friend_Received_GridItem>());
             Assert.Equal("No requests received.", Text(friends, "Received/Empty"));
             Assert.Empty(Self.Friend_Instance.GetFriendDataList(eFriendInstanceType.RECV_REQUEST));
-            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-            Assert.True(RunUntil(() => !friends.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "friends closed again");
+            Back(friends);
         }
     }
 
@@ -289,8 +286,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Click(listed.transform.Find("Cancel"));
             Assert.True(RunUntil(() => listed.transform.Find("Apply").gameObject.activeSelf, 10), "the application cancelled");
             Assert.False(listed.transform.Find("Applying").gameObject.activeSelf);
-            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-            Assert.True(RunUntil(() => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy && !list.gameObject.activeInHierarchy, 5), "guild entrance again");
+            Back(list, () => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy);
 
             // The creation page lists each emblem once as it opens.
             Click(guild.transform.Find("None/Entrance/Create"));
@@ -437,16 +433,14 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.True(RunUntil(() => PassingMessage(otherNickname + " is now the guild master."), 10), "the hand over's message");
             Assert.True(RunUntil(() => rows().SequenceEqual(new[] { otherNickname + " Master 100", m_lobby.RealNickname + " Member 200" }), 10), "the new master");
             string uuid = BaseManager<ClientGuildManager>.Instance.MyMemberData.RepresentInfo.UUID;
-            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-            Assert.True(RunUntil(() => !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed again");
+            Back(guild);
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.Banish(uuid)));
             Click(Lobby.transform.Find("Guild"));
             Assert.True(RunUntil(() => guild.transform.Find("Notice/Banished").gameObject.activeInHierarchy, 10), "the banished notice");
             Click(guild.transform.Find("Notice/Banished/OK"));
             Assert.True(RunUntil(() => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy, 10), "out of the guild");
 
-            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-            Assert.True(RunUntil(() => guild == null || !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed");
+            Back(guild);
         }
     }
 
@@ -497,8 +491,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.True(RunUntil(() => PassingMessage(otherNickname + " was banished from the guild."), 10), "the banishment's message");
 
             // Opened again, his guild has him alone: he disbands it, and its notice closes the window.
-            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-            Assert.True(RunUntil(() => !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed");
+            Back(guild);
             Click(Lobby.transform.Find("Guild"));
             Assert.True(RunUntil(() => guild.gameObject.activeInHierarchy && info.gameObject.activeInHierarchy, 10), "guild info again");
             Assert.Equal("1 / 20", Text(info, "Members"));
@@ -528,10 +521,8 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.Equal("You left or disbanded a guild less than 24 hours ago: you cannot join or found a guild yet.", Text(refusal, "Text"));
             Click(refusal.transform.Find("OK"));
             Assert.True(found.transform.Find("Apply").gameObject.activeSelf);
-            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-            Assert.True(RunUntil(() => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy, 5), "guild entrance again");
-            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-            Assert.True(RunUntil(() => guild == null || !guild.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "guild closed at last");
+            Back(list, () => guild.transform.Find("None/Entrance").gameObject.activeInHierarchy);
+            Back(guild);
         }
     }
 
@@ -617,8 +608,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
         UI_Mission_EventHandler screen = WaitFor<UI_Mission_EventHandler>("missions");
         string[] shown = new[] { Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Gold"), Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Stamina") }
             .Concat(screen.GetComponentsInChildren<UI_MissionGridItem_EventHandler>().Select(r => Text(r, "Title") + " " + Text(r, "Progress"))).ToArray();
-        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-        Assert.True(RunUntil(() => !screen.gameObject.activeInHierarchy && Lobby.gameObject.activeInHierarchy, 5), "missions closed");
+        Back(screen);
         return shown;
     }
 

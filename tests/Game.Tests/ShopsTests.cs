@@ -25,12 +25,6 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         return child.GetComponent<T>();
     }
 
-    static void Close(Component screen)
-    {
-        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-        Assert.True(RunUntil(() => screen == null || !screen.gameObject.activeInHierarchy, 5), screen.name + " closed");
-    }
-
     [Fact]
     public void TheNormalShopSellsASlotOnceAndItsListIsRefreshedAtItsHourAndResetForCrystalsAndATicket()
     {
@@ -67,7 +61,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         buy();
         Assert.Equal(ingots + 1, Count(Ingot));
         Assert.Equal(gold - 10, Count(Gold));
-        Close(shop);
+        Back(shop);
 
         // Once the page's reset hour has come (on the server and the client alike), the shop opened again asks for
         // a new list, and the slot is for sale again.
@@ -87,7 +81,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal(0, Count(ShopResetTicket));
         Assert.Equal(crystals - 10, Count(Crystal));
         Assert.Equal(ingots + 2, Count(Ingot));
-        Close(shop);
+        Back(shop);
     }
 
     [Fact]
@@ -163,7 +157,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal(crystals - 10, Count(Crystal));
         Assert.Equal(0, Count(SummonTicket));
         Assert.Equal(ingots + 1, Count(Ingot));
-        Close(shop);
+        Back(shop);
     }
 
     [Fact]
@@ -190,10 +184,9 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(BoxAfter(() => Click(buy.transform.Find("OK")), "Pf_Gui_MessageBox_OK").transform.Find("OK"));
         Assert.Equal(1, Count(SecretShopTicket));
         int crystals = Count(Crystal);
-        Close(goodsShop);
+        Back(goodsShop, () => entrance.gameObject.activeInHierarchy);
 
         // Back at the entrance, it shows the ticket held; Enter takes it and opens the market with its three slots.
-        Assert.True(RunUntil(() => entrance.gameObject.activeInHierarchy, 5), "back at the entrance");
         Assert.False(entrance.transform.Find("Denied").gameObject.activeSelf);
         Assert.Equal("1", Child<UILabel>(entrance, "Basic/Amount").text);
         Assert.Equal("Secret shop", Text(entrance, "Basic/Title"));
@@ -330,7 +323,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(package.transform.Find("OK"));
         Assert.True(RunUntil(() => Self.PostBox_Instance.GetPostBoxList().Count == posts + 1, 5), "the box's reward posted");
         Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("CRYSTAL_MILEAGE_1").COMPLETE);
-        Close(shop);
+        Back(shop);
     }
 
     [Fact]
@@ -345,7 +338,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(failed.transform.Find("OK"));
         Assert.Equal(crystals, Count(Crystal));
         Assert.Equal(0, Self.Shop_Instance.GetBuyShopItem(pack.SHOP_INSTANCE_DATA.UUID).BUY_COUNT);
-        Close(shop);
+        Back(shop);
     }
 
     [Fact]
@@ -375,7 +368,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Equal(BaseManager<ItemManager>.Instance.GetItemInfo(prize.TemplateID, eItemInfoDataType.NAME), Child<UILabel>(wheel, "Reward").text);
         Assert.Equal(before[prize.TemplateID] + prize.Count, Count(prize.TemplateID));
         Assert.Equal("1/10", Child<UILabel>(wheel, "Limit").text);
-        Close(shop);
+        Back(shop);
     }
 
     [Fact]
@@ -392,7 +385,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(Bought(() => Click(buy.transform.Find("OK"))).transform.Find("OK"));
         Assert.Equal(crystals - 10, Count(Crystal));
         Assert.True(Self.Login_Instance.HasLoginRewardInstance(eLogInRewardType.LOGIN_REWARD_WEEKLY_FLAT_RATE_1), "the package owned");
-        Close(shop);
+        Back(shop);
 
         // Back in the lobby, the owned packages' slot shows it; a click opens its 7-day reward popup.
         Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "back in the lobby");
@@ -426,8 +419,8 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(Bought(() => Click(buy.transform.Find("OK"))).transform.Find("OK"));
         Assert.Equal(tickets + 1, Count(SummonTicket));
         Assert.Equal(crystals - 10, Count(Crystal));
-        Close(shop);
-        Close(gacha);
+        Back(shop, () => gacha.gameObject.activeInHierarchy);
+        Back(gacha);
     }
 
     [Fact]
@@ -441,7 +434,7 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         UI_ShopBuyPopup_EventHandler buy = WaitFor<UI_ShopBuyPopup_EventHandler>("buy popup");
         Click(Bought(() => Click(buy.transform.Find("OK"))).transform.Find("OK"));
         Assert.Single(Self.Mission_Instance.GetMissionList(eMissionInfoType.E_MISSION_INFO_TYPE_GROWTH_PACKAGE_1));
-        Close(shop);
+        Back(shop);
 
         // Back in the lobby, the owned packages' slot shows it; a click opens its missions' popup.
         Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "back in the lobby");
@@ -469,6 +462,6 @@ public class ShopsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Click(Bought(() => Click(buy.transform.Find("OK"))).transform.Find("OK"));
         Assert.Equal(stamina + 30, Count(Stamina));
         Assert.Equal(crystals - 10, Count(Crystal));
-        Close(shop);
+        Back(shop);
     }
 }

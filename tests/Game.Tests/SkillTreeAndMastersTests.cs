@@ -270,9 +270,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(RunUntil(() => listed().Any(m => m.CHARACTER_INSTANCE_DATA == mate), 5), "the mate listed again");
 
         // The top menu's Back leaves it for the lobby, and the preview goes.
-        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
-        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy && view == null, 5), "lobby");
-        Assert.False(panel.gameObject.activeInHierarchy);
+        Back(panel, () => Lobby.gameObject.activeInHierarchy && view == null);
     }
 
     [Fact]
@@ -303,8 +301,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Click(shortcut.transform.Find("Go"));
         UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("gold shop");
         Assert.False(route.gameObject.activeSelf);
-        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-        Assert.True(RunUntil(() => !shop.gameObject.activeInHierarchy && panel.transform.Find("MasterInfo").gameObject.activeInHierarchy, 10), "back on the panel");
+        Back(shop, () => panel.transform.Find("MasterInfo").gameObject.activeInHierarchy);
         Click(panel.transform.Find("MasterInfo/Tabs/AwakeningTab"));
         Assert.True(page.Find("NoMax/Go/On").gameObject.activeInHierarchy);
 
@@ -783,9 +780,8 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal(exp + 30, mate.EXP);
         Assert.Equal((exp + 30) + "/100", Text(info, "Exp"));
         Assert.Equal((drinks - 1).ToString(), Text(info, "Drink1/Count"));
-        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
-        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy && BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE
-            .Character_Instance.GetCharacterData(mate.UUID).EXP == exp + 30, 5), "drink sent");
+        Back(panel, () => Lobby.gameObject.activeInHierarchy && BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE
+            .Character_Instance.GetCharacterData(mate.UUID).EXP == exp + 30);
         Assert.Equal(drinks - 1, Count(GrowDrink));
         Assert.Equal(drinks - 1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Item_Instance.GetItemCount(GrowDrink));
     }

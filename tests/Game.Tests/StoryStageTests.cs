@@ -22,11 +22,6 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         BaseManager<MarketReviewManager>.Instance.SAVEDKEY = false;
     }
 
-    static StageInfoData Played(int stage)
-    {
-        return Self.STAGE_INFO.GetStageInfo(BaseManager<StageTemplateManager>.Instance.GetStage(1, 1, stage), Self.User_Instance.SelectTreeIndex);
-    }
-
     internal static bool InState(eStateType state)
     {
         return StateManager.Instance.GetCurrentStateType() == state && !StateManager.Instance.IS_SCENE_CHANING;
@@ -127,8 +122,8 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Assert.Equal("+100", result.transform.Find("Result/Panel/Exp").GetComponent<UILabel>().text);
         Assert.Equal(Self.Character_Instance.GetCharacterData(Self.User_Instance.SelectTreeIndex).LEVEL.ToString(),
             result.transform.Find("Result/Panel/Level").GetComponent<UILabel>().text);
-        Assert.Equal(1, Played(1).CLEAR_COUNT);
-        Assert.Equal(3, Played(1).STAR_COUNT);
+        Assert.Equal(1, Played(Stage(1, 1, 1)).CLEAR_COUNT);
+        Assert.Equal(3, Played(Stage(1, 1, 1)).STAR_COUNT);
         Assert.Equal(gold + 100, Count(Gold));
         // The statistics: the hero's row, with his name, whose damage is the monster's life; their OK closes them.
         Click(result.transform.Find("Result/Panel/Buttons/Statistics"));
@@ -165,7 +160,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Assert.Equal(Self.Character_Instance.GetCharacterData(Self.User_Instance.SelectTreeIndex).LEVEL.ToString(), Text(fastClear, "Level"));
         Assert.Equal(0, Count(FastClearTicket));
         Assert.Equal(gold + 100, Count(Gold));
-        Assert.Equal(1, Played(1).FAST_CLEAR_USE_COUNT);
+        Assert.Equal(1, Played(Stage(1, 1, 1)).FAST_CLEAR_USE_COUNT);
         Assert.Equal("2 / 3", info.transform.Find("Panel/FastClear/Count").GetComponent<UILabel>().text);
         Click(fastClear.transform.Find("OK"));
 
@@ -188,7 +183,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Click(buyBack.transform.Find("OK"));
         Assert.True(RunUntil(() => count.GetComponent<UILabel>().text == "3 / 3", 5), "the fast clears were not given back");
         Assert.Equal(gold - 10, Count(Gold));
-        Assert.Equal(0, Played(1).FAST_CLEAR_USE_COUNT);
+        Assert.Equal(0, Played(Stage(1, 1, 1)).FAST_CLEAR_USE_COUNT);
 
         // The episode's three stars open the box of its star reward on the world map. The box claims it: the reward's popup
         // tells it (20 crystals), and the box stays open. The reward waits in the post box, which the popup opens; its row
@@ -253,7 +248,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         AutoBattle(gui);
         GameResult_Stage_EventHandler won = Result();
         Assert.True(won.transform.Find("Result/Success").gameObject.activeSelf);
-        Assert.Equal(1, Played(2).CLEAR_COUNT);
+        Assert.Equal(1, Played(Stage(1, 1, 2)).CLEAR_COUNT);
         PickTheAdditionalReward();
         // The result's reward list holds the picked reward alone: the crystal's cell with its 5.
         Transform tile = Assert.Single(won.transform.Find("Result/Panel/Items").GetComponentsInChildren<WorldMap_StageInfo_StageReward_GridItem_Eventhandler>()).transform;
@@ -280,7 +275,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
 
             // Won, the result counts down and the stage is played a second time.
             Result();
-            Assert.Equal(1, Played(3).CLEAR_COUNT);
+            Assert.Equal(1, Played(Stage(1, 1, 3)).CLEAR_COUNT);
             Assert.True(RunUntil(() => firstPlay == null && Object.FindObjectOfType<GameGUI>() != null, 40), "the stage was not played again");
             GameGUI gui = Playing();
             Assert.Equal(stamina - 10, Count(Stamina));
@@ -294,7 +289,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
             Click(pause.transform.Find("Exit"));
             Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10), "the world map again");
             Assert.False(RepeatBattle.IsRepeatingBattle());
-            Assert.Equal(1, Played(3).CLEAR_COUNT);
+            Assert.Equal(1, Played(Stage(1, 1, 3)).CLEAR_COUNT);
 
             // On again, the repeat plays until the stamina is spent; the last result stops it and deals the additional
             // reward. Back in the lobby, the top menu shows no stamina left.
@@ -324,8 +319,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
             Click(refusal.transform.Find("OK"));
             UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("stamina shop");
             Assert.True(RunUntil(() => System.Array.Exists(shop.GetComponentsInChildren<UI_WealthShopGridItem>(), g => Text(g, "Name") == "Stamina"), 5), "stamina sold");
-            Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-            Assert.True(RunUntil(() => shop == null || !shop.gameObject.activeInHierarchy, 5), "the shop stayed");
+            Back(shop, () => deck.gameObject.activeInHierarchy);
             Click(deck.transform.Find("Back"));
         }
         finally
@@ -347,7 +341,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
     public void TheBattleScreensButtonsOrderTheTeamTurnTheMastersAutoOnCastTheHerosSkillsCallTheMasterAndSpeedTheGame()
     {
         SkillTreeAndMastersTests.OwnedMate();
-        CampDataInfo camp = Self.SwapDataInfo.GetCamp(BaseManager<StageTemplateManager>.Instance.GetStage(1, 1, 2).CAMP_INDEX);
+        CampDataInfo camp = Self.SwapDataInfo.GetCamp(Stage(1, 1, 2).CAMP_INDEX);
         try
         {
             WorldMapDeckSetting_EventHandler deck = OpenDeck(2);

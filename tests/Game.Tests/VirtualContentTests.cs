@@ -4,6 +4,7 @@ using SimpleJSON;
 using UnityEngine;
 using Xunit;
 using static LobbyFixture;
+using static VirtualJobsTests;
 
 /// <summary>The client's packets of the lobby's contents in the default virtual network mode.</summary>
 public class VirtualContentTests
@@ -52,31 +53,18 @@ public class VirtualContentTests
 
     static VirtualDatabase Database { get { return Net.VIRTUAL_SERVER.DATA_BASE; } }
 
-    /// <summary>The result the client recorded when the last Send's callback ran (a later packet's reply may record another).</summary>
-    static ePacketResult s_eResultAtCallback;
-
-    /// <summary>Sends one packet and runs frames until its callback has the reply (null when none came).</summary>
-    static JSONNode Send(Action<NetworkManager, OnCBMethod> send)
-    {
-        NetworkManager net = Net;
-        JSONNode reply = null;
-        send(net, body => { reply = body as JSONNode; s_eResultAtCallback = Self.DATA_SET.LastPacketResult; });
-        LobbyFixture.RunUntil(() => reply != null, 10);
-        return reply;
-    }
-
+    /// <summary>The reply's result, which the client had recorded when the reply came.</summary>
     static ePacketResult Result(JSONNode reply)
     {
-        Assert.NotNull(reply);
-        Assert.Equal(s_eResultAtCallback, (ePacketResult)reply["RESULT"]["PACKET_RESULT"].AsInt);
-        return s_eResultAtCallback;
+        Assert.Equal(ResultAtCallBack, (ePacketResult)reply["RESULT"]["PACKET_RESULT"].AsInt);
+        return ResultAtCallBack;
     }
 
     [Fact]
     public void ATutorialStepIsSavedForTheUserAndTheClientMarksItPlayed()
     {
         eUITutorialState step = eUITutorialState.GOTO_GUIDE;
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Send((n, cb) => n.SendUiTutorialSave((int)step, cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendUiTutorialSave((int)step, cb))));
 
         Assert.True(BaseManager<UITutorialManager>.Instance.CheckPlayedTutorial(step));
         Assert.True(new System.Collections.BitArray(Database.User_Instance.TUTORIAL_SAVED_DATA).Get((int)step));
@@ -89,7 +77,7 @@ public class VirtualContentTests
         string post = HavanaGlobal.GenerateID(), expired = HavanaGlobal.GenerateID();
         Database.PostBox_Instance.CreatePostBox(post, -1, default(ePostBoxStringType), default(ePostBoxStringType), "", "", "", CostItem, 5);
         Database.PostBox_Instance.CreatePostBox(expired, DateTime.Now.Ticks - 1, default(ePostBoxStringType), default(ePostBoxStringType), "", "", "", CostItem, 6);
-        JSONNode reply = Send((n, cb) => n.SendPostRefresh(cb));
+        JSONNode reply = CallBack(cb => Net.SendPostRefresh(cb));
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(reply));
         Assert.Contains(post, reply["POST_MANY_UPDATE"].ToString());
         Assert.Equal(5, Self.PostBox_Instance.GetPostBox(post).ITEM_COUNT);
@@ -98,7 +86,7 @@ public class VirtualContentTests
         // The lobby's refresh brings a new post as well, with the hot time's key.
         string next = HavanaGlobal.GenerateID();
         Database.PostBox_Instance.CreatePostBox(next, -1, default(ePostBoxStringType), default(ePostBoxStringType), "", "", "", CostItem, 7);
-        reply = Send((n, cb) => n.SendLobbyRefresh(cb));
+        reply = CallBack(cb => Net.SendLobbyRefresh(cb));
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(reply));
         Assert.True(reply["HOT_TIME_KEY"] != null);
         Assert.Equal(7, Self.PostBox_Instance.GetPostBox(next).ITEM_COUNT);
@@ -108,31 +96,31 @@ public class VirtualContentTests
     public void TheReviewPopupIsMarkedVisitedAndAReviewKeyIsKeptForTheUser()
     {
         BaseManager<MarketReviewManager>.Instance.IsVisitReviewPopup = false;
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Send((n, cb) => n.SendSaveVisitReviewPopup(cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendSaveVisitReviewPopup(cb))));
         Assert.True(BaseManager<MarketReviewManager>.Instance.IsVisitReviewPopup);
 
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Send((n, cb) => n.SendSaveReviewUsed("REVIEW", true, cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendSaveReviewUsed("REVIEW", true, cb))));
         Assert.True(Database.Operate_Manager.marketReviewManager.MarketReviewUsedDictionary["REVIEW"]);
         // The client's copy comes with the reply.
         Assert.True(BaseManager<MarketReviewManager>.Instance.MarketReviewUsedDictionary["REVIEW"]);
 
         // The next request's empty key is its own, not the key the last request left behind.
-        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_MARKETREVIEW_KEY, Result(Send((n, cb) => n.SendSaveReviewUsed(string.Empty, true, cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_MARKETREVIEW_KEY, Result(CallBack(cb => Net.SendSaveReviewUsed(string.Empty, true, cb))));
     }
 
     [Fact]
     public void TheWorldBossSeasonAndItsRankingComeFromTheVirtualRankingServer()
     {
-        JSONNode info = Send((n, cb) => n.SendWorldBossInfo(0, 0, cb));
+        JSONNode info = CallBack(cb => Net.SendWorldBossInfo(0, 0, cb));
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(info));
         Assert.Equal(info["WORLD_BOSS_SEASON_INFO"]["STAGE_GRADE"].AsInt, BaseManager<WorldBossManager>.Instance.SeasonStageGrade);
 
-        JSONNode ranking = Send((n, cb) => n.SendWorldBossTotalRankingRefresh(0, 0, cb));
+        JSONNode ranking = CallBack(cb => Net.SendWorldBossTotalRankingRefresh(0, 0, cb));
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(ranking));
         Assert.NotNull(ranking["WORLD_BOSS_RANKING_LIST"] as JSONArray);
 
         // The friends' ranking is not released.
-        Assert.Equal(ePacketResult.PACKET_RESULT_FUTURE_RELEASED, Result(Send((n, cb) => n.SendWorldBossFriendRankingRefresh(cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_FUTURE_RELEASED, Result(CallBack(cb => Net.SendWorldBossFriendRankingRefresh(cb))));
     }
 
     [Fact]
@@ -141,7 +129,7 @@ public class VirtualContentTests
         // The client's list is rebuilt from the reply: a stale entry goes.
         var stale = new ArenaTeamInstance();
         Self.Arena_Instance.AddArenaRankingInstance(stale);
-        JSONNode ranking = Send((n, cb) => n.SendArenaRankingList(cb));
+        JSONNode ranking = CallBack(cb => Net.SendArenaRankingList(cb));
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(ranking));
         Assert.Equal(ranking["ARENA_RANKING_LIST"].AsArray.Count, Self.Arena_Instance.ListRanking.Count);
         Assert.DoesNotContain(stale, Self.Arena_Instance.ListRanking);
@@ -156,42 +144,42 @@ public class VirtualContentTests
         Assert.True(owned >= 20);
 
         // Each slot of the category costs 10 of the cost item (INIT_INFO gives 100).
-        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Send((n, cb) => n.SendItemSlotIncrease((int)category, 2, cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendItemSlotIncrease((int)category, 2, cb))));
         Assert.Equal(owned - 20, Self.Item_Instance.GetItemCount(CostItem));
         Assert.Equal(slots + 2, Self.Item_Instance.GetRestrictCount(category));
         Assert.Equal(owned - 20, Database.Item_Instance.GetItemCount(CostItem));
 
         int more = (owned - 20) / 10 + 1;
-        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_COST, Result(Send((n, cb) => n.SendItemSlotIncrease((int)category, more, cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_ENOUGH_COST, Result(CallBack(cb => Net.SendItemSlotIncrease((int)category, more, cb))));
         Assert.Equal(owned - 20, Database.Item_Instance.GetItemCount(CostItem));
         Assert.Equal(slots + 2, Database.Item_Instance.GetRestrictCount(category));
 
-        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, Result(Send((n, cb) => n.SendItemSlotIncrease((int)category, 0, cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, Result(CallBack(cb => Net.SendItemSlotIncrease((int)category, 0, cb))));
         // A category with no row in the restrict setting.
-        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_ITEM_RESTRICTINFO, Result(Send((n, cb) => n.SendItemSlotIncrease((int)eItemRestrictCategory.ONLY_KEI, 1, cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_ITEM_RESTRICTINFO, Result(CallBack(cb => Net.SendItemSlotIncrease((int)eItemRestrictCategory.ONLY_KEI, 1, cb))));
     }
 
     [Fact]
     public void AnEmblemTheUserHasNotAchievedCannotRepresentHim()
     {
-        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, Result(Send((n, cb) => n.SendChangeRepresentCharacter(7, 0, cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, Result(CallBack(cb => Net.SendChangeRepresentCharacter(7, 0, cb))));
         Assert.NotEqual(7, Database.User_Instance.EmblemIconIndex);
     }
 
     [Fact]
     public void FriendsAreNotSupportedInVirtualModeAndTheCallerIsToldSo()
     {
-        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_SUPPORTED_VIRTUAL, Result(Send((n, cb) => n.SendGameFriend_Refresh(cb))));
-        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_SUPPORTED_VIRTUAL, Result(Send((n, cb) => n.SendGameFriend_SendRequest("Someone", cb))));
-        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_SUPPORTED_VIRTUAL, Result(Send((n, cb) => n.SendGameFriend_Recommend_Refresh(cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_SUPPORTED_VIRTUAL, Result(CallBack(cb => Net.SendGameFriend_Refresh(cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_SUPPORTED_VIRTUAL, Result(CallBack(cb => Net.SendGameFriend_SendRequest("Someone", cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_NOT_SUPPORTED_VIRTUAL, Result(CallBack(cb => Net.SendGameFriend_Recommend_Refresh(cb))));
     }
 
     [Fact]
     public void GuildRequestsThatFailTheirOwnChecksAreRefusedBeforeTheGuildServer()
     {
-        Assert.Equal(ePacketResult.PACKET_RESULT_EMBLEM_INVALID, Result(Send((n, cb) => n.SendGuildEmblemChange(99, cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_EMBLEM_INVALID, Result(CallBack(cb => Net.SendGuildEmblemChange(99, cb))));
         Assert.Equal(ePacketResult.PACKET_RESULT_GUILD_NOTICE_TOO_LONG,
-            Result(Send((n, cb) => n.SendGuildNoticeChange(new string('a', GuildSettings.GuildNoticeStringLengthRestriction), cb))));
-        Assert.Equal(ePacketResult.PACKET_RESULT_COUPON_INVALID_CODE, Result(Send((n, cb) => n.SendCouponCodeUse(string.Empty, cb))));
+            Result(CallBack(cb => Net.SendGuildNoticeChange(new string('a', GuildSettings.GuildNoticeStringLengthRestriction), cb))));
+        Assert.Equal(ePacketResult.PACKET_RESULT_COUPON_INVALID_CODE, Result(CallBack(cb => Net.SendCouponCodeUse(string.Empty, cb))));
     }
 }

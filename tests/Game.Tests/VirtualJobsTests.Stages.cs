@@ -12,7 +12,7 @@ public partial class VirtualJobsTests
     const int Stamina = 1003, GoblinTicket = 1006, FastClearTicket = 1051, DailyResetTicket = 1061,
         RevivalStone = 1071, ExpPotion = 7001;
 
-    static StageBaseTemplateData Stage(int grade, int episode, int stage)
+    internal static StageBaseTemplateData Stage(int grade, int episode, int stage)
     {
         return BaseManager<StageTemplateManager>.Instance.GetStage(grade, episode, stage);
     }
@@ -43,7 +43,8 @@ public partial class VirtualJobsTests
         return Call((t, m) => Net.SendGameEnd(play, t, m));
     }
 
-    static StageInfoData Played(StageBaseTemplateData stage)
+    /// <summary>What the user's main character has played of the stage.</summary>
+    internal static StageInfoData Played(StageBaseTemplateData stage)
     {
         return Self.STAGE_INFO.GetStageInfo(stage, Self.User_Instance.SelectTreeIndex);
     }
