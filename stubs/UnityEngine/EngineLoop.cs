@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: the player loop that Unity runs around the scripts. It keeps the
 // live objects, sends the MonoBehaviour messages (Awake, OnEnable, Start, Update, LateUpdate,
-// OnDisable, OnDestroy, OnApplicationQuit, FixedUpdate once a frame), steps coroutines, runs Invoke, destroys at the end of
-// the frame, and loads the scenes that a host registers by name.
+// OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause, FixedUpdate once a frame), steps coroutines, runs Invoke,
+// destroys at the end of the frame, and loads the scenes that a host registers by name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -93,6 +93,19 @@ namespace UnityEngine
                 if (wait > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(wait));
             }
             Quit();
+        }
+
+        /// <summary>
+        /// The device sends the application to the background and brings it back after the given seconds of its real clock
+        /// (Time.realtimeSinceStartup goes on by them): every live behaviour gets OnApplicationPause(true), then (false).
+        /// </summary>
+        public static void PauseApplication(float seconds)
+        {
+            foreach (bool paused in new[] { true, false })
+            {
+                if (!paused) Time.Away(seconds);
+                foreach (MonoBehaviour mb in Behaviours()) if (!mb.m_destroyed) Invoke(mb, "OnApplicationPause", paused, true);
+            }
         }
 
         /// <summary>Sends OnApplicationQuit to every live behaviour.</summary>

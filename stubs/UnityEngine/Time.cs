@@ -17,7 +17,10 @@ namespace UnityEngine
         public static float maximumDeltaTime { get; } = 0.3333333f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup { get { return (float)s_clock.Elapsed.TotalSeconds; } }
+        public static float realtimeSinceStartup { get { return (float)(s_clock.Elapsed.TotalSeconds + s_away); } }
+        /// <summary>The seconds the application spent in the background (EngineLoop.PauseApplication): the real clock went on.</summary>
+        static double s_away;
+        internal static void Away(float seconds) { s_away += seconds; }
 
         internal static void BeginFrame()
         {

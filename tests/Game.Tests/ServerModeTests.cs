@@ -527,7 +527,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
     }
 
     [Fact]
-    public void TheConnectionFailedBoxAfterALogoutWithTheWebServerDownAndTheMaintenanceNoticeStartTheClientOverAtTheTitleWhereTheLoginAfterTheGameServersRestartReachesHisLobby()
+    public void TheRestartBoxAfterThreeMinutesAwayAndTheConnectionFailedBoxWithTheWebServerDownAndTheMaintenanceNoticeStartTheClientOverAtTheTitleWhereTheLoginAfterTheGameServersRestartReachesHisLobby()
     {
         var thrown = new System.Collections.Generic.List<string>();
         Application.LogCallback caught = (text, stack, type) => { if (type == LogType.Exception) thrown.Add(text); };
@@ -548,17 +548,17 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             long missions = ServerRunTests.Servers.Scalar(missionRows, Self.User_Instance.UUID);
             Assert.True(missions > 0);
 
-            // With the game's web server down, the player logs out from the option's account tab; at the title his guest login
-            // gets no lobby address, and the publisher's default lobby cannot be reached.
+            // The player leaves the game for more than three minutes: back, a box tells him that the game restarts, and its OK
+            // starts the client over at the title. There, with the game's web server down, his login (the publisher keeps his
+            // guest account) gets no lobby address, and the publisher's default lobby cannot be reached.
             RealLobbyFixture.WebServerUp(false);
-            Click(Lobby.transform.Find("Option"));
-            UI_Option_EventHandler options = WaitFor<UI_Option_EventHandler>("option screen");
-            Click(options.transform.Find("AccountTab"));
-            Click(options.transform.Find("Account/Logout"));
+            MessageBox_EventHandler restart = BoxAfter(() => EngineLoop.PauseApplication(181f), "Pf_Gui_MessageBox_OK");
+            Assert.Equal(new[] { "Notice", "You were away for a while. The game restarts." }, new[] { Text(restart, "Title"), Text(restart, "Text") });
+            Click(restart.transform.Find("OK"));
             Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 10), "title");
             MainTitle_EventHandler title = MainTitle_EventHandler.instance;
-            MessageBox_EventHandler guest = BoxAfter(() => Click(OpenLoginSelect(title).transform.Find("Guest")), "Pf_Gui_MessageBox_OKCANCEL");
-            MessageBox_EventHandler failed = BoxAfter(() => Click(guest.transform.Find("OK")), "Pf_Gui_MessageBox_OK");
+            Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
+            MessageBox_EventHandler failed = BoxAfter(() => Click(title.transform.Find("PublisherSelect/Kakao")), "Pf_Gui_MessageBox_OK");
             Assert.Equal("Connection failed", Text(failed, "Title"));
             Assert.Equal("The server could not be reached. Check the network and try again.", Text(failed, "Text"));
 
