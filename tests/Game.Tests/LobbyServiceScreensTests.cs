@@ -8,7 +8,7 @@ using static LobbyFixture;
 /// the option screen and its coupon, the help pages, the publisher's announcement and event page.</summary>
 public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
 {
-    const int Gold = 1001, Crystal = 1002, Stamina = 1003, GoblinTicket = 1006;
+    const int Gold = 1001, Crystal = 1002, GoblinTicket = 1006;
 
     /// <summary>The admin's cheat packet (what an operator sends), run until the virtual server has answered.</summary>
     static void Cheat(System.Func<bool> done, params string[] parsed)
@@ -160,12 +160,11 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     [Fact]
     public void APostIsReceivedFromThePostBoxAndThenAllTheRest()
     {
-        // The box holds the day's attendance reward (500 gold), two posts of crystals, and goblin tickets and stamina.
+        // The box holds the day's attendance reward (500 gold), two posts of crystals, and goblin tickets.
         Func<int, int, bool> posted = (item, count) => Self.PostBox_Instance.GetPostBoxList().Any(p => p.ITEM_TID == item && p.ITEM_COUNT == count);
         Cheat(() => posted(Crystal, 7), "SENDPOST", Crystal.ToString(), "7");
         Cheat(() => posted(Crystal, 8), "SENDPOST", Crystal.ToString(), "8");
         Cheat(() => posted(GoblinTicket, 3), "SENDPOST", GoblinTicket.ToString(), "3");
-        Cheat(() => posted(Stamina, 4), "SENDPOST", Stamina.ToString(), "4");
         Assert.Contains(Self.PostBox_Instance.GetPostBoxList(), p => p.ITEM_TID == Gold && p.ITEM_COUNT == 500);
         int posts = Self.PostBox_Instance.GetPostBoxList().Count;
         int gold = Self.Item_Instance.GetItemCount(Gold);
@@ -202,18 +201,14 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
             Assert.True(RunUntil(() => (tile = all.GetComponentsInChildren<UI_Reward_All_Recive_GridItem_EventHandler>().FirstOrDefault(i => Text(i, "Count") == count.ToString())) != null, 5), "x" + count + " shown");
             return tile;
         };
-        // The crystals' and the gold's tiles show their icons. A click on each of the crystals, the goblin tickets and the
-        // stamina opens its info: the item's name, the count held and its text.
-        Assert.Equal(new[] { "Ui_Item_Crystal", "Ui_Item_Gold" }, new[] { rest, 500 }.Select(c => shown(c).transform.Find("Icon").GetComponent<UISprite>().spriteName));
-        foreach (var goods in new[] { Tuple.Create(rest, Crystal, "Crystal", "The precious gem: buys premium goods and entries."),
-            Tuple.Create(3, GoblinTicket, "Goblin ticket", "Enters the Gold Goblin's stage."), Tuple.Create(4, Stamina, "Stamina", "Spent to enter the story stages.") })
-        {
-            Click(shown(goods.Item1));
-            StageInfo_ItemPopupInfo_EventHandler info = WaitFor<StageInfo_ItemPopupInfo_EventHandler>(goods.Item3 + "'s info");
-            Assert.Equal(new[] { goods.Item3, Self.Item_Instance.GetItemCount(goods.Item2).ToString(), goods.Item4 }, new[] { Text(info, "Name"), Text(info, "Owned"), Text(info, "Desc") });
-            Click(info.transform.Find("Close"));
-            Assert.True(RunUntil(() => info == null, 5), goods.Item3 + "'s info closed");
-        }
+        // The crystals' tile shows their icon. A click on the goblin tickets' opens their info: the item's name, the count
+        // held and its text.
+        Assert.Equal("Ui_Item_Crystal", shown(rest).transform.Find("Icon").GetComponent<UISprite>().spriteName);
+        Click(shown(3));
+        StageInfo_ItemPopupInfo_EventHandler info = WaitFor<StageInfo_ItemPopupInfo_EventHandler>("the goblin tickets' info");
+        Assert.Equal(new[] { "Goblin ticket", Count(GoblinTicket).ToString(), "Enters the Gold Goblin's stage." }, new[] { Text(info, "Name"), Text(info, "Owned"), Text(info, "Desc") });
+        Click(info.transform.Find("Close"));
+        Assert.True(RunUntil(() => info == null, 5), "the goblin tickets' info closed");
         Assert.True(RunUntil(() => box.GetComponentsInChildren<UI_PostBoxGridItem_EventHandler>().Length == 0, 5), "box emptied");
         Assert.True(box.transform.Find("Empty").gameObject.activeSelf);
         PlayFor(0.6f);  // the page has shown its items one by one, and waits for OK

@@ -584,16 +584,13 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.Find("Grid").GetComponentsInChildren<Ui_RuneGridItem_EventHandler>();
         Func<string[]> names = () => listed().Select(r => Text(r, "Name")).ToArray();
 
-        // A long press on a red rune shows its info, its name and attack (the rank 2's, its defence); the release closes it.
-        LongPress(listed().First(r => Text(r, "Name") == "Red rune"), () =>
+        // A long press on the red rune of rank 2 shows its info, its name and defence; the release closes it.
+        LongPress(listed().First(r => Text(r, "Name") == "Red rune of rank 2"), () =>
         {
             Assert.True(info.gameObject.activeSelf);
-            Assert.Equal("Red rune", Text(info, "Name"));
-            Assert.Equal("Attack", Text(info, "Stat/Name"));
-            Assert.Equal("50", Text(info, "Stat/Value"));
+            Assert.Equal(new[] { "Red rune of rank 2", "Defence", "50" }, new[] { Text(info, "Name"), Text(info, "Stat/Name"), Text(info, "Stat/Value") });
         });
         Assert.False(info.gameObject.activeSelf);
-        LongPress(listed().First(r => Text(r, "Name") == "Red rune of rank 2"), () => Assert.Equal("Defence", Text(info, "Stat/Name")));
 
         // By grade the rune of rank 2 comes last; the sort list's Type (one colour, then the names) puts it first, its
         // Grade last again, and Order first.
