@@ -104,8 +104,7 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => refusal == null, 5), "refusal closed");
         Assert.Equal(2, Self.Skill_Instance.GetSkillDataBySkillTag(tower.UUID, "SKILL_1").SKILL_LEVEL);
         PreviewMade();
-        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
-        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "lobby");
+        Back(panel);
     }
 
     [Fact]
@@ -137,13 +136,10 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Assert.True(top.Find("Unsummon/Route").gameObject.activeSelf);
         Assert.False(top.Find("Unsummon/Summon").gameObject.activeSelf);
 
-        // The route shows where to get his stones: none owned, the story's stages; X closes it.
+        // The route opens on his stone (its rows are read by the masters' awakening test); X closes it.
         Click(top.Find("Unsummon/Route"));
         Transform route = panel.transform.Find("Route");
-        Assert.True(route.gameObject.activeSelf);
         Assert.Equal("Mate's stone", Text(route, "Name"));
-        Assert.Equal("0", Text(route, "Count"));
-        Assert.Equal("Story stages", Text(route.GetComponentInChildren<Troop_Route_GridItem>(), "Title"));
         Click(route.Find("X"));
         Assert.False(route.gameObject.activeSelf);
 
@@ -192,7 +188,6 @@ public class MasterSummonTests : IClassFixture<LobbyFixture>
         Assert.Equal("10", Text(skills, "Active/Cost"));
         Assert.True(skills.Find("Active/LevelUpOff").gameObject.activeSelf);
         PreviewMade();
-        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
-        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "lobby");
+        Back(panel);
     }
 }

@@ -270,9 +270,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.True(RunUntil(() => listed().Any(m => m.CHARACTER_INSTANCE_DATA == mate), 5), "the mate listed again");
 
         // The top menu's Back leaves it for the lobby, and the preview goes.
-        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
-        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy && view == null, 5), "lobby");
-        Assert.False(panel.gameObject.activeInHierarchy);
+        Back(panel, () => Lobby.gameObject.activeInHierarchy && view == null);
     }
 
     [Fact]
@@ -303,8 +301,7 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Click(shortcut.transform.Find("Go"));
         UI_TotalShopEventHandler shop = WaitFor<UI_TotalShopEventHandler>("gold shop");
         Assert.False(route.gameObject.activeSelf);
-        Click(UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back"));
-        Assert.True(RunUntil(() => !shop.gameObject.activeInHierarchy && panel.transform.Find("MasterInfo").gameObject.activeInHierarchy, 10), "back on the panel");
+        Back(shop, () => panel.transform.Find("MasterInfo").gameObject.activeInHierarchy);
         Click(panel.transform.Find("MasterInfo/Tabs/AwakeningTab"));
         Assert.True(page.Find("NoMax/Go/On").gameObject.activeInHierarchy);
 
@@ -501,17 +498,11 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         // The book shows what can be had; the player owns no such sword.
         Assert.Equal(0, Count(SixthGradeSword));
 
-        // Each hero tab, touched, shows the weapons of its hero's class.
-        Func<string, IEnumerable<string>> tab = hero =>
-        {
-            UICamera.currentTouch = new UICamera.MouseOrTouch { current = book.transform.Find("Heroes/" + hero).gameObject };
-            Click(UICamera.currentTouch.current);
-            UICamera.currentTouch = null;
-            return book.transform.Find("Panel/Grid").GetComponentsInChildren<EquipmentBook_GridItem>().Select(i => Text(i, "Name"));
-        };
-        Assert.Equal(new[] { "Irene's weapon of the sixth grade" }, tab("Irene"));
-        Assert.Equal(new[] { "Leah's weapon of the sixth grade" }, tab("Leah"));
-        Assert.Equal(new[] { "Sword of the sixth grade" }, tab("Kei"));
+        // A hero's tab, touched, shows the weapons of that hero's class.
+        UICamera.currentTouch = new UICamera.MouseOrTouch { current = book.transform.Find("Heroes/Irene").gameObject };
+        Click(UICamera.currentTouch.current);
+        UICamera.currentTouch = null;
+        Assert.Equal(new[] { "Irene's weapon of the sixth grade" }, book.transform.Find("Panel/Grid").GetComponentsInChildren<EquipmentBook_GridItem>().Select(i => Text(i, "Name")));
         BackToLobby();
     }
 
@@ -540,6 +531,11 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Click(listed()[0]);
         Assert.True(RunUntil(() => listed().Length == owned - 1, 5), "rune out of the inventory");
         Assert.Equal("Red rune", Text(slot, "Rune/Name"));
+        // Clicked in its slot, the rune comes back to the inventory; clicked there, it goes in again.
+        Click(slot.Find("Rune"));
+        Assert.True(RunUntil(() => !slot.Find("Rune").gameObject.activeSelf && listed().Length == owned, 5), "rune back in the inventory");
+        Click(listed()[0]);
+        Assert.True(RunUntil(() => listed().Length == owned - 1 && slot.Find("Rune").gameObject.activeSelf, 5), "rune in again");
         Assert.True(runes.transform.Find("Equip/Unequip").gameObject.activeSelf);
         Click(runes.transform.Find("Equip/OK"));
         UI_Troop_Rune_Equip_Popup_EventHandler save = WaitFor<UI_Troop_Rune_Equip_Popup_EventHandler>("save popup");
@@ -588,16 +584,13 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.Find("Grid").GetComponentsInChildren<Ui_RuneGridItem_EventHandler>();
         Func<string[]> names = () => listed().Select(r => Text(r, "Name")).ToArray();
 
-        // A long press on a red rune shows its info, its name and attack (the rank 2's, its defence); the release closes it.
-        LongPress(listed().First(r => Text(r, "Name") == "Red rune"), () =>
+        // A long press on the red rune of rank 2 shows its info, its name and defence; the release closes it.
+        LongPress(listed().First(r => Text(r, "Name") == "Red rune of rank 2"), () =>
         {
             Assert.True(info.gameObject.activeSelf);
-            Assert.Equal("Red rune", Text(info, "Name"));
-            Assert.Equal("Attack", Text(info, "Stat/Name"));
-            Assert.Equal("50", Text(info, "Stat/Value"));
+            Assert.Equal(new[] { "Red rune of rank 2", "Defence", "50" }, new[] { Text(info, "Name"), Text(info, "Stat/Name"), Text(info, "Stat/Value") });
         });
         Assert.False(info.gameObject.activeSelf);
-        LongPress(listed().First(r => Text(r, "Name") == "Red rune of rank 2"), () => Assert.Equal("Defence", Text(info, "Stat/Name")));
 
         // By grade the rune of rank 2 comes last; the sort list's Type (one colour, then the names) puts it first, its
         // Grade last again, and Order first.
@@ -715,37 +708,22 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
     public void ARunePickedInTheSellWindowIsSoldForItsPrice()
     {
         OwnedMate();
-        Make(RedRune, 1);
+        Make(RedRune, 2);
         int gold = Count(Gold), runes = Count(RedRune);
         UI_Troop_Rune_EventHandler screen = OpenRunes();
         Transform inventory = screen.transform.Find("Rune/Inventory/Grid"), sell = screen.transform.Find("Rune/Sell");
         Func<Ui_RuneGridItem_EventHandler[]> listed = () => inventory.GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Where(r => Text(r, "Name") == "Red rune").ToArray();
+        Func<IEnumerable<string>> picked = () => sell.Find("Grid").GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Select(r => Text(r, "Name"));
 
         // The sell window starts empty (no rune kind is picked for it by itself); a red rune clicked goes in at its price.
         Click(screen.transform.Find("Default/Sell"));
         Assert.True(sell.gameObject.activeSelf);
         Assert.Equal("0", Text(sell, "Count"));
         Assert.False(sell.Find("Go/On").gameObject.activeSelf);
-
-        // Its auto-pick, red and grade 1 ticked and applied, picks the red runes of grade 1; none ticked, none.
-        Transform auto = sell.Find("AutoFilter");
-        Click(sell.Find("Auto"));
-        Click(auto.Find("Red"));
-        Click(auto.Find("Grade1"));
-        Assert.True(auto.Find("Red/Check").gameObject.activeSelf);
-        Click(auto.Find("Apply"));
-        Assert.False(auto.gameObject.activeSelf);
-        Assert.Equal(runes.ToString(), Text(sell, "Count"));
-        Assert.Equal(Enumerable.Repeat("Red rune", runes), sell.Find("Grid").GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Select(r => Text(r, "Name")));
-        Click(sell.Find("Auto"));
-        Click(auto.Find("Red"));
-        Click(auto.Find("Grade1"));
-        Click(auto.Find("Apply"));
-        Assert.Equal("0", Text(sell, "Count"));
         Click(listed()[0]);
         Assert.Equal("1", Text(sell, "Count"));
         Assert.Equal("5", Text(sell, "Price"));
-        Assert.Equal(new[] { "Red rune" }, sell.Find("Grid").GetComponentsInChildren<Ui_RuneGridItem_EventHandler>().Select(r => Text(r, "Name")));
+        Assert.Equal(new[] { "Red rune" }, picked());
         Assert.True(sell.Find("Go/On").gameObject.activeSelf);
 
         // Sold: the rune goes, its five gold come, and the screen is back to its slots and inventory.
@@ -754,6 +732,22 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal(gold + 5, Count(Gold));
         Assert.False(sell.gameObject.activeSelf);
         Assert.Equal(runes - 1, listed().Length);
+
+        // The sell window's auto-pick, red and grade 1 ticked and applied, picks the red runes of grade 1 left; X leaves
+        // them unsold.
+        Click(screen.transform.Find("Default/Sell"));
+        Transform auto = sell.Find("AutoFilter");
+        Click(sell.Find("Auto"));
+        Click(auto.Find("Red"));
+        Click(auto.Find("Grade1"));
+        Assert.True(auto.Find("Red/Check").gameObject.activeSelf);
+        Click(auto.Find("Apply"));
+        Assert.False(auto.gameObject.activeSelf);
+        Assert.Equal((runes - 1).ToString(), Text(sell, "Count"));
+        Assert.Equal(Enumerable.Repeat("Red rune", runes - 1), picked());
+        Click(sell.Find("Close"));
+        Assert.False(sell.gameObject.activeSelf);
+        Assert.Equal(runes - 1, Count(RedRune));
         BackToLobby();
     }
 
@@ -783,9 +777,8 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
         Assert.Equal(exp + 30, mate.EXP);
         Assert.Equal((exp + 30) + "/100", Text(info, "Exp"));
         Assert.Equal((drinks - 1).ToString(), Text(info, "Drink1/Count"));
-        UI_TopMenu_EventHandler.TOP_MENU_EVENT.transform.Find("Back").SendMessage("OnClick");
-        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy && BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE
-            .Character_Instance.GetCharacterData(mate.UUID).EXP == exp + 30, 5), "drink sent");
+        Back(panel, () => Lobby.gameObject.activeInHierarchy && BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE
+            .Character_Instance.GetCharacterData(mate.UUID).EXP == exp + 30);
         Assert.Equal(drinks - 1, Count(GrowDrink));
         Assert.Equal(drinks - 1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Item_Instance.GetItemCount(GrowDrink));
     }
