@@ -183,19 +183,18 @@ public class BattleTests : BattleTestBase
 /// <summary>Story stage 1-1-1's scene and spawn prefab as the stage state loads them.</summary>
 static class StageScene
 {
-    static StageBaseTemplateData Stage { get { return BaseManager<StageTemplateManager>.Instance.GetStage(1, 1, 1); } }
-
     public static void LoadScene()
     {
-        BaseManager<UserManager>.Instance.BeginStage(Stage);
+        StageBaseTemplateData stage = VirtualJobsTests.Stage(1, 1, 1);
+        BaseManager<UserManager>.Instance.BeginStage(stage);
         Host.RegisterScenes();
-        EngineLoop.LoadSceneNow(Stage.TERRAIN_NAME);
+        EngineLoop.LoadSceneNow(stage.TERRAIN_NAME);
     }
 
     public static GameObject Load()
     {
         LoadScene();
-        StageBaseTemplateData stage = Stage;
+        StageBaseTemplateData stage = VirtualJobsTests.Stage(1, 1, 1);
         GameObject spawn = AssetBundleManager.LoadAssetAsync(stage.SPAWN_BUNDLE_ID, stage.SPAWN_ID, typeof(GameObject)).GetAsset<GameObject>();
         return UnityEngine.Object.Instantiate(spawn);
     }

@@ -10,13 +10,6 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
 {
     const int Gold = 1001, Crystal = 1002, GoblinTicket = 1006;
 
-    /// <summary>The admin's cheat packet (what an operator sends), run until the virtual server has answered.</summary>
-    static void Cheat(System.Func<bool> done, params string[] parsed)
-    {
-        Net.SendCheatMessage(parsed);
-        Assert.True(RunUntil(done, 5), parsed[0]);
-    }
-
     /// <summary>The admin's cheat that completes a mission, run until the client knows it is complete.</summary>
     static void CompleteMission(string missionDataId)
     {
@@ -162,9 +155,10 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
     {
         // The box holds the day's attendance reward (500 gold), two posts of crystals, and goblin tickets.
         Func<int, int, bool> posted = (item, count) => Self.PostBox_Instance.GetPostBoxList().Any(p => p.ITEM_TID == item && p.ITEM_COUNT == count);
-        Cheat(() => posted(Crystal, 7), "SENDPOST", Crystal.ToString(), "7");
-        Cheat(() => posted(Crystal, 8), "SENDPOST", Crystal.ToString(), "8");
-        Cheat(() => posted(GoblinTicket, 3), "SENDPOST", GoblinTicket.ToString(), "3");
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, VirtualJobsTests.Cheat("SENDPOST", Crystal.ToString(), "7"));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, VirtualJobsTests.Cheat("SENDPOST", Crystal.ToString(), "8"));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, VirtualJobsTests.Cheat("SENDPOST", GoblinTicket.ToString(), "3"));
+        Assert.True(posted(Crystal, 7) && posted(Crystal, 8) && posted(GoblinTicket, 3), "the cheat's posts");
         Assert.Contains(Self.PostBox_Instance.GetPostBoxList(), p => p.ITEM_TID == Gold && p.ITEM_COUNT == 500);
         int posts = Self.PostBox_Instance.GetPostBoxList().Count;
         int gold = Self.Item_Instance.GetItemCount(Gold);
@@ -572,7 +566,8 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         // The hero's level 5 opens the gold shop (CONTENTS_INFO_TABLE, condition 105); the admin's cheat gives it.
         const int Hero = 1;
         int level = Self.Character_Instance.GetCharacterData(Hero).LEVEL;
-        Cheat(() => Self.Character_Instance.GetCharacterData(Hero).LEVEL == 5, "LEVELUP", Hero.ToString(), (5 - level).ToString());
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, VirtualJobsTests.Cheat("LEVELUP", Hero.ToString(), (5 - level).ToString()));
+        Assert.Equal(5, Self.Character_Instance.GetCharacterData(Hero).LEVEL);
 
         // Back in the lobby (the mode list and its back), its start finds the content newly open and shows its popup.
         Click(Lobby.transform.Find("ModeList"));

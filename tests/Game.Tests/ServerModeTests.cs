@@ -538,6 +538,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
         var thrown = new System.Collections.Generic.List<string>();
         Application.LogCallback caught = (text, stack, type) => { if (type == LogType.Exception) thrown.Add(text); };
         Application.logMessageReceived += caught;
+        string maintenance = Path.Combine(Path.GetTempPath(), "maintenance-client-info.json");
         try
         {
             // The player plays the first story stage (its stamina spent, its gold paid); his lobby shows them and his missions.
@@ -573,7 +574,6 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Click(failed.transform.Find("OK"));
             Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null && MainTitle_EventHandler.instance != title, 10), "the title again");
             title = MainTitle_EventHandler.instance;
-            string maintenance = Path.Combine(Path.GetTempPath(), "maintenance-client-info.json");
             File.WriteAllText(maintenance, "{\"TYPE\":1,\"HOST\":\"127.0.0.1\",\"PORT\":7100,\"IS_INSPECTION\":1," +
                 "\"INSPECTION_HEAD\":\"Maintenance\",\"INSPECTION_MESSAGE\":\"The servers are under maintenance until 06:00.\"}");
             RealLobbyFixture.WebServerUp(true, maintenance);
@@ -604,6 +604,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Application.logMessageReceived -= caught;
             RealLobbyFixture.WebServerUp(false);
             RealLobbyFixture.WebServerUp(true);
+            File.Delete(maintenance);
         }
     }
 

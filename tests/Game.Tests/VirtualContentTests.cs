@@ -53,13 +53,6 @@ public class VirtualContentTests
 
     static VirtualDatabase Database { get { return Net.VIRTUAL_SERVER.DATA_BASE; } }
 
-    /// <summary>The reply's result, which the client had recorded when the reply came.</summary>
-    static ePacketResult Result(JSONNode reply)
-    {
-        Assert.Equal(ResultAtCallBack, (ePacketResult)reply["RESULT"]["PACKET_RESULT"].AsInt);
-        return ResultAtCallBack;
-    }
-
     [Fact]
     public void ATutorialStepIsSavedForTheUserAndTheClientMarksItPlayed()
     {

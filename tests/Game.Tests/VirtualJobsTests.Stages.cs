@@ -57,8 +57,9 @@ public partial class VirtualJobsTests
         Assert.Equal(0, Self.Item_Instance.GetItemCount(templateID));
     }
 
-    /// <summary>The cheat that sets a character's level: LEVELUP tree-index levels (negative goes down).</summary>
-    static ePacketResult Cheat(params string[] parsed)
+    /// <summary>The admin's cheat packet (what an operator sends), e.g. LEVELUP tree-index levels (negative goes down),
+    /// SENDPOST item count; its result once the virtual server has answered.</summary>
+    internal static ePacketResult Cheat(params string[] parsed)
     {
         return Result(Call((t, m) => Net.SendCheatMessage(parsed, t, m)));
     }

@@ -34,14 +34,11 @@ public partial class VirtualJobsTests
         return s_receiver.Body;
     }
 
-    /// <summary>The result the client had recorded when the last CallBack's reply came (a later packet's reply may record another).</summary>
-    internal static ePacketResult ResultAtCallBack;
-
     /// <summary>Sends through a Send* method that takes a callback method and runs frames until the reply.</summary>
     internal static JSONNode CallBack(Action<OnCBMethod> send)
     {
         JSONNode reply = null;
-        send(body => { reply = (JSONNode)body; ResultAtCallBack = Self.DATA_SET.LastPacketResult; });
+        send(body => { reply = (JSONNode)body; });
         LobbyFixture.RunUntil(() => reply != null, 10);
         Assert.NotNull(reply);
         return reply;
