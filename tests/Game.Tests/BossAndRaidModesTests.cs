@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static LobbyFixture;
@@ -8,7 +9,7 @@ using static StoryStageTests;
 /// <summary>The boss and raid modes from the lobby's mode button, played by clicks under auto battle.</summary>
 public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
 {
-    const int Gold = 1001, Crystal = 1002, BossTicket = 1004, WeeklyBoss = 420;
+    const int Gold = 1001, Crystal = 1002, Stamina = 1003, BossTicket = 1004, WeeklyBoss = 420;
 
     public BossAndRaidModesTests(LobbyFixture lobby)
     {
@@ -136,7 +137,11 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         BackToLobby();
         try
         {
-            // The raid's discover condition: the underground prison's first floor cleared.
+            // The raid's discover condition: the underground prison's first floor cleared; before it the raid list is refused.
+            MessageBox_EventHandler refused = BoxAfter(() => Click(OpenModeList().transform.Find("Scroll/EmergenceRaid")), "Pf_Gui_MessageBox_OK");
+            Assert.Equal("You do not meet the conditions for this yet.", Text(refused, "Text"));
+            Click(refused.transform.Find("OK"));
+            BackToLobby();
             Click(OpenModeList().transform.Find("Scroll/Infinity"));
             Click(WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison").transform.Find("StageInfo/DeckSetting"));
             Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
@@ -150,6 +155,8 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             UI_Emergence_Raid_EventHandler raids = WaitFor<UI_Emergence_Raid_EventHandler>("the emergence raids");
             Assert.True(RunUntil(() => raids.transform.Find("Empty").gameObject.activeSelf, 5), "the empty list");
             Assert.Equal("No raid is open. Clear stages to discover one.", Text(raids, "Empty/Tooltip"));
+            Assert.Equal("A raid can be discovered now.", Text(raids, "DiscoverTime"));
+            Assert.Equal("A raid stays open for 60 minutes after it is discovered.", Text(raids, "ResetTime"));
             BackToLobby();
 
             // Story stage 1-1-3 on repeat: its first win's result shows the raid's discovery (which ends the repeat).
@@ -176,6 +183,8 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Assert.Equal("Raid boss Lv.1", Text(raid, "BossName"));
             Assert.Equal("100.0 %", Text(raid, "RemainHP"));
             Assert.Equal(Nickname, Text(raid, "Discoverer"));
+            Assert.Matches("^00:[0-5][0-9]:[0-5][0-9]$", Text(raid, "RemainTime"));
+            Assert.Matches("^Next discovery in 00:[0-2][0-9]:[0-5][0-9]$", Text(Object.FindObjectOfType<UI_Emergence_Raid_EventHandler>(), "DiscoverTime"));
             Click(raid.transform.Find("Info"));
             UI_Emergence_Raid_Info_EventHandler info = WaitFor<UI_Emergence_Raid_Info_EventHandler>("raid's info");
             Assert.Equal("Raid ranking", Text(info, "Title"));
@@ -240,6 +249,31 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             raid = ListedRaid();
             Assert.Equal(left, Text(raid, "RemainHP"));
             Assert.Equal(played.MaxBossHP - damage, BaseManager<EmergenceRaid_Manager>.Instance.GetStartEmergenceRaidInfo(played.EmergenceID).CurrentBossHP);
+            // The tile's countdown, at its end (moved to now for the hour to pass), shows no time left.
+            raid.transform.Find("RemainTime").GetComponent<TimeChecker>().SetTimeChecker(System.DateTime.Now.Ticks);
+            Assert.True(RunUntil(() => Text(raid, "RemainTime") == "0m 0s left", 5), "the tile's time left: " + Text(raid, "RemainTime"));
+
+            // Played once more, the raid's time runs out during the play (its stored end moved to now, which the friend side's
+            // check finds): the play's end is refused with its notice, and the result tells that the raid is over. (Its stamina
+            // given, for the stage's repeat below.)
+            VirtualJobsTests.Make(Stamina, 5);
+            Click(raid.transform.Find("DeckSetting"));
+            Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
+            System.Type friendRaids = typeof(EmergenceRaidInfo).Assembly.GetType("EmergenceInstanceManager");
+            object friendSide = friendRaids.BaseType.GetProperty("Instance").GetValue(null);
+            EmergenceRaidInfo stored = (EmergenceRaidInfo)friendRaids.GetMethod("GetEmergenceRaidInfo").Invoke(friendSide, new object[] { played.EmergenceID });
+            stored.EndTimeTicks = System.DateTime.Now.Ticks;
+            friendRaids.GetMethod("UpdateCheck").Invoke(friendSide, new object[] { stored });
+            WaitFor<GameResult_Emergence_EventHandler>("raid's result", 30);
+            MessageBox_EventHandler[] boxes = null;
+            Assert.True(RunUntil(() => (boxes = Object.FindObjectsOfType<MessageBox_EventHandler>().Where(b => b.name == "Pf_Gui_MessageBox_OK").ToArray()).Length == 2, 10), "the end's boxes");
+            MessageBox_EventHandler notice = boxes.Single(b => Text(b, "Title") == "Notice"), over = boxes.Single(b => b != notice);
+            Assert.Equal("This raid is over or cannot be joined.", Text(notice, "Text"));
+            Assert.Equal(new[] { "Raid over", "The raid ended during your play. Its damage does not count." }, new[] { Text(over, "Title"), Text(over, "Text") });
+            Click(notice.transform.Find("OK"));
+            Click(over.transform.Find("OK"));
+            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST), 10), "the mode list after the raid's end");
 
             // The discovery shows once: 1-1-3 on repeat again (in the discovery's cooldown) wins with no discovery, and the
             // repeat plays it a second time.
