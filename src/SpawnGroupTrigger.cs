@@ -335,7 +335,9 @@ public class SpawnGroupTrigger : HavanaTrigger
 							float emergenceBossMaxHp = BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.DEFENCE_MAX_HP, temp_Character.FactorTable);
 							float emergenceBossRatio = BaseManager<EmergenceRaid_Manager>.Instance.SelectedRaidBoss_CurrentHPRatio;
 
-							float m_EmergenceCurrentHP = emergenceBossMaxHp * emergenceBossRatio * 0.01f;
+							// Rounded: the float ratio's product may fall a fraction short (9280 of 10000 gives
+							// 9279.999), which the HP's int reads would take as a point of damage.
+							float m_EmergenceCurrentHP = Mathf.Round(emergenceBossMaxHp * emergenceBossRatio * 0.01f);
 							temp_Character.FactorTable.SetValue(eGrowStatusType.CURRENT_HP, m_EmergenceCurrentHP);
 						}
 						break;

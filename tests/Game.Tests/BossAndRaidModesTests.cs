@@ -218,6 +218,14 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             EmergenceRaidInfo played = BaseManager<EmergenceRaid_Manager>.Instance.PlayedEmergenceRaidInfo;
             int damage = BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaidBoss_Damage;
             Assert.InRange(damage, 1, played.MaxBossHP - 1);
+            // The damage is the play's: what the team's hits took from the boss, the hero's at his level's attack (above a
+            // new hero's).
+            Assert.Equal(BaseManager<SwapCharacterManager>.Instance.GetSwapCharacterByName(BaseManager<UserManager>.Instance.SELF_LOGIN_ID)
+                .GetAllCharacterArray().Sum(c => c.m_Result_ViewFactor.TotalDamage), damage);
+            HaObject hero = BaseManager<CharacterManager>.Instance.MainCharacter;
+            Assert.True(hero.FactorTable.LEVEL > 1);
+            Assert.True(hero.FactorTable.GetValue(eGrowStatusType.CHA_DAMAGE)
+                > BaseManager<CharacterManager>.Instance.GetGrowFactor(hero.CharacterTemplateID, 1).GetValue(eGrowStatusType.CHA_DAMAGE));
             Assert.Equal(played.MaxBossHP - damage, played.CurrentBossHP);
             Assert.Equal(string.Format("{0:#,##0}/{1:#,##0}", played.CurrentBossHP, played.MaxBossHP), panel.Find("BossHP").GetComponent<UILabel>().text);
             Assert.Equal("Raid boss Lv.1", Text(panel, "BossName"));
@@ -241,6 +249,8 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Click(raid.transform.Find("DeckSetting"));
             Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
             Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation, 10), "the raid's play did not begin");
+            // The play's boss is the raid's, with the raid's HP left.
+            Assert.Equal(played.CurrentBossHP, ((HaObject)BaseManager<HaObjectManager>.Instance.GetRaidBossMonster().Parent).GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP));
             Click(Object.FindObjectOfType<GameGUI>().transform.Find("Pause"));
             EmergenceRaid_Pause_Handler pause = WaitFor<EmergenceRaid_Pause_Handler>("raid's pause");
             MessageBox_EventHandler leave = BoxAfter(() => Click(pause.transform.Find("Exit")), "Pf_Gui_MessageBox_OKCANCEL");

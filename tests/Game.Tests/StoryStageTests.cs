@@ -243,7 +243,7 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => lost == null, 5), "the lost result stayed");
         Assert.Equal(0, Count(RevivalStone));
         Assert.Equal(eBaseObjectState.E_OBJECT_STATE_ACTIVE, hero.ObjectState);
-        Assert.Equal(1000, hero.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP));
+        Assert.Equal(hero.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_MAX_HP), hero.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP));
         Assert.Equal(1, BaseManager<UserManager>.Instance.PlayStageInfo.m_nRevivalCount);
         AutoBattle(gui);
         GameResult_Stage_EventHandler won = Result();
