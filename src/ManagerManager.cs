@@ -68,7 +68,9 @@ public class ManagerManager : BaseManager<ManagerManager>
     /// <summary>
     /// The client starts over: every manager cleans up (OnCleanManager), and those whose data is
     /// VOLATILE reset it (OnResetManager); STABLE data is kept. A pause ends with it. Then the
-    /// title comes, ready as the first one is once the loading is done (DataLoader).
+    /// title comes, ready as the first one is once the loading is done (DataLoader), where the
+    /// loading got behind the package check (DataLoader.s_Loader): else the client stays where its
+    /// start stopped.
     /// </summary>
     public static void ApplicationReset()
     {
@@ -84,6 +86,9 @@ public class ManagerManager : BaseManager<ManagerManager>
 
             manager.ReleaseManager();
         }
+
+        if (DataLoader.s_Loader == null)
+            return;
 
         // The state the reset came in (a stage, the shop, ...) may have the title neither as parent nor as child: the
         // title is made its child, so that the change ends it (EndState) as any other change does.

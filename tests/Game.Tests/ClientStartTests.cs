@@ -46,6 +46,16 @@ public class ClientStartTests
             Assert.Null(DataLoader.s_Loader);
             Assert.Equal(eGameMode.E_GAME_MODE_CLIENT, StateManager.GameMode);
             Assert.Contains(Directory.GetFiles(dumps, "*.log", SearchOption.AllDirectories), f => File.ReadAllText(f).Contains("AndroidJavaObject com.unity3d.player.UnityPlayer"));
+
+            // Nor does a reset pass it: away for more than three minutes, the box's OK starts the client over, and no title
+            // and no login come where the loading stopped at the check.
+            MessageBox_EventHandler restart = BoxAfter(() => EngineLoop.PauseApplication(181f), "Pf_Gui_MessageBox_OK");
+            Click(restart.transform.Find("OK"));
+            frame = Time.frameCount + 30;
+            RunUntil(() => Time.frameCount >= frame, 30);
+            Assert.Null(MainTitle_EventHandler.instance);
+            Assert.NotEqual(eStateType.E_STATE_TYPE_TITLE, StateManager.Instance.GetCurrentStateType());
+            Assert.Null(DataLoader.s_Loader);
         }
         finally
         {
