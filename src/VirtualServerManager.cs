@@ -189,9 +189,9 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
         if (bDailyInitManager || bSpawReset || bFastReset || bBoosterDelete || bEventList || bRemoveExpiredItem)
         {
             DicBody.Clear();
-            // The || chain stops early. When SetChangeStage returns true, SetChangeItem is never
-            // called and no item changes are written to this body.
-            if (m_BodyMaker.SetChangeStage(DicBody) || m_BodyMaker.SetChangeItem(DicBody, true) || bBoosterDelete || bMissionTimeClear || bEventList || bRemoveExpiredItem)
+            // Both the stage and the item changes are written (|, not ||): a daily reset of stages
+            // comes with the item changes of the same pass (its reset time, a recovery).
+            if (m_BodyMaker.SetChangeStage(DicBody) | m_BodyMaker.SetChangeItem(DicBody, true) || bBoosterDelete || bMissionTimeClear || bEventList || bRemoveExpiredItem)
             {
                 m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_SUCCESSED);
                 if (bBoosterDelete)

@@ -41,7 +41,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     {
         BackToLobby();
         UI_WeeklyWorldBoss_StageInfo_EventHandler info = OpenWeeklyBoss();
-        Assert.Equal("Entries reset every week", Text(info, "RestTime"));
+        Assert.Equal("Entries reset every day at 5:00", Text(info, "RestTime"));
         Assert.True(RunUntil(() => Text(info, "StageName") == "Weekly Boss", 5), "the stage info's name");
         Assert.Equal("Every play takes the boss HP lower.", Text(info, "Tip"));
         int tickets = Count(BossTicket);
@@ -85,7 +85,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Assert.InRange(left, 1f, 99.99f);
         Assert.Equal(left, Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER);
 
-        // The week's one entry is used, so the deck button offers to buy it back, refused without its crystals.
+        // The day's one entry is used, so the deck button offers to buy it back, refused without its crystals.
         Click(panel.Find("Buttons/StageSelect"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && Object.FindObjectOfType<UI_WeeklyWorldBoss_SelectMode_Eventhandler>() != null, 10), "the world boss again");
         info = OpenWeeklyBoss();
@@ -94,9 +94,9 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Click(info.transform.Find("DeckSetting"));
         UI_Buy_Recovery_Ticket_Popup buy = WaitFor<UI_Buy_Recovery_Ticket_Popup>("the entry's buy-back popup");
         Assert.Equal("Buy back an entry", buy.transform.Find("Title").GetComponent<UILabel>().text);
-        Assert.Equal(new[] { "This week's entry is used.", "Buy it back to fight the boss once more." }, new[] { Text(buy, "Tooltip1"), Text(buy, "Tooltip2") });
+        Assert.Equal(new[] { "Today's entry is used.", "Buy it back to fight the boss once more." }, new[] { Text(buy, "Tooltip1"), Text(buy, "Tooltip2") });
         Assert.Equal("x 10", buy.transform.Find("Count").GetComponent<UILabel>().text);
-        Assert.Equal("Buys left this week: 1 / 1", buy.transform.Find("Limit").GetComponent<UILabel>().text);
+        Assert.Equal("Buys left today: 1 / 1", buy.transform.Find("Limit").GetComponent<UILabel>().text);
         Click(buy.transform.Find("OK"));
         UI_Flexible_LabelPopup shortage = WaitFor<UI_Flexible_LabelPopup>("not enough crystals");
         Assert.Equal("Not enough crystals", shortage.transform.Find("Label").GetComponent<UILabel>().text);

@@ -551,8 +551,21 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             string[] shown = LobbyShows();
             Assert.True(shown.Length > 2, "his missions");
             string missionRows = "SELECT COUNT(*) FROM RelayData WHERE MessageType = 'Mission' AND UserUUID = @p";
-            long missions = ServerRunTests.Servers.Scalar(missionRows, Self.User_Instance.UUID);
+            string uuid = Self.User_Instance.UUID;
+            long missions = ServerRunTests.Servers.Scalar(missionRows, uuid);
             Assert.True(missions > 0);
+
+            // He plays the underground prison's first floor too: the day's one entry is used (and 5 more stamina).
+            Click(ModesTests.OpenModeList().transform.Find("Scroll/Infinity"));
+            UI_InfiniteDungeon_EventHandler prison = WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison");
+            Click(prison.transform.Find("StageInfo/DeckSetting"));
+            Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
+            Assert.Equal(1, VirtualJobsTests.Played(VirtualJobsTests.Stage(300, 1, 1)).DAILY_JOIN_COUNT);
+            result = WaitFor<GameResult_Stage_EventHandler>("the floor's result", 30);
+            Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/Lobby").gameObject.activeInHierarchy, 15), "the result's buttons");
+            Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
+            HeroPanelTests.WaitForLobby();
 
             // The player leaves the game for more than three minutes: back, a box tells him that the game restarts, and its OK
             // starts the client over at the title. There, with the game's web server down, his login (the publisher keeps his
@@ -585,9 +598,13 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null && MainTitle_EventHandler.instance != title, 10), "the title after the notice");
 
             // With the maintenance over, the guest's login reaches his lobby. The game server has restarted meanwhile, and reads
-            // him back from the database: his lobby shows what it showed, and his missions are those he had (none made again).
+            // him back from the database, where a day has gone by: his stamina's record holds the time of its next recovery
+            // and of the entries' next reset (DAILY_ITEM_INIT) a day back.
             title = MainTitle_EventHandler.instance;
             RealLobbyFixture.RestartGameServer();
+            ServerRunTests.Servers.Scalar("UPDATE RelayData SET Value = JSON_SET(Value, '$.RECOVERY_TIME', CAST(JSON_VALUE(Value, '$.RECOVERY_TIME') AS SIGNED) - 864000000000, "
+                + "'$.INIT_TIME', CAST(JSON_VALUE(Value, '$.INIT_TIME') AS SIGNED) - 864000000000) "
+                + "WHERE MessageType = 'Item' AND UserUUID = @p AND JSON_VALUE(Value, '$.TEMPLATE_ID') = 1003", uuid);
             RealLobbyFixture.WebServerUp(false);
             RealLobbyFixture.WebServerUp(true);
             Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
@@ -595,8 +612,16 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             TouchTheTitle(title);
             HeroPanelTests.WaitForLobby();
             Assert.Equal(m_lobby.RealPlayerId, Self.User_Instance.PLAYER_ID);
-            Assert.Equal(shown, LobbyShows());
-            Assert.Equal(missions, ServerRunTests.Servers.Scalar(missionRows, Self.User_Instance.UUID));
+            // His lobby shows his gold and missions as they were (none made again), his stamina recovered to its cap; the
+            // prison's entry is back.
+            Assert.True(RunUntil(() => Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Stamina") == "30/30", 20), "the stamina's recovery");
+            Assert.Equal(new[] { shown[0], "30/30" }.Concat(shown.Skip(2)), LobbyShows());
+            Assert.Equal(missions, ServerRunTests.Servers.Scalar(missionRows, uuid));
+            Click(ModesTests.OpenModeList().transform.Find("Scroll/Infinity"));
+            prison = WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison");
+            Assert.Equal("(1/1)", Text(prison, "StageInfo/Count"));
+            Assert.Equal(0, VirtualJobsTests.Played(VirtualJobsTests.Stage(300, 1, 1)).DAILY_JOIN_COUNT);
+            BackToLobby();
             Assert.Empty(thrown);
         }
         finally
