@@ -179,6 +179,8 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
         Click(info.transform.Find("Panel/FastClear"));
         UI_Buy_Recovery_Ticket_Popup buyBack = WaitFor<UI_Buy_Recovery_Ticket_Popup>("the fast clears' buy-back");
         Assert.Equal("Fast clears used up", buyBack.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal(new[] { "Today's fast clears are used. Reset them for gold?", "They come back every day at 5:00." },
+            new[] { Text(buyBack, "Tooltip1"), Text(buyBack, "Tooltip2") });
         Assert.Equal("x 10", buyBack.transform.Find("Count").GetComponent<UILabel>().text);
         Click(buyBack.transform.Find("OK"));
         Assert.True(RunUntil(() => count.GetComponent<UILabel>().text == "3 / 3", 5), "the fast clears were not given back");
@@ -291,9 +293,14 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
             Assert.False(RepeatBattle.IsRepeatingBattle());
             Assert.Equal(1, Played(Stage(1, 1, 3)).CLEAR_COUNT);
 
-            // On again, the repeat plays until the stamina is spent; the last result stops it and deals the additional
-            // reward. Back in the lobby, the top menu shows no stamina left.
-            deck = OpenDeck(3);
+            // Three stars: the stage info offers the fast clear, the day's three clears for a ticket each. On again, the
+            // repeat plays until the stamina is spent; the last result stops it and deals the additional reward. Back in
+            // the lobby, the top menu shows no stamina left.
+            WorldMap_StageInfo_EventHandler info = OpenStageInfo(3);
+            Assert.True(info.transform.Find("Panel/FastClear").gameObject.activeSelf);
+            Assert.Equal(new[] { "3 / 3", "x1" }, new[] { Text(info, "Panel/FastClear/Count"), Text(info, "Panel/FastClear/Cost") });
+            Click(info.transform.Find("Panel/DeckSetting"));
+            deck = WaitFor<WorldMapDeckSetting_EventHandler>("deck");
             Click(deck.transform.Find("RepeatOff"));
             Click(WaitFor<Ui_Repeat_EventHandler>("repeat's exit conditions").transform.Find("Confirm"));
             Click(deck.transform.Find("Start"));
