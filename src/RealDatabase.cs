@@ -486,6 +486,8 @@ public class RealDatabase : VirtualDatabase
 
         GameDBBucket requestArenaInstanceManager = loader.GetManager(DatabaseIndex, eInstanceManagerType.ARENA, m_UserInfoInstance.UUID, eRedisStoreType.String);
 
+        GameDBBucket requestWorldBossManager = loader.GetManager(DatabaseIndex, eInstanceManagerType.WORLD_BOSS, m_UserInfoInstance.UUID, eRedisStoreType.String);
+
         Coroutine requestItemResult = loader.LoadItemManager(requestItemManager);
 
         Coroutine requestStageResult = loader.LoadStageManager(null);
@@ -526,6 +528,16 @@ public class RealDatabase : VirtualDatabase
         // Billing
         Coroutine requestLoadBilling = loader.LoadBillingManager(null);
 
+        // World boss
+        Coroutine requestWorldBossResult = loader.LoadWorldBossInstance(requestWorldBossManager);
+        Coroutine requestWorldBossInfoResult = loader.LoadWorldBossInstanceInfoManager(null);
+
+        // Emergence raid
+        Coroutine requestEmergenceRaidResult = loader.LoadEmergenceRaidInstance(null);
+
+        // Operate
+        Coroutine requestOperateResult = loader.LoadOperateManager(null);
+
         yield return requestCharacterManager;
         yield return requestCharacterSkillResult;
         yield return requestPostManager;
@@ -549,6 +561,11 @@ public class RealDatabase : VirtualDatabase
         yield return requestBoosterResult;
 
         yield return requestLoadGameEvent;
+
+        yield return requestWorldBossResult;
+        yield return requestWorldBossInfoResult;
+        yield return requestEmergenceRaidResult;
+        yield return requestOperateResult;
 
         yield return StartCoroutine(_LoadArenaInstanceManager(requestArenaInstanceManager));
 

@@ -16,7 +16,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         BaseManager<MarketReviewManager>.Instance.SAVEDKEY = false;
     }
 
-    static UI_WeeklyWorldBoss_StageInfo_EventHandler OpenWeeklyBoss()
+    internal static UI_WeeklyWorldBoss_StageInfo_EventHandler OpenWeeklyBoss()
     {
         UI_WeeklyWorldBoss_SelectMode_Eventhandler select = Object.FindObjectOfType<UI_WeeklyWorldBoss_SelectMode_Eventhandler>();
         if (select == null || !select.gameObject.activeInHierarchy)

@@ -548,6 +548,17 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             WaitFor<UI_Additional_Reward_EventHandler>("additional reward");
             Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
             HeroPanelTests.WaitForLobby();
+
+            // He plays the weekly boss, which outlasts him: the game server keeps the boss's HP left.
+            Click(BossAndRaidModesTests.OpenWeeklyBoss().transform.Find("DeckSetting"));
+            Click(WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck").transform.Find("Start"));
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
+            Transform boss = WaitFor<GameResult_WorldBoss_EventHandler>("world boss result", 30).transform.Find("Result/Panel");
+            Assert.True(RunUntil(() => boss.gameObject.activeInHierarchy && Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER < 100f, 10), "the boss's HP left");
+            float left = Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER;
+            Assert.InRange(left, 1f, 99.99f);
+            Click(boss.Find("Buttons/Lobby"));
+            HeroPanelTests.WaitForLobby();
             string[] shown = LobbyShows();
             Assert.True(shown.Length > 2, "his missions");
             string missionRows = "SELECT COUNT(*) FROM RelayData WHERE MessageType = 'Mission' AND UserUUID = @p";
@@ -597,6 +608,13 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.Equal(m_lobby.RealPlayerId, Self.User_Instance.PLAYER_ID);
             Assert.Equal(shown, LobbyShows());
             Assert.Equal(missions, ServerRunTests.Servers.Scalar(missionRows, Self.User_Instance.UUID));
+
+            // The weekly boss's info, asked anew, has the boss's HP where he left it.
+            long asked = BaseManager<WorldBossManager>.Instance.WorldBossDayInitTime;
+            BossAndRaidModesTests.OpenWeeklyBoss();
+            Assert.True(RunUntil(() => BaseManager<WorldBossManager>.Instance.WorldBossDayInitTime != asked, 10), "the weekly boss's info");
+            Assert.Equal(left, Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER);
+            BackToLobby();
             Assert.Empty(thrown);
         }
         finally
