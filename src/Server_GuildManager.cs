@@ -701,6 +701,7 @@ public class Server_GuildManager : ServerBaseManager<Server_GuildManager>, IGame
                 m_packetGenerator.SetRefreshGuildInfo(dicBody, dicMiddle);
                 SaveGuildData(guildInfo);
                 SaveGuildMemberData(memberInfo);
+                SaveGuildJournal(guildInfo);
             }
         }
         dicBody.Add("D_I", exp);

@@ -462,6 +462,11 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, applied);
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.RefreshGuild()));
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.HandOver(m_lobby.RealNickname)));
+            // He donates 10 gold to the guild.
+            ePacketResult donated = (ePacketResult)(-1);
+            BaseManager<NetworkManager>.Instance.SendGuildDonate(1, body => donated = Self.DATA_SET.LastPacketResult);
+            Assert.True(other.RunUntil(() => donated != (ePacketResult)(-1), 10), "the donation's answer");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, donated);
 
             // The guild server restarts (linked again once it answers the other) and loads the guild from the database.
             RealLobbyFixture.RestartServer("guild");
@@ -477,6 +482,10 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Transform info = guild.transform.Find("Member/Info");
             Assert.True(RunUntil(() => info.gameObject.activeInHierarchy, 10), "guild info");
             Assert.Equal("2 / 20", Text(info, "Members"));
+            // The journal keeps his donation.
+            Click(guild.transform.Find("Member/Tabs/JournalOff"));
+            Assert.Contains(m_lobby.RealNickname + " donated 10 Gold.", guild.transform.Find("Member/Journal").GetComponentsInChildren<Ui_GuildJournal_GridItem>().Select(r => Text(r, "Content")));
+            Click(guild.transform.Find("Member/Tabs/InfoOff"));
 
             // The master may not leave while a member remains.
             Click(info.Find("Quit"));
