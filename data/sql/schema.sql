@@ -35,46 +35,41 @@ CREATE TABLE IF NOT EXISTS `GameDBInfo` (
 
 INSERT IGNORE INTO `GameDBInfo` (`DBIndex`, `UserCount`) VALUES (1, 0);
 
+-- each procedure is replaced in one statement: a load while the servers run leaves every one callable
 DELIMITER //
 
-DROP PROCEDURE IF EXISTS `GetGameDBInfo` //
-CREATE PROCEDURE `GetGameDBInfo`()
+CREATE OR REPLACE PROCEDURE `GetGameDBInfo`()
 BEGIN
   SELECT `DBIndex`, `UserCount` FROM `GameDBInfo` ORDER BY `DBIndex`;
 END //
 
-DROP PROCEDURE IF EXISTS `AddGameDBInfoCount` //
-CREATE PROCEDURE `AddGameDBInfoCount`(IN pDBIndex INT)
+CREATE OR REPLACE PROCEDURE `AddGameDBInfoCount`(IN pDBIndex INT)
 BEGIN
   UPDATE `GameDBInfo` SET `UserCount` = `UserCount` + 1 WHERE `DBIndex` = pDBIndex;
   SELECT `DBIndex`, `UserCount` FROM `GameDBInfo` ORDER BY `DBIndex`;
 END //
 
 -- the account's columns in the order GetAccountDataCallback reads them
-DROP PROCEDURE IF EXISTS `GetAccountInfoByNickName` //
-CREATE PROCEDURE `GetAccountInfoByNickName`(IN pNickName VARCHAR(64))
+CREATE OR REPLACE PROCEDURE `GetAccountInfoByNickName`(IN pNickName VARCHAR(64))
 BEGIN
   SELECT `PlayerId`, `ZAT`, `Lang`, `Market`, `Country`, `NickName`, `ShardingIndex`, `ReloadDB`
     FROM `AccountInfo` WHERE `NickName` = pNickName AND `WithDraw` = 0;
 END //
 
-DROP PROCEDURE IF EXISTS `GetAccountInfoByPlayerId` //
-CREATE PROCEDURE `GetAccountInfoByPlayerId`(IN pPlayerId VARCHAR(64))
+CREATE OR REPLACE PROCEDURE `GetAccountInfoByPlayerId`(IN pPlayerId VARCHAR(64))
 BEGIN
   SELECT `PlayerId`, `ZAT`, `Lang`, `Market`, `Country`, `NickName`, `ShardingIndex`, `ReloadDB`
     FROM `AccountInfo` WHERE `PlayerId` = pPlayerId AND `WithDraw` = 0;
 END //
 
-DROP PROCEDURE IF EXISTS `GetAccountInfo` //
-CREATE PROCEDURE `GetAccountInfo`(IN pPlayerId VARCHAR(64))
+CREATE OR REPLACE PROCEDURE `GetAccountInfo`(IN pPlayerId VARCHAR(64))
 BEGIN
   SELECT `PlayerId`, `ZAT`, `Lang`, `Market`, `Country`, `NickName`, `ShardingIndex`, `ReloadDB`
     FROM `AccountInfo` WHERE `PlayerId` = pPlayerId AND `WithDraw` = 0;
 END //
 
 -- pResult 1: the account is written; 0: another account holds the nickname
-DROP PROCEDURE IF EXISTS `SetAccountInfo` //
-CREATE PROCEDURE `SetAccountInfo`(IN pPlayerId VARCHAR(64), IN pZAT TEXT, IN pLang VARCHAR(8), IN pMarket VARCHAR(32),
+CREATE OR REPLACE PROCEDURE `SetAccountInfo`(IN pPlayerId VARCHAR(64), IN pZAT TEXT, IN pLang VARCHAR(8), IN pMarket VARCHAR(32),
   IN pCountry VARCHAR(8), IN pNickName VARCHAR(64), IN pShardingIndex INT, OUT pResult INT)
 BEGIN
   IF EXISTS (SELECT 1 FROM `AccountInfo` WHERE `NickName` = pNickName AND `PlayerId` <> pPlayerId) THEN
@@ -88,14 +83,12 @@ BEGIN
   END IF;
 END //
 
-DROP PROCEDURE IF EXISTS `UpdateLastLoginTime` //
-CREATE PROCEDURE `UpdateLastLoginTime`(IN pPlayerId VARCHAR(64))
+CREATE OR REPLACE PROCEDURE `UpdateLastLoginTime`(IN pPlayerId VARCHAR(64))
 BEGIN
   UPDATE `AccountInfo` SET `LastLoginTime` = NOW(), `ModTime` = NOW() WHERE `PlayerId` = pPlayerId;
 END //
 
-DROP PROCEDURE IF EXISTS `WithdrawUser` //
-CREATE PROCEDURE `WithdrawUser`(IN pPlayerID VARCHAR(64))
+CREATE OR REPLACE PROCEDURE `WithdrawUser`(IN pPlayerID VARCHAR(64))
 BEGIN
   UPDATE `AccountInfo` SET `WithDraw` = 1, `ModTime` = NOW() WHERE `PlayerId` = pPlayerID;
 END //
