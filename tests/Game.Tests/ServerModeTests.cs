@@ -462,6 +462,11 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, applied);
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.RefreshGuild()));
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.HandOver(m_lobby.RealNickname)));
+            // He donates 10 gold to the guild.
+            ePacketResult donated = (ePacketResult)(-1);
+            BaseManager<NetworkManager>.Instance.SendGuildDonate(1, body => donated = Self.DATA_SET.LastPacketResult);
+            Assert.True(other.RunUntil(() => donated != (ePacketResult)(-1), 10), "the donation's answer");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, donated);
 
             // The guild server restarts (linked again once it answers the other) and loads the guild from the database.
             RealLobbyFixture.RestartServer("guild");
@@ -477,6 +482,10 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Transform info = guild.transform.Find("Member/Info");
             Assert.True(RunUntil(() => info.gameObject.activeInHierarchy, 10), "guild info");
             Assert.Equal("2 / 20", Text(info, "Members"));
+            // The journal keeps his donation.
+            Click(guild.transform.Find("Member/Tabs/JournalOff"));
+            Assert.Contains(m_lobby.RealNickname + " donated 10 Gold.", guild.transform.Find("Member/Journal").GetComponentsInChildren<Ui_GuildJournal_GridItem>().Select(r => Text(r, "Content")));
+            Click(guild.transform.Find("Member/Tabs/InfoOff"));
 
             // The master may not leave while a member remains.
             Click(info.Find("Quit"));
@@ -547,6 +556,17 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Click(WaitFor<Popup_FirstRewardItem_EventHandler>("first clear's reward", 10).transform.Find("OK"));
             WaitFor<UI_Additional_Reward_EventHandler>("additional reward");
             Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
+            HeroPanelTests.WaitForLobby();
+
+            // He plays the weekly boss, which outlasts him: the game server keeps the boss's HP left.
+            Click(BossAndRaidModesTests.OpenWeeklyBoss().transform.Find("DeckSetting"));
+            Click(WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck").transform.Find("Start"));
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
+            Transform boss = WaitFor<GameResult_WorldBoss_EventHandler>("world boss result", 30).transform.Find("Result/Panel");
+            Assert.True(RunUntil(() => boss.gameObject.activeInHierarchy && Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER < 100f, 10), "the boss's HP left");
+            float left = Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER;
+            Assert.InRange(left, 1f, 99.99f);
+            Click(boss.Find("Buttons/Lobby"));
             HeroPanelTests.WaitForLobby();
             string[] shown = LobbyShows();
             Assert.True(shown.Length > 2, "his missions");
@@ -621,6 +641,13 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             prison = WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison");
             Assert.Equal("(1/1)", Text(prison, "StageInfo/Count"));
             Assert.Equal(0, VirtualJobsTests.Played(VirtualJobsTests.Stage(300, 1, 1)).DAILY_JOIN_COUNT);
+            BackToLobby();
+
+            // The weekly boss's info, asked anew, has the boss's HP where he left it.
+            long asked = BaseManager<WorldBossManager>.Instance.WorldBossDayInitTime;
+            BossAndRaidModesTests.OpenWeeklyBoss();
+            Assert.True(RunUntil(() => BaseManager<WorldBossManager>.Instance.WorldBossDayInitTime != asked, 10), "the weekly boss's info");
+            Assert.Equal(left, Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER);
             BackToLobby();
             Assert.Empty(thrown);
         }
