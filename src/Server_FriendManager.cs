@@ -164,9 +164,13 @@ public class Server_FriendManager : ServerBaseManager<Server_FriendManager>
 	void Awake()
 	{
 		// Outside server mode (the virtual client) the friend side runs in the client's process on
-		// the in-memory manager, from its first message on; the servers load theirs in Start.
+		// the in-memory manager, from its first message on, with the raids' loop that Init starts
+		// in the servers; the servers load theirs in Start.
 		if (HavanaGlobal.SERVER_MODE == false)
+		{
 			m_FriendManager = gameObject.AddComponent<VirtualFriendManager>();
+			StartCoroutine(_UpdateEmergence());
+		}
 	}
 
 	/// <summary>

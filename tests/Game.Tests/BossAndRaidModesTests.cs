@@ -256,6 +256,19 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Click(gui.transform.Find("Pause"));
             Click(WaitFor<Pause_Handler>("pause").transform.Find("Exit"));
             Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10), "the world map again");
+
+            // The raid's time runs out (its stored end time moved back by its hour): the friend side's raid loop (every 5 s)
+            // ends it, and the list, asked again a minute later, no longer holds it.
+            string player = Self.User_Instance.PLAYER_ID;
+            FriendServerMessage.Instance.SendFriendMessage(player, eFriendMessageType.EMERGENCE_SET_TIME,
+                "{\"UUID\":\"" + played.EmergenceID + "\",\"PLAYER_UUID\":\"" + player + "\",\"ADD_TIME\":-60}", null);
+            PlayFor(5.5f);
+            BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaidListRefreshTime -= System.TimeSpan.TicksPerMinute;
+            BackToLobby();
+            Click(OpenModeList().transform.Find("Scroll/EmergenceRaid"));
+            raids = WaitFor<UI_Emergence_Raid_EventHandler>("the emergence raids");
+            Assert.True(RunUntil(() => raids.transform.Find("Empty").gameObject.activeSelf, 5), "the raid past its time is listed");
+            BackToLobby();
         }
         finally
         {
