@@ -31,6 +31,8 @@ internal class RealEmergenceRaidManager :  VirtualEmergenceRaidManager
 			
 			EmergenceRaidInfo RaidInfo = EmergenceRaidInfo.ParseToInstance(ValueString);
 			BaseManager<EmergenceInstanceManager>.Instance.AddEmergenceInstance(RaidInfo);
+			// The discoverer lists his raid, joined or not, as its registration listed it.
+			BaseManager<EmergenceInstanceManager>.Instance.AddUserRaidUUID(RaidInfo.Discoverer_UUID, RaidInfo.UUID);
 		}
 		
 		GameDBBucket EmergenceRaidJoinMember = BaseManager<GameDatabaseManager>.Instance.GetEmergenceRaidJoinMember();

@@ -27,7 +27,9 @@ internal class VirtualEmergenceRaidManager : BaseObject
 
 	IEnumerator Start()
 	{
-		yield return null;
+		READY = false;
+		yield return StartCoroutine(_LoadEmergenceData());
+		StartCoroutine(_UpdateModifier());
 	}
 
 	protected virtual IEnumerator _LoadEmergenceData()

@@ -153,22 +153,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             BackToLobby();
 
             // Story stage 1-1-3 on repeat: its first win's result shows the raid's discovery (which ends the repeat).
-            System.Action repeatStage3 = () =>
-            {
-                Click(Lobby.transform.Find("WorldMap"));
-                Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP) && UI_WorldMap_EventHandler.Instance != null
-                    && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "world map");
-                Click(WorldMapManager.Instance.transform.Find("Episode1/Stage3"));
-                WorldMap_StageInfo_EventHandler stageInfo = WaitFor<WorldMap_StageInfo_EventHandler>("stage info");
-                Assert.True(RunUntil(() => stageInfo.IsLoadBossImageEnd(), 5), "the stage info did not open");
-                Click(stageInfo.transform.Find("Panel/DeckSetting"));
-                WorldMapDeckSetting_EventHandler storyDeck = WaitFor<WorldMapDeckSetting_EventHandler>("deck");
-                Click(storyDeck.transform.Find("RepeatOff"));
-                Click(WaitFor<Ui_Repeat_EventHandler>("repeat's exit conditions").transform.Find("Confirm"));
-                Click(storyDeck.transform.Find("Start"));
-                StoryStageTests.AutoBattle(StoryStageTests.Playing());
-            };
-            repeatStage3();
+            RepeatStage3();
             UI_Emergence_Raid_Direction_Eventhandler discovery = WaitFor<UI_Emergence_Raid_Direction_Eventhandler>("the raid's discovery", 30);
             Assert.True(RunUntil(() => discovery.transform.Find("BossName").GetComponent<UILabel>().text == "Raid boss Lv.1", 5), "the discovered boss");
             Click(discovery.transform.Find("OK"));
@@ -244,7 +229,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             // The discovery shows once: 1-1-3 on repeat again (in the discovery's cooldown) wins with no discovery, and the
             // repeat plays it a second time.
             BackToLobby();
-            repeatStage3();
+            RepeatStage3();
             GameGUI firstPlay = Object.FindObjectOfType<GameGUI>();
             WaitFor<GameResult_Stage_EventHandler>("the stage's result", 30);
             Assert.True(RunUntil(() => Object.FindObjectOfType<UI_Emergence_Raid_Direction_Eventhandler>() != null
@@ -277,7 +262,24 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         }
     }
 
-    static UI_Emergence_Raid_StageGridItem_EventHandler ListedRaid()
+    /// <summary>Story stage 1-1-3 played on repeat from the lobby, under auto battle.</summary>
+    internal static void RepeatStage3()
+    {
+        Click(Lobby.transform.Find("WorldMap"));
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP) && UI_WorldMap_EventHandler.Instance != null
+            && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "world map");
+        Click(WorldMapManager.Instance.transform.Find("Episode1/Stage3"));
+        WorldMap_StageInfo_EventHandler stageInfo = WaitFor<WorldMap_StageInfo_EventHandler>("stage info");
+        Assert.True(RunUntil(() => stageInfo.IsLoadBossImageEnd(), 5), "the stage info did not open");
+        Click(stageInfo.transform.Find("Panel/DeckSetting"));
+        WorldMapDeckSetting_EventHandler storyDeck = WaitFor<WorldMapDeckSetting_EventHandler>("deck");
+        Click(storyDeck.transform.Find("RepeatOff"));
+        Click(WaitFor<Ui_Repeat_EventHandler>("repeat's exit conditions").transform.Find("Confirm"));
+        Click(storyDeck.transform.Find("Start"));
+        StoryStageTests.AutoBattle(StoryStageTests.Playing());
+    }
+
+    internal static UI_Emergence_Raid_StageGridItem_EventHandler ListedRaid()
     {
         UI_Emergence_Raid_StageGridItem_EventHandler raid = null;
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && (raid = Object.FindObjectOfType<UI_Emergence_Raid_StageGridItem_EventHandler>()) != null

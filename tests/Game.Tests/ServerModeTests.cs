@@ -533,6 +533,45 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
     }
 
     [Fact]
+    public void ARaidThatAStoryStageDiscoversIsStillListedAfterTheFriendServersRestart()
+    {
+        // The raid's discover condition (the underground prison's first floor cleared), then story stage 1-1-3 on repeat,
+        // whose win discovers the raid: the friend server registers it, and the raid list shows it.
+        Click(ModesTests.OpenModeList().transform.Find("Scroll/Infinity"));
+        Click(WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison").transform.Find("StageInfo/DeckSetting"));
+        Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
+        StoryStageTests.AutoBattle(StoryStageTests.Playing());
+        GameResult_Stage_EventHandler floor = WaitFor<GameResult_Stage_EventHandler>("the floor's result", 30);
+        Assert.True(RunUntil(() => floor.transform.Find("Result/Panel/Buttons/Lobby").gameObject.activeInHierarchy, 15), "the floor's result buttons");
+        Click(floor.transform.Find("Result/Panel/Buttons/Lobby"));
+        HeroPanelTests.WaitForLobby();
+        try
+        {
+            BossAndRaidModesTests.RepeatStage3();
+            Click(WaitFor<UI_Emergence_Raid_Direction_Eventhandler>("the raid's discovery", 30).transform.Find("OK"));
+        }
+        finally
+        {
+            RepeatBattle.FlushRepeatData();
+        }
+        UI_Emergence_Raid_StageGridItem_EventHandler raid = BossAndRaidModesTests.ListedRaid();
+        Assert.Equal("100.0 %", Text(raid, "RemainHP"));
+
+        // The friend server restarts and loads its raids from the database: the raid list, asked again (each answer makes the
+        // list anew; a request before the game server is linked to the friend server again gets none), still holds the raid,
+        // which the screen shows.
+        System.Collections.Generic.List<EmergenceRaidInfo> listed = BaseManager<EmergenceRaid_Manager>.Instance.ListEmergenceRaidInfo;
+        EmergenceRaidInfo discovered = Assert.Single(listed);
+        RealLobbyFixture.RestartServer("friend");
+        ServerRunTests.Servers.Ask(() => Net.SendEmergenceRaidListRefresh(), () => listed.Count != 1 || listed[0] != discovered);
+        Assert.Equal(discovered.EmergenceID, Assert.Single(listed).EmergenceID);
+        raid = BossAndRaidModesTests.ListedRaid();
+        Assert.Equal("100.0 %", Text(raid, "RemainHP"));
+        Assert.Equal(m_lobby.RealNickname, Text(raid, "Discoverer"));
+        BackToLobby();
+    }
+
+    [Fact]
     public void TheRestartBoxAfterThreeMinutesAwayAndTheConnectionFailedBoxWithTheWebServerDownAndTheMaintenanceNoticeStartTheClientOverAtTheTitleWhereTheLoginAfterTheGameServersRestartReachesHisLobby()
     {
         var thrown = new System.Collections.Generic.List<string>();
