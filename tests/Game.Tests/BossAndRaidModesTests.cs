@@ -17,7 +17,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         BaseManager<MarketReviewManager>.Instance.SAVEDKEY = false;
     }
 
-    static UI_WeeklyWorldBoss_StageInfo_EventHandler OpenWeeklyBoss()
+    internal static UI_WeeklyWorldBoss_StageInfo_EventHandler OpenWeeklyBoss()
     {
         UI_WeeklyWorldBoss_SelectMode_Eventhandler select = Object.FindObjectOfType<UI_WeeklyWorldBoss_SelectMode_Eventhandler>();
         if (select == null || !select.gameObject.activeInHierarchy)
@@ -42,7 +42,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
     {
         BackToLobby();
         UI_WeeklyWorldBoss_StageInfo_EventHandler info = OpenWeeklyBoss();
-        Assert.Equal("Entries reset every week", Text(info, "RestTime"));
+        Assert.Equal("Entries reset every day at 5:00", Text(info, "RestTime"));
         Assert.True(RunUntil(() => Text(info, "StageName") == "Weekly Boss", 5), "the stage info's name");
         Assert.Equal("Every play takes the boss HP lower.", Text(info, "Tip"));
         int tickets = Count(BossTicket);
@@ -86,7 +86,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Assert.InRange(left, 1f, 99.99f);
         Assert.Equal(left, Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER);
 
-        // The week's one entry is used, so the deck button offers to buy it back, refused without its crystals.
+        // The day's one entry is used, so the deck button offers to buy it back, refused without its crystals.
         Click(panel.Find("Buttons/StageSelect"));
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && Object.FindObjectOfType<UI_WeeklyWorldBoss_SelectMode_Eventhandler>() != null, 10), "the world boss again");
         info = OpenWeeklyBoss();
@@ -95,9 +95,9 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Click(info.transform.Find("DeckSetting"));
         UI_Buy_Recovery_Ticket_Popup buy = WaitFor<UI_Buy_Recovery_Ticket_Popup>("the entry's buy-back popup");
         Assert.Equal("Buy back an entry", buy.transform.Find("Title").GetComponent<UILabel>().text);
-        Assert.Equal(new[] { "This week's entry is used.", "Buy it back to fight the boss once more." }, new[] { Text(buy, "Tooltip1"), Text(buy, "Tooltip2") });
+        Assert.Equal(new[] { "Today's entry is used.", "Buy it back to fight the boss once more." }, new[] { Text(buy, "Tooltip1"), Text(buy, "Tooltip2") });
         Assert.Equal("x 10", buy.transform.Find("Count").GetComponent<UILabel>().text);
-        Assert.Equal("Buys left this week: 1 / 1", buy.transform.Find("Limit").GetComponent<UILabel>().text);
+        Assert.Equal("Buys left today: 1 / 1", buy.transform.Find("Limit").GetComponent<UILabel>().text);
         Click(buy.transform.Find("OK"));
         UI_Flexible_LabelPopup shortage = WaitFor<UI_Flexible_LabelPopup>("not enough crystals");
         Assert.Equal("Not enough crystals", shortage.transform.Find("Label").GetComponent<UILabel>().text);
@@ -160,22 +160,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             BackToLobby();
 
             // Story stage 1-1-3 on repeat: its first win's result shows the raid's discovery (which ends the repeat).
-            System.Action repeatStage3 = () =>
-            {
-                Click(Lobby.transform.Find("WorldMap"));
-                Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP) && UI_WorldMap_EventHandler.Instance != null
-                    && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "world map");
-                Click(WorldMapManager.Instance.transform.Find("Episode1/Stage3"));
-                WorldMap_StageInfo_EventHandler stageInfo = WaitFor<WorldMap_StageInfo_EventHandler>("stage info");
-                Assert.True(RunUntil(() => stageInfo.IsLoadBossImageEnd(), 5), "the stage info did not open");
-                Click(stageInfo.transform.Find("Panel/DeckSetting"));
-                WorldMapDeckSetting_EventHandler storyDeck = WaitFor<WorldMapDeckSetting_EventHandler>("deck");
-                Click(storyDeck.transform.Find("RepeatOff"));
-                Click(WaitFor<Ui_Repeat_EventHandler>("repeat's exit conditions").transform.Find("Confirm"));
-                Click(storyDeck.transform.Find("Start"));
-                StoryStageTests.AutoBattle(StoryStageTests.Playing());
-            };
-            repeatStage3();
+            RepeatStage3();
             UI_Emergence_Raid_Direction_Eventhandler discovery = WaitFor<UI_Emergence_Raid_Direction_Eventhandler>("the raid's discovery", 30);
             Assert.True(RunUntil(() => discovery.transform.Find("BossName").GetComponent<UILabel>().text == "Raid boss Lv.1", 5), "the discovered boss");
             Click(discovery.transform.Find("OK"));
@@ -288,7 +273,7 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             // The discovery shows once: 1-1-3 on repeat again (in the discovery's cooldown) wins with no discovery, and the
             // repeat plays it a second time.
             BackToLobby();
-            repeatStage3();
+            RepeatStage3();
             GameGUI firstPlay = Object.FindObjectOfType<GameGUI>();
             WaitFor<GameResult_Stage_EventHandler>("the stage's result", 30);
             Assert.True(RunUntil(() => Object.FindObjectOfType<UI_Emergence_Raid_Direction_Eventhandler>() != null
@@ -300,6 +285,19 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Click(gui.transform.Find("Pause"));
             Click(WaitFor<Pause_Handler>("pause").transform.Find("Exit"));
             Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10), "the world map again");
+
+            // The raid's time runs out (its stored end time moved back by its hour): the friend side's raid loop (every 5 s)
+            // ends it, and the list, asked again a minute later, no longer holds it.
+            string player = Self.User_Instance.PLAYER_ID;
+            FriendServerMessage.Instance.SendFriendMessage(player, eFriendMessageType.EMERGENCE_SET_TIME,
+                "{\"UUID\":\"" + played.EmergenceID + "\",\"PLAYER_UUID\":\"" + player + "\",\"ADD_TIME\":-60}", null);
+            PlayFor(5.5f);
+            BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaidListRefreshTime -= System.TimeSpan.TicksPerMinute;
+            BackToLobby();
+            Click(OpenModeList().transform.Find("Scroll/EmergenceRaid"));
+            raids = WaitFor<UI_Emergence_Raid_EventHandler>("the emergence raids");
+            Assert.True(RunUntil(() => raids.transform.Find("Empty").gameObject.activeSelf, 5), "the raid past its time is listed");
+            BackToLobby();
         }
         finally
         {
@@ -308,7 +306,24 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         }
     }
 
-    static UI_Emergence_Raid_StageGridItem_EventHandler ListedRaid()
+    /// <summary>Story stage 1-1-3 played on repeat from the lobby, under auto battle.</summary>
+    internal static void RepeatStage3()
+    {
+        Click(Lobby.transform.Find("WorldMap"));
+        Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP) && UI_WorldMap_EventHandler.Instance != null
+            && UI_WorldMap_EventHandler.Instance.gameObject.activeInHierarchy, 10), "world map");
+        Click(WorldMapManager.Instance.transform.Find("Episode1/Stage3"));
+        WorldMap_StageInfo_EventHandler stageInfo = WaitFor<WorldMap_StageInfo_EventHandler>("stage info");
+        Assert.True(RunUntil(() => stageInfo.IsLoadBossImageEnd(), 5), "the stage info did not open");
+        Click(stageInfo.transform.Find("Panel/DeckSetting"));
+        WorldMapDeckSetting_EventHandler storyDeck = WaitFor<WorldMapDeckSetting_EventHandler>("deck");
+        Click(storyDeck.transform.Find("RepeatOff"));
+        Click(WaitFor<Ui_Repeat_EventHandler>("repeat's exit conditions").transform.Find("Confirm"));
+        Click(storyDeck.transform.Find("Start"));
+        StoryStageTests.AutoBattle(StoryStageTests.Playing());
+    }
+
+    internal static UI_Emergence_Raid_StageGridItem_EventHandler ListedRaid()
     {
         UI_Emergence_Raid_StageGridItem_EventHandler raid = null;
         Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST) && (raid = Object.FindObjectOfType<UI_Emergence_Raid_StageGridItem_EventHandler>()) != null

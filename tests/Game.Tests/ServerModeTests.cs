@@ -462,6 +462,11 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, applied);
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.RefreshGuild()));
             Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.HandOver(m_lobby.RealNickname)));
+            // He donates 10 gold to the guild.
+            ePacketResult donated = (ePacketResult)(-1);
+            BaseManager<NetworkManager>.Instance.SendGuildDonate(1, body => donated = Self.DATA_SET.LastPacketResult);
+            Assert.True(other.RunUntil(() => donated != (ePacketResult)(-1), 10), "the donation's answer");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, donated);
 
             // The guild server restarts (linked again once it answers the other) and loads the guild from the database.
             RealLobbyFixture.RestartServer("guild");
@@ -477,6 +482,10 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Transform info = guild.transform.Find("Member/Info");
             Assert.True(RunUntil(() => info.gameObject.activeInHierarchy, 10), "guild info");
             Assert.Equal("2 / 20", Text(info, "Members"));
+            // The journal keeps his donation.
+            Click(guild.transform.Find("Member/Tabs/JournalOff"));
+            Assert.Contains(m_lobby.RealNickname + " donated 10 Gold.", guild.transform.Find("Member/Journal").GetComponentsInChildren<Ui_GuildJournal_GridItem>().Select(r => Text(r, "Content")));
+            Click(guild.transform.Find("Member/Tabs/InfoOff"));
 
             // The master may not leave while a member remains.
             Click(info.Find("Quit"));
@@ -533,6 +542,45 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
     }
 
     [Fact]
+    public void ARaidThatAStoryStageDiscoversIsStillListedAfterTheFriendServersRestart()
+    {
+        // The raid's discover condition (the underground prison's first floor cleared), then story stage 1-1-3 on repeat,
+        // whose win discovers the raid: the friend server registers it, and the raid list shows it.
+        Click(ModesTests.OpenModeList().transform.Find("Scroll/Infinity"));
+        Click(WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison").transform.Find("StageInfo/DeckSetting"));
+        Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
+        StoryStageTests.AutoBattle(StoryStageTests.Playing());
+        GameResult_Stage_EventHandler floor = WaitFor<GameResult_Stage_EventHandler>("the floor's result", 30);
+        Assert.True(RunUntil(() => floor.transform.Find("Result/Panel/Buttons/Lobby").gameObject.activeInHierarchy, 15), "the floor's result buttons");
+        Click(floor.transform.Find("Result/Panel/Buttons/Lobby"));
+        HeroPanelTests.WaitForLobby();
+        try
+        {
+            BossAndRaidModesTests.RepeatStage3();
+            Click(WaitFor<UI_Emergence_Raid_Direction_Eventhandler>("the raid's discovery", 30).transform.Find("OK"));
+        }
+        finally
+        {
+            RepeatBattle.FlushRepeatData();
+        }
+        UI_Emergence_Raid_StageGridItem_EventHandler raid = BossAndRaidModesTests.ListedRaid();
+        Assert.Equal("100.0 %", Text(raid, "RemainHP"));
+
+        // The friend server restarts and loads its raids from the database: the raid list, asked again (each answer makes the
+        // list anew; a request before the game server is linked to the friend server again gets none), still holds the raid,
+        // which the screen shows.
+        System.Collections.Generic.List<EmergenceRaidInfo> listed = BaseManager<EmergenceRaid_Manager>.Instance.ListEmergenceRaidInfo;
+        EmergenceRaidInfo discovered = Assert.Single(listed);
+        RealLobbyFixture.RestartServer("friend");
+        ServerRunTests.Servers.Ask(() => Net.SendEmergenceRaidListRefresh(), () => listed.Count != 1 || listed[0] != discovered);
+        Assert.Equal(discovered.EmergenceID, Assert.Single(listed).EmergenceID);
+        raid = BossAndRaidModesTests.ListedRaid();
+        Assert.Equal("100.0 %", Text(raid, "RemainHP"));
+        Assert.Equal(m_lobby.RealNickname, Text(raid, "Discoverer"));
+        BackToLobby();
+    }
+
+    [Fact]
     public void TheRestartBoxAfterThreeMinutesAwayAndTheConnectionFailedBoxWithTheWebServerDownAndTheMaintenanceNoticeStartTheClientOverAtTheTitleWhereTheLoginAfterTheGameServersRestartReachesHisLobby()
     {
         var thrown = new System.Collections.Generic.List<string>();
@@ -549,11 +597,35 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             WaitFor<UI_Additional_Reward_EventHandler>("additional reward");
             Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
             HeroPanelTests.WaitForLobby();
+
+            // He plays the weekly boss, which outlasts him: the game server keeps the boss's HP left.
+            Click(BossAndRaidModesTests.OpenWeeklyBoss().transform.Find("DeckSetting"));
+            Click(WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck").transform.Find("Start"));
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
+            Transform boss = WaitFor<GameResult_WorldBoss_EventHandler>("world boss result", 30).transform.Find("Result/Panel");
+            Assert.True(RunUntil(() => boss.gameObject.activeInHierarchy && Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER < 100f, 10), "the boss's HP left");
+            float left = Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER;
+            Assert.InRange(left, 1f, 99.99f);
+            Click(boss.Find("Buttons/Lobby"));
+            HeroPanelTests.WaitForLobby();
             string[] shown = LobbyShows();
             Assert.True(shown.Length > 2, "his missions");
             string missionRows = "SELECT COUNT(*) FROM RelayData WHERE MessageType = 'Mission' AND UserUUID = @p";
-            long missions = ServerRunTests.Servers.Scalar(missionRows, Self.User_Instance.UUID);
+            string uuid = Self.User_Instance.UUID;
+            long missions = ServerRunTests.Servers.Scalar(missionRows, uuid);
             Assert.True(missions > 0);
+
+            // He plays the underground prison's first floor too: the day's one entry is used (and 5 more stamina).
+            Click(ModesTests.OpenModeList().transform.Find("Scroll/Infinity"));
+            UI_InfiniteDungeon_EventHandler prison = WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison");
+            Click(prison.transform.Find("StageInfo/DeckSetting"));
+            Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
+            Assert.Equal(1, VirtualJobsTests.Played(VirtualJobsTests.Stage(300, 1, 1)).DAILY_JOIN_COUNT);
+            result = WaitFor<GameResult_Stage_EventHandler>("the floor's result", 30);
+            Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/Lobby").gameObject.activeInHierarchy, 15), "the result's buttons");
+            Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
+            HeroPanelTests.WaitForLobby();
 
             // The player leaves the game for more than three minutes: back, a box tells him that the game restarts, and its OK
             // starts the client over at the title. There, with the game's web server down, his login (the publisher keeps his
@@ -585,9 +657,13 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null && MainTitle_EventHandler.instance != title, 10), "the title after the notice");
 
             // With the maintenance over, the guest's login reaches his lobby. The game server has restarted meanwhile, and reads
-            // him back from the database: his lobby shows what it showed, and his missions are those he had (none made again).
+            // him back from the database, where a day has gone by: his stamina's record holds the time of its next recovery
+            // and of the entries' next reset (DAILY_ITEM_INIT) a day back.
             title = MainTitle_EventHandler.instance;
             RealLobbyFixture.RestartGameServer();
+            ServerRunTests.Servers.Scalar("UPDATE RelayData SET Value = JSON_SET(Value, '$.RECOVERY_TIME', CAST(JSON_VALUE(Value, '$.RECOVERY_TIME') AS SIGNED) - 864000000000, "
+                + "'$.INIT_TIME', CAST(JSON_VALUE(Value, '$.INIT_TIME') AS SIGNED) - 864000000000) "
+                + "WHERE MessageType = 'Item' AND UserUUID = @p AND JSON_VALUE(Value, '$.TEMPLATE_ID') = 1003", uuid);
             RealLobbyFixture.WebServerUp(false);
             RealLobbyFixture.WebServerUp(true);
             Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
@@ -595,8 +671,23 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             TouchTheTitle(title);
             HeroPanelTests.WaitForLobby();
             Assert.Equal(m_lobby.RealPlayerId, Self.User_Instance.PLAYER_ID);
-            Assert.Equal(shown, LobbyShows());
-            Assert.Equal(missions, ServerRunTests.Servers.Scalar(missionRows, Self.User_Instance.UUID));
+            // His lobby shows his gold and missions as they were (none made again), his stamina recovered to its cap; the
+            // prison's entry is back.
+            Assert.True(RunUntil(() => Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Stamina") == "30/30", 20), "the stamina's recovery");
+            Assert.Equal(new[] { shown[0], "30/30" }.Concat(shown.Skip(2)), LobbyShows());
+            Assert.Equal(missions, ServerRunTests.Servers.Scalar(missionRows, uuid));
+            Click(ModesTests.OpenModeList().transform.Find("Scroll/Infinity"));
+            prison = WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison");
+            Assert.Equal("(1/1)", Text(prison, "StageInfo/Count"));
+            Assert.Equal(0, VirtualJobsTests.Played(VirtualJobsTests.Stage(300, 1, 1)).DAILY_JOIN_COUNT);
+            BackToLobby();
+
+            // The weekly boss's info, asked anew, has the boss's HP where he left it.
+            long asked = BaseManager<WorldBossManager>.Instance.WorldBossDayInitTime;
+            BossAndRaidModesTests.OpenWeeklyBoss();
+            Assert.True(RunUntil(() => BaseManager<WorldBossManager>.Instance.WorldBossDayInitTime != asked, 10), "the weekly boss's info");
+            Assert.Equal(left, Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER);
+            BackToLobby();
             Assert.Empty(thrown);
         }
         finally
