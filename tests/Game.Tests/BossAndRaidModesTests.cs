@@ -248,28 +248,6 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             raid.transform.Find("RemainTime").GetComponent<TimeChecker>().SetTimeChecker(System.DateTime.Now.Ticks);
             Assert.True(RunUntil(() => Text(raid, "RemainTime") == "0m 0s left", 5), "the tile's time left: " + Text(raid, "RemainTime"));
 
-            // Played once more, the raid's time runs out during the play (its stored end moved to now, which the friend side's
-            // check finds): the play's end is refused with its notice, and the result tells that the raid is over. (Its stamina
-            // given, for the stage's repeat below.)
-            VirtualJobsTests.Make(Stamina, 5);
-            Click(raid.transform.Find("DeckSetting"));
-            Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
-            StoryStageTests.AutoBattle(StoryStageTests.Playing());
-            System.Type friendRaids = typeof(EmergenceRaidInfo).Assembly.GetType("EmergenceInstanceManager");
-            object friendSide = friendRaids.BaseType.GetProperty("Instance").GetValue(null);
-            EmergenceRaidInfo stored = (EmergenceRaidInfo)friendRaids.GetMethod("GetEmergenceRaidInfo").Invoke(friendSide, new object[] { played.EmergenceID });
-            stored.EndTimeTicks = System.DateTime.Now.Ticks;
-            friendRaids.GetMethod("UpdateCheck").Invoke(friendSide, new object[] { stored });
-            WaitFor<GameResult_Emergence_EventHandler>("raid's result", 30);
-            MessageBox_EventHandler[] boxes = null;
-            Assert.True(RunUntil(() => (boxes = Object.FindObjectsOfType<MessageBox_EventHandler>().Where(b => b.name == "Pf_Gui_MessageBox_OK").ToArray()).Length == 2, 10), "the end's boxes");
-            MessageBox_EventHandler notice = boxes.Single(b => Text(b, "Title") == "Notice"), over = boxes.Single(b => b != notice);
-            Assert.Equal("This raid is over or cannot be joined.", Text(notice, "Text"));
-            Assert.Equal(new[] { "Raid over", "The raid ended during your play. Its damage does not count." }, new[] { Text(over, "Title"), Text(over, "Text") });
-            Click(notice.transform.Find("OK"));
-            Click(over.transform.Find("OK"));
-            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST), 10), "the mode list after the raid's end");
-
             // The discovery shows once: 1-1-3 on repeat again (in the discovery's cooldown) wins with no discovery, and the
             // repeat plays it a second time.
             BackToLobby();
@@ -286,11 +264,30 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Click(WaitFor<Pause_Handler>("pause").transform.Find("Exit"));
             Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10), "the world map again");
 
-            // The raid's time runs out (its stored end time moved back by its hour): the friend side's raid loop (every 5 s)
-            // ends it, and the list, asked again a minute later, no longer holds it.
-            string player = Self.User_Instance.PLAYER_ID;
-            FriendServerMessage.Instance.SendFriendMessage(player, eFriendMessageType.EMERGENCE_SET_TIME,
-                "{\"UUID\":\"" + played.EmergenceID + "\",\"PLAYER_UUID\":\"" + player + "\",\"ADD_TIME\":-60}", null);
+            // Played once more, the raid's time runs out during the play (its stored end moved to now and found over, as the
+            // friend side's raid loop finds it every 5 s): the play's end is refused with its notice, and the result tells that
+            // the raid is over. The loop ends the raid, and the list, asked again a minute later, no longer holds it. (The
+            // play's stamina given.)
+            VirtualJobsTests.Make(Stamina, 5);
+            BackToLobby();
+            Click(OpenModeList().transform.Find("Scroll/EmergenceRaid"));
+            Click(ListedRaid().transform.Find("DeckSetting"));
+            Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
+            System.Type friendRaids = typeof(EmergenceRaidInfo).Assembly.GetType("EmergenceInstanceManager");
+            object friendSide = friendRaids.BaseType.GetProperty("Instance").GetValue(null);
+            EmergenceRaidInfo stored = (EmergenceRaidInfo)friendRaids.GetMethod("GetEmergenceRaidInfo").Invoke(friendSide, new object[] { played.EmergenceID });
+            stored.EndTimeTicks = System.DateTime.Now.Ticks;
+            friendRaids.GetMethod("UpdateCheck").Invoke(friendSide, new object[] { stored });
+            WaitFor<GameResult_Emergence_EventHandler>("raid's result", 30);
+            MessageBox_EventHandler[] boxes = null;
+            Assert.True(RunUntil(() => (boxes = Object.FindObjectsOfType<MessageBox_EventHandler>().Where(b => b.name == "Pf_Gui_MessageBox_OK").ToArray()).Length == 2, 10), "the end's boxes");
+            MessageBox_EventHandler notice = boxes.Single(b => Text(b, "Title") == "Notice"), over = boxes.Single(b => b != notice);
+            Assert.Equal("This raid is over or cannot be joined.", Text(notice, "Text"));
+            Assert.Equal(new[] { "Raid over", "The raid ended during your play. Its damage does not count." }, new[] { Text(over, "Title"), Text(over, "Text") });
+            Click(notice.transform.Find("OK"));
+            Click(over.transform.Find("OK"));
+            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST), 10), "the mode list after the raid's end");
             PlayFor(5.5f);
             BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaidListRefreshTime -= System.TimeSpan.TicksPerMinute;
             BackToLobby();
