@@ -183,7 +183,7 @@ public class Server_GameProcess : MonoBehaviour
 			ServerUserInfo serverUserInfo = null;
 			if (BaseManager<ServerUserManager>.Instance.GetUserInfoByPlayerId(strPlayerID, out serverUserInfo))
 			{
-				ProcessEmergenceGift(serverUserInfo, strPostID);
+				ProcessEmergenceGift(serverUserInfo.SERVER_MANAGER, strPostID);
 				ProcessEmergenceDiscoverer(serverUserInfo, nEpisodeID, nStageID, nRewardType);
 				bResult = true;
 			}
@@ -333,19 +333,19 @@ public class Server_GameProcess : MonoBehaviour
 		}
 	}
 
-	public void ProcessEmergenceGift(ServerUserInfo serverUserInfo, string postID)
+	public static void ProcessEmergenceGift(VirtualServerManager serverManager, string postID)
 	{
-		if (serverUserInfo == null || serverUserInfo.DATA_BASE == null)
+		if (serverManager == null || serverManager.DATA_BASE == null)
 			return;
 
-		VirtualDatabase virtualDatabase = serverUserInfo.DATA_BASE; ;
+		VirtualDatabase virtualDatabase = serverManager.DATA_BASE; ;
 
 		PostTemplateData postTemplateData = BaseManager<PostTemplateManager>.Instance.GetEmergencePostTemplate(postID);
 		if (postTemplateData == null)
 			return;
 
 		PostBoxInstanceData[] postBox = virtualDatabase.PostBox_Instance.CreatePostBox(postTemplateData, virtualDatabase, ePostReasonType.EmergenceRaidReward_Contribution);
-		serverUserInfo.SERVER_MANAGER.SendGift();
+		serverManager.SendGift();
 
 		if (HavanaGlobal.SERVER_MODE && postBox != null)
 		{

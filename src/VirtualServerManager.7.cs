@@ -415,12 +415,23 @@ public partial class VirtualServerManager : MonoBehaviour
 		{
 			StartCoroutine(_Refresh_PostBox(_Refresh_PostBoxComplete));
 		}
+		JSONArray clearGiftList = JSONDataStruct.GetDataObject<JSONArray>(dicMessage, "CLEAR_GIFT_LIST");
 		if (HavanaGlobal.SERVER_MODE)
 		{
-			JSONArray clearGiftList = JSONDataStruct.GetDataObject<JSONArray>(dicMessage, "CLEAR_GIFT_LIST");
 			JSONObject send_MSG = JSONDataStruct.MakeDictionary();
 			send_MSG.Add("CLEAR_GIFT_LIST", clearGiftList);
 			ServerInterfaces.GameServerManager.SendEmergenceGiftMessage(send_MSG);
+		}
+		else
+		{
+			// The virtual mode has no lobby or game server: its player's gifts are posted here, as the game server posts them.
+			for (int i = 0; clearGiftList != null && i < clearGiftList.Count; i++)
+			{
+				if (JSONDataStruct.GetDataString(clearGiftList[i], "PLAYER_ID") == DATA_BASE.PLAYER_ID)
+				{
+					Server_GameProcess.ProcessEmergenceGift(this, JSONDataStruct.GetDataString(clearGiftList[i], "POST_ID"));
+				}
+			}
 		}
 	}
 
