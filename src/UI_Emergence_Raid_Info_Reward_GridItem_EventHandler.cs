@@ -48,8 +48,8 @@ public class UI_Emergence_Raid_Info_Reward_GridItem_EventHandler : BaseScrollIte
             return;
         }
 
-        // Only the first package entry is displayed, and its count comes from the post template
-        // rather than from the package.
+        // Only the first package entry is displayed, with what the post's draws of it give: the
+        // post template's draw count times the entry's count.
         m_listRewardPakage = BaseManager<ItemPackageManager>.Instance.GetPackageItemList(postTemplateData.DATA_ID, ePackageDataType.E_ITEM_PACKAGE_DATA_ITEM);
 
         if (m_listRewardPakage == null || m_listRewardPakage.Count <= 0)
@@ -95,7 +95,7 @@ public class UI_Emergence_Raid_Info_Reward_GridItem_EventHandler : BaseScrollIte
 
             if(m_RewardCount != null)
             {
-                m_RewardCount.text = string.Format("x{0}", postTemplateData.DATA_ID_COUNT);
+                m_RewardCount.text = string.Format("x{0}", postTemplateData.DATA_ID_COUNT * m_listRewardPakage[0].MIN_COUNT);
             }
         }
     }

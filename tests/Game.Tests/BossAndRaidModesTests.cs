@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static LobbyFixture;
@@ -8,7 +9,7 @@ using static StoryStageTests;
 /// <summary>The boss and raid modes from the lobby's mode button, played by clicks under auto battle.</summary>
 public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
 {
-    const int Gold = 1001, Crystal = 1002, BossTicket = 1004, WeeklyBoss = 420;
+    const int Gold = 1001, Crystal = 1002, Stamina = 1003, BossTicket = 1004, WeeklyBoss = 420;
 
     public BossAndRaidModesTests(LobbyFixture lobby)
     {
@@ -240,6 +241,27 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             raid = ListedRaid();
             Assert.Equal(left, Text(raid, "RemainHP"));
             Assert.Equal(played.MaxBossHP - damage, BaseManager<EmergenceRaid_Manager>.Instance.GetStartEmergenceRaidInfo(played.EmergenceID).CurrentBossHP);
+
+            // The friend side's stored raid (its manager is internal to the game) down to 1 HP: the next play kills the boss, and
+            // the player, its discoverer and its most damage, gets one post for each reward its info showed, with its count (the
+            // play's stamina made, for the repeat below).
+            System.Type stored = typeof(EmergenceRaidInfo).Assembly.GetType("EmergenceInstanceManager");
+            ((EmergenceRaidInfo)stored.GetMethod("GetEmergenceRaidInfo").Invoke(stored.BaseType.GetProperty("Instance").GetValue(null), new object[] { played.EmergenceID })).CurrentBossHP = 1;
+            string[] posts = Self.PostBox_Instance.GetPostBoxList().Select(p => p.UUID).ToArray();
+            VirtualJobsTests.Make(Stamina, 5);
+            Click(raid.transform.Find("DeckSetting"));
+            Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
+            result = WaitFor<GameResult_Emergence_EventHandler>("the kill's result", 30);
+            panel = result.transform.Find("Result/Panel");
+            Assert.True(RunUntil(() => panel.gameObject.activeInHierarchy, 10), "the kill's result was not shown");
+            Assert.True(RunUntil(() => Self.PostBox_Instance.GetPostBoxList().Count > posts.Length, 10), "the raid's rewards were not posted");
+            Assert.Equal(new[] { Crystal + " x50", Gold + " x100" },
+                Self.PostBox_Instance.GetPostBoxList().Where(p => !posts.Contains(p.UUID)).Select(p => p.ITEM_TID + " x" + p.ITEM_COUNT));
+            Click(panel.Find("Buttons/StageSelect"));
+            raids = WaitFor<UI_Emergence_Raid_EventHandler>("the emergence raids after the kill");
+            Assert.True(RunUntil(() => raids.transform.Find("Empty").gameObject.activeSelf, 5), "the killed raid is still listed");
+            Assert.Null(Object.FindObjectsOfType<UI_Emergence_Raid_StageGridItem_EventHandler>().FirstOrDefault(r => r.gameObject.activeInHierarchy));
 
             // The discovery shows once: 1-1-3 on repeat again (in the discovery's cooldown) wins with no discovery, and the
             // repeat plays it a second time.
