@@ -533,6 +533,46 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
     }
 
     [Fact]
+    public void ARaidThatItsDiscovererAndHisFriendKillPostsEachHisRewardsOnePostARewardWithItsCount()
+    {
+        using (var other = new OtherDevice<GameDevice>("raid friend device"))
+        {
+            // A friend of the player's before the discovery, which shares the raid with his friends.
+            string otherId = "raid-" + m_lobby.RealPlayerId;
+            other.Client.LogIn(otherId, "H" + m_lobby.RealNickname.Substring(1));
+            Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the friend's game login");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.Request(m_lobby.RealPlayerId)));
+            Assert.True(other.RunUntil(() => Self.Friend_Instance.GetFriendDataList(eFriendInstanceType.RECV_REQUEST).Any(f => f.FRIEND_NICK_NAME == otherId), 10), "the friend's request");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, VirtualJobsTests.Result(VirtualJobsTests.CallBack(cb => Net.SendGameFriend_AcceptRequest(otherId, cb))));
+
+            // The player's wins of the underground prison's first floor (the discover condition) and of story stage 1-3-1
+            // discover the raid.
+            foreach (StageBaseTemplateData stage in new[] { VirtualJobsTests.Stage(300, 1, 1), VirtualJobsTests.Stage(1, 3, 1) })
+            {
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, VirtualJobsTests.Start(stage));
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, VirtualJobsTests.Result(VirtualJobsTests.End(true)));
+            }
+            BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaid_Discovery_StageTemplate = null;
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, VirtualJobsTests.Result(VirtualJobsTests.CallBack(cb => Net.SendEmergenceRaidListRefresh(cb))));
+            EmergenceRaidInfo raid = Assert.Single(BaseManager<EmergenceRaid_Manager>.Instance.ListEmergenceRaidInfo);
+            StageBaseTemplateData boss = raid.GetStageTemplate();
+
+            // The friend's play deals all its HP but 1 (the most damage), the player's the last.
+            string[] posts = Self.PostBox_Instance.GetPostBoxList().Select(p => p.UUID).ToArray(), otherPosts = other.Client.Posts;
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.StartRaid(raid.EmergenceID, raid.EpisodeID, raid.StageID)));
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.EndRaid(raid.EmergenceID, raid.CurrentBossHP - 1)));
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, VirtualJobsTests.Result(VirtualJobsTests.CallBack(cb => Net.SendEmergenceRaidStart(boss, VirtualJobsTests.HeroCamp(boss), raid.EmergenceID, cb))));
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, VirtualJobsTests.Result(VirtualJobsTests.CallBack(cb => Net.SendEmergenceRaidEnd(raid.EmergenceID, 1, cb))));
+
+            // Each gets one post for each reward of his: the friend the most damage's 50 crystals, the player the discoverer's 100 gold.
+            Assert.True(other.RunUntil(() => other.Client.Posts.Length > otherPosts.Length && Self.PostBox_Instance.GetPostBoxList().Count > posts.Length, 10), "the rewards' posts");
+            Assert.Equal(otherPosts.Concat(new[] { "1002 x50" }).OrderBy(p => p), other.Client.Posts.OrderBy(p => p));
+            Assert.Equal(new[] { "1001 x100" }, Self.PostBox_Instance.GetPostBoxList().Where(p => !posts.Contains(p.UUID)).Select(p => p.ITEM_TID + " x" + p.ITEM_COUNT));
+        }
+    }
+
+    [Fact]
     public void TheRestartBoxAfterThreeMinutesAwayAndTheConnectionFailedBoxWithTheWebServerDownAndTheMaintenanceNoticeStartTheClientOverAtTheTitleWhereTheLoginAfterTheGameServersRestartReachesHisLobby()
     {
         var thrown = new System.Collections.Generic.List<string>();
@@ -673,6 +713,20 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
         public void AskForApproval() { BaseManager<NetworkManager>.Instance.SendGuildJoinRuleChange((int)eGuildMemberJoinRule.Approval, 1); }
 
         public void Request(string friend) { BaseManager<NetworkManager>.Instance.SendGameFriend_SendRequest(friend); }
+
+        /// <summary>A raid's start with his main character in the boss stage's camp, and its end with the damage dealt.</summary>
+        public void StartRaid(string raidID, int episode, int stage)
+        {
+            StageBaseTemplateData boss = BaseManager<StageTemplateManager>.Instance.GetStage(500, episode, stage);
+            CampDataInfo camp = UserManager.Instance.GetSelf().SwapDataInfo.GetCamp(boss.CAMP_INDEX, true);
+            camp.ChangeMainCharacter(UserManager.Instance.GetSelf().Character_Instance.GetCharacterData(1).UUID);
+            BaseManager<NetworkManager>.Instance.SendEmergenceRaidStart(boss, camp, raidID);
+        }
+
+        public void EndRaid(string raidID, int damage) { BaseManager<NetworkManager>.Instance.SendEmergenceRaidEnd(raidID, damage); }
+
+        /// <summary>His posts' items and counts.</summary>
+        public string[] Posts { get { return UserManager.Instance.GetSelf().PostBox_Instance.GetPostBoxList().Select(p => p.ITEM_TID + " x" + p.ITEM_COUNT).ToArray(); } }
 
         public string[] Received { get { return Listed(eFriendInstanceType.RECV_REQUEST); } }
 

@@ -17,7 +17,7 @@ public partial class VirtualJobsTests
         return BaseManager<StageTemplateManager>.Instance.GetStage(grade, episode, stage);
     }
 
-    static CampDataInfo HeroCamp(StageBaseTemplateData stage)
+    internal static CampDataInfo HeroCamp(StageBaseTemplateData stage)
     {
         CampDataInfo camp = Self.SwapDataInfo.GetCamp(stage.CAMP_INDEX, true);
         camp.ChangeMainCharacter(HeroData.UUID);
@@ -25,7 +25,7 @@ public partial class VirtualJobsTests
     }
 
     /// <summary>The deck screen's start with the hero in the camp; a started stage begins its play.</summary>
-    static ePacketResult Start(StageBaseTemplateData stage)
+    internal static ePacketResult Start(StageBaseTemplateData stage)
     {
         CampDataInfo camp = HeroCamp(stage);
         ePacketResult result = Result(Call((t, m) => Net.SendGameStart(stage, camp, true, t, m)));
@@ -35,7 +35,7 @@ public partial class VirtualJobsTests
     }
 
     /// <summary>The result screen's end of the play that BeginStage set up.</summary>
-    static JSONNode End(bool clear, float elapsed = 10f)
+    internal static JSONNode End(bool clear, float elapsed = 10f)
     {
         stPlayStageInfo play = BaseManager<UserManager>.Instance.PlayStageInfo;
         play.m_bStageClear = clear;
