@@ -20,6 +20,8 @@ public class PrologueState : BaseState
 	public override void		StartState()
 	{
 		base.StartState();
+		// The state manager keeps this state for the run: each entry plays the movie and changes state once again.
+		bEventHandlerInstanceLoaded = bChangeState = false;
 	}
 	
 	public override bool		UpdateState()

@@ -182,9 +182,9 @@ public class LobbyFixture : IDisposable
 
     /// <summary>
     /// The player types the nickname; the confirm box's OK makes the account, logs into the game, creates the chosen
-    /// character, plays the battle tutorial and goes to the lobby.
+    /// character, plays the battle tutorial and goes to the lobby (the run's first lobby, unless <paramref name="firstOfTheRun"/> is false).
     /// </summary>
-    public static TutorialPlay EnterTheLobby(UI_NickName_EventHandler nickname, string name)
+    public static TutorialPlay EnterTheLobby(UI_NickName_EventHandler nickname, string name, bool firstOfTheRun = true)
     {
         nickname.GetComponent<UIInput>().value = name;
         Click(BoxAfter(() => Click(nickname.transform.Find("Commit")), "Pf_Gui_MessageBox_OKCANCEL").transform.Find("OK"));
@@ -192,8 +192,8 @@ public class LobbyFixture : IDisposable
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_LOBBY, 10), "lobby");
         Assert.True(RunUntil(() => !StateManager.Instance.IS_SCENE_CHANING && UI_Lobby_EventHandler.UI_LOBBY_EVENT != null, 10), "lobby screen");
 
-        // The first lobby shows the publisher's announcement (its notice kept for the tests).
-        Announcement = ReadTheAnnouncement();
+        // The run's first lobby shows the publisher's announcement (its notice kept for the tests).
+        if (firstOfTheRun) Announcement = ReadTheAnnouncement();
 
         // The day's first login shows the attendance book over the lobby (the day's reward); the player closes it.
         Click(WaitFor<UI_Total_Attendance_EventHandler>("attendance book").transform.Find("Back"));

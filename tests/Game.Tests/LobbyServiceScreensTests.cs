@@ -478,6 +478,21 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
             Click(options.transform.Find("AccountTab"));
             Click(options.transform.Find("Account/Logout"));
             Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 10), "title");
+            // There a second new account (another ID) goes through the prologue as the first did, types his nickname and
+            // reaches his lobby; his own Logout brings the title again. The device and the virtual server forget him.
+            const string secondId = "screen_second_player";
+            Action forgetSecond = () => { Net.VIRTUAL_SERVER.DATA_BASE.DeleteAll(secondId); PlayerPrefs.DeleteKey(secondId + "NICKNAME"); };
+            forgetSecond();
+            LogInWithoutPublisher(MainTitle_EventHandler.instance, secondId);
+            TouchTheTitle(MainTitle_EventHandler.instance);
+            EnterTheLobby(AskForNickname(), "SecondPlayer", false);
+            Assert.Equal("SecondPlayer", Self.User_Instance.VIEW_NICKNAME);
+            Click(Lobby.transform.Find("Option"));
+            options = WaitFor<UI_Option_EventHandler>("his option screen");
+            Click(options.transform.Find("AccountTab"));
+            Click(options.transform.Find("Account/Logout"));
+            Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 10), "the title after his Logout");
+            forgetSecond();
             MainTitle_EventHandler title = MainTitle_EventHandler.instance;
             LogInWithoutPublisher(title, PlayerId);
             TouchTheTitle(title);
