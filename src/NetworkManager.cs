@@ -578,6 +578,8 @@ public class NetworkManager : BaseManager<NetworkManager>
         IndicatorHelper.USER_ID = string.Empty;
 
         StopReconnectCoutine();
+        // The old login's connects stop too (one still loading the lobby's address behind the box would log in at the new title).
+        StopAllCoroutines();
 
         DisconnectImmediateAll();
 

@@ -591,6 +591,10 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             RealLobbyFixture.WebServerUp(false);
             RealLobbyFixture.WebServerUp(true);
             Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
+            // The title is a new start's: no login (the notice's, whose lobby connect went on behind the box) reaches the lobby
+            // before the player picks his publisher, and the first tap on the prompt goes on.
+            PlayFor(1f);
+            Assert.False(Net.IsConnected(eNetworkConnectType.E_NETWORK_CONNECT_LOBBY_SERVER), "a login before the player's");
             Click(title.transform.Find("PublisherSelect/Kakao"));
             TouchTheTitle(title);
             HeroPanelTests.WaitForLobby();
