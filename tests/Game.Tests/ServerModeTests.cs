@@ -542,42 +542,71 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
     }
 
     [Fact]
-    public void ARaidThatAStoryStageDiscoversIsStillListedAfterTheFriendServersRestart()
+    public void ARaidThatAStoryStageDiscoversIsStillListedAfterTheFriendServersRestartAndItsKillByItsDiscovererAndHisFriendPostsEachOnePostForEachOfHisRewards()
     {
-        // The raid's discover condition (the underground prison's first floor cleared), then story stage 1-1-3 on repeat,
-        // whose win discovers the raid: the friend server registers it, and the raid list shows it.
-        Click(ModesTests.OpenModeList().transform.Find("Scroll/Infinity"));
-        Click(WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison").transform.Find("StageInfo/DeckSetting"));
-        Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
-        StoryStageTests.AutoBattle(StoryStageTests.Playing());
-        GameResult_Stage_EventHandler floor = WaitFor<GameResult_Stage_EventHandler>("the floor's result", 30);
-        Assert.True(RunUntil(() => floor.transform.Find("Result/Panel/Buttons/Lobby").gameObject.activeInHierarchy, 15), "the floor's result buttons");
-        Click(floor.transform.Find("Result/Panel/Buttons/Lobby"));
-        HeroPanelTests.WaitForLobby();
-        try
+        using (var other = new OtherDevice<GameDevice>("raid friend device"))
         {
-            BossAndRaidModesTests.RepeatStage3();
-            Click(WaitFor<UI_Emergence_Raid_Direction_Eventhandler>("the raid's discovery", 30).transform.Find("OK"));
-        }
-        finally
-        {
-            RepeatBattle.FlushRepeatData();
-        }
-        UI_Emergence_Raid_StageGridItem_EventHandler raid = BossAndRaidModesTests.ListedRaid();
-        Assert.Equal("100.0 %", Text(raid, "RemainHP"));
+            // A friend of the player's before the discovery, which shares the raid with his friends.
+            string otherId = "raid-" + m_lobby.RealPlayerId;
+            other.Client.LogIn(otherId, "H" + m_lobby.RealNickname.Substring(1));
+            Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the friend's game login");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.Request(m_lobby.RealPlayerId)));
+            Assert.True(other.RunUntil(() => Self.Friend_Instance.GetFriendDataList(eFriendInstanceType.RECV_REQUEST).Any(f => f.FRIEND_NICK_NAME == otherId), 10), "the friend's request");
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, VirtualJobsTests.Result(VirtualJobsTests.CallBack(cb => Net.SendGameFriend_AcceptRequest(otherId, cb))));
 
-        // The friend server restarts and loads its raids from the database: the raid list, asked again (each answer makes the
-        // list anew; a request before the game server is linked to the friend server again gets none), still holds the raid,
-        // which the screen shows.
-        System.Collections.Generic.List<EmergenceRaidInfo> listed = BaseManager<EmergenceRaid_Manager>.Instance.ListEmergenceRaidInfo;
-        EmergenceRaidInfo discovered = Assert.Single(listed);
-        RealLobbyFixture.RestartServer("friend");
-        ServerRunTests.Servers.Ask(() => Net.SendEmergenceRaidListRefresh(), () => listed.Count != 1 || listed[0] != discovered);
-        Assert.Equal(discovered.EmergenceID, Assert.Single(listed).EmergenceID);
-        raid = BossAndRaidModesTests.ListedRaid();
-        Assert.Equal("100.0 %", Text(raid, "RemainHP"));
-        Assert.Equal(m_lobby.RealNickname, Text(raid, "Discoverer"));
-        BackToLobby();
+            // The raid's discover condition (the underground prison's first floor cleared), then story stage 1-1-3 on repeat,
+            // whose win discovers the raid: the friend server registers it, and the raid list shows it.
+            Click(ModesTests.OpenModeList().transform.Find("Scroll/Infinity"));
+            Click(WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison").transform.Find("StageInfo/DeckSetting"));
+            Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
+            GameResult_Stage_EventHandler floor = WaitFor<GameResult_Stage_EventHandler>("the floor's result", 30);
+            Assert.True(RunUntil(() => floor.transform.Find("Result/Panel/Buttons/Lobby").gameObject.activeInHierarchy, 15), "the floor's result buttons");
+            Click(floor.transform.Find("Result/Panel/Buttons/Lobby"));
+            HeroPanelTests.WaitForLobby();
+            try
+            {
+                BossAndRaidModesTests.RepeatStage3();
+                Click(WaitFor<UI_Emergence_Raid_Direction_Eventhandler>("the raid's discovery", 30).transform.Find("OK"));
+            }
+            finally
+            {
+                RepeatBattle.FlushRepeatData();
+            }
+            UI_Emergence_Raid_StageGridItem_EventHandler shown = BossAndRaidModesTests.ListedRaid();
+            Assert.Equal("100.0 %", Text(shown, "RemainHP"));
+
+            // The friend's play deals all its HP but 1 (the most damage), which the friend server saves.
+            System.Collections.Generic.List<EmergenceRaidInfo> listed = BaseManager<EmergenceRaid_Manager>.Instance.ListEmergenceRaidInfo;
+            EmergenceRaidInfo raid = Assert.Single(listed);
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.StartRaid(raid.EmergenceID, raid.EpisodeID, raid.StageID)));
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.EndRaid(raid.EmergenceID, raid.CurrentBossHP - 1)));
+            Assert.True(RunUntil(() => ServerRunTests.Servers.Scalar("SELECT COUNT(*) FROM RelayData WHERE MessageType = 'EmergenceRaidInfo' AND UUID = @p "
+                + "AND JSON_VALUE(Value, '$.CURRENT_BOSS_HP') = 1", raid.EmergenceID) == 1, 10), "the raid's save");
+
+            // The friend server restarts and loads its raids from the database: the raid list, asked again (each answer makes the
+            // list anew; a request before the game server is linked to the friend server again gets none), still holds the raid,
+            // which the screen shows.
+            RealLobbyFixture.RestartServer("friend");
+            ServerRunTests.Servers.Ask(() => Net.SendEmergenceRaidListRefresh(), () => listed.Count != 1 || listed[0] != raid);
+            Assert.Equal(raid.EmergenceID, Assert.Single(listed).EmergenceID);
+            raid = listed[0];
+            Assert.Equal(1, raid.CurrentBossHP);
+            shown = BossAndRaidModesTests.ListedRaid();
+            Assert.Equal(m_lobby.RealNickname, Text(shown, "Discoverer"));
+            BackToLobby();
+
+            // The player's play deals the last: each gets one post for each reward of his, the friend the most damage's 50
+            // crystals, the player the discoverer's 100 gold.
+            StageBaseTemplateData boss = raid.GetStageTemplate();
+            string[] posts = Self.PostBox_Instance.GetPostBoxList().Select(p => p.UUID).ToArray(), otherPosts = other.Client.Posts;
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, VirtualJobsTests.Result(VirtualJobsTests.CallBack(cb => Net.SendEmergenceRaidStart(boss, VirtualJobsTests.HeroCamp(boss), raid.EmergenceID, cb))));
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, VirtualJobsTests.Result(VirtualJobsTests.CallBack(cb => Net.SendEmergenceRaidEnd(raid.EmergenceID, 1, cb))));
+            Assert.True(other.RunUntil(() => other.Client.Posts.Length > otherPosts.Length && Self.PostBox_Instance.GetPostBoxList().Count > posts.Length, 10), "the rewards' posts");
+            Assert.Equal(otherPosts.Concat(new[] { "1002 x50" }).OrderBy(p => p), other.Client.Posts.OrderBy(p => p));
+            Assert.Equal(new[] { "1001 x100" }, Self.PostBox_Instance.GetPostBoxList().Where(p => !posts.Contains(p.UUID)).Select(p => p.ITEM_TID + " x" + p.ITEM_COUNT));
+        }
     }
 
     [Fact]
@@ -606,6 +635,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.True(RunUntil(() => boss.gameObject.activeInHierarchy && Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER < 100f, 10), "the boss's HP left");
             float left = Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER;
             Assert.InRange(left, 1f, 99.99f);
+            Assert.Equal(1, Self.STAGE_INFO.GetTotalWeeklyBossJoinCount(420));
             Click(boss.Find("Buttons/Lobby"));
             HeroPanelTests.WaitForLobby();
             string[] shown = LobbyShows();
@@ -614,18 +644,6 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             string uuid = Self.User_Instance.UUID;
             long missions = ServerRunTests.Servers.Scalar(missionRows, uuid);
             Assert.True(missions > 0);
-
-            // He plays the underground prison's first floor too: the day's one entry is used (and 5 more stamina).
-            Click(ModesTests.OpenModeList().transform.Find("Scroll/Infinity"));
-            UI_InfiniteDungeon_EventHandler prison = WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison");
-            Click(prison.transform.Find("StageInfo/DeckSetting"));
-            Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
-            StoryStageTests.AutoBattle(StoryStageTests.Playing());
-            Assert.Equal(1, VirtualJobsTests.Played(VirtualJobsTests.Stage(300, 1, 1)).DAILY_JOIN_COUNT);
-            result = WaitFor<GameResult_Stage_EventHandler>("the floor's result", 30);
-            Assert.True(RunUntil(() => result.transform.Find("Result/Panel/Buttons/Lobby").gameObject.activeInHierarchy, 15), "the result's buttons");
-            Click(result.transform.Find("Result/Panel/Buttons/Lobby"));
-            HeroPanelTests.WaitForLobby();
 
             // The player leaves the game for more than three minutes: back, a box tells him that the game restarts, and its OK
             // starts the client over at the title. There, with the game's web server down, his login (the publisher keeps his
@@ -667,26 +685,25 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             RealLobbyFixture.WebServerUp(false);
             RealLobbyFixture.WebServerUp(true);
             Assert.True(RunUntil(() => title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice");
+            // The title is a new start's: no login (the notice's, whose lobby connect went on behind the box) reaches the lobby
+            // before the player picks his publisher, and the first tap on the prompt goes on.
+            PlayFor(1f);
+            Assert.False(Net.IsConnected(eNetworkConnectType.E_NETWORK_CONNECT_LOBBY_SERVER), "a login before the player's");
             Click(title.transform.Find("PublisherSelect/Kakao"));
             TouchTheTitle(title);
             HeroPanelTests.WaitForLobby();
             Assert.Equal(m_lobby.RealPlayerId, Self.User_Instance.PLAYER_ID);
-            // His lobby shows his gold and missions as they were (none made again), his stamina recovered to its cap; the
-            // prison's entry is back.
+            // His lobby shows his gold and missions as they were (none made again), his stamina recovered to its cap.
             Assert.True(RunUntil(() => Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Stamina") == "30/30", 20), "the stamina's recovery");
             Assert.Equal(new[] { shown[0], "30/30" }.Concat(shown.Skip(2)), LobbyShows());
             Assert.Equal(missions, ServerRunTests.Servers.Scalar(missionRows, uuid));
-            Click(ModesTests.OpenModeList().transform.Find("Scroll/Infinity"));
-            prison = WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison");
-            Assert.Equal("(1/1)", Text(prison, "StageInfo/Count"));
-            Assert.Equal(0, VirtualJobsTests.Played(VirtualJobsTests.Stage(300, 1, 1)).DAILY_JOIN_COUNT);
-            BackToLobby();
 
-            // The weekly boss's info, asked anew, has the boss's HP where he left it.
+            // The weekly boss's info, asked anew, has the boss's HP where he left it, and its entry is back.
             long asked = BaseManager<WorldBossManager>.Instance.WorldBossDayInitTime;
             BossAndRaidModesTests.OpenWeeklyBoss();
             Assert.True(RunUntil(() => BaseManager<WorldBossManager>.Instance.WorldBossDayInitTime != asked, 10), "the weekly boss's info");
             Assert.Equal(left, Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER);
+            Assert.Equal(0, Self.STAGE_INFO.GetTotalWeeklyBossJoinCount(420));
             BackToLobby();
             Assert.Empty(thrown);
         }
@@ -765,6 +782,20 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
         public void AskForApproval() { BaseManager<NetworkManager>.Instance.SendGuildJoinRuleChange((int)eGuildMemberJoinRule.Approval, 1); }
 
         public void Request(string friend) { BaseManager<NetworkManager>.Instance.SendGameFriend_SendRequest(friend); }
+
+        /// <summary>A raid's start with his main character in the boss stage's camp, and its end with the damage dealt.</summary>
+        public void StartRaid(string raidID, int episode, int stage)
+        {
+            StageBaseTemplateData boss = BaseManager<StageTemplateManager>.Instance.GetStage(500, episode, stage);
+            CampDataInfo camp = UserManager.Instance.GetSelf().SwapDataInfo.GetCamp(boss.CAMP_INDEX, true);
+            camp.ChangeMainCharacter(UserManager.Instance.GetSelf().Character_Instance.GetCharacterData(1).UUID);
+            BaseManager<NetworkManager>.Instance.SendEmergenceRaidStart(boss, camp, raidID);
+        }
+
+        public void EndRaid(string raidID, int damage) { BaseManager<NetworkManager>.Instance.SendEmergenceRaidEnd(raidID, damage); }
+
+        /// <summary>His posts' items and counts.</summary>
+        public string[] Posts { get { return UserManager.Instance.GetSelf().PostBox_Instance.GetPostBoxList().Select(p => p.ITEM_TID + " x" + p.ITEM_COUNT).ToArray(); } }
 
         public string[] Received { get { return Listed(eFriendInstanceType.RECV_REQUEST); } }
 
