@@ -248,11 +248,33 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             raid.transform.Find("RemainTime").GetComponent<TimeChecker>().SetTimeChecker(System.DateTime.Now.Ticks);
             Assert.True(RunUntil(() => Text(raid, "RemainTime") == "0m 0s left", 5), "the tile's time left: " + Text(raid, "RemainTime"));
 
+            // Played once more, the play loses its hold on the raid before its end (the friend side's stored raid unlocked, as
+            // another player's start unlocks it once the play's lock time has passed): the play's end is refused with its notice,
+            // and the result tells that its damage does not count (the play's stamina made).
+            System.Type stored = typeof(EmergenceRaidInfo).Assembly.GetType("EmergenceInstanceManager");
+            System.Func<EmergenceRaidInfo> storedRaid = () => (EmergenceRaidInfo)stored.GetMethod("GetEmergenceRaidInfo")
+                .Invoke(stored.BaseType.GetProperty("Instance").GetValue(null), new object[] { played.EmergenceID });
+            VirtualJobsTests.Make(Stamina, 5);
+            Click(raid.transform.Find("DeckSetting"));
+            Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
+            storedRaid().UnlockRaid();
+            WaitFor<GameResult_Emergence_EventHandler>("raid's result", 30);
+            MessageBox_EventHandler[] boxes = null;
+            Assert.True(RunUntil(() => (boxes = Object.FindObjectsOfType<MessageBox_EventHandler>().Where(b => b.name == "Pf_Gui_MessageBox_OK").ToArray()).Length == 2, 10), "the end's boxes");
+            MessageBox_EventHandler notice = boxes.Single(b => Text(b, "Title") == "Notice"), lost = boxes.Single(b => b != notice);
+            Assert.Equal("This raid is over or cannot be joined.", Text(notice, "Text"));
+            Assert.Equal(new[] { "Play not counted", "The raid ended or was taken by another player during your play. Its damage does not count." },
+                new[] { Text(lost, "Title"), Text(lost, "Text") });
+            Click(notice.transform.Find("OK"));
+            Click(lost.transform.Find("OK"));
+            raid = ListedRaid();
+            Assert.Equal(left, Text(raid, "RemainHP"));
+
             // The friend side's stored raid (its manager is internal to the game) down to 1 HP: the next play kills the boss, and
             // the player, its discoverer and its most damage, gets one post for each reward its info showed, with its count (the
             // play's stamina made, for the repeat below).
-            System.Type stored = typeof(EmergenceRaidInfo).Assembly.GetType("EmergenceInstanceManager");
-            ((EmergenceRaidInfo)stored.GetMethod("GetEmergenceRaidInfo").Invoke(stored.BaseType.GetProperty("Instance").GetValue(null), new object[] { played.EmergenceID })).CurrentBossHP = 1;
+            storedRaid().CurrentBossHP = 1;
             string[] posts = Self.PostBox_Instance.GetPostBoxList().Select(p => p.UUID).ToArray();
             VirtualJobsTests.Make(Stamina, 5);
             Click(raid.transform.Find("DeckSetting"));
@@ -285,30 +307,11 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Click(WaitFor<Pause_Handler>("pause").transform.Find("Exit"));
             Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_WORLD_MAP), 10), "the world map again");
 
-            // Played once more, the raid's time runs out during the play (its stored end moved to now and found over, as the
-            // friend side's raid loop finds it every 5 s): the play's end is refused with its notice, and the result tells that
-            // the raid is over. The loop ends the raid, and the list, asked again a minute later, no longer holds it. (The
-            // play's stamina given.)
-            VirtualJobsTests.Make(Stamina, 5);
-            BackToLobby();
-            Click(OpenModeList().transform.Find("Scroll/EmergenceRaid"));
-            Click(ListedRaid().transform.Find("DeckSetting"));
-            Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
-            StoryStageTests.AutoBattle(StoryStageTests.Playing());
-            System.Type friendRaids = typeof(EmergenceRaidInfo).Assembly.GetType("EmergenceInstanceManager");
-            object friendSide = friendRaids.BaseType.GetProperty("Instance").GetValue(null);
-            EmergenceRaidInfo stored = (EmergenceRaidInfo)friendRaids.GetMethod("GetEmergenceRaidInfo").Invoke(friendSide, new object[] { played.EmergenceID });
-            stored.EndTimeTicks = System.DateTime.Now.Ticks;
-            friendRaids.GetMethod("UpdateCheck").Invoke(friendSide, new object[] { stored });
-            WaitFor<GameResult_Emergence_EventHandler>("raid's result", 30);
-            MessageBox_EventHandler[] boxes = null;
-            Assert.True(RunUntil(() => (boxes = Object.FindObjectsOfType<MessageBox_EventHandler>().Where(b => b.name == "Pf_Gui_MessageBox_OK").ToArray()).Length == 2, 10), "the end's boxes");
-            MessageBox_EventHandler notice = boxes.Single(b => Text(b, "Title") == "Notice"), over = boxes.Single(b => b != notice);
-            Assert.Equal("This raid is over or cannot be joined.", Text(notice, "Text"));
-            Assert.Equal(new[] { "Raid over", "The raid ended during your play. Its damage does not count." }, new[] { Text(over, "Title"), Text(over, "Text") });
-            Click(notice.transform.Find("OK"));
-            Click(over.transform.Find("OK"));
-            Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_MODE_LIST), 10), "the mode list after the raid's end");
+            // The raid's time runs out (its stored end time moved back by its hour): the friend side's raid loop (every 5 s)
+            // ends it, and the list, asked again a minute later, no longer holds it.
+            string player = Self.User_Instance.PLAYER_ID;
+            FriendServerMessage.Instance.SendFriendMessage(player, eFriendMessageType.EMERGENCE_SET_TIME,
+                "{\"UUID\":\"" + played.EmergenceID + "\",\"PLAYER_UUID\":\"" + player + "\",\"ADD_TIME\":-60}", null);
             PlayFor(5.5f);
             BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaidListRefreshTime -= System.TimeSpan.TicksPerMinute;
             BackToLobby();
