@@ -137,7 +137,11 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         BackToLobby();
         try
         {
-            // The raid's discover condition: the underground prison's first floor cleared.
+            // The raid's discover condition: the underground prison's first floor cleared; before it the raid list is refused.
+            MessageBox_EventHandler refused = BoxAfter(() => Click(OpenModeList().transform.Find("Scroll/EmergenceRaid")), "Pf_Gui_MessageBox_OK");
+            Assert.Equal("You do not meet the conditions for this yet.", Text(refused, "Text"));
+            Click(refused.transform.Find("OK"));
+            BackToLobby();
             Click(OpenModeList().transform.Find("Scroll/Infinity"));
             Click(WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison").transform.Find("StageInfo/DeckSetting"));
             Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
@@ -151,6 +155,8 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             UI_Emergence_Raid_EventHandler raids = WaitFor<UI_Emergence_Raid_EventHandler>("the emergence raids");
             Assert.True(RunUntil(() => raids.transform.Find("Empty").gameObject.activeSelf, 5), "the empty list");
             Assert.Equal("No raid is open. Clear stages to discover one.", Text(raids, "Empty/Tooltip"));
+            Assert.Equal("A raid can be discovered now.", Text(raids, "DiscoverTime"));
+            Assert.Equal("A raid stays open for 60 minutes after it is discovered.", Text(raids, "ResetTime"));
             BackToLobby();
 
             // Story stage 1-1-3 on repeat: its first win's result shows the raid's discovery (which ends the repeat).
@@ -162,6 +168,8 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Assert.Equal("Raid boss Lv.1", Text(raid, "BossName"));
             Assert.Equal("100.0 %", Text(raid, "RemainHP"));
             Assert.Equal(Nickname, Text(raid, "Discoverer"));
+            Assert.Matches("^00:[0-5][0-9]:[0-5][0-9]$", Text(raid, "RemainTime"));
+            Assert.Matches("^Next discovery in 00:[0-2][0-9]:[0-5][0-9]$", Text(Object.FindObjectOfType<UI_Emergence_Raid_EventHandler>(), "DiscoverTime"));
             Click(raid.transform.Find("Info"));
             UI_Emergence_Raid_Info_EventHandler info = WaitFor<UI_Emergence_Raid_Info_EventHandler>("raid's info");
             Assert.Equal("Raid ranking", Text(info, "Title"));
@@ -195,6 +203,14 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             EmergenceRaidInfo played = BaseManager<EmergenceRaid_Manager>.Instance.PlayedEmergenceRaidInfo;
             int damage = BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaidBoss_Damage;
             Assert.InRange(damage, 1, played.MaxBossHP - 1);
+            // The damage is the play's: what the team's hits took from the boss, the hero's at his level's attack (above a
+            // new hero's).
+            Assert.Equal(BaseManager<SwapCharacterManager>.Instance.GetSwapCharacterByName(BaseManager<UserManager>.Instance.SELF_LOGIN_ID)
+                .GetAllCharacterArray().Sum(c => c.m_Result_ViewFactor.TotalDamage), damage);
+            HaObject hero = BaseManager<CharacterManager>.Instance.MainCharacter;
+            Assert.True(hero.FactorTable.LEVEL > 1);
+            Assert.True(hero.FactorTable.GetValue(eGrowStatusType.CHA_DAMAGE)
+                > BaseManager<CharacterManager>.Instance.GetGrowFactor(hero.CharacterTemplateID, 1).GetValue(eGrowStatusType.CHA_DAMAGE));
             Assert.Equal(played.MaxBossHP - damage, played.CurrentBossHP);
             Assert.Equal(string.Format("{0:#,##0}/{1:#,##0}", played.CurrentBossHP, played.MaxBossHP), panel.Find("BossHP").GetComponent<UILabel>().text);
             Assert.Equal("Raid boss Lv.1", Text(panel, "BossName"));
@@ -218,6 +234,8 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             Click(raid.transform.Find("DeckSetting"));
             Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
             Assert.True(RunUntil(() => InState(eStateType.E_STATE_TYPE_STAGE) && BaseManager<UserManager>.Instance.PlayStageInfo.m_bCompleteStartAnimation, 10), "the raid's play did not begin");
+            // The play's boss is the raid's, with the raid's HP left.
+            Assert.Equal(played.CurrentBossHP, ((HaObject)BaseManager<HaObjectManager>.Instance.GetRaidBossMonster().Parent).GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP));
             Click(Object.FindObjectOfType<GameGUI>().transform.Find("Pause"));
             EmergenceRaid_Pause_Handler pause = WaitFor<EmergenceRaid_Pause_Handler>("raid's pause");
             MessageBox_EventHandler leave = BoxAfter(() => Click(pause.transform.Find("Exit")), "Pf_Gui_MessageBox_OKCANCEL");
@@ -226,12 +244,37 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
             raid = ListedRaid();
             Assert.Equal(left, Text(raid, "RemainHP"));
             Assert.Equal(played.MaxBossHP - damage, BaseManager<EmergenceRaid_Manager>.Instance.GetStartEmergenceRaidInfo(played.EmergenceID).CurrentBossHP);
+            // The tile's countdown, at its end (moved to now for the hour to pass), shows no time left.
+            raid.transform.Find("RemainTime").GetComponent<TimeChecker>().SetTimeChecker(System.DateTime.Now.Ticks);
+            Assert.True(RunUntil(() => Text(raid, "RemainTime") == "0m 0s left", 5), "the tile's time left: " + Text(raid, "RemainTime"));
+
+            // Played once more, the play loses its hold on the raid before its end (the friend side's stored raid unlocked, as
+            // another player's start unlocks it once the play's lock time has passed): the play's end is refused with its notice,
+            // and the result tells that its damage does not count (the play's stamina made).
+            System.Type stored = typeof(EmergenceRaidInfo).Assembly.GetType("EmergenceInstanceManager");
+            System.Func<EmergenceRaidInfo> storedRaid = () => (EmergenceRaidInfo)stored.GetMethod("GetEmergenceRaidInfo")
+                .Invoke(stored.BaseType.GetProperty("Instance").GetValue(null), new object[] { played.EmergenceID });
+            VirtualJobsTests.Make(Stamina, 5);
+            Click(raid.transform.Find("DeckSetting"));
+            Click(WaitFor<EmergenceRaid_Decksetting_EventHandler>("raid's deck").transform.Find("Start"));
+            StoryStageTests.AutoBattle(StoryStageTests.Playing());
+            storedRaid().UnlockRaid();
+            WaitFor<GameResult_Emergence_EventHandler>("raid's result", 30);
+            MessageBox_EventHandler[] boxes = null;
+            Assert.True(RunUntil(() => (boxes = Object.FindObjectsOfType<MessageBox_EventHandler>().Where(b => b.name == "Pf_Gui_MessageBox_OK").ToArray()).Length == 2, 10), "the end's boxes");
+            MessageBox_EventHandler notice = boxes.Single(b => Text(b, "Title") == "Notice"), lost = boxes.Single(b => b != notice);
+            Assert.Equal("This raid is over or cannot be joined.", Text(notice, "Text"));
+            Assert.Equal(new[] { "Play not counted", "The raid ended or was taken by another player during your play. Its damage does not count." },
+                new[] { Text(lost, "Title"), Text(lost, "Text") });
+            Click(notice.transform.Find("OK"));
+            Click(lost.transform.Find("OK"));
+            raid = ListedRaid();
+            Assert.Equal(left, Text(raid, "RemainHP"));
 
             // The friend side's stored raid (its manager is internal to the game) down to 1 HP: the next play kills the boss, and
             // the player, its discoverer and its most damage, gets one post for each reward its info showed, with its count (the
             // play's stamina made, for the repeat below).
-            System.Type stored = typeof(EmergenceRaidInfo).Assembly.GetType("EmergenceInstanceManager");
-            ((EmergenceRaidInfo)stored.GetMethod("GetEmergenceRaidInfo").Invoke(stored.BaseType.GetProperty("Instance").GetValue(null), new object[] { played.EmergenceID })).CurrentBossHP = 1;
+            storedRaid().CurrentBossHP = 1;
             string[] posts = Self.PostBox_Instance.GetPostBoxList().Select(p => p.UUID).ToArray();
             VirtualJobsTests.Make(Stamina, 5);
             Click(raid.transform.Find("DeckSetting"));
