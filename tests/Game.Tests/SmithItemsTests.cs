@@ -147,8 +147,9 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
     [Fact]
     public void TheBackKeyClosesAPopupElseAsksToQuitTheGame()
     {
-        // The lobby takes the back key half a second after the fixture closed its announcement, once no screen is loading.
-        Assert.True(RunUntil(() => !BaseManager<PopupManager>.Instance.IgnoreEsc && !UIGateKeeper.IsClosed, 10), "back key taken");
+        // The lobby takes the back key half a second after the fixture closed its announcement, once no screen is loading
+        // and its fade-in (after a screen closed over it) has ended.
+        Assert.True(RunUntil(() => !BaseManager<PopupManager>.Instance.IgnoreEsc && !UIGateKeeper.IsClosed && BaseManager<FadeManager>.Instance.IsFadeEnd(), 10), "back key taken");
 
         // With a popup over the lobby, back closes that popup and asks nothing.
         Click(Lobby.transform.Find("Menu/MenuButton"));
