@@ -86,6 +86,9 @@ public class LobbyFixture : IDisposable
         // Nor his guild (a real-mode player's, whose exp bonus a later player's result would add).
         ((IManagerEntity)BaseManager<ClientGuildManager>.Instance).ResetManager();
         PacketGateKeeper.Clear();
+        // Nor does the virtual server still answer an earlier client's request (a lobby refresh waiting on its web request
+        // would mark the day's attendance in the next player's fresh records, so his login would show no attendance book).
+        UnityEngine.Object.FindObjectOfType<VirtualServerManager>()?.StopAllCoroutines();
         // The network manager asks for the lobby's address again (an earlier real-mode client's is kept for the process).
         typeof(NetworkManager).GetField("m_bNetworkConfigLoaded", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(BaseManager<NetworkManager>.Instance, false);
         // Nor a mini-loading of a request whose answer never came (a virtual-mode guild screen's), which keeps the input
@@ -372,11 +375,12 @@ public class LobbyFixture : IDisposable
         return box;
     }
 
-    /// <summary>Runs frames (and <paramref name="others"/>, a pause apart) until done, for at most the given seconds (the engine's time is the real clock's).</summary>
+    /// <summary>Runs frames (and <paramref name="others"/>, a pause apart) until done, for at most the given seconds of the game's
+    /// clock (unscaled; a long frame counts for no more than the engine's longest step).</summary>
     public static bool RunUntil(Func<bool> done, double seconds, Action others = null, int pause = 2)
     {
-        var clock = System.Diagnostics.Stopwatch.StartNew();
-        while (!done() && clock.Elapsed.TotalSeconds < seconds)
+        double end = Time.unscaledTime + seconds;
+        while (!done() && Time.unscaledTime < end)
         {
             EngineLoop.RunFrame();
             others?.Invoke();
