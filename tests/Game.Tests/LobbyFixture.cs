@@ -91,6 +91,9 @@ public class LobbyFixture : IDisposable
         UnityEngine.Object.FindObjectOfType<VirtualServerManager>()?.StopAllCoroutines();
         // The network manager asks for the lobby's address again (an earlier real-mode client's is kept for the process).
         typeof(NetworkManager).GetField("m_bNetworkConfigLoaded", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(BaseManager<NetworkManager>.Instance, false);
+        // Nor the connection-failed box that an earlier client's cut connection (its servers stopped) called for, which
+        // would show over the new title: the connection's flags are a new start's, as ResetClient leaves them.
+        BaseManager<NetworkManager>.Instance.InitializeConnectControlFlags();
         // Nor a mini-loading of a request whose answer never came (a virtual-mode guild screen's), which keeps the input
         // gate closed: cleared as the network's reconnect clears them.
         BaseManager<MiniLoadingManager>.Instance.AllFinishMiniLoading();
