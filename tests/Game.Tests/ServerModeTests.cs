@@ -68,7 +68,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
     }
 
     [Fact]
-    public void AFriendRequestFromAFoundPlayersRowIsSentAndCancelledTwoReceivedAreAcceptedByRowAndAllSortedAndOneDeletedAndARecommendedPlayerIsAsked()
+    public void AFriendRequestFromAFoundPlayersRowIsSentAndCancelledTwoReceivedAreAcceptedByRowAndAllSortedGiftedAndOneDeletedAndARecommendedPlayerIsAsked()
     {
         using (var other = new OtherDevice<GameDevice>("friend device"))
         {
@@ -162,6 +162,23 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Click(list.Find("Descending"));
             Assert.Equal(new[] { otherNickname, thirdNickname }, listed());
             Assert.True(list.Find("Ascending").gameObject.activeSelf);
+
+            // Each friend's Gift gives the player a friendship point (item 203), which its text names, and the friend one post of
+            // it: the other, logged in, at once; the third, who has left, at his next login.
+            Func<string, Transform> gift = n => list.GetComponentsInChildren<Ui_FriendList_GridItem>().First(r => Text(r, "Nickname") == n).transform.Find("Gift");
+            string[] otherPosts = other.Client.Posts;
+            Click(gift(otherNickname));
+            Assert.True(other.RunUntil(() => PassingMessage("The gift was sent. You got Friendship point x1.") && other.Client.Posts.Length > otherPosts.Length, 10), "the other's gift");
+            Assert.Equal(1, Count(203));
+            Assert.Equal(otherPosts.Concat(new[] { "203 x1" }).OrderBy(p => p), other.Client.Posts.OrderBy(p => p));
+            Click(gift(thirdNickname));
+            Assert.True(RunUntil(() => Count(203) == 2, 10), "the third's gift");
+            using (var third = new OtherDevice<GameDevice>("third friend device again"))
+            {
+                third.Client.LogIn("third-" + m_lobby.RealPlayerId, null);
+                Assert.True(third.RunUntil(() => third.Client.LoggedIn, 20), "the third player's login again");
+                Assert.Single(third.Client.Posts, "203 x1");
+            }
 
             // A search once the search button is back finds a friend's row.
             Click(friends.transform.Find("Tabs/RecommendedOff"));
@@ -736,6 +753,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
     /// <summary>Another player's game client, logged in to the game server through the lobby.</summary>
     public class GameDevice : ServerRunTests.LobbyDevice
     {
+        /// <summary>Logs in through the lobby; a new account is made with the nickname (null for an account that exists).</summary>
         public void LogIn(string playerID, string nickName)
         {
             Login(playerID);
