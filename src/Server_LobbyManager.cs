@@ -58,6 +58,16 @@ public class Server_LobbyManager : ServerBaseManager<Server_LobbyManager>
 		Lobby.RemoveListener(this);
 	}
 
+	/// <summary>
+	/// A client that leaves the lobby: its account goes after RemoveDelayTime (a login before then keeps it).
+	/// </summary>
+	void uLobby_OnPeerDisconnected(LobbyPeer peer)
+	{
+		AccountInfoBucket bucket = BaseManager<Server_AccountManager>.Instance.GetAccountBucket(peer);
+		if (null != bucket)
+			BaseManager<Server_AccountManager>.Instance.RemoveAccount(bucket.AccountInfo.PlayerId);
+	}
+
 	#region RPC API (Lobby)
 	[RPC]
 	public void ReceivedLobbyMessageFromClient(eTCP_MessageType messageType, string messageData, LobbyMessageInfo messageInfo)

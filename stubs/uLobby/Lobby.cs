@@ -2,7 +2,8 @@
 // One process hosts the lobby (InitializeLobby); the others connect to it as a server or a client
 // over a uLink-style TCP connection. Lobby.RPC reaches the [RPC] methods of the listeners
 // (Lobby.AddListener) in the target's process; an RPC between two peers goes through the lobby.
-// Listeners get uLobby_OnConnected, uLobby_OnDisconnected and uLobby_OnFailedToConnect.
+// Listeners get uLobby_OnConnected, uLobby_OnDisconnected and uLobby_OnFailedToConnect; in the lobby's process,
+// uLobby_OnPeerDisconnected with the server or client that left.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -372,6 +373,7 @@ namespace uLobby
                 {
                     s_members.Remove(m.peer.id);
                     ServerRegistry.Removed(m.peer);
+                    Tell("uLobby_OnPeerDisconnected", m.peer);
                 }
             }
         }
