@@ -634,7 +634,7 @@ public class Server_LobbyProcess : MonoBehaviour
 
 	public IEnumerator _EmergenceGiftNotLoginProcess(long lMasterKey, eTCP_MessageType messageType, SimpleJSON.JSONObject recvBody)
 	{
-		SimpleJSON.JSONArray arrGiftTarget = JSONDataStruct.GetDataObject<SimpleJSON.JSONArray>(recvBody, "CLEAR_REWARD_LIST");
+		SimpleJSON.JSONArray arrGiftTarget = JSONDataStruct.GetDataObject<SimpleJSON.JSONArray>(recvBody, "CLEAR_GIFT_LIST");
 
 		if(null == arrGiftTarget)
 		{
@@ -642,9 +642,11 @@ public class Server_LobbyProcess : MonoBehaviour
 		}
 		for (int i = 0; i < arrGiftTarget.Count; i++)
 		{
-			string strGiftTarget = JSONDataStruct.GetDataString(arrGiftTarget[i], "PLAYRE_ID");
+			string strGiftTarget = JSONDataStruct.GetDataString(arrGiftTarget[i], "PLAYER_ID");
 			string postID = JSONDataStruct.GetDataString(arrGiftTarget[i], "POST_ID");
 			int rewardType = JSONDataStruct.GetDataInt(arrGiftTarget[i], "REWARD_TYPE");
+			int episodeID = JSONDataStruct.GetDataInt(arrGiftTarget[i], "EPISODE_ID");
+			int stageID = JSONDataStruct.GetDataInt(arrGiftTarget[i], "STAGE_ID");
 
 			if(string.IsNullOrEmpty(strGiftTarget) || string.IsNullOrEmpty(postID))
 			{
@@ -673,6 +675,8 @@ public class Server_LobbyProcess : MonoBehaviour
 			dicBody.Add("LOGIN", 0);
 			dicBody.Add("POST_ID", postID);
 			dicBody.Add("REWARD_TYPE", rewardType);
+			dicBody.Add("EPISODE_ID", episodeID);
+			dicBody.Add("STAGE_ID", stageID);
 			ServerBaseManager<Server_LobbyManager>.Instance.SendLobbyMessageToServer(gameServerInfoData.Peer, 0, eTCP_Message_Waiting_Type.SEND_ONLY, eTCP_MessageType.EMERGENCE_GIFT_MESSAGE_FROM_LOBBY, dicBody);
 		}
 	}

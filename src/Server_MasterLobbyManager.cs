@@ -18,6 +18,7 @@ public class Lobby_P2P_Message : uLink.MonoBehaviour
     {
         public int          SEND_COUNT = 0;
         public List<string> LIST_REST_TARGET = new List<string>();
+        public JSONArray    CLEAR_GIFT_LIST = null;
 
     }
 
@@ -206,8 +207,7 @@ public class Lobby_P2P_Message : uLink.MonoBehaviour
                 if (m_dicMasterLobbySendInfo.ContainsKey(lMasterKey))
                 {
                     stMasterLobbySendInfo info = m_dicMasterLobbySendInfo[lMasterKey];
-                     // Each lobby's reply decrements the count; the entry is removed after the
-                     // first reply, so later replies from other lobbies find no entry.
+                     // Each lobby's reply decrements the count; the entry goes after the last reply.
                      --info.SEND_COUNT;
 
                     JSONArray jarrAchieveID = JSONDataStruct.GetDataObject<JSONArray>(parsedMessage , "COMPLETE_TARGET");
@@ -232,11 +232,11 @@ public class Lobby_P2P_Message : uLink.MonoBehaviour
                             copyRecvBody.Add("GIFT_TARGET" , JSONDataStruct.ListToJSON(info.LIST_REST_TARGET) ); 
                             // Gift targets still unconfirmed are sent to one random lobby as a
                             // not-logged-in message.
-                            ServerBaseManager<Server_MasterLobbyManager>.Instance.SendResultValidServer(lMasterKey, eTCP_MessageType.FRIEND_GIFT_MESSAGE_NOT_LOGIN, (string)parsedMessage );
+                            ServerBaseManager<Server_MasterLobbyManager>.Instance.SendResultValidServer(lMasterKey, eTCP_MessageType.FRIEND_GIFT_MESSAGE_NOT_LOGIN, copyRecvBody.ToString() );
                         }
-                    }
 
-                    m_dicMasterLobbySendInfo.Remove(lMasterKey);
+                        m_dicMasterLobbySendInfo.Remove(lMasterKey);
+                    }
                 }
 
                 break;
@@ -262,9 +262,6 @@ public class Lobby_P2P_Message : uLink.MonoBehaviour
 						        continue;
 
 						    info.LIST_REST_TARGET.Remove( strPlayerID );
-                            // Removing by index while incrementing i skips the element that shifts
-                            // into slot i.
-                            jarrAchieveID.Remove(i);
                         }
                     }
 
@@ -273,14 +270,19 @@ public class Lobby_P2P_Message : uLink.MonoBehaviour
                         if (info.LIST_REST_TARGET.Count > 0)
                         {
                             //남은 긴급 선물 정보가 있을 경우 서버에서 삭제한다.
+                            // The rewards of the players that no lobby served.
+                            JSONArray jarrRest = JSONDataStruct.MakeArray();
+                            for (int i = 0; i < info.CLEAR_GIFT_LIST.Count; ++i)
+                                if (info.LIST_REST_TARGET.Contains(JSONDataStruct.GetDataString(info.CLEAR_GIFT_LIST[i], "PLAYER_ID")))
+                                    jarrRest.Add(info.CLEAR_GIFT_LIST[i]);
 
                             JSONObject copyRecvBody = JSONDataStruct.MakeDictionary();
-                            copyRecvBody.Add("CLEAR_GIFT_LIST" , jarrAchieveID ); 
-                            ServerBaseManager<Server_MasterLobbyManager>.Instance.SendResultValidServer(lMasterKey, eTCP_MessageType.EMERGENCE_GIFT_MESSAGE_NOT_LOGIN, (string)parsedMessage );
+                            copyRecvBody.Add("CLEAR_GIFT_LIST" , jarrRest ); 
+                            ServerBaseManager<Server_MasterLobbyManager>.Instance.SendResultValidServer(lMasterKey, eTCP_MessageType.EMERGENCE_GIFT_MESSAGE_NOT_LOGIN, copyRecvBody.ToString() );
                         }
-                    }
 
-                    m_dicMasterLobbySendInfo.Remove(lMasterKey);
+                        m_dicMasterLobbySendInfo.Remove(lMasterKey);
+                    }
                 }
 
                 break;
@@ -318,6 +320,7 @@ public class Lobby_P2P_Message : uLink.MonoBehaviour
                     // Lobbies give no reply while processing, so the master records how many
                     // lobbies were sent to and the gift targets to await.
                     case eTCP_MessageType.FRIEND_GIFT_MESSAGE_FROM_SERVER:
+                    case eTCP_MessageType.EMERGENCE_GIFT_MESSAGE_FROM_SERVER:
                         {
                             //!< Lobby 서버에서 처리중에는 패킷 반응이 없기 때문에 
                             //!< MasterLobby에서 별도로 Send와 Result 수 관리.
@@ -328,6 +331,11 @@ public class Lobby_P2P_Message : uLink.MonoBehaviour
                             
                             if (jarrAchieveID != null)
                                 JSONDataStruct.JSONToListString( jarrAchieveID , info.LIST_REST_TARGET );
+
+                            // A raid's rewards are kept whole; their players are the targets.
+                            info.CLEAR_GIFT_LIST = JSONDataStruct.GetDataObject<JSONArray>(parsedMessage , "CLEAR_GIFT_LIST");
+                            for (int i = 0; info.CLEAR_GIFT_LIST != null && i < info.CLEAR_GIFT_LIST.Count; ++i)
+                                info.LIST_REST_TARGET.Add(JSONDataStruct.GetDataString(info.CLEAR_GIFT_LIST[i], "PLAYER_ID"));
 
                             m_dicMasterLobbySendInfo.Add(lMasterKey, info);
                         }

@@ -13,7 +13,8 @@ namespace uLink
     /// <summary>Which peers an RPC goes to. Peers are equals, so every mode reaches every connected peer.</summary>
     public enum PeerMode { All, Others, Server, SERVER, Unreliable }
 
-    /// <summary>A process linked to a NetworkP2P.</summary>
+    /// <summary>A process linked to a NetworkP2P: peers are equal when they are at the same endpoint (a process that links
+    /// again, or on another of this side's ports, is the same peer).</summary>
     public class NetworkPeer
     {
         internal NetworkPeer(NetworkEndPoint endpoint) { this.endpoint = endpoint; }
@@ -21,6 +22,8 @@ namespace uLink
         public NetworkEndPoint endpoint { get; private set; }
         /// <summary>The port of <see cref="endpoint"/>.</summary>
         public int port { get { return endpoint != null ? endpoint.port : 0; } }
+        public override bool Equals(object obj) { return obj is NetworkPeer o && Equals(o.endpoint, endpoint); }
+        public override int GetHashCode() { return endpoint != null ? endpoint.GetHashCode() : 0; }
         public override string ToString() { return endpoint != null ? endpoint.ToString() : "peer"; }
     }
 
