@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using SimpleJSON;
 using static ServerRunTests;
 
@@ -17,6 +18,8 @@ public class RealLobbyFixture : LobbyFixture
 {
     /// <summary>The servers a player needs, in the order they start.</summary>
     static readonly string[] ServerWords = { "lobby", "ranking", "guild", "friend", "chat", "game" };
+    /// <summary>The servers started, in order (the master first for Master).</summary>
+    static string[] s_words = ServerWords;
 
     static readonly List<Process> s_servers = new List<Process>();
 
@@ -28,7 +31,7 @@ public class RealLobbyFixture : LobbyFixture
 
     public RealLobbyFixture() : this(Guid.NewGuid().ToString("N").Substring(0, 10), false) { }
 
-    RealLobbyFixture(string id, bool guest) : base(StartServers(guest ? null : "real-" + id), "R" + id)
+    RealLobbyFixture(string id, bool guest, bool master = false) : base(StartServers(guest ? null : "real-" + id, master), "R" + id)
     {
         RealPlayerId = guest ? PublisherManager.Instance.GetPlayerID() : "real-" + id;
         RealNickname = "R" + id;
@@ -49,6 +52,12 @@ public class RealLobbyFixture : LobbyFixture
         }
     }
 
+    /// <summary>The same with the master lobby server up, started before the lobby, which links to it.</summary>
+    public class Master : RealLobbyFixture
+    {
+        public Master() : base(Guid.NewGuid().ToString("N").Substring(0, 10), false, true) { }
+    }
+
     public override void Dispose()
     {
         BaseManager<NetworkManager>.Instance.DisconnectImmediateAll();
@@ -63,7 +72,7 @@ public class RealLobbyFixture : LobbyFixture
 
     /// <summary>The servers (each for at most five minutes) and the device's setting of the real mode; the player's ID (none: a
     /// guest's, with the publisher's user service and the game's web server).</summary>
-    static string StartServers(string playerId)
+    static string StartServers(string playerId, bool master)
     {
         Servers.Database();
         if (playerId == null)
@@ -75,11 +84,14 @@ public class RealLobbyFixture : LobbyFixture
         JSONNode lobby = JSON.Parse(File.ReadAllText(Path.Combine(Servers.Root, "data/StreamingAssets/client/QA.json")));
         try
         {
-            foreach (string word in ServerWords)
+            s_words = master ? new[] { "master" }.Concat(ServerWords).ToArray() : ServerWords;
+            foreach (string word in s_words)
             {
                 s_servers.Add(Servers.Start(word, 9000));
                 if (word == "lobby") Servers.Pump(() => Servers.Listening(lobby["HOST"].Value, lobby["PORT"].AsInt), 30);
             }
+            // The lobby is linked once the master listens on the first port of its own that it hands a lobby.
+            if (master) Servers.Pump(() => Servers.Listening(ServerInfoIP("E_GAME_MODE_MASTER_LOBBY"), ServerInfoPort("E_GAME_MODE_MASTER_LOBBY") + 3), 30);
             GameServerReady();
         }
         catch
@@ -114,7 +126,7 @@ public class RealLobbyFixture : LobbyFixture
     /// <summary>A server stops and starts again (it loads what it keeps from the database).</summary>
     public static void RestartServer(string word)
     {
-        int i = Array.IndexOf(ServerWords, word);
+        int i = Array.IndexOf(s_words, word);
         s_servers[i].Dispose();
         s_servers[i] = Servers.Start(word, 9000);
     }

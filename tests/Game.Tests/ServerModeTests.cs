@@ -548,32 +548,10 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
         {
             // A friend of the player's before the discovery, which shares the raid with his friends.
             string otherId = "raid-" + m_lobby.RealPlayerId;
-            other.Client.LogIn(otherId, "H" + m_lobby.RealNickname.Substring(1));
-            Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the friend's game login");
-            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
-            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.Request(m_lobby.RealPlayerId)));
-            Assert.True(other.RunUntil(() => Self.Friend_Instance.GetFriendDataList(eFriendInstanceType.RECV_REQUEST).Any(f => f.FRIEND_NICK_NAME == otherId), 10), "the friend's request");
-            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, VirtualJobsTests.Result(VirtualJobsTests.CallBack(cb => Net.SendGameFriend_AcceptRequest(otherId, cb))));
+            BecomeFriends(other, otherId, "H" + m_lobby.RealNickname.Substring(1));
 
-            // The raid's discover condition (the underground prison's first floor cleared), then story stage 1-1-3 on repeat,
-            // whose win discovers the raid: the friend server registers it, and the raid list shows it.
-            Click(ModesTests.OpenModeList().transform.Find("Scroll/Infinity"));
-            Click(WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison").transform.Find("StageInfo/DeckSetting"));
-            Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
-            StoryStageTests.AutoBattle(StoryStageTests.Playing());
-            GameResult_Stage_EventHandler floor = WaitFor<GameResult_Stage_EventHandler>("the floor's result", 30);
-            Assert.True(RunUntil(() => floor.transform.Find("Result/Panel/Buttons/Lobby").gameObject.activeInHierarchy, 15), "the floor's result buttons");
-            Click(floor.transform.Find("Result/Panel/Buttons/Lobby"));
-            HeroPanelTests.WaitForLobby();
-            try
-            {
-                BossAndRaidModesTests.RepeatStage3();
-                Click(WaitFor<UI_Emergence_Raid_Direction_Eventhandler>("the raid's discovery", 30).transform.Find("OK"));
-            }
-            finally
-            {
-                RepeatBattle.FlushRepeatData();
-            }
+            // The player discovers the raid: the friend server registers it, and the raid list shows it.
+            DiscoverTheRaid();
             UI_Emergence_Raid_StageGridItem_EventHandler shown = BossAndRaidModesTests.ListedRaid();
             Assert.Equal("100.0 %", Text(shown, "RemainHP"));
 
@@ -716,6 +694,40 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
         }
     }
 
+    /// <summary>The other's player logs in, new, with a main character, and asks the player's friendship, which he accepts.</summary>
+    static void BecomeFriends(OtherDevice<GameDevice> other, string otherId, string otherNickname)
+    {
+        other.Client.LogIn(otherId, otherNickname);
+        Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the friend's game login");
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.CreateMainCharacter()));
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.Request(Self.User_Instance.PLAYER_ID)));
+        Assert.True(other.RunUntil(() => Self.Friend_Instance.GetFriendDataList(eFriendInstanceType.RECV_REQUEST).Any(f => f.FRIEND_NICK_NAME == otherId), 10), "the friend's request");
+        Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, VirtualJobsTests.Result(VirtualJobsTests.CallBack(cb => Net.SendGameFriend_AcceptRequest(otherId, cb))));
+    }
+
+    /// <summary>The raid's discover condition (the underground prison's first floor cleared), then story stage 1-1-3 on repeat,
+    /// whose win discovers the raid.</summary>
+    static void DiscoverTheRaid()
+    {
+        Click(ModesTests.OpenModeList().transform.Find("Scroll/Infinity"));
+        Click(WaitFor<UI_InfiniteDungeon_EventHandler>("underground prison").transform.Find("StageInfo/DeckSetting"));
+        Click(WaitFor<UnderGround_Prison_Decksetting_EventHandler>("prison's deck").transform.Find("Start"));
+        StoryStageTests.AutoBattle(StoryStageTests.Playing());
+        GameResult_Stage_EventHandler floor = WaitFor<GameResult_Stage_EventHandler>("the floor's result", 30);
+        Assert.True(RunUntil(() => floor.transform.Find("Result/Panel/Buttons/Lobby").gameObject.activeInHierarchy, 15), "the floor's result buttons");
+        Click(floor.transform.Find("Result/Panel/Buttons/Lobby"));
+        HeroPanelTests.WaitForLobby();
+        try
+        {
+            BossAndRaidModesTests.RepeatStage3();
+            Click(WaitFor<UI_Emergence_Raid_Direction_Eventhandler>("the raid's discovery", 30).transform.Find("OK"));
+        }
+        finally
+        {
+            RepeatBattle.FlushRepeatData();
+        }
+    }
+
     /// <summary>The top menu's gold and stamina, and the title and progress of each row of the missions that the lobby opens.</summary>
     static string[] LobbyShows()
     {
@@ -794,6 +806,8 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
 
         public void EndRaid(string raidID, int damage) { BaseManager<NetworkManager>.Instance.SendEmergenceRaidEnd(raidID, damage); }
 
+        public string Uuid { get { return UserManager.Instance.GetSelf().User_Instance.UUID; } }
+
         /// <summary>His posts' items and counts.</summary>
         public string[] Posts { get { return UserManager.Instance.GetSelf().PostBox_Instance.GetPostBoxList().Select(p => p.ITEM_TID + " x" + p.ITEM_COUNT).ToArray(); } }
 
@@ -806,6 +820,68 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
         static string[] Listed(eFriendInstanceType type)
         {
             return UserManager.Instance.GetSelf().Friend_Instance.GetFriendDataList(type).Select(f => f.FRIEND_NICK_NAME).ToArray();
+        }
+    }
+
+    /// <summary>The same, with the master lobby server up (RealLobbyFixture.Master): the lobby sends the gifts and raid rewards of
+    /// the game server to the master, which hands them to every lobby, and sends those that no lobby's logged-in players took to
+    /// a lobby as meant for players who are not logged in.</summary>
+    public class WithTheMasterLobby : IClassFixture<RealLobbyFixture.Master>
+    {
+        readonly RealLobbyFixture m_lobby;
+        public WithTheMasterLobby(RealLobbyFixture.Master lobby) { m_lobby = lobby; }
+
+        [Fact]
+        public void AGiftToAFriendWhoLeftAndTheRaidRewardOfItsDiscovererWhoLeftBeforeTheKillAreInTheirPostBoxesAtTheirNextLogins()
+        {
+            // A friend of the player's leaves the game: the lobby counts him out (and forgets him after its removal delay).
+            string otherId = "left-" + m_lobby.RealPlayerId, otherUuid;
+            using (var other = new OtherDevice<GameDevice>("left friend device"))
+            {
+                BecomeFriends(other, otherId, "L" + m_lobby.RealNickname.Substring(1));
+                otherUuid = other.Client.Uuid;
+            }
+
+            // The player discovers a raid, and sends the friend a gift from his friend list, which is posted to him.
+            DiscoverTheRaid();
+            BossAndRaidModesTests.ListedRaid();
+            EmergenceRaidInfo raid = Assert.Single(BaseManager<EmergenceRaid_Manager>.Instance.ListEmergenceRaidInfo);
+            BackToLobby();
+            string posts = "SELECT COUNT(*) FROM RelayData WHERE MessageType = 'Post' AND UserUUID = @p";
+            long otherRows = ServerRunTests.Servers.Scalar(posts, otherUuid);
+            Click(Lobby.transform.Find("Friend"));
+            Ui_Friend_EventHandler friends = WaitFor<Ui_Friend_EventHandler>("friends");
+            Click(friends.transform.Find("FriendList").GetComponentInChildren<Ui_FriendList_GridItem>().transform.Find("Gift"));
+            Assert.True(RunUntil(() => ServerRunTests.Servers.Scalar(posts, otherUuid) > otherRows, 20), "the gift's post");
+            Back(friends);
+
+            // The player leaves too, and the game server restarts (it holds a player who left for its own removal delay, and a
+            // login within it finds him as he was). The friend, back, finds the gift in his post box, and his play kills the
+            // raid: he is given the most damage's 50 crystals, and the player, not logged in, the discoverer's 100 gold by post.
+            string uuid = Self.User_Instance.UUID;
+            long rows = ServerRunTests.Servers.Scalar(posts, uuid);
+            Click(Lobby.transform.Find("Option"));
+            UI_Option_EventHandler options = WaitFor<UI_Option_EventHandler>("options");
+            Click(options.transform.Find("AccountTab"));
+            Click(options.transform.Find("Account/Logout"));
+            Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 10), "the title after his Logout");
+            RealLobbyFixture.RestartGameServer();
+            using (var other = new OtherDevice<GameDevice>("friend device again"))
+            {
+                other.Client.LogIn(otherId, null);
+                Assert.True(other.RunUntil(() => other.Client.LoggedIn, 20), "the friend's login again");
+                Assert.Contains("203 x1", other.Client.Posts);
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.StartRaid(raid.EmergenceID, raid.EpisodeID, raid.StageID)));
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, other.Answer(d => d.EndRaid(raid.EmergenceID, raid.CurrentBossHP)));
+                Assert.True(other.RunUntil(() => other.Client.Posts.Contains("1002 x50") && ServerRunTests.Servers.Scalar(posts, uuid) > rows, 20), "the rewards' posts");
+            }
+
+            // At his next login the player finds the discoverer's gold in his post box.
+            MainTitle_EventHandler title = MainTitle_EventHandler.instance;
+            LogInWithoutPublisher(title, m_lobby.RealPlayerId);
+            TouchTheTitle(title);
+            HeroPanelTests.WaitForLobby();
+            Assert.Contains("1001 x100", Self.PostBox_Instance.GetPostBoxList().Select(p => p.ITEM_TID + " x" + p.ITEM_COUNT));
         }
     }
 

@@ -336,7 +336,7 @@ public class ServerRunTests
     // ---------------------------------------------------------------- the master lobby
 
     [Fact]
-    public void TheMasterLobbyLinksALobbyOnAPortOfItsOwnAndPassesAnotherLobbysChatToItsClients()
+    public void TheMasterLobbyLinksALobbyOnAPortOfItsOwnAndPassesAnotherLobbysChatToItsClientsAndCountsTheLobbyOnceWhenItStartsAgain()
     {
         Servers.Database();
         bool serverMode = HavanaGlobal.SERVER_MODE;
@@ -363,6 +363,12 @@ public class ServerRunTests
                     new ServerBodyMaker().SetChannelChatting(chat, "Elsewhere", "from another lobby");
                     Assert.Equal(1, ServerBaseManager<Server_MasterLobbyManager>.Instance.SendResultAll(0, eTCP_MessageType.CHAT_CHANNEL_MESSAGE_OTHER_LOBBY, chat.ToString(), null));
                 }
+            }
+            // The lobby starts again, on the next port of its own: the master let its old link go, and counts one lobby.
+            using (Servers.Start("lobby"))
+            {
+                Servers.Pump(() => UnityEngine.Object.FindObjectsOfType<uLink.NetworkP2P>().Any(p => p.listenPort == ServerInfoPort("E_GAME_MODE_MASTER_LOBBY") + 4 && p.connections.Length == 1), 30);
+                Assert.Equal(1, ServerBaseManager<Server_MasterLobbyManager>.Instance.SendResultAll(0, eTCP_MessageType.LOGIN_LOBBY_OTHER_LOBBY, "{}", null));
             }
         }
         finally
