@@ -173,7 +173,7 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
         DicBody.Clear();
 
         StageBaseTemplateData templateData = m_DataSet.m_BaseTemplateData;
-        StageInfoData stageInfoData = (templateData == null) ? null : DATA_BASE.Stage_Info.GetStageInfo(templateData, DATA_BASE.User_Instance.SelectTreeIndex);
+        StageInfoData stageInfoData = (templateData == null) ? null : DATA_BASE.Stage_Info.AddStageInfo(templateData, DATA_BASE.User_Instance.SelectTreeIndex);
         if (stageInfoData == null)
         {
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_STAGE);

@@ -104,11 +104,27 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Assert.Equal(0, Self.STAGE_INFO.GetTotalWeeklyBossInitCount(WeeklyBoss));
 
         VirtualJobsTests.Make(Crystal, 10 - crystals);
+        // Boss2 (420-2), never played, has no record of the player's yet: its own screen buys back the grade's entry.
+        Click(buy.transform.Find("Cancel"));
+        Assert.True(RunUntil(() => buy == null, 5), "Boss1's buy-back popup stayed");
+        UI_WeeklyWorldBoss_Eventhandler weekly = null;
+        Back(info, () => (weekly = Object.FindObjectOfType<UI_WeeklyWorldBoss_Eventhandler>()) != null);
+        Click(weekly.transform.Find("Boss2"));
+        Assert.True(RunUntil(() => info.gameObject.activeInHierarchy && info.STAGE_TEMPLATE.EPISODE_ID == 2, 5), "Boss2's stage info");
+        Click(info.transform.Find("DeckSetting"));
+        buy = WaitFor<UI_Buy_Recovery_Ticket_Popup>("Boss2's buy-back popup");
         Click(buy.transform.Find("OK"));
         Assert.True(RunUntil(() => Self.STAGE_INFO.GetTotalWeeklyBossInitCount(WeeklyBoss) == 1, 5), "the entry was not bought back");
         Assert.Equal(0, Count(Crystal));
         Assert.True(RunUntil(() => Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Crystal") == "0", 5), "the top menu's crystals");
         Assert.True(buy == null);
+        Click(info.transform.Find("DeckSetting"));
+        deck = WaitFor<UI_WorldBoss_Decksetting_EventHandler>("Boss2's deck");
+        // Boss1's entry is free again too.
+        Back(deck, () => info.gameObject.activeInHierarchy);
+        Back(info, () => weekly.gameObject.activeInHierarchy);
+        Click(weekly.transform.Find("Boss1"));
+        Assert.True(RunUntil(() => info.gameObject.activeInHierarchy && info.STAGE_TEMPLATE.EPISODE_ID == 1, 5), "Boss1's stage info");
         Click(info.transform.Find("DeckSetting"));
         WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck again");
     }
