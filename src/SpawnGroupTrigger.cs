@@ -298,11 +298,11 @@ public class SpawnGroupTrigger : HavanaTrigger
 						// 월클 보스 전에 사용하는 세이브 정보 채용(세이브 마지막 처치 웨이브, 보스 HP)
 						WorldBossInstance temp_worldBossInfo = BaseManager<UserManager>.Instance.GetSelf().WorldBoss_Instance_Manager.GetWorldBossInstance(BaseManager<UserManager>.Instance.PlayStageInfo.m_playStageTemplate.GRADE_ID, BaseManager<UserManager>.Instance.PlayStageInfo.m_playStageTemplate.EPISODE_ID);
 						int topWave = 0;
-						float remainBossHp = 0;
+						// The HP left is the player's record that the play's end keeps (its instance of the grade holds none).
+						float remainBossHp = BaseManager<UserManager>.Instance.GetSelf().WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER;
 						if (temp_worldBossInfo != null)
 						{
 							topWave = temp_worldBossInfo.TopClearWave;
-							remainBossHp = temp_worldBossInfo.RemainBossHP;
 						}
 
 						// 저장된 마지막 레벨로 초기화
@@ -323,7 +323,7 @@ public class SpawnGroupTrigger : HavanaTrigger
 							// remainBossHp is a percentage. Example: a max HP of 50000 with 40
 							// saved gives 50000 * 40 * 0.01 = 20000 current HP. A value of 0 is
 							// taken as nothing saved, so HP stays at full.
-							float m_CurrentHP = monsterMaxHp * temp_CurrentBossHP * 0.01f;
+							float m_CurrentHP = Mathf.Round(monsterMaxHp * temp_CurrentBossHP * 0.01f);
 							temp_Character.FactorTable.SetValue(eGrowStatusType.CURRENT_HP, m_CurrentHP);
 						}
 						break;

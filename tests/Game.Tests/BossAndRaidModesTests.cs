@@ -37,6 +37,13 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         return info;
     }
 
+    /// <summary>The weekly boss's HP in the play, in percent of its most as the result reckons it.</summary>
+    internal static float WeeklyBossHP()
+    {
+        HaObject boss = (HaObject)BaseManager<HaObjectManager>.Instance.GetWorldBossMonster().Parent;
+        return (float)boss.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP) / boss.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_MAX_HP) * 100f;
+    }
+
     [Fact]
     public void TheWeeklyWorldBossShowsEachGradesRewardIsFoughtFromTheModeListWithTheTowersBuffUnderAutoBattleItsDamageKeptAndItsUsedEntryBoughtBackForCrystals()
     {
@@ -110,7 +117,17 @@ public class BossAndRaidModesTests : IClassFixture<LobbyFixture>
         Assert.True(RunUntil(() => Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Crystal") == "0", 5), "the top menu's crystals");
         Assert.True(buy == null);
         Click(info.transform.Find("DeckSetting"));
-        WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck again");
+
+        // The bought entry's play: its boss starts with the HP that the first play left, and ends lower.
+        Click(WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck again").transform.Find("Start"));
+        gui = StoryStageTests.Playing();
+        Assert.Equal(left, WeeklyBossHP());
+        StoryStageTests.AutoBattle(gui);
+        panel = WaitFor<GameResult_WorldBoss_EventHandler>("the second play's result", 30).transform.Find("Result/Panel");
+        Assert.True(RunUntil(() => panel.gameObject.activeInHierarchy, 10), "the second result was not shown");
+        Assert.InRange(Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER, 0f, left - 0.01f);
+        Click(panel.Find("Buttons/Lobby"));
+        HeroPanelTests.WaitForLobby();
     }
 
     [Fact]

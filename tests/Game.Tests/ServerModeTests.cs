@@ -698,13 +698,23 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.Equal(new[] { shown[0], "30/30" }.Concat(shown.Skip(2)), LobbyShows());
             Assert.Equal(missions, ServerRunTests.Servers.Scalar(missionRows, uuid));
 
-            // The weekly boss's info, asked anew, has the boss's HP where he left it, and its entry is back.
+            // The weekly boss's info, asked anew, has the boss's HP where he left it, and its entry is back: its play's boss
+            // starts with that HP and ends lower.
             long asked = BaseManager<WorldBossManager>.Instance.WorldBossDayInitTime;
-            BossAndRaidModesTests.OpenWeeklyBoss();
+            UI_WeeklyWorldBoss_StageInfo_EventHandler weekly = BossAndRaidModesTests.OpenWeeklyBoss();
             Assert.True(RunUntil(() => BaseManager<WorldBossManager>.Instance.WorldBossDayInitTime != asked, 10), "the weekly boss's info");
             Assert.Equal(left, Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER);
             Assert.Equal(0, Self.STAGE_INFO.GetTotalWeeklyBossJoinCount(420));
-            BackToLobby();
+            Click(weekly.transform.Find("DeckSetting"));
+            Click(WaitFor<UI_WorldBoss_Decksetting_EventHandler>("world boss deck again").transform.Find("Start"));
+            GameGUI gui = StoryStageTests.Playing();
+            Assert.Equal(left, BossAndRaidModesTests.WeeklyBossHP());
+            StoryStageTests.AutoBattle(gui);
+            boss = WaitFor<GameResult_WorldBoss_EventHandler>("the second play's result", 30).transform.Find("Result/Panel");
+            Assert.True(RunUntil(() => boss.gameObject.activeInHierarchy && Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER != left, 10), "the boss's HP left again");
+            Assert.InRange(Self.WorldBoss_Instance_Manager.REMAIN_BOSS_HP_PER, 0f, left - 0.01f);
+            Click(boss.Find("Buttons/Lobby"));
+            HeroPanelTests.WaitForLobby();
             Assert.Empty(thrown);
         }
         finally
