@@ -142,7 +142,7 @@ public class Server_GameProcess : MonoBehaviour
 		}
 
 		bool bResult = false;
-		if (nLogin == 1)
+		// LOGIN 0 too: a player who left is held here for the removal delay, and a login then takes his held record.
 		{
 			ServerUserInfo serverUserInfo = null;
 			if (BaseManager<ServerUserManager>.Instance.GetUserInfoByPlayerId(strPlayerID, out serverUserInfo))
@@ -178,7 +178,7 @@ public class Server_GameProcess : MonoBehaviour
 		}
 
 		bool bResult = false;
-		if (nLogin == 1)
+		// LOGIN 0 too: a player who left is held here for the removal delay, and a login then takes his held record.
 		{
 			ServerUserInfo serverUserInfo = null;
 			if (BaseManager<ServerUserManager>.Instance.GetUserInfoByPlayerId(strPlayerID, out serverUserInfo))
