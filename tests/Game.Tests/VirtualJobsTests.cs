@@ -56,6 +56,8 @@ public partial class VirtualJobsTests
         if (s_started.Add(playerID))
         {
             IEnumeratorRun(JSONDataStruct.LoadTextAssets());
+            // The string table too, as the loading behind the package check fills it (AssetLoader).
+            StringTable.Instance.StringTableLazyLoad();
             LogInRewardTemplate.LoadTemplateData();
             GameEventTemplate.LoadTemplateData();
             Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
