@@ -398,6 +398,10 @@ public partial class VirtualServerManager : MonoBehaviour
 			}
 			else
 			{
+				// A login starts as at a new start (Init): from clean records, not the last player's (a new account's
+				// creation saves them under his ID; the game login adds his own saved ones), with no checks until then.
+				m_DataBase.InitData();
+				m_bLogin = false;
 				if (!m_DataBase.LoadAccount(clientInfo.PlayerId))
 					m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_NEW_ACCOUNT);
 				else

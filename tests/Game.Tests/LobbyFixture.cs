@@ -177,11 +177,13 @@ public class LobbyFixture : IDisposable
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() != eStateType.E_STATE_TYPE_TITLE, 10), "after title");
     }
 
-    /// <summary>A new account, past the prologue: the player without a nickname who makes a character is asked for one.</summary>
-    public static UI_NickName_EventHandler AskForNickname()
+    /// <summary>A new account, past the prologue: the player without a nickname who makes a character (the one shown first,
+    /// or the <paramref name="hero"/> he picks) is asked for one.</summary>
+    public static UI_NickName_EventHandler AskForNickname(string hero = null)
     {
         Assert.True(RunUntil(() => StateManager.Instance.GetCurrentStateType() == eStateType.E_STATE_TYPE_CHARACTER_CREATE, 10), "character creation");
         UI_CharCreate_EventHandler create = WaitFor<UI_CharCreate_EventHandler>("character creation screen", 10);
+        if (hero != null) Click(create.transform.Find(hero));
         Click(create.transform.Find("FirstMake"));
         return WaitFor<UI_NickName_EventHandler>("nickname screen");
     }

@@ -472,26 +472,29 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
             Click(options.transform.Find("AccountTab"));
             Click(options.transform.Find("Account/Logout"));
             Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 10), "title");
-            // There a second new account (another ID) goes through the prologue as the first did, types his nickname and
-            // reaches his lobby; his own Logout brings the title again. The device and the virtual server forget him.
-            const string secondId = "screen_second_player";
-            Action forgetSecond = () => { Net.VIRTUAL_SERVER.DATA_BASE.DeleteAll(secondId); PlayerPrefs.DeleteKey(secondId + "NICKNAME"); };
-            forgetSecond();
+            // There a second new account (an ID new to the device, one per run) goes through the prologue as the first did,
+            // makes Irene, types his nickname and reaches his lobby with his own records alone: the top menu shows his
+            // nickname and the starting stamina, he owns his one hero, and the day's attendance book shows (EnterTheLobby).
+            // His own Logout brings the title again, and the device and the virtual server forget him.
+            string secondId = "screen_second_player" + DateTime.Now.Ticks;
             LogInWithoutPublisher(MainTitle_EventHandler.instance, secondId);
             TouchTheTitle(MainTitle_EventHandler.instance);
-            EnterTheLobby(AskForNickname(), "SecondPlayer", false);
-            Assert.Equal("SecondPlayer", Self.User_Instance.VIEW_NICKNAME);
+            EnterTheLobby(AskForNickname("Irene"), "SecondPlayer", false);
+            Assert.Equal("SecondPlayer", Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Nickname"));
+            Assert.Equal("30/30", Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Stamina"));
+            Assert.Equal(101, Assert.Single(Self.Character_Instance.GetMainCharacterList()).TreeIndex);  // Irene's tree
             Click(Lobby.transform.Find("Option"));
             options = WaitFor<UI_Option_EventHandler>("his option screen");
             Click(options.transform.Find("AccountTab"));
             Click(options.transform.Find("Account/Logout"));
             Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 10), "the title after his Logout");
-            forgetSecond();
+            Net.VIRTUAL_SERVER.DATA_BASE.DeleteAll(secondId);
+            PlayerPrefs.DeleteKey(secondId + "NICKNAME");
             MainTitle_EventHandler title = MainTitle_EventHandler.instance;
             LogInWithoutPublisher(title, PlayerId);
             TouchTheTitle(title);
             HeroPanelTests.WaitForLobby();
-            Assert.Equal(Nickname, Self.User_Instance.VIEW_NICKNAME);
+            Assert.Equal(Nickname, Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Nickname"));
             Assert.Equal(gold, Text(UI_TopMenu_EventHandler.TOP_MENU_EVENT, "Gold"));
             Assert.Empty(thrown);
         }

@@ -15,12 +15,6 @@ public class TitleLoginSelectTests : System.IDisposable
     readonly PublisherUserApi m_userService = PublisherUserApi.Start(PublisherUserApi.DefaultPort);
     string m_guestId;
 
-    public TitleLoginSelectTests()
-    {
-        // A new install: the virtual server holds no user (an earlier class's player is not the guest's).
-        BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.InitData();
-    }
-
     [Fact]
     public void APlayerToldNotSignedInOnGoogleLogsInAsAGuestThroughTheLoginSelectAndReachesTheLobby()
     {
