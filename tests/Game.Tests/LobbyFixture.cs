@@ -103,6 +103,10 @@ public class LobbyFixture : IDisposable
         foreach (MessageBox_EventHandler box in UnityEngine.Object.FindObjectsOfType<MessageBox_EventHandler>())
             UnityEngine.Object.DestroyImmediate(box.gameObject);
         BaseManager<PopupManager>.Instance.ClearPopupStack();
+        // Nor the screens that an earlier client's UI manager still holds (VirtualJobsTests' packets leave a top menu, the
+        // mode list and a raid screen): the title's back key would press that top menu's Back and show the mode list again,
+        // whose top menu would look without end for the stamina of the new user, who has none yet.
+        ClearScreens();
         // No emergence raid that an earlier player discovered is shown again by a stage's result.
         BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaid_Discovery_StageTemplate = null;
         StateManager made = UnityEngine.Object.FindObjectOfType<StateManager>();
