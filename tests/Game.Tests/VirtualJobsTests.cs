@@ -66,8 +66,11 @@ public partial class VirtualJobsTests
         if (Net.VIRTUAL_SERVER.DATA_BASE.PLAYER_ID == playerID && HeroData != null)
             return;
 
-        // The client forgets the last user before this one logs in, as a logout does.
+        // The client forgets the last user before this one logs in, as a logout does; the virtual server, as at a new start,
+        // checks no records until his game login (an earlier class's user's checks, on the records just cleared, would send
+        // the client an event and missions in the frame before his lobby login, whose clean records have none of them).
         ((IManagerEntity)BaseManager<UserManager>.Instance).ResetManager();
+        typeof(VirtualServerManager).GetField("m_bLogin", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Net.VIRTUAL_SERVER, false);
         Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
         // The title's end: network updates on (the virtual server's periodic checks among them), with a new start's
         // connection flags, no scene change of an earlier class's pending and the lobby's time scale (the checks run on
