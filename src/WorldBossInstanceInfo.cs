@@ -7,6 +7,7 @@ using SimpleJSON;
 /// Per-grade, per-episode boss progress for one user: waves, remaining boss health percent and
 /// season index.
 /// </summary>
+[Serializable]
 public class WorldBossInstanceInfo : BaseData
 {
     [SerializeField] private int m_nEpisodeID = 0;

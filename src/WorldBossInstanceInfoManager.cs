@@ -6,6 +6,7 @@ using SimpleJSON;
 /// <summary>
 /// Holds the list of per-grade, per-episode world boss progress entries for the player.
 /// </summary>
+[Serializable]
 public class WorldBossInstanceInfoManager : BaseInstanceManager
 {
     [SerializeField] private List<WorldBossInstanceInfo> m_listWorldBossInstanceInfo = new List<WorldBossInstanceInfo>();
