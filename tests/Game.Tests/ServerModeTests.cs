@@ -163,16 +163,18 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.Equal(new[] { otherNickname, thirdNickname }, listed());
             Assert.True(list.Find("Ascending").gameObject.activeSelf);
 
-            // Each friend's Gift gives the player a friendship point (item 203), which its text names, and the friend one post of
-            // it: the other, logged in, at once; the third, who has left, at his next login.
+            // A friend's Gift, and Gift all for those not yet gifted today, give the player a friendship point (item 203) per friend,
+            // which the text names, and each friend one post of it: the other, logged in, at once; the third, who has left, at his
+            // next login.
             Func<string, Transform> gift = n => list.GetComponentsInChildren<Ui_FriendList_GridItem>().First(r => Text(r, "Nickname") == n).transform.Find("Gift");
             string[] otherPosts = other.Client.Posts;
             Click(gift(otherNickname));
             Assert.True(other.RunUntil(() => PassingMessage("The gift was sent. You got Friendship point x1.") && other.Client.Posts.Length > otherPosts.Length, 10), "the other's gift");
             Assert.Equal(1, Count(203));
             Assert.Equal(otherPosts.Concat(new[] { "203 x1" }).OrderBy(p => p), other.Client.Posts.OrderBy(p => p));
-            Click(gift(thirdNickname));
-            Assert.True(RunUntil(() => Count(203) == 2, 10), "the third's gift");
+            Click(list.Find("SendAll"));
+            Assert.True(RunUntil(() => PassingMessage("Gifts were sent to 1 friend(s). You got Friendship point x1."), 10), "gift all");
+            Assert.Equal(2, Count(203));
             using (var third = new OtherDevice<GameDevice>("third friend device again"))
             {
                 third.Client.LogIn("third-" + m_lobby.RealPlayerId, null);
