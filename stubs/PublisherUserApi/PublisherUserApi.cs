@@ -1,8 +1,10 @@
 // Stand-in for the default publisher's user service, the one that BranovikUser's requests (FendeVio.User.Request:
 // a POST of a JSON body to <user api url><api>) reach; CLIENT_SETTING's PUBLISHER_USER_API_URL points them at
 // 127.0.0.1. It keeps guest accounts while it runs: "guest/new" makes one (a new user ID and its token),
-// "guest" signs in the guest of the given ID, "auto" signs in again with a token it handed out. The Facebook and
-// Google logins never reach it (their sign-in stand-ins answer "not signed in" first); any other API is not found.
+// "guest" signs in the guest of the given ID, "auto" signs in again with a token it handed out (a token it does not
+// know, as after a restart, is answered with data without a user ID, which the client takes as no saved login). The
+// Facebook and Google logins never reach it (their sign-in stand-ins answer "not signed in" first); any other API is
+// not found.
 //   mono PublisherUserApi.exe [port]   (default 7910)
 using System;
 using System.Collections.Generic;
@@ -62,7 +64,7 @@ public sealed class PublisherUserApi
             {
                 string token = HttpListening.Field(body, "token");
                 lock (m_tokens) m_tokens.TryGetValue(token, out userId);
-                if (userId == null) { status = Unauthorized; answer = Failed("token not known, log in again"); }
+                if (userId == null) { status = Unauthorized; answer = NoLogin("token not known, log in again"); }
                 else answer = SignedIn(userId);
             }
             else
@@ -85,6 +87,12 @@ public sealed class PublisherUserApi
         string token = Guid.NewGuid().ToString("N");
         lock (m_tokens) m_tokens[token] = userId;
         return "{\"status\":\"Success\",\"code\":0,\"message\":\"signed in\",\"data\":{\"userId\":\"" + userId + "\",\"token\":\"" + token + "\"}}";
+    }
+
+    /// <summary>No saved login: the client reads every answer's body and an auto login's data with no user ID as that.</summary>
+    static string NoLogin(string message)
+    {
+        return "{\"status\":\"Failed\",\"code\":2000,\"message\":" + HttpListening.Quote(message) + ",\"data\":{}}";
     }
 
     static string Failed(string message)

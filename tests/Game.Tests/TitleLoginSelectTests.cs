@@ -12,7 +12,7 @@ public class TitleLoginSelectTests : System.IDisposable
     const string GuestNickname = "GuestPlayer";
 
     readonly eGameMode m_gameMode = StateManager.GameMode;
-    readonly PublisherUserApi m_userService = PublisherUserApi.Start(PublisherUserApi.DefaultPort);
+    PublisherUserApi m_userService = PublisherUserApi.Start(PublisherUserApi.DefaultPort);
     string m_guestId;
 
     [Fact]
@@ -61,6 +61,18 @@ public class TitleLoginSelectTests : System.IDisposable
         Assert.Equal(GuestNickname, Self.User_Instance.VIEW_NICKNAME);
         Assert.Equal(101, Self.User_Instance.SelectTreeIndex);
         Assert.Equal(101, LobbyCharacterTrigger.LOBBY_CHARACTER_TRIGGER.GetMainCharacterTreeIndex());
+
+        // The client ends (its publisher layer with it) and the user service is started again, which no longer knows the
+        // saved token: the next start's auto login finds no saved login, the title asks for a publisher, and the guest
+        // logs in again as himself.
+        typeof(FendeVio.User.BranovikUser).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        m_userService.Stop();
+        m_userService = PublisherUserApi.Start(PublisherUserApi.DefaultPort);
+        title = StartToTheTitle();
+        Assert.Equal(ePublisherState.START_SUCCESSED_NO_LOGIN, PublisherManager.Instance.PUBLISHER_STATE);
+        Click(BoxAfter(() => Click(OpenLoginSelect(title).transform.Find("Guest")), "Pf_Gui_MessageBox_OKCANCEL").transform.Find("OK"));
+        Assert.True(RunUntil(() => PublisherManager.Instance.PUBLISHER_STATE == ePublisherState.LOGIN_DONE, 5), "guest login again");
+        Assert.Equal(m_guestId, PublisherManager.Instance.GetPlayerID());
     }
 
     public void Dispose()

@@ -92,7 +92,7 @@ namespace FendeVio.User
                         GetToken(),
                         delegate (RequestResponse response)
                         {
-                            isLoggedIn = true;
+                            isLoggedIn = response.status == "Success";
                             data = response.data;
                             callback(new AutoLoginResult(response));
                         });
