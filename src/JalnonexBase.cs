@@ -255,6 +255,7 @@ public class GameEventTemplate
 /// One player's saved progress for one event template. Fields marked SerializeField are persisted.
 /// Start and end times are runtime-only.
 /// </summary>
+[Serializable]
 public class GameEventInstance : BaseData
 {
     [SerializeField]
@@ -553,6 +554,7 @@ public class GameEventInstance : BaseData
 /// Player event instances grouped by the type of their template. An instance whose template is
 /// unknown is never stored.
 /// </summary>
+[Serializable]
 public class GameEventInstanceManager : BaseInstanceManager
 {
     [SerializeField]

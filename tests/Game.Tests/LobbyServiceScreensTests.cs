@@ -259,6 +259,29 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.True(Self.GameEvent_Instance_manager.GetGameEvent(online).GET_REWARD);
         Click(book.transform.Find("Back"));
         Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "back in the lobby");
+
+        // After a Logout and his login, the book shows the step received, and its Get is refused: he owns the one reward's
+        // 10 crystals, in his post box.
+        Click(Lobby.transform.Find("Option"));
+        UI_Option_EventHandler options = WaitFor<UI_Option_EventHandler>("option screen");
+        Click(options.transform.Find("AccountTab"));
+        Click(options.transform.Find("Account/Logout"));
+        Assert.True(RunUntil(() => MainTitle_EventHandler.instance != null, 10), "title");
+        LogInWithoutPublisher(MainTitle_EventHandler.instance, PlayerId);
+        TouchTheTitle(MainTitle_EventHandler.instance);
+        HeroPanelTests.WaitForLobby();
+        Click(Lobby.transform.Find("Menu/MenuButton"));
+        Click(Lobby.transform.Find("Menu/AttendCheck"));
+        book = WaitFor<UI_Total_Attendance_EventHandler>("attendance after the login");
+        Click(book.GetComponentsInChildren<UI_Total_Attendance_Menu_EventHandler>()[1]);
+        page = book.transform.Find("Online");
+        Assert.True(page.Find("Step1/Received").gameObject.activeSelf);
+        Click(page.Find("Get"));
+        Assert.True(RunUntil(() => Self.DATA_SET.LastPacketResult == ePacketResult.PACKET_RESULT_INVALID_PACKET, 5), "the second take refused");
+        Assert.True(page.Find("Step1/Received").gameObject.activeSelf);
+        Assert.Single(Net.VIRTUAL_SERVER.DATA_BASE.PostBox_Instance.GetPostBoxList(), p => p.TITLE == "Online reward" && p.ITEM_TID == Crystal && p.ITEM_COUNT == 10);
+        Click(book.transform.Find("Back"));
+        Assert.True(RunUntil(() => Lobby.gameObject.activeInHierarchy, 5), "back in the lobby");
     }
 
     [Fact]
