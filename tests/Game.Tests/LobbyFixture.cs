@@ -213,12 +213,12 @@ public class LobbyFixture : IDisposable
         return tutorial;
     }
 
-    /// <summary>The publisher's announcement shows: its main tab opens the notice, whose text is returned; its close hands
-    /// the lobby back (the UI camera and the back key).</summary>
+    /// <summary>The publisher's announcement shows with its tabs (after a Logout, the Notice button loads it anew): its main
+    /// tab opens the notice, whose text is returned; its close hands the lobby back (the UI camera and the back key).</summary>
     public static string ReadTheAnnouncement()
     {
         FendeVio.Announcement announcement = WaitFor<FendeVio.Announcement>("announcement");
-        Assert.True(RunUntil(() => announcement.announcementMain.activeInHierarchy, 5), "announcement shown");
+        Assert.True(RunUntil(() => announcement.isInitializationDone && announcement.announcementMain.activeInHierarchy, 5), "announcement shown");
         Press(announcement.announcementMainTabs.transform.GetChild(0));
         string notice = announcement.announcementNoticeText.GetComponent<UnityEngine.UI.Text>().text;
         Press(announcement.announcementNotice.transform.Find("Base/Close"));
