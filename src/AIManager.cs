@@ -67,7 +67,9 @@ public class AIManager : BaseManager<AIManager>
 					continue;
 			}
 
-			float fRadius = ai.MOVE_COMPONENT.GetRadius();
+			float fRadius = 0.0f;
+			if (ai.MOVE_COMPONENT != null)
+				fRadius = ai.MOVE_COMPONENT.GetRadius();
 			float fDistance = Vector3.Distance(ai.SelfTransform.position, position);
 
 			// A unit at exactly the probed point is skipped, so the probing unit is never counted
