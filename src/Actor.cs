@@ -362,6 +362,7 @@ public class Actor : CacheObject
         SelfTransform.localScale = m_PrevScale; //transform.localScale도 리셋 해줌 마지막에 할당된 localScale 보장을 위해 m_prevScale에 대입해준다.
 
         m_fElapsedTime = 0.0f;
+        m_bCollision = false;
 
         _UpdatePositionCurveValue(0.0f);
         _UpdateRotationCurveValue(0.0f);
@@ -583,7 +584,6 @@ public class Actor : CacheObject
     /// </summary>
     private void _UpdateUVValue(float fTimeValue)
     {
-        if (m_b_UVSelfLooping == false) return;
         if (m_Mesh == null) return;
         if (m_Mesh.isReadable == false) return;
 
@@ -659,7 +659,7 @@ public class Actor : CacheObject
     private bool _UVLoopCheck()
     {
         if (m_b_UVSelfLooping == false) return false;
-        if (m_Mesh == null) return false;
+        if (m_Mesh == null || m_Mesh.isReadable == false) return false;
 
         listUVData.Clear();
         for (int i = 0; i < m_arrUVValue.Length; ++i)
