@@ -21,8 +21,8 @@ public class AdventureData
    
 
     /// <summary>
-    /// Every array element is stored under the same key, so a second element, or a key that is
-    /// already loaded, makes Dictionary.Add throw.
+    /// Every array element is stored under the same key, so a later element, or a reload of a key
+    /// already loaded, replaces the earlier entry.
     /// </summary>
     public bool LoadAdventureData(SimpleJSON.JSONNode nodeData,string key)
     {
@@ -37,7 +37,7 @@ public class AdventureData
 
             temp.nOpenCondition = JSONDataStruct.GetDataInt(data, eAdventureDataProperty.OPEN_CONDITION.ToString());
             temp.AdventureTable = JSONDataStruct.GetDataString(data, eAdventureDataProperty.ADVENTURE_TABLE.ToString());
-            m_listData.Add(key, temp);
+            m_listData[key] = temp;
         }
         return true;
     }
