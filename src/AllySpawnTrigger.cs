@@ -38,6 +38,7 @@ public class AllySpawnTrigger : HavanaTrigger {
   public override void InitTrigger() {
     base.InitTrigger();
     m_SpawnCharacter.Clear();
+    m_AllCharacterHP = 0.0f;
     Transform child = null;
     for(int i=0; i < SelfTransform.childCount; i++) {
       child = SelfTransform.GetChild(i);
