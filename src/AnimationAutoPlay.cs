@@ -21,8 +21,8 @@ public class AnimationAutoPlay : MonoBehaviour
     // Use this for initialization
     void OnEnable ( )
     {
-        // An empty or unset list leaves every flag false, so Update returns early through no
-        // branch and simply idles.
+        // An empty or unset list leaves every flag false, so Update returns early and simply
+        // idles.
         if ( m_arrAnimationInfo == null || m_arrAnimationInfo.Length == 0 )
             return;
 
@@ -102,6 +102,9 @@ public class AnimationAutoPlay : MonoBehaviour
     }
     void Update ( )
     {
+        if ( m_arrAnimationInfo == null || m_arrAnimationInfo.Length == 0 )
+            return;
+
         // Once the sequence has ended: when looping, it restarts from entry 0 after the first
         // entry's delay; otherwise it stays idle or is destroyed.
         if ( m_bEnd )
