@@ -133,6 +133,7 @@ public class ArenaHistoryInstanceManager : BaseInstanceManager
         if (30 <= m_listHistory.Count)
         {
             addHistoryInstance = this.GetLastHistory();
+            this.CHANGE_DATA = true;
             if (null == addHistoryInstance)
             {
                 addHistoryInstance = historyInstance;
@@ -156,7 +157,7 @@ public class ArenaHistoryInstanceManager : BaseInstanceManager
         else
         {
             addHistoryInstance = historyInstance;
-            // CHANGE_DATA is set only on this branch; the recycling branch does not set it.
+            // CHANGE_DATA is set on this branch and on the recycling branch.
             this.CHANGE_DATA = true;
         }
 
@@ -189,7 +190,8 @@ public class ArenaHistoryInstanceManager : BaseInstanceManager
             // 3. 공격전에서 승리했음
             if (strEnemyUUID == data.EnemyData.ArenaUUID
                 && eArenaHistoryType.DEFENCE == data.HistoryType
-                && eArenaBattleResult.FAILED == data.SelfData.BattleResult)
+                && eArenaBattleResult.FAILED == data.SelfData.BattleResult
+                && eArenaBattleResult.FAILED != arenaHistoryInstance.SelfData.BattleResult)
                 data.SelfData.BattleResult = eArenaBattleResult.NOT_REVANGEABLE;
         }
     }
