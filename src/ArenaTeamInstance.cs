@@ -370,6 +370,7 @@ public class ArenaTeamInstance : BaseData, IComparable<ArenaTeamInstance>
                 case eCharacterCategory.E_CHARACTER_CATEGORY_MAIN:
                     mainCharacter = ListTeamDetailInfo[i];
                     listMaincharacterskill = ListTeamDetailInfo[i].ListSkillTreeInfo;
+                    aiType = eAIType.E_AI_TYPE_MAIN_CHARACTER_CONTENTS;
                     arrResultObject[i] = BaseManager<HaObjectManager>.Instance.MakeCharacter(mainCharacter.CharacterInfo, teamType,
                                                                                 position,
                                                                                 Quaternion.identity,
@@ -377,8 +378,8 @@ public class ArenaTeamInstance : BaseData, IComparable<ArenaTeamInstance>
                      break;
                 case eCharacterCategory.E_CHARACTER_CATEGORY_SUB:
                     listsubCharacter.Add(ListTeamDetailInfo[i]);
-                    // aiType is never set back, so once a sub or tower has been seen, a main
-                    // character later in the list is also spawned with no AI.
+                    // Sub characters and towers are spawned with no AI; the main case sets the
+                    // main character AI type again before spawning.
                     aiType = eAIType.E_AI_TYPE_NONE;
                     arrResultObject[i] = BaseManager<HaObjectManager>.Instance.MakeCharacter(ListTeamDetailInfo[i].CharacterInfo, teamType,
                                                                                 position,
