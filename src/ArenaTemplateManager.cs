@@ -257,7 +257,7 @@ public class ArenaTemplateManager : BaseManager<ArenaTemplateManager>
 			m_UISpriteInfo.REWARD_POPUP_TOOLTIP_1			= child[ArenaPVPUISpriteInfo.REWARD_POPUP_TOOLTIP_1.ToString("F")];
 			m_UISpriteInfo.REWARD_POPUP_TOOLTIP_2			= child[ArenaPVPUISpriteInfo.REWARD_POPUP_TOOLTIP_2.ToString("F")];
 
-			m_UISpriteInfo.ATTACK_TEAM_INFO_TITLE			= child[ArenaPVPUISpriteInfo.ARENA_ATTACK_TEAM_INFO_ICON.ToString("F")];
+			m_UISpriteInfo.ATTACK_TEAM_INFO_TITLE			= child[ArenaPVPUISpriteInfo.ATTACK_TEAM_INFO_TITLE.ToString("F")];
 			m_UISpriteInfo.DEFENCE_TEAM_INFO_TITLE			= child[ArenaPVPUISpriteInfo.DEFENCE_TEAM_INFO_TITLE.ToString("F")];
 
 			m_UISpriteInfo.ATTACK_TEAM_FORMATION			= child[ArenaPVPUISpriteInfo.ATTACK_TEAM_FORMATION.ToString("F")];
