@@ -164,8 +164,8 @@ public class BaseAI : BaseObject
             GameCharacter targetObject = m_baseObject.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET) as GameCharacter;
             GameCharacter ForcedTargetObject = m_baseObject.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_FORCED_TARGET) as GameCharacter;
             
-            // A valid forced target is read once and then cleared on the HaObject, so it steers
-            // only this attack. The local copy is still used below.
+            // An invalid forced target is cleared on the HaObject and dropped here; a valid one
+            // keeps steering attacks until it becomes invalid.
             if(ForcedTargetObject != null && CheckInvalidTarget(ForcedTargetObject) == false)
             {                
                 HaObject forcedHaObject = null;
@@ -181,6 +181,7 @@ public class BaseAI : BaseObject
                 {
                     forcedHaObject.FORCED_TARGET = null;
                 }              
+                ForcedTargetObject = null;
             }
 
             // A stored target that is dead, rushing or deactivated is dropped here so the search
