@@ -327,8 +327,9 @@ public class BaseGuideMissionGridItem : BaseScrollItem {
 		
 		if( BaseManager<ShortCutManager>.Instance.IsConditionCheck( pShortCutData ) == false )
 		{
-			// The message is only a warning. The shortcut is still followed afterwards.
+			// The message is shown and the shortcut is not followed.
 			BaseManager<UIManager>.Instance.ShowVolatilePopup(BaseManager<StringTable>.Instance.GetString("STRING_SHORTCUT_NOT_ENOUGH_CONDITION"));
+			return;
 		}
 
 		BaseManager<UIManager>.Instance.Next();

@@ -198,10 +198,11 @@ public class UI_OwnMissionGridItem : BaseMissionInfoGridItem
 			return ;
 		}
 		 
-		// A failed condition only shows a notice; the shortcut still runs afterwards.
+		// A failed condition shows a notice and the shortcut is not followed.
 		if(BaseManager<ShortCutManager>.Instance.IsConditionCheck(pShortCutData) == false)
 		{
 			BaseManager<UIManager>.Instance.ShowVolatilePopup(BaseManager<StringTable>.Instance.GetString("STRING_SHORTCUT_NOT_ENOUGH_CONDITION"));
+			return;
 		}
 		
 		BaseManager<UIManager>.Instance.Next();
