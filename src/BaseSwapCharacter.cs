@@ -622,7 +622,7 @@ public class BaseSwapCharacter : BaseObject
 		BaseObject[] subArray	= GetSubCharacter();
 		if( subArray != null )
 		{
-			// Survivors and their passives are gathered first because every slot is cleared during
+			// Survivors and their passives are gathered first because every slot is cleared after
 			// the scan and then refilled from these lists.
 			List<BaseObject>			listSubObject	= new List<BaseObject>();
 			List<CampPassive>			listCamp		= new List<CampPassive>();
@@ -656,13 +656,13 @@ public class BaseSwapCharacter : BaseObject
 						{
 							listCamp.Add( GetCampPassive(nColumn, nRow) );
 						}
-						subArray[i] = null;
 					}
 				}
 			}
 			
 			if( bRemove == true )
 			{
+				Array.Clear(subArray, 0, subArray.Length);
 				for(int i = 0; i < listSubObject.Count; ++i)
 				{
 					subArray[i] = listSubObject[i] as GameCharacter;
