@@ -144,7 +144,12 @@ public class BaseTutorial : CacheObject
 
 	public bool ShowNextTooltip()
 	{
-		return ShowTooltip(m_nCurrentTooltipIndex + 1);
+		bool shown = ShowTooltip(m_nCurrentTooltipIndex + 1);
+		if (!shown)
+		{
+			m_bEndTooltip = true;
+		}
+		return shown;
 	}
 
 	public bool ShowTooltip(int nIndex)
@@ -183,9 +188,9 @@ public class BaseTutorial : CacheObject
 		{
 			m_TooltipObject.SetActive(show);
 		}
-		// Set to whether the first tooltip was shown, so a tooltip-end step ends at once when any
+		// Set when no tooltip could be shown, so a tooltip-end step ends at once only when no
 		// tooltip exists.
-		m_bEndTooltip = show;
+		m_bEndTooltip = !show;
 	}
 
 	public void HideTooltip()
@@ -286,6 +291,7 @@ public class BaseTutorial : CacheObject
 
 	public virtual void OnClickEvent()
 	{
+		m_bClick = true;
 		if (m_ClickEvent != null)
 		{
 			m_ClickEvent.Execute();
