@@ -278,14 +278,8 @@ public abstract class BaseWorldBossRankingManager<T> : BaseRankingManager<T, str
         int count = 0;
         // count advances only for entries of this episode and grade. A frame is yielded at each
         // multiple of 10000 so a large reset is spread over frames.
-        foreach (var inst in m_dicWorldBossInstance.Values)
+        foreach (var inst in new List<WorldBossInstance>(m_dicWorldBossInstance.Values))
         {
-            if (count % 10000 == 0)
-            {
-                ProcessingReset = false;
-                yield return null;
-            }
-
             if (inst == null)
                 continue;
 
@@ -300,7 +294,7 @@ public abstract class BaseWorldBossRankingManager<T> : BaseRankingManager<T, str
                 // 게임서버일경우 랭킹아쿼리가 db에 박히게 된다.
                 if (!HavanaGlobal.SERVER_MODE)
                 {
-                    var rankingInfo = m_rankingTree.GetUserRanking(RankID, inst.UUID);
+                    var rankingInfo = m_rankingTree.GetUserRanking(RankID, inst.User_UUID);
                     inst.SetRankStatistics(rankingInfo.Position, GetMaxUserCount(RankID));
                 }
 
@@ -313,6 +307,12 @@ public abstract class BaseWorldBossRankingManager<T> : BaseRankingManager<T, str
             }
 
             ++count;
+
+            if (count % 10000 == 0)
+            {
+                ProcessingReset = false;
+                yield return null;
+            }
 
             // Only changed entries are queued for saving.
             if (inst.FreshData)
