@@ -57,7 +57,8 @@ public class BattleTutorialCharacterMoveState : BaseBattleTutorialTriggerState
 
 		// Ending here means that with unlock at start the step finishes on its first update and
 		// does not wait for the move.
-		m_bEnd = true;
+		if (m_bUnLockOnInit == true)
+			m_bEnd = true;
 
 		return true;
 	}
