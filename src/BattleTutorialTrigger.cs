@@ -50,7 +50,7 @@ public class BattleTutorialTrigger : HavanaTrigger {
 
       // Before a state is playing, its start is gated by PlayCheck; once started it is updated
       // each frame until EndCheck passes.
-      if(m_CurrentState.m_State.IsPlay() == false) {
+      if(m_CurrentState.m_State == null || m_CurrentState.m_State.IsPlay() == false) {
         if(PlayCheck() == false) {
           return eHavanaTriggerUpdateResult.E_HAVANA_TRIGGER_UPDATE_RESULT_WAIT;
         }
@@ -139,7 +139,7 @@ public class BattleTutorialTrigger : HavanaTrigger {
   }
 
   public bool IsCurrentStateTutorialPlay() {
-    if(m_CurrentState == null) return false;
+    if(m_CurrentState == null || m_CurrentState.m_State == null) return false;
     return m_CurrentState.m_State.IsPlay();
   }
 
