@@ -292,7 +292,7 @@ public class BoardManager : BaseManager<BoardManager>
             data.Value.Remove(baseBoard);
 
             SpawnPool spawnPool = _GetSpawnPool(baseBoard.GetBoardType());
-            if (spawnPool != null)
+            if (spawnPool != null && _GetPrefab(baseBoard.GetBoardType()) != null)
             {
                 // IsSpawned guards against despawning an instance the pool has already taken back,
                 // for example one recycled by the FIFO limit.
@@ -303,8 +303,8 @@ public class BoardManager : BaseManager<BoardManager>
             }
             else
             {
-                // With no pool, boards were created by NGUITools.AddChild, so destroying them is
-                // the only way to release them.
+                // With no pool or no pooled prefab for the type, boards were created by
+                // NGUITools.AddChild, so destroying them is the only way to release them.
                 Destroy(baseBoard.SelfObject);
             }
         }
@@ -637,7 +637,7 @@ public class BoardManager : BaseManager<BoardManager>
             arrList.Remove(baseBoard);
 
             SpawnPool spawnPool = _GetSpawnPool(baseBoard.GetBoardType());
-            if (spawnPool != null)
+            if (spawnPool != null && _GetPrefab(baseBoard.GetBoardType()) != null)
             {
                 if (spawnPool.IsSpawned(baseBoard.SelfTransform))
                 {
@@ -682,7 +682,7 @@ public class BoardManager : BaseManager<BoardManager>
 
                 arrList.Remove(removeBoard);
                 SpawnPool spawnPool = _GetSpawnPool(removeBoard.GetBoardType());
-                if (spawnPool != null)
+                if (spawnPool != null && _GetPrefab(removeBoard.GetBoardType()) != null)
                 {
                     if (spawnPool.IsSpawned(removeBoard.SelfTransform))
                     {
@@ -709,7 +709,7 @@ public class BoardManager : BaseManager<BoardManager>
             }
 
             SpawnPool spawnPool = _GetSpawnPool(baseBoard.GetBoardType());
-            if (spawnPool != null)
+            if (spawnPool != null && _GetPrefab(baseBoard.GetBoardType()) != null)
             {
                 if (spawnPool.IsSpawned(baseBoard.SelfTransform))
                 {
@@ -740,7 +740,7 @@ public class BoardManager : BaseManager<BoardManager>
                 }
 
                 SpawnPool spawnPool = _GetSpawnPool(baseBoard.GetBoardType());
-                if (spawnPool != null)
+                if (spawnPool != null && _GetPrefab(baseBoard.GetBoardType()) != null)
                 {
                     if (spawnPool.IsSpawned(baseBoard.SelfTransform))
                     {
@@ -840,7 +840,7 @@ public class BoardManager : BaseManager<BoardManager>
 
                 arrList.Remove(removeBoard);
                 SpawnPool spawnPool = _GetSpawnPool(removeBoard.GetBoardType());
-                if (spawnPool != null)
+                if (spawnPool != null && _GetPrefab(removeBoard.GetBoardType()) != null)
                 {
                     if (spawnPool.IsSpawned(removeBoard.SelfTransform))
                     {
