@@ -147,6 +147,9 @@ public class BoosterInstance : BaseInstanceManager
             if (bsItem.Value.BoosterTemplate == null)
                 continue;
 
+            if (bsItem.Value.AddTime == 0)
+                continue;
+
             if (bsItem.Value.BoosterTemplate.CATEGORY == _boosterTemplate.CATEGORY &&
                 bsItem.Value.BoosterTemplate.BoosterEffect != _boosterTemplate.BoosterEffect)
             {
