@@ -86,7 +86,8 @@ public class BoosterManager : BaseManager<BoosterManager>
         AssetBundleLoadAssetOperation request = AssetBundleManager.LoadAssetAsync("prefab_etc", strboosterIconName, typeof(GameObject));
         if (request == null)
         {
-            // Returning early here skips the LOAD_COUNT decrement, so the count stays raised.
+            // Returning early here lowers LOAD_COUNT first, so load tracking does not wait.
+            LOAD_COUNT--;
             yield break;
         }
 
