@@ -196,12 +196,8 @@ public class BossEvent : CacheObject
         }
 
         BaseSwapCharacter mySwapCharacter = BaseManager<SwapCharacterManager>.Instance.GetMainSwap(UserManager.Instance.SELF_LOGIN_ID);
-        // With no main swap for the logged-in user, the method returns early and the game GUI
-        // stays hidden.
-        if (mySwapCharacter == null)
-            return;
-
-        BaseObject myCharObject = mySwapCharacter.GetCurrentSwapCharacter();
+        // With no main swap for the logged-in user, the controller's default restore is used.
+        BaseObject myCharObject = (mySwapCharacter != null) ? mySwapCharacter.GetCurrentSwapCharacter() : null;
         // The camera is restored through the character only if this event took over the camera;
         // otherwise the controller's default restore is used.
         if (myCharObject != null && bchangecam == true)
