@@ -71,6 +71,11 @@ public class BotLoginState : BotBaseState
         m_owner.Wait();
     }
 
+    void OnDestroy()
+    {
+        Lobby.OnConnected -= uLobby_OnConnected;
+    }
+
     public override void StartState()
     {
         NextAction = eTCP_MessageType.ECHO;
