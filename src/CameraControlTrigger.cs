@@ -41,6 +41,7 @@ public class CameraControlTrigger : HavanaTrigger {
     base.InitTrigger();
     m_startIndex = 0;
     m_nowIndex = 0;
+    m_fElapsedTime = 0.0f;
     m_bStart = true;
   }
   public override eHavanaTriggerUpdateResult UpdateTrigger() {
