@@ -693,13 +693,13 @@ public class CameraController : CacheObject
 		}
 		else if (m_AnimationPositionTransform != null)
         {
-			CameraTransform.position = Vector3.Slerp(CameraTransform.position, m_AnimationPositionTransform.position, Time.unscaledTime * 10);
+			CameraTransform.position = Vector3.Slerp(CameraTransform.position, m_AnimationPositionTransform.position, Time.unscaledDeltaTime * 10);
 
             if (m_AnimationTargetTransform != null)
             {
 				Vector3 targetPos = m_AnimationTargetTransform.position - CameraTransform.position;
 				targetPos.Normalize();
-				CameraTransform.forward = Vector3.Slerp(CameraTransform.forward, targetPos, Time.unscaledTime * 10);
+				CameraTransform.forward = Vector3.Slerp(CameraTransform.forward, targetPos, Time.unscaledDeltaTime * 10);
 			}
             else
             {
@@ -1021,18 +1021,13 @@ public class CameraController : CacheObject
 						continue;
 					}
 
-					renderer = obstacle.Key.GetComponent<Renderer>();
-
-					if (renderer != null)
+					for (int i = 0; i < obstacle.Value.Count; i++)
 					{
-						for (int i = 0; i < renderer.materials.Length; i++)
-						{
-							renderer.materials[i].shader = obstacle.Value[i].m_prevShader;
+						obstacle.Value[i].m_Material.shader = obstacle.Value[i].m_prevShader;
 
-							if (obstacle.Value[i].m_bHaveColor == true)
-							{
-								renderer.materials[i].SetColor(HavanaGlobal.GetShaderPropertyID("_Color"), obstacle.Value[i].m_prevColor);
-							}
+						if (obstacle.Value[i].m_bHaveColor == true)
+						{
+							obstacle.Value[i].m_Material.SetColor(HavanaGlobal.GetShaderPropertyID("_Color"), obstacle.Value[i].m_prevColor);
 						}
 					}
 				}
@@ -1910,7 +1905,7 @@ public class CameraController : CacheObject
 
 			float increaseTime = 0.0f;
 
-			while (increaseTime < m_FadeTime)
+			while (increaseTime < 1.0f)
 			{
 				increaseTime += (Time.deltaTime / m_FadeTime);
 
@@ -1955,7 +1950,7 @@ public class CameraController : CacheObject
 
 			float increaseTime = 0.0f;
 
-			while (increaseTime < m_FadeTime)
+			while (increaseTime < 1.0f)
 			{
 				increaseTime += (Time.deltaTime / m_FadeTime);
 
@@ -1996,7 +1991,7 @@ public class CameraController : CacheObject
 
 			float increaseTime = 0.0f;
 
-			while (increaseTime < m_FadeTime)
+			while (increaseTime < 1.0f)
 			{
 				increaseTime += (Time.deltaTime / m_FadeTime);
 
@@ -2030,7 +2025,7 @@ public class CameraController : CacheObject
 
 			float increaseTime = 0.0f;
 
-			while (increaseTime < m_FadeTime)
+			while (increaseTime < 1.0f)
 			{
 				increaseTime += (Time.deltaTime / m_FadeTime);
 
@@ -2063,7 +2058,7 @@ public class CameraController : CacheObject
 
 			float increaseTime = 0.0f;
 
-			while (increaseTime < fadeTime)
+			while (increaseTime < 1.0f)
 			{
 				increaseTime += (Time.deltaTime / fadeTime);
 
@@ -2097,7 +2092,7 @@ public class CameraController : CacheObject
 
 			float increaseTime = 0.0f;
 
-			while (increaseTime < fadeTime)
+			while (increaseTime < 1.0f)
 			{
 				increaseTime += (Time.deltaTime / fadeTime);
 
@@ -2264,7 +2259,7 @@ public class CameraController : CacheObject
 
 		if (SubCamera != null)
 		{
-			SubCamera.cullingMask &= 1 << (LayerMask.NameToLayer("Tutorial"));
+			SubCamera.cullingMask &= ~(1 << (LayerMask.NameToLayer("Tutorial")));
 		}
 
 		BaseManager<CharacterManager>.Instance.ChangeLayerCharacterList("Character");
