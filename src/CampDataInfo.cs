@@ -356,8 +356,8 @@ public class CampDataInfo : BaseData
 
 
     /// <summary>
-    /// Only -1 counts as empty here, and only the first ATTACK_SUB_CHARACTER_MAX_COUNT slots are
-    /// checked. Slots holding 0 therefore count as filled.
+    /// Both -1 and 0 count as empty here, and only the first ATTACK_SUB_CHARACTER_MAX_COUNT slots
+    /// are checked.
     /// </summary>
     public bool IsSubTreeFull()
     {
@@ -367,14 +367,14 @@ public class CampDataInfo : BaseData
 
         for (int i = 0; i < HavanaGlobal.ATTACK_SUB_CHARACTER_MAX_COUNT; i++)
         {
-            if (subSlots[i] == -1)
+            if (subSlots[i] == -1 || subSlots[i] == 0)
                 return false;
         }
         return true;
     }
 
     /// <summary>
-    /// Writes -1, not the 0 that other methods treat as empty, into the live array. It skips the
+    /// Writes 0, the value other methods treat as empty, into the live array. It skips the
     /// sort, and nSlot is not range-checked.
     /// </summary>
     public void DeleteTreeIndex(int nSlot)
@@ -383,7 +383,7 @@ public class CampDataInfo : BaseData
         if (subSlots == null)
             return;
 
-        subSlots[nSlot] = -1;
+        subSlots[nSlot] = 0;
         MODIFIER = true;
 
     }
@@ -590,13 +590,15 @@ public class CampDataInfo : BaseData
                 continue;
 
             CharacterInstanceData instanceData = BaseManager<UserManager>.Instance.GetSelf_Temp().Character_Instance.GetCharacterData(_mainUUID);
+            if (instanceData == null)
+                continue;
             // From here on, world-boss mains use the contents AI; sub characters below reset to no
             // AI.
             if (this.CampIndex == eCampIndexType.CAMP_INDEX_WORLD_BOSS_1)
                 aiType = eAIType.E_AI_TYPE_MAIN_CHARACTER_CONTENTS;
 
             // The spawn position is placed far away, presumably until the swap step places the
-            // characters. instanceData is dereferenced after this call without a null check.
+            // characters. instanceData was checked for null above.
             arrResultHaObject[i] = BaseManager<HaObjectManager>.Instance.MakeCharacter(instanceData, eHavanaTeamType.E_TEAM_PLAYER, new Vector3(100000, 100000, 100000), Quaternion.identity, aiType);
             instanceData.BackUpExp();
             nSw.Check("4_" +i);
@@ -719,15 +721,18 @@ public class CampDataInfo : BaseData
                 continue;
 
             CharacterInstanceData instanceData = BaseManager<UserManager>.Instance.GetSelf_Temp().Character_Instance.GetCharacterData(mainUUID);
+            if (instanceData == null)
+                continue;
 
             HaObjectResult result = BaseManager<HaObjectManager>.Instance.MakeCharacter(instanceData, teamType, position, Quaternion.identity, aiType);
             // Each main is awaited before the next is requested, so loads here are sequential. The
-            // loop waits on m_Data, not m_bComplete, so a load that never yields an object keeps
-            // it waiting.
-            while(result.m_Data == null)
+            // loop waits on m_bComplete, and a load that yields no object is skipped.
+            while(result.m_bComplete == false)
             {
                 yield return new WaitForEndOfFrame();
             }
+            if (result.m_Data == null)
+                continue;
 
             HaObject haObject = result.m_Data;
 
@@ -1019,7 +1024,7 @@ public class CampDataInfo : BaseData
     /// <summary>
     /// Only the leader (index 0) is compared, not the full main list. Sub and tower arrays are
     /// compared up to the other object's lengths, so this object's arrays must be at least as long.
-    /// An empty main list in the other object returns false.
+    /// An empty main list in either object returns false.
     /// </summary>
     public bool CompareCampData(CampDataInfo _compareDataInfo)
     {
@@ -1029,7 +1034,7 @@ public class CampDataInfo : BaseData
 
         if (list != null && this.m_listMainCharacterTreeIndex != null)
         {
-            if (list.Count < 1)
+            if (list.Count < 1 || this.m_listMainCharacterTreeIndex.Count < 1)
                 return false;
 
             if (list[0] != null && this.m_listMainCharacterTreeIndex[0] != null)
