@@ -73,6 +73,8 @@ public class CharacterDieProcess : CacheObject
             if (ren == null)
                 continue;
 
+            listMaterial.Clear();
+
             // Renderer.materials hands back instance copies, which are what DestroyImmediate
             // removes below when bDestroyMetarial is true.
             Material[] arrMetarial = ren.materials;
@@ -94,9 +96,9 @@ public class CharacterDieProcess : CacheObject
                 if (texture == null)
                     continue;
 
-                // Every slot points at the same shared dissolve material, so each assignment
-                // overwrites mainTexture and _Noise set for earlier slots.
-                arrMetarial[m] = m_DissolveMaterial;
+                // Each slot gets its own copy of the dissolve material, so mainTexture and _Noise
+                // stay per slot and the shared asset is left untouched.
+                arrMetarial[m] = new Material(m_DissolveMaterial);
 
                 arrMetarial[m].mainTexture = texture;
 
@@ -107,8 +109,8 @@ public class CharacterDieProcess : CacheObject
 
             arrMetarial = null;
 
-            // listMaterial is never cleared, so each renderer receives the dissolve slots of all
-            // earlier renderers as well as its own.
+            // listMaterial is cleared per renderer, so each renderer receives only its own
+            // dissolve slots.
             ren.materials = listMaterial.ToArray();
         }
 
