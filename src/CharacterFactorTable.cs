@@ -628,7 +628,8 @@ public class CharacterFactorTable
 	public void WorldBossChangeLevel(int nWave)
 	{
 		RecalcStatus();
-		GrowTemplateData data = GrowTable.Get(GROW_TABLE_ID).Get(1, 0);
+		GrowTemplateData data = new GrowTemplateData();
+		data.SetValue(GrowTable.Get(GROW_TABLE_ID).Get(1, 0));
 		
 		float value = data.GetValue(eGrowStatusType.CHA_DAMAGE) * Mathf.Pow(1.6f, nWave);
 		float value2 = data.GetValue(eGrowStatusType.CHA_DEFENSE) * Mathf.Pow(1.25f, nWave);
@@ -636,6 +637,7 @@ public class CharacterFactorTable
 		data.SetValue(eGrowStatusType.CHA_DAMAGE, value);
 		data.SetValue(eGrowStatusType.CHA_DEFENSE, value2);
 		
+		DefaultStatus = data;
 		m_bChanged = true;
 	}
 
