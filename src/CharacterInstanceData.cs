@@ -964,6 +964,8 @@ public class CharacterInstanceData : BaseData
                         // clears this queue.
                         ListDeleteItemInfo.Add(eachItem.UUID);
 
+                        eachItem.ItemState = eItemInstanceState.E_ITEM_INSTANCE_STATE_NONE;
+
                         // temp 가 생성되지 않으면 지워지지 않기 때문에 강제로 modifier를 true 해준다.
                         this.SetModifier(true);
                         eachItem.SetModifier(true);
@@ -1124,9 +1126,10 @@ public class CharacterInstanceData : BaseData
         // 이미 invenItem이 포함되어있다면 true 리턴
         if (IsValidItem(itemInstance))
         {
-            // A rune that is already equipped keeps its place in the list. Its RUNE_SLOT is
-            // reassigned from the currently free slots.
-            itemInstance.RUNE_SLOT = GetEquipItemRuneSlot(itemInstance);
+            // A rune that is already equipped keeps its place in the list and its RUNE_SLOT.
+            // Only a missing slot (0) is taken from the currently free slots.
+            if (itemInstance.RUNE_SLOT == 0)
+                itemInstance.RUNE_SLOT = GetEquipItemRuneSlot(itemInstance);
             return true;
         }
 
