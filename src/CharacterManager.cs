@@ -718,6 +718,7 @@ public class CharacterManager : BaseManager<CharacterManager>
             // character list.
             RemoveCharacter(gameCharacter, true);
         }
+        m_listDeleteCharacter.Clear();
     }
     void LoadCharacterAnimationEffect(JSONNode root)
     {
@@ -1654,11 +1655,11 @@ public class CharacterManager : BaseManager<CharacterManager>
 
         for (int i = 0; i < LIST_ORDER.Count; i++)
         {
-            // The order functions are looked up by position in the list. The first one that
-            // returns a character ends the search.
-            if (m_GetMultiTarget_Order[i] != null)
+            // The order functions are looked up by the order value at each position. The first
+            // one that returns a character ends the search.
+            if (m_GetMultiTarget_Order[LIST_ORDER[i]] != null)
             {
-                TargetObject = m_GetMultiTarget_Order[i](_selfObject, _targetInfoData);
+                TargetObject = m_GetMultiTarget_Order[LIST_ORDER[i]](_selfObject, _targetInfoData);
             }
 
             if( TargetObject != null)
@@ -1767,9 +1768,9 @@ public class CharacterManager : BaseManager<CharacterManager>
 
         for (int i = 0; i < listSoldierType.Count;i++)
         {
-            if (m_GetMultiTarget_SoldierType[i] != null)
+            if (m_GetMultiTarget_SoldierType[listSoldierType[i]] != null)
             {
-                TargetObject = m_GetMultiTarget_SoldierType[i](listTargetGroup);
+                TargetObject = m_GetMultiTarget_SoldierType[listSoldierType[i]](listTargetGroup);
             }
 
             if (TargetObject != null)
