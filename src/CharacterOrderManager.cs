@@ -348,7 +348,7 @@ public class CharacterOrderManager : CacheObject
             _ActiveSelectUI(0, false);
         }
 
-        GameCharacter[] arrSub = SWAP_CHARACTER.GetSubCharacter();
+        GameCharacter[] arrSub = SWAP_CHARACTER != null ? SWAP_CHARACTER.GetSubCharacter() : null;
         if (arrSub == null)
         {
             return;
