@@ -87,7 +87,7 @@ public class CharacterOrder_UI : CacheObject
         //notice isLive Character
         if (m_characterData.ObjectState == eBaseObjectState.E_OBJECT_STATE_DIE)
         {
-            bDie = false;
+            bDie = true;
         }
 
         //if type is MasterOrder
