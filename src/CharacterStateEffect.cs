@@ -117,9 +117,12 @@ public class CharacterStateEffect : MonoBehaviour {
             }
 
             Transform boneTransform = etcData.ListBoneTransfrom[n];
+            if (boneTransform == null) {
+                continue;
+            }
             GameObject originalEffect = etcData.ListStateEffect[n]; 
             bool bWorld = etcData.ListWorld[n];            //월드 좌표계.
-            // The stored bone is not null-checked here, and spawned clones are not returned, so
+            // Entries without a stored bone are skipped; spawned clones are not returned, so
             // they cannot be passed to Restore.
             boneTransform = targetHaObject.GetBone(boneTransform.name); 
             if (originalEffect != null)
