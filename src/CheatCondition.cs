@@ -196,7 +196,7 @@ public partial class CheatCondition
 		}
 
 		// The handler's result is what gets logged and returned.
-		bool bSucceeded = s_Delegate[cheatCode].Invoke(userUUID, args, cheatCondition);
+		bool bSucceeded = s_Delegate[cheatCode].Invoke(userUUID, args, condition);
 
 		LogCheat(cheatCode, userUUID, args, bSucceeded);
 		return bSucceeded;
