@@ -9,7 +9,7 @@ public class ClickDifferentObjectSetDisable : MonoBehaviour
 	{	
 		if (m_ButtonObject != null)
 		{
-			if (UICamera.selectedObject.name != gameObject.name && UICamera.selectedObject.name != m_ButtonObject.name)
+			if (UICamera.selectedObject == null || (UICamera.selectedObject.name != gameObject.name && UICamera.selectedObject.name != m_ButtonObject.name))
 			{
 				UIToggle toggle = m_ButtonObject.GetComponent<UIToggle> ();
 				if (toggle != null) 
@@ -24,7 +24,7 @@ public class ClickDifferentObjectSetDisable : MonoBehaviour
 		}
 		else 
 		{
-			if (UICamera.selectedObject.name != gameObject.name)
+			if (UICamera.selectedObject == null || UICamera.selectedObject.name != gameObject.name)
 				gameObject.SetActive (false);
 		}
 	}
