@@ -328,6 +328,7 @@ public class ClientBodyMaker
 
                     jsonBody03.Add("POSITION", subCharacterPosition.ToString());
                     jsonBody03.Add("ROTATE", subCharacterRotation.ToString());
+                    jsonSubCharacterArray.Add(jsonBody03);
                 }
 
                 jsonBody02.Add("SUB_CHARACTER", jsonSubCharacterArray);
