@@ -1045,11 +1045,6 @@ public class ClientGuildManager : BaseManager<ClientGuildManager>
                     onFinishConfirm();
             }
         );
-
-        // The callback runs once right away and again when the response arrives, so a caller gets
-        // it twice.
-        if (onFinishConfirm != null)
-            onFinishConfirm();
     }
 
     /// <summary> 스킬 레벨업 액션 </summary>
