@@ -10,6 +10,7 @@ public class CombatUIAnimationEvent : StateMachineBehaviour {
 	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         m_endCheck = animator.GetComponent<CombatUIEndCheck>();
+        bComplete = false;
         if (m_endCheck != null)
         {
             m_endCheck.ChangeState(eCombatUIEndCheckState.E_COMBAT_UI_ENDCHECK_RUNNING);
@@ -18,7 +19,7 @@ public class CombatUIAnimationEvent : StateMachineBehaviour {
 
 	override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        // bComplete is never reset, so END is reported at most once for this behaviour instance.
+        // bComplete is reset on each state entry, so END is reported at most once per entry.
         if (bComplete)
             return;
 
