@@ -351,6 +351,22 @@ public class CommonAgentDatabaseManager : BaseManager<CommonAgentDatabaseManager
 		}
 
 		NetClient client = m_listNetClient[m_nLastSendIndex].netClient;
+		if (client.ConnectionStatus != NetConnectionStatus.Connected) {
+			stCommonGameBucketResult pending;
+			bool removed;
+			lock (m_requestDic) {
+				removed = m_requestDic.TryGetValue(bucket.BucketID, out pending) && m_requestDic.Remove(bucket.BucketID);
+			}
+			if (removed) {
+				if (null != pending.RESULT_ACTION && null != pending.RESULT_ACTION.Target) {
+					lock (m_listComplete) {
+						m_listComplete.Add(pending);
+					}
+				}
+				bucket.ReleaseBucketID();
+			}
+			return;
+		}
 		NetOutgoingMessage message = client.CreateMessage(jsonString);
 		client.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
     }
@@ -442,6 +458,9 @@ public class CommonAgentDatabaseManager : BaseManager<CommonAgentDatabaseManager
     /// </summary>
     void FixedUpdate()
     {
+        if (null == m_listNetClient)
+            return;
+
         for (int i = 0; i < m_listNetClient.Count; i++)
         {
             RelayServerConnectData data = m_listNetClient[i];
