@@ -69,14 +69,17 @@ public class CommonDatabaseManager : BaseManager<CommonDatabaseManager>
     /// </summary>
     public int AssignGameDatabase()
     {
-        // ElementAt follows the dictionary's enumeration order, so the rotation is over entry
-        // position, not over sorted shard index.
-        int nDBIndex = m_gameDatabaseInfoDic.ElementAt(m_currentDBIndexOrder).Key;
-        m_currentDBIndexOrder += 1;
-        if(m_gameDatabaseInfoDic.Count <= m_currentDBIndexOrder)
-            m_currentDBIndexOrder = 0;
+        lock (m_gameDatabaseInfoDic)
+        {
+            // ElementAt follows the dictionary's enumeration order, so the rotation is over entry
+            // position, not over sorted shard index.
+            int nDBIndex = m_gameDatabaseInfoDic.ElementAt(m_currentDBIndexOrder).Key;
+            m_currentDBIndexOrder += 1;
+            if(m_gameDatabaseInfoDic.Count <= m_currentDBIndexOrder)
+                m_currentDBIndexOrder = 0;
 
-        return nDBIndex;
+            return nDBIndex;
+        }
     }
 
     private void Process(string procedureName, Dictionary<string, object> parameterDic, CommonDBBucket commonDBBucket, ExecuteResultCallback resultCallback, System.Action<CommonDBBucket> completeFunc, bool bUseResultParameter)
@@ -143,10 +146,10 @@ public class CommonDatabaseManager : BaseManager<CommonDatabaseManager>
                     using (dataReader)
                     {
                         List<List<object[]>> resultValueList = GetResultValueList(dataReader);
+                        dataReader.Close();
+
                         if(resultCallback != null)
                             resultCallback(resultValueList, dataReader.RecordsAffected, commonDBBucket, (resultParameter == null ? (true) : Convert.ToBoolean(resultParameter.Value)));
-
-                        dataReader.Close();
                     }
 
                     command.Dispose();
@@ -250,6 +253,7 @@ public class CommonDatabaseManager : BaseManager<CommonDatabaseManager>
         if (gameDBInfoList == null || gameDBInfoList.Count == 0)
             return;
 
+        lock (m_gameDatabaseInfoDic)
         try
         {
             foreach (var item in gameDBInfoList)
