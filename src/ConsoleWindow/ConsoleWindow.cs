@@ -42,6 +42,7 @@ namespace ConsoleWindow
         #endregion
 
         private float m_alpha = 1f;
+        private bool m_wasShaking = false;
 
         public enum ConsoleLogType
         {
@@ -145,10 +146,12 @@ namespace ConsoleWindow
 
             if (m_shakeToOpen)
             {
-                // Checked every frame, so a shake that lasts several frames toggles once per
-                // frame.
-                if (Input.acceleration.sqrMagnitude > m_shakeAcceleration)
+                // Checked every frame, but a shake that lasts several frames toggles only once,
+                // when it starts.
+                bool shaking = Input.acceleration.sqrMagnitude > m_shakeAcceleration;
+                if (shaking && !m_wasShaking)
                     Toggle();
+                m_wasShaking = shaking;
             }
         }
 
