@@ -29,7 +29,7 @@ namespace ConsoleWindow
             if (!condition)
             {
                 if (null != message)
-                    return;
+                    throw new Exception(message.ToString());
 
                 throw new Exception();
             }
