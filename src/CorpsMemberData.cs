@@ -101,6 +101,12 @@ public class CorpsMemberData : BaseData
                     break;
                 }
             }
+
+            // 빈 슬롯이 없어서 추가되지 않았다
+            if (Array.IndexOf(m_arrMembers, subUUID) < 0)
+            {
+                return false;
+            }
         }
         else
         {
