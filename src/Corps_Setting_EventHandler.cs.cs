@@ -92,6 +92,24 @@ public class Corps_Setting_EventHandler : MonoBehaviour {
             return;
 
         m_dicBatchSubCharacter.Remove(type);
+
+        switch (type)
+        {
+            case SUB_TYPE.SUB_TYPE_ATTACK_ONE:
+                m_AttackSubOneSprite.spriteName = string.Empty;
+                break;
+            case SUB_TYPE.SUB_TYPE_ATTACK_TWO:
+                m_AttackSubTwoSprite.spriteName = string.Empty;
+                break;
+            case SUB_TYPE.SUB_TYPE_SUPPORT_ONE:
+                m_SupportSubOneSprite.spriteName = string.Empty;
+                break;
+            case SUB_TYPE.SUB_TYPE_SUPPORT_TWO:
+                m_SupportSubTwoSprite.spriteName = string.Empty;
+                break;
+            default:
+                break;
+        }
     }
 
     public void SetMainCharacter(string strMainUUID)
