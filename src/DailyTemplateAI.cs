@@ -344,6 +344,20 @@ public class DailyTemplateAI : BaseAI
         int nTagHash = Animator.StringToHash("SKILL");
         while (nTagHash != ani.GetCurrentAnimatorStateInfo(0).tagHash)
         {
+            eAiStateType retState = CheckInvalidSelf(m_baseObject);
+            if (retState == eAiStateType.E_AI_STATE_TYPE_DIE)
+            {
+                AddNextAI(eAIStatus.E_AI_STATUS_DIE);
+                m_bUpdate = false;
+                yield break;
+            }
+            else if (retState == eAiStateType.E_AI_STATE_TYPE_CROWD)
+            {
+                AddNextAI(eAIStatus.E_AI_STATUS_CROWD_CONTROL);
+                m_bUpdate = false;
+                yield break;
+            }
+
             yield return new WaitForEndOfFrame();
         }
 
