@@ -49,10 +49,11 @@ public class DataLoader : BaseLoader
         StateManager.GameMode = eGameMode.E_GAME_MODE_CLIENT;
 
 		StateManager stageManager = StateManager.Instance;
-        // stageManager is read only once before the loop, so a null value is never re-read here.
+        // stageManager is re-read each frame until the instance exists.
         while (stageManager == null)
         {
             yield return null;
+            stageManager = StateManager.Instance;
         }
 		StringTable.Instance.FastLoadPacketResultString();
 
