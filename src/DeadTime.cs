@@ -229,7 +229,7 @@ class DeadTime : CacheObject
             for (int i = 0; i < m_arrParticle.Length; ++i)
             {
                 if (m_arrParticle[i] == null) continue;
-                m_arrParticle[i].Simulate(Time.unscaledTime, true, false);
+                m_arrParticle[i].Simulate(Time.unscaledDeltaTime, true, false);
             }
         }
 

@@ -85,7 +85,7 @@ namespace UnityEngine
         public void Pause(bool withChildren) { Each(withChildren, p => p.m_paused = p.m_startedAt >= 0f); }
         public void Clear() { }
         public void Clear(bool withChildren) { }
-        public void Simulate(float t, bool withChildren, bool restart) { Each(withChildren, p => { p.m_startedAt = Time.time - t; p.m_paused = true; }); }
+        public void Simulate(float t, bool withChildren, bool restart) { Each(withChildren, p => { p.m_startedAt = (restart || p.m_startedAt < 0f ? Time.time : p.m_startedAt) - t; p.m_paused = true; }); }
 
         internal override void ResetForClone()
         {
