@@ -110,9 +110,8 @@ public class DeckSetting_MasterSocialSkillGridItem_EventHandler : CacheObject
             return;
         }
 
-        if (m_MasterSocialSkillInfoPopUp != null)
+        if (m_MasterSocialSkillInfoPopUp != null && m_SkillDataNode != null)
         {
-            // Assumes Refresh has loaded a skill; .Value throws on a null SkillDataSet?.
             string title = m_SkillDataNode.Value.NAME;
 
             // Stays -1 when no instance has the SOCIAL_SKILL_1 tag; the last match wins otherwise.
