@@ -271,11 +271,14 @@ public class DefaultPublisher : IPublisher
 		// request.
 		bool bFacebookunlink = true;
 		bool bGoogleunlink = true;
+		int nPending = 1;
+		Action report = null;
 
 		if (string.IsNullOrEmpty(BaseManager<PublisherManager>.Instance.FaceBookID) == false)
 		{
 			// The unlink runs as a coroutine, so its callback that may clear the flag normally
-			// fires after the check further down.
+			// fires after this method returns; the result is reported once every unlink has answered.
+			nPending++;
 			Coroutiner.StartCoroutine(BranovikUser.Instance.FacebookUnlink((FacebookUnlinkResult result) =>
 				{
 					// "Warn" is logged and treated as a failed unlink, the same as any status
@@ -297,12 +300,15 @@ public class DefaultPublisher : IPublisher
 						Debug.ForceLogError("Facebook Unlink Failed\n" + result.message);
 						bFacebookunlink = false;
 					}
+					if (--nPending == 0)
+						report();
 				}
 			));
 		}
 
 		if (string.IsNullOrEmpty(BaseManager<PublisherManager>.Instance.GoogleID) == false)
 		{
+			nPending++;
 			Coroutiner.StartCoroutine(BranovikUser.Instance.GoogleUnlink((GoogleUnlinkResult result) =>
 				{
 					if (result.status == "Success" || result.status == "Warn")
@@ -323,12 +329,15 @@ public class DefaultPublisher : IPublisher
 						Debug.ForceLogError("Google Unlink Failed\n" + result.message);
 						bGoogleunlink = false;
 					}
+					if (--nPending == 0)
+						report();
 				}
 			));
 		}
 
-		// Evaluated right after the coroutines are started, so it reflects the flags at that
-		// moment and not necessarily the unlink results.
+		// Evaluated once every started unlink has called back, so it reflects the unlink results.
+		report = () =>
+		{
 		if (bFacebookunlink == true && bGoogleunlink == true )
 		{
 			if(cbMethod != null)
@@ -339,6 +348,9 @@ public class DefaultPublisher : IPublisher
 			if(cbMethod != null)
 				cbMethod(ePublisherResult.FAILED);
 		}
+		};
+		if (--nPending == 0)
+			report();
 	}
 
 	// 유저센터 연결
