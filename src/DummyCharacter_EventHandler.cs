@@ -49,6 +49,7 @@ public class DummyCharacter_EventHandler : MonoBehaviour
     void OnDisable()
     {
         Debug.ForceLogError("dummy handler disabled");
+        processingFlag = false;
     }
 
     void OnDestroy()
