@@ -74,6 +74,12 @@ public class EffectPoolManager : BaseManager<EffectPoolManager> {
             prefabPool.limitInstances = true;
             prefabPool.limitAmount = nCount;
             prefabPool.limitFIFO = true;
+            m_EffectSpawnPool.CreatePrefabPool(prefabPool);
+            if (actionAfterInstanceEachTransform != null) {
+                foreach (Transform instance in prefabPool.despawned) {
+                    actionAfterInstanceEachTransform(instance);
+                }
+            }
         }
         catch (System.Exception)
         {

@@ -168,6 +168,9 @@ namespace PathologicalGames
             prefabGO = prefab != null ? prefab.gameObject : null;
         }
 
+        /// <summary>The clones parked in the pool, ready to spawn.</summary>
+        public List<Transform> despawned { get { return new List<Transform>(m_despawned); } }
+
         internal int totalCount { get { return m_spawned.Count + m_despawned.Count; } }
 
         internal void PreloadInstances()
