@@ -231,6 +231,7 @@ public class EmergenceRaidInstance : BaseData
         }
 
         m_UUID = JSONDataStruct.GetDataString(dicData, "UUID");
+        m_userUUID = m_UUID;
         m_lLastDiscoverTimeTicks = JSONDataStruct.GetDataLong(dicData, "LAST_DISCOVERY_TIME");
         m_lNextResetLevelTimeTicks = JSONDataStruct.GetDataLong(dicData, "NEXT_RESET_LEVEL_TIME");
 
