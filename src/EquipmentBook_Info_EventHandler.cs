@@ -79,8 +79,8 @@ public class EquipmentBook_Info_Eventhandler : CacheObject
         public UI_Hero_ItemSet_EventHandler itemSetEventHandler;
 
         /// <summary>
-        /// A null template or list hides the panel; a missing set ID or set template returns
-        /// without changing visibility, so it keeps its previous state.
+        /// A null template or list, a missing set ID or a missing set template hides the
+        /// panel.
         /// </summary>
         public void UpdateItemSetEventHandler(EquipItemTemplate equipItemTemplate, List<EquipItemTemplate> setItemList, int currentCharacterTreeIndex)
         {
@@ -92,11 +92,17 @@ public class EquipmentBook_Info_Eventhandler : CacheObject
 
             string setID = equipItemTemplate.SetID;
             if (string.IsNullOrEmpty(setID))
+            {
+                itemSetEventHandler.SelfObject.SetActive(false);
                 return;
+            }
 
             SetItemTemplate setItemTmepalte = BaseManager<SetItemManager>.Instance.GetSetItemTemplate(setID);
             if (setItemTmepalte == null)
+            {
+                itemSetEventHandler.SelfObject.SetActive(false);
                 return;
+            }
 
             itemSetEventHandler.SelfObject.SetActive(true);
             // Builds a throwaway character wearing every set piece at maximum ability, so the
@@ -128,11 +134,17 @@ public class EquipmentBook_Info_Eventhandler : CacheObject
 
             string setID = equipItemTemplate.SetID;
             if (string.IsNullOrEmpty(setID))
+            {
+                itemSetEventHandler.SelfObject.SetActive(false);
                 return;
+            }
 
             SetItemTemplate setItemTmepalte = BaseManager<SetItemManager>.Instance.GetSetItemTemplate(setID);
             if (setItemTmepalte == null)
+            {
+                itemSetEventHandler.SelfObject.SetActive(false);
                 return;
+            }
 
             itemSetEventHandler.SelfObject.SetActive(true);
             CharacterInstanceData temps = new CharacterInstanceData();
