@@ -123,7 +123,15 @@ public class ErrorReporter : BaseManager<ErrorReporter>
             string deviceSpec = StringUtils.Append(new string[] { UnityEngine.SystemInfo.deviceModel, " # ", UnityEngine.SystemInfo.deviceName });
             m_logFile.WriteLine(deviceSpec);
 
-            SendDebugToServer();
+            try
+            {
+                SendDebugToServer();
+            }
+            catch (Exception e)
+            {
+                // Kept out of the Unity log so a failed upload cannot start another upload.
+                m_logFile.WriteLine(e.ToString());
+            }
             // Outside the editor an exception also calls SomethingReallyBadHappened after the
             // upload.
             if (!UnityEngine.Application.isEditor)
