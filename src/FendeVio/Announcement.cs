@@ -118,11 +118,10 @@ namespace FendeVio {
                 if (Mathf.Abs(dragAmount) < swipeThrustHold) {
                     lerpTimer = 0;
                 }
+                canSwipe = false;
             }
 
-            // This indexes element 0 unconditionally, so a configuration with no banners throws
-            // here every frame.
-            if (introImages[0] != null) {
+            if (introImages.Length > 0 && introImages[0] != null) {
                 if ((int)screenPosition != introImages[0].anchoredPosition.x) {
                     for (int i = 0; i < introImages.Length; i++) {
                         // Each banner is spaced one window width plus the gap apart. For example,
@@ -180,7 +179,9 @@ namespace FendeVio {
             // the "(Clone)" suffix.
             bulletSelected.name = announcementMainCarouselBulletCurrent;
             bulletSelected.transform.SetParent(announcementMainBullets.transform, false);
-            bulletSelected.GetComponent<RectTransform>().anchoredPosition = bulletRect[0].anchoredPosition;
+            if (bulletRect.Length > 0) {
+                bulletSelected.GetComponent<RectTransform>().anchoredPosition = bulletRect[0].anchoredPosition;
+            }
 
             yield return StartCoroutine(LoadPrefabAsync(prefabsBundleName, announcementMainTabPrefab));
 
@@ -236,7 +237,9 @@ namespace FendeVio {
                 introImages[i].anchoredPosition = new Vector2((wide + spaceBetweenProfileImages) * i, 0f);
             }
             //set bullet
-            GameObject.Find("AnnouncementMain/Base/Body/Carousel/Bullets/" + announcementMainCarouselBulletCurrent).GetComponent<RectTransform>().anchoredPosition = bulletRect[pageCount].anchoredPosition;
+            if (bulletRect.Length > 0) {
+                GameObject.Find("AnnouncementMain/Base/Body/Carousel/Bullets/" + announcementMainCarouselBulletCurrent).GetComponent<RectTransform>().anchoredPosition = bulletRect[pageCount].anchoredPosition;
+            }
         }
 
         public void AnnouncementMainClose() {
@@ -334,7 +337,7 @@ namespace FendeVio {
             GameObject temp = GameObject.Find("AnnouncementMain/Base/Body/Carousel/Bullets/" + announcementMainCarouselBulletCurrent);
             // Find returns null if the carousel is inactive. In that case the bullet is skipped
             // and the page still changes.
-            if (temp) {
+            if (temp && bulletRect.Length > 0) {
                 temp.GetComponent<RectTransform>().anchoredPosition = bulletRect[pageCount].anchoredPosition;
             }
         }
