@@ -57,22 +57,23 @@ namespace FendeVio.Social
 					// pile up in one string.
 					facebookLoginResponse.error = facebookLoginResponse.error + "| Login Error: " + loginResult.Error;
 					result.status = Enum.Status.Error;
+					result.process = (Enum.FacebookProcess)2;
 				}
 				else if (FB.IsLoggedIn)
 				{
-					// Every field read below must be present in the result dictionary. A field the
-					// user has not shared makes the indexer throw.
+					// A field the user has not shared, or that is absent from the result
+					// dictionary, is left null.
 					FB.API("/me?fields=id,email,first_name,last_name,name,name_format,short_name", HttpMethod.GET, delegate(IGraphResult fieldResult)
 					{
 						if (fieldResult.Error == null)
 						{
-							result.facebookUser.facebookId = fieldResult.ResultDictionary["id"].ToString();
-							result.facebookUser.email = fieldResult.ResultDictionary["email"].ToString();
-							result.facebookUser.firstName = fieldResult.ResultDictionary["first_name"].ToString();
-							result.facebookUser.lastName = fieldResult.ResultDictionary["last_name"].ToString();
-							result.facebookUser.name = fieldResult.ResultDictionary["name"].ToString();
-							result.facebookUser.nameFormat = fieldResult.ResultDictionary["name_format"].ToString();
-							result.facebookUser.shortName = fieldResult.ResultDictionary["short_name"].ToString();
+							result.facebookUser.facebookId = BranovikFacebook.GetField(fieldResult.ResultDictionary, "id");
+							result.facebookUser.email = BranovikFacebook.GetField(fieldResult.ResultDictionary, "email");
+							result.facebookUser.firstName = BranovikFacebook.GetField(fieldResult.ResultDictionary, "first_name");
+							result.facebookUser.lastName = BranovikFacebook.GetField(fieldResult.ResultDictionary, "last_name");
+							result.facebookUser.name = BranovikFacebook.GetField(fieldResult.ResultDictionary, "name");
+							result.facebookUser.nameFormat = BranovikFacebook.GetField(fieldResult.ResultDictionary, "name_format");
+							result.facebookUser.shortName = BranovikFacebook.GetField(fieldResult.ResultDictionary, "short_name");
 							result.message = "Facebook logged in successfully";
 						}
 						else
@@ -104,6 +105,7 @@ namespace FendeVio.Social
 				{
 					result.message = "User canceled login";
 					result.status = Enum.Status.Canceled;
+					result.process = (Enum.FacebookProcess)2;
 				}
 			});
 			// Two is the number of Graph callbacks above, not an enum value.
@@ -335,6 +337,16 @@ namespace FendeVio.Social
 			dictionary["fb_content_id"] = contentId;
 			dictionary["fb_currency"] = currency;
 			FB.LogAppEvent("fb_mobile_purchase_cancelled", null, dictionary);
+		}
+
+		private static string GetField(IDictionary<string, object> dictionary, string key)
+		{
+			object value;
+			if (dictionary != null && dictionary.TryGetValue(key, out value) && value != null)
+			{
+				return value.ToString();
+			}
+			return null;
 		}
 
 		private static void InitCallback()

@@ -164,16 +164,20 @@ namespace FendeVio.User
             IEnumerator enumerator = BranovikFacebook.Login(
                 delegate (FacebookLoginResponse response)
                 {
-                    if (string.IsNullOrEmpty(response.error))
-                    {
-                        facebookResult.facebookLoginResponse = response;
-                    }
+                    facebookResult.facebookLoginResponse = response;
                 });
 
             yield return enumerator;
             while (enumerator.MoveNext())
             {
                 yield return new WaitForEndOfFrame();
+            }
+
+            // A failed or cancelled Facebook login is answered as it is, with no request to the user API.
+            if (facebookResult.facebookLoginResponse.status == Social.Enum.Status.Error || facebookResult.facebookLoginResponse.status == Social.Enum.Status.Canceled)
+            {
+                callback(facebookResult);
+                yield break;
             }
 
             IEnumerator enumeratorApi = Request.FacebookLogin(
@@ -228,16 +232,20 @@ namespace FendeVio.User
             IEnumerator enumerator = BranovikFacebook.Login(
                 delegate (FacebookLoginResponse response)
                 {
-                    if (string.IsNullOrEmpty(response.error))
-                    {
-                        facebookResult.facebookLoginResponse = response;
-                    }
+                    facebookResult.facebookLoginResponse = response;
                 });
 
             yield return enumerator;
             while (enumerator.MoveNext())
             {
                 yield return new WaitForEndOfFrame();
+            }
+
+            // A failed or cancelled Facebook login is answered as it is, with no request to the user API.
+            if (facebookResult.facebookLoginResponse.status == Social.Enum.Status.Error || facebookResult.facebookLoginResponse.status == Social.Enum.Status.Canceled)
+            {
+                callback(facebookResult);
+                yield break;
             }
 
             IEnumerator enumeratorApi = Request.FacebookLink(
