@@ -223,7 +223,10 @@ namespace FendeVio.UI
                 placeholder.fontSize = source.placeholder.size;
                 // The placeholder reuses the main text colour at alpha 128, so it appears at
                 // roughly half opacity.
-                placeholder.color = ColorFromHex(source.text.color, 128);
+                if (source.text != null)
+                {
+                    placeholder.color = ColorFromHex(source.text.color, 128);
+                }
                 placeholder.text = source.placeholder.desc;
             }
             if (source.text != null)
