@@ -1,5 +1,6 @@
 namespace FendeVio.User.Model
 {
+    [System.Serializable]
     public class Request
     {
         public string deviceId;
