@@ -37,8 +37,9 @@ public class GUI_GoldDungeon_MessageAnimation : BaseUIAnimation
 			if (m_fAngerMessageElpasedTime >= m_AngerMessageLifeTime)
 			{
 				m_fAngerMessageElpasedTime = 0.0f;
-				// bAngerTimecheck stays true after hiding, so the timer keeps running whenever the
-				// clock is on.
+				// bAngerTimecheck is cleared after hiding, so the timer stops until the next anger
+				// message.
+				bAngerTimecheck = false;
 				Hide();
 			}
 		}
@@ -50,6 +51,7 @@ public class GUI_GoldDungeon_MessageAnimation : BaseUIAnimation
 			if (m_Animator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1.0f)
 			{
 				_ChangeAniState(0);
+				bStunTimecheck = false;
 				Hide();
 			}
 		}
