@@ -160,7 +160,7 @@ public class GachaShopManager : BaseManager<GachaShopManager>
 	}
 
 	/// <summary>
-	/// Orders by UI_POSITION_INDEX ascending. Equal indexes return -1 in both directions, so their
+	/// Orders by UI_POSITION_INDEX ascending. Equal indexes compare as equal, so their
 	/// relative order is not fixed.
 	/// </summary>
 	private int SortComparer(GachaShopData data1, GachaShopData data2)
@@ -171,7 +171,10 @@ public class GachaShopManager : BaseManager<GachaShopManager>
 		if (data1.UI_POSITION_INDEX > data2.UI_POSITION_INDEX)
 			return 1;
 
-		return -1;
+		if (data1.UI_POSITION_INDEX < data2.UI_POSITION_INDEX)
+			return -1;
+
+		return 0;
 	}
 
 	public string GetMilageMissionId()
