@@ -386,9 +386,12 @@ public class GameCharacter : BaseObject
 	private void OnCollisionEnter(Collision collision) {
 		foreach (ContactPoint contact in collision.contacts) {
 		}
-		if (collision.relativeVelocity.magnitude > 2)
-			GetComponent<AudioSource>().Play();
-		Physics.IgnoreLayerCollision(LayerMask.NameToLayer(""), LayerMask.NameToLayer(""));
+		AudioSource audioSource = GetComponent<AudioSource>();
+		if (collision.relativeVelocity.magnitude > 2 && audioSource != null)
+			audioSource.Play();
+		int nLayer = LayerMask.NameToLayer("");
+		if (nLayer >= 0)
+			Physics.IgnoreLayerCollision(nLayer, nLayer);
 	}
 
 	public int		GetSkillCount() { return m_nSkillDataCount; }
@@ -1359,7 +1362,7 @@ public class GameCharacter : BaseObject
 						}
 					}
 
-					return 0;
+					return 0.0f;
 				}
 
 			case eCustomDataType.E_CUSTOM_DATA_TYPE_ATTACK_RANGE:
@@ -2196,9 +2199,9 @@ public class GameCharacter : BaseObject
 
 	public void SetSpecial( int nIndex, int nSpecialAttack )
 	{
-		// The tag is built from the running counter, not from nIndex. For example, the first
-		// special gets "SPECIAL_ATTACK_0" and the second gets "SPECIAL_ATTACK_1".
-		string tagIndex = StringUtils.Append( new string[] { "SPECIAL_ATTACK_"  , m_nSpecialAttackDataCount.ToString(string.Empty) } );
+		// The tag is built from nIndex. For example, index 0 gets "SPECIAL_ATTACK_0" and
+		// index 1 gets "SPECIAL_ATTACK_1".
+		string tagIndex = StringUtils.Append( new string[] { "SPECIAL_ATTACK_"  , nIndex.ToString(string.Empty) } );
 
 		SkillInstance	targetinstance = GetSpecialSkillByTag( tagIndex );
 		if ( targetinstance != null )
