@@ -203,7 +203,7 @@ public class GameDatabaseManager : BaseManager<GameDatabaseManager>, IGameDataba
     
     void FixedUpdate()
     {
-        for(int i = 0; i < m_listNetClient.Count; i++)
+        for(int i = 0; m_listNetClient != null && i < m_listNetClient.Count; i++)
         {
             RelayServerConnectData data = m_listNetClient[i];
             if(data == null)
@@ -408,16 +408,16 @@ public class GameDatabaseManager : BaseManager<GameDatabaseManager>, IGameDataba
 
     public void Send(GameDBBucket bucket, byte[] data, int length)
     {
-        // The whole array is decoded as UTF-8. A null or empty array sends nothing.
+        // The first length bytes are decoded as UTF-8. A null or empty array sends nothing.
         if (bucket == null || data == null || 0 >= data.Length)
             return;
-        string jsonString = System.Text.Encoding.UTF8.GetString(data);
+        string jsonString = System.Text.Encoding.UTF8.GetString(data, 0, length);
         Send(bucket, jsonString);
     }
 
     public void Send(GameDBBucket bucket, string jsonString)
     {
-        if (bucket == null || string.IsNullOrEmpty(jsonString))
+        if (bucket == null || string.IsNullOrEmpty(jsonString) || m_listNetClient == null || m_listNetClient.Count == 0)
             return;
 
         // The bucket is registered before the message goes out, so a response that arrives
@@ -450,7 +450,12 @@ public class GameDatabaseManager : BaseManager<GameDatabaseManager>, IGameDataba
         
         NetClient netClient = m_listNetClient[m_nLastSendIndex].netClient;
         NetOutgoingMessage msg = netClient.CreateMessage(jsonString);
-        netClient.SendMessage(msg, NetDeliveryMethod.ReliableOrdered);
+        NetSendResult sendResult = netClient.SendMessage(msg, NetDeliveryMethod.ReliableOrdered);
+        if (sendResult == NetSendResult.FailedNotConnected)
+        {
+            lock (m_requestDic)
+                m_requestDic.Remove(bucket.BucketID);
+        }
     }
 
     private GameDBBucket GetRequestBucket(byte[] data, int offset, int length)
@@ -1106,9 +1111,8 @@ public class GameDatabaseManager : BaseManager<GameDatabaseManager>, IGameDataba
         if (bucket == null)
             return null;
 
-        // The key carries the nickname prefixed with the type name. The add and get calls pass the
-        // bare nickname.
-        string key = GetBucketKey(eDataBucketType.EmergenceRaidReward, nickName);
+        // The key is the bare nickname, as in the add and get calls.
+        string key = nickName;
         return bucket.Delete(CommunityDBIndex, key, string.Empty, string.Empty, eRedisStoreType.List);
     }
 

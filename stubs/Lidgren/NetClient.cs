@@ -23,6 +23,8 @@ namespace Lidgren.Network
 
     public enum NetDeliveryMethod { ReliableOrdered }
 
+    public enum NetSendResult { Sent, FailedNotConnected }
+
     public class NetPeerConfiguration
     {
         public NetPeerConfiguration(string appIdentifier) { }
@@ -185,16 +187,17 @@ namespace Lidgren.Network
             return connection;
         }
 
-        public void SendMessage(NetOutgoingMessage message, NetDeliveryMethod method)
+        public NetSendResult SendMessage(NetOutgoingMessage message, NetDeliveryMethod method)
         {
             Socket socket = m_socket;
-            if (socket == null || ConnectionStatus != NetConnectionStatus.Connected) return;
+            if (socket == null || ConnectionStatus != NetConnectionStatus.Connected) return NetSendResult.FailedNotConnected;
             byte[] payload = message.m_data.ToArray();
             var frame = new byte[payload.Length + 4];
             BitConverter.GetBytes(payload.Length).CopyTo(frame, 0);
             Buffer.BlockCopy(payload, 0, frame, 4, payload.Length);
             try { lock (m_sendLock) socket.Send(frame); }
-            catch (Exception) { try { socket.Close(); } catch (Exception) { } }
+            catch (Exception) { try { socket.Close(); } catch (Exception) { } return NetSendResult.FailedNotConnected; }
+            return NetSendResult.Sent;
         }
 
         /// <summary>Disconnects from the server and stops the peer.</summary>
