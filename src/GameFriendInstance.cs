@@ -266,7 +266,11 @@ public class GameFriendInstance : BaseData
 		else
 		{
 			// 보낼 수 없는 상태라면 초기화 시간이 지났는지 확인, 초기화 됐다면 보낼 수 있도록 정보 갱신
-			if (DateTime.Now.Date.AddHours(FriendSettings.FRIEND_FUNCTION_RESET_TIME).Ticks > LastSendGiftDayTicks)
+			DateTime now = DateTime.Now;
+			DateTime resetTime = now.Date.AddHours(FriendSettings.FRIEND_FUNCTION_RESET_TIME);
+			if (now < resetTime)
+				resetTime = resetTime.AddDays(-1);
+			if (resetTime.Ticks > LastSendGiftDayTicks)
 			{
 				IsSendableGift = true;
 			}

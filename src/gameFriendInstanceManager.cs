@@ -201,14 +201,17 @@ public class GameFriendInstanceManager : BaseInstanceManager
         }
     }
     /// <summary>
-    /// The reset point is today's local date at FRIEND_FUNCTION_RESET_TIME hours. For example, with
-    /// 5 it is today at 05:00. The counters and the gift-sent set reset when that point is later
-    /// than the stored one. The stored value then equals that point, so later calls on the same day
-    /// return false.
+    /// The reset point is the last local FRIEND_FUNCTION_RESET_TIME hour that has passed. For
+    /// example, with 5 it is today at 05:00, or yesterday at 05:00 before then. The counters and the
+    /// gift-sent set reset when that point is later than the stored one. The stored value then
+    /// equals that point, so later calls before the next reset return false.
     /// </summary>
     public bool CheckAndUpdateLimit()
     {
-        Int64 FRIEND_FUNCTION_RESET_DATE = DateTime.Now.Date.AddHours((double)FriendSettings.FRIEND_FUNCTION_RESET_TIME).Ticks;
+        DateTime resetTime = DateTime.Now.Date.AddHours((double)FriendSettings.FRIEND_FUNCTION_RESET_TIME);
+        if (DateTime.Now < resetTime)
+            resetTime = resetTime.AddDays(-1);
+        Int64 FRIEND_FUNCTION_RESET_DATE = resetTime.Ticks;
         if (FRIEND_FUNCTION_RESET_DATE > LastFriendLimitResetDate)
         {
             SendRequestCount = 0;
