@@ -1072,6 +1072,8 @@ public class GameGUI : CacheObject
 
     protected virtual void Update()
     {
+        UpdateSocialFog();
+
         if (m_bStartEffect == false)
         {
             fstartelapsedtime += Time.smoothDeltaTime;
