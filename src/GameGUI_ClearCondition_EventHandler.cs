@@ -53,7 +53,7 @@ public class GameGUI_ClearCondition_EventHandler : MonoBehaviour {
                 }
                 // Markers light from the end of the list backward. With 3 markers and 2 conditions
                 // met, indices 2 and 1 turn on and index 0 stays off.
-                for (int i = m_ClearConditionObject.Count - 1; i > ClearConditionCount-1; i--) {
+                for (int i = m_ClearConditionObject.Count - 1; i > m_ClearConditionObject.Count - ClearConditionCount - 1; i--) {
                     if (m_ClearConditionObject[i] == null)
                         continue;
 
