@@ -146,7 +146,8 @@ public class GameGUI_GoldDungeon : CacheObject {
 
         // The rate is signed, so a lower total counts down. Going from 100 to 300 with a 0.5
         // second duration gives a rate of 400 per second.
-        m_delta = (m_nTotalGold - oldGold) / m_fduration;
+        if (m_nTotalGold != oldGold)
+            m_delta = (m_nTotalGold - oldGold) / m_fduration;
 
         // Each call starts another coroutine. The early exit in the coroutine covers only the case
         // where the count has already reached the target.
