@@ -252,7 +252,14 @@ public partial class GameLogManager : BaseManager<GameLogManager>, IGameLogManag
 	{
 		AsyncResult result = (AsyncResult)ar;
 		AsyncProcessEventHandler del = (AsyncProcessEventHandler)result.AsyncDelegate;
-		del.EndInvoke(ar);
+		try
+		{
+			del.EndInvoke(ar);
+		}
+		catch (Exception e)
+		{
+			Debug.LogError("GameLog batch insert failed : " + e);
+		}
 	}
 	#endregion
 
