@@ -80,6 +80,6 @@ public class GameLogQueryStringBuilder
     public string GetQueryString()
     {
         if (InsertCount == 0) { return string.Empty; }
-        return ReplaceLastComma(m_queryStringBuilder, ";");
+        return ReplaceLastComma(new StringBuilder(m_queryStringBuilder.ToString()), ";");
     }
 }
