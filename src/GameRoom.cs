@@ -105,6 +105,7 @@ public class GameRoom
 				}
 
 				m_dicPacketData.Remove(user.NETWORK_PLAYER.id.ToString());
+				m_dicReady.Remove(user.USER_UUID);
 				m_dicPacketSpawnData.Remove(user.NETWORK_PLAYER.id.ToString());
 
 				m_listJoinUser.Remove(user);
@@ -113,7 +114,7 @@ public class GameRoom
 			}
 		}
 
-		_ChangeHostUser();
+		CheckHostUser();
 
 		SendRoomSearchAll();
 
