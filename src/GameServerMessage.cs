@@ -254,7 +254,7 @@ public class GameServerMessage : uLink.MonoBehaviour
         {
             base.networkView.RPC("ReceivedGameMessage", RPCMode.Server, new object[]
             {
-                PacketSequence,
+                gamePacketData.SequenceNum,
                 messageType,
                 strMessage
             });
