@@ -410,6 +410,9 @@ public class GameSetting : BaseManager<GameSetting>
             }
         }
 
+        if (data == null)
+            return string.Empty;
+
         string strResult = (string)data["STAGE_PROPERTY_ICON"];
         return strResult;
     }
@@ -427,6 +430,9 @@ public class GameSetting : BaseManager<GameSetting>
                 return Color.white;
             }
         }
+
+        if (data == null)
+            return Color.white;
 
         JSONVector3 vData = data["FONT_COLOR"].AsVector3;
         // The file stores channels as 0–255. Example: 255,128,0 becomes (1, 0.502, 0) with alpha
@@ -447,6 +453,9 @@ public class GameSetting : BaseManager<GameSetting>
                 return new Vector3(255, 255, 255);
             }
         }
+
+        if (data == null)
+            return new Vector3(255, 255, 255);
 
         JSONVector3 vData = data["RGB"].AsVector3;
 
@@ -744,6 +753,9 @@ public class GameSetting : BaseManager<GameSetting>
             }
         }
 
+        if (data == null)
+            return Color.white;
+
         JSONVector3 vData = data["FONT_COLOR"].AsVector3;
         Color retColor = new Color(vData.x / 255f, vData.y / 255f, vData.z / 255f);
         return retColor;
@@ -767,6 +779,9 @@ public class GameSetting : BaseManager<GameSetting>
         }
 
         // This section uses the COLOR field, whereas CHARACTER and ITEM_RANK_COLOR use FONT_COLOR.
+        if (data == null)
+            return Color.white;
+
         JSONVector3 vData = data["COLOR"].AsVector3;
         Color retColor = new Color(vData.x / 255f, vData.y / 255f, vData.z / 255f);
         return retColor;
