@@ -196,6 +196,7 @@ public class GoblinAI : BaseAI
 	protected override void HitStart()
 	{
 		base.HitStart();
+		m_bAttacked = true;
 
 		Runaway();
 	}
