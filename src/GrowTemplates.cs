@@ -356,7 +356,7 @@ public class GrowTemplates
 
 			float subMaxMin = maxVal - minVal;
 			// Linear blend, e.g. level 5 between rows 1 (10) and 9 (30): 10 + 20 * 4/8 = 20.
-			float val = minVal + (subMaxMin * (((float)nLevel - (float)nMinLevel) / ((float)nMaxLevel - (float)nMinLevel)));
+			float val = (nMaxLevel == nMinLevel) ? minVal : minVal + (subMaxMin * (((float)nLevel - (float)nMinLevel) / ((float)nMaxLevel - (float)nMinLevel)));
 
 			data.AddValue(value.statusType, val);
 		}
