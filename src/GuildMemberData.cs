@@ -114,8 +114,8 @@ public class GuildMemberData
 
         if (JSONDataStruct.ContainsKey(dicData, "ALERT")) {
             JSONArray dicAlerts = JSONDataStruct.GetDataObject<JSONArray>(dicData, "ALERT");
-            // Alerts are appended without clearing first, so parsing twice without Init duplicates
-            // them. A null ALERT array would throw here.
+            // Alerts from this packet replace the current list. A null ALERT array would throw here.
+            AlertList.Clear();
             foreach (JSONObject json in dicAlerts) {
                 AlertList.Add(GuildMemberAlert.ParseToInstance(json));
             }
