@@ -162,8 +162,6 @@ internal class GuildMemberManager : BaseManager<GuildMemberManager>
 
         if (memberInfo.GUILD_RANK == (int)eGuildMemberRank.TYPE_RANK_1)
         {
-            disperse = true;
-
             guildInfo = BaseManager<GuildManager>.Instance.GetGuildInfoByUserID(memberInfo.USER_UUID);
             if (guildInfo == null)
                 return false;
@@ -196,6 +194,7 @@ internal class GuildMemberManager : BaseManager<GuildMemberManager>
             // 본인 혼자라면 해체
             else
             {
+                disperse = true;
                 BaseManager<GuildManager>.Instance.DisperseGuild(memberInfo, true);
             }
         }
@@ -607,7 +606,7 @@ internal class GuildMemberManager : BaseManager<GuildMemberManager>
             case eGuildMemberRank.TYPE_RANK_4:
                 {
                     if (!m_GuildMemberListDic.ContainsKey(memberInfo.GUILD_UUID))
-                        return;
+                        break;
 
                     m_GuildMemberListDic[memberInfo.GUILD_UUID].Remove(userUUID);
                     if (m_GuildMemberListDic[memberInfo.GUILD_UUID].Count <= 0)
@@ -620,7 +619,7 @@ internal class GuildMemberManager : BaseManager<GuildMemberManager>
             case eGuildMemberRank.TYPE_APPLICATION:
                 {
                     if (!m_GuildApplyMemberListDic.ContainsKey(memberInfo.GUILD_UUID))
-                        return;
+                        break;
 
                     m_GuildApplyMemberListDic[memberInfo.GUILD_UUID].Remove(userUUID);
                     if (m_GuildApplyMemberListDic[memberInfo.GUILD_UUID].Count <= 0)
@@ -636,7 +635,7 @@ internal class GuildMemberManager : BaseManager<GuildMemberManager>
             case eGuildMemberRank.TYPE_NORMAL_QUIT:
                 {
                     if (!m_GuildQuitMemberListDic.ContainsKey(memberInfo.GUILD_UUID))
-                        return;
+                        break;
 
                     m_GuildQuitMemberListDic[memberInfo.GUILD_UUID].Remove(userUUID);
                     if (m_GuildQuitMemberListDic[memberInfo.GUILD_UUID].Count <= 0)
