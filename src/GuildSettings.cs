@@ -239,10 +239,9 @@ public static class GuildSettings
 		float add = 0.0f;
 		for( int count = 0; count < prevSkillStep; ++count )
 		{
-			// Every pass looks up prevSkillStep, not count, so the sum is (step - 1) times that
-			// one step's MaxValue. Example: step 4 with MaxValue 2.5 at step 3 gives 3 * 2.5 =
-			// 7.5, and steps 1 and 2 are never read.
-			GuildSkillTemplate skillTemplate = GetSkill( lineType, prevSkillStep );
+			// Each pass looks up step count + 1, so steps 1 through prevSkillStep each add their
+			// own MaxValue once.
+			GuildSkillTemplate skillTemplate = GetSkill( lineType, count + 1 );
 			if( skillTemplate == null )
 				continue;
 			
