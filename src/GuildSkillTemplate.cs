@@ -60,8 +60,11 @@ public class GuildSkillTemplate
             return MinValue;
 
         // Linear spread from level 1 to MaxLevel, e.g. 5 to 15 over 5 levels steps 2.5, so level 3
-        // gives 10. MaxLevel 1 divides by zero; MaxLevel 0 returns MaxValue earlier for any level
+        // gives 10. MaxLevel 1 has no spread and returns MaxValue; MaxLevel 0 returns MaxValue earlier for any level
         // of 1 or more.
+        if (MaxLevel == 1)
+            return MaxValue;
+
         float step = (MaxValue - MinValue) / (MaxLevel - 1);
 
         return MinValue + (step * (lv - 1));
