@@ -383,7 +383,8 @@ public class HPBoard : BaseBoard
 			if(skillStat == m_BuffIconBoardList[i].m_SkillStat)
 				return true;
 
-			if(skillStat.SkillDataIndex == m_BuffIconBoardList[i].m_SkillStat.SkillDataIndex)
+			if(null != m_BuffIconBoardList[i].m_SkillStat
+				&& skillStat.SkillDataIndex == m_BuffIconBoardList[i].m_SkillStat.SkillDataIndex)
 			{
 				m_BuffIconBoardList[i].Init(skillStat);
 				return true;
