@@ -277,9 +277,8 @@ public partial class HaObject : BaseObject {
                                         owner2.InitSkillCooltime();
                                         owner2.AddSkillInstance(targetSkillIndex.Value, true);
                                     }
-                                    // This is called even when owner2 is null. The null check
-                                    // above only protects the two calls inside it.
-                                    bool ownsSkill = owner2.IsSkill(targetSkillIndex.Value);
+                                    // The skill is only looked up when owner2 exists.
+                                    bool ownsSkill = hasOwner && owner2.IsSkill(targetSkillIndex.Value);
                                     if (ownsSkill)
                                     {
                                         SkillInstance targetSkill = owner2.GetSkillInstanceBySkillIndex(targetSkillIndex.Value);
