@@ -58,7 +58,7 @@ public partial class HaObject : BaseObject
             BaseObject.ThrowObject(instance.Owner.Parent, eThrowEventType.E_THROW_EVENT_TYPE_RESET_SKILLTARGET, new stGetCustomData());
         }
 
-        if (OBJECT_DATA.CategoryType == eCharacterCategory.E_CHARACTER_CATEGORY_SUB &&
+        if (OBJECT_DATA != null && OBJECT_DATA.CategoryType == eCharacterCategory.E_CHARACTER_CATEGORY_SUB &&
             instance.SkillInstanceType == eSkillInstanceType.E_SKILL_INSTANCE_SOCIAL_SKILL)//돌격해의 경우 스킬 사용과 동시에(ai string) 스킬이 취소되기 때문에 해당 class에서 초기화해준다..
         {
             AI.m_bReadySocial = false;
