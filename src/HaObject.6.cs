@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using SimpleJSON;
 
 public partial class HaObject : BaseObject
@@ -681,17 +682,17 @@ public partial class HaObject : BaseObject
             {
                 attachTransform.parent = boneTransform;
                 // Substring drops the surrounding parentheses before splitting on commas.
-                // Convert.ToSingle follows the current culture's decimal format.
+                // Convert.ToSingle uses the invariant culture's decimal format.
                 string[] strPosSplit = strSplit[2].Substring(1, strSplit[2].Length - 2).Split(new char[]
                 {
                     ','
                 });
-                attachTransform.localPosition = new Vector3(Convert.ToSingle(strPosSplit[0]), Convert.ToSingle(strPosSplit[1]), Convert.ToSingle(strPosSplit[2]));
+                attachTransform.localPosition = new Vector3(Convert.ToSingle(strPosSplit[0], CultureInfo.InvariantCulture), Convert.ToSingle(strPosSplit[1], CultureInfo.InvariantCulture), Convert.ToSingle(strPosSplit[2], CultureInfo.InvariantCulture));
                 strPosSplit = strSplit[3].Substring(1, strSplit[3].Length - 2).Split(new char[]
                 {
                     ','
                 });
-                Vector3 euler = new Vector3(Convert.ToSingle(strPosSplit[0]), Convert.ToSingle(strPosSplit[1]), Convert.ToSingle(strPosSplit[2]));
+                Vector3 euler = new Vector3(Convert.ToSingle(strPosSplit[0], CultureInfo.InvariantCulture), Convert.ToSingle(strPosSplit[1], CultureInfo.InvariantCulture), Convert.ToSingle(strPosSplit[2], CultureInfo.InvariantCulture));
                 Quaternion localRotation = new Quaternion();
                 localRotation.eulerAngles = euler;
                 attachTransform.localRotation = localRotation;
