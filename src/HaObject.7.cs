@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Globalization;
 using LitJson;
 using uLink;
 using uZone;
@@ -160,13 +161,13 @@ public partial class HaObject : BaseObject
                 attachTransform.parent = boneTransform;
 
                 // Substring(1, Length - 2) strips one leading and one trailing bracket, so
-                // "(0.1,0,2)" becomes "0.1,0,2" and then three floats. Convert.ToSingle follows
-                // the current culture, so a comma-decimal culture reads these values differently.
+                // "(0.1,0,2)" becomes "0.1,0,2" and then three floats. Convert.ToSingle uses
+                // the invariant culture, so the dot is always read as the decimal separator.
                 string[] strData = strSplit[2].Substring(1, strSplit[2].Length - 2).Split(',');
-                attachTransform.localPosition = new Vector3(Convert.ToSingle(strData[0]), Convert.ToSingle(strData[1]), Convert.ToSingle(strData[2]));
+                attachTransform.localPosition = new Vector3(Convert.ToSingle(strData[0], CultureInfo.InvariantCulture), Convert.ToSingle(strData[1], CultureInfo.InvariantCulture), Convert.ToSingle(strData[2], CultureInfo.InvariantCulture));
 
                 strData = strSplit[3].Substring(1, strSplit[3].Length - 2).Split(',');
-                Vector3 vecRotation = new Vector3(Convert.ToSingle(strData[0]), Convert.ToSingle(strData[1]), Convert.ToSingle(strData[2]));
+                Vector3 vecRotation = new Vector3(Convert.ToSingle(strData[0], CultureInfo.InvariantCulture), Convert.ToSingle(strData[1], CultureInfo.InvariantCulture), Convert.ToSingle(strData[2], CultureInfo.InvariantCulture));
                 Quaternion quatRotation = new Quaternion();
                 quatRotation.eulerAngles = vecRotation;
                 attachTransform.localRotation = quatRotation;
@@ -624,7 +625,7 @@ public partial class HaObject : BaseObject
         {
             if (subType == eItemSubTypeData.E_ITEM_SUB_TYPE_EQUIP_COSTUME)
             {
-                foreach (var p in m_listEquipItem)
+                foreach (var p in new List<ItemClientInfo>(m_listEquipItem))
                 {
                     // When a costume is taken off, each equipped item whose slot is no longer
                     // covered is attached again, and then the full default set is recomputed.
@@ -962,10 +963,10 @@ public partial class HaObject : BaseObject
                 attachTransform.parent = boneTransform;
 
                 string[] strData = strSplit[2].Substring(1, strSplit[2].Length - 2).Split(',');
-                attachTransform.localPosition = new Vector3(Convert.ToSingle(strData[0]), Convert.ToSingle(strData[1]), Convert.ToSingle(strData[2]));
+                attachTransform.localPosition = new Vector3(Convert.ToSingle(strData[0], CultureInfo.InvariantCulture), Convert.ToSingle(strData[1], CultureInfo.InvariantCulture), Convert.ToSingle(strData[2], CultureInfo.InvariantCulture));
 
                 strData = strSplit[3].Substring(1, strSplit[3].Length - 2).Split(',');
-                Vector3 vecRotation = new Vector3(Convert.ToSingle(strData[0]), Convert.ToSingle(strData[1]), Convert.ToSingle(strData[2]));
+                Vector3 vecRotation = new Vector3(Convert.ToSingle(strData[0], CultureInfo.InvariantCulture), Convert.ToSingle(strData[1], CultureInfo.InvariantCulture), Convert.ToSingle(strData[2], CultureInfo.InvariantCulture));
                 Quaternion quatRotation = new Quaternion();
                 quatRotation.eulerAngles = vecRotation;
                 attachTransform.localRotation = quatRotation;
