@@ -458,7 +458,7 @@ public partial class HaObject : BaseObject
             // without zooming.
             if ( AI != null && AI.ControlMode == eAIControlModeType.E_AI_CONTROL_ALL_DISABLE )
             {
-                if ( CharacterManager.Instance.MainCharacter != null &
+                if ( CharacterManager.Instance.MainCharacter != null &&
                      BaseManager<CharacterManager>.Instance.MainCharacter.m_bRunHavanaCameraSet == true )
                     BaseManager<CharacterManager>.Instance.MainCharacter.m_bRunHavanaCameraSet = false;
                 
