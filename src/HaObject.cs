@@ -617,6 +617,10 @@ public partial class HaObject : BaseObject
 
         if (bNavMeshMove == true)
         {
+            if (m_Move != null)
+            {
+                Destroy(m_Move);
+            }
             m_Move = SelfObject.AddComponent<NavMeshMove>();
             m_Move.Parent = this;
             m_Move.Init();
