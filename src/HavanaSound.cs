@@ -93,11 +93,12 @@ public class HavanaSound : BaseManager<HavanaSound>
 		for(int i = 0; i < listTemp.Count; i++)
 		{
 			string strPrefabName = listTemp[i];
-			// Entries are checked and stored by prefab name here, while the single-group overload
-			// and UnloadSoundGroup use the plain group name.
-			if(m_DicSoundGroup.ContainsKey(strPrefabName) == true) // operaion 이후 체크 한번 더
+			string strGroupName = strPrefabName.Substring("Pf_DSGroup_".Length);
+			// Entries are checked and stored by plain group name, as in the single-group overload
+			// and UnloadSoundGroup.
+			if(m_DicSoundGroup.ContainsKey(strGroupName) == true) // operaion 이후 체크 한번 더
 			{
-				m_DicSoundGroup[strPrefabName].CallerCount++;
+				m_DicSoundGroup[strGroupName].CallerCount++;
 			}
 			else
 			{
@@ -117,7 +118,7 @@ public class HavanaSound : BaseManager<HavanaSound>
 				SoundGroupCaller kSoundGroup		= new SoundGroupCaller();
 				kSoundGroup.CallerCount				= 1;
 				kSoundGroup.GroupObj					= goTemp;
-				m_DicSoundGroup[strPrefabName]	= kSoundGroup;
+				m_DicSoundGroup[strGroupName]	= kSoundGroup;
 			}
 		}
 
