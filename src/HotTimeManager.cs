@@ -300,7 +300,11 @@ public class HotTimeManager : BaseManager<HotTimeManager>
 	private IEnumerator _MakeIcon()
 	{
 		AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync("prefab_etc", strHotTimePrefabName, typeof(GameObject));
-		if (operation == null) yield break;
+		if (operation == null)
+		{
+			LOAD_COUNT--;
+			yield break;
+		}
 
 		// Waits a frame at a time until the asset bundle load is done.
 		while (!operation.IsDone())
