@@ -67,11 +67,12 @@ public  class IngameCheat_EventHandler : CacheObject
                 this.CharacterName.text = BaseManager<StringTable>.Instance.GetString( CharName );
             }
 
-            // The stat, buff and passive buffers are rebuilt from empty each call, so their text
+            // The stat, buff, passive and crowd buffers are rebuilt from empty each call, so their text
             // never piles up between frames.
             strStat = string.Empty;
             strBuff = string.Empty;
             strPassive = string.Empty;
+            strCrowd = string.Empty;
 
             // Stat lines are written only when the parent provides a factor table. Without one,
             // the stat label keeps its earlier text.
@@ -164,7 +165,7 @@ public  class IngameCheat_EventHandler : CacheObject
                             statestring = BaseManager<StringTable>.Instance.GetString(StringUtils.Append("STRING_", (state - 100).ToString("F")));
                         }
 
-                        strCrowd = StringUtils.Append(statestring, " RestTime : ", _skillStat[i].RestTime.ToString(), "\\n");
+                        strCrowd = StringUtils.Append(strCrowd, statestring, " RestTime : ", _skillStat[i].RestTime.ToString(), "\\n");
                     }
                     // Buff
                     else
@@ -855,7 +856,7 @@ public  class IngameCheat_EventHandler : CacheObject
                         statestring = BaseManager<StringTable>.Instance.GetString(StringUtils.Append("STRING_", (state2 - 100).ToString("F")));
                     }
 
-                    strText = StringUtils.Append(statestring, " RestTime : ", _skillStat[i].RestTime.ToString("F2"), "\\n");
+                    strText = StringUtils.Append(strText, statestring, " RestTime : ", _skillStat[i].RestTime.ToString("F2"), "\\n");
                 }
 
                 if(m_WorldBossStateLabel != null)
