@@ -215,12 +215,15 @@ public class InstanceControlManager : BaseManager<InstanceControlManager>
 				yield break;
 		}			
 		InstanceOptions instanceOptions = new InstanceOptions(instanceType);		
-		// A single start request is sent, whatever the count.
+		// One start request is sent for each instance in the count.
+		for (int i = 0; i < count; ++i)
+		{
 		StartInstanceRequest request = node.StartInstance(instanceOptions); 
 		yield return request.WaitUntilDone();
 		if (false == request.isSuccessful)
 		{			
 			yield break;
+		}
 		}
 	}
 
