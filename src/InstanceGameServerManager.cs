@@ -104,6 +104,8 @@ public class InstanceGameServerManager : uLink.MonoBehaviour
 		uZone.Instance.Initialize( uZoneEvents );
 		
 		m_AutoShutDown = new AutoInstanceServerShutDown( m_fShutDownDelay );
+		
+		StartCoroutine( RegisterInstance() );
 	}
 	
 	private IEnumerator						RegisterInstance()
