@@ -377,9 +377,9 @@ public class ItemInstance : BaseInstanceManager
         if (m_dicExpiredHasItem == null)
             return false;
 
-        // _CheckAndRemoveExpiredItem removes entries from this same dictionary, which makes the
-        // foreach enumerator throw on its next step once an item has been removed.
-        foreach (KeyValuePair <string, ItemInstanceInfo> obj in m_dicExpiredHasItem)
+        // _CheckAndRemoveExpiredItem removes entries from this same dictionary, so the loop walks
+        // a copy of its entries.
+        foreach (KeyValuePair <string, ItemInstanceInfo> obj in m_dicExpiredHasItem.ToList())
         {
             bResult |= _CheckAndRemoveExpiredItem(obj.Value);
         }
@@ -944,6 +944,9 @@ public class ItemInstance : BaseInstanceManager
         //Unstackable타입의 템플릿은 스택이 하나다. 하나로만들어 버린다.
         int setCount = (itemTemplate.MaxCount == 0) ? 1 : itemTemplate.MaxCount;
         ItemCategoryContainer container = GetCategoryContainer(itemTemplate.RestrictCategory);
+        // Every stack must fit before any is added, so a refused add leaves nothing half done.
+        if (container.EnoughSpace((restCount - 1) / setCount + 1) == false)
+            return false;
 
         while (restCount > 0)
         {
@@ -954,11 +957,13 @@ public class ItemInstance : BaseInstanceManager
                 return false;
             }
 
-            // The leftover count drops even when AddItem fails because the category is full, so
-            // those items are lost while the method still returns true.
+            // Each stack takes at most setCount of the remaining quantity; a rejected stack ends
+            // the method with false.
             newItemInfo.Count = (restCount > setCount) ? setCount : restCount;
 
             bool CanAdd = AddItem(newItemInfo);
+            if (CanAdd == false)
+                return false;
             
             if (outputList != null && CanAdd)
             {
@@ -1156,12 +1161,12 @@ public class ItemInstance : BaseInstanceManager
     }
 
     /// <summary>
-    /// Partial stacks are drained first, then full stacks from the front of the live list. Removal
-    /// shrinks that list, so index 0 keeps moving forward.
+    /// Partial stacks are drained first, then full stacks from a copy of the list, so stacks
+    /// removed on the way do not shift the loop.
     /// </summary>
     public bool DecreaseItemCount(BaseItemTemplate itemTemplate, int decreaseCount)
     {
-        if (itemTemplate == null || decreaseCount <= 0 || GetItemCount(itemTemplate) <= 0)
+        if (itemTemplate == null || decreaseCount <= 0 || GetItemCount(itemTemplate) < decreaseCount)
             return false;
 
         List<ItemInstanceInfo> itemList = GetItemAll(itemTemplate);
@@ -1182,10 +1187,10 @@ public class ItemInstance : BaseInstanceManager
             }
         }
 
-        itemList = GetItemAll(itemTemplate);
-        while (itemList.Count > 0 && restCount > 0)
+        itemList = new List<ItemInstanceInfo>(GetItemAll(itemTemplate));
+        for (int i = 0; i < itemList.Count && restCount > 0; ++i)
         {
-            if (_DecreaseItemCount(itemList[0], ref restCount) == false)
+            if (_DecreaseItemCount(itemList[i], ref restCount) == false)
                 return false;
 
             if (restCount <= 0)
