@@ -1776,12 +1776,16 @@ public class ItemManager : BaseManager<ItemManager>
             // itemTemplate is used without a null check, so an unknown nItemID throws here.
             BaseItemTemplate itemTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(nItemID);
             int nCount = 0;
-            // The count is only bumped if the category is already present. The pooled dictionary
-            // may come back empty, in which case nothing is checked and the result is true.
+            // The count is bumped if the category is already present, otherwise the category is
+            // added with a count of one.
             // nItemCount is not read.
             if(checkStatusDic.TryGetValue(itemTemplate.RestrictCategory, out nCount))
             {
                 checkStatusDic[itemTemplate.RestrictCategory] = ++nCount;
+            }
+            else
+            {
+                checkStatusDic.Add(itemTemplate.RestrictCategory, 1);
             }
 
             foreach (var pair in checkStatusDic)
