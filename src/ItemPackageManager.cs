@@ -288,7 +288,7 @@ public class ItemPackageManager : BaseManager<ItemPackageManager>
                 // cap.
                 if (info.MODE >= eItemPackageMode.E_ITEM_PACKAGE_MODE_MAX_2)
                 {
-                    int checkCount = (int)(info.MODE - eItemPackageMode.E_ITEM_PACKAGE_MODE_MAX_2 + 1);
+                    int checkCount = (int)(info.MODE - eItemPackageMode.E_ITEM_PACKAGE_MODE_MAX_2 + 2);
                     bool isexist = false;
 
                     foreach (ItemPackageInfo check in selectedList)
@@ -478,7 +478,7 @@ public class ItemPackageManager : BaseManager<ItemPackageManager>
                     continue;
                 if (info.MODE >= eItemPackageMode.E_ITEM_PACKAGE_MODE_MAX_2)
                 {
-                    int checkCount = (int)( info.MODE - eItemPackageMode.E_ITEM_PACKAGE_MODE_MAX_2 + 1);
+                    int checkCount = (int)( info.MODE - eItemPackageMode.E_ITEM_PACKAGE_MODE_MAX_2 + 2);
                     bool isexist = false;
 
                     foreach (ItemPackageInfo check in selectedList)
