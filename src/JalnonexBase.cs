@@ -804,14 +804,14 @@ public class GameEventInstanceManager : BaseInstanceManager
     }
 
     /// <summary>
-    /// onlineTime is in ticks. TimeSpan.Minutes is only the minutes component (0-59), not total
-    /// minutes, so 75 minutes compares as 15.
+    /// onlineTime is in ticks. It is compared as whole total minutes, so 75 minutes compares as
+    /// 75.
     /// </summary>
     public bool CheckApplyOnlineEvent(long onlineTime)
     {
         TimeSpan onlineSpan = new TimeSpan(onlineTime);
 
-        var onlineTable = GameEventManager.Instance.CheckEvent(GameEventType.EVENT_TYPE_ONLINE_EVENT, onlineSpan.Minutes);
+        var onlineTable = GameEventManager.Instance.CheckEvent(GameEventType.EVENT_TYPE_ONLINE_EVENT, (long)onlineSpan.TotalMinutes);
         if (onlineTable == null)
             return false;
 
@@ -836,7 +836,7 @@ public class GameEventInstanceManager : BaseInstanceManager
 
             // Rest time is in the same minute units as m_startTime. For example, a next start of
             // 30 with 12 minutes online gives 18.
-            eventInstance.NEXT_EVENT_REST_TIME = nextTable.m_startTime - onlineSpan.Minutes;
+            eventInstance.NEXT_EVENT_REST_TIME = nextTable.m_startTime - (long)onlineSpan.TotalMinutes;
         }
 
         return true;
@@ -973,10 +973,10 @@ public class GameEventInstanceManager : BaseInstanceManager
             var eventTemplate = GameEventTemplate.GetTemplate(currentEvent.GAME_EVENT_ID);
 
             // The step completes once the accumulated minutes reach the template span. For
-            // example, START_TIME 0 and END_TIME 10 complete at 10 minutes. applySpan.Minutes is
-            // the 0-59 component, not the total.
+            // example, START_TIME 0 and END_TIME 10 complete at 10 minutes. applySpan.TotalMinutes
+            // is the whole accumulated time.
             if (eventTemplate != null
-                && (eventTemplate.m_endTime - eventTemplate.m_startTime <= applySpan.Minutes) )
+                && (eventTemplate.m_endTime - eventTemplate.m_startTime <= applySpan.TotalMinutes) )
             {
                 currentEvent.DO_TIME = System.DateTime.Now.Ticks;
             }
@@ -1209,7 +1209,7 @@ public class GameEventManager : BaseManager< GameEventManager >
     {
         GameEventTemplate returnTemplate = null;
 
-        var eventList = GameEventTemplate.GetTemplateList(GameEventType.EVENT_TYPE_ONLINE_EVENT);
+        var eventList = GameEventTemplate.GetTemplateList(GameEventType.EVENT_TYPE_STEP_BY_STEP);
         if (eventList == null)
             return null;
 
@@ -1241,15 +1241,16 @@ public class GameEventManager : BaseManager< GameEventManager >
         // ticks.
         DateTime nTime = new DateTime(checkTime);
 
+        long nearTime = long.MaxValue;
         foreach(var item in eventList)
         {
             if (item == null)
                 continue;
 
-            if(nTime.Hour > item.m_startTime)
+            if(nTime.Hour < item.m_startTime && nearTime > item.m_startTime)
             {
+                nearTime = item.m_startTime;
                 returnTemplate = item;
-                break;
             }
         }
 
