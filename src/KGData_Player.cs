@@ -46,9 +46,9 @@ public class KGData_Player : JSonDeserializableObject<KGData_Player>
                         }
                         else
                         {
-                            // A JSON null value makes ToString throw here, and this override has
+                            // A JSON null value is kept as a null entry, since this override has
                             // no catch.
-                            this.customProperty[kv.Key] = kv.Value.ToString();
+                            this.customProperty[kv.Key] = kv.Value == null ? null : kv.Value.ToString();
                         }
                     }
                 }
