@@ -190,8 +190,9 @@ public static class KakaoGameProcessor
 
     /// <summary>
     /// For one page of messages, this claims the items, copies them into the game post box, and
-    /// then marks the same message ids as finished on the platform. Finish is sent even when
-    /// nothing could be added, so those messages will not be offered again.
+    /// then marks the same message ids as finished on the platform. Finish is skipped when the
+    /// claim request fails; otherwise it is sent even when nothing could be added, so those
+    /// messages will not be offered again.
     /// </summary>
     private static IEnumerator ClaimAndFinishMessage(List<KGData_Message_GetListMessagePack> messages,VirtualDatabase database)
     {
@@ -233,7 +234,13 @@ public static class KakaoGameProcessor
                     yield return BaseManager<KakaoGame_OpenAPIManager>.Instance.SendRequest(claimRequest);
 
                     //아이템 지급
-                    bool addToGamePostBox = AddToGamePostBox(claimRequest.GetResponse(), messageDic, database);
+                    KGResponse_Message_ClaimItems claimResponse = claimRequest.GetResponse();
+                    if (claimResponse == null || claimResponse.IsSuccessed == false)
+                    {
+                        yield break;
+                    }
+
+                    bool addToGamePostBox = AddToGamePostBox(claimResponse, messageDic, database);
 
                     using (SydeRex_Message_Finish finishRequest = BaseManager<KakaoGame_OpenAPIManager>.Instance.GetRequest<SydeRex_Message_Finish>())
                     {
