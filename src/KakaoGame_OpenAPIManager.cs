@@ -111,11 +111,11 @@ public class KakaoGame_OpenAPIManager : BaseManager<KakaoGame_OpenAPIManager>, I
                 accountInfo.AccessToken = zat;
             }
 
-            // GetRequest returns null when the config is not loaded, and a null here makes
-            // SetHeaderData throw.
+            // GetRequest returns null when the config is not loaded, and a null here is reported
+            // as a failed validation.
             using (var zatRequest = GetRequest<SydeRex_Zat_Validate>())
             {
-                if (zatRequest.SetHeaderData(playerId, zat) == false)
+                if (zatRequest == null || zatRequest.SetHeaderData(playerId, zat) == false)
                 {
                     if (validateZatCompleteFunc != null)
                     {
@@ -129,7 +129,7 @@ public class KakaoGame_OpenAPIManager : BaseManager<KakaoGame_OpenAPIManager>, I
                 KGResponse_Zat_Validate response = zatRequest.GetResponse();
 
                 // accountInfo may be null here, since only the token assignment above is guarded.
-                if (response != null && response.IsSuccessed)
+                if (response != null && response.IsSuccessed && accountInfo != null)
                 {
                     accountInfo.SetLanguage(response.lang);
                     accountInfo.SetCountry(response.country);
