@@ -129,9 +129,9 @@ public class LanlefenGage : MonoBehaviour
 
     public void OnGage(float _value)
     {
-        // This maps a fraction to the last lit index, with a modulo that wraps. For example, with
-        // 12 segments, 0.5 lights indices 0 to 6, and 1.0 wraps to index 0.
-        int count = (int)(_value * m_nMakeCount) % m_nMakeCount;
+        // This maps a fraction to the last lit index, capped at the last segment. For example, with
+        // 12 segments, 0.5 lights indices 0 to 6, and 1.0 lights indices 0 to 11.
+        int count = Mathf.Min((int)(_value * m_nMakeCount), m_nMakeCount - 1);
 
         if (listGageObject.Count != 0)
         {
