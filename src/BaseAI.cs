@@ -1710,6 +1710,8 @@ public class BaseAI : BaseObject
 
     #region _UPDATE_AI
     public bool RUNNING_COROUTINE_AI { get; set; }
+    // The running AI loop, so a restart can stop it first.
+    public Coroutine m_CoroutineAI;
     public IEnumerator _CoroutineAI()
     {
         while (true)
@@ -2551,7 +2553,7 @@ public class BaseAI : BaseObject
         m_arrUpdateFunction[(int)eAIStatus.E_AI_STATUS_INTRO] = _UpdateIntro;
         m_arrUpdateFunction[(int)eAIStatus.E_AI_STATUS_OUTRO] = _UpdateOutro;
 
-        StartCoroutine(_CoroutineAI());
+        m_CoroutineAI = StartCoroutine(_CoroutineAI());
     }
 
     void OnDestroy()

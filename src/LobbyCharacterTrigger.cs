@@ -112,9 +112,9 @@ public class LobbyCharacterTrigger : CacheObject
 
         if (data.m_Character != null)
         {
-            // Destroy on a component removes only that component, not its GameObject, and the
+            // Destroying the GameObject removes the character together with its shadow, and the
             // removal is deferred to the end of the frame.
-            Destroy(data.m_Character);
+            Destroy(data.m_Character.SelfObject);
         }
 
         data.m_Character = masterCharacter;
@@ -501,11 +501,13 @@ public class LobbyCharacterTrigger : CacheObject
                 return;
             }
 
-            // StopCoroutine with a new enumerator does not match the running instance, so a
-            // previously started _CoroutineAI coroutine is not stopped by this call and may keep
-            // running alongside the new one.
-            haObject.AI.StopCoroutine(haObject.AI._CoroutineAI());
-            haObject.AI.StartCoroutine(haObject.AI._CoroutineAI());
+            // The AI keeps the handle of its running _CoroutineAI, so that run is stopped before
+            // a new one starts.
+            if (haObject.AI.m_CoroutineAI != null)
+            {
+                haObject.AI.StopCoroutine(haObject.AI.m_CoroutineAI);
+            }
+            haObject.AI.m_CoroutineAI = haObject.AI.StartCoroutine(haObject.AI._CoroutineAI());
 
 
 
