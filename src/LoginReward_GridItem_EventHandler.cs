@@ -82,8 +82,8 @@ public class LoginReward_GridItem_EventHandler : CacheObject
         eLogInRewardType rewardPage = ParentPage.GetLoginType();
 
 
-        // LogInInstance is used with no null check here, unlike the other refresh methods.
-        if (LogInInstance.TEMPLATE.EXPIRE_TYPE == eLoginExpireType.CYCLE)
+        // LogInInstance may be null here; without an instance the post template path is used.
+        if (LogInInstance != null && LogInInstance.TEMPLATE.EXPIRE_TYPE == eLoginExpireType.CYCLE)
         {
             if (rewardList == null)
                 rewardList = new List<stRewardItemData>();
