@@ -593,8 +593,8 @@ public class MainCharacterAI : BaseAI
 			// chain when the target is valid and m_bSingleAttack is off.
 			if (gameCharacter2 && this.CheckInvalidTarget(gameCharacter2) && !this.m_bSingleAttack)
 			{
-				// The range test uses the current target's movable, not the newly found enemy's.
-				BaseMove destMove = targetObject.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
+				// The range test uses the newly found enemy's movable, the same enemy the attack is queued on.
+				BaseMove destMove = gameCharacter2.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
 				Vector3 vector;
 				bool movePosition = this.GetMovePosition(this.MOVE_COMPONENT, destMove, num, out vector);
 				if (movePosition && this.IsValidAttackTime())
