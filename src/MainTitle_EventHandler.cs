@@ -496,6 +496,11 @@ public class MainTitle_EventHandler : MonoBehaviour
         // then waits for the callback to change the state.
         while (PublisherManager.Instance.PUBLISHER_STATE != ePublisherState.LOGIN_DONE)
         {
+            if (m_waitPublisher != eMainTitle_WaitingType.WAIT)
+            {
+                yield break;
+            }
+
             if (PublisherManager.Instance.PUBLISHER_STATE == ePublisherState.LOGIN_READY)
             {
                 _TryLogin();
@@ -536,7 +541,7 @@ public class MainTitle_EventHandler : MonoBehaviour
 
                 case ePublisherState.START_FAILED_CONNECTION:
                     _Notice_ConnectFail();
-                    break;
+                    yield break;
 
                 // Busy-waits here while the publisher is starting.
                 case ePublisherState.START_WAITING:
@@ -569,6 +574,11 @@ public class MainTitle_EventHandler : MonoBehaviour
         TurnOn(m_ConnectingLabel);
 
         yield return StartCoroutine(_TryConnectPublisher());
+
+        if (m_waitPublisher != eMainTitle_WaitingType.WAIT)
+        {
+            yield break;
+        }
 
         m_waitPublisher = eMainTitle_WaitingType.RECEIVED;
     }
