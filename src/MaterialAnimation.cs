@@ -110,7 +110,7 @@ public class MaterialAnimation : CacheObject
 
         // Renderers are gathered lazily on the first Update, and again after Restore clears them.
         // So a looping or re-enabled effect appends the material afresh.
-        if(m_arrRenderer == null)
+        if(m_arrRenderer == null && m_bEnd == false)
         {
             Apply();
         }
