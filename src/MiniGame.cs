@@ -87,6 +87,9 @@ public class MiniGameObject : BaseObject {
 			animator.cullingMode = AnimatorCullingMode.AlwaysAnimate;
 		}
 		
+		// Rigidbody
+		m_Rigidbody = GetComponent<Rigidbody>();
+
 		// AI
 		m_AI = SelfObject.GetComponent<MiniGameAI>();
 		if(m_AI != null)
