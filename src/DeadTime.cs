@@ -13,7 +13,7 @@ class DeadTime : CacheObject
 
     /// <summary>
     /// Awake captures the inspector value so that a SetDeadTime override lasts only one lifetime;
-    /// it is restored on expiry.
+    /// it is restored on despawn.
     /// </summary>
     float OriginalDeadTime = 0f;
 
@@ -149,6 +149,7 @@ class DeadTime : CacheObject
         }
         PARENT_CHARACTER = null;
 
+        deadTime = OriginalDeadTime;
         _DestroyData();
     }
 

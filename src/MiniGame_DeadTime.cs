@@ -122,6 +122,7 @@ public class MiniGame_DeadTime : CacheObject
 		// Detached from any parent so the pooled object is not carried along or destroyed with its
 		// former parent.
 		base.SelfTransform.parent = null;
+		deadTime = OriginalDeadTime;
 		_DestroyData();
 	}
 
