@@ -210,6 +210,12 @@ public class MiniGame_GUI : MonoBehaviour
 				{
 					nIndex++;
 					fTime		= 0f;
+
+					if (nIndex >= m_ChatDesc.Length)
+					{
+						_label.text	= strText;
+						break;
+					}
 					continue;
 				}
 
@@ -331,9 +337,9 @@ public class MiniGame_GUI : MonoBehaviour
 			}
 			else
 			{
-				// For 10 s cooldown and 4 s elapsed this gives 2.5, and it falls toward 1 as time
+				// For 10 s cooldown and 4 s elapsed this gives 0.6, and it falls toward 0 as time
 				// goes on.
-				fillamount1		= m_fSkill1_CoolTime / m_fElapsedTime1;
+				fillamount1		= (m_fSkill1_CoolTime - m_fElapsedTime1) / m_fSkill1_CoolTime;
 			}
 
 			if (m_Skill1 != null)
@@ -369,7 +375,7 @@ public class MiniGame_GUI : MonoBehaviour
 			}
 			else
 			{
-				fillamount2		= m_fSkill2_CoolTime / m_fElapsedTime2;
+				fillamount2		= (m_fSkill2_CoolTime - m_fElapsedTime2) / m_fSkill2_CoolTime;
 			}
 
 			if (m_Skill2 != null)

@@ -146,6 +146,12 @@ public class MovieAction_BOTTOM_CHATTING_EventHandler : MonoBehaviour
 				{
 					++index;
 					elapsedTime = 0.0f;
+
+					if (index >= m_ChatDesc.Length)
+					{
+						m_ChatLabel.text = descBuffer;
+						break;
+					}
 					continue;
 				}
 				else

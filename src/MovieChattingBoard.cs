@@ -166,6 +166,12 @@ public class MovieChattingBoard : BaseBoard
 				{
 					chatIndex += 1;
 					chatSpeed = 0;
+
+					if (chatIndex >= m_ChatDesc.Length)
+					{
+						m_ChatLabel.text = chatStream;
+						break;
+					}
 					continue;
 				}
 
