@@ -34,6 +34,8 @@ public class MiniLoadingManager : BaseManager<MiniLoadingManager>
                     Object.Destroy(m_arr_Miniloading[i].gameObject);
             }
             m_arr_Miniloading = null;
+            m_isMiniLoadingOn_AtLeastOne = false;
+            UIGateKeeper.Open(this);
         }
     }
 
