@@ -464,7 +464,7 @@ public class MissionInstance : BaseInstanceManager
                     missionMonthTime = missionMonthTime.AddDays(missionInfo.M_DAY - missionMonthTime.Day);
                 }
                 else {
-                    missionMonthTime = missionMonthTime.AddDays(missionMonthTime.Day - missionInfo.M_DAY);
+                    missionMonthTime = missionMonthTime.AddMonths(-1).AddDays(missionInfo.M_DAY - missionMonthTime.Day);
                 }
                 this.m_lMonthDate = missionMonthTime.Ticks;
                 break;
@@ -1052,6 +1052,7 @@ public class MissionInstance : BaseInstanceManager
         applyData.subType = eMissionTemplateSubType.E_MISSION_TEMPLATE_SUB_TYPE_CHARACTER_LEVEL_ACHIEVEMENT;
         applyData.dicConData.Add(eMissionTemplateDataType.CON_TREEINDEX, nTreeIndex);
         applyData.dicConData.Add(eMissionTemplateDataType.CON_TID, ConTID);
+        applyData.dicConData.Add(eMissionTemplateDataType.CON_RANK, nConRank);
         applyData.dicConData.Add(eMissionTemplateDataType.CON_AWAKENING_RANK, nConAwakeningRank);
         applyData.dicConData.Add(eMissionTemplateDataType.CON_CHARACTER_GROUP_ID, strCharacterGroupID);
         applyData.nCount = nCount;
