@@ -172,7 +172,7 @@ public class ModeListState : BaseState
 				break;
 
 			case eModeListParamType.WORLD_BOSS_DECKSETTING:
-                uiHandler.OpenWorldBossRenewalEvent(m_StageTemplate, false);
+                uiHandler.OpenWorldBossRenewalEvent(m_StageTemplate, true);
 				break;
 
 			case eModeListParamType.EMERGENCE_RAID_MODE:
