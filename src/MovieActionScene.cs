@@ -136,7 +136,7 @@ public class MovieActionScene : MonoBehaviour
 		if (m_MovieActionSceneRoutine != null)
 		{
 			Debug.ForceLogError("PlayMovieActionScene() m_MovieActionSceneRoutine stopcoroutine : " + name);
-			StopCoroutine(m_MovieActionSceneRoutine);
+			StopAllCoroutines();
 		}
 		m_MovieActionSceneRoutine = StartCoroutine(PlayMovieActionSceneEnumerator());
 	}
