@@ -141,7 +141,7 @@ public class MovieAction_ANI : MovieAction_Base
 
 	private void SetNextAniIdle(HaObject haObject, bool isAutoIdle)
 	{
-		if (isAutoIdle)
+		if (isAutoIdle && haObject.AI != null)
 		{
 			haObject.AI.AddNextAI(eAIStatus.E_AI_STATUS_IDLE, default(stGetCustomData));
 		}
