@@ -62,8 +62,8 @@ public class MovieAction_Base : CacheObject
 		}
 		if (this.m_ChangeTimeScale)
 		{
-			// The previous scale is saved only when m_ChangeTimeScale is set, and it is only
-			// restored through ExcuteEndMovieAction with m_AutoRestoreTimeScale.
+			// The previous scale is saved only when m_ChangeTimeScale is set, and it is
+			// restored when the step ends with m_AutoRestoreTimeScale.
 			this.PrevTimeScale = CameraController.Instance.m_CurrentTimeScale;
 			CameraController.Instance.m_CurrentTimeScale = this.m_TimeScale;
 			Time.timeScale = this.m_TimeScale;
@@ -99,6 +99,11 @@ public class MovieAction_Base : CacheObject
 			this.m_SoundController.Stop();
 			this.m_SoundController.Dispose();
 			this.m_SoundController = null;
+		}
+		if (this.m_ChangeTimeScale && this.m_AutoRestoreTimeScale)
+		{
+			CameraController.Instance.m_CurrentTimeScale = this.PrevTimeScale;
+			Time.timeScale = this.PrevTimeScale;
 		}
 		this.m_CurMovieActionScene.EndMovieAction();
 	}
