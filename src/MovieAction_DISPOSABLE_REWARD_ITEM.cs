@@ -61,11 +61,16 @@ public class MovieAction_DISPOSABLE_REWARD_ITEM : MovieAction_Base
 	{
 		yield return base.StartCoroutine(this.StartMovieAction_coroutine());
 		stDisposableItemTemplate disposableTemplate;
-		// When no template is found nothing is sent, bwait stays true, and the step waits forever.
+		// When no template is found nothing is sent, and the step ends without waiting.
 		bool bResult = BaseManager<DisposableItemRewardManager>.Instance.GetTemplate(this.DISPOSABLE_REWARD_ITEM_TEMPLATE, out disposableTemplate);
 		if (bResult)
 		{
 			BaseManager<NetworkManager>.Instance.SendDisposableReward(ref disposableTemplate, new OnCBMethod(this._ResultCB));
+		}
+		else
+		{
+			this.EndMovieAction();
+			this.bwait = false;
 		}
 		while (this.bwait)
 		{
