@@ -46,9 +46,10 @@ public class MovieAction_MOVE_POSITION : MovieAction_Base
     void PlayMovePosition(HaObject haObject, Vector3 movePosition)
     {
         // Returns without starting the coroutine when already at the goal, and then EndMovieAction
-        // is not called from here.
+        // is called from here.
         if (haObject == null || m_ActorHaObject.SelfTransform.position == movePosition)
         {
+            EndMovieAction();
             return;
         }
 
@@ -68,10 +69,8 @@ public class MovieAction_MOVE_POSITION : MovieAction_Base
         // 1을 미리 구해놓으면 계산 횟수 줄일 수 있습니다.
         float fResult = 1 / durationTime;
 
-        // Without a bottom chatting handler the loop is skipped and the step ends with the actor
-        // unmoved.
-        if (m_moveObject != null && m_CurMovie != null
-            && m_CurMovie.m_MovieAction_BOTTOM_CHATTING_EventHandler != null)
+        // The slide runs whether or not a bottom chatting handler is assigned.
+        if (m_moveObject != null && m_CurMovie != null)
         {
             // The Lerp starts from the current position each frame, so the motion eases out. The
             // snap at t >= 1 ensures it lands exactly on the goal.
