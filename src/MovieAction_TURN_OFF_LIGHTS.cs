@@ -49,10 +49,12 @@ public class MovieAction_TURN_OFF_LIGHTS : MovieAction_Base
 			// The true argument includes inactive children, so hidden meshes are dimmed or
 			// restored too and stay consistent when shown later.
 			SkinnedMeshRenderer[] meshRendererList = m_ActorHaObject.GetComponentsInChildren<SkinnedMeshRenderer>(true);
-			// With no skinned meshes this returns before EndMovieAction, so the step is not ended
-			// from here.
+			// With no skinned meshes this ends the step and returns early.
 			if (meshRendererList == null || meshRendererList.Length == 0)
+			{
+				EndMovieAction();
 				return;
+			}
 			int materialID = HavanaGlobal.GetShaderPropertyID("_MatCapBlendFactor");
 			for (int i = 0; i < meshRendererList.Length; ++i)
 			{
