@@ -61,6 +61,7 @@ public class MovieAction_TUTORIAL_FOCUS_UI : MovieAction_Base
         string key = StringUtils.Append(m_TutorialKey, m_MovieActionKey);
 
         // 어떻게든 타겟을 찾을때까지 계속 헌팅
+        m_fElapsedTime = 0.0f;
         bForceNext = true;
         // This polls once per frame. While bForceNext is true, Update adds time to the shared
         // m_fElapsedTime counter. After 7 seconds it skips the UI tutorial and clears bForceNext,
@@ -274,6 +275,7 @@ public class MovieAction_TUTORIAL_FOCUS_UI : MovieAction_Base
             else
             {
                 string key = StringUtils.Append(m_TutorialKey, m_MovieActionKey);
+                m_fElapsedTime = 0.0f;
                 // This looks up the key directly instead of scanning the whole dictionary. The
                 // loop exits through the break only when an entry was accepted, and through yield
                 // break on a timeout.
