@@ -219,8 +219,9 @@ public class MovieAction_TUTORIAL_FOCUS_UI_EventHandler : MonoBehaviour
             m_UI_Tutorial_Description_EventHandler.m_DescLabel.height                     = tutorialFocusSaveData.m_Description.descHeight;
             m_UI_Tutorial_Description_EventHandler.m_DescLabel.text                       = BaseManager<StringTable>.Instance.GetString(tutorialDescKey);
 
-            // The tracking coroutines below are never stopped here and run every frame while this
-            // component is active; loading several times starts more copies of them.
+            // The tracking coroutines below run every frame while this component is active; those
+            // started by an earlier load are stopped first so only the current step's copies run.
+            StopAllCoroutines();
             if (tutorialFocusSaveData.m_TouchFinger.tweenMainCharacterFrom == true)
             {
                 Debug.ForceLogError("tutorialFocusSaveData.m_TouchFinger.tweenMainCharacterFrom");
