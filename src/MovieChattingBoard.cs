@@ -204,6 +204,7 @@ public class MovieChattingBoard : BaseBoard
 		}
 		else
 		{
+			m_IsOnClickEnable = false;
 			StartCoroutine(NextScene());
 		}
 	}
