@@ -1234,6 +1234,11 @@ public class NetworkManager : BaseManager<NetworkManager>
                         CheckAndReconnectGame();
                     }
                     break;
+                default:
+                    m_connectRequestType = eNetworkConnectType.E_NETWORK_CONNECT_NONE;
+                    m_connectCallbackMethod.Clear();
+                    CheckAndReconnectGame();
+                    break;
             }
         }
     }
