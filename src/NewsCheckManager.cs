@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using SimpleJSON;
 
 /// <summary>
@@ -33,8 +34,8 @@ public class BannerInfo
 		{
 			// Both times must match "yyyy/MM/dd HH:mm:ss" exactly, for example "2020/01/31
 			// 23:59:59". Any parse failure marks the banner as NONE.
-			StartTime = DateTime.ParseExact(JSONDataStruct.GetDataString(node, "START_TIME"), "yyyy/MM/dd HH:mm:ss", null);
-			ExpiretTime = DateTime.ParseExact(JSONDataStruct.GetDataString(node, "END_TIME"), "yyyy/MM/dd HH:mm:ss", null);
+			StartTime = DateTime.ParseExact(JSONDataStruct.GetDataString(node, "START_TIME"), "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture);
+			ExpiretTime = DateTime.ParseExact(JSONDataStruct.GetDataString(node, "END_TIME"), "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture);
 		}
 		catch
 		{
@@ -189,9 +190,10 @@ public class NewsCheckManager : BaseManager<NewsCheckManager>
 			if (onLoadFunc != null)
 			{
 				List<Texture> textureAssetList = new List<Texture>();
-				// The indexer is safe here because _LoadTextureListFromAssetBundle stores a list
-				// for bType, unless it exits early on ExternalPlayFlag.
-				List<LoadedTexture> loadedList = m_CachedTextureLists[bType];
+				// _LoadTextureListFromAssetBundle stores a list for bType, unless it exits early
+				// on ExternalPlayFlag, in which case no list may exist yet.
+				List<LoadedTexture> loadedList = null;
+				m_CachedTextureLists.TryGetValue(bType, out loadedList);
 
 				if (loadedList != null)
 				{

@@ -53,8 +53,8 @@ public class ShopBadgeTemplate
 		// 시간
 		try
 		{
-			StartTime = System.DateTime.ParseExact(JSONDataStruct.GetDataString(jData, "START_TIME"), @"yyyy/MM/dd HH:mm:ss", null);
-			EndTime = System.DateTime.ParseExact(JSONDataStruct.GetDataString(jData, "END_TIME"), @"yyyy/MM/dd HH:mm:ss", null);
+			StartTime = System.DateTime.ParseExact(JSONDataStruct.GetDataString(jData, "START_TIME"), @"yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+			EndTime = System.DateTime.ParseExact(JSONDataStruct.GetDataString(jData, "END_TIME"), @"yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 		}
 		catch
 		{

@@ -887,8 +887,8 @@ public class LobbyEventTemplate
 		// default(DateTime).
 		try
 		{
-			StartTime = DateTime.ParseExact(JSONDataStruct.GetDataString(nodeData, "START_TIME"), "yyyy/MM/dd HH:mm:ss", null);
-			ExpiretTime = DateTime.ParseExact(JSONDataStruct.GetDataString(nodeData, "END_TIME"), "yyyy/MM/dd HH:mm:ss", null);
+			StartTime = DateTime.ParseExact(JSONDataStruct.GetDataString(nodeData, "START_TIME"), "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+			ExpiretTime = DateTime.ParseExact(JSONDataStruct.GetDataString(nodeData, "END_TIME"), "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 		}
 		catch
 		{
