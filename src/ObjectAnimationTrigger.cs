@@ -325,7 +325,7 @@ public class ObjectAnimationTrigger : HavanaTrigger
     /// </summary>
     public IEnumerator _PlayOutro(AnimationData eventData, int[] index = null)
     {
-        HaObject hObject = eventData.REPRESENTOR.m_HaObject;
+        HaObject hObject = eventData.REPRESENTOR != null ? eventData.REPRESENTOR.m_HaObject : null;
         if (BaseManager<UIManager>.Instance.GAME_GUI != null)
         {
             BaseManager<UIManager>.Instance.GAME_GUI.OrthographicCameraSizeSet(0.4f, true);
