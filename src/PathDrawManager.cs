@@ -309,6 +309,30 @@ public class PathDrawManager : BaseManager<PathDrawManager>
 		}
 	}
 
+	private void _ClearSecondPathEffect(stPathDrawInfo drawInfo)
+	{
+		if(drawInfo.listPathObject_2 == null)
+		{
+			drawInfo.listPathObject_2 = new List<GameObject>();
+			return;
+		}
+		for(int i = 0; i < drawInfo.listPathObject_2.Count; ++i)
+		{
+			GameObject pGameObject = drawInfo.listPathObject_2[i];
+			if(pGameObject == null)
+			{
+				continue;
+			}
+			DeadTime pDeadTime = pGameObject.GetComponent<DeadTime>();
+			if(pDeadTime == null)
+			{
+				continue;
+			}
+			pDeadTime.DespawnEffect();
+		}
+		drawInfo.listPathObject_2.Clear();
+	}
+
 	private void Update()
 	{
 		if(m_PauseUpdate)
@@ -457,7 +481,8 @@ public class PathDrawManager : BaseManager<PathDrawManager>
 						// the removal pass below.
 						if(pNavMeshMove.NAV_MESH_AGENT == null) continue;
 						if(!pNavMeshMove.NAV_MESH_AGENT.CalculatePath(movePosition_2, m_Path_2)) continue;
-						_MakePathEffect(ref pDrawInfo, m_Path_2.corners);
+						_ClearSecondPathEffect(pDrawInfo);
+						_MakePathEffect(ref pDrawInfo, m_Path_2.corners, true);
 					}
 				}
 			}
