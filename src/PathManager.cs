@@ -169,10 +169,10 @@ public class PathManager : BaseManager<PathManager> {
 		bool b = m_dicPath.TryGetValue(nIndex, out vPos);
 		if(!b)
 		{
-			// An index past the stored range falls back to the entry keyed by Count. That entry is
-			// the last waypoint only when the indices run from 1 to Count.
+			// An index past the stored range falls back to the last waypoint, the one with the
+			// highest index.
 			if(m_dicPath.Count <= nIndex && m_dicPath.Count > 0)
-				return m_dicPath[m_dicPath.Count];
+				return GetLastPathPosition();
 		}
 		
 		return vPos;
