@@ -536,8 +536,8 @@ public class PopupManager : BaseManager<PopupManager>
         if (m_PopupStack.Count == 0)
             return false;
 
-        // Only the top entry may be popped; any other object is destroyed but left in the stack if
-        // it was ever pushed.
+        // Only the top entry may be popped; any other object is destroyed and taken out of the stack
+        // wherever it sits.
         if (m_PopupStack.Peek() == popobject)
         {
             BasePopup popup = popobject.GetComponent<BasePopup>();
@@ -575,6 +575,10 @@ public class PopupManager : BaseManager<PopupManager>
         }
         else
         {
+            List<GameObject> kept = new List<GameObject>(m_PopupStack);
+            kept.Remove(popobject);
+            kept.Reverse();
+            m_PopupStack = new Stack<GameObject>(kept);
             GameObject.Destroy(popobject);
         }
 
