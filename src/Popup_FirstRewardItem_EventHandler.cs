@@ -61,8 +61,9 @@ public class Popup_FirstRewardItem_EventHandler : BasePopup
 
     public void Init(List<ItemInstanceInfo> itemInstanceInfoList,System.Action cb_ClosePopUp = null )
     {
-        // An empty or null list closes the popup at once. The callback is not stored yet at that
-        // point, so it is not called.
+        // An empty or null list closes the popup at once. The callback is stored first, so Close
+        // calls it.
+        m_CB_ClosePopUp = cb_ClosePopUp;
         if(itemInstanceInfoList == null || itemInstanceInfoList.Count <= 0)
         {
             Close();
