@@ -138,7 +138,9 @@ public class Popup_PVP_DefenceTower_LevelUp_SkillInfo_EventHandler : CacheObject
 		// 최대 스킬 레벨 구하기
 		m_listSkillInstData = BaseManager<UserManager>.Instance.GetSelf().Skill_Instance.GetSkillDataList( m_characterInstanceData.UUID );
 		// If more than one instance has the SKILL_1 tag, the last one wins. When none match, the
-		// level stays 0 and m_skillInstanceData keeps any value from an earlier Init.
+		// level stays 0 and m_skillInstanceData stays null.
+		m_skillInstanceData				= null;
+		m_nCurrentSkillLevel			= 0;
 		foreach( SkillInstanceData skillInstData in m_listSkillInstData )
 		{
 			if( skillInstData.SKILL_TAG == eSkillTag.SKILL_1.ToString() )
