@@ -103,9 +103,9 @@ public class Popup_PVP_Defence_Decksetting_HeroSelect_EventHandler : CacheObject
 
 				m_GridEventHandler[i].SelfObject.SetActive(true);
 
-				// Dictionary.Add throws on a duplicate key, so a second Init on the same object
-				// throws once a slot is added again.
-				m_dicMainCharacter.Add( (eCharacterCreateSelectType)(i+1), m_GridEventHandler[i]);
+				// The indexer replaces an existing key, so a second Init on the same object
+				// sets a slot again without throwing.
+				m_dicMainCharacter[ (eCharacterCreateSelectType)(i+1) ] = m_GridEventHandler[i];
 			}
 		}
 
