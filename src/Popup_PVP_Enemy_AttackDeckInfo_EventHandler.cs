@@ -91,8 +91,9 @@ public class Popup_PVP_Enemy_AttackDeckInfo_EventHandler : MessageBox_EventHandl
         m_strCharacterName = _ArenaHistoryInstance.EnemyData.ArenaInfo.RepresentInfo.VIEW_NICKNAME;
 		m_guildName = _ArenaHistoryInstance.EnemyData.ArenaInfo.GuildName;
 
-		// Refresh_RepresentInfo reads m_ArenaEnemyInstance, not the history entry, so level, guild
-		// and emblem come from the last team instance shown, or are skipped if none was shown.
+		// Refresh_RepresentInfo reads m_ArenaEnemyInstance, so the history entry's enemy data is
+		// stored there for level, guild and emblem.
+		m_ArenaEnemyInstance = _ArenaHistoryInstance.EnemyData;
 		Refresh_EnemyInfo();
 
 		_RefreshLabel();
