@@ -347,7 +347,8 @@ public class Popup_PVP_Enemy_DefenceDeckInfo_EventHandler : MessageBox_EventHand
             return;
 
         // arenaScore
-        m_fArenaScore = m_ArenaEnemyInstance.ArenaInfo.ArenaScore;  // 메인캐릭터의 투력을 배틀스코어로 표시하기로 하여, 메인 캐릭터의 투력을 아레나 투력으로 치환.
+        if (m_ArenaEnemyInstance.ArenaInfo != null)
+            m_fArenaScore = m_ArenaEnemyInstance.ArenaInfo.ArenaScore;  // 메인캐릭터의 투력을 배틀스코어로 표시하기로 하여, 메인 캐릭터의 투력을 아레나 투력으로 치환.
 
         // icon
         if (m_EnemyMaincharacterIcon != null && m_mainSimpleInfo != null)
