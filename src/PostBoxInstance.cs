@@ -318,7 +318,7 @@ public class PostBoxInstance : BaseInstanceManager
     }
 
     /// <summary>
-    /// Comparer that orders by END_TIME ascending, so the soonest-expiring messages come first. A
+    /// Comparer that orders by END_TIME ascending, with -1 (never expires) last, so the soonest-expiring messages come first. A
     /// null p1 sorts before everything. A null p2 sorts after everything.
     /// </summary>
     public static int SortEndTime(PostBoxInstanceData p1, PostBoxInstanceData p2)
@@ -336,11 +336,13 @@ public class PostBoxInstance : BaseInstanceManager
             return 0;
         }
         
-        if (p1.END_TIME < p2.END_TIME)
+        long t1 = p1.END_TIME == -1 ? long.MaxValue : p1.END_TIME;
+        long t2 = p2.END_TIME == -1 ? long.MaxValue : p2.END_TIME;
+        if (t1 < t2)
         {
             return -1;
         }
-        else if(p1.END_TIME == p2.END_TIME)
+        else if(t1 == t2)
         {
             return 0;
         }
