@@ -158,8 +158,8 @@ public class PromotionManager : BaseManager<PromotionManager>
 
 	IEnumerator _MakePromotionPoup(string uiName)
 	{
-		// The popup is loaded from the "promotion_popup" bundle, but the bundle unloaded
-		// afterwards is "ui_data".
+		// The popup is loaded from the "promotion_popup" bundle, and that bundle is unloaded
+		// afterwards.
 		AssetBundleLoadAssetOperation opertation = AssetBundleManager.LoadAssetAsync("promotion_popup", uiName, typeof(GameObject));
 		GameObject uiObject = null;
 		if(opertation != null)
@@ -173,7 +173,7 @@ public class PromotionManager : BaseManager<PromotionManager>
 				uiObject = NGUITools.AddChild(null, uiObject);
 			}
 
-			AssetBundleManager.UnloadAssetBundle("ui_data");
+			AssetBundleManager.UnloadAssetBundle("promotion_popup");
 		}
 	}
 
