@@ -654,7 +654,7 @@ public class PurchaseHelper : BaseManager<PurchaseHelper>, IStoreListener {
 
         // tempReceipt is never null here, because it is set only to string.Empty or to a receipt.
         // When it is empty, the Remove calls simply find nothing.
-        if (tempReceipt != null)
+        if (isSuccess && tempReceipt != null)
         {
             bool b1 = false;
             bool b2 = false;
