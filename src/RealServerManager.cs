@@ -18,6 +18,8 @@ public class RealServerManager : ServerBaseManager<RealServerManager>
 
     int m_nServerNumber = 1;
 
+    Dictionary<uLink.NetworkPlayer, string> m_dicPlayerUUID = new Dictionary<uLink.NetworkPlayer, string>();
+
     // Use this for initialization
     void Awake()
     {
@@ -66,6 +68,8 @@ public class RealServerManager : ServerBaseManager<RealServerManager>
         string clientVersion = loginData.ReadString();
         string userLanguage = loginData.ReadString();
 
+        m_dicPlayerUUID[player] = userUUID;
+
         StageBaseTemplateData templateData = StageTemplateManager.Instance.GetStage(campType, gameMode, stageIndex);
 
         GameRoom gameRoomCheck = GameRoomManager.Instance.GetPlayerGameRoom(player);
@@ -79,6 +83,7 @@ public class RealServerManager : ServerBaseManager<RealServerManager>
     void uLink_OnPlayerDisconnected(uLink.NetworkPlayer player)
     {
         GameRoomManager.Instance.LeaveGameRoom(player);
+        m_dicPlayerUUID.Remove(player);
         uLink.Network.RemoveRPCs(player);
     }
 
@@ -162,12 +167,23 @@ public class RealServerManager : ServerBaseManager<RealServerManager>
         if (TargetGameRoom == null)
             return;
 
+        if (IsSenderUUID(messageInfo.sender, userUUID) == false)
+            return;
+
         TargetGameRoom.Ready(userUUID);
 
         if (TargetGameRoom.IsAllReady() == true)
         {
             TargetGameRoom.GameStart();
         }
+    }
+
+    private bool IsSenderUUID(uLink.NetworkPlayer player, string userUUID)
+    {
+        string strUUID;
+        if (m_dicPlayerUUID.TryGetValue(player, out strUUID) == false)
+            return false;
+        return strUUID == userUUID;
     }
 
     public void SendMessage(uLink.NetworkPlayer player, string messageData)
