@@ -43,7 +43,7 @@ public class RepresentInstance : UserInfoInstance
 	public override void Clear()
     {
 		base.Clear();
-		GuildName = string.Empty;
+		m_guildName = string.Empty;
 		DicMainCharacterLevel.Clear();
     }
 
