@@ -51,10 +51,10 @@ public class ResultExp_EventHandler : MonoBehaviour
             HaObject haObject = character.Parent as HaObject;
             if (haObject == null) continue;
 
-            if (m_View_Info != null)
+            if (m_View_Info != null && viewIndex < m_View_Info.Length)
             {
-                // viewIndex is not checked against the view count, so more valid characters than
-                // views goes past the array.
+                // viewIndex is checked against the view count, so valid characters beyond the
+                // views are not shown.
                 m_View_Info[viewIndex].SetCharacter(haObject, haObject.InstanceData);
             }
 
