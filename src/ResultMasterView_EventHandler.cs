@@ -57,10 +57,10 @@ public class ResultMasterView_EventHandler : MonoBehaviour
                 long curRestExp = datInstanceData.LEVEL_DATA.GetNextLevelRestExp(l_backupNow);
                 long curRestExpCurrRebirth = datInstanceData.LEVEL_DATA.GetNextLevelRestExpByLevel(curRebirthCount);
                 // Start fraction within the pre-battle level. For example, a 100-exp level with 30
-                // left gives 0.7. It becomes 1 when nothing is earned in that level.
+                // left gives 0.7. It becomes 1 when that level has a zero requirement (level cap).
                 double l_per = (double)(curRestExpCurrRebirth - curRestExp) / (double)curRestExpCurrRebirth;
 
-                if ((curRestExpCurrRebirth - curRestExp) == 0)
+                if (curRestExpCurrRebirth == 0)
                 {
                     l_per = 1;
                 }
