@@ -199,6 +199,20 @@ public class RushAI : BaseAI
 		// earlier would see the previous state's progress and could end the attack at once.
 		while(tagHash != ani.GetCurrentAnimatorStateInfo(0).tagHash)
 		{
+			eAiStateType waitStateType = CheckInvalidSelf(m_baseObject);
+			if(waitStateType == eAiStateType.E_AI_STATE_TYPE_DIE)
+			{
+				AddNextAI(eAIStatus.E_AI_STATUS_DIE);
+				m_bUpdate = false;
+				yield break;
+			}
+			else if(waitStateType == eAiStateType.E_AI_STATE_TYPE_CROWD)
+			{
+				AddNextAI(eAIStatus.E_AI_STATUS_CROWD_CONTROL);
+				m_bUpdate = false;
+				yield break;
+			}
+
 			yield return new WaitForEndOfFrame();
 		}
 
@@ -685,6 +699,7 @@ public class RushAI : BaseAI
 		// attack routine.
 		if(m_bEndSocial == true)
 		{
+			m_bEndSocial = false;
 			if(CheckInvalidSelf(m_baseObject) == eAiStateType.E_AI_STATE_TYPE_DIE)
 			{
 				AddNextAI(eAIStatus.E_AI_STATUS_DIE);
