@@ -210,8 +210,8 @@ public class ScrollGridView : UIGrid
 			fDragAmount = 1;
 		}else
 		{
-			// Example: index 3 of 21 with one per line gives 3 / 20 = 0.15.
-			fDragAmount = (float)index / (float)(m_listData.Count - 1) / nMaxPerLine;
+			// Example: index 3 of 21 with 11 visible gives 3 / 10 = 0.3.
+			fDragAmount = (float)index / (float)(m_listData.Count - nViewCount);
 		}
 		fDragAmount = Mathf.Clamp01(fDragAmount);
 
