@@ -136,10 +136,10 @@ public class ScrollTouch : MonoBehaviour {
 		
 		if(targetGrid.arrangement == UIGrid.Arrangement.Horizontal)
 		{
-			maxPerLine = targetGrid.maxPerLine;
+			maxPerLine = targetGrid.maxPerLine < childCount ? targetGrid.maxPerLine : childCount;
 			
-			// Unlike the message path, maxPerLine is not clamped to the child count, so a line
-			// longer than the child list indexes past its end.
+			// As in the message path, maxPerLine is clamped to the child count, so a line
+			// longer than the child list stops at its last child.
 			if(targetGrid.maxPerLine == 0)
 			{
 				maxPerLine = gridChildList.Count;
@@ -158,7 +158,7 @@ public class ScrollTouch : MonoBehaviour {
 		//      width
 		else if(targetGrid.arrangement == UIGrid.Arrangement.Vertical)
 		{
-			maxPerColumn = targetGrid.maxPerLine;
+			maxPerColumn = targetGrid.maxPerLine < childCount ? targetGrid.maxPerLine : childCount;
 			
 			if(targetGrid.maxPerLine == 0)
 			{
