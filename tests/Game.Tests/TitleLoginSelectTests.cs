@@ -16,16 +16,23 @@ public class TitleLoginSelectTests : System.IDisposable
     string m_guestId;
 
     [Fact]
-    public void APlayerToldNotSignedInOnGoogleLogsInAsAGuestThroughTheLoginSelectAndReachesTheLobby()
+    public void APlayerToldNotSignedInOnFacebookAndGoogleLogsInAsAGuestThroughTheLoginSelectAndReachesTheLobby()
     {
         MainTitle_EventHandler title = StartToTheTitle();
 
-        // Google answers that nobody is signed in: the login select closes and the title asks for a publisher again.
-        DefaultPublisherLogin select = OpenLoginSelect(title);
-        Click(select.transform.Find("Google"));
-        Assert.True(RunUntil(() => !select.gameObject.activeInHierarchy && title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), "publisher choice again");
-        Assert.Equal(ePublisherState.IDLE, PublisherManager.Instance.PUBLISHER_STATE);
-        Assert.True(string.IsNullOrEmpty(PublisherManager.Instance.GetPlayerID()));
+        // Facebook, then Google, answers that nobody is signed in: the login select closes and the title asks for a
+        // publisher again.
+        DefaultPublisherLogin select = null;
+        foreach (string signIn in new[] { "Facebook", "Google" })
+        {
+            select = OpenLoginSelect(title);
+            Click(select.transform.Find(signIn));
+            Assert.True(RunUntil(() => !select.gameObject.activeInHierarchy && title.transform.Find("PublisherSelect").gameObject.activeInHierarchy, 5), signIn + ": publisher choice again");
+            Assert.Equal(ePublisherState.IDLE, PublisherManager.Instance.PUBLISHER_STATE);
+            Assert.True(string.IsNullOrEmpty(PublisherManager.Instance.GetPlayerID()));
+            // The player's next click comes some frames later.
+            for (int f = 0; f < 5; f++) EngineLoop.RunFrame();
+        }
 
         // The guest login asks first; its OK gets a new guest account from the publisher's user service.
         select = OpenLoginSelect(title);
