@@ -10,7 +10,7 @@ public partial class VirtualJobsTests
 {
     const int AbilityTicket = 1007, OptionTicket = 1008, Armor = 3101, ArmorRank2 = 3102, MateBlade = 3111, MateBladeRank2 = 3112,
         RedRune = 3201, Tower = 3, TreeSkill = 1, RedRuneRank2 = 3202, EnhanceStone = 4101, MateRankStone = 4102, Ore = 4103, Ingot = 4104, SummonTicket = 4105, Crystal = 1002,
-        ShopResetTicket = 1023;
+        ShopResetTicket = 1023, MemberCard = 1601;
 
     static ItemInstanceInfo Mine(ItemInstanceInfo item) { return Self.Item_Instance.GetItem(item.UUID); }
 
@@ -132,6 +132,25 @@ public partial class VirtualJobsTests
         Assert.Equal(before + 1, Owned(MateBladeRank2).Count);
         Assert.Equal(0, Self.Item_Instance.GetItemCount(MateRankStone));
         Assert.Equal(gold - 100, Self.Item_Instance.GetItemCount(Gold));
+    }
+
+    // ---- time-limited items ------------------------------------------------------------------------
+
+    [Fact]
+    public void TimeLimitedItemsWhoseTimeHasRunOutAreTakenByThePeriodicCheckAndASaleOfMoreThanIsHeldIsRefused()
+    {
+        LoggedIn();
+        List<ItemInstanceInfo> cards = Make(MemberCard, 2);
+        ItemInstance server = Net.VIRTUAL_SERVER.DATA_BASE.Item_Instance;
+        Assert.Equal(ePacketResult.PACKET_RESULT_UNKNOWN_ITEM, Result(Call((t, m) => Net.SendSellItem(cards[0], 3, t, m))));
+        Assert.Equal(2, server.GetItemCount(MemberCard));
+
+        // Both cards' 30 days have run out: the virtual server's periodic check (every five seconds of play) takes them
+        // and goes on to tell the client.
+        foreach (ItemInstanceInfo card in cards)
+            server.GetItem(card.UUID).EXPIRE_TIME = DateTime.Now.Ticks;
+        Assert.True(LobbyFixture.RunUntil(() => Self.Item_Instance.GetItemCount(MemberCard) == 0, 10), "the client still has the cards");
+        Assert.Equal(0, server.GetItemCount(MemberCard));
     }
 
     // ---- runes -------------------------------------------------------------------------------------
