@@ -159,6 +159,20 @@ public class SmithItemsTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.True(RunUntil(() => hotTime == null, 5), "popup closed");
         Assert.Null(Prompt());
 
+        // A popup closed by its own button under another leaves the game's popup stack: the hot time popup, the help pages
+        // over it, the hot time's X, then the help's Exit.
+        int popups = BaseManager<PopupManager>.Instance.GetCountPopState();
+        Click(Lobby.transform.Find("Menu/MenuButton"));
+        Click(Lobby.transform.Find("Menu/HotTime"));
+        hotTime = WaitFor<UI_HotTimePopup_Eventhandler>("hot time popup");
+        Click(Lobby.transform.Find("Menu/MenuButton"));
+        Click(Lobby.transform.Find("Menu/HelpPage"));
+        Ui_Help_Page_EventHandler help = WaitFor<Ui_Help_Page_EventHandler>("help pages");
+        Click(hotTime.transform.Find("X"));
+        Click(help.transform.Find("Exit"));
+        Assert.True(RunUntil(() => hotTime == null && help == null, 5), "popups closed");
+        Assert.Equal(popups, BaseManager<PopupManager>.Instance.GetCountPopState());
+
         // Each press closes a popup still on the game's popup stack (the running events' popup that the day's first lobby
         // shows; a screen's pages kept hidden, such as the masters' level page once that screen was open); then back
         // asks to quit. Cancel closes the prompt, and the lobby stays.
