@@ -97,6 +97,14 @@ public class BotMatchTests
 
         public bool AllReadyInRoomWith(string uuid) { return RoomWith(uuid).IsAllReady(); }
 
+        /// <summary>The player's ready, as RealServerManager takes it: whether his room is all ready then.</summary>
+        public bool AllReadyWhenReady(int id)
+        {
+            GameRoom room = GameRoomManager.Instance.GetPlayerGameRoom(NetworkPlayer(id));
+            room.Ready(GameRoomManager.Instance.GetPlayer(NetworkPlayer(id)));
+            return room.IsAllReady();
+        }
+
         public string[] RoomOf(int id)
         {
             GameRoom room = GameRoomManager.Instance.GetPlayerGameRoom(NetworkPlayer(id));
@@ -219,7 +227,7 @@ public class BotMatchTests
     }
 
     [Fact]
-    public void PlayersArePairedInTheOrderTheyCamePerStageTheOddOneWaitsAndOneWhoLeftIsOutOfTheQueue()
+    public void PlayersArePairedInTheOrderTheyCamePerStageTheOddOneWaitsAndOneWhoLeftIsOutOfTheQueueAndOfHisRoomsReadyCheck()
     {
         try
         {
@@ -248,6 +256,10 @@ public class BotMatchTests
             server.Frame();
             Assert.Equal(new[] { "Y", "Z" }, server.RoomOf(107));
             Assert.Equal(new[] { "A", "B" }, server.RoomOf(101));
+
+            // One who leaves a room unready is out of its ready check: the one left is all ready when he is.
+            server.Depart(105);
+            Assert.True(server.AllReadyWhenReady(104));
         }
         finally
         {
