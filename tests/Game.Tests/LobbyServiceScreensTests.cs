@@ -536,6 +536,24 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         // The lobby's Notice button shows it again.
         Click(Lobby.transform.Find("Notice"));
         Assert.Equal(Announcement, ReadTheAnnouncement());
+        // With a configuration whose announcement has no banners, the Notice button's announcement (made anew) still sets
+        // up its tabs: it opens with no banner, its main tab opens the notice, and its close hands the lobby back.
+        FendeVio.FendeVioManager fendevio = BaseManager<TelneLioManager>.Instance.fendeviomanager;
+        FendeVio.Model.Configuration configuration = fendevio.configuration;
+        try
+        {
+            string json = System.IO.File.ReadAllText(Application.dataPath + "/AssetBundles/fendevio/fendevio_config.json");
+            fendevio.configuration = JsonUtility.FromJson<FendeVio.Model.Configuration>(json.Replace("\"banners\": [\"announcement_banner\"]", "\"banners\": []"));
+            UnityEngine.Object.DestroyImmediate(BaseManager<TelneLioManager>.Instance.AnnouncementObject);
+            Click(Lobby.transform.Find("Notice"));
+            Assert.Equal(Announcement, ReadTheAnnouncement());
+            Assert.Empty(BaseManager<TelneLioManager>.Instance.AnnouncementObject.GetComponent<FendeVio.Announcement>().introImages);
+        }
+        finally
+        {
+            fendevio.configuration = configuration;
+            UnityEngine.Object.DestroyImmediate(BaseManager<TelneLioManager>.Instance.AnnouncementObject);
+        }
         PublisherEventApi server = PublisherEventApi.Start(PublisherEventApi.DefaultPort);
         try
         {
