@@ -98,6 +98,8 @@ public class LobbyFixture : IDisposable
         // gate closed: cleared as the network's reconnect clears them.
         BaseManager<MiniLoadingManager>.Instance.AllFinishMiniLoading();
         UIGateKeeper.ForceOpen();
+        // Nor the emergence raid list an earlier client got (kept a minute, so the new player's raid screen would ask none).
+        BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaidListRefreshTime = 0;
         // Nor the message boxes that an earlier client's refusals left open (kept across scenes), on the popup stack that
         // the back key closes first.
         foreach (MessageBox_EventHandler box in UnityEngine.Object.FindObjectsOfType<MessageBox_EventHandler>())
