@@ -96,9 +96,8 @@ public class SerialLoadingTexture : CacheObject
 					UITexture uiTexture = m_ListTextures[i].GetComponentInChildren<UITexture>();
 					if( uiTexture != null )
 					{
-						// m_TweenCamera is used here without a null check, unlike in
-						// _RepositionImg.
-						Camera TWEEN_CAMERA = m_TweenCamera.gameObject.GetComponent<Camera>();
+						// m_TweenCamera may be unassigned, as in _RepositionImg.
+						Camera TWEEN_CAMERA = (m_TweenCamera != null) ? m_TweenCamera.gameObject.GetComponent<Camera>() : null;
 						if ( TWEEN_CAMERA != null)
 						{
 							// 가로가 긴 화면타입 (16:9 이상)
@@ -364,8 +363,8 @@ public class SerialLoadingTexture : CacheObject
 	//----------------------------------------------------------------------------
 	void PrepareMove()
 	{
-		// List_Texture[CurIndex] throws on an empty list before this null check is reached.
-		if ( List_Texture[CurIndex] == null )
+		// An empty list or a missing current image leaves the layout as it is.
+		if ( CurIndex >= List_Texture.Count || List_Texture[CurIndex] == null )
 			return;
 
 		for ( int i = 0; i < List_Texture.Count; ++i )
