@@ -34,8 +34,8 @@ public class ServerDataSet
 
 	#region 기본 Data Set
 	/// <summary>
-	/// Every field is left null afterwards, including the packet table, so the getters return null
-	/// until new values are assigned.
+	/// Every field except the packet table is left null afterwards, so the getters return null
+	/// until new values are assigned; the packet table is only emptied.
 	/// </summary>
 	public void ClearData()
 	{
@@ -43,7 +43,7 @@ public class ServerDataSet
         if (m_MainCharacter != null) m_MainCharacter = null;
 		if (m_BaseTemplateData != null) m_BaseTemplateData = null;
 		if (m_logData != null) m_logData = null;
-		if (m_dicPacketData != null) { m_dicPacketData.Clear(); m_dicPacketData = null; }
+		if (m_dicPacketData != null) { m_dicPacketData.Clear(); }
 	}
 	#endregion
 
