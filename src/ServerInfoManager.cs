@@ -257,7 +257,7 @@ public class ServerInfoManager : ServerBaseManager<ServerInfoManager>
 
 		// ServerIndex에 따라서 기입해둔 #addr#port_KEY를 순회해 가면서 포트 번호를 찾는다.
 		JSONArray portNumberDicArray = serverInfo["Port"] as JSONArray;
-		if (portNumberDicArray.Tag == JSONNodeType.None)
+		if (portNumberDicArray == null || portNumberDicArray.Tag == JSONNodeType.None)
 			return -1;
 
 		int portNumber = 0;
