@@ -298,7 +298,7 @@ public class Server_GameManager : ServerBaseManager<Server_GameManager>, IServer
 		if (null == webClient)
 			return;
 
-		if (false == string.IsNullOrEmpty(e.Result))
+		if (null == e.Error && false == e.Cancelled && false == string.IsNullOrEmpty(e.Result))
 		{
 			string strPublicIP = ServerInfoManager.GetPublicIP(e.Result);
 			if (string.IsNullOrEmpty(strPublicIP))
