@@ -83,7 +83,7 @@ public class Server_GameStarter : CacheObject
 
 		if (bInitAll == false)
 		{
-			yield return null;
+			yield break;
 		}
 
 		while (
