@@ -46,6 +46,7 @@ class Server_GuildShrineManager : BaseManager<Server_GuildShrineManager>
 	}
 	public void SettingPrevShrineReward()
 	{
+		m_PrevlistShrineReward.Clear();
 		if (m_listShrineReward != null)
 		{
 			foreach (GuildShrineRewardTemplate gtd in m_listShrineReward)
