@@ -625,7 +625,7 @@ public class ShopDataManager : BaseManager<ShopDataManager>
             if ( !m_dicShopData.TryGetValue( pageType, out shopData ) )
                 return nNextHour;
 
-            if ( shopData.LIST_INIT_HOUR == null )
+            if ( shopData.LIST_INIT_HOUR == null || shopData.LIST_INIT_HOUR.Count == 0 )
                 return nNextHour;
 
             for ( int i = 0; i < shopData.LIST_INIT_HOUR.Count; ++i )
