@@ -411,6 +411,11 @@ public class ShopInstance : BaseInstanceManager
 		listTemplateIncludeStaticPackage.AddRange(shopData.LIST_STATIC_PACKAGE_ID);
 		
         List<ShopInstanceData> listShopInstance = GetListShopInstanceData(strKey);
+        if (null == listShopInstance)
+        {
+            SetNextInitTime(strKey, GetNextInitTime(strKey));
+            listShopInstance = GetListShopInstanceData(strKey);
+        }
         
         List<ShopInstanceData> listRemoveShopInstance = new List<ShopInstanceData>();
 
@@ -1077,10 +1082,22 @@ public class ShopInstance : BaseInstanceManager
     }
     public static bool TryDecodeSavedShopPageType(string typeString, out eShopPageType type)
     {
-        // Parses an enum member name and always returns true. Enum.Parse throws on a string that
-        // is not a member name.
-        type = (eShopPageType)Enum.Parse(typeof(eShopPageType), typeString);
-        return true;
+        // Parses the prefix plus numeric value written by EncodeSavedShopPageType, or an enum
+        // member name. Returns false for any other string.
+        int nValue;
+        if (typeString != null && typeString.StartsWith(m_shopPageTypePrefix, StringComparison.Ordinal)
+            && int.TryParse(typeString.Substring(m_shopPageTypePrefix.Length), out nValue))
+        {
+            type = (eShopPageType)nValue;
+            return true;
+        }
+        if (typeString != null && Enum.IsDefined(typeof(eShopPageType), typeString))
+        {
+            type = (eShopPageType)Enum.Parse(typeof(eShopPageType), typeString);
+            return true;
+        }
+        type = default(eShopPageType);
+        return false;
     }
 
     /// <summary>
