@@ -880,9 +880,9 @@ public class ShortCutManager : BaseManager<ShortCutManager>
 			break;
 			case eShortCutConditionType.E_SHORT_CUT_CONDITION_SLEF_CONDITION:
 			{
-				if( shortCutData.OPEN_OR_CONDITION != null )
+				if( shortCutData.OPEN_OR_CONDITION != null && shortCutData.OPEN_OR_CONDITION.Count > 0 )
 				{
-					// For self conditions, the minimum level across the listed conditions is
+					// For OR conditions, the minimum level across the listed conditions is
 					// taken. For example, levels 10 and 20 give 10, and any non-level condition
 					// gives 0.
 					nLevel = int.MaxValue;
@@ -913,7 +913,8 @@ public class ShortCutManager : BaseManager<ShortCutManager>
 							nConLevel = conditionData.nConLevel;
 						}
 
-						if( nLevel > nConLevel )
+						// AND conditions all apply, so the maximum level is taken.
+						if( nLevel < nConLevel )
 						{
 							nLevel = nConLevel;
 						}	
