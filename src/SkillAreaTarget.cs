@@ -75,7 +75,7 @@ public class SkillAreaTarget : SkillBase
                 tAttachBone = BaseObject.GetChildByName(m_Target.SelfTransform, AttachBoneName);
 
             // Without the named bone the area is parented to the target so it moves with it; with
-            // the bone it is only placed at the bone's position, not parented.
+            // the bone it is placed at the bone's position and parented to the bone.
             if (tAttachBone == null)
             {
                 SelfTransform.position = m_Target.SelfTransform.position;
@@ -84,6 +84,7 @@ public class SkillAreaTarget : SkillBase
             else
             {
                 SelfTransform.position = tAttachBone.position;
+                SelfTransform.SetParent(tAttachBone, true);
             }
 
             m_AttachCharacter = m_Target;
