@@ -651,13 +651,19 @@ public class SkillAttackAreaRender : BaseObject
     }
 
     /// <summary>
-    /// The order matters here. The DOT-state check runs first, and it dereferences m_Owner.Parent
-    /// before Owner is null-checked below.
+    /// The order matters here. The owner and its parent are checked first, and the DOT-state check
+    /// runs before the team check below.
     /// </summary>
     void Update()
     {
         stGetCustomData getCustomData = new stGetCustomData(); // 커스텀 데이터
         getCustomData.Temp_Int1 = 4;
+
+        if (null == m_Owner || null == m_Owner.Parent)
+        {
+            SelfDestroy();
+            return;
+        }
 
         if (m_Owner.Parent.GetCustomDataBool(eCustomDataType.E_CUSTOM_DATA_TYPE_DOT_STATE, getCustomData))
         {
