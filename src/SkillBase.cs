@@ -669,13 +669,13 @@ public class SkillBase : BaseObject
 
         //scale setting
 
-        if( bAdjustScale == true )
+        if( bAdjustScale == true && Owner != null )
         {
             Vector3 originalScale = originalEffect.transform.localScale;
 
             // Effect and particle sizes are multiplied by the owner's default size, so a character
-            // of size 2 gets an effect twice the prefab scale; this path dereferences Owner
-            // without a null check.
+            // of size 2 gets an effect twice the prefab scale; without an owner no size adjustment
+            // is made.
             float characterScale = Owner.Parent.GetCustomDataFloat(eCustomDataType.E_CUSTOM_DATA_TYPE_DEFAULT_SIZE, new stGetCustomData());
             //부모의 스케일에 비례에서 계산..되는 것이 원래 의도인데..스케일표가 왔다갔다 해서...파티클에도 적용시킨다.
             //하지만 파티클 프로그램에서 이펙트 자체가 작아져서 빵꾸날 수 도 있는데..
@@ -935,9 +935,8 @@ public class SkillBase : BaseObject
                     {
                         GameCharacter leader = null;
                         swapCharacter.GetMainCharacter(Owner, out leader);
-                        // Only the existence of the leader is tested here; checkTarget itself is
-                        // never compared.
-                        if (leader != null )
+                        // Only the leader itself is accepted as a target.
+                        if (leader != null && leader.Parent == checkTarget )
                         {
                             bValidTargetCharacter = true;
                         }
