@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using SimpleJSON;
 using System;
+using System.Globalization;
 
 #region DataSet
 /// <summary>
@@ -403,7 +404,7 @@ public struct SkillClientDataSet
         }
 
         END_CONDITION = JSONDataStruct.GetDataInt(jsonNode, eSkillClientDataProperty.END_CONDITION.ToString("F"));
-        END_CONDITION_TIME = JSONDataStruct.GetDataInt(jsonNode, eSkillClientDataProperty.END_CONDITION_TIME.ToString("F"));
+        END_CONDITION_TIME = JSONDataStruct.GetDataFloat(jsonNode, eSkillClientDataProperty.END_CONDITION_TIME.ToString("F"));
 
         FIRST_SOCIAL_NUMBER = JSONDataStruct.GetDataInt( jsonNode, SkillBase.GetString(eSkillClientDataProperty.FIRST_SOCIAL_NUMBER));
         FIRST_SOCIAL_END_TYPE = (eSkillActionEndType)JSONDataStruct.GetDataInt(jsonNode, SkillBase.GetString(eSkillClientDataProperty.FIRST_SOCIAL_END_TYPE));
@@ -705,10 +706,9 @@ public struct SkillDataSet
         {
             float cooltime = 0.0f;
             // A value that does not parse adds 0 rather than being skipped, so indices stay
-            // aligned with the source array. float.TryParse without a format provider uses the
-            // current culture, which affects the decimal separator. For example, "1.5" can fail
-            // and become 0 where the separator is a comma.
-            float.TryParse(containStringArray[i], out cooltime);
+            // aligned with the source array. The value is parsed with the invariant culture, so
+            // the decimal separator is a period regardless of the device settings.
+            float.TryParse(containStringArray[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cooltime);
 
             CONDITION_COOLTIME.Add(cooltime);
         }
