@@ -100,9 +100,11 @@ public class SkillConditionSkill
 
                 // The shared lists are cleared for each entry, because JSONDataStruct fills them
                 // by ref.
+                arrayType.Clear();
                 arrayTypeData.Clear();
                 arrayState.Clear();
 
+                JSONDataStruct.GetDataArrayString(pConditionData, SkillBase.GetString(eSkillConditionProperty.TYPE), ref arrayType);
                 JSONDataStruct.GetDataArrayString(pConditionData, eSkillConditionProperty.TYPE_VALUE.ToString("F"), ref arrayTypeData);
                 JSONDataStruct.GetDataArrayString(pConditionData, eSkillConditionProperty.STATE.ToString("F"), ref arrayState);
                 int nLink = JSONDataStruct.GetDataInt(pConditionData, eSkillConditionProperty.LINK.ToString("F"));
