@@ -34,6 +34,8 @@ public class SkillCustomData : BaseObject{
 	public virtual void Combo()
 	{
 		SkillMissile skillMissile = MakeMissile();
+		if (skillMissile == null)
+			return;
 		skillMissile.Angle = 180f;
 
 		Run(skillMissile, eSkillComboType.SKILL_START, eSkillRunConditionType.RUN_CONDITION_MAIN_CHARACTER, 5);
