@@ -73,6 +73,7 @@ public class SkillInstanceDataInfo : BaseInstanceManager
 		foreach(string strIndex in listAttack) {
 			string skillTag = eCharacterSkillProperty.ATTACK.ToString("F") + "_" + index.ToString();
 			SkillInstanceData instanceData = AddSkillInstanceData(strUUID, listSkillData, HavanaGlobal.GenerateID(), skillTag);
+			instanceData.SKILL_LEVEL = 0;
 
 			// Each entry must be a decimal integer string, or Convert.ToInt32 throws
 			// FormatException.
@@ -87,6 +88,7 @@ public class SkillInstanceDataInfo : BaseInstanceManager
 		foreach(string strIndex in listSkill) {
 			string skillTag = eCharacterSkillProperty.SKILL.ToString("F") + "_" + index.ToString();
 			SkillInstanceData instanceData = AddSkillInstanceData(strUUID, listSkillData, HavanaGlobal.GenerateID(), skillTag);
+			instanceData.SKILL_LEVEL = 0;
 
 			if(_InitSkillConditionCheck(Convert.ToInt32(strIndex))) {
 				instanceData.SKILL_LEVEL = 1;
@@ -99,6 +101,7 @@ public class SkillInstanceDataInfo : BaseInstanceManager
 		foreach(string strIndex in listPassive) {
 			string skillTag = eCharacterSkillProperty.PASSIVE.ToString("F") + "_" + index.ToString();
 			SkillInstanceData instanceData = AddSkillInstanceData(strUUID, listSkillData, HavanaGlobal.GenerateID(), skillTag);
+			instanceData.SKILL_LEVEL = 0;
 
 			if(_InitSkillConditionCheck(Convert.ToInt32(strIndex))) {
 				instanceData.SKILL_LEVEL = 1;
@@ -110,6 +113,7 @@ public class SkillInstanceDataInfo : BaseInstanceManager
 		// 돌격기
 		if(RushIndex != 0) {
 			SkillInstanceData instanceData = AddSkillInstanceData(strUUID, listSkillData, HavanaGlobal.GenerateID(), eCharacterSkillProperty.RUSH_ACTION.ToString());
+			instanceData.SKILL_LEVEL = 0;
 
 			if(_InitSkillConditionCheck(RushIndex)) {
 				instanceData.SKILL_LEVEL = 1;
@@ -119,6 +123,7 @@ public class SkillInstanceDataInfo : BaseInstanceManager
 		// 액티브 돌격기
 		if(ActiveRushIndex != 0) {
 			SkillInstanceData instanceData = AddSkillInstanceData(strUUID, listSkillData, HavanaGlobal.GenerateID(), eCharacterSkillProperty.ACTIVE_RUSH_ACTION.ToString());
+			instanceData.SKILL_LEVEL = 0;
 
 			if(_InitSkillConditionCheck(ActiveRushIndex)) {
 				instanceData.SKILL_LEVEL = 1;
@@ -128,6 +133,7 @@ public class SkillInstanceDataInfo : BaseInstanceManager
 		// 진영 패시브
 		if(CampPassiveIndex != 0) {
 			SkillInstanceData instanceData = AddSkillInstanceData(strUUID, listSkillData, HavanaGlobal.GenerateID(), eCharacterSkillProperty.CAMP_PASSIVE.ToString());
+			instanceData.SKILL_LEVEL = 0;
 
 			if(_InitSkillConditionCheck(CampPassiveIndex)) {
 				instanceData.SKILL_LEVEL = 1;
@@ -138,6 +144,7 @@ public class SkillInstanceDataInfo : BaseInstanceManager
 		foreach(string strIndex in listSocialSkill) {
 			string skillTag = eCharacterSkillProperty.SOCIAL_SKILL.ToString("F") + "_" + index.ToString();
 			SkillInstanceData instanceData = AddSkillInstanceData(strUUID, listSkillData, HavanaGlobal.GenerateID(), skillTag);
+			instanceData.SKILL_LEVEL = 0;
 
 			if(_InitSkillConditionCheck(Convert.ToInt32(strIndex))) {
 				instanceData.SKILL_LEVEL = 1;
