@@ -1672,9 +1672,8 @@ public class SkillManager : BaseManager<SkillManager> {
 				BaseBoard board = BaseManager<BoardManager>.Instance.AddBoard(baseObject, eBoardType.E_BOARD_TYPE_CUSTOM_TEXT, Vector3.zero);
 				if (board != null) {
 					string strDelayTime = BaseManager<GameSetting>.Instance.GetGameData(eSettingData.BOARD_DELAY_TIME);
-					// Convert.ToSingle parses with the current culture, so a delay setting written
-					// with a decimal point depends on the device locale.
-					float fDelayTime = Convert.ToSingle(strDelayTime);
+					// Parsed with the invariant culture, so the decimal point does not depend on the locale.
+					float fDelayTime = Convert.ToSingle(strDelayTime, System.Globalization.CultureInfo.InvariantCulture);
 					// Boards are staggered: with 2 already shown and a 0.3 s delay setting the new
 					// one waits 0.6 s.
 					float totalDelayTime = boardCount * fDelayTime;
@@ -2314,6 +2313,10 @@ public class SkillManager : BaseManager<SkillManager> {
 									dicMissile.TryGetValue(parentBone, out newSkill);
 								}
 							} else {
+								if (newSkill == null) {
+									newSkill = _MakeSkillObject(Type, skill_Instance.Owner.SelfTransform.position, skill_Instance.Owner.SelfTransform.rotation);
+									_SetRange(newSkill, nodeData, skill_Instance, targetObject);
+								}
 								// Without a bone the offset is applied in the missile's own frame
 								// and the missile is keyed by its own transform.
 								Vector3 offset = Vector3.zero;
@@ -2391,6 +2394,14 @@ public class SkillManager : BaseManager<SkillManager> {
 								} else {
 									dicMissileTarget.TryGetValue(parentBone, out newSkill);
 								}
+							} else {
+								if (newSkill == null) {
+									newSkill = _MakeSkillObject(Type, skill_Instance.Owner.SelfTransform.position, skill_Instance.Owner.SelfTransform.rotation);
+									_SetRange(newSkill, nodeData, skill_Instance, targetObject);
+								}
+								// Without a bone the missile is keyed by its own transform, so it
+								// gets the target and is launched like the others.
+								dicMissileTarget.Add(newSkill.transform, newSkill);
 							}
 
 							SkillMissileTarget _sp = newSkill.GetComponent<SkillMissileTarget>();
@@ -2659,7 +2670,7 @@ public class SkillManager : BaseManager<SkillManager> {
 			// at the origin.
 			if (nTemplateType == 14) {
 				_boxCollider.size = new Vector3(fRangeData_1, 5f, fRangeData_2);
-				_boxCollider.center = new Vector3(fRangeData_1, 2.5f, fRangeData_2 / 2f);
+				_boxCollider.center = new Vector3(0, 2.5f, fRangeData_2 / 2f);
 			} else {
 				_boxCollider.size = new Vector3(fRangeData_1, 1f, fRangeData_2);
 				_boxCollider.center = new Vector3(0, 0, fRangeData_2 / 2f);
@@ -2887,7 +2898,7 @@ public class SkillManager : BaseManager<SkillManager> {
 	private static float ConvertFloat(string strValue) {
 		float floatValue = 0;
 		try {
-			floatValue = Convert.ToSingle(strValue);
+			floatValue = Convert.ToSingle(strValue, System.Globalization.CultureInfo.InvariantCulture);
 		} catch (Exception) {
 
 		}
