@@ -50,11 +50,9 @@ public class SkillMoveArea : SkillBase
 
         m_fLifeTime = Template.GetFloat(eSkillTemplateProperty.DOT_TIME);
 
-        if (Skill_Instance == null || !Skill_Instance.ClientDataSet.HasValue)
-            return;
-
         List<stSkillEffectData?> listInstance = new List<stSkillEffectData?>();
-        Skill_Instance.ClientDataSet.Value.GetSkillEffectList(eSkillClientDataProperty.EFFECT_AREA, ref listInstance);
+        if (Skill_Instance != null && Skill_Instance.ClientDataSet.HasValue)
+            Skill_Instance.ClientDataSet.Value.GetSkillEffectList(eSkillClientDataProperty.EFFECT_AREA, ref listInstance);
 
         foreach (var element in listInstance)
         {
