@@ -42,6 +42,7 @@ public class SkillNormalTarget : SkillBase
         m_Target = null;
         m_listTempString.Clear();
         m_bComplete = false;
+        m_bHeal = false;
     }
 
     public override void Init()
