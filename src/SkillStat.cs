@@ -93,8 +93,8 @@ public class SkillStat
     }
 
     /// <summary>
-    /// Index-only init: the instance is set to null, so the GetCalcData call below dereferences
-    /// m_SkillInstance when Template is set.
+    /// Index-only init: the instance is set to null, so the GetCalcData call below leaves the
+    /// ability values empty.
     /// </summary>
     public void InitSkillStat(int skillDataIndex, eSkillComboType comboType = eSkillComboType.SKILL_START)
     {
@@ -447,7 +447,7 @@ public class SkillStat
         if (!bReCalc) return m_calcData;
 
         m_calcData.InitValue();
-        if (Template != null)
+        if (Template != null && m_SkillInstance != null)
         {
             GrowTemplateData data = BaseManager<SkillManager>.Instance.GetInstanceSkillAbility(m_SkillInstance, Template, m_SkillInstance.SkillLevel);
 
@@ -608,16 +608,14 @@ public class SkillStat
                 BaseObject.ThrowObject(hacheck, eThrowEventType.E_THROW_EVENT_TYPE_CHARACTER_REVIVAL);
             }
 
-            // Without skill client data, the rest of the revival for this ally is skipped,
-            // including HP, AI and state.
-            if (m_SkillInstance == null) continue;
-            if (!m_SkillInstance.ClientDataSet.HasValue) continue;
-
+            // Without skill client data, only the hit effect is skipped for this ally.
             System.Collections.Generic.List<stSkillEffectData?> effectList = null;
-            if (!m_SkillInstance.ClientDataSet.Value.GetSkillEffectList(eSkillClientDataProperty.EFFECT_HIT, ref effectList)) continue;
+            bool bHasEffect = m_SkillInstance != null
+                && m_SkillInstance.ClientDataSet.HasValue
+                && m_SkillInstance.ClientDataSet.Value.GetSkillEffectList(eSkillClientDataProperty.EFFECT_HIT, ref effectList);
 
             stSkillEffectData? effectData = null;
-            for (int j = 0; j < effectList.Count; ++j)
+            for (int j = 0; bHasEffect && j < effectList.Count; ++j)
             {
                 effectData = effectList[j];
 
@@ -674,11 +672,12 @@ public class SkillStat
         if(chaCharacter != null)
         {
             System.Collections.Generic.List<stSkillEffectData?> effectList = null;
-            // ClientDataSet.Value throws if it has no value; this path has no HasValue check.
-            if (!m_SkillInstance.ClientDataSet.Value.GetSkillEffectList(eSkillClientDataProperty.EFFECT_HIT, ref effectList)) return;
+            // Without client data or a hit effect list, only the effect is skipped.
+            bool bHasEffect = m_SkillInstance.ClientDataSet.HasValue
+                && m_SkillInstance.ClientDataSet.Value.GetSkillEffectList(eSkillClientDataProperty.EFFECT_HIT, ref effectList);
 
             stSkillEffectData? effectData = null;
-            for (int j = 0; j < effectList.Count; ++j)
+            for (int j = 0; bHasEffect && j < effectList.Count; ++j)
             {
                 effectData = effectList[j];
 
