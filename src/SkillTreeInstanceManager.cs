@@ -47,9 +47,8 @@ public class SkillTreeInstanceManager : BaseInstanceManager
 	}
 
 	/// <summary>
-	/// Calls ClearData on every instance before emptying the lists. The instance dictionary is then
-	/// set to null, so any later Add, Get or Remove call on this manager throws until the field is
-	/// assigned again.
+	/// Calls ClearData on every instance before emptying the lists and the instance dictionary, so
+	/// later Add, Get or Remove calls keep working.
 	/// </summary>
 	public override void ClearData()
 	{
@@ -72,7 +71,6 @@ public class SkillTreeInstanceManager : BaseInstanceManager
 			}
 
 			m_dicSkillTreeInstance.Clear();
-			m_dicSkillTreeInstance = null;
 		}
 	}
 
@@ -112,6 +110,9 @@ public class SkillTreeInstanceManager : BaseInstanceManager
 		// anywhere.
 		if ( null != pointData )
 			++pointData.USE_SKILL_POINT;
+
+		// 변화 경신
+		CHANGE_DATA = true;
 
 		return true;
 	}
