@@ -205,6 +205,7 @@ public class SkillTreeTemplateManager : BaseManager< SkillTreeTemplateManager >
 	private List< SkillTreeTemplate > _Sort( List< SkillTreeTemplate > listSkillTreeTemplate )
 	{
 		List< SkillTreeTemplate > listSorted = new List< SkillTreeTemplate >();
+		List< SkillTreeTemplate > listPending = new List< SkillTreeTemplate >();
 
 		for ( int i = 0; i < listSkillTreeTemplate.Count; ++i )
 		{
@@ -232,9 +233,28 @@ public class SkillTreeTemplateManager : BaseManager< SkillTreeTemplateManager >
 				}
 
 			if ( !isInserted )
-				listSorted.Add( skillTreeTemplate );
+				listPending.Add( skillTreeTemplate );
 
 		}
+
+		bool isProgressed = true;
+		while ( isProgressed && listPending.Count > 0 )
+		{
+			isProgressed = false;
+			for ( int k = 0; k < listPending.Count; ++k )
+			{
+				int nParentIndex = listSorted.FindIndex( t => t.SKILL_DATA_ID == listPending[ k ].PARENT_SKILL_DATA_ID );
+				if ( nParentIndex < 0 )
+					continue;
+
+				listSorted.Insert( nParentIndex + 1, listPending[ k ] );
+				listPending.RemoveAt( k );
+				isProgressed = true;
+				break;
+			}
+		}
+
+		listSorted.AddRange( listPending );
 
 		return listSorted;
 	}
