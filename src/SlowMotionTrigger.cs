@@ -173,6 +173,7 @@ public class SlowMotionTrigger : HavanaTrigger
     // The first update only starts the effect and returns OK. Later updates return WAIT until the
     // time runs out.
     this.m_fStartTime = Time.realtimeSinceStartup;
+    this.felapsedtime = 0.0f;
     this.m_bExec = true;
     if ((UnityEngine.Object) CameraController.Instance != (UnityEngine.Object) null)
     {
