@@ -94,7 +94,7 @@ public class SocialScript : MonoBehaviour
     public void Logout()
     {
         FendeVio.User.BranovikUser.Instance.Logout();
-        picture = null;
+        picture.GetComponent<Image>().sprite = null;
     }
 
     public void FacebookLogin()
