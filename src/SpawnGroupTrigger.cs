@@ -187,6 +187,7 @@ public class SpawnGroupTrigger : HavanaTrigger
 
 
 		bool temp_IsClone = true;
+		m_AllMonsterHP = 0;
 
 		// Clones are made only while more than one play remains; on the last play the template
 		// children are used up directly.
@@ -354,8 +355,8 @@ public class SpawnGroupTrigger : HavanaTrigger
 
 
 				}
-				// The group total adds up max HP over every spawn and is never reset in
-				// InitTrigger, so it keeps growing across plays and reinitialisations.
+				// The group total adds up max HP over every spawn of the current play; it is
+				// reset before each play spawns.
 				m_AllMonsterHP += temp_Character.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_MAX_HP, new stGetCustomData());
 
 				// Links the template's HaObject to the spawned one. On the last play both are the
@@ -379,7 +380,7 @@ public class SpawnGroupTrigger : HavanaTrigger
 				    }
 
 					//대표 캐릭터 소환 스킬. 
-					if (m_RepresentationSpawnMonster == m_Clone)
+					if (m_RepresentationSpawnMonster == temp_Obj)
 					{
 						bool bAnimation = (m_eRepresentationSpawnType == eHavanaSpawnGroupRepresentationSpawnType.E_SPAWN_ANI) ? true : false;
 						bool bIntroPlay = (m_eRepresentationSpawnType == eHavanaSpawnGroupRepresentationSpawnType.E_SPAWN_INTRO_ANI) ? true : false;
@@ -409,7 +410,7 @@ public class SpawnGroupTrigger : HavanaTrigger
 
 					// The representative monster gets no spawn particle; it has its own spawn
 					// presentation.
-					if (m_ParticlePrefab != null && m_RepresentationSpawnMonster != m_Clone)
+					if (m_ParticlePrefab != null && m_RepresentationSpawnMonster != temp_Obj)
 					{
 						GameObject m_Effect = null;
                         m_Effect = BaseManager<EffectPoolManager>.Instance.GetEffect(ParticlePrefab, Vector3.zero, Quaternion.identity);
