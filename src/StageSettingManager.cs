@@ -70,6 +70,9 @@ public class StageSettingManager : BaseManager<StageSettingManager>
 
         // m_DamageFactortable stays null until the file is loaded, and also when the file has no
         // CHARACTER_DAMAGE_FACTOR_TABLE entry.
+        if (m_DamageFactortable == null)
+            return null;
+
         var item = m_DamageFactortable.GetDamageFactorTable(strID);
 
         return item;
