@@ -982,9 +982,10 @@ public class StageState : BaseState
 							nReviveCount++;
 						}
 					}
-					// This runs even when mainSwap was null. It then closes any result UI and
-					// refreshes the GUI.
-					mainSwap = BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(mainSwap, mainSwap.GetValidCharacterIndex());
+					// Only the swap needs mainSwap; closing any result UI and refreshing the GUI
+					// run even when it was null.
+					if (mainSwap != null)
+						mainSwap = BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(mainSwap, mainSwap.GetValidCharacterIndex());
 					if (BaseManager<StateManager>.Instance.GameResult_EventHandler != null)
 					{
 						GameObject.Destroy(BaseManager<StateManager>.Instance.GameResult_EventHandler.SelfObject);
