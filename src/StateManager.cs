@@ -431,16 +431,19 @@ public class StateManager : BaseManager<StateManager>
         // reaching silence.
         if (m_BGMPlayList != null && MasterAudio.OnlyPlaylistController != null)
         {
+            GameObject oldPlayList = m_BGMPlayList;
             MasterAudio.OnlyPlaylistController.FadeToVolume(0.0f, fTime);
 
             yield return new WaitForSeconds(fTime + 0.5f);
             yield return new WaitForEndOfFrame();
 
-            Destroy(m_BGMPlayList);
+            Destroy(oldPlayList);
 
-			// The controller reference is cleared along with its destroyed object, so Stop and
-			// Play below become no-ops until a new playlist is loaded.
-			m_CurPlayContorller = null;
+			// The controller reference is cleared along with its destroyed object, unless a new
+			// playlist has already replaced it, so Stop and Play below become no-ops until a new
+			// playlist is loaded.
+			if (m_BGMPlayList == oldPlayList)
+				m_CurPlayContorller = null;
         }
 
         m_isBGM_Fading = false;
