@@ -32,13 +32,16 @@ public class StoryAI : BaseAI
 		case eAIStatus.E_AI_STATUS_SKILL:
 		{
 			// Temp_Float1 is cast to float?, which cannot be null, so .Value always succeeds. The
-			// animator lookup is not null-checked.
+			// animator parameters are set only when an animator is present.
 			float? skillNumber = (float?)nextAI.stSetAiData.Temp_Float1;
 			ChangeStatus(eAIStatus.E_AI_STATUS_SKILL);
 			Animator animator = Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_ANIMATOR) as Animator;
-			animator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("State"), 6);
-			animator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("SkillType"), 0);
-			animator.SetFloat(HavanaGlobal.GetAnimatorStringToHash("SkillNumber"), skillNumber.Value);
+			if (animator != null)
+			{
+				animator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("State"), 6);
+				animator.SetInteger(HavanaGlobal.GetAnimatorStringToHash("SkillType"), 0);
+				animator.SetFloat(HavanaGlobal.GetAnimatorStringToHash("SkillNumber"), skillNumber.Value);
+			}
 			break;
 		}
 		case eAIStatus.E_AI_STATUS_DIE:
@@ -159,9 +162,9 @@ public class StoryAI : BaseAI
 					yield return null;
 				}
 			}
-			// Read after the null-checked block, so a missing animator throws here. Social numbers
+			// A missing animator goes back to idle like an ordinary social. Social numbers
 			// 102 and 103 do not go back to idle, so the pose stays held.
-			float socialNumber = animator.GetFloat("SocialNumber");
+			float socialNumber = (animator != null) ? animator.GetFloat("SocialNumber") : 0f;
 			if (socialNumber != 102f && socialNumber != 103f)
 			{
 				AddNextAI(eAIStatus.E_AI_STATUS_IDLE);
