@@ -655,12 +655,12 @@ public class StringTable : BaseManager<StringTable>
 		if (result == strKey)
 			return result;
 
-		int startIndex = 0;
+		int startIndex = -1;
 		int endIndex = 0;
 		List<string> keyList = new List<string>();
 
-		// Finds $$...$$ pairs by scanning for double dollar signs. startIndex 0 means "no opener
-		// yet", so a marker at position 0 is never seen as an opener.
+		// Finds $$...$$ pairs by scanning for double dollar signs. startIndex -1 means "no opener
+		// yet", so a marker at position 0 is also seen as an opener.
 		for (int i = 0; i < result.Length; i++)
 		{
 			if (i + 1 >= result.Length)
@@ -668,7 +668,7 @@ public class StringTable : BaseManager<StringTable>
 
 			if (result[i] == '$' && result[i + 1] == '$')
 			{
-				if (startIndex == 0)
+				if (startIndex == -1)
 				{
 					startIndex = i;
 				}
@@ -678,13 +678,13 @@ public class StringTable : BaseManager<StringTable>
 				}
 			}
 
-			if (startIndex != 0 && endIndex != 0)
+			if (startIndex != -1 && endIndex != 0)
 			{
 				// Worked example for "a$$CHA_HP$$": the opener is at 1, the closer's second '$' is
-				// at 11, so Substring(3, 7) gives "CHA_HP".
+				// at 10, so Substring(3, 6) gives "CHA_HP".
 				string str = result.Substring(startIndex + 2, endIndex - startIndex - 3);
 				keyList.Add(str);
-				startIndex = 0;
+				startIndex = -1;
 				endIndex = 0;
 			}
 		}
@@ -725,7 +725,7 @@ public class StringTable : BaseManager<StringTable>
 		if (result == strKey)
 			return result;
 
-		int startIndex = 0;
+		int startIndex = -1;
 		int endIndex = 0;
 		List<string> keyList = new List<string>();
 
@@ -736,7 +736,7 @@ public class StringTable : BaseManager<StringTable>
 
 			if (result[i] == '$' && result[i + 1] == '$')
 			{
-				if (startIndex == 0)
+				if (startIndex == -1)
 				{
 					startIndex = i;
 				}
@@ -746,11 +746,11 @@ public class StringTable : BaseManager<StringTable>
 				}
 			}
 
-			if (startIndex != 0 && endIndex != 0)
+			if (startIndex != -1 && endIndex != 0)
 			{
 				string str = result.Substring(startIndex + 2, endIndex - startIndex - 3);
 				keyList.Add(str);
-				startIndex = 0;
+				startIndex = -1;
 				endIndex = 0;
 			}
 		}
@@ -815,7 +815,7 @@ public class StringTable : BaseManager<StringTable>
 		if (string.IsNullOrEmpty(result))
 			return string.Empty;
 
-		int startIndex = 0;
+		int startIndex = -1;
 		int endIndex = 0;
 		List<string> keyList = new List<string>();
 
@@ -826,7 +826,7 @@ public class StringTable : BaseManager<StringTable>
 
 			if (result[i] == '$' && result[i + 1] == '$')
 			{
-				if (startIndex == 0)
+				if (startIndex == -1)
 				{
 					startIndex = i;
 				}
@@ -836,11 +836,11 @@ public class StringTable : BaseManager<StringTable>
 				}
 			}
 
-			if (startIndex != 0 && endIndex != 0)
+			if (startIndex != -1 && endIndex != 0)
 			{
 				string str = result.Substring(startIndex + 2, endIndex - startIndex - 3);
 				keyList.Add(str);
-				startIndex = 0;
+				startIndex = -1;
 				endIndex = 0;
 			}
 		}
