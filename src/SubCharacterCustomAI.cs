@@ -47,6 +47,9 @@ public class SubCharacterCustomAI : SubCharacterAI
         if (this.Parent_AI != null)
             target = this.Parent_AI.AI_TARGET;
 
+        if (target == null)
+            return eHavanaObjectState.E_HAVANA_STATE_NONE;
+
         // Falls back to NONE when the stored data is not an eHavanaObjectState.
         eHavanaObjectState state = target.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_STATE) as eHavanaObjectState? ?? eHavanaObjectState.E_HAVANA_STATE_NONE;
 
@@ -64,6 +67,9 @@ public class SubCharacterCustomAI : SubCharacterAI
 
         stGetCustomData stData;
         stData = new stGetCustomData();
+        if (target == null)
+            return 0;
+
         int currentHp = (int)target.Parent.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP, stData);
         int maxHp = (int)target.Parent.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_MAX_HP, stData);
 
@@ -399,7 +405,7 @@ public class SubCharacterCustomAI : SubCharacterAI
 
         foreach (SkillInstance instance in skillList)
         {
-            if (instance.SkillDataIndex == nSkillID)
+            if (instance != null && instance.SkillDataIndex == nSkillID)
             {
                 target_skill = instance;
             }
