@@ -64,9 +64,11 @@ public class SubCharacterCustomAI_CureMainStun : SubCharacterAI
         //!< 서브캐릭터는 보너스 진형이 있는 메인캐릭터의 Scan타입으로 되어있다.
         //!< 따라서 서브캐릭터가 보고있는 Target이 보너스 대상으로 되어있고, Target대상의 상태나 HP등등은 아래를 참고한다.
         GameCharacter TargetCharacter = null;
-        // If Parent_AI is null, TargetCharacter stays null and the dereference below throws.
+        // If Parent_AI or its target is null, the state falls back to NONE.
         if (null != Parent_AI)
             TargetCharacter = Parent_AI.AI_TARGET;
+        if (null == TargetCharacter)
+            return eHavanaObjectState.E_HAVANA_STATE_NONE;
 
         // A missing or differently typed state value yields an empty nullable and falls through to
         // NONE.
@@ -89,6 +91,9 @@ public class SubCharacterCustomAI_CureMainStun : SubCharacterAI
         GameCharacter TargetCharacter = null;
         if (null != Parent_AI)
             TargetCharacter = Parent_AI.AI_TARGET;
+
+        if (null == TargetCharacter)
+            return 0;
 
         stGetCustomData GetData = new stGetCustomData();
 
@@ -476,7 +481,7 @@ public class SubCharacterCustomAI_CureMainStun : SubCharacterAI
         // match gives null.
         foreach (SkillInstance skill in skillList)
         {
-            if (skill.SkillDataIndex == nSkillID)
+            if (skill != null && skill.SkillDataIndex == nSkillID)
             {
                 skillInstance = skill;
             }
