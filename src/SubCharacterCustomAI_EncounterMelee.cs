@@ -63,9 +63,12 @@ public class SubCharacterCustomAI_EncounterMelee : SubCharacterAI
         //!< 서브캐릭터는 보너스 진형이 있는 메인캐릭터의 Scan타입으로 되어있다.
         //!< 따라서 서브캐릭터가 보고있는 Target이 보너스 대상으로 되어있고, Target대상의 상태나 HP등등은 아래를 참고한다.
         GameCharacter TargetCharacter = null;
-        // If Parent_AI is null, TargetCharacter stays null and the dereference below throws.
+        // If Parent_AI is null or has no target, TargetCharacter stays null and no state is read.
         if (null != Parent_AI)
             TargetCharacter = Parent_AI.AI_TARGET;
+
+        if (null == TargetCharacter)
+            return eHavanaObjectState.E_HAVANA_STATE_NONE;
 
         System.Nullable<eHavanaObjectState> state = TargetCharacter.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_STATE) as System.Nullable<eHavanaObjectState>;
         if (state.HasValue)
@@ -86,6 +89,9 @@ public class SubCharacterCustomAI_EncounterMelee : SubCharacterAI
         GameCharacter TargetCharacter = null;
         if (null != Parent_AI)
             TargetCharacter = Parent_AI.AI_TARGET;
+
+        if (null == TargetCharacter)
+            return 0;
 
         stGetCustomData GetData = new stGetCustomData();
 
@@ -455,7 +461,7 @@ public class SubCharacterCustomAI_EncounterMelee : SubCharacterAI
         // match gives null.
         foreach (SkillInstance skill in skillList)
         {
-            if (skill.SkillDataIndex == nSkillID)
+            if (skill != null && skill.SkillDataIndex == nSkillID)
             {
                 skillInstance = skill;
             }
