@@ -218,12 +218,15 @@ public class SummonAI : SubCharacterAI
 						if ( movePosition.magnitude > 0.1 )
 						{
 							BaseObject baseObject = Parent.GetCustomData ( eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET) as BaseObject;
+							if ( baseObject != null )
+							{
 							// Move type 1 stands the given distance back from the current target,
 							// along the owner's forward direction.
 							Vector3 direction = baseObject.SelfTransform.position - ( movePosition.magnitude * Parent.SelfTransform.forward );
 							direction.y = 0.0f;
 							
 							MoveDestination ( direction , fMoveSpeed );
+							}
 						}
 					}
 					
@@ -599,7 +602,7 @@ public class SummonAI : SubCharacterAI
 		// Keeps scanning after a match, so with duplicate indexes the last match wins. Returns
 		// null if none match.
 		foreach (SkillInstance skillInstance in skillList) {
-			if (skillInstance.SkillDataIndex == nSkillID) {
+			if (skillInstance != null && skillInstance.SkillDataIndex == nSkillID) {
 				instance = skillInstance;
 			}
 		}
