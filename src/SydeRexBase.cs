@@ -341,12 +341,11 @@ public abstract class SydeRexBase : IDisposable
     private byte[] GetPostData()
     {
         var reqJson = Json.Serialize(m_bodyDic);
-        // The JSON is encoded with the platform default encoding and then converted to UTF-8 for
-        // the upload.
-        var datas = Encoding.Default.GetBytes(reqJson);
+        // The JSON is encoded as UTF-8 for the upload.
+        var datas = Encoding.UTF8.GetBytes(reqJson);
 
         //Unity는 멀티바이트 처리하지 못함
-        return Encoding.Convert(Encoding.Default, Encoding.UTF8, datas);
+        return datas;
     }
     #endregion
     #region Request
