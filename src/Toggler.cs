@@ -18,7 +18,7 @@ public class Toggler: MonoBehaviour
 		}
 		else
 		{
-			if( gameObj.activeInHierarchy == true )
+			if( gameObj.activeSelf == true )
 				gameObj.SetActive( false );
 		}	
 	}
