@@ -54,8 +54,8 @@ public class TriggerManager : BaseManager<TriggerManager>
             float deltaTime = fCurrentTime - fPrevTime;
             float unscaleDeltaTime = fCurrentUnscaleTime - fPrevUnscaleTime;
 
-            // The previous times are taken before the pause wait, so the first pass after a long
-            // pause gets the whole paused span as its delta.
+            // The previous times are taken before the pause wait and moved forward while paused,
+            // so the paused span is not counted in a later delta.
             fPrevTime = fCurrentTime;
             fPrevUnscaleTime = fCurrentUnscaleTime;
 
@@ -64,6 +64,9 @@ public class TriggerManager : BaseManager<TriggerManager>
             while (m_PauseUpdate)
             {
                 yield return null;
+
+                fPrevTime = Time.time;
+                fPrevUnscaleTime = Time.unscaledTime;
             }
 
             HavanaTrigger trigger = null;
