@@ -22,7 +22,7 @@ public class TroopEffectEvent : MonoBehaviour
 	
 	void Awake()
 	{
-		defaultScale = transform.lossyScale;
+		defaultScale = transform.localScale;
 		BaseObject.VisibleObject(this.gameObject, false);
 	}
 
