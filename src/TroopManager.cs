@@ -177,10 +177,8 @@ public class TroopManager : BaseManager<TroopManager>
             listDrinkCount.Add(pair.Value);
         }
 
-        // The backup is taken after the local changes, so a rollback restores the state that
-        // included the locally applied potions.
-        SetBackupCharacterInstData();
-
+        // The backup is taken in OnClickGrowItem before the first pending potion is applied, so
+        // a rollback restores the state from before the locally applied potions.
         BaseManager<NetworkManager>.Instance.SendExpItemUse(CHARACTER_INST_DATA, listItemInstToUse, listDrinkCount, this, "_OnReceivedExpItemUse");
     }
 
@@ -613,6 +611,9 @@ public class TroopManager : BaseManager<TroopManager>
 
                     if (itemInfo.Count > 0)
                     {
+                        if (DIC_DRINK_ITEM_INFO.Count == 0)
+                            SetBackupCharacterInstData();
+
                         // 해당 요리(藥) 최대 개수에 도달할 때까지 반복해서 사용한다. (모든 드링크에 적용됨)
                         if (CHARACTER_INST_DATA.AddExp(itemTemplate.Exp * nCumulCount, nLevelLimit))
                         {
@@ -874,12 +875,12 @@ public class TroopManager : BaseManager<TroopManager>
         for (int nIndex = 0; nIndex < LIST_DRINKS.Count; nIndex++)
             totalExp += LIST_DRINKS[nIndex].Template.Exp * LIST_DRINKS[nIndex].Count;
 
-        // When the potions cover the need, the optimised plan is used and the max level is
-        // reported. That number does not reflect the account-level cap.
+        // When the potions cover the need, the optimised plan is used and the level reached at
+        // the capped experience is reported.
         if (totalExp >= restExp)
         {
             FindSuitableExp(restExp, out RequiredCount);
-            return CHARACTER_INST_DATA.LEVEL_DATA.GetMaxLavel();
+            return CHARACTER_INST_DATA.LEVEL_DATA.GetLevel(maxExp);
         }
         else
         {
@@ -1221,7 +1222,8 @@ public class TroopManager : BaseManager<TroopManager>
     {
         foreach (var itemhaobject in m_hashCopySummonHaobject)
         {
-            GameObject.Destroy(itemhaobject);
+            if (itemhaobject != null)
+                GameObject.Destroy(itemhaobject.gameObject);
         }
         m_hashCopySummonHaobject.Clear();
     }
