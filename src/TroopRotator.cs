@@ -35,6 +35,8 @@ public class TroopRotator : CacheObject
         Quaternion qRot = new Quaternion();
         qRot.eulerAngles = m_originalEuler;
         SelfTransform.rotation = qRot;
+        m_destAngle = m_originalEuler.y;
+        m_angle = m_originalEuler.y;
 
         m_bEnd = false;
     }
