@@ -407,6 +407,13 @@ public class TroopTab : MonoBehaviour
                 }
                 break;
             case eTroopTab.RUNE:
+                {
+                    CloseAllTabs();
+                    if (m_RuneTab != null)
+                    {
+                        m_RuneTab.SetActive(true);
+                    }
+                }
                 break;
         }
 
