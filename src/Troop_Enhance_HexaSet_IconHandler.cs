@@ -83,8 +83,8 @@ public class Troop_Enhance_HexaSet_IconHandler : MonoBehaviour
            return;
 
 
-       // length starts as this node's level and is replaced when the character has a stored ex
-       // level for this group.
+       // length is the character's stored ex level for this group, 0 when it has none, as when
+       // Troop_RankUp_EventHandler makes the ex nodes.
        int length = ENHANCE_DATA.Value.Level;
 
        BaseManager<TroopManager>.Instance.CHARACTER_INST_DATA.TryGetExGroupLevel(ENHANCE_DATA.Value.Group, out length);
