@@ -1037,9 +1037,9 @@ public class Troop_RankUp_BottomInfo : MonoBehaviour
 
         // Stays int.MaxValue when the rank has no rank-up node, so the cost shows as not enough.
         int reqCount = int.MaxValue;
-        // False unless a second requirement exists, so the combined ready sprite stays off when
-        // there is no essence.
-        bool bHaveEssense = false;
+        // True unless a second requirement exists and is not met, so a node without essence
+        // depends on stones alone.
+        bool bHaveEssense = true;
 
         if (masterStoneItemId != 0)
         {
