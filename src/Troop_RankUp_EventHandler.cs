@@ -167,9 +167,9 @@ public class Troop_RankUp_EventHandler : MonoBehaviour
         m_CurHexaIcon = null;
         isRankUpNodeSelected = false;
 
-        // ENHANCE_TEMPLATE and CHAR_INST_DATA are dereferenced with no null check, so this must
-        // only run while a character is loaded.
-        if (ENHANCE_TEMPLATE.IsRankFullCheck(CHAR_INST_DATA.Rank) == false)
+        // With no template or character data IsMaxRank returns false, so the progress panel is
+        // shown.
+        if (IsMaxRank() == false)
         {
             if (m_BottomInfo != null)
                 m_BottomInfo.SetProgress();
@@ -187,7 +187,7 @@ public class Troop_RankUp_EventHandler : MonoBehaviour
     /// </summary>
     public void ChangeSelectCenter()
     {
-        if (ENHANCE_TEMPLATE.IsRankFullCheck(CHAR_INST_DATA.Rank))
+        if (IsMaxRank())
         {
             ChangeProgressMode();
             return;
@@ -225,7 +225,7 @@ public class Troop_RankUp_EventHandler : MonoBehaviour
         if (CUR_HEXASET != null)
             CUR_HEXASET.SelectCenter(false);
 
-        if (ENHANCE_TEMPLATE != null && ENHANCE_TEMPLATE.IsRankFullCheck(CHAR_INST_DATA.Rank) == false)
+        if (IsMaxRank() == false)
         {
             if (m_BottomInfo != null)
                 m_BottomInfo.SetNormalNode(newSelected);
