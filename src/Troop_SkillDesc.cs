@@ -364,7 +364,7 @@ public class Troop_SkillDesc : BasePopup
 	}
 	public void OnSliderChange()
 	{
-		if(m_LevelSlider == null)
+		if(m_LevelSlider == null || m_ReferGrid == null || m_ReferGrid.SKILL_INSTANCE_DATA == null)
 		{
 			return;
 		}
@@ -518,7 +518,7 @@ public class Troop_SkillDesc : BasePopup
 
 	public void OnClickUpgrade()
 	{
-		if(m_ReferGrid == null)
+		if(m_ReferGrid == null || m_ReferGrid.SKILL_INSTANCE_DATA == null)
 			return;
 
 		// 현재 레벨보다 높지 않다면
