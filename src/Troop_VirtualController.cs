@@ -178,9 +178,9 @@ public class Troop_VirtualController : MonoBehaviour
             // for every character.
             maxLevel = m_CharInstData.LEVEL_DATA.GetMaxLavel();
 
-            // The prefab for the initial rank is the baseline, so crossing into a rank with
+            // The prefab for the current rank is the baseline, so crossing into a rank with
             // another model starts a dummy update.
-            m_MasterPrefabString = BaseManager<TroopManager>.Instance.GetMasterPrefabString(m_CharInstData.TreeIndex, minRank);
+            m_MasterPrefabString = BaseManager<TroopManager>.Instance.GetMasterPrefabString(m_CharInstData.TreeIndex, m_Rank);
         }
     }
 
@@ -200,7 +200,7 @@ public class Troop_VirtualController : MonoBehaviour
         // An unknown prefab leaves the model unchanged; the stats above are already applied.
         if (masterPrefab == null)
             return;
-        if (!m_MasterPrefabString.Equals(masterPrefab))
+        if (!masterPrefab.Equals(m_MasterPrefabString))
         {
             m_MasterPrefabString = masterPrefab;
             BaseManager<TroopManager>.Instance.StartDummyUpdate();
