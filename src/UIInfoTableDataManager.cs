@@ -107,7 +107,7 @@ public class UiInfoManager : BaseManager<UiInfoManager>
 	public bool CheckCondition(stUIInfoTableData infoData)
 	{
 		// A struct whose key is not loaded, such as a default one, yields false.
-		if (false == m_dicUIInfoTableData.ContainsKey(infoData.m_strKey))
+		if (true == string.IsNullOrEmpty(infoData.m_strKey) || false == m_dicUIInfoTableData.ContainsKey(infoData.m_strKey))
 			return false;
 		
 		// Condition 0 means no condition, so the UI is always open.
