@@ -323,7 +323,7 @@ internal class UIManager : BaseManager<UIManager> {
 		stStackUI[] arrStackUI = m_stackUI.ToArray();
 		m_stackUI.Clear();
 
-		for(int i = 0 ; i < arrStackUI.Length ; i++) {
+		for(int i = arrStackUI.Length - 1 ; i >= 0 ; --i) {
 
 			if(arrStackUI[i].uiName != uiName) {
 				m_stackUI.Push(arrStackUI[i]);
@@ -1002,8 +1002,11 @@ internal class UIManager : BaseManager<UIManager> {
 			AssetBundleLoadAssetOperation parentOperation = AssetBundleManager.LoadAssetAsync("ui_data", priority.ToString("F"), typeof(GameObject));
 			if(parentOperation == null) {
 				Debug.FabricLog("ui_data assetbundle is null [" + priority.ToString("F") + "]");
-				// This early exit skips the end of the method, so LOADING_ASSET stays true and the
-				// mini loading indicator is not finished.
+				// This early exit skips the end of the method, so the loading state, the mini
+				// loading indicator and the input gate are released here.
+				BaseManager<MiniLoadingManager>.Instance.FinishMiniLoading(eMiniLoadingType.UI, uiName.ToString());
+				LOADING_ASSET = false;
+				UIGateKeeper.UI_LoadingOpen(uiName);
 				yield break;
 			}
 			yield return parentOperation;
