@@ -86,8 +86,10 @@ public class stNormalSkill
 
         m_skillInstance.CalcSkill();
 
-        // SKILL_LEVEL is read from skillInstData here, so a null instance data reaching this point
-        // throws.
+        // SKILL_LEVEL is read from skillInstData here, so with no instance data the grow template
+        // and enhance data keep their defaults.
+        if (m_skillInstData == null)
+            return;
         SkillNode.SetGrowTemplate(m_dataSet, m_growTemplate, m_listSkillTempData, m_skillInstance, m_skillInstData.SKILL_LEVEL);
 
         SkillEnhanceSkillData enhanceData = BaseManager<SkillEnhanceManager>.Instance.GetEnhanceData(m_skillInstance.SkillDataIndex);
@@ -295,6 +297,8 @@ public class SkillNode : MonoBehaviour
 
     private void UpdatSkillUI(stNormalSkill skill)
     {
+        if (skill.SKILL_INSTANCE == null || skill.SKILL_INST_DATA == null)
+            return;
         SkillEnhanceSkillData enhanceData = BaseManager<SkillEnhanceManager>.Instance.GetEnhanceData(skill.SKILL_INSTANCE.SkillDataIndex);
 
         Toggler.SetLabel(m_labelName, BaseManager<StringTable>.Instance.GetString(skill.NAME));
