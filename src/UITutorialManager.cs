@@ -730,15 +730,15 @@ public class UITutorialManager : BaseManager<UITutorialManager>
                 MissionInstanceData guideMissionInstance = BaseManager<UserManager>.Instance.GetSelf().Mission_Instance.GetMissionByDataId(strGuideMissionType);
                 if (guideMissionInstance == null)
                 {
-                    // Add throws on a duplicate key, so this key 33 entry must not already be in
-                    // the list when this case runs again before Update clears it.
-                    listTutorialChecker.Add(33, eUITutorialState.MASTER_RUNE_COMPOUND); //가이드 튜토리얼을 못보게 되면 마스터 튜토리얼로 넘어감.
+                    // The indexer replaces any existing key 33 entry, so this case may run again
+                    // before Update clears the list.
+                    listTutorialChecker[33] = eUITutorialState.MASTER_RUNE_COMPOUND; //가이드 튜토리얼을 못보게 되면 마스터 튜토리얼로 넘어감.
                     return false;
                 }
 
                 if (guideMissionInstance.LEVEL != 1)
                 {
-                    listTutorialChecker.Add(33, eUITutorialState.MASTER_RUNE_COMPOUND); //가이드 튜토리얼을 못보게 되면 마스터 튜토리얼로 넘어감.
+                    listTutorialChecker[33] = eUITutorialState.MASTER_RUNE_COMPOUND; //가이드 튜토리얼을 못보게 되면 마스터 튜토리얼로 넘어감.
                     return false;
                 }
                 break;
@@ -763,9 +763,9 @@ public class UITutorialManager : BaseManager<UITutorialManager>
                     //1-4의 영웅장비 튜토리얼에서 장비를 자동으로 하고 난 다음 레벨업으로 가라는 튜토리얼을 위해, 강제 레벨업 변경 목록에 안넣어 줌.
                     if (!bFlag)
                     {
-                        // As with key 33, adding key 8 a second time before Update clears the list
-                        // throws.
-                        listTutorialChecker.Add(8, eUITutorialState.AUTO_EQUIP_LEVELUP);
+                        // As with key 33, setting key 8 a second time before Update clears the list
+                        // replaces the entry.
+                        listTutorialChecker[8] = eUITutorialState.AUTO_EQUIP_LEVELUP;
                     }
                     // Returns whether auto-equip is possible; when it is not, the level-up step is
                     // queued instead.
