@@ -168,8 +168,8 @@ public class UIUtil
 					return;
 				}
 				
-				// Opened with an empty text; the message's own STRING_MESSAGE is not passed on.
-				popupMessage.init(string.Empty, false);
+				// Opened with the message's own STRING_MESSAGE as its text, empty when it has none.
+				popupMessage.init(uiMessage.STRING_MESSAGE != null ? uiMessage.STRING_MESSAGE.m_strValue : string.Empty, false);
 				
 				break;
 			}
