@@ -419,7 +419,10 @@ public class UI_BaseChat_EventHandler : CacheObject
 
             // Only the text before the first newline is sent; empty pieces are dropped by the
             // split.
-            string submitContent = _ParseCommand(m_commandLabel.text)[0];
+            string[] parsedContent = _ParseCommand(m_commandLabel.text);
+            if (parsedContent.Length == 0)
+                return;
+            string submitContent = parsedContent[0];
 
             submitContent = BaseManager<StringFilteringManager>.Instance.FilteringSwearWordString(submitContent);
 
@@ -604,7 +607,8 @@ public class UI_BaseChat_EventHandler : CacheObject
 
         if (DisabledGridPool == null)
         {
-            GameObject objTmp = Instantiate(null, this.transform) as GameObject;
+            GameObject objTmp = new GameObject("DisabledGridPool");
+            objTmp.transform.SetParent(this.transform, false);
 
             if (objTmp != null)
                 DisabledGridPool = objTmp.transform;
