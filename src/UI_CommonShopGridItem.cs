@@ -29,8 +29,8 @@ public class UI_CommonShopGridItem : BaseShopGridItem
     private WorldMap_StageInfo_StageReward_GridItem_Eventhandler m_ItemGridHandler;
 
     /// <summary>
-    /// Only ever set to true here, so a slot that was sold out stays sold out even if refreshed
-    /// with data whose DAILY_BUY_COUNT is zero.
+    /// Set on each refresh from DAILY_BUY_COUNT, so a slot refreshed with data whose
+    /// DAILY_BUY_COUNT is zero is no longer sold out.
     /// </summary>
     private bool m_bSoldOut;
     private int nPrice;
@@ -41,8 +41,7 @@ public class UI_CommonShopGridItem : BaseShopGridItem
 
         // Any purchase today counts as sold out, so each entry can be bought at most once per day
         // as far as this slot is concerned.
-        if (m_ShopInstanceData.DAILY_BUY_COUNT > 0)
-            m_bSoldOut = true;
+        m_bSoldOut = m_ShopInstanceData.DAILY_BUY_COUNT > 0;
 
         if (m_ItemName != null)
         {
