@@ -232,8 +232,8 @@ public class UI_CommonShop_EventHandler : CacheObject
             UI_TopMenu_EventHandler.SetNormalShopWealthIcon(eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_CASH);
         }
 
-        // The guild and soul stone checks run in sequence, so for the guild page the second check
-        // sets the ticket type back to m_PrevTicketType.
+        // The guild and soul stone checks run in sequence; the second check leaves the guild page's
+        // ticket type as it is.
         if (ePageType == eShopPageType.SHOP_GUILD)
         {
             UI_TopMenu_EventHandler.SetTicketType(eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_GUILD_CRYSTAL);
@@ -247,7 +247,7 @@ public class UI_CommonShop_EventHandler : CacheObject
         {
             UI_TopMenu_EventHandler.SetTicketType(eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_JOKER_SOUL_STONE);
         }
-        else
+        else if (ePageType != eShopPageType.SHOP_GUILD)
         {
             UI_TopMenu_EventHandler.SetTicketType(m_PrevTicketType);
         }
