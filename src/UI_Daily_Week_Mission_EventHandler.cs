@@ -142,10 +142,13 @@ public class UI_Daily_Week_Mission_EventHandler : UI_BaseMissionPage
         }
         this.m_TimeLabel.text = resetTimeString;
         base.GetMissionList();
-        // With no missions the grid is not cleared, so earlier rows stay, and RefreshComplateRate
-        // is skipped; this return also guarantees TotalCount is never zero there.
+        // With no missions the grid is emptied and RefreshComplateRate is skipped; this return
+        // also guarantees TotalCount is never zero there.
         if (this.m_listMissionInstaceData.Count == 0)
         {
+            this.m_ResueGrid.ClearItem(false);
+            this.m_ResueGrid.InitData(null);
+            this.m_ResueGrid.UpdateAllCellData();
             if (this.m_ComplateRate != null)
             {
                 this.m_ComplateRate.SetActive(true);
