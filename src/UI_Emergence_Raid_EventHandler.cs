@@ -188,10 +188,13 @@ public class UI_Emergence_Raid_EventHandler : CacheObject
 			m_GridView.PushBack(emergenceGridItem);
 		}
 		
+		if (m_EmptyOn != null)
+			m_EmptyOn.SetActive(false);
+
 		if (m_GridView.GetChildList().Count == 0)
 		{
-			// The empty marker is turned on here but is turned off only in Init, so it can stay
-			// visible after a later refresh fills the list.
+			// The empty marker is turned off above on every refresh and turned on here when the
+			// list has no rows.
 			m_EmptyOn.SetActive(true);
 			if (m_EmptyTooltip != null)
 			{
