@@ -159,6 +159,7 @@ public class UI_Emergence_Raid_Info_EventHandler : CacheObject
             return;
         }
         NGUITools.DestroyChildren(m_RewardGrid.transform);
+        m_RewardGrid.DestroyData();
         EmergenceRaid_Rank_RewardInfo rewardInfo = BaseManager<EmergenceRaid_Manager>.Instance.GetRankingRewardInfoByEpisodeID(EpisodeID);
         if(rewardInfo == null)
         {
