@@ -109,9 +109,8 @@ public class UI_Emergence_Raid_Info_Reward_GridItem_EventHandler : BaseScrollIte
             {
                 return;
             }
-            // Unlike the rank keys, this value has already been resolved once and then goes
-            // through GetString again below.
-            strKey = BaseManager<StringTable>.Instance.GetString(BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaid_UIInfo.DISCOVERER_REWARD_TOOLTIP);
+            // Like the rank keys, this key is resolved once through GetString below.
+            strKey = BaseManager<EmergenceRaid_Manager>.Instance.EmergenceRaid_UIInfo.DISCOVERER_REWARD_TOOLTIP;
         }
         else
         {
