@@ -148,7 +148,7 @@ public class UI_EventPopup_EventHandler : BasePopup
             if (m_listTemplate[i] == null) continue;
             m_strImgName = m_listTemplate[i].IMAGE_NAME;
             // Textures are keyed by PRIORITY, not list position, so two templates with the same
-            // priority would make Add throw.
+            // priority share one texture entry.
             int nIndex = m_listTemplate[i].PRIORITY;
             if (string.IsNullOrEmpty(m_strImgName))
                 continue;
@@ -169,7 +169,7 @@ public class UI_EventPopup_EventHandler : BasePopup
                 }
 
                 Texture temp = operation.GetAsset<Texture>();
-                m_DicTexture.Add(nIndex, temp);
+                m_DicTexture[nIndex] = temp;
                 yield return new WaitForEndOfFrame();
             }
         }
