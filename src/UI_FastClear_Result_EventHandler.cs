@@ -82,7 +82,7 @@ public class UI_FastClear_Result_EventHandler : CacheObject {
                 long pre_totalExp = maincharinstData.LEVEL_DATA.GetNextLevelRestExpByLevel(prelevel);
                 // This is the fraction of the current level already earned. For example, needing
                 // 100 with 30 still left gives 0.7.
-                double value = ((Double)(pre_totalExp - pre_restExp) / pre_totalExp);
+                double value = (0 == pre_totalExp) ? 1.0 : ((Double)(pre_totalExp - pre_restExp) / pre_totalExp);
 
                 int level = maincharinstData.LEVEL_DATA.GetLevel(some_exp);
                 long restExp = maincharinstData.LEVEL_DATA.GetNextLevelRestExp(some_exp);
@@ -236,6 +236,8 @@ public class UI_FastClear_Result_EventHandler : CacheObject {
         m_nGold = 0;
         foreach (ItemInstanceInfo info in BaseManager<UserManager>.Instance.GetSelf().DATA_SET.m_listStageReward)
         {
+            if (info == null)       continue;
+
             if (info.Template.ItemType == eItemTypeData.E_ITEM_TYPE_WEALTH && info.Template.ItemSubType == eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_MONEY)
             {
                 // Counts are cast to int and added up. For example, two rewards of 500 give 1,000
