@@ -44,9 +44,9 @@ public class UI_GameResult_FactorView_EventHandler : CacheObject
         }
 
         var subChara = swap.GetSubCharacter();
-        // The loop starts at 1 and reads index i - 1, so it never reaches the last sub character
+        // The loop starts at 1 and reads index i - 1, so it runs through every sub character
         // slot.
-        for (int i = 1; i < subChara.Length; ++i)
+        for (int i = 1; i <= subChara.Length; ++i)
         {
             if (subChara[i - 1] == null)
                 continue;
