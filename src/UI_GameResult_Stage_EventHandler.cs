@@ -318,8 +318,14 @@ public class UI_GameResult_Stage_EventHandler : UI_GameResult_Base_EventHandler
                 }
             }
 
-            // Every entry from every package has equal weight. An empty list makes the index 0 and
-            // indexing it throws.
+            // Every entry from every package has equal weight. An empty list ends the draw and
+            // releases the countdown.
+            if (ItemPackageList.Count == 0)
+            {
+                if (PARENT_RESULT_UI != null)
+                    PARENT_RESULT_UI.RepeatCountWait = false;
+                yield break;
+            }
             int nIndex = UnityEngine.Random.Range(0, ItemPackageList.Count);
             m_nIconstringPopupValue = ItemPackageList[nIndex].DATA_ID_INT;
             m_nIconstringPopupCount = ItemPackageList[nIndex].COUNT;
