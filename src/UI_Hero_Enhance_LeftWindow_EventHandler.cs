@@ -54,7 +54,7 @@ public class UI_Hero_Enhance_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Even
 
 	public UI_Hero_Enhance_LeftWindow_EventHandler()
 	{
-		this.m_ButtonGridItem = new ItemInstanceInfo();
+		this.m_ButtonGridItem = null;
 		// -1 means no level-loss chance has been read yet; it is set by _IsExceptionToggle.
 		this.m_nEnhanceFailPercentage = -1;
 	}
@@ -394,7 +394,7 @@ public class UI_Hero_Enhance_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Even
 
 	/// <summary>
 	/// Runs after the gold check in OnClickEnhanceUpBtn. Camera input is masked before the effect
-	/// plays. On the early exits (no stone, already at max, no ticket template) it is not restored
+	/// plays. On the early exits (no stone, already at max, no ticket template) it is restored
 	/// here, and on a normal send it is restored in OnRecvItemEnhanceUp.
 	/// </summary>
 	private IEnumerator ClickEnhanceUpBtn()
@@ -405,10 +405,12 @@ public class UI_Hero_Enhance_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Even
 		yield return base.StartCoroutine(this.ShowEnhanceEffect());
 		if (this.m_ButtonGridItem == null)
 		{
+			this.RestoreCameraEventMask();
 			yield break;
 		}
 		if (this.MAIN_ITEM_INSTANCE.Template.MAX_ENHANCE == this.MAIN_ITEM_INSTANCE.ITEM_ENHANCE_LEVEL)
 		{
+			this.RestoreCameraEventMask();
 			yield break;
 		}
 		// Snapshots the item before the request so the result popup can show the before and after
@@ -426,6 +428,7 @@ public class UI_Hero_Enhance_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Even
 		BaseItemTemplate itemTemplate = BaseManager<ItemManager>.Instance.GetWealthItemTemplateBySubType(eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_PARTS_LEVEL_DOWN_DEFENSE_TICKET);
 		if (itemTemplate == null)
 		{
+			this.RestoreCameraEventMask();
 			yield break;
 		}
 		// A fresh ticket instance is always sent, even when none is owned or the toggle is off.
