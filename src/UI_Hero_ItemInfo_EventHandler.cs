@@ -743,6 +743,7 @@ public class UI_Hero_ItemInfo_EventHandler : CacheObject
             {
                 if (m_arrItemSkillEventHandler[1] != null)
                 {
+                    m_arrItemSkillEventHandler[1].SelfObject.SetActive(true);
                     m_arrItemSkillEventHandler[1].ITEM_SKILL_DATA = skillData2;
                 }
             }
