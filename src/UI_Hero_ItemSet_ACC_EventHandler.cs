@@ -27,7 +27,7 @@ public class UI_Hero_ItemSet_ACC_EventHandler : UI_Hero_ItemSet_EventHandler
 		// and 1 again for ring and neck.
 		base.Refresh();
 
-		if (m_arrPartsOnSprite != null && m_arrPartsOnSprite.Length > 0)
+		if (m_charInstanceData != null && m_setItemTemplate != null && m_arrPartsOnSprite != null && m_arrPartsOnSprite.Length > 0)
 		{
 			ItemInstanceInfo itemInstance = null;
 			for (int i = 0; i < m_charInstanceData.ListItemInfo.Count; i++)
