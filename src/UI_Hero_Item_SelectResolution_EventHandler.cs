@@ -122,9 +122,10 @@ public class UI_Hero_Item_SelectResolution_EventHandler : UI_Hero_Item_Select_Ev
         base._Init(listedItem);
 
         // Destroys both the material items and their count labels, which are children of those
-        // items, so clearing the item list is enough.
+        // items, so both lists are cleared with them.
         NGUITools.DestroyChildren(m_Grid.transform);
         m_ResultResolutionItemList.Clear();
+        m_GridItemCountLabelList.Clear();
     }
 
     protected override void _ResultSelectedItemToNetwork()
