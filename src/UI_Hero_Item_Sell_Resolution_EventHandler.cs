@@ -111,8 +111,8 @@ public class UI_Hero_Item_Sell_Resolution_EventHandler : BasePopup
                 this.m_ButtonLabel.text = BaseManager<StringTable>.Instance.GetString("STRING_UI_ITEM_DISASSEMBLE");
                 this.m_TitleLabel.text = BaseManager<StringTable>.Instance.GetString("STRING_UI_ITEM_EQUIPMENT_DISASSEMBLE");
                 this.m_DescLabel.text = BaseManager<StringTable>.Instance.GetString(BaseManager<ItemManager>.Instance.GetItemInfo(itemInfo.Template, eItemInfoDataType.NAME));
-                // The yield lookup runs a second time here; a null result from it throws at this
-                // point.
+                // The yield lookup runs a second time here; a null result from it shows a count
+                // of zero.
                 this.m_ResultLabel.text = _GetResultResolutionItemCount(itemInfo).ToString();
                 break;
             default:
@@ -151,12 +151,17 @@ public class UI_Hero_Item_Sell_Resolution_EventHandler : BasePopup
     }
 
     /// <summary>
-    /// Throws if the package lookup returns no result, because resultItem is dereferenced without a
-    /// check.
+    /// If the package lookup returns no result, the reward list is left empty and the grid item is
+    /// not changed.
     /// </summary>
     void _CreateResultResolutionItem(ItemInstanceInfo itemInfo)
     {
         ItemInstanceInfo resultItem = _GetResultResolutionItemNameCount(itemInfo);
+        if (resultItem == null)
+        {
+            this.m_ResultResolutionItemList.Clear();
+            return;
+        }
         this.m_HeroSimpleGridItem.ITEM_INSTANCE = resultItem;
         this.m_HeroSimpleGridItem.DETAIL_POPUP_TYPE = eItemDetailPopupType.NONE;
         this.m_HeroSimpleGridItem.DETAIL_SELECTED_TYPE = eItemDetailSelectedType.SELECTED_MATERIAL;
@@ -169,7 +174,7 @@ public class UI_Hero_Item_Sell_Resolution_EventHandler : BasePopup
     int _GetResultResolutionItemCount(ItemInstanceInfo itemInfo)
     {
         ItemInstanceInfo resultItem = _GetResultResolutionItemNameCount(itemInfo);
-        int Count = resultItem.Count;
+        int Count = resultItem != null ? resultItem.Count : 0;
         return Count;
     }
 
