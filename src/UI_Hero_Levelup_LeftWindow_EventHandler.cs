@@ -450,18 +450,19 @@ public class UI_Hero_Levelup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Even
             if (m_listDetailGridItem[Selected].SelectedCount < nSelectedCount)
             {
                 // When the stack would reach the remaining exp to max level, the count is lowered
-                // to that remaining exp divided by the running total m_nItemExp, and the total
-                // itself is left unchanged.
+                // to the smallest number of units whose exp still reaches it.
                 if (SelectedItemInfo.Template.Exp * nSelectedCount >= MAIN_ITEM_INSTANCE.LEVEL_DATA.GetRemaintoMaxLevelExp())
                 {
-                    int result = (int)(MAIN_ITEM_INSTANCE.LEVEL_DATA.GetRemaintoMaxLevelExp()) / m_nItemExp;
+                    int result = Mathf.CeilToInt((float)MAIN_ITEM_INSTANCE.LEVEL_DATA.GetRemaintoMaxLevelExp() / SelectedItemInfo.Template.Exp);
 
                     nSelectedCount = result;
                 }
-                else
-                    m_nItemExp += ((SelectedItemInfo.Template.Exp) * nSelectedCount);
             }
         }
+
+        // The running totals change by the difference between the new and previous counts.
+        m_nItemExp += (int)(SelectedItemInfo.Template.Exp * (nSelectedCount - m_listDetailGridItem[Selected].SelectedCount));
+        m_nItemCount += nSelectedCount - m_listDetailGridItem[Selected].SelectedCount;
 
         m_listDetailGridItem[Selected].SelectedCount = nSelectedCount;
         m_listDetailGridItem[Selected].ITEM_INSTANCE = SelectedItemInfo;
