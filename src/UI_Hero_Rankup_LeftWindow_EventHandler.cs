@@ -467,6 +467,7 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
     // The list is cleared before the grids are walked. Each grid item still holds its instance,
     // which is used to clear MATERIAL_SELECTED.
     this.m_listMaterialItemInstanceInfo.Clear();
+    this.m_nCurrentGridCount = 0;
     for (int index = 0; index < this.m_listSimpleGridItem.Count; ++index)
     {
       if (this.m_listSimpleGridItem[index].ITEM_INSTANCE != null)
