@@ -168,11 +168,12 @@ public class UI_Hero_Select_ItemInfo_EventHandler : CacheObject
     // 좌측 아이템을 사용할 수 있는 윈도우 표시
     public void SetUseLeft(CharacterInstanceData charInstanceData, ItemInstanceInfo itemInstanceInfo)
     {
-        // Shows only the left window. The right one is hidden but its flag is left as it was, so a
-        // stale m_bUseRight can keep the panel alive after the left side closes.
+        // Shows only the left window. The right one is hidden and its flag cleared, so the panel
+        // closes once the left side closes.
         if (m_Right_ItemInfo_EventHandler != null)
         {
             m_Right_ItemInfo_EventHandler.SelfObject.SetActive(false);
+            m_bUseRight = false;
         }
         if (m_Left_ItemInfo_EventHandler != null)
         {
@@ -190,6 +191,7 @@ public class UI_Hero_Select_ItemInfo_EventHandler : CacheObject
         if (m_Left_ItemInfo_EventHandler != null)
         {
             m_Left_ItemInfo_EventHandler.SelfObject.SetActive(false);
+            m_bUseLeft = false;
         }
         if (m_Right_ItemInfo_EventHandler != null)
         {
