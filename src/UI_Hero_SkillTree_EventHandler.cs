@@ -702,9 +702,9 @@ public class UI_Hero_SkillTree_EventHandler : CacheObject {
         SkillTreePointData pointData = BaseManager<UserManager>.Instance.GetSelf().Skill_Tree_Instance.GetSkillTreePointData(CHAR_INSTANCE_DATA.UUID);
 
         stSkillTreeTemplateData templateData;
-        // The row read is the one for the current level, meaning the requirements of the step
-        // being undone, not of the step below.
-        treeTemplate.GetSkillTreeTemplateData(nSkillLevel, out templateData);
+        // The row read is the one for the level below the current one, meaning the requirements
+        // of the step being undone, not of the next step.
+        treeTemplate.GetSkillTreeTemplateData(nSkillLevel > 0 ? nSkillLevel - 1 : 0, out templateData);
 
         if (treeTemplate.PARENT_SKILL_DATA_ID != 0 && templateData.CON_PARENT_TREE_DATA_LEVEL != 0)
         {
