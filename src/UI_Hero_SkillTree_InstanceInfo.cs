@@ -144,6 +144,7 @@ public class UI_Hero_SkillTree_InstanceInfo : CacheObject
     public void Refresh()
     {
         _Init();
+        _RefreshSelect();
 
         if (SKILL_TREE_TEMPLATE == null)
         {
@@ -222,7 +223,7 @@ public class UI_Hero_SkillTree_InstanceInfo : CacheObject
             string prefix = "[-]";
             // The level shows in green when the event handler reports a change to this skill that
             // is still pending.
-            if (PARENT_PAGE != null && PARENT_PAGE.EVENT_HANDLER.wasModified(SKILL_TREE_TEMPLATE.SKILL_DATA_ID))
+            if (PARENT_PAGE != null && PARENT_PAGE.EVENT_HANDLER != null && PARENT_PAGE.EVENT_HANDLER.wasModified(SKILL_TREE_TEMPLATE.SKILL_DATA_ID))
             {
                 prefix = "[73ff3c]";
             }
