@@ -49,6 +49,8 @@ public class UI_Hero_SkillTree_PointBuy_Popup : CacheObject
 
     private void OnEnable()
     {
+        int remaining = BaseManager<SkillTreeTemplateManager>.Instance.BUY_MAX_COUNT - BaseManager<UserManager>.Instance.GetSelf().Skill_Tree_Instance.BUY_SKILL_POINT;
+        m_nBuyCount = Mathf.Clamp(m_nBuyCount, 0, Mathf.Max(0, remaining));
         Refresh();
     }
 
