@@ -29,8 +29,8 @@ public class UI_Hero_StatOptionChange_EventHandler : UI_Hero_OptionChange_EventH
     #region method
     /// <summary>
     /// Only weapons get a main-stat line; every other sub type leaves the handler untouched. The
-    /// current value uses WEAPON_ATTACK while the compared value uses TOTAL_DAMAGE, so the marker
-    /// compares results of two different formulas.
+    /// current value and the compared value both use WEAPON_ATTACK, so the marker compares
+    /// results of the same formula.
     /// </summary>
     protected override void _RefreshMainStat(ItemInstanceInfo itemInfo, ItemInstanceInfo compareItemInfo, UI_Hero_ItemStat_EventHandler statEventHandler)
     {
@@ -52,7 +52,7 @@ public class UI_Hero_StatOptionChange_EventHandler : UI_Hero_OptionChange_EventH
                     eItemStatStateType DIRECTION = eItemStatStateType.ITEM_STAT_NORMAL;
                     if (compareItemInfo != null)
                     {
-                        float prevAttackPower = BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.TOTAL_DAMAGE, compareItemInfo.ITEM_GROWTEMPLATE, null);
+                        float prevAttackPower = BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.WEAPON_ATTACK, compareItemInfo.ITEM_GROWTEMPLATE, null);
 
                         if (curAttackPower > prevAttackPower)
                             DIRECTION = eItemStatStateType.ITEM_STAT_UP;
