@@ -172,6 +172,7 @@ public class UI_InGame_Master : CacheObject {
         }
 
 		if (m_MasterIconSprite != null) {
+            m_MasterIconSprite.gameObject.SetActive(true);
             m_MasterIconSprite.atlas = m_NormalAtlas;
             m_MasterIconSprite.spriteName = MasterInfoString;
         }
