@@ -367,7 +367,10 @@ public class UI_InfiniteDungeon_StageInfo_EventHandler : CacheObject
 		// Extra display-only items from VIEW_ITEM_ID are appended after the package rewards;
 		// unknown IDs are dropped.
 		if (addList == null)
+		{
+			m_RewardGrid.Reposition();
 			return;
+		}
 
 		for (int i = 0; i < addList.Count; i++)
 		{
@@ -501,8 +504,8 @@ public class UI_InfiniteDungeon_StageInfo_EventHandler : CacheObject
 		// Stage numbers are 1-based while toggle indexes are 0-based.
 		SetPrisonToggle(nStage - 1);
 
-		// Reuses the toggle handler so the template is reloaded for the chosen stage; if the index
-		// did not change it returns early and no refresh occurs.
+		// SetPrisonToggle has already stored the index, so the toggle handler returns early here;
+		// the callers set STAGE_TEMPLATE, which refreshes the panel, before calling this.
 		OnPrisonBtnChange();
 	}
 
