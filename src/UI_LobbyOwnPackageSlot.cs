@@ -178,10 +178,11 @@ public class UI_LobbyOwnPackageSlot : CacheObject
 		}
 		
 		List<OwnPackageBaseData> pListPackageData = BaseManager<OwnPackageDataManager>.Instance.GetOwnPackageBaseDataList(eOwnPackageType.LOGIN_PACKAGE.ToString("F"));
-		// An empty or missing list returns before DestroyChildren, so existing items stay and the
-		// grid's active state is left untouched.
+		// An empty or missing list clears existing items and hides the grid.
 		if(pListPackageData == null || pListPackageData.Count == 0)
 		{
+			NGUITools.DestroyChildren(m_LoginGrid.transform);
+			m_LoginGrid.gameObject.SetActive(false);
 			return;
 		}
 		
@@ -261,6 +262,12 @@ public class UI_LobbyOwnPackageSlot : CacheObject
 		List<OwnPackageBaseData> pListPackageData = BaseManager<OwnPackageDataManager>.Instance.GetOwnPackageBaseDataList(eOwnPackageType.MISSION_PACKAGE.ToString("F"));
 		if(pListPackageData == null || pListPackageData.Count == 0)
 		{
+			NGUITools.DestroyChildren(m_MissionGrid.transform);
+			m_MissionGrid.gameObject.SetActive(false);
+			if(m_NewObject != null)
+			{
+				m_NewObject.SetActive(false);
+			}
 			return;
 		}
 		
