@@ -1004,8 +1004,8 @@ public class UI_Lobby_EventHandler : MonoBehaviour
                     if (viewList.Value.SHOP_TYPE == 3)
                     {
                         eShopViewListType = BaseManager<ShopDataManager>.Instance.ConvertStringToViewlist(viewList.Key);
+                        break;
                     }
-                    break;
                 }
 
                 // If no view list of type 3 was found, the first shop data entry of type 3 decides
@@ -1062,8 +1062,8 @@ public class UI_Lobby_EventHandler : MonoBehaviour
                     if (viewList.Value.SHOP_TYPE == 2)
                     {
                         eShopViewListType = BaseManager<ShopDataManager>.Instance.ConvertStringToViewlist(viewList.Key);
+                        break;
                     }
-                    break;
                 }
 
                 if(eShopViewListType == eShopViewListType.NONE)
@@ -1073,6 +1073,7 @@ public class UI_Lobby_EventHandler : MonoBehaviour
                         if (shopData.Value.SHOP_TYPE == 2)
                         {
                             targetType = shopData.Key;
+                            eShopViewListType = BaseManager<ShopDataManager>.Instance.ConvertShopPageToViewlist(targetType);
                             break;
                         }
                     }
@@ -1129,7 +1130,15 @@ public class UI_Lobby_EventHandler : MonoBehaviour
         if (height > maxHeight)
         {
             Texture2D resizeTex = new Texture2D(width * maxHeight / height, maxHeight);
-            resizeTex.SetPixels(tex.GetPixels(1));
+            Color[] resizePixels = new Color[resizeTex.width * resizeTex.height];
+            for (int y = 0; y < resizeTex.height; ++y)
+            {
+                for (int x = 0; x < resizeTex.width; ++x)
+                {
+                    resizePixels[y * resizeTex.width + x] = tex.GetPixelBilinear((x + 0.5f) / resizeTex.width, (y + 0.5f) / resizeTex.height);
+                }
+            }
+            resizeTex.SetPixels(resizePixels);
             resizeTex.Apply();
 
             result = resizeTex;

@@ -184,6 +184,17 @@ namespace UnityEngine
                 }
             return result;
         }
+        /// <summary>The colour at normalized coordinates (u, v), blended from the four nearest pixels.</summary>
+        public Color GetPixelBilinear(float u, float v)
+        {
+            if (width <= 0 || height <= 0) return Color.clear;
+            float fx = Mathf.Clamp01(u) * width - 0.5f, fy = Mathf.Clamp01(v) * height - 0.5f;
+            int x0 = Math.Max(0, (int)Math.Floor(fx)), y0 = Math.Max(0, (int)Math.Floor(fy));
+            int x1 = Math.Min(width - 1, x0 + 1), y1 = Math.Min(height - 1, y0 + 1);
+            float tx = fx - x0, ty = fy - y0;
+            Color bottom = Color.Lerp(m_pixels[y0 * width + x0], m_pixels[y0 * width + x1], tx);
+            return Color.Lerp(bottom, Color.Lerp(m_pixels[y1 * width + x0], m_pixels[y1 * width + x1], tx), ty);
+        }
         public void SetPixels(Color[] colors) { if (colors != null) Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length)); }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
