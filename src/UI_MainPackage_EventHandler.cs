@@ -312,7 +312,7 @@ public class UI_MainPackageShop_EventHandler : CacheObject
             UI_ShopBuyPopup_EventHandler handler = popupObject.GetComponent<UI_ShopBuyPopup_EventHandler>();
             if (handler == null)
             {
-                handler.DeleteSelfObject();
+                BaseManager<PopupManager>.Instance.DeletePopupPrefab(popupObject);
                 return;
             }
 
@@ -383,7 +383,11 @@ public class UI_MainPackageShop_EventHandler : CacheObject
     public void OnClickWithdrawal()
     {
         string URL = BaseManager<GameSetting>.Instance.GetGameData(eSettingData.WITHDRAWAL_URL);
-        URL = "http://community.example/4";
+        // Without the setting the page of the built-in address is shown.
+        if (string.IsNullOrEmpty(URL))
+        {
+            URL = "http://community.example/4";
+        }
         BaseManager<PublisherManager>.Instance.ShowWebView(URL);
     }
 }
