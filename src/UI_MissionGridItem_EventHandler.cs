@@ -334,9 +334,8 @@ public class UI_MissionGridItem_EventHandler : BaseMissionGridSell
         if (m_instanceData == null)
             return E_MISSION_GRID_BUTTON_TYPE.E_BTN_TYPE_ING;
 
-        // The receive check comes before the claimed check, so the order decides which button a
-        // met-and-claimed mission shows.
-        if (m_instanceData.IsCurrentComplete())
+        // The receive button is shown only for a met mission whose reward is not yet claimed.
+        if (m_instanceData.IsCurrentComplete() && m_instanceData.COMPLETE != 1)
         {
             return E_MISSION_GRID_BUTTON_TYPE.E_BTN_TYPE_RECEIVE;
         }
