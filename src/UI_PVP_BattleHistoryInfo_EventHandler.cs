@@ -220,7 +220,7 @@ public class UI_PVP_BattleHistoryInfo_EventHandler : UI_PVP_CharacterBaseInfo_Ev
 					striconLabel = BaseManager<ArenaTemplateManager>.Instance.SpriteNameInfo.REVENGE_FAIL_ICON;
 					strdeckbuttonname = BaseManager<ArenaTemplateManager>.Instance.SpriteNameInfo.ARENA_ATTACK_TEAM_INFO_ICON;
 					streventbuttonname = BaseManager<ArenaTemplateManager>.Instance.SpriteNameInfo.ARENA_LOSE_ICON;
-					m_PVP_ResultType = ePVP_ResultType.PVP_RESULT_TYPE_ATTACK_SUCCESS;
+					m_PVP_ResultType = ePVP_ResultType.PVP_RESULT_TYPE_ATTACK_FAIL;
 
 					m_streventLabel = HavanaString.GetCommonString(eHavanaStringKey.STRING_PVP_DEFEAT);
 					m_strresultLabel = HavanaString.GetCommonString(eHavanaStringKey.STRING_PVP_REVENGE_FAIL);
