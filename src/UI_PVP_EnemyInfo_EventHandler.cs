@@ -41,8 +41,7 @@ public class UI_PVP_EnemyInfo_EventHandler : UI_PVP_CharacterBaseInfo_EventHandl
 		if (BattleResult == eArenaBattleResult.SUCCESS)
 		{
 			streventButton = BaseManager<ArenaTemplateManager>.Instance.SpriteNameInfo.ARENA_WIN_ICON;
-			// Only the win and loss branches set m_PVP_ButtonType; for no result it keeps its
-			// earlier value.
+			// Every branch sets m_PVP_ButtonType to match the icon it shows.
 			m_PVP_ButtonType = ePVP_ButtonType.PVP_BUTTON_VICTORY;
 			m_PVP_ResultType = ePVP_ResultType.PVP_RESULT_TYPE_ATTACK_SUCCESS;
 			m_strbuttonLabel = HavanaString.GetCommonString(eHavanaStringKey.STRING_PVP_VICTORY);
@@ -59,6 +58,7 @@ public class UI_PVP_EnemyInfo_EventHandler : UI_PVP_CharacterBaseInfo_EventHandl
 		else
 		{
 			streventButton = BaseManager<ArenaTemplateManager>.Instance.SpriteNameInfo.ARENA_ATTACK_BUTTON_ICON;
+			m_PVP_ButtonType = ePVP_ButtonType.PVP_BUTTON_ATTACK;
 			m_strbuttonLabel = HavanaString.GetCommonString(eHavanaStringKey.STRING_PVP_ATTACK);
 			m_buttonborderColor = BaseManager<GameSetting>.Instance.GetFontColor(eGameFontColor.Arena_Attack_Button_Border.ToString());
         }
