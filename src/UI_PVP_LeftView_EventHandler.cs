@@ -88,9 +88,9 @@ public class UI_PVP_LeftView_EventHandler : CacheObject
     public void _Refresh()
     {
         m_SelfArenaInstance = BaseManager<UserManager>.Instance.GetSelf().Arena_Instance.ArenaData;
-        m_bFirstUser = BaseManager<UserManager>.Instance.GetSelf().Arena_Instance.ArenaData.IsFirstUser;
         if (m_SelfArenaInstance != null)
         {
+            m_bFirstUser = m_SelfArenaInstance.IsFirstUser;
             m_ArenaScore = m_SelfArenaInstance.ArenaScore;
             m_ArenaDataInfo = BaseManager<ArenaTemplateManager>.Instance.ScoreData;
             m_nCurrentRanking = (int)m_SelfArenaInstance.Ranking;
