@@ -110,14 +110,18 @@ public class UI_PVP_StageSetting_EventHandler : CacheObject
 		int[]				arrSubCharacter			= campInfoAttack.GetSubSlots();
 		for (int i=0; i<arrSubCharacter.Length; i++)
 		{
-			// A sub slot holding 0 is empty and is skipped. Any other value is looked up and used
-			// without a null check.
+			// A sub slot holding 0 is empty and is skipped. Any other value is looked up and
+			// skipped when no character data is found.
 			if (arrSubCharacter[i] == 0)
 			{
 				continue;
 			}
 
 			CharacterInstanceData	characterInstanceData		= ENEMY_USER_MANAGER.Character_Instance.GetCharacterData(arrSubCharacter[i]);
+			if (characterInstanceData == null)
+			{
+				continue;
+			}
 			totalCombat	+= GetEquippedAttackInfo(characterInstanceData.TreeIndex, characterInstanceData);
 		}
 
