@@ -117,6 +117,7 @@ public class UI_PackageBuy_Popup_EventHandler : BasePopup
         if(m_PopupImg != null)
         {
             m_PopupImg.mainTexture = null;
+            m_PopupImg.gameObject.SetActive(true);
         }
 
         if (m_ItemGrid != null)
@@ -201,7 +202,7 @@ public class UI_PackageBuy_Popup_EventHandler : BasePopup
 
     /// <summary>
     /// Loads POPUP_IMAGE from the background bundle and then unloads the bundle. An empty image
-    /// name ends the coroutine early, so Refresh never runs for that package.
+    /// name skips the load and refreshes without a background image.
     /// </summary>
     private IEnumerator _loadBackImg()
     {
@@ -213,6 +214,8 @@ public class UI_PackageBuy_Popup_EventHandler : BasePopup
         string strImgName = m_PackagePopupTemplate.POPUP_IMAGE;
         if (string.IsNullOrEmpty(strImgName) == true)
         {
+            m_Backtexture = null;
+            Refresh();
             yield break;
         }
 
@@ -452,7 +455,7 @@ public class UI_PackageBuy_Popup_EventHandler : BasePopup
 
     /// <summary>
     /// The ONLYLIST page shows only title and item text, taken from TOOLTIP_1 and TOOLTIP_2. The
-    /// image object is deactivated and nothing here turns it back on.
+    /// image object is deactivated here; Init turns it back on for the next package.
     /// </summary>
     private void RefreshType_3()
     {
@@ -589,7 +592,10 @@ public class UI_PackageBuy_Popup_EventHandler : BasePopup
 	public void OnClickWithdrawal()
 	{
 		string url = BaseManager<GameSetting>.Instance.GetGameData( eSettingData.WITHDRAWAL_URL );
-		url = "http://cafe.example/community/4";
+		if (string.IsNullOrEmpty(url) == true)
+		{
+			url = "http://cafe.example/community/4";
+		}
 		BaseManager<PublisherManager>.Instance.ShowWebView( url );
 	}
 }
