@@ -76,10 +76,17 @@ public class UI_PackageMission_EventHandler : CacheObject
 
 
        List<MissionInstanceData> missionList = BaseManager<UserManager>.Instance.GetSelf().Mission_Instance.GetMissionList(m_eMissionInfoType);
-        // An empty or missing list returns before the grid swap, leaving the previous grid and its
-        // items shown.
+        // An empty or missing list clears and hides the previous grid, then returns before the grid swap.
         if (missionList == null || missionList.Count == 0)
+        {
+            if (m_CurrentGrid != null)
+            {
+                m_CurrentGrid.ClearData(true, false);
+                m_CurrentGrid.SelfObject.SetActive(false);
+                m_CurrentGrid = null;
+            }
             return;
+        }
 
         missionList.Sort(SortComperarMissionData);
 
@@ -138,7 +145,7 @@ public class UI_PackageMission_EventHandler : CacheObject
     private int SortComperarMissionData(MissionInstanceData data1, MissionInstanceData data2)
     {
         if (data1 == null)
-            return 1;
+            return data2 == null ? 0 : 1;
 
         if (data2 == null)
             return -1;
@@ -149,19 +156,15 @@ public class UI_PackageMission_EventHandler : CacheObject
         stMissionData missionData1 = stMissionData.Empty;
 
 
-        if (data1.MISSION_DATA.GetMissionData(data1.LEVEL, ref missionData1) == false)
-        {
-
-            return 1;
-
-        }
+        bool bHasData1 = data1.MISSION_DATA.GetMissionData(data1.LEVEL, ref missionData1);
         stMissionData missionData2 = stMissionData.Empty;
 
 
-        if (data2.MISSION_DATA.GetMissionData(data2.LEVEL, ref missionData2) == false)
+        bool bHasData2 = data2.MISSION_DATA.GetMissionData(data2.LEVEL, ref missionData2);
+        if (bHasData1 == false || bHasData2 == false)
         {
 
-            return -1;
+            return bHasData1 == bHasData2 ? 0 : (bHasData1 ? -1 : 1);
         }
 
         int order1 = missionData1.m_nSortOrder;
