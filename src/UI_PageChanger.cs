@@ -112,10 +112,10 @@ public class UI_PageChanger : CacheObject {
 						return;
 					}
 
-					// Unlike position, the first tween takes Scale_From here, which is its start
+					// Like position, the first tween takes Scale_To here, which is its end
 					// value in ChangeScale.
-					tscalePage1.transform.localScale = m_listTweenGroup[i].Scale_From;
-					tscalePage2.transform.localScale = m_listTweenGroup[i].Scale_To;
+					tscalePage1.transform.localScale = m_listTweenGroup[i].Scale_To;
+					tscalePage2.transform.localScale = m_listTweenGroup[i].Scale_From;
 				}
 				break;
 
@@ -151,8 +151,8 @@ public class UI_PageChanger : CacheObject {
 			tweenGroup.Tween_1.ResetToBeginning();
 			tweenGroup.Tween_2.ResetToBeginning();
 
-			// Every handler returns false, so with at least one complete group the result is false
-			// even after the tweens start.
+			// Every handler returns true once its tweens start, so the result is false only when
+			// a group fails.
 			bSucc &= m_Function[(int)tweenGroup.TweenType](pageType, tweenGroup);
 		}
 
@@ -188,7 +188,7 @@ public class UI_PageChanger : CacheObject {
 		tPos1.PlayForward();
 		tPos2.PlayForward();
 
-		return false;
+		return true;
 	}
 
 	public bool ChangeScale(ePageType pageType, stTweenGroup tweenGroup)
@@ -214,7 +214,7 @@ public class UI_PageChanger : CacheObject {
 
 		tScale1.PlayForward();
 		tScale2.PlayForward();
-		return false;
+		return true;
 	}
 
 	public bool ChangeAlpha(ePageType pageType, stTweenGroup tweenGroup)
@@ -241,7 +241,7 @@ public class UI_PageChanger : CacheObject {
 
 		tAlpha1.PlayForward();
 		tAlpha2.PlayForward();
-		return false;
+		return true;
 	}
 
 	/// <summary>
