@@ -149,6 +149,7 @@ public class UI_PostBoxGridItem_EventHandler : BaseScrollItem
             }
             else
             {
+                m_restTimeLabel.enabled = true;
                 long ticksNow = DateTime.Now.Ticks;
                 long remainTicks = POSTBOX_INSTANCE_DATA.END_TIME - ticksNow;
                 // Expired mail is shown as 0 minutes instead of a negative time.
@@ -360,8 +361,8 @@ public class UI_PostBoxGridItem_EventHandler : BaseScrollItem
         {
             if (m_CallbackFunc != null)
             {
-                // Only this lock is reopened on this path; SuperOpen is not called here, unlike
-                // the other branches.
+                // Both locks are reopened before the callback runs, as in the other branches.
+                UIGateKeeper.SuperOpen();
                 UIGateKeeper.Open(UI_TUTORIAL_POST_EVENT_LOCK);
                 m_CallbackFunc(iteminfo);
 
@@ -372,6 +373,7 @@ public class UI_PostBoxGridItem_EventHandler : BaseScrollItem
                 }
                 return;
             }
+            UIGateKeeper.SuperOpen();
             UIGateKeeper.Open(UI_TUTORIAL_POST_EVENT_LOCK);
         }
     }
