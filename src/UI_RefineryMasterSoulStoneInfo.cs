@@ -133,6 +133,10 @@ public class UI_RefineryMasterSoulStoneInfo : CacheObject
 
 	void Refresh()
 	{
+		m_CurrentCharacterSoulTemplate = null;
+		m_RefineryTemplate = null;
+		m_nUseCount = 0;
+		m_nExtractionCount = 0;
 		if(m_CharacterInstanceData == null || m_CharacterInstanceData.ENHANCE_TEMPLATE == null)
 			return;
 
