@@ -119,8 +119,8 @@ public class UI_Resoluion_EventHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only the All category adds restrict categories. For any other category the set stays empty,
-	/// the output is null, and RefreshInventory returns without redrawing.
+	/// Every category adds the same restrict categories, and _IsValidCategory filters the items
+	/// by the selected category.
 	/// </summary>
 	private void MakeValidItemList(out IEnumerable<ItemInstanceInfo> listValidItem)
 	{
@@ -128,6 +128,10 @@ public class UI_Resoluion_EventHandler : MonoBehaviour
 
 		switch (m_SelectCategory)
 		{
+		case eResolutionCategory.E_RESOLUTION_CATEGORY_WEAPON:
+		case eResolutionCategory.E_RESOLUTION_CATEGORY_DEFENCE:
+		case eResolutionCategory.E_RESOLUTION_CATEGORY_ACC:
+		case eResolutionCategory.E_RESOLUTION_CATEGORY_FLAG:
 		case eResolutionCategory.E_RESOLUTION_CATEGORY_ALL:
 			rstrCategorySet.Add(eItemRestrictCategory.ONLY_KEI);
 			rstrCategorySet.Add(eItemRestrictCategory.ONLY_IRENE);
@@ -139,6 +143,8 @@ public class UI_Resoluion_EventHandler : MonoBehaviour
 		listValidItem = null;
 		foreach (var category in rstrCategorySet)
 		{
+			// Equipment is left out: the smith dismantles the other items, and the hero panel's
+			// item info dismantles equipment.
 			var listCurCategory = BaseManager<UserManager>.Instance.GetSelf().Item_Instance.GetItemAll(category)
 				.Where(iInfo => _IsValidCategory(m_SelectCategory, iInfo) && iInfo.Template.ItemType != eItemTypeData.E_ITEM_TYPE_EQUIP);
 
