@@ -128,6 +128,11 @@ public class UI_Result_AutoEquip_EventHandler : MessageBox_EventHandler {
         //장착해제할 아이템 정보 계산
         for (int i = 0; i < listCurrentItem.Count; i++)
         {
+            if (listCurrentItem[i] == null)
+            {
+                continue;
+            }
+
             // Each grow-data result is used without a null check; an item missing a grow type
             // throws.
             GrowTemplateData growData_NORMAL = listCurrentItem[i].GetGrowTypeData(eItemGrowType.E_ITEM_GROW_TYPE_NORMAL);
