@@ -215,7 +215,7 @@ public class UI_Summon_Base : BasePopup
         GameObject summonGameObject = BaseManager<TroopManager>.Instance._MakeCopySummonCharacter(m_CharacterInstanceData.TreeIndex);
 
         // When there is no cached copy, one is built and the copy is then fetched again; if it is
-        // still missing the coroutine stops without releasing the touch blocker.
+        // still missing the coroutine releases the touch blocker and stops.
         if (summonGameObject == null)
         {
             yield return BaseManager<TroopManager>.Instance._MakeDummyCharacter(m_CharacterInstanceData);
@@ -223,7 +223,10 @@ public class UI_Summon_Base : BasePopup
         }
 
         if (summonGameObject == null)
+        {
+            DestroyTouchDisableObject();
             yield break;
+        }
 
 
         HaObject summonObject = summonGameObject.GetComponent<HaObject>();
