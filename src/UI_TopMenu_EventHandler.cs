@@ -196,13 +196,13 @@ public class UI_TopMenu_EventHandler : MonoBehaviour
             TOP_MENU_EVENT.m_TicketTimeObject.SetActive(false);
         }
 
-        if (m_TicketType == eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_COST || m_TicketType == eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_ARENA_PVP_TICKET)
+        if ((m_TicketType == eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_COST || m_TicketType == eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_ARENA_PVP_TICKET) && TOP_MENU_EVENT.m_SelectedTicket != null)
         {
             if (TOP_MENU_EVENT.m_nTimeChecker != null)
             {
                 // The countdown restarts from the selected ticket's RECOVERY_TIME.
-                // m_SelectedTicket is used here without a null check, so GetWealthItem must have
-                // returned an item for this type.
+                // m_SelectedTicket is checked above, so GetWealthItem returned an item for this
+                // type.
                 TOP_MENU_EVENT.m_nTimeChecker.SetTimeChecker(TOP_MENU_EVENT.m_SelectedTicket.RECOVERY_TIME, 0);
             }
 
@@ -696,8 +696,8 @@ public class UI_TopMenu_EventHandler : MonoBehaviour
 
         // Progress into the current level as a fraction from 0 to 1. Example: needTotalExp 200 and
         // needRestExp 50 give (200 - 50) / 200 = 0.75, shown as "75%". If needTotalExp is 0 the
-        // division yields NaN or infinity, not an exception, because both operands are double.
-        double corpsExpPercentage = (double)(needTotalExp - needRestExp) / (double)needTotalExp;
+        // level counts as full.
+        double corpsExpPercentage = (0 == needTotalExp) ? 1.0 : (double)(needTotalExp - needRestExp) / (double)needTotalExp;
 
         if (m_CorpsLevelLabel != null)
         {
