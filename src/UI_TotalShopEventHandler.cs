@@ -463,7 +463,7 @@ public class UI_TotalShopEventHandler : CacheObject
         case 5:
             {
                 _MakeSubMenu();
-                _MakeSlot();
+                _Make_NoneBannerSlot();
                 _SetUseBanner(false);
                 _SetNoneBanner_Slot(true); 
             }
@@ -948,7 +948,12 @@ public class UI_TotalShopEventHandler : CacheObject
         MissionInstanceData missionInstanceData = BaseManager<UserManager>.Instance.GetSelf().Mission_Instance.GetMissionByDataId(newMission);
 
         List<ShopInstanceData> shopDataList = BaseManager<UserManager>.Instance.GetSelf().Shop_Instance.GetListShopInstanceData(m_eCurrentShopType.ToString("F"));
-        // GetListShopInstanceData is not null-checked here, unlike the other slot builders.
+        // GetListShopInstanceData is null-checked here, as in the other slot builders.
+        if (shopDataList == null)
+        {
+            return;
+        }
+
         shopDataList.Sort(_PrioritySort);
 
         if (missionInstanceData != null &&
@@ -1002,7 +1007,7 @@ public class UI_TotalShopEventHandler : CacheObject
 
                 if (eventHandler == null)
                 {
-                    eventHandler.DeleteSelfObject();
+                    BaseManager<PopupManager>.Instance.DeletePopupPrefab(popup);
                     return;
                 }
 
@@ -1264,7 +1269,7 @@ public class UI_TotalShopEventHandler : CacheObject
 
             if (eventHandler == null)
             {
-                eventHandler.DeleteSelfObject();
+                BaseManager<PopupManager>.Instance.DeletePopupPrefab(popup);
                 return;
             }
 
@@ -1296,7 +1301,7 @@ public class UI_TotalShopEventHandler : CacheObject
 
             if (eventHandler == null)
             {
-                eventHandler.DeleteSelfObject();
+                BaseManager<PopupManager>.Instance.DeletePopupPrefab(popup);
                 return;
             }
 
@@ -1330,7 +1335,7 @@ public class UI_TotalShopEventHandler : CacheObject
 
             if (eventHandler == null)
             {
-                eventHandler.DeleteSelfObject();
+                BaseManager<PopupManager>.Instance.DeletePopupPrefab(popup);
                 return;
             }
 
@@ -1480,7 +1485,7 @@ public class UI_TotalShopEventHandler : CacheObject
 
                 if (eventHandler == null)
                 {
-                    eventHandler.DeleteSelfObject();
+                    BaseManager<PopupManager>.Instance.DeletePopupPrefab(popup);
                     return;
                 }
 
