@@ -51,6 +51,11 @@ public class UI_Total_Attendance_7Days : UI_Total_Attendance_Base
             return;
         }
         
+        if (m_validObject != null)
+        {
+            m_validObject.SetActive(true);
+        }
+
         if( m_AttendanceReward_EventHandler != null )
         {
             m_AttendanceReward_EventHandler.SelfObject.SetActive(true);
