@@ -78,7 +78,7 @@ public class UI_Total_Attendance_EventHandler : CacheObject
             }
             // Invalid tabs stay clickable but show their invalid look and move to the end of the
             // menu.
-            if(m_ListAttendanceInfo[i].eventHandler.Isvalid(m_ListAttendanceInfo[i].loginreward) == false)
+            if(m_ListAttendanceInfo[i].eventHandler != null && m_ListAttendanceInfo[i].eventHandler.Isvalid(m_ListAttendanceInfo[i].loginreward) == false)
             {
                 m_listMenu[i].SetValied(false);
                 m_listMenu[i].SelfTransform.SetAsLastSibling();
