@@ -177,7 +177,7 @@ public class UI_Total_Attendance_Online_Reward_EventHandler : UI_Total_Attendanc
             // Stops at the first slot with no template; later slots stay blank.
             if (i+1 > listGameEventTemplate.Count)
             {
-                return;
+                break;
             }
             if (m_listRewardInfo[i] == null)
             {
@@ -318,11 +318,11 @@ public class UI_Total_Attendance_Online_Reward_EventHandler : UI_Total_Attendanc
 
                         if (bCheckNewGameEvent)
                         {
+                            // Cleared before SetRemainTime, which starts it again when the next
+                            // step still has time left.
+                            bStartRemainTime = false;
                             Refresh();
                             SetRemainTime();
-                            // Cleared after SetRemainTime, so a countdown just started there does
-                            // not run until the page is initialized again.
-                            bStartRemainTime = false;
                             bCheckNewGameEvent = false;
                         }
                     }
