@@ -114,6 +114,8 @@ public class UI_Troop_EquipItemInfo_EventHandler : UI_Hero_Select_ItemInfo_Event
             if (m_LeftItemInstanceData == null)
             {
                 m_LeftItemInfo_EventHandler.SelfObject.SetActive(false);
+                MasterLeftItem = null;
+                m_bMasterUseLeft = false;
             }
             else
             {
