@@ -327,6 +327,7 @@ public class UI_Troop_Equipment_EventHandler : CacheObject
                                 m_GridView.RemoveData(scrollItem);
                             else
                                 UnityEngine.MonoBehaviour.Destroy(gridObj);
+                            continue;
                         }
 
                         // The selection mark follows AUTO_FILTER on every rebuild, so a selection
