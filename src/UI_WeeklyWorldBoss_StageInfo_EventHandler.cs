@@ -381,9 +381,9 @@ public class UI_WeeklyWorldBoss_StageInfo_EventHandler : CacheObject
             return;
 
         // Despite its name this holds the item id of the currency to pay with, indexed by the
-        // remaining count.
-        int nInitCount = TemporaryGrowInfo.GetWealthTID(buyCount);
-        int nCount = TemporaryGrowInfo.GetWealthCount(buyCount);
+        // used count.
+        int nInitCount = TemporaryGrowInfo.GetWealthTID(stageTemplateData.DAILY_INIT_MAX_COUNT - buyCount);
+        int nCount = TemporaryGrowInfo.GetWealthCount(stageTemplateData.DAILY_INIT_MAX_COUNT - buyCount);
 
         int myCount = BaseManager<UserManager>.Instance.GetSelf().Item_Instance.GetItemCount(nInitCount);
 
