@@ -78,9 +78,9 @@ public class UI_WorldBoss_EventHandler : CacheObject
     private void _Init(bool bfirstInit)
     {
         // The normal-mode stage list is looked up with nInfinityEpisode as its second argument,
-        // while the infinity template below comes from GetStage with nStageNumber passed twice.
+        // while the infinity template below comes from GetStage with nInfinityEpisode and nStageNumber.
         m_listSeasonStageTemplate = BaseManager<StageTemplateManager>.Instance.GetStageList(BaseManager<WorldBossManager>.Instance.SeasonStageGrade, nInfinityEpisode);
-        m_WorldBossInfinityStageTemplate = BaseManager<StageTemplateManager>.Instance.GetStage(BaseManager<WorldBossManager>.Instance.SeasonStageGrade, nStageNumber, nStageNumber);
+        m_WorldBossInfinityStageTemplate = BaseManager<StageTemplateManager>.Instance.GetStage(BaseManager<WorldBossManager>.Instance.SeasonStageGrade, nInfinityEpisode, nStageNumber);
 
         if (null != m_SeaseonRestTimeChecker)
         {
