@@ -648,9 +648,9 @@ public class UI_WorldMap_EventHandler : MonoBehaviour
             else
             {
                 // Stars per fill sprite: with 4 stages (12 stars) and 4 sprites, each sprite
-                // covers 3 stars. If the total is smaller than the sprite count, this is 0 and the
-                // division below throws.
-                int boxIncrease = m_nTotalStarcnt / m_Star_FillSprite.Length;
+                // covers 3 stars. If the total is smaller than the sprite count, each sprite
+                // covers one star.
+                int boxIncrease = Mathf.Max(1, m_nTotalStarcnt / m_Star_FillSprite.Length);
 
                 // With 7 of 12 stars over 4 sprites, sprites 0 and 1 are full, sprite 2 is one
                 // third full and sprite 3 is empty.
