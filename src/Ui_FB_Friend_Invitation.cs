@@ -65,5 +65,10 @@ public class Ui_FB_Friend_Invitation : UIReuseScrollViewCell
         {
             m_Nickname.text = m_Profile.name;
         }
+
+        if (null != m_PictureImg && null != m_FriendCellData)
+        {
+            m_PictureImg.mainTexture = m_FriendCellData.PROFILE_TEXUTRE;
+        }
     }
 }
