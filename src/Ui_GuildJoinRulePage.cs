@@ -449,11 +449,11 @@ public class Ui_GuildJoinRulePage : Ui_GuildMemberBasePage
     public int _SortConnectTime(GuildMemberData Data1, GuildMemberData Data2)
     {
         if (Data2 == null)
-            return -1;
+            return Data1 == null ? 0 : -1;
         else if (Data1 == null)
             return 1;
         else if (Data2.RepresentInfo == null)
-            return -1;
+            return Data1.RepresentInfo == null ? 0 : -1;
         else if (Data1.RepresentInfo == null)
             return 1;
 
