@@ -44,8 +44,8 @@ public class Ui_GuildMemberListPage : Ui_GuildMemberBasePage
         }
         m_ListData.Clear();
 
-        // SortType starts at its default value, and if that equals Donation this call returns
-        // early and the sort labels are never written.
+        // SortType is cleared first so this call always writes the sort labels.
+        SortType = eGuildMemberSortType.COUNT;
         _SelectSort(eGuildMemberSortType.Donation);
         // IsSortDescending starts true, so this call returns early and does not set the
         // ascend/descend buttons. Their scene state must already match descending.
@@ -434,7 +434,7 @@ public class Ui_GuildMemberListPage : Ui_GuildMemberBasePage
     {
         if (Data2 == null)
         {
-            return IsSortDescending ? -1 : 1;
+            return Data1 == null ? 0 : (IsSortDescending ? -1 : 1);
         }
         if (Data1 == null)
         {
@@ -458,7 +458,7 @@ public class Ui_GuildMemberListPage : Ui_GuildMemberBasePage
         // RepresentInfo goes after the valid ones when descending.
         if (Data2 == null)
         {
-            return IsSortDescending ? -1 : 1;
+            return Data1 == null ? 0 : (IsSortDescending ? -1 : 1);
         }
         if (Data1 == null)
         {
@@ -466,7 +466,7 @@ public class Ui_GuildMemberListPage : Ui_GuildMemberBasePage
         }
         if (Data2.RepresentInfo == null)
         {
-            return IsSortDescending ? -1 : 1;
+            return Data1.RepresentInfo == null ? 0 : (IsSortDescending ? -1 : 1);
         }
         if (Data1.RepresentInfo == null)
         {
@@ -492,7 +492,7 @@ public class Ui_GuildMemberListPage : Ui_GuildMemberBasePage
     {
         if (Data2 == null)
         {
-            return IsSortDescending ? 1 : -1;
+            return Data1 == null ? 0 : (IsSortDescending ? 1 : -1);
         }
         if (Data1 == null)
         {
@@ -514,7 +514,7 @@ public class Ui_GuildMemberListPage : Ui_GuildMemberBasePage
     {
         if (Data2 == null)
         {
-            return IsSortDescending ? -1 : 1;
+            return Data1 == null ? 0 : (IsSortDescending ? -1 : 1);
         }
         if (Data1 == null)
         {
@@ -522,7 +522,7 @@ public class Ui_GuildMemberListPage : Ui_GuildMemberBasePage
         }
         if (Data2.RepresentInfo == null)
         {
-            return IsSortDescending ? -1 : 1;
+            return Data1.RepresentInfo == null ? 0 : (IsSortDescending ? -1 : 1);
         }
         if (Data1.RepresentInfo == null)
         {
