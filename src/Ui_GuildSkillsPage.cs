@@ -230,7 +230,7 @@ public class Ui_GuildSkillsPage : Ui_GuildMemberBasePage
             }
             // The first row's first-icon click is stored once and replayed by OpenUI to show a
             // default selection.
-            if (m_BaseDescAction == null)
+            if (m_BaseDescAction == null && m_ListGrid != null && m_ListGrid.Count > index && m_ListGrid[index] != null)
             {
                 m_BaseDescAction = new Action(m_ListGrid[index].OnClickIcon_1);
             }
