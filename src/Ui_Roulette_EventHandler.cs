@@ -486,6 +486,7 @@ public class Ui_Roulette_EventHandler : CacheObject
             if (BaseManager<UserManager>.Instance.GetSelf().DATA_SET.m_listLotteryReward[0] == null || BaseManager<UserManager>.Instance.GetSelf().DATA_SET.m_listLotteryReward[0].Template == null)
                 return;
 
+            bool bFound = false;
             for (int nIndex = 0; nIndex < listLottery.Count; nIndex++)
             {
                 if (listLottery[nIndex] == null)
@@ -496,17 +497,30 @@ public class Ui_Roulette_EventHandler : CacheObject
                 if(BaseManager<UserManager>.Instance.GetSelf().DATA_SET.m_listLotteryReward[0].TemplateID == listLottery[nIndex].DATA_ID_INT)
                 {
                     nTestRandom = nIndex;
+                    bFound = true;
                     break;
                 }
 
                 else
                     continue;
             }
+
+            if (!bFound)
+            {
+                _RefreshRewardItem();
+
+                if (m_SkipObject != null)
+                {
+                    m_SkipObject.SetActive(false);
+                }
+
+                return;
+            }
         }
 
         // Each prize slot spans 45 degrees, so the wheel holds eight slots; slot 3 gives a final
-        // angle of 135. If the reward was not found in listLottery, nTestRandom keeps its value
-        // from the previous spin.
+        // angle of 135. If the reward was not found in listLottery, the wheel does not spin and
+        // the reward is shown directly.
         m_nfinalangle = nTestRandom * 45f;
 
         bStartRoulette = true;
