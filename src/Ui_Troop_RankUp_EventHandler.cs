@@ -169,8 +169,7 @@ public class UI_Troop_RankUp_EventHandler : CacheObject
                 strSkilIndex = passive[i];
         }
 
-        // The skill panel is only hidden here. When a skill is found it is never re-activated, so
-        // it stays hidden if an earlier Init hid it.
+        // The skill panel is hidden when no skill matches, and shown again when one is found.
         if (string.IsNullOrEmpty(strSkilIndex))
         {
             if (m_SkillObject != null)
@@ -180,6 +179,10 @@ public class UI_Troop_RankUp_EventHandler : CacheObject
         }
         else
         {
+            if (m_SkillObject != null)
+            {
+                m_SkillObject.SetActive(true);
+            }
             int nSkilIndex = System.Convert.ToInt32(strSkilIndex);
             SkillDataNode       = null;
             SkillDataSet? _node;
