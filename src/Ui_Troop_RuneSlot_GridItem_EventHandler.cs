@@ -110,11 +110,17 @@ public class Ui_Troop_RuneSlot_GridItem_EventHandler : CacheObject
 	}
 
 	/// <summary>
-	/// A locked slot keeps its item and inner rune item as they are; it only swaps the visuals and
+	/// A locked slot clears its item and hides the inner rune item; it swaps the visuals and
 	/// shows the unlock level, for example "LV.30" when the limit is 30.
 	/// </summary>
 	private void Refresh_CLOSE()
 	{
+		this.ITEM_INSTANCE_INFO = null;
+
+		m_Ui_RuneGridItem_EventHandler.SelfObject.SetActive(false);
+
+		if( m_EnableEquipObject != null ) m_EnableEquipObject.SetActive(false);
+
 		if( m_OpenObject != null )		m_OpenObject.SetActive(false); 
 		if( m_CloseObject != null )		m_CloseObject.SetActive(true); 
 		if( m_LimitLevelLabel != null ) m_LimitLevelLabel.text = string.Format("LV.{0}", m_LimitLevel);
