@@ -72,7 +72,7 @@ public class Ui_Troop_Rune_Base_Popup_EventHandler : BasePopup
 	}
 
 	/// <summary>
-	/// Every grow value writes into entry 0, so the last value in VALUES is the one displayed.
+	/// Each grow value writes into the entry at the same index; values beyond the list are not shown.
 	/// itemInstanceInfo and the grow data are not null-checked.
 	/// </summary>
 	public void Init_StatInfo(ItemInstanceInfo itemInstanceInfo)
@@ -81,12 +81,12 @@ public class Ui_Troop_Rune_Base_Popup_EventHandler : BasePopup
 		for (int i = 0; i < growTypeData.VALUES.Count; i++)
 		{
 			stGrowValue growValue = growTypeData.VALUES[i];
-			if (this.m_StatInfoList != null && this.m_StatInfoList.Count > 0)
+			if (this.m_StatInfoList != null && this.m_StatInfoList.Count > i)
 			{
 				// Status names that contain "PER" are shown as percentages. All other status
 				// values are truncated to whole numbers.
 				string text = "STRING_" + growValue.statusType.ToString("F");
-				this.m_StatInfoList[0].m_StatTitleLabel.text = BaseManager<StringTable>.Instance.GetString(text);
+				this.m_StatInfoList[i].m_StatTitleLabel.text = BaseManager<StringTable>.Instance.GetString(text);
 				if (text.Contains("PER"))
 				{
 					float percentValue = (float)Math.Round((double)growValue.fValue, 1);
@@ -95,7 +95,7 @@ public class Ui_Troop_Rune_Base_Popup_EventHandler : BasePopup
 					// example, 12.34 becomes 123 and then 12.3.
 					percentValue = (float)HavanaGlobal.RoundToInt(growValue.fValue * 10f, eRoundingType.OFF);
 					percentValue *= 0.1f;
-					this.m_StatInfoList[0].m_StatDescLabel.text = StringUtils.Append(new string[]
+					this.m_StatInfoList[i].m_StatDescLabel.text = StringUtils.Append(new string[]
 					{
 						percentValue.ToString("#.0"),
 						"%"
@@ -105,7 +105,7 @@ public class Ui_Troop_Rune_Base_Popup_EventHandler : BasePopup
 				{
 					// Truncation goes toward zero: 99.9 shows as "99" and -1.5 shows as "-1".
 					float flatValue = (float)Math.Truncate((double)growValue.fValue);
-					this.m_StatInfoList[0].m_StatDescLabel.text = flatValue.ToString("#,##0");
+					this.m_StatInfoList[i].m_StatDescLabel.text = flatValue.ToString("#,##0");
 				}
 			}
 		}
