@@ -216,9 +216,8 @@ public class UserInfoInstance : BaseData
 		other.EmblemOutlineIndex= EmblemOutlineIndex;
 		other.RepresentLevel	= RepresentLevel;
 		other.LastLoginTicks	= LastLoginTicks;
-		// Shares the same array instead of copying it, so a later UpdateTutorialState on either
-		// profile changes both.
-		other.TUTORIAL_SAVED_DATA = TUTORIAL_SAVED_DATA;
+		// Copies the array, so a later UpdateTutorialState on either profile leaves the other as it is.
+		other.TUTORIAL_SAVED_DATA = (byte[])TUTORIAL_SAVED_DATA.Clone();
 
 		other.HAVE_EMBLEM_ICON_LIST.Clear();
 		for (int i = 0; i < HAVE_EMBLEM_ICON_LIST.Count; i++)
@@ -346,9 +345,11 @@ public class UserInfoInstance : BaseData
 		LastCheckConnectedTicks		= JSONDataStruct.GetDataLong(dicData, "LAST_CHECK_CONNECTED_TICKS");
 
 		string strTutorialData		= JSONDataStruct.GetDataString(dicData, "TUTORIAL_SAVED_DATA");
-		// Converts whatever string the key gives; the array length follows the saved data and is
-		// not forced back to 16.
-		TUTORIAL_SAVED_DATA			= System.Convert.FromBase64String(strTutorialData);
+		// Converts whatever string the key gives; shorter data is padded with zeros up to 16 bytes.
+		byte[] tutorialData			= System.Convert.FromBase64String(strTutorialData);
+		if (tutorialData.Length < 16)
+			Array.Resize(ref tutorialData, 16);
+		TUTORIAL_SAVED_DATA			= tutorialData;
 
 
 		// Either list may be missing. Entries are added to the current lists without clearing
