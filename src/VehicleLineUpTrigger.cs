@@ -290,9 +290,9 @@ public class VehicleLineUpTrigger : HavanaTrigger {
 
             for (int i = 0; i < arrSubCharacters.Length; i++)
             {
-                if (arrSubCharacters[i] != null && arrSubCharacters[i].SelfTransform != null)
+                if (arrSubCharacters[i] != null && arrSubCharacters[i].Parent != null && arrSubCharacters[i].Parent.SelfTransform != null)
                 {
-                    arrSubCharacters[i].SelfTransform.SetParent(transform);
+                    arrSubCharacters[i].Parent.SelfTransform.SetParent(transform);
                 }
             }
         }
