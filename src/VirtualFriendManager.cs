@@ -81,6 +81,7 @@ public class VirtualFriendManager : BaseObject
 		FriendInstanceManager value = null;
 		m_dicGameFriendManager.TryGetValue(strOwnerNickname, out value);
 		m_dicGameFriendManager.Remove(strOwnerNickname);
+		m_listNickName.Remove(strOwnerNickname);
 		if (value != null)
 		{
 			value.ClearFriendData();
