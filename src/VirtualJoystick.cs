@@ -123,6 +123,7 @@ public class VirtualJoystick : MonoBehaviour
                         delta *= m_backHalfSize.x;
                     }
                     m_cursor.MovePos(delta.x, delta.y);
+                    Revise();
                     break;
 
                 case TouchPhase.Ended:
@@ -155,12 +156,12 @@ public class VirtualJoystick : MonoBehaviour
 
         if (xAbs > m_backHalfSize.x)
         {
-            m_revisionPos.x += x + GetRevision(xAbs, x, m_backSize.x);
+            m_revisionPos.x += GetRevision(xAbs, x, m_backHalfSize.x);
         }
 
         if (yAbs > m_backHalfSize.y)
         {
-            m_revisionPos.y += y + GetRevision(yAbs, y, m_backSize.y);
+            m_revisionPos.y += GetRevision(yAbs, y, m_backHalfSize.y);
         }
     }
 
