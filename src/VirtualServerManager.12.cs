@@ -62,6 +62,13 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 					return true;
 				}
 
+				if (itemList.Exists(x => x.UUID == itemUUID))
+				{
+					m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_INVALID_EXP_ITEM_USE);
+					m_TcpPublicHandler.Invoke(messageType, DicBody);
+					return true;
+				}
+
 				itemList.Add(itemInst);
 			}
 
@@ -271,6 +278,16 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 				for (int i = 0; i < jsonItemUUIDList.Count; i++)
 				{
 					string itemUUID = (string)jsonItemUUIDList[i];
+
+					bool isRepeated = false;
+					for (int j = 0; j < i; j++)
+					{
+						if ((string)jsonItemUUIDList[j] == itemUUID)
+							isRepeated = true;
+					}
+					if (isRepeated)
+						continue;
+
 					ItemInstanceInfo itemInst = DATA_BASE.Item_Instance.GetItem(itemUUID);
 					if (itemInst != null)
 					{
@@ -402,6 +419,15 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 				if (string.IsNullOrEmpty(materialItemUUID) == true)
 					continue;
 
+				bool isRepeated = false;
+				for (int j = 0; j < i; j++)
+				{
+					if ((string)jsonMaterialID[j] == materialItemUUID)
+						isRepeated = true;
+				}
+				if (isRepeated)
+					continue;
+
 				ItemInstanceInfo materialItemInst = DATA_BASE.Item_Instance.GetItem(materialItemUUID);
 				if (materialItemInst == null)
 					continue;
@@ -446,6 +472,13 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 				ItemInstanceInfo materialItemInst = DATA_BASE.Item_Instance.GetItem(itemUUID);
 				if (materialItemInst == null)
 					continue;
+
+				if (DATA_BASE.Item_Instance.GetItemCount(materialItemInst.TemplateID) < itemCount)
+				{
+					m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM);
+					m_TcpPublicHandler.Invoke(messageType, DicBody);
+					return true;
+				}
 
 				string strItemName = BaseManager<StringTable>.Instance.GetString(BaseManager<ItemManager>.Instance.GetItemInfo(materialItemInst.TemplateID, eItemInfoDataType.NAME));
 				if (materialNameLogDic.ContainsKey(strItemName) == false)
