@@ -92,14 +92,6 @@ public partial class VirtualServerManager : MonoBehaviour
 
         // 강화권아이템을 사용한다.(서버에서 계산된 파라미터로 강화시 자동으로 강화권아이템이 삭제될 시, 강화확률에 영향을 줄 수 있어서 별도로 처리해준다.)
         int nUseTicketCount = nEnhanceTicketCount;
-        // Tickets are taken here, before the enhance data, max level and gold checks. A request
-        // that fails one of those checks after this point has already spent its tickets.
-        if (nUseTicketCount > 0)
-        {
-            _DecreaseItemCount(TicketItemInfo.TemplateID, nUseTicketCount);
-            if (HavanaGlobal.SERVER_MODE)
-                WriteItemLog(eItemLogType.Remove, eItemLogReasonCode.Use, TicketItemInfo.TemplateID, nUseTicketCount);
-        }
 
         // 현재 강화단계가 몇인지 확인.
         int nPrveEnhance = EnhanceItemInfo.ITEM_ENHANCE_LEVEL;
@@ -132,6 +124,14 @@ public partial class VirtualServerManager : MonoBehaviour
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_NOT_ENOUGH_MONEY);
             m_TcpPublicHandler.Invoke(messageType, DicBody);
             return true;
+        }
+
+        // Tickets are taken only after the enhance data, max level and gold checks have passed.
+        if (nUseTicketCount > 0)
+        {
+            _DecreaseItemCount(TicketItemInfo.TemplateID, nUseTicketCount);
+            if (HavanaGlobal.SERVER_MODE)
+                WriteItemLog(eItemLogType.Remove, eItemLogReasonCode.Use, TicketItemInfo.TemplateID, nUseTicketCount);
         }
 
         // 강화석 하나를 소모시킨다.
@@ -271,10 +271,9 @@ public partial class VirtualServerManager : MonoBehaviour
         if (HavanaGlobal.SERVER_MODE)
         {
             string[] aryMaterial = new string[] { BaseManager<StringTable>.Instance.GetString(BaseManager<ItemManager>.Instance.GetItemInfo(EnhanceStoneItemInfo.TemplateID, eItemInfoDataType.NAME)) };
-            // Logs the level before the roll and whether tickets were used. This reads
-            // targetCharacter.UUID, so it needs a character even when the item came from the
-            // inventory.
-            ServerInterfaces.GameLogManager.AddEnchantLog_Enhance(m_DataBase, targetCharacter.UUID, EnhanceItemInfo.UUID, aryMaterial, nRequireGoldCost, nPrveEnhance, nUseTicketCount != 0 ? true : false);
+            // Logs the level before the roll and whether tickets were used, with the character
+            // UUID named in the request.
+            ServerInterfaces.GameLogManager.AddEnchantLog_Enhance(m_DataBase, sCharacterUUID, EnhanceItemInfo.UUID, aryMaterial, nRequireGoldCost, nPrveEnhance, nUseTicketCount != 0 ? true : false);
         }
 
         m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_SUCCESSED);
@@ -482,7 +481,7 @@ public partial class VirtualServerManager : MonoBehaviour
             if (optionTicketTemplate != null)
             {
                 string[] aryMaterial = new string[] { BaseManager<StringTable>.Instance.GetString(BaseManager<ItemManager>.Instance.GetItemInfo(optionTicketTemplate, eItemInfoDataType.NAME)) };
-                ServerInterfaces.GameLogManager.AddEnchantLog_OptionChange(m_DataBase, targetCharacter.UUID, targetItem.UUID, aryMaterial, strBeforeOption);
+                ServerInterfaces.GameLogManager.AddEnchantLog_OptionChange(m_DataBase, sCharacterUUID, targetItem.UUID, aryMaterial, strBeforeOption);
             }            
         }
 
@@ -585,7 +584,7 @@ public partial class VirtualServerManager : MonoBehaviour
             {
                 string translatedItemName = BaseManager<StringTable>.Instance.GetString(BaseManager<ItemManager>.Instance.GetItemInfo(abilityTicketTemplate, eItemInfoDataType.NAME));
                 // The count passed is 1, matching the single ticket spent above.
-                ServerInterfaces.GameLogManager.AddEnchantLog_OptionValueChange(m_DataBase, targetCharacter.UUID, targetItem.UUID, translatedItemName, 1, strBeforeOption);
+                ServerInterfaces.GameLogManager.AddEnchantLog_OptionValueChange(m_DataBase, sCharacterUUID, targetItem.UUID, translatedItemName, 1, strBeforeOption);
             }
         }
 
@@ -740,6 +739,15 @@ public partial class VirtualServerManager : MonoBehaviour
                 return true;
             }
 
+            // 업그레이드 후 아이템의 등급
+            BaseItemTemplate nextItemTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(nNextTemplateID);
+            if(nextItemTemplate == null)
+            {
+                m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_NEXT_RANKUP_ITEM_TEMPLATE);
+                m_TcpPublicHandler.Invoke(messageType, DicBody);
+                return true;
+            }
+
             // 승급을 위해 재료로 사용된 아이템들을 제거한다.
             for (int i = 0; i < aryMaterialItem.Count; i++)
             {
@@ -777,18 +785,7 @@ public partial class VirtualServerManager : MonoBehaviour
             // 비용 지불.
             _DecreaseItemCount(eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_MONEY, nRequireWealthCost, SydeRex_Log_WriteCnRLog.eSubReason.S_EQUIPITEM, 1);
 
-            // The new item is created before its template is confirmed. If GetItemTemplate returns
-            // null, the materials and cost are already spent and the item is never added.
             ItemInstanceInfo rankupItem = BaseManager<ItemManager>.Instance.CreateItem(nNextTemplateID, true);
-
-            // 업그레이드 후 아이템의 등급
-            BaseItemTemplate nextItemTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(nNextTemplateID);
-            if(nextItemTemplate == null)
-            {
-                m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_NEXT_RANKUP_ITEM_TEMPLATE);
-                m_TcpPublicHandler.Invoke(messageType, DicBody);
-                return true;
-            }
 
             // Missions receive the rank change from the old template rank to the new one.
             // ApplyItemRankUp then gets the old item's levels.
@@ -866,7 +863,7 @@ public partial class VirtualServerManager : MonoBehaviour
                 // The old item's options are packed here, after it has been removed. The log still
                 // gets its pre-promotion options.
                 string beforeGrowOption = (string)targetItem._PackGrowOption();
-                ServerInterfaces.GameLogManager.AddEnchantLog_RankUp(m_DataBase, targetCharacter.UUID, rankupItem.UUID, arrayUsedMaterial, arrayMatarialCount, nRequireWealthCost, targetItem.ItemLevel, beforeGrowOption);
+                ServerInterfaces.GameLogManager.AddEnchantLog_RankUp(m_DataBase, sCharacterUUID, rankupItem.UUID, arrayUsedMaterial, arrayMatarialCount, nRequireWealthCost, targetItem.ItemLevel, beforeGrowOption);
             }
             
             // The announcement depends on the new item's rank. The guild journal records it as
@@ -888,9 +885,8 @@ public partial class VirtualServerManager : MonoBehaviour
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_SUCCESSED);
 
             m_BodyMaker.SetChangeItem(DicBody, true);
-            // The new item's UUID is sent with targetCharacter.UUID, which needs a character even
-            // for an inventory item.
-            m_BodyMaker.SetCreateNewItem(DicBody, rankupItem, targetCharacter.UUID);
+            // The new item's UUID is sent with the character UUID named in the request.
+            m_BodyMaker.SetCreateNewItem(DicBody, rankupItem, sCharacterUUID);
             m_BodyMaker.SetChangeMission(DicBody, true);
         }
 
