@@ -148,7 +148,14 @@ public partial class VirtualServerManager : MonoBehaviour
         disposableItemRewardInstanceData.USE_COUNT++;
         if (sDisposableItemTemplate.ITEM_STORAGE == eDisposableItemStorage.DISPOSABLE_ITEM_INVENTORY)
         {
-            DATA_BASE.Item_Instance.AddItem(sDisposableItemTemplate.ITEM_ID, sDisposableItemTemplate.ITEM_COUNT);
+            if (!DATA_BASE.Item_Instance.AddItem(sDisposableItemTemplate.ITEM_ID, sDisposableItemTemplate.ITEM_COUNT))
+            {
+                disposableItemRewardInstanceData.USE_COUNT--;
+                m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_INVALID_PACKET);
+                m_TcpPublicHandler.Invoke(eTCP_MessageType.DISPOSABLE_REWARD_ITEM, DicBody);
+                return true;
+            }
+
             m_BodyMaker.SetChangeItem(DicBody);
         }
         else if (sDisposableItemTemplate.ITEM_STORAGE == eDisposableItemStorage.DISPOSABLE_ITEM_POST_BOX)
