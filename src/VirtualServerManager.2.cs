@@ -357,10 +357,7 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 			int iOriginLevel = kCharData.GetGroupLastLevel(iEnhanceGroup);
 			
 			int iCurLevel = 0;
-			if (kCharData.TryGetGroupLevel(iEnhanceGroup, out iCurLevel))
-			{
-				kCharData.SetGroupLevel(iEnhanceGroup, 0);
-			}
+			bool bHasGroupLevel = kCharData.TryGetGroupLevel(iEnhanceGroup, out iCurLevel);
 			
 			if (iEnhanceGroup == 65535)
 			{
@@ -492,6 +489,10 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 					} 
 					#endregion
 				}
+			}
+			if (bHasGroupLevel)
+			{
+				kCharData.SetGroupLevel(iEnhanceGroup, 0);
 			}
 			// 미션 적용
 			DATA_BASE.Mission_Instance.ApplyCharacterEnhance(DATA_BASE.User_Instance.SelectTreeIndex, kCharData.CharacterTemplate.TEMPLATE_INDEX, kCharData.Rank, kCharData.AwakeningRank, kCharData.Rank, kCharData.AwakeningRank, kCharData.CharacterTemplate.GetString(eCharacterTemplateDataType.CHARACTER_GROUP), 1, DATA_BASE);
