@@ -39,7 +39,6 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 			this.m_TcpPublicHandler.Invoke(messageType, this.DicBody);
 			return true;
 		}
-		this.DATA_BASE.Mission_Instance.ApplyCharacterRankUP(this.DATA_BASE.User_Instance.SelectTreeIndex, characterData.CharacterTemplate.TEMPLATE_INDEX, characterData.Rank, characterData.AwakeningRank, characterData.Rank + 1, characterData.AwakeningRank + 1, characterData.CharacterTemplate.GetString(eCharacterTemplateDataType.CHARACTER_GROUP), 1, this.DATA_BASE);
 		this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_SUCCESSED);
 		this.DATA_BASE.Mission_Instance.ApplyCharacterRankUP(this.DATA_BASE.User_Instance.SelectTreeIndex, characterData.CharacterTemplate.TEMPLATE_INDEX, characterData.Rank, characterData.AwakeningRank, characterData.Rank + 1, characterData.AwakeningRank + 1, characterData.CharacterTemplate.GetString(eCharacterTemplateDataType.CHARACTER_GROUP), 1, this.DATA_BASE);
 		characterData.Rank++;
