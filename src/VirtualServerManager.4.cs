@@ -506,7 +506,30 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
             }
         }
 
+        SkillTreePointData skillTreePointData = DATA_BASE.Skill_Tree_Instance_Manager.GetSkillTreePointData(characterUUID);
+        CharacterInstanceData pointCharInstance = DATA_BASE.Character_Instance.GetCharacterData(characterUUID);
+
+        if (null != skillTreePointData && null != pointCharInstance)
+        {
+            stCharacterCreateData createData;
+            BaseManager<CharacterCreateManager>.Instance.GetCreateData(pointCharInstance.TreeIndex, out createData);
+
+            if (pointCharInstance.LEVEL + DATA_BASE.Skill_Tree_Instance_Manager.BUY_SKILL_POINT + createData.INIT_SKILLPOINT <= skillTreePointData.USE_SKILL_POINT)
+            {
+                m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_NOT_ENOUGH_SKILLPOINT);
+                m_TcpPublicHandler.Invoke(messageType, DicBody);
+                return true;
+            }
+        }
+
         // Upgrade
+
+        if (null != skillTreePointData)
+        {
+            ++skillTreePointData.USE_SKILL_POINT;
+
+            DATA_BASE.Skill_Tree_Instance_Manager.CHANGE_DATA = true;
+        }
 
         if (bFirst)
         {
@@ -515,6 +538,14 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
         else
         {
             skillTreeInstance.SKILL_LEVEL = skillTreeInstance.SKILL_LEVEL + 1;
+        }
+
+        if (skillTreeTemplateData.ARR_REQUIRE_NEXT_ITEM_ID != null && skillTreeTemplateData.ARR_REQUIRE_NEXT_ITEM_COUNT != null)
+        {
+            for (int i = 0; i < skillTreeTemplateData.ARR_REQUIRE_NEXT_ITEM_ID.Length; ++i)
+            {
+                _DecreaseItemCount(skillTreeTemplateData.ARR_REQUIRE_NEXT_ITEM_ID[i], skillTreeTemplateData.ARR_REQUIRE_NEXT_ITEM_COUNT[i], SydeRex_Log_WriteCnRLog.eSubReason.None, 0, true);
+            }
         }
 
         CharacterInstanceData charInstance = m_DataBase.Character_Instance.GetCharacterData(characterUUID);
@@ -717,7 +748,7 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
             stCharacterCreateData createData;
             BaseManager<CharacterCreateManager>.Instance.GetCreateData(charInstanceData.TreeIndex, out createData);
 
-            if (charInstanceData.LEVEL + DATA_BASE.Skill_Tree_Instance_Manager.BUY_SKILL_POINT + createData.INIT_SKILLPOINT <= skillTreePointData.USE_SKILL_POINT)
+            if (charInstanceData.LEVEL + DATA_BASE.Skill_Tree_Instance_Manager.BUY_SKILL_POINT + createData.INIT_SKILLPOINT <= skillTreePointData.USE_SKILL_POINT + listUpgradeData.Count)
             {
                 return ePacketResult.PACKET_RESULT_NOT_ENOUGH_SKILLPOINT;
             }
@@ -792,7 +823,8 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
         {
             for (int i = 0; i < skillTreeTemplateData.ARR_REQUIRE_NEXT_ITEM_ID.Length; ++i)
             {
-                int invenCount = DATA_BASE.Item_Instance.GetItemCount(skillTreeTemplateData.ARR_REQUIRE_NEXT_ITEM_ID[i]);
+                int invenCount = DATA_BASE.Item_Instance.GetItemCount(skillTreeTemplateData.ARR_REQUIRE_NEXT_ITEM_ID[i])
+                    - _GetPendingSkillTreeItemCount(charInstanceData, listUpgradeData, skillTreeTemplateData.ARR_REQUIRE_NEXT_ITEM_ID[i]);
 
                 if (skillTreeTemplateData.ARR_REQUIRE_NEXT_ITEM_COUNT[i] > invenCount)
                 {
@@ -802,6 +834,50 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
         }
 
         return ePacketResult.PACKET_RESULT_SUCCESSED;
+    }
+
+    private int _GetPendingSkillTreeItemCount(CharacterInstanceData charInstanceData, List<stSkillTreeUpgradeData> listUpgradeData, int nItemID)
+    {
+        int total = 0;
+
+        for (int i = 0; i < listUpgradeData.Count; ++i)
+        {
+            int skillDataID = listUpgradeData[i].nSkillDataID;
+            SkillTreeTemplate template = BaseManager<SkillTreeTemplateManager>.Instance.GetSkillTreeTemplate(skillDataID);
+
+            if (null == template)
+            {
+                continue;
+            }
+
+            SkillTreeInstance instance = DATA_BASE.Skill_Tree_Instance_Manager.GetSkillTreeData(charInstanceData.UUID, skillDataID);
+            int level = (null != instance) ? instance.SKILL_LEVEL : 0;
+
+            for (int j = 0; j < i; ++j)
+            {
+                if (listUpgradeData[j].nSkillDataID == skillDataID)
+                {
+                    ++level;
+                }
+            }
+
+            stSkillTreeTemplateData data;
+
+            if (!template.GetSkillTreeTemplateData(level, out data) || data.ARR_REQUIRE_NEXT_ITEM_ID == null || data.ARR_REQUIRE_NEXT_ITEM_COUNT == null)
+            {
+                continue;
+            }
+
+            for (int j = 0; j < data.ARR_REQUIRE_NEXT_ITEM_ID.Length; ++j)
+            {
+                if (data.ARR_REQUIRE_NEXT_ITEM_ID[j] == nItemID)
+                {
+                    total += data.ARR_REQUIRE_NEXT_ITEM_COUNT[j];
+                }
+            }
+        }
+
+        return total;
     }
 
     #endregion
