@@ -316,7 +316,6 @@ public partial class VirtualServerManager : MonoBehaviour
             // 망치 횟수 차감
             _DecreaseItemCount(eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_MONEY, reqHmmer, SydeRex_Log_WriteCnRLog.eSubReason.None, 0, true);
 
-            tempCharacterData.AddLevel(a_TreeLevel);
             skillData.SKILL_LEVEL = a_TreeLevel;
 
         }
@@ -527,7 +526,7 @@ public partial class VirtualServerManager : MonoBehaviour
         {
             float resultPower = 0;
             BaseManager<BenefitManager>.Instance.ProcessBenefit(m_DataBase.Item_Instance, eGameBenefitType.E_GAME_BENEFIT_TYPE_MAX_ALLOW_ENTER, a_StageBaseTemplateData.DAILY_JOIN_MAX_COUNT, out resultPower);
-            a_StageBaseTemplateData.DAILY_JOIN_MAX_COUNT = (int)resultPower;
+            int dailyJoinMaxCount = (int)resultPower;
 
 
             //주간 보스일떄만 별도의 체크를 해서 오게됨. 다른 시간제한과 연결 되어 있지 않음.
@@ -536,7 +535,7 @@ public partial class VirtualServerManager : MonoBehaviour
                 int totalCount = DATA_BASE.Stage_Info.GetTotalWeeklyBossJoinCount(a_StageBaseTemplateData.GRADE_ID);
                 DebugCustom.Log(totalCount, DebugColor.red);
                 //주간 보스 입장횟수 체크
-                if (a_StageBaseTemplateData.DAILY_JOIN_MAX_COUNT - totalCount <= 0)
+                if (dailyJoinMaxCount - totalCount <= 0)
                 {
                     m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_NOT_ENOUGH_COST);
                     m_BodyMaker.SetChangeCampData(DicBody);
@@ -556,7 +555,7 @@ public partial class VirtualServerManager : MonoBehaviour
                     joinCount = tempStageInfo.DAILY_JOIN_COUNT;
                 }
 
-                if (a_StageBaseTemplateData.DAILY_JOIN_MAX_COUNT - joinCount <= 0)
+                if (dailyJoinMaxCount - joinCount <= 0)
                 {
                     m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_NOT_ENOUGH_COST);
                     m_BodyMaker.SetChangeCampData(DicBody);
