@@ -54,11 +54,11 @@ public partial class VirtualServerManager : MonoBehaviour
 	        }
 
 	        // The fractional part of the reward count is settled by chance. The count goes up by
-	        // one when the fraction is below a draw from Random.Range(0, 1), and the cast below
-	        // drops any fraction that is left. For example, 2.3 becomes 3 when the draw is above
-	        // 0.3, which is about 70% of draws, and stays 2 otherwise. Whole numbers are never
+	        // one when the fraction is above a draw from Random.Range(0, 1), and the cast below
+	        // drops any fraction that is left. For example, 2.3 becomes 3 when the draw is below
+	        // 0.3, which is about 30% of draws, and stays 2 otherwise. Whole numbers are never
 	        // changed.
-	        if ((fReward - (int)fReward) != 0f && (fReward - (int)fReward) < UnityEngine.Random.Range(0f, 1f))
+	        if ((fReward - (int)fReward) != 0f && (fReward - (int)fReward) > UnityEngine.Random.Range(0f, 1f))
 	        {
 	            fReward++;
 	        }
