@@ -509,8 +509,9 @@ public partial class VirtualServerManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Turns one web gift into mailbox mail. It returns false only for a null item. A zero-quantity
-    /// gift still returns true, so the caller deletes it from the web store without creating mail.
+    /// Turns one web gift into mailbox mail. It returns false for a null item or an unknown shop
+    /// post template. A zero-quantity gift still returns true, so the caller deletes it from the
+    /// web store without creating mail.
     /// </summary>
     private bool _AddNewWebGiftItem(WebGiftItem item)
     {
@@ -539,8 +540,8 @@ public partial class VirtualServerManager : MonoBehaviour
             if (string.IsNullOrEmpty(item.ItemCode) == false)
                 code = System.Convert.ToInt32(item.ItemCode);
 
-            // A gift with an ItemName uses the shop post template of that name and is silently
-            // skipped if there is none. Without a name, a custom mail is built from the code and
+            // A gift with an ItemName uses the shop post template of that name and is kept on the
+            // web side if there is none. Without a name, a custom mail is built from the code and
             // quantity.
             if (string.IsNullOrEmpty(item.ItemName) == false)
             {
@@ -553,6 +554,8 @@ public partial class VirtualServerManager : MonoBehaviour
                         ServerInterfaces.GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostCreate, sendCode, code, quantity);
                     }
                 }
+                else
+                    return false;
             }
             else
             {
@@ -594,10 +597,12 @@ public partial class VirtualServerManager : MonoBehaviour
             yield return webProcessCoroutine;
 
             var webResponse = request.GetResponse() as WebPostGiftItemRespone;
-            // When there is no response, the coroutine exits without applying the limit or calling
-            // completeFunc, so the client receives no refresh reply.
+            // When there is no response, the coroutine calls completeFunc and exits without
+            // applying the limit.
             if (null == webResponse)
             {
+                if (null != completeFunc)
+                    completeFunc();
                 yield break;
             }
 
@@ -858,11 +863,11 @@ public partial class VirtualServerManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike the other handlers, DicBody is not cleared first, so keys left by the previous
-    /// handler go out with this reply.
+    /// Like the other handlers, DicBody is cleared first.
     /// </summary>
     private bool _MarketReviewVisitApply(eTCP_MessageType messageType, JSONNode recvBody)
     {
+        DicBody.Clear();
         m_DataBase.Operate_Manager.marketReviewManager.SetVisitReviewPopup();
 
         m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_SUCCESSED);
