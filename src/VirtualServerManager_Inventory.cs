@@ -115,9 +115,9 @@ public partial class VirtualServerManager : MonoBehaviour
                     continue;
                 }
 
-                if (requireItemRank != cachedItem.Template.ItemRank)
+                if (uuid == itemUUID || requireItemRank != cachedItem.Template.ItemRank)
                 {
-                    // 등급이 같지 않음.
+                    // 등급이 같지 않거나 대상 아이템 자체임.
                     m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_INVALID_ITEM_RANKUP_MATERIAL);
                     m_TcpPublicHandler.Invoke(messageType, DicBody);
 
@@ -156,6 +156,15 @@ public partial class VirtualServerManager : MonoBehaviour
                 return true;
             }
 
+            BaseItemTemplate nextTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(nextItemTemplateID);
+            if (nextTemplate == null)
+            {
+                m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_NEXT_RANKUP_ITEM_TEMPLATE);
+                m_TcpPublicHandler.Invoke(messageType, DicBody);
+
+                return true;
+            }
+
             // 소모성 재료 처리.
             for (int i = 0; i < materialUUIDList.Count; i++)
             {
@@ -178,14 +187,6 @@ public partial class VirtualServerManager : MonoBehaviour
             _DecreaseItemCount(eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_MONEY, requireWealthCost, SydeRex_Log_WriteCnRLog.eSubReason.S_EQUIPITEM);
 
             ItemInstanceInfo newItemInstance = BaseManager<ItemManager>.Instance.CreateItem(nextItemTemplateID);
-            BaseItemTemplate nextTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(nextItemTemplateID);
-            if (nextTemplate == null)
-            {
-                m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_NEXT_RANKUP_ITEM_TEMPLATE);
-                m_TcpPublicHandler.Invoke(messageType, DicBody);
-
-                return true;
-            }
 
             // 기존 장비의 강화 포인트를 그냥 그대로 이전시켜 준다.
 
@@ -248,7 +249,7 @@ public partial class VirtualServerManager : MonoBehaviour
                 materials.Values.CopyTo(materialCounts, 0);
                 materials.Keys.CopyTo(materialNames, 0);
                 string growOption = (JSONNode)rankupItem._PackGrowOption();
-                ServerInterfaces.GameLogManager.AddEnchantLog_RankUp(DATA_BASE, instanceCharacter.UUID, newItemInstance.UUID, materialNames, materialCounts, requireWealthCost, rankupItem.ItemLevel, growOption, string.Empty);
+                ServerInterfaces.GameLogManager.AddEnchantLog_RankUp(DATA_BASE, instanceCharacter != null ? instanceCharacter.UUID : string.Empty, newItemInstance.UUID, materialNames, materialCounts, requireWealthCost, rankupItem.ItemLevel, growOption, string.Empty);
             }
 
             // 공지 및 길드 소식.
@@ -269,7 +270,7 @@ public partial class VirtualServerManager : MonoBehaviour
             // 변화.
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_SUCCESSED);
             m_BodyMaker.SetChangeItem(DicBody, true);
-            m_BodyMaker.SetCreateNewItem(DicBody, newItemInstance, instanceCharacter.UUID);
+            m_BodyMaker.SetCreateNewItem(DicBody, newItemInstance, instanceCharacter != null ? instanceCharacter.UUID : string.Empty);
             m_BodyMaker.SetChangeMission(DicBody);
 
             m_TcpPublicHandler.Invoke(messageType, DicBody);
@@ -411,6 +412,17 @@ public partial class VirtualServerManager : MonoBehaviour
         }
 
 
+        // 획득해야 하는 장비 템플릿.
+        List<BaseItemTemplate> nextItemTemplateIDList = BaseManager<ItemManager>.Instance.GetGroupItemTemplate(rankupTempplate.CompoundNextItemGroupID);
+        if (nextItemTemplateIDList == null || nextItemTemplateIDList.Count <= 0)
+        {
+            m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_RANKUP_ERROR);
+            m_TcpPublicHandler.Invoke(messageType, DicBody);
+
+            return true;
+        }
+        int nextItemTemplateID = nextItemTemplateIDList[UnityEngine.Random.Range(0, nextItemTemplateIDList.Count)].ItemTemplateID;
+
         // 소모성 재료 처리.
         for (int i = 0; i < materialUUIDList.Count; i++)
         {
@@ -433,10 +445,6 @@ public partial class VirtualServerManager : MonoBehaviour
         // 돈 차감.
         _DecreaseItemCount(eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_MONEY, requireWealthCost, SydeRex_Log_WriteCnRLog.eSubReason.S_RUNE, 2, true);
 
-
-        // 획득해야 하는 장비 템플릿.
-        List<BaseItemTemplate> nextItemTemplateIDList = BaseManager<ItemManager>.Instance.GetGroupItemTemplate(rankupTempplate.CompoundNextItemGroupID);
-        int nextItemTemplateID = nextItemTemplateIDList[UnityEngine.Random.Range(0, nextItemTemplateIDList.Count)].ItemTemplateID;
 
         ItemInstanceInfo newItemInstance = null;
         using (ContainerObject<List<ItemInstanceInfo>> cachedList = RecycledObjectPool.GetContainer<List<ItemInstanceInfo>>())
@@ -640,6 +648,15 @@ public partial class VirtualServerManager : MonoBehaviour
             return true;
         }
 
+        BaseItemTemplate nextTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(nextItemTemplateID);
+        if (nextTemplate == null)
+        {
+            m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_NEXT_RANKUP_ITEM_TEMPLATE);
+            m_TcpPublicHandler.Invoke(messageType, DicBody);
+
+            return true;
+        }
+
         // 소모성 재료 처리.
         for (int i = 0; i < materialUUIDList.Count; i++)
         {
@@ -663,14 +680,6 @@ public partial class VirtualServerManager : MonoBehaviour
 
 
         ItemInstanceInfo newItemInstance = BaseManager<ItemManager>.Instance.CreateItem(nextItemTemplateID);
-        BaseItemTemplate nextTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(nextItemTemplateID);
-        if (nextTemplate == null)
-        {
-            m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_NEXT_RANKUP_ITEM_TEMPLATE);
-            m_TcpPublicHandler.Invoke(messageType, DicBody);
-
-            return true;
-        }
 
         // 장비 처리.
         if (isCharacterEquipped)
@@ -744,7 +753,7 @@ public partial class VirtualServerManager : MonoBehaviour
         ItemInstanceInfo changeLockItem = DATA_BASE.Item_Instance.GetItem(itemUUID);
 
         bool isCharacterEquipped = false;
-        if (changeLockItem == null)
+        if (changeLockItem == null && instanceCharacter != null)
         {
             changeLockItem = instanceCharacter.GetPartItem(itemUUID);
             isCharacterEquipped = true;
@@ -850,6 +859,28 @@ public partial class VirtualServerManager : MonoBehaviour
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_ITEM);
             m_TcpPublicHandler.Invoke(messageType, DicBody);
             return true;
+        }
+
+        // 판매 목록 확인.
+        for (int i = 0; i < itemUUIDList.Count; i++)
+        {
+            string checkUUID = (string)itemUUIDList[i];
+            bool isRepeated = false;
+            for (int j = i + 1; j < itemUUIDList.Count; j++)
+            {
+                if (checkUUID == (string)itemUUIDList[j])
+                {
+                    isRepeated = true;
+                    break;
+                }
+            }
+
+            if (isRepeated || m_DataBase.Item_Instance.GetItem(checkUUID) == null)
+            {
+                m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_ITEM);
+                m_TcpPublicHandler.Invoke(messageType, DicBody);
+                return true;
+            }
         }
 
         ItemInstanceInfo cachedItem = null;
