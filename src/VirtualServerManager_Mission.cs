@@ -745,7 +745,7 @@ public partial class VirtualServerManager : MonoBehaviour
                     {
                         Dictionary<eItemRestrictCategory, int> dicStatisticsItemCount = dictionaryContainer;
 
-                        foreach (ItemPackageInstance item in packageItemList)
+                        foreach (ItemPackageInstance item in packageItemList.Concat(remainList))
                         {
                             if (item.RECEIVE_TYPE == eItemReceiveType.E_ITEM_RECEIVE_TYPE_POSTBOX)
                                 continue;
