@@ -22,7 +22,7 @@ public class WeeklyWorldBossManager : BaseManager<WeeklyWorldBossManager>
     {
         if (!HavanaGlobal.SERVER_MODE)
         {
-            LoadWorldBossSeasonInfo(templateFileName);
+            _LoadSeasonInfo(templateFileName);
         }
     }
 
