@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Boss AI for the world boss fight: it stays idle until every character in the world boss swap
-/// camp is dead, then alternates random ready skills with runs of basic attacks.
+/// Boss AI for the world boss fight: it acts while any character in the world boss swap camp (the
+/// player's deck) is alive, alternating random ready skills with runs of basic attacks.
 /// </summary>
 public class WorldBossAI_Normal : BaseAI {
     private float m_AngryLimitTime = 60.0f;
