@@ -176,9 +176,9 @@ public class WorldBossInstance : BaseData, System.IComparable<WorldBossInstance>
 
             try
             {
-                // The -0.49 offset keeps Convert's round-to-nearest from rounding up; e.g. 1237.5
-                // gives round(11.885) = 12, so TopClearWave is 12 and TopDamageRatio is 37.5.
-                TopClearWave = Convert.ToInt32(value * 0.01f - 0.49f);
+                // Flooring keeps the wave from rounding up; e.g. 1237.5
+                // gives floor(12.375) = 12, so TopClearWave is 12 and TopDamageRatio is 37.5.
+                TopClearWave = Convert.ToInt32(Math.Floor(value / 100.0f));
             }
             catch (Exception)
             {
@@ -203,8 +203,8 @@ public class WorldBossInstance : BaseData, System.IComparable<WorldBossInstance>
 
             try
             {
-                // Same unpacking as Score; e.g. 550 gives round(5.01) = 5 and a ratio of 50.
-                PrevTopClearWave = Convert.ToInt32(value * 0.01f - 0.49f);
+                // Same unpacking as Score; e.g. 550 gives floor(5.5) = 5 and a ratio of 50.
+                PrevTopClearWave = Convert.ToInt32(Math.Floor(value / 100.0f));
             }
             catch (Exception)
             {
