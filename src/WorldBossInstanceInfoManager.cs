@@ -51,9 +51,9 @@ public class WorldBossInstanceInfoManager : BaseInstanceManager
             return false;
         }
 
-        // The given object must already be in the list; the loop then copies into the first entry
-        // with matching grade and episode.
-        if (!m_listWorldBossInstanceInfo.Contains(infoData))
+        // An entry with the same grade and episode must already be in the list; the loop then copies
+        // into the first entry with matching grade and episode.
+        if (!m_listWorldBossInstanceInfo.Exists(x => x.STAGE_GRADE == infoData.STAGE_GRADE && x.WORLD_BOSS_EPISODE == infoData.WORLD_BOSS_EPISODE))
         {
             return false;
         }
