@@ -135,6 +135,8 @@ public class WorldBossMainSpawnTrigger : HavanaTrigger
         // 월드보스 Link Object Update and Add List.
         // 몬스터 리스트 중에서 월드보스 링크 오브젝트인지 검사
         monsterList.RemoveAll((HaObject obj) => (obj is HaObjectWBLink));
+        m_listSubLink.Clear();
+        m_MainLink = null;
 		foreach (HaObject monster in monsterList)
 		{
 			string sub1 = string.Empty;
@@ -170,7 +172,6 @@ public class WorldBossMainSpawnTrigger : HavanaTrigger
                return result;
 
             // 서브캐릭터 LinkObject 찾기
-            m_listSubLink.Clear();
             BaseObject[] sub_characters = bsc.GetSubCharacter();
             if (sub_characters != null)
             {
@@ -200,9 +201,13 @@ public class WorldBossMainSpawnTrigger : HavanaTrigger
             }
 
             // 트리거 오브젝트의 메인 링크 오브젝트 얻기
-            monster.DicLinkObject.TryGetValue(main, out m_MainLink);
-            if(m_MainLink != null)
+            HaObject mainLink = null;
+            monster.DicLinkObject.TryGetValue(main, out mainLink);
+            if(mainLink != null)
+            {
+                m_MainLink = mainLink;
                 m_MainLink.InitWBLinkMoveComponent();
+            }
 
 
         }
