@@ -496,9 +496,9 @@ public class WorldBoss_EventHandler : MonoBehaviour {
 			return;
 
 		var skillInstance = mainCharacter.GetSkillInstance(nIndex);
-		// A skill fires only when its rest cooldown is exactly zero, matching the HUD rule that
+		// A skill fires only when its rest cooldown is zero or below, matching the HUD rule that
 		// shows the active marker.
-		if (skillInstance == null || skillInstance.GetRestCooltime() != 0.0f)
+		if (skillInstance == null || skillInstance.GetRestCooltime() > 0.0f)
 			return;
 
 		stGetCustomData dummyParam = new stGetCustomData();
@@ -523,9 +523,22 @@ public class WorldBoss_EventHandler : MonoBehaviour {
 
 
 		// nIndex is zero-based here (0 or 1), unlike the 1 and 2 used for main skills.
-		if (subCharacters.Length > nIndex)
+		// Null entries are skipped and later entries land on slot 2, the same way the HUD fills
+		// its slots.
+		BaseObject subCharacter = null;
+		int count = 0;
+		foreach (BaseObject sub in subCharacters)
 		{
-			HaObject target = subCharacters[nIndex].Parent as HaObject;
+			if (sub == null)
+				continue;
+			if (count == nIndex || (nIndex > 0 && count > nIndex))
+				subCharacter = sub;
+			++count;
+		}
+
+		if (subCharacter != null)
+		{
+			HaObject target = subCharacter.Parent as HaObject;
 			if (target == null)
 				return;
 
