@@ -42,7 +42,7 @@ public class stDataStruct
         if (data == null)
             return 0;
 
-        // Parsed with the current culture, so the decimal separator follows the device locale.
-        return System.Convert.ToSingle(data);
+        // Parsed with the invariant culture, so the decimal separator is always a dot.
+        return System.Convert.ToSingle(data, System.Globalization.CultureInfo.InvariantCulture);
     }
 }
