@@ -141,7 +141,7 @@ public class GameFriendInstanceManager : BaseInstanceManager
     /// The setter copies into the existing instance rather than swapping it, so references already
     /// handed out stay valid. A null value clears it in place.
     /// </summary>
-    public GameFriendInstance SearchedFriend { get { if (null == m_searchedFriend) m_searchedFriend = new GameFriendInstance(); return m_searchedFriend; } set { if (null != value) value.CopyTo(m_searchedFriend, true); else m_searchedFriend.Clear(); } }
+    public GameFriendInstance SearchedFriend { get { if (null == m_searchedFriend) m_searchedFriend = new GameFriendInstance(); return m_searchedFriend; } set { if (null != value) value.CopyTo(SearchedFriend, true); else SearchedFriend.Clear(); } }
 
 
     //-- generic methods
