@@ -208,9 +208,12 @@ public class CustomAI : DefaultAI
                         if (movePosition.magnitude > 0.1)
                         {
                             BaseObject target = Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET) as BaseObject;
-                            Vector3 temp = target.SelfTransform.position - movePosition.magnitude * Parent.SelfTransform.forward;
-                            temp.y = 0;
-                            MoveDestination(temp, moveSpeed);
+                            if (target != null)
+                            {
+                                Vector3 temp = target.SelfTransform.position - movePosition.magnitude * Parent.SelfTransform.forward;
+                                temp.y = 0;
+                                MoveDestination(temp, moveSpeed);
+                            }
                         }
                     }
 
@@ -544,7 +547,7 @@ public class CustomAI : DefaultAI
         // matches.
         foreach(var i in skillList)
         {
-            if(i.SkillDataIndex == nSkillID)
+            if(i != null && i.SkillDataIndex == nSkillID)
             {
                 instance = i;
             }
