@@ -256,10 +256,13 @@ public class StageBossAI1 : DefaultAI
 					{
 						BaseObject targetObject = Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET) as BaseObject;
 						// Type 1 stops the offset's length short of the target along the boss's
-						// facing. Throws if there is no target.
-						Vector3 dest2 = targetObject.SelfTransform.position - movePosition.magnitude * Parent.SelfTransform.forward;
-						dest2.y = 0f;
-						MoveDestination(dest2, fMoveSpeed);
+						// facing. Without a target there is no move.
+						if (targetObject != null)
+						{
+							Vector3 dest2 = targetObject.SelfTransform.position - movePosition.magnitude * Parent.SelfTransform.forward;
+							dest2.y = 0f;
+							MoveDestination(dest2, fMoveSpeed);
+						}
 					}
 					if (nType == 0)
 					{
@@ -522,7 +525,7 @@ public class StageBossAI1 : DefaultAI
 		List<SkillInstance> skillList = GetSkillList();
 		foreach (SkillInstance item in skillList)
 		{
-			if (item.SkillDataIndex == nSkillID)
+			if (item != null && item.SkillDataIndex == nSkillID)
 			{
 				result = item;
 			}
