@@ -211,9 +211,12 @@ public class GoldBossAI : DefaultAI
 	                    if( movePosition.magnitude > 0.1 )
 		                {
 		                    BaseObject m_target = Parent.GetCustomData( eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET ) as BaseObject;
-					        Vector3 NewPosition = m_target.SelfTransform.position - (movePosition.magnitude * Parent.SelfTransform.forward);
-					        NewPosition.y = 0;
-					        MoveDestination( NewPosition, fMoveSpeed );
+					        if( m_target != null )
+					        {
+					            Vector3 NewPosition = m_target.SelfTransform.position - (movePosition.magnitude * Parent.SelfTransform.forward);
+					            NewPosition.y = 0;
+					            MoveDestination( NewPosition, fMoveSpeed );
+					        }
 		                }
 	                }
 
@@ -476,7 +479,7 @@ public class GoldBossAI : DefaultAI
 		// Keeps the last match, so if skill IDs repeat, the later entry wins.
 		foreach( SkillInstance Instance in SkillInstanceList) 
 		{
-			if (Instance.SkillDataIndex == nSkillID)
+			if (Instance != null && Instance.SkillDataIndex == nSkillID)
 			{
 				skillInstance = Instance;
 			}
