@@ -476,7 +476,7 @@ public class SubCharacterCustomAI_Heal : SubCharacterAI
 		// matches.
 		foreach(SkillInstance tempinstance in skillList)
 		{
-			if (tempinstance.SkillDataIndex ==  nSkillID)
+			if (tempinstance != null && tempinstance.SkillDataIndex ==  nSkillID)
 			{
 				instance = tempinstance;
 			}
