@@ -466,7 +466,7 @@ public class SubCharacterCustomAI_MainStateCasting : SubCharacterAI
 		// The last matching SkillDataIndex wins; null when none matches.
 		foreach(SkillInstance tempinstance in skillList)
 		{
-			if (tempinstance.SkillDataIndex ==  nSkillID)
+			if (tempinstance != null && tempinstance.SkillDataIndex ==  nSkillID)
 			{
 				instance = tempinstance;
 			}
