@@ -57,6 +57,9 @@ public class SubCharacterCustomAI_OnceHeal : SubCharacterAI {
         if (Parent_AI != null)
             character = Parent_AI.AI_TARGET;
 
+        if (character == null)
+            return eHavanaObjectState.E_HAVANA_STATE_NONE;
+
         // A missing or non-state custom value falls back to E_HAVANA_STATE_NONE through the
         // nullable cast and ??.
         eHavanaObjectState state = character.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_STATE) as eHavanaObjectState? ?? eHavanaObjectState.E_HAVANA_STATE_NONE;
@@ -69,6 +72,9 @@ public class SubCharacterCustomAI_OnceHeal : SubCharacterAI {
 
         if (Parent_AI != null)
             character = Parent_AI.AI_TARGET;
+
+        if (character == null)
+            return 0;
 
         int currentHp = character.Parent.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_CURRENT_HP);
         int maxHp = character.Parent.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_MAX_HP);
@@ -409,7 +415,7 @@ public class SubCharacterCustomAI_OnceHeal : SubCharacterAI {
 
         // No break, so with duplicate skill indices the last match is returned.
         foreach (var skill in skillList) {
-            if (skill.SkillDataIndex == nSkillID) {
+            if (skill != null && skill.SkillDataIndex == nSkillID) {
                 instance = skill;
             }
         }
