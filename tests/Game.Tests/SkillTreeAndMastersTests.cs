@@ -781,6 +781,20 @@ public class SkillTreeAndMastersTests : IClassFixture<LobbyFixture>, System.IDis
             .Character_Instance.GetCharacterData(mate.UUID).EXP == exp + 30);
         Assert.Equal(drinks - 1, Count(GrowDrink));
         Assert.Equal(drinks - 1, BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Item_Instance.GetItemCount(GrowDrink));
+
+        // A drink that the server no longer has (used up elsewhere) is refused as the panel is left: the mate's exp and
+        // the drink come back to what they were before the tap.
+        Click(Lobby.transform.Find("Master"));
+        panel = WaitFor<TroopDetail_BasePanel_EventHandler>("masters' panel");
+        Assert.True(RunUntil(() => panel.transform.Find("TroopView").gameObject.activeSelf, 5), "troop view");
+        Click(panel.transform.Find("MasterInfo/Tabs/LevelTab"));
+        info = panel.transform.Find("MasterInfo/LevelPage");
+        BaseManager<NetworkManager>.Instance.VIRTUAL_SERVER.DATA_BASE.Item_Instance.GetItemAll(GrowDrink).ForEach(i => i.Count = 0);
+        Tap(info.Find("Drink1"));
+        Assert.Equal(exp + 60, mate.EXP);
+        Back(panel, () => Lobby.gameObject.activeInHierarchy && BaseManager<TroopManager>.Instance.DIC_DRINK_ITEM_INFO.Count == 0);
+        Assert.Equal(exp + 30, mate.EXP);
+        Assert.Equal(drinks - 1, Count(GrowDrink));
     }
 
     [Fact]
