@@ -1322,7 +1322,8 @@ public class UI_GameResult_Base_EventHandler : CacheObject
         // Fraction of the current level already filled before the stage, measured from the
         // backed-up exp. For example, with 1000 exp needed for the level and 400 still remaining,
         // the value is (1000-400)/1000 = 0.6.
-        double dRestExpPre = (double)(preNextLevelTableExp - preNextLevelRestExp) / (double)preNextLevelTableExp;
+        // A zero table value counts as a full bar, as at max level below.
+        double dRestExpPre = (0 == preNextLevelTableExp) ? 1.0 : (double)(preNextLevelTableExp - preNextLevelRestExp) / (double)preNextLevelTableExp;
         
         int curTotalLevel = maincharinstData.LEVEL_DATA.GetLevel(totalexp);
         long curNextLevelRestExp = maincharinstData.LEVEL_DATA.GetNextLevelRestExp(totalexp);
