@@ -54,13 +54,15 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Assert.Equal("(0/1)", screen.transform.Find("DailyWeek/Rate/Label").GetComponent<UILabel>().text);
         Assert.False(row.transform.Find("Ing").gameObject.activeSelf);
 
-        // Its receive button takes the reward: it goes to the post box, the notice tells so, and the row is done.
+        // Its receive button takes the reward: it goes to the post box, the notice tells so, and the row is done, with no
+        // receive button left.
         UI_Mission_Reward_EventHandler notice = NoticeAfter(row.transform.Find("Recv"));
         Assert.Equal(UI_Mission_Reward_EventHandler.eRewardType.SendPostBox, notice.LIST_ITEM_INSTANCE_INFO.Single().rewardType);
         Assert.Equal("Crystal x20 was sent to your post box.", notice.transform.Find("Name").GetComponent<UILabel>().text);
         Assert.Equal(1, Self.Mission_Instance.GetMissionByDataId("CLEAR_STAGE").COMPLETE);
         Assert.Equal(posts + 1, MissionRewardPosts());
         Assert.True(MissionRow(screen, "CLEAR_STAGE").transform.Find("Complete").gameObject.activeSelf);
+        Assert.False(MissionRow(screen, "CLEAR_STAGE").transform.Find("Recv").gameObject.activeSelf);
         Assert.Equal("(1/1)", screen.transform.Find("DailyWeek/Rate/Label").GetComponent<UILabel>().text);
 
         // Every daily mission is done: the max-clear button takes the day's bonus (MISSION_REWARD, posted), once.
