@@ -79,9 +79,9 @@ public class HavanaGlobal
             float fValue = fDefaultSpeed;
             try
             {
-                // Convert.ToSingle parses with the current culture, so a stored "1.5" can fail or
-                // misread where the decimal mark is a comma; either way a failure falls back to 2.
-                fValue = System.Convert.ToSingle(strData);
+                // Parsed with the invariant culture, so the decimal mark is always a dot; a failure
+                // falls back to 2.
+                fValue = System.Convert.ToSingle(strData, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (System.Exception)
             {
