@@ -64,13 +64,13 @@ public class SocialAniamtionEvent : StateMachineBehaviour
                 continue;
 
             effectinfo.m_TargetTransform = target;
-            effectinfo.m_fDeadTime = System.Convert.ToSingle(info[3]);
+            effectinfo.m_fDeadTime = System.Convert.ToSingle(info[3], System.Globalization.CultureInfo.InvariantCulture);
             effectinfo.m_nAttach = (int)eHavanaAnimationEffectAttach.HAVANA_ANI_EFFECT_ATTACH_POS;
             if (info.Length > 4)
                 effectinfo.m_nAttach = System.Convert.ToInt32(info[4]);
             effectinfo.m_fInvokeTime = 0f;
             if (info.Length > 5)
-                effectinfo.m_fInvokeTime = System.Convert.ToSingle(info[5]);
+                effectinfo.m_fInvokeTime = System.Convert.ToSingle(info[5], System.Globalization.CultureInfo.InvariantCulture);
             effectinfo.m_strEffectName = info[2];
 
 
