@@ -28,13 +28,13 @@ public class ZoneSpeedControlTrigger : HavanaTrigger
 		case eZoneSpeedType.E_GAME_SETTING_BATTLE_ZONE_SPEED:
 		{
 			// Convert.ToSingle throws if the setting value is not convertible to a number.
-			float battleSpeed = Convert.ToSingle(BaseManager<GameSetting>.Instance.GetGameData(eSettingData.BATTLE_ZONE_SPEED));
+			float battleSpeed = Convert.ToSingle(BaseManager<GameSetting>.Instance.GetGameData(eSettingData.BATTLE_ZONE_SPEED), System.Globalization.CultureInfo.InvariantCulture);
 			HavanaGlobal.GAME_SPEED_WEIGHT = battleSpeed;
 			break;
 		}
 		case eZoneSpeedType.E_GAME_SETTING_MOVE_ZONE_SPEED:
 		{
-			float moveSpeed = Convert.ToSingle(BaseManager<GameSetting>.Instance.GetGameData(eSettingData.MOVE_ZONE_SPEED));
+			float moveSpeed = Convert.ToSingle(BaseManager<GameSetting>.Instance.GetGameData(eSettingData.MOVE_ZONE_SPEED), System.Globalization.CultureInfo.InvariantCulture);
 			HavanaGlobal.GAME_SPEED_WEIGHT = moveSpeed;
 			break;
 		}
