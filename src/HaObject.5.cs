@@ -604,22 +604,22 @@ public partial class HaObject : BaseObject
 
         if (string.IsNullOrEmpty(data_Distance) == false)
         {
-            fValue_Distance = Convert.ToSingle(data_Distance);
+            fValue_Distance = Convert.ToSingle(data_Distance, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         if (string.IsNullOrEmpty(data_Rotate) == false)
         {
-            fValue_Rotate = Convert.ToSingle(data_Rotate);
+            fValue_Rotate = Convert.ToSingle(data_Rotate, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         if (string.IsNullOrEmpty(data_Move) == false)
         {
-            fValue_Move = Convert.ToSingle(data_Move);
+            fValue_Move = Convert.ToSingle(data_Move, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         if (string.IsNullOrEmpty(data_Time) == false)
         {
-            fValue_Time = Convert.ToSingle(data_Time);
+            fValue_Time = Convert.ToSingle(data_Time, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         if (BaseManager<CharacterManager>.Instance.MainCharacter != null)
@@ -1066,7 +1066,7 @@ public partial class HaObject : BaseObject
                 if (attachTransform == null)
                     continue;
 
-                float fDestroyTime = Convert.ToSingle(data[3]);
+                float fDestroyTime = Convert.ToSingle(data[3], System.Globalization.CultureInfo.InvariantCulture);
 
                 int nAttach = 1;
                 if (data.Length > 4)
