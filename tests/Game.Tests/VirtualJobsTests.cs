@@ -176,6 +176,10 @@ public partial class VirtualJobsTests
         Assert.True(HeroData.TryGetGroupLevel(1, out level));
         Assert.Equal(2, level);
         Assert.Equal(gold - 200, Self.Item_Instance.GetItemCount(Gold));
+        // One more level is refused, and the group keeps its two on the server.
+        Assert.Equal(ePacketResult.PACKET_RESULT_ENHANCE_GROUP_LEVEL_MAX, enhance(1, 1));
+        Assert.True(Net.VIRTUAL_SERVER.DATA_BASE.Character_Instance.GetCharacterData(HeroData.UUID).TryGetGroupLevel(1, out level));
+        Assert.Equal(2, level);
 
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendExEnhanceCharacter(HeroData, 1, 1, t, m))));
         Assert.True(HeroData.TryGetExGroupLevel(1, out level));
