@@ -73,11 +73,13 @@ public partial class VirtualJobsTests
         typeof(VirtualServerManager).GetField("m_bLogin", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Net.VIRTUAL_SERVER, false);
         Net.NETWORK_MODE = eNetworkMode.E_NETWORK_MODE_VIRTUAL;
         // The title's end: network updates on (the virtual server's periodic checks among them), with a new start's
-        // connection flags, no scene change of an earlier class's pending and the lobby's time scale (the checks run on
-        // the game's time).
+        // connection flags, a new state manager (an earlier class's stage state took this user's stage packets for its
+        // own and began a scene change that never ended, which holds the network's updates) and the lobby's time scale
+        // (the checks run on the game's time).
         Net.RUN_UPDATE = true;
         Net.InitializeConnectControlFlags();
-        BaseManager<StateManager>.Instance.IS_SCENE_CHANING = false;
+        StateManager earlier = UnityEngine.Object.FindObjectOfType<StateManager>();
+        if (earlier != null) UnityEngine.Object.DestroyImmediate(earlier.gameObject);
         Time.timeScale = 1f;
         Net.RegisterTcp(eTCP_MessageType.NONE, BaseManager<StateManager>.Instance._OnReceivedTCPMessage);
         if (Result(Call((t, m) => Net.SendLoginLobby(playerID, string.Empty, t, m))) == ePacketResult.PACKET_RESULT_NEW_ACCOUNT)
