@@ -11,22 +11,22 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 	private bool _CharacterRankUp(eTCP_MessageType messageType, JSONNode recvBody)
 	{
 		this.DicBody.Clear();
-		string text = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.CHARACTER_UUID);
-		if (string.IsNullOrEmpty(text))
+		string characterUUID = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.CHARACTER_UUID);
+		if (string.IsNullOrEmpty(characterUUID))
 		{
 			this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_CHARACTER);
 			this.m_TcpPublicHandler.Invoke(messageType, this.DicBody);
 			return true;
 		}
-		CharacterInstanceData characterData = this.m_DataBase.Character_Instance.GetCharacterData(text);
+		CharacterInstanceData characterData = this.m_DataBase.Character_Instance.GetCharacterData(characterUUID);
 		if (characterData == null)
 		{
 			this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_CHARACTER);
 			this.m_TcpPublicHandler.Invoke(messageType, this.DicBody);
 			return true;
 		}
-		string @string = characterData.CharacterTemplate.GetString(eCharacterTemplateDataType.ENHANCE_TABLE_ID);
-		CharacterEnhanceTemplate characterEnhance = BaseManager<CharacterEnhanceManager>.Instance.GetCharacterEnhance(@string);
+		string enhanceTableID = characterData.CharacterTemplate.GetString(eCharacterTemplateDataType.ENHANCE_TABLE_ID);
+		CharacterEnhanceTemplate characterEnhance = BaseManager<CharacterEnhanceManager>.Instance.GetCharacterEnhance(enhanceTableID);
 		if (characterEnhance == null)
 		{
 			this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_ENHANCE_DATA_ERROR);
@@ -71,14 +71,14 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 	private bool _CharacterAwakeningRankUp(eTCP_MessageType messageType, JSONNode recvBody)
 	{
 		this.DicBody.Clear();
-		string text = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.CHARACTER_UUID);
-		if (string.IsNullOrEmpty(text))
+		string characterUUID = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.CHARACTER_UUID);
+		if (string.IsNullOrEmpty(characterUUID))
 		{
 			this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_CHARACTER);
 			this.m_TcpPublicHandler.Invoke(messageType, this.DicBody);
 			return true;
 		}
-		CharacterInstanceData characterData = this.m_DataBase.Character_Instance.GetCharacterData(text);
+		CharacterInstanceData characterData = this.m_DataBase.Character_Instance.GetCharacterData(characterUUID);
 		if (characterData == null)
 		{
 			this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_CHARACTER);
@@ -91,8 +91,8 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 			this.m_TcpPublicHandler.Invoke(messageType, this.DicBody);
 			return true;
 		}
-		string @string = characterData.CharacterTemplate.GetString(eCharacterTemplateDataType.AWAKENING_ENHANCE_TABLE_ID);
-		CharacterEnhanceTemplate characterEnhance = BaseManager<CharacterEnhanceManager>.Instance.GetCharacterEnhance(@string);
+		string awakeningTableID = characterData.CharacterTemplate.GetString(eCharacterTemplateDataType.AWAKENING_ENHANCE_TABLE_ID);
+		CharacterEnhanceTemplate characterEnhance = BaseManager<CharacterEnhanceManager>.Instance.GetCharacterEnhance(awakeningTableID);
 		if (characterEnhance == null)
 		{
 			this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_ENHANCE_DATA_ERROR);
@@ -105,17 +105,17 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 			this.m_TcpPublicHandler.Invoke(messageType, this.DicBody);
 			return true;
 		}
-		ItemInstance item_Instance = this.DATA_BASE.Item_Instance;
+		ItemInstance itemInstance = this.DATA_BASE.Item_Instance;
 		CharacterEnhanceTemplate.stReinforceRequire? awakeningRequireRank = characterEnhance.GetAwakeningRequireRank(characterData.AwakeningRank);
-		using (ContainerObject<List<string>> containerObject = RecycledObjectPool.GetContainer<List<string>>())
+		using (ContainerObject<List<string>> nameContainer = RecycledObjectPool.GetContainer<List<string>>())
 		{
-			using (ContainerObject<List<int>> containerObject2 = RecycledObjectPool.GetContainer<List<int>>())
+			using (ContainerObject<List<int>> countContainer = RecycledObjectPool.GetContainer<List<int>>())
 			{
-				using (ContainerObject<List<int>> containerObject3 = RecycledObjectPool.GetContainer<List<int>>())
+				using (ContainerObject<List<int>> remainContainer = RecycledObjectPool.GetContainer<List<int>>())
 				{
-					List<string> list = (List<string>)containerObject;
-					List<int> list2 = (List<int>)containerObject2;
-					List<int> list3 = (List<int>)containerObject3;
+					List<string> materialNames = (List<string>)nameContainer;
+					List<int> materialCounts = (List<int>)countContainer;
+					List<int> materialRemainCounts = (List<int>)remainContainer;
 					if (awakeningRequireRank != null)
 					{
 						CharacterEnhanceTemplate.stReinforceRequire value = awakeningRequireRank.Value;
@@ -127,10 +127,10 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 							this.m_TcpPublicHandler.Invoke(messageType, this.DicBody);
 							return true;
 						}
-						int num = 0;
+						int moneyCount = 0;
 						for (int i = 0; i < nRequireItemID.Count; i++)
 						{
-							ItemInstanceInfo item = item_Instance.GetItem(nRequireItemID[i]);
+							ItemInstanceInfo item = itemInstance.GetItem(nRequireItemID[i]);
 							if (item == null)
 							{
 								this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_ITEM);
@@ -151,29 +151,29 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 							}
 							if (item.Template.ItemSubType == eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_MONEY)
 							{
-								num = nRequireItemCount[i];
+								moneyCount = nRequireItemCount[i];
 							}
 						}
 						for (int j = 0; j < nRequireItemID.Count; j++)
 						{
-							ItemInstanceInfo item2 = this.DATA_BASE.Item_Instance.GetItem(nRequireItemID[j]);
-							if (item2 == null)
+							ItemInstanceInfo materialItem = this.DATA_BASE.Item_Instance.GetItem(nRequireItemID[j]);
+							if (materialItem == null)
 							{
 								continue;
 							}
-							if (item2.Template.ItemSubType != eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_MONEY)
+							if (materialItem.Template.ItemSubType != eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_MONEY)
 							{
-								string text2 = BaseManager<StringTable>.Instance.GetString(BaseManager<ItemManager>.Instance.GetItemInfo(item2.Template, eItemInfoDataType.NAME));
-								if (!list.Contains(text2))
+								string materialName = BaseManager<StringTable>.Instance.GetString(BaseManager<ItemManager>.Instance.GetItemInfo(materialItem.Template, eItemInfoDataType.NAME));
+								if (!materialNames.Contains(materialName))
 								{
-									list.Add(text2);
-									list2.Add(nRequireItemCount[j]);
+									materialNames.Add(materialName);
+									materialCounts.Add(nRequireItemCount[j]);
 								}
 							}
 							this._DecreaseItemCount(nRequireItemID[j], nRequireItemCount[j], SydeRex_Log_WriteCnRLog.eSubReason.None, 0, true);
-							if (item2.Template.ItemSubType != eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_MONEY)
+							if (materialItem.Template.ItemSubType != eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_MONEY)
 							{
-								list3.Add(this.DATA_BASE.Item_Instance.GetItemCount(item2.TemplateID));
+								materialRemainCounts.Add(this.DATA_BASE.Item_Instance.GetItemCount(materialItem.TemplateID));
 							}
 							if (HavanaGlobal.SERVER_MODE)
 							{
@@ -186,9 +186,9 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 					this.DATA_BASE.Mission_Instance.ApplyCharacterAwakeningRankUP(this.DATA_BASE.User_Instance.SelectTreeIndex, characterData.CharacterTemplate.TEMPLATE_INDEX, characterData.Rank, characterData.AwakeningRank, characterData.Rank + 1, characterData.AwakeningRank + 1, characterData.CharacterTemplate.GetString(eCharacterTemplateDataType.CHARACTER_GROUP), 1, this.DATA_BASE);
 					if (HavanaGlobal.SERVER_MODE)
 					{
-						string[] pMaterialItemArray = list.ToArray();
-						int[] pMaterialItemValueArray = list2.ToArray();
-						int[] pMaterialItemTotalValueArray = list3.ToArray();
+						string[] pMaterialItemArray = materialNames.ToArray();
+						int[] pMaterialItemValueArray = materialCounts.ToArray();
+						int[] pMaterialItemTotalValueArray = materialRemainCounts.ToArray();
 						ServerInterfaces.GameLogManager.AddMasterLog(this.DATA_BASE, eMasterLogType.AwakeningRankUp, characterData, eMasterLogReasonCode.MasterAwakening, characterData.Rank, 0L, 0, awakeningRank, 0, 0, null, pMaterialItemArray, pMaterialItemValueArray, pMaterialItemTotalValueArray, null, null, null, 0L, null, 0, string.Empty);
 					}
 				}
@@ -213,22 +213,22 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 	private bool _EquipItem(eTCP_MessageType messageType, JSONNode recvBody)
 	{
 		this.DicBody.Clear();
-		string text = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.CHARACTER_UUID);
-		string text2 = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.ITEM_UUID);
-		if (string.IsNullOrEmpty(text))
+		string characterUUID = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.CHARACTER_UUID);
+		string itemUUID = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.ITEM_UUID);
+		if (string.IsNullOrEmpty(characterUUID))
 		{
 			this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_CHARACTER);
 			this.m_TcpPublicHandler.Invoke(eTCP_MessageType.CHARACTER_EQUIP_ITEM, this.DicBody);
 			return true;
 		}
-		if (string.IsNullOrEmpty(text2))
+		if (string.IsNullOrEmpty(itemUUID))
 		{
 			this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_ITEM);
 			this.m_TcpPublicHandler.Invoke(eTCP_MessageType.CHARACTER_EQUIP_ITEM, this.DicBody);
 			return true;
 		}
-		CharacterInstanceData characterData = this.m_DataBase.Character_Instance.GetCharacterData(text);
-		ItemInstanceInfo item = this.m_DataBase.Item_Instance.GetItem(text2);
+		CharacterInstanceData characterData = this.m_DataBase.Character_Instance.GetCharacterData(characterUUID);
+		ItemInstanceInfo item = this.m_DataBase.Item_Instance.GetItem(itemUUID);
 		if (characterData == null)
 		{
 			this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_CHARACTER);
@@ -241,20 +241,20 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 			this.m_TcpPublicHandler.Invoke(eTCP_MessageType.CHARACTER_EQUIP_ITEM, this.DicBody);
 			return true;
 		}
-		List<ItemInstanceInfo> list = null;
-		if (characterData.EquipItem(item, out list))
+		List<ItemInstanceInfo> unequippedItems = null;
+		if (characterData.EquipItem(item, out unequippedItems))
 		{
 			this.m_DataBase.Item_Instance.CheckAndRemoveItem(item, false);
-			if (list != null)
+			if (unequippedItems != null)
 			{
-				for (int i = 0; i < list.Count; i++)
+				for (int i = 0; i < unequippedItems.Count; i++)
 				{
-					this.m_DataBase.Item_Instance.AddItem(list[i]);
+					this.m_DataBase.Item_Instance.AddItem(unequippedItems[i]);
 				}
 			}
 			this.DATA_BASE.Mission_Instance.ApplyItemEquip(this.DATA_BASE.User_Instance.SelectTreeIndex, item.TemplateID, (int)item.Template.ItemType, (int)item.Template.ItemSubType, item.Template.ItemRank, item.ITEM_ENHANCE_LEVEL, item.ITEM_EX_ENHANCE_LEVEL, 1, this.DATA_BASE);
 		}
-		if (this.DATA_BASE.Arena_Instance_Manager.IsDefenceTeamCharacter(text))
+		if (this.DATA_BASE.Arena_Instance_Manager.IsDefenceTeamCharacter(characterUUID))
 		{
 			this.DATA_BASE.Arena_Instance_Manager.ApplyDefenceTeam();
 		}
@@ -271,27 +271,27 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 	private bool _EquipItemList(eTCP_MessageType messageType, JSONNode recvBody)
 	{
 		this.DicBody.Clear();
-		string text = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.CHARACTER_UUID);
-		JSONArray jSONArray = this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.ITEM_UUID_LIST) as JSONArray;
+		string characterUUID = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.CHARACTER_UUID);
+		JSONArray itemUUIDList = this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.ITEM_UUID_LIST) as JSONArray;
 		using (RecycledObjectPool.GetContainer<Dictionary<string, object>>())
 		{
 			using (ContainerObject<List<ItemInstanceInfo>> containerObject = RecycledObjectPool.GetContainer<List<ItemInstanceInfo>>())
 			{
-				List<ItemInstanceInfo> list = (List<ItemInstanceInfo>)containerObject;
-				if (jSONArray.Count == 0)
+				List<ItemInstanceInfo> itemsToEquip = (List<ItemInstanceInfo>)containerObject;
+				if (itemUUIDList.Count == 0)
 				{
 					this.m_TcpPublicHandler.Invoke(eTCP_MessageType.CHARACTER_EQUIP_ITEM_LIST, this.DicBody);
 					return true;
 				}
-				if (string.IsNullOrEmpty(text))
+				if (string.IsNullOrEmpty(characterUUID))
 				{
 					this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_CHARACTER);
 					this.m_TcpPublicHandler.Invoke(eTCP_MessageType.CHARACTER_EQUIP_ITEM_LIST, this.DicBody);
 					return true;
 				}
-				for (int i = 0; i < jSONArray.Count; i++)
+				for (int i = 0; i < itemUUIDList.Count; i++)
 				{
-					string pUUID = (string)jSONArray[i];
+					string pUUID = (string)itemUUIDList[i];
 					ItemInstanceInfo item = this.m_DataBase.Item_Instance.GetItem(pUUID);
 					if (item == null)
 					{
@@ -299,33 +299,33 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 						this.m_TcpPublicHandler.Invoke(eTCP_MessageType.CHARACTER_EQUIP_ITEM_LIST, this.DicBody);
 						return true;
 					}
-					list.Add(item);
+					itemsToEquip.Add(item);
 				}
-				CharacterInstanceData characterData = this.m_DataBase.Character_Instance.GetCharacterData(text);
+				CharacterInstanceData characterData = this.m_DataBase.Character_Instance.GetCharacterData(characterUUID);
 				if (characterData == null)
 				{
 					this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_CHARACTER);
 					this.m_TcpPublicHandler.Invoke(eTCP_MessageType.CHARACTER_EQUIP_ITEM_LIST, this.DicBody);
 					return true;
 				}
-				foreach (ItemInstanceInfo item2 in list)
+				foreach (ItemInstanceInfo itemToEquip in itemsToEquip)
 				{
-					List<ItemInstanceInfo> list2 = null;
-					if (characterData.EquipItem(item2, out list2))
+					List<ItemInstanceInfo> unequippedItems = null;
+					if (characterData.EquipItem(itemToEquip, out unequippedItems))
 					{
-						this.m_DataBase.Item_Instance.CheckAndRemoveItem(item2, false);
-						if (list2 != null)
+						this.m_DataBase.Item_Instance.CheckAndRemoveItem(itemToEquip, false);
+						if (unequippedItems != null)
 						{
-							for (int j = 0; j < list2.Count; j++)
+							for (int j = 0; j < unequippedItems.Count; j++)
 							{
-								this.m_DataBase.Item_Instance.AddItem(list2[j]);
+								this.m_DataBase.Item_Instance.AddItem(unequippedItems[j]);
 							}
 						}
-						this.DATA_BASE.Mission_Instance.ApplyItemEquip(this.DATA_BASE.User_Instance.SelectTreeIndex, item2.TemplateID, (int)item2.Template.ItemType, (int)item2.Template.ItemSubType, item2.Template.ItemRank, item2.ITEM_ENHANCE_LEVEL, item2.ITEM_EX_ENHANCE_LEVEL, 1, this.DATA_BASE);
+						this.DATA_BASE.Mission_Instance.ApplyItemEquip(this.DATA_BASE.User_Instance.SelectTreeIndex, itemToEquip.TemplateID, (int)itemToEquip.Template.ItemType, (int)itemToEquip.Template.ItemSubType, itemToEquip.Template.ItemRank, itemToEquip.ITEM_ENHANCE_LEVEL, itemToEquip.ITEM_EX_ENHANCE_LEVEL, 1, this.DATA_BASE);
 					}
 				}
 			}
-			if (this.DATA_BASE.Arena_Instance_Manager.IsDefenceTeamCharacter(text))
+			if (this.DATA_BASE.Arena_Instance_Manager.IsDefenceTeamCharacter(characterUUID))
 			{
 				this.DATA_BASE.Arena_Instance_Manager.ApplyDefenceTeam();
 			}
@@ -343,29 +343,29 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 	private bool _UnequipItem(eTCP_MessageType messageType, JSONNode recvBody)
 	{
 		this.DicBody.Clear();
-		string text = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.CHARACTER_UUID);
-		string text2 = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.ITEM_UUID);
-		if (string.IsNullOrEmpty(text))
+		string characterUUID = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.CHARACTER_UUID);
+		string itemUUID = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.ITEM_UUID);
+		if (string.IsNullOrEmpty(characterUUID))
 		{
 			this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_CHARACTER);
 			this.m_TcpPublicHandler.Invoke(eTCP_MessageType.CHARACTER_UNEQUIP_ITEM, this.DicBody);
 			return true;
 		}
-		if (string.IsNullOrEmpty(text2))
+		if (string.IsNullOrEmpty(itemUUID))
 		{
 			this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_ITEM);
 			this.m_TcpPublicHandler.Invoke(eTCP_MessageType.CHARACTER_UNEQUIP_ITEM, this.DicBody);
 			return true;
 		}
-		CharacterInstanceData characterData = this.m_DataBase.Character_Instance.GetCharacterData(text);
+		CharacterInstanceData characterData = this.m_DataBase.Character_Instance.GetCharacterData(characterUUID);
 		ItemInstanceInfo itemInstanceInfo = null;
 		if (characterData != null)
 		{
-			foreach (ItemInstanceInfo itemInstanceInfo2 in characterData.ListItemInfo)
+			foreach (ItemInstanceInfo equippedItem in characterData.ListItemInfo)
 			{
-				if (itemInstanceInfo2.UUID == text2)
+				if (equippedItem.UUID == itemUUID)
 				{
-					itemInstanceInfo = itemInstanceInfo2;
+					itemInstanceInfo = equippedItem;
 					break;
 				}
 			}
@@ -393,7 +393,7 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 		{
 			this.m_DataBase.Item_Instance.AddItem(itemInstanceInfo);
 		}
-		if (this.DATA_BASE.Arena_Instance_Manager.IsDefenceTeamCharacter(text))
+		if (this.DATA_BASE.Arena_Instance_Manager.IsDefenceTeamCharacter(characterUUID))
 		{
 			this.DATA_BASE.Arena_Instance_Manager.ApplyDefenceTeam();
 		}
@@ -409,88 +409,88 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 	private bool _EquipItemRuneAll(eTCP_MessageType messageType, JSONNode recvBody)
 	{
 		this.DicBody.Clear();
-		string text = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.CHARACTER_UUID);
-		if (string.IsNullOrEmpty(text))
+		string characterUUID = (string)this.m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.CHARACTER_UUID);
+		if (string.IsNullOrEmpty(characterUUID))
 		{
 			this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_CHARACTER);
 			this.m_TcpPublicHandler.Invoke(eTCP_MessageType.CHARACTER_EQUIP_ITEM_RUNE_ALL, this.DicBody);
 			return true;
 		}
-		CharacterInstanceData characterData = this.m_DataBase.Character_Instance.GetCharacterData(text);
+		CharacterInstanceData characterData = this.m_DataBase.Character_Instance.GetCharacterData(characterUUID);
 		if (characterData == null)
 		{
 			this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_CHARACTER);
 			this.m_TcpPublicHandler.Invoke(eTCP_MessageType.CHARACTER_EQUIP_ITEM_RUNE_ALL, this.DicBody);
 			return true;
 		}
-		JSONObject jSONObject = JSONDataStruct.GetDataObject<JSONObject>(recvBody, ePacket_BodyType_Client.EQUIP_RUNE_ALL.ToString());
-		if (jSONObject == null)
+		JSONObject equipRuneAll = JSONDataStruct.GetDataObject<JSONObject>(recvBody, ePacket_BodyType_Client.EQUIP_RUNE_ALL.ToString());
+		if (equipRuneAll == null)
 		{
 			this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_ITEM);
 			this.m_TcpPublicHandler.Invoke(messageType, this.DicBody);
 			return true;
 		}
-		int num = 0;
-		int num2 = 0;
-		using (ContainerObject<List<ItemInstanceInfo>> containerObject = RecycledObjectPool.GetContainer<List<ItemInstanceInfo>>())
+		int unequipCount = 0;
+		int unequipPrice = 0;
+		using (ContainerObject<List<ItemInstanceInfo>> runeListContainer = RecycledObjectPool.GetContainer<List<ItemInstanceInfo>>())
 		{
-			using (ContainerObject<Dictionary<int, ItemInstanceInfo>> containerObject2 = RecycledObjectPool.GetContainer<Dictionary<int, ItemInstanceInfo>>())
+			using (ContainerObject<Dictionary<int, ItemInstanceInfo>> runeSlotContainer = RecycledObjectPool.GetContainer<Dictionary<int, ItemInstanceInfo>>())
 			{
-				Dictionary<int, ItemInstanceInfo> dictionary = (Dictionary<int, ItemInstanceInfo>)containerObject2;
-				List<ItemInstanceInfo> list = (List<ItemInstanceInfo>)containerObject;
-				int num3 = 0;
-				JSONObject jSONObject2 = JSONDataStruct.GetDataObject<JSONObject>(jSONObject, "DIC_CHANGE_RUNE");
-				if (jSONObject2 == null)
+				Dictionary<int, ItemInstanceInfo> runesBySlot = (Dictionary<int, ItemInstanceInfo>)runeSlotContainer;
+				List<ItemInstanceInfo> currentRunes = (List<ItemInstanceInfo>)runeListContainer;
+				int requestCount = 0;
+				JSONObject changeRunes = JSONDataStruct.GetDataObject<JSONObject>(equipRuneAll, "DIC_CHANGE_RUNE");
+				if (changeRunes == null)
 				{
 					this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_ITEM);
 					this.m_TcpPublicHandler.Invoke(messageType, this.DicBody);
 					return true;
 				}
-				foreach (KeyValuePair<string, JSONNode> keyValuePair in jSONObject2)
+				foreach (KeyValuePair<string, JSONNode> keyValuePair in changeRunes)
 				{
-					num3++;
-					int integer = HavanaGlobal.GetInteger(keyValuePair.Key);
-					string text2 = (string)keyValuePair.Value;
-					ItemInstanceInfo itemInstanceInfo = this.DATA_BASE.Item_Instance.GetItem(text2);
+					requestCount++;
+					int runeSlot = HavanaGlobal.GetInteger(keyValuePair.Key);
+					string runeUUID = (string)keyValuePair.Value;
+					ItemInstanceInfo itemInstanceInfo = this.DATA_BASE.Item_Instance.GetItem(runeUUID);
 					if (itemInstanceInfo == null)
 					{
-						itemInstanceInfo = characterData.GetPartItem(text2);
+						itemInstanceInfo = characterData.GetPartItem(runeUUID);
 						if (itemInstanceInfo == null)
 						{
 							continue;
 						}
 					}
-					if (!dictionary.ContainsKey(integer))
+					if (!runesBySlot.ContainsKey(runeSlot))
 					{
-						dictionary.Add(integer, itemInstanceInfo);
+						runesBySlot.Add(runeSlot, itemInstanceInfo);
 					}
 				}
-				if (num3 != dictionary.Count)
+				if (requestCount != runesBySlot.Count)
 				{
 					this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_ITEM);
 					this.m_TcpPublicHandler.Invoke(messageType, this.DicBody);
 					return true;
 				}
-				list = characterData.GetRuneItems();
-				if (list != null)
+				currentRunes = characterData.GetRuneItems();
+				if (currentRunes != null)
 				{
-					for (int i = 0; i < list.Count; i++)
+					for (int i = 0; i < currentRunes.Count; i++)
 					{
-						if (list[i] != null)
+						if (currentRunes[i] != null)
 						{
-							if (dictionary.ContainsKey(list[i].RUNE_SLOT))
+							if (runesBySlot.ContainsKey(currentRunes[i].RUNE_SLOT))
 							{
-								if (dictionary[list[i].RUNE_SLOT] != null)
+								if (runesBySlot[currentRunes[i].RUNE_SLOT] != null)
 								{
-									if (dictionary[list[i].RUNE_SLOT].UUID != list[i].UUID)
+									if (runesBySlot[currentRunes[i].RUNE_SLOT].UUID != currentRunes[i].UUID)
 									{
-										if (list[i].Template != null)
+										if (currentRunes[i].Template != null)
 										{
-											RuneItemTemplate runeItemTemplate = list[i].Template as RuneItemTemplate;
+											RuneItemTemplate runeItemTemplate = currentRunes[i].Template as RuneItemTemplate;
 											if (runeItemTemplate != null)
 											{
-												num2 += runeItemTemplate.UnEquipPrice;
-												num++;
+												unequipPrice += runeItemTemplate.UnEquipPrice;
+												unequipCount++;
 											}
 										}
 									}
@@ -498,53 +498,52 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 							}
 							else
 							{
-								if (list[i].Template != null)
+								if (currentRunes[i].Template != null)
 								{
-									RuneItemTemplate runeItemTemplate2 = list[i].Template as RuneItemTemplate;
-									if (runeItemTemplate2 != null)
+									RuneItemTemplate runeItemTemplate = currentRunes[i].Template as RuneItemTemplate;
+									if (runeItemTemplate != null)
 									{
-										num2 += runeItemTemplate2.UnEquipPrice;
-										num++;
+										unequipPrice += runeItemTemplate.UnEquipPrice;
+										unequipCount++;
 									}
 								}
 							}
 						}
 					}
 				}
-				if (num > 0)
+				if (unequipCount > 0)
 				{
-					if (this.m_DataBase.Item_Instance.GetRemainSlot(eItemRestrictCategory.COMMON_RUNE) < characterData.GetUnEquipItemRuneCount() - num)
+					if (this.m_DataBase.Item_Instance.GetRemainSlot(eItemRestrictCategory.COMMON_RUNE) < characterData.GetUnEquipItemRuneCount() - unequipCount)
 					{
 						this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_NOT_ENOUGH_ITEM_SLOT);
 						this.m_TcpPublicHandler.Invoke(messageType, this.DicBody);
 						return true;
 					}
-					if (num2 > this.m_DataBase.Item_Instance.GetWealthItemCount(eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_MONEY))
+					if (unequipPrice > this.m_DataBase.Item_Instance.GetWealthItemCount(eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_MONEY))
 					{
 						this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_NOT_ENOUGH_MONEY);
 						this.m_TcpPublicHandler.Invoke(messageType, this.DicBody);
 						return true;
 					}
 				}
-				List<ItemInstanceInfo> list2 = null;
-				list2 = characterData.UnEquipItemRuneAll();
-				if (list2 != null)
+				List<ItemInstanceInfo> unequippedRunes = characterData.UnEquipItemRuneAll();
+				if (unequippedRunes != null)
 				{
-					for (int j = 0; j < list2.Count; j++)
+					for (int j = 0; j < unequippedRunes.Count; j++)
 					{
-						this.m_DataBase.Item_Instance.AddItem(list2[j]);
+						this.m_DataBase.Item_Instance.AddItem(unequippedRunes[j]);
 					}
 				}
-				foreach (KeyValuePair<int, ItemInstanceInfo> keyValuePair2 in dictionary)
+				foreach (KeyValuePair<int, ItemInstanceInfo> slotRune in runesBySlot)
 				{
 					ItemInstanceInfo pUnEquipItem = null;
-					characterData.EquipItemRune(keyValuePair2.Value, keyValuePair2.Key, out pUnEquipItem);
-					this.m_DataBase.Item_Instance.CheckAndRemoveItem(keyValuePair2.Value, false);
+					characterData.EquipItemRune(slotRune.Value, slotRune.Key, out pUnEquipItem);
+					this.m_DataBase.Item_Instance.CheckAndRemoveItem(slotRune.Value, false);
 				}
 			}
 		}
-		this._DecreaseItemCount(eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_MONEY, num2, SydeRex_Log_WriteCnRLog.eSubReason.S_RUNE, 3, true);
-		if (this.DATA_BASE.Arena_Instance_Manager.IsDefenceTeamCharacter(text))
+		this._DecreaseItemCount(eItemSubTypeData.E_ITEM_SUB_TYPE_WEALTH_MONEY, unequipPrice, SydeRex_Log_WriteCnRLog.eSubReason.S_RUNE, 3, true);
+		if (this.DATA_BASE.Arena_Instance_Manager.IsDefenceTeamCharacter(characterUUID))
 		{
 			this.DATA_BASE.Arena_Instance_Manager.ApplyDefenceTeam();
 		}
