@@ -16,11 +16,11 @@ public partial class VirtualServerManager : MonoBehaviour
     {
         DicBody.Clear();
         // TEMP_INTEGER_1 carries the restrict category, TEMP_INTEGER_2 the number of slots to add.
-        int num = (int)(m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.TEMP_INTEGER_1) as JSONNode);
-        int num2 = (int)(m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.TEMP_INTEGER_2) as JSONNode);
+        int restrictCategoryValue = (int)(m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.TEMP_INTEGER_1) as JSONNode);
+        int addSlotCount = (int)(m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.TEMP_INTEGER_2) as JSONNode);
         // Zero or negative amounts are rejected here, so the cost product below is never zero or
         // negative.
-        if (num2 < 1)
+        if (addSlotCount < 1)
         {
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_INVALID_PACKET);
             m_TcpPublicHandler.Invoke(eTCP_MessageType.INVENTORY_SLOT_INCREASE, DicBody);
@@ -29,14 +29,14 @@ public partial class VirtualServerManager : MonoBehaviour
 
         // The raw integer is checked against the enum before casting, since a cast to an enum
         // accepts any integer.
-        if (!Enum.IsDefined(typeof(eItemRestrictCategory), num))
+        if (!Enum.IsDefined(typeof(eItemRestrictCategory), restrictCategoryValue))
         {
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_INVALID_PACKET);
             m_TcpPublicHandler.Invoke(eTCP_MessageType.INVENTORY_SLOT_INCREASE, DicBody);
             return true;
         }
 
-        eItemRestrictCategory eRestrictCategory = (eItemRestrictCategory)num;
+        eItemRestrictCategory eRestrictCategory = (eItemRestrictCategory)restrictCategoryValue;
         stItemRestrictInfo restrictInfo;
         if (!BaseManager<ItemManager>.Instance.TryGetRestrictInfo(eRestrictCategory, out restrictInfo))
         {
@@ -48,7 +48,7 @@ public partial class VirtualServerManager : MonoBehaviour
         // Total cost is amount times per-slot cost; for example 3 slots at 50 each need at least
         // 150 of ExpandCostID.
         int itemCount = DATA_BASE.Item_Instance.GetItemCount(restrictInfo.ExpandCostID);
-        if (itemCount < num2 * restrictInfo.ExpandCostCount)
+        if (itemCount < addSlotCount * restrictInfo.ExpandCostCount)
         {
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_NOT_ENOUGH_COST);
             m_TcpPublicHandler.Invoke(eTCP_MessageType.INVENTORY_SLOT_INCREASE, DicBody);
@@ -58,9 +58,9 @@ public partial class VirtualServerManager : MonoBehaviour
         // The limit check uses the count after expansion, so a request that would pass the cap is
         // refused before any cost is taken.
         int restrictCount = DATA_BASE.Item_Instance.GetRestrictCount(eRestrictCategory);
-        int num3 = restrictCount + num2;
+        int newRestrictCount = restrictCount + addSlotCount;
         // Checked before charging so that a refused expansion never consumes the cost item.
-        if (!DATA_BASE.Item_Instance.IsAble_SetRestrictCount(eRestrictCategory, num3))
+        if (!DATA_BASE.Item_Instance.IsAble_SetRestrictCount(eRestrictCategory, newRestrictCount))
         {
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_INVALID_PACKET);
             m_TcpPublicHandler.Invoke(eTCP_MessageType.INVENTORY_SLOT_INCREASE, DicBody);
@@ -81,7 +81,7 @@ public partial class VirtualServerManager : MonoBehaviour
 
         // _DecreaseItemCount repeats the balance check, so this can still fail with
         // NOT_ENOUGH_COST even after the check above passed.
-        if (!_DecreaseItemCount(restrictInfo.ExpandCostID, num2 * restrictInfo.ExpandCostCount, SydeRex_Log_WriteCnRLog.eSubReason.S_ITEM, expandCostWriteLogSubReason))
+        if (!_DecreaseItemCount(restrictInfo.ExpandCostID, addSlotCount * restrictInfo.ExpandCostCount, SydeRex_Log_WriteCnRLog.eSubReason.S_ITEM, expandCostWriteLogSubReason))
         {
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_NOT_ENOUGH_COST);
             m_TcpPublicHandler.Invoke(eTCP_MessageType.INVENTORY_SLOT_INCREASE, DicBody);
@@ -90,7 +90,7 @@ public partial class VirtualServerManager : MonoBehaviour
 
         // The cost is already deducted at this point; a failure here returns INVALID_PACKET
         // without refunding it.
-        if (!DATA_BASE.Item_Instance.IncreaseShareRestrict(eRestrictCategory, num2))
+        if (!DATA_BASE.Item_Instance.IncreaseShareRestrict(eRestrictCategory, addSlotCount))
         {
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_INVALID_PACKET);
             m_TcpPublicHandler.Invoke(eTCP_MessageType.INVENTORY_SLOT_INCREASE, DicBody);
@@ -113,9 +113,9 @@ public partial class VirtualServerManager : MonoBehaviour
     private bool _DisposableRewardItem(eTCP_MessageType messageType, JSONNode recvBody)
     {
         DicBody.Clear();
-        string text = m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.TEMP_STRING_1) as string;
+        string templateKey = m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.TEMP_STRING_1) as string;
         stDisposableItemTemplate sDisposableItemTemplate;
-        if (!BaseManager<DisposableItemRewardManager>.Instance.GetTemplate(text, out sDisposableItemTemplate))
+        if (!BaseManager<DisposableItemRewardManager>.Instance.GetTemplate(templateKey, out sDisposableItemTemplate))
         {
             m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_UNKNOWN_DISPOSABLE_REWARD_ITEM);
             m_TcpPublicHandler.Invoke(eTCP_MessageType.DISPOSABLE_REWARD_ITEM, DicBody);
@@ -186,16 +186,16 @@ public partial class VirtualServerManager : MonoBehaviour
             return null;
         }
 
-        List<ItemInstanceInfo> list = new List<ItemInstanceInfo>();
-        string @string = BaseManager<StringTable>.Instance.GetString(BaseManager<RouletteManager>.Instance.RouletteSettings.PostTitleKey);
-        string string2 = BaseManager<StringTable>.Instance.GetString(BaseManager<RouletteManager>.Instance.RouletteSettings.PostContentKey);
+        List<ItemInstanceInfo> announceItems = new List<ItemInstanceInfo>();
+        string postTitle = BaseManager<StringTable>.Instance.GetString(BaseManager<RouletteManager>.Instance.RouletteSettings.PostTitleKey);
+        string postDesc = BaseManager<StringTable>.Instance.GetString(BaseManager<RouletteManager>.Instance.RouletteSettings.PostContentKey);
         string postIconName = BaseManager<RouletteManager>.Instance.RouletteSettings.PostIconName;
         // The announce list collects at most one item, the first one whose rank is announced, so
-        // list[0] is the item to broadcast.
-        JSONObject jSONObject = _GetItemPackageProcess(listPackageInstance, bInventory, true, @string, string2, postIconName, cnRReason, cnRSubReason, ePostReasonType.None, list);
-        if (list != null && list.Count > 0)
+        // announceItems[0] is the item to broadcast.
+        JSONObject rewardResult = _GetItemPackageProcess(listPackageInstance, bInventory, true, postTitle, postDesc, postIconName, cnRReason, cnRSubReason, ePostReasonType.None, announceItems);
+        if (announceItems != null && announceItems.Count > 0)
         {
-            ItemInstanceInfo itemInstanceInfo = list[0];
+            ItemInstanceInfo itemInstanceInfo = announceItems[0];
             _AnnounceItemSummon(DATA_BASE.User_Instance, itemInstanceInfo);
             // Guild journal entries are written only in server mode.
             if (HavanaGlobal.SERVER_MODE && itemInstanceInfo != null)
@@ -209,22 +209,22 @@ public partial class VirtualServerManager : MonoBehaviour
             }
         }
 
-        _IndicateWriteItemReward(jSONObject, itemReason, itemSubReason, costItemTemplate, costItemCount);
-        JSONArray rhs = JSONDataStruct.MakeArray();
+        _IndicateWriteItemReward(rewardResult, itemReason, itemSubReason, costItemTemplate, costItemCount);
+        JSONArray summonFixed = JSONDataStruct.MakeArray();
         // SUMMON_FIXED holds positions in listPackageInstance, including entries skipped for a
         // non-zero TYPE, so indices match the input list and not the ITEM arrays.
         for (int i = 0; i < listPackageInstance.Count; i++)
         {
             if (listPackageInstance[i].IsSummonFixed)
             {
-                rhs.Add(i);
+                summonFixed.Add(i);
             }
         }
 
-        // jSONObject is never null here because the list was checked as non-empty above, and
+        // rewardResult is never null here because the list was checked as non-empty above, and
         // _GetItemPackageProcess returns null only for an empty list.
-        jSONObject.Add("SUMMON_FIXED", rhs);
-        return jSONObject;
+        rewardResult.Add("SUMMON_FIXED", summonFixed);
+        return rewardResult;
     }
 
     /// <summary>
@@ -237,11 +237,11 @@ public partial class VirtualServerManager : MonoBehaviour
             return null;
         }
 
-        List<ItemInstanceInfo> list = new List<ItemInstanceInfo>();
-        JSONObject jSONObject = _GetItemPackageProcess(listPackageInstance, true, true, string.Empty, string.Empty, string.Empty, cnRReason, cnRSubReason, ePostReasonType.None, list);
-        if (list != null && list.Count > 0)
+        List<ItemInstanceInfo> announceItems = new List<ItemInstanceInfo>();
+        JSONObject rewardResult = _GetItemPackageProcess(listPackageInstance, true, true, string.Empty, string.Empty, string.Empty, cnRReason, cnRSubReason, ePostReasonType.None, announceItems);
+        if (announceItems != null && announceItems.Count > 0)
         {
-            ItemInstanceInfo itemInstanceInfo = list[0];
+            ItemInstanceInfo itemInstanceInfo = announceItems[0];
             _AnnounceItemSummon(DATA_BASE.User_Instance, itemInstanceInfo);
             if (HavanaGlobal.SERVER_MODE && itemInstanceInfo != null)
             {
@@ -254,18 +254,18 @@ public partial class VirtualServerManager : MonoBehaviour
             }
         }
 
-        _IndicateWriteItemReward(jSONObject, itemReason, itemSubReason, costItemTemplate, costItemCount);
-        JSONArray rhs = JSONDataStruct.MakeArray();
+        _IndicateWriteItemReward(rewardResult, itemReason, itemSubReason, costItemTemplate, costItemCount);
+        JSONArray summonFixed = JSONDataStruct.MakeArray();
         for (int i = 0; i < listPackageInstance.Count; i++)
         {
             if (listPackageInstance[i].IsSummonFixed)
             {
-                rhs.Add(i);
+                summonFixed.Add(i);
             }
         }
 
-        jSONObject.Add("SUMMON_FIXED", rhs);
-        return jSONObject;
+        rewardResult.Add("SUMMON_FIXED", summonFixed);
+        return rewardResult;
     }
 
     /// <summary>
@@ -285,26 +285,26 @@ public partial class VirtualServerManager : MonoBehaviour
             {
                 case "ITEM":
                     {
-                        JSONArray asArray2 = item.Value.AsArray;
-                        if (null == asArray2 || asArray2.Count == 0)
+                        JSONArray itemArray = item.Value.AsArray;
+                        if (null == itemArray || itemArray.Count == 0)
                         {
                             // An empty array ends the whole walk, not just this key, so a later
                             // key is not visited.
                             return;
                         }
 
-                        int result2 = 0;
-                        int result3 = 0;
-                        for (int j = 0; j < asArray2.Count; j++)
+                        int itemTemplateID = 0;
+                        int itemCount = 0;
+                        for (int j = 0; j < itemArray.Count; j++)
                         {
                             // Entries that fail to parse or have a count of zero or less are
                             // skipped.
-                            if (!HavanaGlobal.DeserializePackageItemData(asArray2[j], out result2, out result3) || result3 <= 0)
+                            if (!HavanaGlobal.DeserializePackageItemData(itemArray[j], out itemTemplateID, out itemCount) || itemCount <= 0)
                             {
                                 continue;
                             }
 
-                            BaseItemTemplate baseItemTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(result2);
+                            BaseItemTemplate baseItemTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(itemTemplateID);
                             // Only non-equipment with currency 0 and a logged-in account with an
                             // access token are considered.
                             if (baseItemTemplate != null && baseItemTemplate.ItemType != eItemTypeData.E_ITEM_TYPE_EQUIP && (int)SydeRex_Log_WriteCnRLog.GetCurrency(baseItemTemplate) == 0 && DATA_BASE.AccountInfo != null && !string.IsNullOrEmpty(DATA_BASE.AccountInfo.AccessToken))
@@ -317,21 +317,21 @@ public partial class VirtualServerManager : MonoBehaviour
                     }
                 case "ITEM_INFO":
                     {
-                        JSONArray asArray = item.Value.AsArray;
-                        if (null == asArray || asArray.Count == 0)
+                        JSONArray itemInfoArray = item.Value.AsArray;
+                        if (null == itemInfoArray || itemInfoArray.Count == 0)
                         {
                             return;
                         }
 
-                        for (int i = 0; i < asArray.Count; i++)
+                        for (int i = 0; i < itemInfoArray.Count; i++)
                         {
-                            JSONObject asObject = asArray[i].AsObject;
+                            JSONObject asObject = itemInfoArray[i].AsObject;
                             ItemInstanceInfo itemInstanceInfo = ItemInstanceInfo.ParseToInstance(asObject);
                             // The equipment branch mirrors the non-equipment test, including the
                             // count above zero.
                             if (itemInstanceInfo != null && itemInstanceInfo.Count > 0 && itemInstanceInfo.Template != null && itemInstanceInfo.Template.ItemType == eItemTypeData.E_ITEM_TYPE_EQUIP && (int)SydeRex_Log_WriteCnRLog.GetCurrency(itemInstanceInfo.Template) == 0 && DATA_BASE.AccountInfo != null && !string.IsNullOrEmpty(DATA_BASE.AccountInfo.AccessToken))
                             {
-                                CharacterInstanceData characterData2 = DATA_BASE.Character_Instance.GetCharacterData(DATA_BASE.User_Instance.SelectTreeIndex);
+                                CharacterInstanceData characterData = DATA_BASE.Character_Instance.GetCharacterData(DATA_BASE.User_Instance.SelectTreeIndex);
                             }
                         }
 
@@ -347,12 +347,12 @@ public partial class VirtualServerManager : MonoBehaviour
     /// </summary>
     private int[] GetCharacterClassArray()
     {
-        int[] array = new int[2];
-        array[0] = 0;
+        int[] classArray = new int[2];
+        classArray[0] = 0;
         // Assumes the selected character exists; a null characterData throws on the next line.
         CharacterInstanceData characterData = m_DataBase.Character_Instance.GetCharacterData(m_DataBase.User_Instance.SelectTreeIndex);
-        array[1] = characterData.CharacterTemplate.GetInteger(eCharacterTemplateDataType.TYPE_CLASS);
-        return array;
+        classArray[1] = characterData.CharacterTemplate.GetInteger(eCharacterTemplateDataType.TYPE_CLASS);
+        return classArray;
     }
 
     /// <summary>
@@ -367,41 +367,41 @@ public partial class VirtualServerManager : MonoBehaviour
             return null;
         }
 
-        JSONObject jSONObject = JSONDataStruct.MakeDictionary();
-        JSONArray jSONArray = JSONDataStruct.MakeArray();
-        JSONArray jSONArray2 = JSONDataStruct.MakeArray();
-        foreach (ItemPackageInstance listPackageInstance2 in listPackageInstance)
+        JSONObject rewardResult = JSONDataStruct.MakeDictionary();
+        JSONArray itemArray = JSONDataStruct.MakeArray();
+        JSONArray itemInfoArray = JSONDataStruct.MakeArray();
+        foreach (ItemPackageInstance packageInstance in listPackageInstance)
         {
-            if (listPackageInstance2.TYPE != 0)
+            if (packageInstance.TYPE != 0)
             {
                 continue;
             }
 
             // Direct-receive packages always go to inventory even when bAddInventory is false;
             // only these inventory paths may fill announceItem.
-            if (bAddInventory || listPackageInstance2.RECEIVE_TYPE == eItemReceiveType.E_ITEM_RECEIVE_TYPE_DIRECT)
+            if (bAddInventory || packageInstance.RECEIVE_TYPE == eItemReceiveType.E_ITEM_RECEIVE_TYPE_DIRECT)
             {
-                _AddItemsByPackage(listPackageInstance2, jSONArray, jSONArray2, true, bIgnoreCount, postTitle, postDesc, postIconName, reason, subReason, ePostReasonType.None, announceItem, isFirstRewardFunc);
+                _AddItemsByPackage(packageInstance, itemArray, itemInfoArray, true, bIgnoreCount, postTitle, postDesc, postIconName, reason, subReason, ePostReasonType.None, announceItem, isFirstRewardFunc);
             }
             else
             {
                 // Mailed packages pass postReason and no announce list, so mail rewards are never
                 // announced.
-                _AddItemsByPackage(listPackageInstance2, jSONArray, jSONArray2, false, bIgnoreCount, postTitle, postDesc, postIconName, reason, subReason, postReason, null, isFirstRewardFunc);
+                _AddItemsByPackage(packageInstance, itemArray, itemInfoArray, false, bIgnoreCount, postTitle, postDesc, postIconName, reason, subReason, postReason, null, isFirstRewardFunc);
             }
         }
 
-        if (jSONArray.Count > 0)
+        if (itemArray.Count > 0)
         {
-            jSONObject.Add("ITEM", jSONArray);
+            rewardResult.Add("ITEM", itemArray);
         }
 
-        if (jSONArray2.Count > 0)
+        if (itemInfoArray.Count > 0)
         {
-            jSONObject.Add("ITEM_INFO", jSONArray2);
+            rewardResult.Add("ITEM_INFO", itemInfoArray);
         }
 
-        return jSONObject;
+        return rewardResult;
     }
 
     /// <summary>
@@ -416,9 +416,9 @@ public partial class VirtualServerManager : MonoBehaviour
             return false;
         }
 
-        int dATA_ID_INT = packageInstance.DATA_ID_INT;
-        int cOUNT = packageInstance.COUNT;
-        BaseItemTemplate itemTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(dATA_ID_INT);
+        int itemTemplateID = packageInstance.DATA_ID_INT;
+        int itemCount = packageInstance.COUNT;
+        BaseItemTemplate itemTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(itemTemplateID);
         if (itemTemplate == null)
         {
             return false;
@@ -430,17 +430,17 @@ public partial class VirtualServerManager : MonoBehaviour
             // are copied into the reply and announce list before then.
             using (ContainerObject<List<ItemInstanceInfo>> containerObject = RecycledObjectPool.GetContainer<List<ItemInstanceInfo>>())
             {
-                List<ItemInstanceInfo> list = (List<ItemInstanceInfo>)containerObject;
+                List<ItemInstanceInfo> addedItems = (List<ItemInstanceInfo>)containerObject;
                 // With bIgnoreCount set, a failed add still writes the reply entries and the item
                 // log below.
-                if (!_IncreaseItemCount(itemTemplate, cOUNT, list, reason, subReason) && !bIgnoreCount)
+                if (!_IncreaseItemCount(itemTemplate, itemCount, addedItems, reason, subReason) && !bIgnoreCount)
                 {
                     return false;
                 }
 
                 if (null != listItemDic)
                 {
-                    foreach (ItemInstanceInfo item in list)
+                    foreach (ItemInstanceInfo item in addedItems)
                     {
                         listItemDic.Add(item.ToDictionary());
                         // Only the first announce-rank item is kept, because the add requires an
@@ -454,34 +454,34 @@ public partial class VirtualServerManager : MonoBehaviour
 
                 if (HavanaGlobal.SERVER_MODE)
                 {
-                    string text = string.Empty;
-                    if (list != null && list.Count > 0)
+                    string firstItemUUID = string.Empty;
+                    if (addedItems != null && addedItems.Count > 0)
                     {
                         // Only the first created instance's UUID goes into the item log, even if
                         // several instances were made.
-                        text = list[0].UUID;
+                        firstItemUUID = addedItems[0].UUID;
                     }
 
-                    WriteItemLog(eItemLogType.Add, GetItemReason(reason, subReason), itemTemplate.ItemTemplateID, cOUNT, text);
+                    WriteItemLog(eItemLogType.Add, GetItemReason(reason, subReason), itemTemplate.ItemTemplateID, itemCount, firstItemUUID);
                 }
             }
         }
         else
         {
-            string pBOXID = HavanaGlobal.GenerateID();
+            string postBoxUUID = HavanaGlobal.GenerateID();
             // postDesc is a format string: {0} gets the localized item name, {1} the count.
-            string pB_DESC = string.Format(postDesc, BaseManager<StringTable>.Instance.GetString(BaseManager<ItemManager>.Instance.GetItemInfo(dATA_ID_INT, eItemInfoDataType.NAME)), cOUNT);
+            string postText = string.Format(postDesc, BaseManager<StringTable>.Instance.GetString(BaseManager<ItemManager>.Instance.GetItemInfo(itemTemplateID, eItemInfoDataType.NAME)), itemCount);
             // Mail normally expires in 7 days; the first-reward title and item 1091 get 9999 days.
-            long pB_END_TIME = DateTime.Now.AddDays(7.0).Ticks;
-            if (postTitle.Equals(BaseManager<StringTable>.Instance.GetString("STRING_FIRST_REWARD_EP1_EASY_TITLE")) || dATA_ID_INT == 1091)
+            long postEndTicks = DateTime.Now.AddDays(7.0).Ticks;
+            if (postTitle.Equals(BaseManager<StringTable>.Instance.GetString("STRING_FIRST_REWARD_EP1_EASY_TITLE")) || itemTemplateID == UITutorialManager.ForceTopPostTemplateID)
             {
-                pB_END_TIME = DateTime.Now.AddDays(9999.0).Ticks;
+                postEndTicks = DateTime.Now.AddDays(9999.0).Ticks;
             }
 
-            DATA_BASE.PostBox_Instance.CreatePostBox(pBOXID, pB_END_TIME, ePostBoxStringType.E_POST_BOX_STRING_CUSTOM, ePostBoxStringType.E_POST_BOX_STRING_CUSTOM, postTitle, pB_DESC, postIconName, dATA_ID_INT, cOUNT, postReason);
+            DATA_BASE.PostBox_Instance.CreatePostBox(postBoxUUID, postEndTicks, ePostBoxStringType.E_POST_BOX_STRING_CUSTOM, ePostBoxStringType.E_POST_BOX_STRING_CUSTOM, postTitle, postText, postIconName, itemTemplateID, itemCount, postReason);
             if (HavanaGlobal.SERVER_MODE)
             {
-                ServerInterfaces.GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostCreate, postTitle, dATA_ID_INT, cOUNT, string.Empty, string.Empty);
+                ServerInterfaces.GameLogManager.AddMailLog(DATA_BASE, eMailLogType.PostCreate, postTitle, itemTemplateID, itemCount, string.Empty, string.Empty);
             }
         }
 
@@ -489,10 +489,10 @@ public partial class VirtualServerManager : MonoBehaviour
         // first-reward mode, where it is in both.
         if (isFirstRewardFunc || itemTemplate.ItemType != eItemTypeData.E_ITEM_TYPE_EQUIP)
         {
-            string text2 = HavanaGlobal.SerializePackageItemData(dATA_ID_INT, cOUNT);
-            if (!string.IsNullOrEmpty(text2))
+            string serializedItem = HavanaGlobal.SerializePackageItemData(itemTemplateID, itemCount);
+            if (!string.IsNullOrEmpty(serializedItem))
             {
-                arrayItemData.Add(text2);
+                arrayItemData.Add(serializedItem);
             }
         }
 
@@ -510,29 +510,29 @@ public partial class VirtualServerManager : MonoBehaviour
             return null;
         }
 
-        JSONObject jSONObject = JSONDataStruct.MakeDictionary();
-        JSONArray jSONArray = JSONDataStruct.MakeArray();
-        foreach (ItemPackageInstance listPackageInstance2 in listPackageInstance)
+        JSONObject rewardResult = JSONDataStruct.MakeDictionary();
+        JSONArray itemArray = JSONDataStruct.MakeArray();
+        foreach (ItemPackageInstance packageInstance in listPackageInstance)
         {
-            int dATA_ID_INT = listPackageInstance2.DATA_ID_INT;
-            int cOUNT = listPackageInstance2.COUNT;
-            BaseItemTemplate itemTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(dATA_ID_INT);
+            int itemTemplateID = packageInstance.DATA_ID_INT;
+            int itemCount = packageInstance.COUNT;
+            BaseItemTemplate itemTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(itemTemplateID);
             if (itemTemplate != null)
             {
-                string text = HavanaGlobal.SerializePackageItemData(dATA_ID_INT, cOUNT);
-                if (!string.IsNullOrEmpty(text))
+                string serializedItem = HavanaGlobal.SerializePackageItemData(itemTemplateID, itemCount);
+                if (!string.IsNullOrEmpty(serializedItem))
                 {
-                    jSONArray.Add(text);
+                    itemArray.Add(serializedItem);
                 }
             }
         }
 
-        if (jSONArray.Count > 0)
+        if (itemArray.Count > 0)
         {
-            jSONObject.Add("ITEM", jSONArray);
+            rewardResult.Add("ITEM", itemArray);
         }
 
-        return jSONObject;
+        return rewardResult;
     }
 
     private bool _IncreaseItemCount(int nItemTemplateID, int nIncreaseCount, List<ItemInstanceInfo> retModifiedItemList = null, SydeRex_Log_WriteCnRLog.eAddReason reason = SydeRex_Log_WriteCnRLog.eAddReason.None, int subReason = 0)
@@ -568,13 +568,13 @@ public partial class VirtualServerManager : MonoBehaviour
             {
                 using (ContainerObject<List<ItemInstanceInfo>> containerObject = RecycledObjectPool.GetContainer<List<ItemInstanceInfo>>())
                 {
-                    List<ItemInstanceInfo> list = (List<ItemInstanceInfo>)containerObject;
-                    if (!DATA_BASE.Item_Instance.AddItem(itemTemplate, nIncreaseCount, list))
+                    List<ItemInstanceInfo> addedItems = (List<ItemInstanceInfo>)containerObject;
+                    if (!DATA_BASE.Item_Instance.AddItem(itemTemplate, nIncreaseCount, addedItems))
                     {
                         return false;
                     }
 
-                    foreach (ItemInstanceInfo item in list)
+                    foreach (ItemInstanceInfo item in addedItems)
                     {
                         m_DataBase.Mission_Instance.ApplyItemCollection(DATA_BASE.User_Instance.SelectTreeIndex, item.Template.ItemTemplateID, (int)item.Template.ItemType, (int)item.Template.ItemSubType, item.Template.ItemRank, item.ITEM_ENHANCE_LEVEL, item.ITEM_EX_ENHANCE_LEVEL, item.Count, DATA_BASE);
                     }
