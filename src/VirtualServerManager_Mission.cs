@@ -18,11 +18,11 @@ public partial class VirtualServerManager : MonoBehaviour
     {
         DicBody.Clear();
 
-        string uUID = m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.POST_BOX_UUID) as string;
+        string postBoxUUID = m_DataSet.GetPacketData(messageType, ePacket_BodyType_Client.POST_BOX_UUID) as string;
 
         // An unknown UUID is answered with UNKNOWN_POST_BOX and nothing else in the player's data
         // changes.
-        PostBoxInstanceData instanceData = DATA_BASE.PostBox_Instance.GetPostBox(uUID);
+        PostBoxInstanceData instanceData = DATA_BASE.PostBox_Instance.GetPostBox(postBoxUUID);
 
         if (instanceData == null)
         {

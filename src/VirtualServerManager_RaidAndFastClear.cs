@@ -49,17 +49,17 @@ public partial class VirtualServerManager : MonoBehaviour
 		DicBody.Clear();
 		bool bFirstRanking = m_DataSet.GetPacketData(eTCP_MessageType.WORLD_BOSS_INFINITY_END, ePacket_BodyType_Client.WORLD_BOSS_INFINITY_SCORE) as JSONNode;
 		int i_WaveValue = (int)(m_DataSet.GetPacketData(eTCP_MessageType.WORLD_BOSS_INFINITY_END, ePacket_BodyType_Client.TEMP_INTEGER_1) as JSONNode);
-		long eXP = _SetWorldBossWaveEXPReward(m_DataSet.m_BaseTemplateData.GRADE_ID, i_WaveValue);
+		long exp = _SetWorldBossWaveEXPReward(m_DataSet.m_BaseTemplateData.GRADE_ID, i_WaveValue);
 		bool bHotTime = false;
 		JSONObject stageReward = null;
 		DATA_BASE.Mission_Instance.ApplyStageClear(DATA_BASE.User_Instance.SelectTreeIndex, m_DataSet.m_BaseTemplateData.GRADE_ID, m_DataSet.m_BaseTemplateData.EPISODE_ID, m_DataSet.m_BaseTemplateData.STAGE_ID, (int)m_DataSet.m_BaseTemplateData.STAGE_TYPE, 1, DATA_BASE);
 		using (ContainerObject<List<stHotTimeEffectInfo>> containerObject = RecycledObjectPool.GetContainer<List<stHotTimeEffectInfo>>())
 		{
-			List<stHotTimeEffectInfo> list = containerObject;
-			bHotTime = BaseManager<HotTimeManager>.Instance.IsHotTimeStage(m_DataSet.m_BaseTemplateData, ref list);
-			stageReward = _SetStageReward(m_DataSet.m_BaseTemplateData, eStageRewardSendType.E_STAGE_REWARD_SEND_TYPE_INVENTORY, list, 0);
+			List<stHotTimeEffectInfo> listHotTimeEffect = containerObject;
+			bHotTime = BaseManager<HotTimeManager>.Instance.IsHotTimeStage(m_DataSet.m_BaseTemplateData, ref listHotTimeEffect);
+			stageReward = _SetStageReward(m_DataSet.m_BaseTemplateData, eStageRewardSendType.E_STAGE_REWARD_SEND_TYPE_INVENTORY, listHotTimeEffect, 0);
 		}
-		WriteRoundLog_End(m_DataSet.m_BaseTemplateData, SydeRex_Log_WriteRoundLog.eResultTp.Success, eXP);
+		WriteRoundLog_End(m_DataSet.m_BaseTemplateData, SydeRex_Log_WriteRoundLog.eResultTp.Success, exp);
 		if (HavanaGlobal.SERVER_MODE)
 		{
 			ServerInterfaces.GameLogManager.AddWBossEnd(DATA_BASE, m_DataSet.m_BaseTemplateData, stageReward, string.Empty);
@@ -207,17 +207,17 @@ public partial class VirtualServerManager : MonoBehaviour
 			return true;
 		}
 		stageInfo.FAST_CLEAR_USE_COUNT++;
-		long eXP;
+		long exp;
 		bool bHotTime;
 		JSONObject stageReward;
 		SydeRex_Log_WriteRoundLog.eResultTp eResultTp;
 		using (ContainerObject<List<stHotTimeEffectInfo>> containerObject = RecycledObjectPool.GetContainer<List<stHotTimeEffectInfo>>())
 		{
-			List<stHotTimeEffectInfo> list = containerObject;
-			bHotTime = BaseManager<HotTimeManager>.Instance.IsHotTimeStage(baseTemplateData, ref list);
-			eXP = _SetStageEXPReward(baseTemplateData, list);
-			int a_PLAY_SubReason = SydeRex_Log_WriteCnRLog.GetA_PLAY_SubReason(baseTemplateData);
-			stageReward = _SetStageReward(baseTemplateData, stageInfo.TEMPLATE.REWARD_SEND_TYPE, list);
+			List<stHotTimeEffectInfo> listHotTimeEffect = containerObject;
+			bHotTime = BaseManager<HotTimeManager>.Instance.IsHotTimeStage(baseTemplateData, ref listHotTimeEffect);
+			exp = _SetStageEXPReward(baseTemplateData, listHotTimeEffect);
+			int playSubReason = SydeRex_Log_WriteCnRLog.GetA_PLAY_SubReason(baseTemplateData);
+			stageReward = _SetStageReward(baseTemplateData, stageInfo.TEMPLATE.REWARD_SEND_TYPE, listHotTimeEffect);
 		}
 		eResultTp = SydeRex_Log_WriteRoundLog.eResultTp.Success;
 		_SendGuildShrinePointObtained(DATA_BASE, baseTemplateData);
@@ -382,10 +382,10 @@ public partial class VirtualServerManager : MonoBehaviour
 		}
 		using (ContainerObject<List<stHotTimeEffectInfo>> containerObject = RecycledObjectPool.GetContainer<List<stHotTimeEffectInfo>>())
 		{
-			List<stHotTimeEffectInfo> list = containerObject;
-			bool bIncludeHotTimeEffect = BaseManager<HotTimeManager>.Instance.IsHotTimeStage(stageTemplate, ref list);
-			long exp = _SetStageEXPReward(stageTemplate, list);
-			JSONObject stageReward = _SetStageReward(stageTemplate, stageTemplate.REWARD_SEND_TYPE, list);
+			List<stHotTimeEffectInfo> listHotTimeEffect = containerObject;
+			bool bIncludeHotTimeEffect = BaseManager<HotTimeManager>.Instance.IsHotTimeStage(stageTemplate, ref listHotTimeEffect);
+			long exp = _SetStageEXPReward(stageTemplate, listHotTimeEffect);
+			JSONObject stageReward = _SetStageReward(stageTemplate, stageTemplate.REWARD_SEND_TYPE, listHotTimeEffect);
 			WriteRoundLog_End(stageTemplate, SydeRex_Log_WriteRoundLog.eResultTp.Success, exp);
 			if (emergenceRaidInfo.RAID_STATE == eEmergenceRaidState.EMERGENCE_RAID_STATE_END || emergenceRaidInfo.RAID_STATE == eEmergenceRaidState.EMERGENCE_RAID_STATE_CLEAR)
 			{
