@@ -363,7 +363,7 @@ public partial class VirtualServerManager : MonoBehaviour
                     // The guild skill value is read as a percentage and rounded up. For example, a
                     // cost of 105 with a 10 percent discount gives ceil(94.5) = 95, which is what
                     // the balance must cover.
-                    resultCost = (int)Mathf.CeilToInt(resultCost * (1 - (discountRatio * 0.01f)));
+                    resultCost = Mathf.CeilToInt(resultCost * (1 - (discountRatio * 0.01f)));
                 }
             }
         }

@@ -468,7 +468,7 @@ public partial class VirtualServerManager : MonoBehaviour
             {
                 // Each dynamic ability goes to the grow slot offset by its key from DYNAMIC_1. For
                 // example, key 2 goes to DYNAMIC_1 + 2.
-                eItemGrowType dynamicKey = (eItemGrowType)(eItemGrowType.E_ITEM_GROW_TYPE_DYNAMIC_1 + ability.nDynamicKey);
+                eItemGrowType dynamicKey = eItemGrowType.E_ITEM_GROW_TYPE_DYNAMIC_1 + ability.nDynamicKey;
                 targetItem.AddStat(dynamicKey, nRandomAbilityRank, fRandomAbilityValue);
             }
         }

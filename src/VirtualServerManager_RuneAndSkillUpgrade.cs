@@ -241,7 +241,7 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 
         if (JSONDataStruct.ContainsKey(jsonSkillObjectData, "UPGRADE_COUNT"))
         {
-            upgradeCount = (int)JSONDataStruct.GetDataInt(jsonSkillObjectData, "UPGRADE_COUNT");
+            upgradeCount = JSONDataStruct.GetDataInt(jsonSkillObjectData, "UPGRADE_COUNT");
 
             if (upgradeCount < 0)
             {
@@ -255,7 +255,7 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 
         if (JSONDataStruct.ContainsKey(jsonSkillObjectData, "SKILL_TAG"))
         {
-            strSkillTag = (string)JSONDataStruct.GetDataString(jsonSkillObjectData, "SKILL_TAG");
+            strSkillTag = JSONDataStruct.GetDataString(jsonSkillObjectData, "SKILL_TAG");
         }
         else
         {

@@ -664,7 +664,7 @@ public partial class VirtualServerManager : MonoBehaviour
                 _DecreaseItemCount(a_StageBaseTemplateData.COST_TYPE,
                     price,
                     SydeRex_Log_WriteCnRLog.eSubReason.S_PLAY,
-                    (int)SydeRex_Log_WriteCnRLog.GetS_PLAY_SubReason(a_StageBaseTemplateData),
+                    SydeRex_Log_WriteCnRLog.GetS_PLAY_SubReason(a_StageBaseTemplateData),
                     true
                     );
 

@@ -479,7 +479,7 @@ public partial class VirtualServerManager : MonoBehaviour
 							}
 							else
 							{
-								ServerInterfaces.GameLogManager.AddMasterLog(DATA_BASE, eMasterLogType.LevelUp, listExpGetList[i], (eMasterLogReasonCode)GameLogEnum.GetMasterLogReason(stageType), listExpGetList[i].Rank,
+								ServerInterfaces.GameLogManager.AddMasterLog(DATA_BASE, eMasterLogType.LevelUp, listExpGetList[i], GameLogEnum.GetMasterLogReason(stageType), listExpGetList[i].Rank,
 										 expReward, beforeLevel, listExpGetList[i].AwakeningRank);
 							}
 						}
@@ -495,7 +495,7 @@ public partial class VirtualServerManager : MonoBehaviour
 						}
 						else
 						{
-							ServerInterfaces.GameLogManager.AddMasterLog(DATA_BASE, eMasterLogType.GetEXP, listExpGetList[i], (eMasterLogReasonCode)GameLogEnum.GetMasterLogReason(stageType), listExpGetList[i].Rank, expReward, beforeLevel, listExpGetList[i].AwakeningRank );
+							ServerInterfaces.GameLogManager.AddMasterLog(DATA_BASE, eMasterLogType.GetEXP, listExpGetList[i], GameLogEnum.GetMasterLogReason(stageType), listExpGetList[i].Rank, expReward, beforeLevel, listExpGetList[i].AwakeningRank );
 						}
 					}
 				}
