@@ -359,7 +359,7 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 			int iCurLevel = 0;
 			bool bHasGroupLevel = kCharData.TryGetGroupLevel(iEnhanceGroup, out iCurLevel);
 			
-			if (iEnhanceGroup == 65535)
+			if (iEnhanceGroup == CharacterEnhanceTemplate.BIT_MAX)
 			{
 				if (pTemplate.IsRankUpSatisfied(kCharData.Rank, kCharData.ENHANCE_GROUP) == false)
 				{

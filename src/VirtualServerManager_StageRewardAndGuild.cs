@@ -542,7 +542,7 @@ public partial class VirtualServerManager : MonoBehaviour
         int nBossLevel = DATA_BASE.EmergenceRaid_Instance.GetNextBossLevel(nStageId);
 
         //돌입 스테이지 이벤트 긴급 침공으로 데이터 가져옴.
-        StageBaseTemplateData emergenceStageData = BaseManager<StageTemplateManager>.Instance.GetStage(500, nBossLevel, nStageId);
+        StageBaseTemplateData emergenceStageData = BaseManager<StageTemplateManager>.Instance.GetStage(EmergenceRaid_Manager.StageGrade, nBossLevel, nStageId);
         if (emergenceStageData != null)
         {
             //레이드 등록 패킷.
@@ -561,7 +561,7 @@ public partial class VirtualServerManager : MonoBehaviour
     /// <param name="nBossLevel">보스 레벨</param>
     public bool _MakeEmergenceRaid(int nStageId, int nBossLevel)
     {
-        StageBaseTemplateData emergenceStageData = BaseManager<StageTemplateManager>.Instance.GetStage(500, nBossLevel, nStageId);
+        StageBaseTemplateData emergenceStageData = BaseManager<StageTemplateManager>.Instance.GetStage(EmergenceRaid_Manager.StageGrade, nBossLevel, nStageId);
         if (emergenceStageData == null)
             return false;
 
