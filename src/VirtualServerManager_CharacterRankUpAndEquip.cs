@@ -118,9 +118,9 @@ public partial class VirtualServerManager : UnityEngine.MonoBehaviour
 					List<int> materialRemainCounts = (List<int>)remainContainer;
 					if (awakeningRequireRank != null)
 					{
-						CharacterEnhanceTemplate.stReinforceRequire value = awakeningRequireRank.Value;
-						List<int> nRequireItemID = value.nRequireItemID;
-						List<int> nRequireItemCount = value.nRequireItemCount;
+						CharacterEnhanceTemplate.stReinforceRequire reinforceRequire = awakeningRequireRank.Value;
+						List<int> nRequireItemID = reinforceRequire.nRequireItemID;
+						List<int> nRequireItemCount = reinforceRequire.nRequireItemCount;
 						if (nRequireItemID.Count != nRequireItemCount.Count)
 						{
 							this.m_BodyMaker.SetPacketResult(this.DicBody, ePacketResult.PACKET_RESULT_INVALID_PACKET);
