@@ -74,8 +74,7 @@ public partial class HaObject : BaseObject {
                     // The push is skipped while a pull animation is playing, so the pull and the
                     // push never move the character at the same time. A knockback also needs both
                     // a direction and a power, or nothing happens.
-                    bool canKnockBack = knockBackDir != null && knockBackPower != null && !this.m_bPullAnimation;
-                    if (canKnockBack)
+                    if (knockBackDir != null && knockBackPower != null && !this.m_bPullAnimation)
                     {
                         // With no time given, the knockback lasts 0.1 seconds.
                         this.AddKnockBack(knockBackDir.Value, knockBackPower.Value, (knockBackTime != null) ? knockBackTime.Value : 0.1f);
@@ -87,8 +86,7 @@ public partial class HaObject : BaseObject {
                     // Temp_Object1 must hold a boxed Vector3. Anything else reads as null, and no
                     // pull coroutine is started.
                     Vector3? pullTarget = stThrowData.Temp_Object1 as Vector3?;
-                    bool hasPullTarget = pullTarget != null;
-                    if (hasPullTarget)
+                    if (pullTarget != null)
                     {
                         base.StartCoroutine(this.PullAnimation(pullTarget.Value));
                     }
@@ -103,8 +101,7 @@ public partial class HaObject : BaseObject {
                     // The heal needs all three values: the healer, the template and the instance.
                     // If any one is missing, the whole event does nothing, with no HP change and
                     // no board.
-                    bool hasHealData = healer != null && skillTemplateData != null && skillInstance != null;
-                    if (hasHealData)
+                    if (healer != null && skillTemplateData != null && skillInstance != null)
                     {
                         // The skill ability for the current level goes into the healer's factor
                         // table only for the length of CalcHeal, under the key
@@ -127,16 +124,13 @@ public partial class HaObject : BaseObject {
                         // Heal totals for the results view are only counted when the receiver is
                         // on the player team. The healer's total is credited based on the
                         // receiver's team, not the healer's.
-                        bool isPlayerTeam = this.TeamType == eHavanaTeamType.E_TEAM_PLAYER;
-                        if (isPlayerTeam)
+                        if (this.TeamType == eHavanaTeamType.E_TEAM_PLAYER)
                         {
-                            bool hasHealer = healer != null;
-                            if (hasHealer)
+                            if (healer != null)
                             {
                                 healer.m_Result_ViewFactor.TotalHeal += (int)healAmount;
                             }
-                            bool hasReceiver = this.OBJECT_DATA != null;
-                            if (hasReceiver)
+                            if (this.OBJECT_DATA != null)
                             {
                                 this.OBJECT_DATA.m_Result_ViewFactor.TotalReceivedHeal += (int)healAmount;
                             }
@@ -145,8 +139,7 @@ public partial class HaObject : BaseObject {
                         // returns null, for example when no board can be made, the number is
                         // simply not shown.
                         BaseBoard baseBoard = BaseManager<BoardManager>.Instance.AddBoard(this.OBJECT_DATA, eBoardType.E_BOARD_TYPE_HEAL, default(Vector3));
-                        bool hasHealBoard = baseBoard != null;
-                        if (hasHealBoard)
+                        if (baseBoard != null)
                         {
                             stGetCustomData customData = default(stGetCustomData);
                             customData.Temp_Int1 = (int)healAmount;
@@ -172,12 +165,10 @@ public partial class HaObject : BaseObject {
                     // It also needs a live AI, or the event is ignored.
                     GameCharacter rushOwner = this.m_Object;
                     BaseAI ai = this.GetAI();
-                    bool canRush = ai != null && rushOwner != null;
-                    if (canRush)
+                    if (ai != null && rushOwner != null)
                     {
                         SkillInstance activeRushSkill = rushOwner.GetActiveRushSkill();
-                        bool hasActiveRushSkill = activeRushSkill != null;
-                        if (hasActiveRushSkill)
+                        if (activeRushSkill != null)
                         {
                             // This is the same skill-request layout used elsewhere in this method:
                             // Temp_Int1 is the skill data index, Temp_Bool1 true, and Temp_Object1
@@ -197,8 +188,7 @@ public partial class HaObject : BaseObject {
             case eThrowEventType.E_THROW_EVENT_TYPE_USE_RESERVE_SKILL:
                 {
                     GameCharacter owner = this.OBJECT_DATA;
-                    bool hasOwner = owner != null;
-                    if (hasOwner)
+                    if (owner != null)
                     {
                         // Temp_string1 is the tag used to look up the reserve skill, and
                         // Temp_Object1 is the skill currently running, whose saved direction and
@@ -209,14 +199,12 @@ public partial class HaObject : BaseObject {
                         // The special mode is reset even when no reserve skill is found for the
                         // tag, so the event always leaves the AI out of special mode.
                         this.m_AI.SpecialMode = eAISpecialModeType.E_AI_SPECIAL_MODE_NONE;
-                        bool hasReserveSkill = reserveSkill != null;
-                        if (hasReserveSkill)
+                        if (reserveSkill != null)
                         {
                             // A saved direction or position equal to Vector3.zero counts as "not
                             // set". This means a real position at the world origin cannot be
                             // handed over to the reserve skill.
-                            bool hasOriginalDir = currentSkillInfo.OriginalDir != Vector3.zero;
-                            if (hasOriginalDir)
+                            if (currentSkillInfo.OriginalDir != Vector3.zero)
                             {
                                 // This dereferences currentSkillInfo without a null check. The
                                 // sender must always pass the running SkillInstance in
@@ -228,8 +216,7 @@ public partial class HaObject : BaseObject {
                             customData.Temp_Object1 = null;
                             customData.Temp_Bool1 = true;
                             customData.Temp_Bool2 = false;
-                            bool hasOriginalPosition = currentSkillInfo.OriginalPosition != Vector3.zero;
-                            if (hasOriginalPosition)
+                            if (currentSkillInfo.OriginalPosition != Vector3.zero)
                             {
                                 // When a position was saved, it is handed to the skill state in
                                 // Temp_Object2 as a boxed Vector3, so the reserve skill is cast
@@ -249,8 +236,7 @@ public partial class HaObject : BaseObject {
             case eThrowEventType.E_THROW_EVENT_TYPE_USE_SKILL:
                 {
                     int? skillIndex = (int?)stThrowData.Temp_Int1;
-                    bool canUseSkill = skillIndex != null && this.m_AI != null;
-                    if (canUseSkill)
+                    if (skillIndex != null && this.m_AI != null)
                     {
                         // An index of -100 is a marker meaning the skill to use is in Temp_Int2
                         // and the target object is in Temp_Object1. Any other value is used as the
@@ -260,13 +246,11 @@ public partial class HaObject : BaseObject {
                         {
                             // The targeted request is only accepted while the AI is idle. In any
                             // other state it is dropped, not queued.
-                            bool isIdle = this.m_AI.CurrentStatus == eAIStatus.E_AI_STATUS_IDLE;
-                            if (isIdle)
+                            if (this.m_AI.CurrentStatus == eAIStatus.E_AI_STATUS_IDLE)
                             {
                                 int? targetSkillIndex = (int?)stThrowData.Temp_Int2;
                                 HaObject targetObject = stThrowData.Temp_Object1 as HaObject;
-                                bool hasTargetSkill = targetSkillIndex != null && targetObject != null;
-                                if (hasTargetSkill)
+                                if (targetSkillIndex != null && targetObject != null)
                                 {
                                     GameCharacter owner2 = this.OBJECT_DATA;
                                     bool hasOwner = owner2 != null;
@@ -278,16 +262,14 @@ public partial class HaObject : BaseObject {
                                         owner2.AddSkillInstance(targetSkillIndex.Value, true);
                                     }
                                     // The skill is only looked up when owner2 exists.
-                                    bool ownsSkill = hasOwner && owner2.IsSkill(targetSkillIndex.Value);
-                                    if (ownsSkill)
+                                    if (hasOwner && owner2.IsSkill(targetSkillIndex.Value))
                                     {
                                         SkillInstance targetSkill = owner2.GetSkillInstanceBySkillIndex(targetSkillIndex.Value);
                                         // The normal-attack type goes to the ATTACK state using
                                         // the skill's NormalIndex. Every other type goes to the
                                         // SKILL state with the target's character object as the
                                         // fixed target.
-                                        bool isNotNormalAttack = targetSkill.SkillInstanceType != eSkillInstanceType.E_SKILL_INSTANCE_NORMAL;
-                                        if (isNotNormalAttack)
+                                        if (targetSkill.SkillInstanceType != eSkillInstanceType.E_SKILL_INSTANCE_NORMAL)
                                         {
                                             // m_Target is set only for the skill path. A normal
                                             // attack takes its target only from the custom data.
@@ -315,8 +297,7 @@ public partial class HaObject : BaseObject {
                         else
                         {
                             GameCharacter owner3 = this.OBJECT_DATA;
-                            bool hasOwner = owner3 != null;
-                            if (hasOwner)
+                            if (owner3 != null)
                             {
                                 // A plain skill index clears the special mode and asks for the
                                 // skill with Temp_Bool1 false. This differs from the targeted,
@@ -403,34 +384,29 @@ public partial class HaObject : BaseObject {
                 {
                     // A dynamic trap removes its character circle through a coroutine, so the
                     // circle is still there on the frame of death.
-                    bool isDynamicTrap = this.m_bDynamicTrap;
-                    if (isDynamicTrap)
+                    if (this.m_bDynamicTrap)
                     {
                         base.StartCoroutine(this.RemoveCharacterCircle());
                     }
-                    bool hasMoveComponent = this.MOVE_COMPONENT != null;
-                    if (hasMoveComponent)
+                    if (this.MOVE_COMPONENT != null)
                     {
                         // Movement and physics are stopped first, so a dead body neither walks on
                         // nor falls and gets pushed.
                         this.MOVE_COMPONENT.MoveActive(false);
                     }
                     Rigidbody body = base.GetComponent<Rigidbody>();
-                    bool hasRigidbody = body != null;
-                    if (hasRigidbody)
+                    if (body != null)
                     {
                         body.useGravity = false;
                         body.isKinematic = true;
                     }
-                    bool hasSkillManager = BaseManager<SkillManager>.Instance != null;
-                    if (hasSkillManager)
+                    if (BaseManager<SkillManager>.Instance != null)
                     {
                         // All template skills owned by the dead character are removed, as long as
                         // the skill manager still exists. It may not during teardown.
                         BaseManager<SkillManager>.Instance.RemoveAllTemplateSkill(this.OBJECT_DATA);
                     }
-                    bool hasObjectData = this.OBJECT_DATA != null;
-                    if (hasObjectData)
+                    if (this.OBJECT_DATA != null)
                     {
                         // Every board is hidden except these four damage kinds. That way the final
                         // hit numbers stay visible after death.
@@ -444,14 +420,12 @@ public partial class HaObject : BaseObject {
                         BaseManager<BoardManager>.Instance.ShowBoard(this.OBJECT_DATA, false, exceptBoardList);
                     }
                     GameCharacter character = this.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_CHARACTER_OBJECT, null, null, null) as GameCharacter;
-                    bool hasCharacter = character != null;
-                    if (hasCharacter)
+                    if (character != null)
                     {
                         // A killed goblin-grade character sets the stage flag. The flag is only
                         // ever set to true here, never cleared.
                         eCharacterGrade grade = (eCharacterGrade)character.ObjectData.GetInteger(eCharacterTemplateDataType.TYPE_GRADE);
-                        bool isGoblin = grade == eCharacterGrade.E_CHARACTER_GRADE_GOBLIN;
-                        if (isGoblin)
+                        if (grade == eCharacterGrade.E_CHARACTER_GRADE_GOBLIN)
                         {
                             BaseManager<UserManager>.Instance.PlayStageInfo.m_bKilledGoblin = true;
                         }
@@ -459,8 +433,7 @@ public partial class HaObject : BaseObject {
                     // Stage kills are counted by character group. A character with an empty group
                     // is not counted.
                     string characterGroup = this.m_objectData.GetString(eCharacterTemplateDataType.CHARACTER_GROUP);
-                    bool hasCharacterGroup = !string.IsNullOrEmpty(characterGroup);
-                    if (hasCharacterGroup)
+                    if (!string.IsNullOrEmpty(characterGroup))
                     {
                         BaseManager<UserManager>.Instance.PlayStageInfo.AddKillMonster(characterGroup);
                     }
@@ -470,13 +443,11 @@ public partial class HaObject : BaseObject {
                     int nextCharacterIndex = -1;
                     bool isSelfSwap = false;
                     BaseSwapCharacter swapCharacter = this.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_SWAP_SET, null, null, null) as BaseSwapCharacter;
-                    bool hasSwapCharacter = swapCharacter != null;
-                    if (hasSwapCharacter)
+                    if (swapCharacter != null)
                     {
                         // nextCharacterIndex stays at -1 unless the swap set reports that this was
                         // its main character and returns a valid replacement.
-                        bool mainDied = swapCharacter.MainCharacterDie(this.m_Object, true, false);
-                        if (mainDied)
+                        if (swapCharacter.MainCharacterDie(this.m_Object, true, false))
                         {
                             nextCharacterIndex = swapCharacter.GetValidCharacterIndex();
                         }
@@ -486,11 +457,9 @@ public partial class HaObject : BaseObject {
                         isSelfSwap = swapCharacter.SWAP_NAME.Contains(BaseManager<UserManager>.Instance.SELF_LOGIN_ID);
                     }
                     GameGUI gameGUI = BaseManager<UIManager>.Instance.GAME_GUI;
-                    bool hasGameGUI = gameGUI != null;
-                    if (hasGameGUI)
+                    if (gameGUI != null)
                     {
-                        bool forceSwap = isSelfSwap && nextCharacterIndex != -1;
-                        if (forceSwap)
+                        if (isSelfSwap && nextCharacterIndex != -1)
                         {
                             // For the local player, the GUI runs the swap through Unity's
                             // SendMessage, so the receiver must have a method named
@@ -502,14 +471,12 @@ public partial class HaObject : BaseObject {
                             // For other players' swap sets, the next character is switched in
                             // directly, but only if that slot is not dead. IsDieCheck takes the
                             // index plus one, so for example index 0 checks slot 1.
-                            bool swapToNext = nextCharacterIndex != -1 && !swapCharacter.IsDieCheck(nextCharacterIndex + 1);
-                            if (swapToNext)
+                            if (nextCharacterIndex != -1 && !swapCharacter.IsDieCheck(nextCharacterIndex + 1))
                             {
                                 swapCharacter = BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(swapCharacter, nextCharacterIndex, 0);
                             }
                         }
-                        bool isMainCharacterDie = isSelfSwap && this.OBJECT_DATA.CategoryType == eCharacterCategory.E_CHARACTER_CATEGORY_MAIN;
-                        if (isMainCharacterDie)
+                        if (isSelfSwap && this.OBJECT_DATA.CategoryType == eCharacterCategory.E_CHARACTER_CATEGORY_MAIN)
                         {
                             gameGUI.SetMainCharacterDie(true);
                         }
@@ -520,8 +487,7 @@ public partial class HaObject : BaseObject {
                 {
                     // Enabling an object that is already active does nothing, so the event can be
                     // sent more than once safely.
-                    bool isInactive = !this.m_bActive;
-                    if (isInactive)
+                    if (!this.m_bActive)
                     {
                         this.RestoreHitColorAnimation();
                         // Temp_Bool1 true keeps the current AI and skips all the spawn work below:
@@ -534,17 +500,14 @@ public partial class HaObject : BaseObject {
                         this.m_bActive = true;
                         // The GameObject is turned on if it, or any parent, is inactive. SetActive
                         // only changes this object itself, not the parents.
-                        bool isHidden = !this.SelfObject.activeInHierarchy || !this.SelfObject.activeSelf;
-                        if (isHidden)
+                        if (!this.SelfObject.activeInHierarchy || !this.SelfObject.activeSelf)
                         {
                             this.SelfObject.SetActive(true);
                         }
                         this.SetState(eBaseObjectState.E_OBJECT_STATE_ACTIVE);
-                        bool createAI = !keepAI;
-                        if (createAI)
+                        if (!keepAI)
                         {
-                            bool hasOldAI = this.m_AI != null;
-                            if (hasOldAI)
+                            if (this.m_AI != null)
                             {
                                 // Destroy is deferred to the end of the frame. The old AI
                                 // component and the new one from MakeAI can exist together until
@@ -552,8 +515,7 @@ public partial class HaObject : BaseObject {
                                 UnityEngine.Object.Destroy(this.m_AI);
                             }
                             this.m_AI = BaseManager<AIManager>.Instance.MakeAI(this.m_AIType, this.SelfObject);
-                            bool hasAI = this.m_AI != null;
-                            if (hasAI)
+                            if (this.m_AI != null)
                             {
                                 this.m_AI.SetCharacter(this.OBJECT_DATA);
                                 // The AI's status is set to idle before it is told it was enabled,
@@ -568,13 +530,11 @@ public partial class HaObject : BaseObject {
                             // coroutine. The handle is stored in blend slot 0 so the fade can be
                             // tracked or stopped.
                             this._CreateDecal(this.m_SummonCircleDecalSize, this.m_SummonCircleDecalOffset, this.SUMMON_CIRCLE_DECAL);
-                            bool hasSummonCircle = this.SUMMON_CIRCLE_DECAL != null;
-                            if (hasSummonCircle)
+                            if (this.SUMMON_CIRCLE_DECAL != null)
                             {
                                 this.SUMMON_CIRCLE_DECAL.blends[0].RegHandle = base.StartCoroutine(this.CoroutineDestroySummonCircle(this.SUMMON_CIRCLE_DECAL, this.m_SummonCircleDecalLifetime, 9f));
                             }
-                            bool isDynamicTrap = this.m_bDynamicTrap;
-                            if (isDynamicTrap)
+                            if (this.m_bDynamicTrap)
                             {
                                 // The trap's range decal sits at the character's position, raised
                                 // by m_DynamicTrapDecalOffset, with the character's rotation.
@@ -583,8 +543,7 @@ public partial class HaObject : BaseObject {
                                 position.y += this.m_DynamicTrapDecalOffset;
                                 Vector3 eulerAngles = this.OBJECT_DATA.SelfTransform.rotation.eulerAngles;
                                 this.dynamicRangeSkillRenderDecal = BaseManager<CharacterDecalManager>.Instance.RangeSkill.AddDecal(this.DynamicRangeSkillRenderDecalName, position, eulerAngles, this.m_DynamicTrapSize);
-                                bool hasRangeDecal = this.dynamicRangeSkillRenderDecal != null;
-                                if (hasRangeDecal)
+                                if (this.dynamicRangeSkillRenderDecal != null)
                                 {
                                     this.dynamicRangeSkillRenderDecal.blends[0].RegHandle = base.StartCoroutine(this.CoroutineDestroySummonCircle(this.dynamicRangeSkillRenderDecal, this.m_DynamicTrapDecalLifetime, 0.5f));
                                     this.dynamicRangeSkillRenderDecal.blends[1].RegHandle = base.StartCoroutine(this.CoroutineRangeSkillDecalFadeOut(this.dynamicRangeSkillRenderDecal, 0.1f));
@@ -592,15 +551,13 @@ public partial class HaObject : BaseObject {
                             }
                             // A range decal means a trap is armed. The saved skill target becomes
                             // the current target, and the range process starts.
-                            bool hasRangeDecalActive = this.dynamicRangeSkillRenderDecal != null;
-                            if (hasRangeDecalActive)
+                            if (this.dynamicRangeSkillRenderDecal != null)
                             {
                                 this.m_Target = this.SKILL_TARGET;
                                 base.StartCoroutine(this.RangeSkillActiveProcess());
                             }
                         }
-                        bool hasSummonCircleDecal = this.SUMMON_CIRCLE_DECAL != null;
-                        if (hasSummonCircleDecal)
+                        if (this.SUMMON_CIRCLE_DECAL != null)
                         {
                             // The summon circle is shown on every enable, even when the AI was
                             // kept and no circle was made in this call.
@@ -613,15 +570,13 @@ public partial class HaObject : BaseObject {
                 {
                     // Disabling an object that is already inactive does nothing. Every cleanup
                     // below depends on m_bActive having been true.
-                    bool isActive = this.m_bActive;
-                    if (isActive)
+                    if (this.m_bActive)
                     {
                         this.RestoreHitColorAnimation();
                         CharacterStateEffect characterStateEffect = this.STATE_EFFECT;
                         // Objects with no state effect of their own fall back to the skill
                         // manager's shared one when restoring effect objects.
-                        bool noStateEffect = this.STATE_EFFECT == null;
-                        if (noStateEffect)
+                        if (this.STATE_EFFECT == null)
                         {
                             characterStateEffect = BaseManager<SkillManager>.Instance.STATE_EFFECT;
                         }
@@ -629,14 +584,12 @@ public partial class HaObject : BaseObject {
                         // "no time" value ChangeHavanaState gets from CROWD_CONTROL_INIT.
                         this.m_HavanaState = eHavanaObjectState.E_HAVANA_STATE_NONE;
                         this.m_havanaStateLifeTime = -1f;
-                        bool hasStateMaterial = this.m_stateMaterial != null;
-                        if (hasStateMaterial)
+                        if (this.m_stateMaterial != null)
                         {
                             BaseManager<SkillManager>.Instance.STATE_SETTING.Restore(this.SelfObject, this.m_stateMaterial);
                             this.m_stateMaterial = null;
                         }
-                        bool hasStateEffectObjects = this.m_listStateEffectObject != null;
-                        if (hasStateEffectObjects)
+                        if (this.m_listStateEffectObject != null)
                         {
                             characterStateEffect.Restore(this, this.m_listStateEffectObject);
                             this.m_listStateEffectObject = null;
@@ -647,14 +600,12 @@ public partial class HaObject : BaseObject {
                         for (int i = 0; i < this.m_arrDotState.Length; i++)
                         {
                             this.m_arrDotState[i] = -1f;
-                            bool hasDotMaterial = this.m_arrDotStateMaterial[i] != null;
-                            if (hasDotMaterial)
+                            if (this.m_arrDotStateMaterial[i] != null)
                             {
                                 BaseManager<SkillManager>.Instance.STATE_SETTING.Restore(this.SelfObject, this.m_arrDotStateMaterial[i]);
                                 this.m_arrDotStateMaterial[i] = null;
                             }
-                            bool hasDotEffectObjects = this.m_arrListDotStateEffectObject[i] != null;
-                            if (hasDotEffectObjects)
+                            if (this.m_arrListDotStateEffectObject[i] != null)
                             {
                                 characterStateEffect.Restore(this, this.m_arrListDotStateEffectObject[i]);
                                 this.m_arrListDotStateEffectObject[i] = null;
@@ -662,8 +613,7 @@ public partial class HaObject : BaseObject {
                         }
                         // UnityEngine.Object's bool conversion also treats an AI that has already
                         // been destroyed as missing, not just a null reference.
-                        bool hasAI = this.m_AI;
-                        if (hasAI)
+                        if (this.m_AI)
                         {
                             // The coroutines are stopped before Destroy, because Destroy is
                             // deferred and the AI would otherwise keep running for the rest of the
@@ -680,8 +630,7 @@ public partial class HaObject : BaseObject {
                         this.SelfObject.SetActive(false);
                         this.SetState(eBaseObjectState.E_OBJECT_STATE_DEACTIVE);
                         BaseManager<BoardManager>.Instance.ShowBoard(this.OBJECT_DATA, false);
-                        bool hasRangeDecal = this.dynamicRangeSkillRenderDecal != null;
-                        if (hasRangeDecal)
+                        if (this.dynamicRangeSkillRenderDecal != null)
                         {
                             // The fade-out coroutines are given the decal objects and then the
                             // fields are set to null. This way a later enable makes new decals
@@ -689,8 +638,7 @@ public partial class HaObject : BaseObject {
                             this.dynamicRangeSkillRenderDecal.blends[1].RegHandle = base.StartCoroutine(this.CoroutineRangeSkillDecalFadeOut_RemoveAfter(this.dynamicRangeSkillRenderDecal, 0.3f));
                             this.dynamicRangeSkillRenderDecal = null;
                         }
-                        bool hasSummonCircle = this.SUMMON_CIRCLE_DECAL != null;
-                        if (hasSummonCircle)
+                        if (this.SUMMON_CIRCLE_DECAL != null)
                         {
                             this.SUMMON_CIRCLE_DECAL.blends[1].RegHandle = base.StartCoroutine(this.CoroutineSummonDecalFadeOut_RemoveAfter(this.SUMMON_CIRCLE_DECAL));
                             this.SUMMON_CIRCLE_DECAL = null;
@@ -709,8 +657,7 @@ public partial class HaObject : BaseObject {
                     // Temp_Bool1 is converted to a nullable, so it always has a value and the
                     // fallback call to false is never reached.
                     bool? disableFlag = (bool?)stThrowData.Temp_Bool1;
-                    bool hasDisableFlag = disableFlag != null;
-                    if (hasDisableFlag)
+                    if (disableFlag != null)
                     {
                         this._DisableTargetObject(disableFlag.Value);
                     }
@@ -723,8 +670,7 @@ public partial class HaObject : BaseObject {
             case eThrowEventType.E_THROW_EVENT_TYPE_CLEAR_AI:
                 {
                     bool recreateAI = stThrowData.Temp_Bool1;
-                    bool hasAI = this.m_AI != null;
-                    if (hasAI)
+                    if (this.m_AI != null)
                     {
                         // The AI is unparented before it is destroyed, so the rest of this frame
                         // no longer finds it under the character's hierarchy.
@@ -733,19 +679,16 @@ public partial class HaObject : BaseObject {
                         UnityEngine.Object.Destroy(this.m_AI);
                         this.m_AI = null;
                     }
-                    bool shouldRecreate = recreateAI;
-                    if (shouldRecreate)
+                    if (recreateAI)
                     {
                         // m_AI was already set to null above, so this check always fails when
                         // reached.
-                        bool hasOldAI = this.m_AI != null;
-                        if (hasOldAI)
+                        if (this.m_AI != null)
                         {
                             UnityEngine.Object.Destroy(this.m_AI);
                         }
                         this.m_AI = BaseManager<AIManager>.Instance.MakeAI(this.m_AIType, this.SelfObject);
-                        bool hasNewAI = this.m_AI != null;
-                        if (hasNewAI)
+                        if (this.m_AI != null)
                         {
                             this.m_AI.SetCharacter(this.OBJECT_DATA);
                             this.m_AI.ChangeStatus(eAIStatus.E_AI_STATUS_IDLE);
@@ -774,36 +717,30 @@ public partial class HaObject : BaseObject {
                     bool? spawnFlag = stThrowData.Temp_Object1 as bool?;
                     bool? introFlag = stThrowData.Temp_Object2 as bool?;
                     eAIStatus nextStatus = eAIStatus.E_AI_STATUS_IDLE;
-                    bool hasIntroFlag = introFlag != null;
-                    if (hasIntroFlag)
+                    if (introFlag != null)
                     {
                         bool? isIntro = introFlag;
                         // Only an explicit true intro flag turns the next status into the intro
                         // and closes the targeting decal.
-                        bool playIntro = isIntro.GetValueOrDefault() && isIntro != null;
-                        if (playIntro)
+                        if (isIntro.GetValueOrDefault() && isIntro != null)
                         {
                             nextStatus = eAIStatus.E_AI_STATUS_INTRO;
                             this.CloseTargetingDecal();
                         }
                     }
                     eBoardType boardType = eBoardType.E_BOARD_TYPE_HP;
-                    bool isMonster = this.m_Team == eHavanaTeamType.E_TEAM_MONSTER;
-                    if (isMonster)
+                    if (this.m_Team == eHavanaTeamType.E_TEAM_MONSTER)
                     {
-                        bool hasAI = this.m_AI;
-                        if (hasAI)
+                        if (this.m_AI)
                         {
                             bool? spawnValue = spawnFlag;
                             // For monsters, only an explicit false spawn flag skips the spawn
                             // state. A missing flag or true plays the spawn animation with
                             // m_SpawnComplete false.
-                            bool skipSpawn = !spawnValue.GetValueOrDefault() && spawnValue != null;
-                            if (skipSpawn)
+                            if (!spawnValue.GetValueOrDefault() && spawnValue != null)
                             {
                                 this.m_AI.m_SpawnComplete = true;
-                                bool isIntroStatus = nextStatus == eAIStatus.E_AI_STATUS_INTRO;
-                                if (isIntroStatus)
+                                if (nextStatus == eAIStatus.E_AI_STATUS_INTRO)
                                 {
                                     stGetCustomData data = default(stGetCustomData);
                                     // The intro state takes its data from Temp_Object3 of the
@@ -826,18 +763,15 @@ public partial class HaObject : BaseObject {
                     }
                     else
                     {
-                        bool isPlayer = this.m_Team == eHavanaTeamType.E_TEAM_PLAYER;
-                        if (isPlayer)
+                        if (this.m_Team == eHavanaTeamType.E_TEAM_PLAYER)
                         {
                             // For players, only an explicit true spawn flag queues a spawn, and it
                             // marks spawn as complete ahead of time. A missing flag leaves the AI
                             // as it is.
-                            bool canSpawn = this.m_AI != null && spawnFlag != null;
-                            if (canSpawn)
+                            if (this.m_AI != null && spawnFlag != null)
                             {
                                 bool? playerSpawn = spawnFlag;
-                                bool doSpawn = playerSpawn.GetValueOrDefault() && playerSpawn != null;
-                                if (doSpawn)
+                                if (playerSpawn.GetValueOrDefault() && playerSpawn != null)
                                 {
                                     this.m_AI.m_SpawnComplete = true;
                                     this.m_AI.AddNextAI(eAIStatus.E_AI_STATUS_SPAWN, default(stGetCustomData));
@@ -846,8 +780,7 @@ public partial class HaObject : BaseObject {
                             // The player's main character gets the main HP board, and every other
                             // player character gets the sub board. Any team other than monster or
                             // player keeps the plain HP board.
-                            bool isMain = this.InstanceData != null && this.InstanceData.IsMain;
-                            if (isMain)
+                            if (this.InstanceData != null && this.InstanceData.IsMain)
                             {
                                 boardType = eBoardType.E_BOARD_TYPE_MAIN_HP;
                             }
@@ -860,15 +793,13 @@ public partial class HaObject : BaseObject {
                     eCharacterGrade grade = (eCharacterGrade)this.ObjectData.GetInteger(eCharacterTemplateDataType.CHARACTER_GRADE);
                     // Towers and boss-grade characters get no HP board here. This method only
                     // reads their grade for this check.
-                    bool showHpBoard = (eCharacterCategory)this.ObjectData.GetInteger(eCharacterTemplateDataType.TYPE_CATEGORY) != eCharacterCategory.E_CHARACTER_CATEGORY_TOWER && grade != eCharacterGrade.E_CHARACTER_GRADE_BOSS;
-                    if (showHpBoard)
+                    if ((eCharacterCategory)this.ObjectData.GetInteger(eCharacterTemplateDataType.TYPE_CATEGORY) != eCharacterCategory.E_CHARACTER_CATEGORY_TOWER && grade != eCharacterGrade.E_CHARACTER_GRADE_BOSS)
                     {
                         // The old board of the same type is removed before a new one is added, so
                         // calling this event again never stacks HP boards.
                         BaseManager<BoardManager>.Instance.RemoveBoard(this.OBJECT_DATA, boardType);
                         BaseBoard hpBoard = BaseManager<BoardManager>.Instance.AddBoard(this.OBJECT_DATA, boardType, default(Vector3));
-                        bool hasHpBoard = hpBoard != null;
-                        if (hasHpBoard)
+                        if (hpBoard != null)
                         {
                             // The max HP is recalculated from the formula table, not read from the
                             // factor table. Both values are cut to int before they reach the
@@ -887,8 +818,7 @@ public partial class HaObject : BaseObject {
                             BaseManager<BoardManager>.Instance.SetBoardData(hpBoard, eBoardDataType.E_BOARD_DATA_SET_MAX_HP, customData);
                             customData.Temp_Int1 = currentHp;
                             BaseManager<BoardManager>.Instance.SetBoardData(hpBoard, eBoardDataType.E_BOARD_DATA_SET_CURRENT_HP, customData);
-                            bool isHpBoard = boardType == eBoardType.E_BOARD_TYPE_HP;
-                            if (isHpBoard)
+                            if (boardType == eBoardType.E_BOARD_TYPE_HP)
                             {
                                 // Every board type that reaches this point is HP, MAIN_HP or
                                 // SUB_HP, so all of them get the property and soldier type.
@@ -901,8 +831,7 @@ public partial class HaObject : BaseObject {
                             }
                             else
                             {
-                                bool isCharacterHpBoard = boardType == eBoardType.E_BOARD_TYPE_SUB_HP || boardType == eBoardType.E_BOARD_TYPE_MAIN_HP;
-                                if (isCharacterHpBoard)
+                                if (boardType == eBoardType.E_BOARD_TYPE_SUB_HP || boardType == eBoardType.E_BOARD_TYPE_MAIN_HP)
                                 {
                                     eCharacterProperty property = (eCharacterProperty)this.OBJECT_DATA.ObjectData.GetInteger(eCharacterTemplateDataType.PROPERTY);
                                     eCharacterSoldier soldier = (eCharacterSoldier)this.OBJECT_DATA.ObjectData.GetInteger(eCharacterTemplateDataType.TYPE_SOLDIER);
@@ -927,21 +856,18 @@ public partial class HaObject : BaseObject {
                     stRushData.eRushType? rushType = stThrowData.Temp_Object2 as stRushData.eRushType?;
                     Transform targetLocation = stThrowData.Temp_Object3 as Transform;
                     GameCharacter owner = this.OBJECT_DATA;
-                    bool hasOwner = owner != null;
-                    if (hasOwner)
+                    if (owner != null)
                     {
                         SkillInstance rushSkill = null;
                         // A special rush uses the special skill and a normal rush uses the rush
                         // skill. Any other type, or no type, falls back to the active rush skill.
-                        bool isSpecialRush = rushType != null && rushType.Value == stRushData.eRushType.E_RUSH_TYPE_SPECIAL;
-                        if (isSpecialRush)
+                        if (rushType != null && rushType.Value == stRushData.eRushType.E_RUSH_TYPE_SPECIAL)
                         {
                             rushSkill = owner.GetSpecialSkill();
                         }
                         else
                         {
-                            bool isNormalRush = rushType != null && rushType.Value == stRushData.eRushType.E_RUSH_TYPE_NORMAL;
-                            if (isNormalRush)
+                            if (rushType != null && rushType.Value == stRushData.eRushType.E_RUSH_TYPE_NORMAL)
                             {
                                 rushSkill = owner.GetRushSkill();
                             }
@@ -950,8 +876,7 @@ public partial class HaObject : BaseObject {
                                 rushSkill = owner.GetActiveRushSkill();
                             }
                         }
-                        bool hasRushSkill = rushSkill != null;
-                        if (hasRushSkill)
+                        if (rushSkill != null)
                         {
                             stGetCustomData customData = default(stGetCustomData);
                             customData.Temp_Bool1 = true;
@@ -963,8 +888,7 @@ public partial class HaObject : BaseObject {
                             // The destination is moved onto the NavMesh within 10 units, searching
                             // all areas. If nothing is found, the raw position is used, which
                             // assumes targetLocation is set.
-                            bool foundNavMesh = NavMesh.SamplePosition(targetLocation.position, out navMeshHit, 10f, -1);
-                            if (foundNavMesh)
+                            if (NavMesh.SamplePosition(targetLocation.position, out navMeshHit, 10f, -1))
                             {
                                 this.MOVE_COMPONENT.Warp(navMeshHit.position);
                             }
@@ -976,8 +900,7 @@ public partial class HaObject : BaseObject {
                             // AI, so the queued skill starts facing that way.
                             this.SelfTransform.forward = targetLocation.forward;
                             BaseObject.ThrowObject(this, eThrowEventType.E_THROW_EVENT_TYPE_RUSH_END, default(stGetCustomData));
-                            bool hasAI = this.AI != null;
-                            if (hasAI)
+                            if (this.AI != null)
                             {
                                 // The use time is reset before the skill is queued. It goes on the
                                 // AI made by RUSH_END, since this.AI is read after that event
@@ -1003,14 +926,12 @@ public partial class HaObject : BaseObject {
                     // also updates the last-target time.
                     this.ThrowEvent(eThrowEventType.E_THROW_EVENT_TYPE_SET_TARGET, customData);
                     this.RestoreHitColorAnimation();
-                    bool hasOldAI = this.m_AI != null;
-                    if (hasOldAI)
+                    if (this.m_AI != null)
                     {
                         UnityEngine.Object.Destroy(this.m_AI);
                     }
                     this.m_AI = BaseManager<AIManager>.Instance.MakeAI(this.m_AIType, this.SelfObject);
-                    bool hasAI = this.m_AI != null;
-                    if (hasAI)
+                    if (this.m_AI != null)
                     {
                         this.m_AI.SetCharacter(this.OBJECT_DATA);
                         this.m_AI.ChangeStatus(eAIStatus.E_AI_STATUS_IDLE);
@@ -1020,28 +941,23 @@ public partial class HaObject : BaseObject {
                         // state.
                         this.m_AI.AddNextAI(eAIStatus.E_AI_STATUS_IDLE, default(stGetCustomData));
                         GameCharacter owner = this.OBJECT_DATA;
-                        bool hasOwner = owner != null;
-                        if (hasOwner)
+                        if (owner != null)
                         {
                             BaseSwapCharacter swapObject = owner.SwapObject;
-                            bool hasSwapObject = swapObject != null;
-                            if (hasSwapObject)
+                            if (swapObject != null)
                             {
                                 GameCharacter mainCharacter;
                                 // A rebuilt sub-character AI is linked back under the main
                                 // character's AI. Without this, the main AI's Child_AI list would
                                 // never include the new sub AI.
                                 swapObject.GetMainCharacter(this.OBJECT_DATA, out mainCharacter);
-                                bool hasMainCharacter = mainCharacter != null;
-                                if (hasMainCharacter)
+                                if (mainCharacter != null)
                                 {
                                     MainCharacterAI mainCharacterAI = mainCharacter.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_AI, null, null, null) as MainCharacterAI;
-                                    bool hasMainAI = mainCharacterAI != null;
-                                    if (hasMainAI)
+                                    if (mainCharacterAI != null)
                                     {
                                         SubCharacterAI subCharacterAI = this.GetAI() as SubCharacterAI;
-                                        bool hasSubAI = subCharacterAI != null;
-                                        if (hasSubAI)
+                                        if (subCharacterAI != null)
                                         {
                                             BaseObject[] subCharacters = swapObject.GetSubCharacter();
                                             // If this character is not found in the sub list, the
@@ -1049,8 +965,7 @@ public partial class HaObject : BaseObject {
                                             int subIndex = 0;
                                             for (int i = 0; i < subCharacters.Length; i++)
                                             {
-                                                bool isSelf = subCharacters[i] == this.OBJECT_DATA;
-                                                if (isSelf)
+                                                if (subCharacters[i] == this.OBJECT_DATA)
                                                 {
                                                     subIndex = i;
                                                     break;
@@ -1070,8 +985,7 @@ public partial class HaObject : BaseObject {
                     }
                     this.SetState(eBaseObjectState.E_OBJECT_STATE_ACTIVE);
                     BaseManager<BoardManager>.Instance.ShowBoard(this.OBJECT_DATA, true);
-                    bool isTargetingObject = this.m_IsTargetingObject;
-                    if (isTargetingObject)
+                    if (this.m_IsTargetingObject)
                     {
                         this._CreateTargetingObject();
                     }
@@ -1089,8 +1003,7 @@ public partial class HaObject : BaseObject {
                     this._DestroyDecal();
                     // Only sub characters run their own revival routine. Main characters rely on
                     // the AI repositioning below.
-                    bool isSub = this.OBJECT_DATA.CategoryType == eCharacterCategory.E_CHARACTER_CATEGORY_SUB;
-                    if (isSub)
+                    if (this.OBJECT_DATA.CategoryType == eCharacterCategory.E_CHARACTER_CATEGORY_SUB)
                     {
                         this.OBJECT_DATA.RevivalRun();
                     }
@@ -1101,29 +1014,25 @@ public partial class HaObject : BaseObject {
                     // Boards are shown both for the character data and for this object, since the
                     // two can be keyed separately in the board manager.
                     BaseManager<BoardManager>.Instance.ShowBoard(this, true);
-                    bool isTargetingObject = this.m_IsTargetingObject;
-                    if (isTargetingObject)
+                    if (this.m_IsTargetingObject)
                     {
                         this._CreateTargetingObject();
                     }
-                    bool hasMoveComponent = this.MOVE_COMPONENT != null;
-                    if (hasMoveComponent)
+                    if (this.MOVE_COMPONENT != null)
                     {
                         this.MOVE_COMPONENT.MoveActive(true);
                     }
                     this.AI.m_bMasterDieEffet = false;
                     bool isSelfSwap = false;
                     BaseSwapCharacter swapCharacter = this.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_SWAP_SET, null, null, null) as BaseSwapCharacter;
-                    bool hasSwapCharacter = swapCharacter != null;
-                    if (hasSwapCharacter)
+                    if (swapCharacter != null)
                     {
                         isSelfSwap = swapCharacter.SWAP_NAME.Contains(BaseManager<UserManager>.Instance.SELF_LOGIN_ID);
                     }
                     GameGUI gameGUI = BaseManager<UIManager>.Instance.GAME_GUI;
                     // The main-character death overlay is cleared only for the local player's own
                     // swap set, just as DIE sets it.
-                    bool showRevive = gameGUI != null && isSelfSwap && this.OBJECT_DATA.CategoryType == eCharacterCategory.E_CHARACTER_CATEGORY_MAIN;
-                    if (showRevive)
+                    if (gameGUI != null && isSelfSwap && this.OBJECT_DATA.CategoryType == eCharacterCategory.E_CHARACTER_CATEGORY_MAIN)
                     {
                         gameGUI.SetMainCharacterDie(false);
                     }
@@ -1132,47 +1041,39 @@ public partial class HaObject : BaseObject {
             case eThrowEventType.E_THROW_EVENT_TYPE_SET_HP:
                 {
                     GameCharacter character = this.OBJECT_DATA;
-                    bool hasCharacter = character != null;
-                    if (hasCharacter)
+                    if (character != null)
                     {
                         int? hp = (int?)stThrowData.Temp_Int1;
-                        bool hasHp = hp != null;
-                        if (hasHp)
+                        if (hp != null)
                         {
                             this.FactorTable.SetValue(eGrowStatusType.CURRENT_HP, (float)hp.Value);
                             // The death handling runs only when HP reaches 0 or below while the
                             // character is not already in the die state. This stops a repeated
                             // SET_HP from killing it twice.
-                            bool isDead = hp.Value <= 0 && character.ObjectState != eBaseObjectState.E_OBJECT_STATE_DIE;
-                            if (isDead)
+                            if (hp.Value <= 0 && character.ObjectState != eBaseObjectState.E_OBJECT_STATE_DIE)
                             {
-                                bool hasAI = this.AI != null;
-                                if (hasAI)
+                                if (this.AI != null)
                                 {
                                     this.AI.SetDie();
                                 }
                                 // Linked objects die along with this one, but only those whose AI
                                 // still exists.
-                                bool hasLinks = this.DicLinkObject.Count > 0;
-                                if (hasLinks)
+                                if (this.DicLinkObject.Count > 0)
                                 {
                                     foreach (KeyValuePair<string, HaObject> link in this.DicLinkObject)
                                     {
-                                        bool linkHasAI = link.Value.AI != null;
-                                        if (linkHasAI)
+                                        if (link.Value.AI != null)
                                         {
                                             link.Value.AI.SetDie();
                                         }
                                     }
                                 }
                                 BaseManager<BoardManager>.Instance.ShowBoard(this.OBJECT_DATA, false);
-                                bool isPlayerCharacter = this.OBJECT_DATA.CategoryType == eCharacterCategory.E_CHARACTER_CATEGORY_SUB || this.OBJECT_DATA.CategoryType == eCharacterCategory.E_CHARACTER_CATEGORY_MAIN;
-                                if (isPlayerCharacter)
+                                if (this.OBJECT_DATA.CategoryType == eCharacterCategory.E_CHARACTER_CATEGORY_SUB || this.OBJECT_DATA.CategoryType == eCharacterCategory.E_CHARACTER_CATEGORY_MAIN)
                                 {
                                     // Each dead player character's tree index is recorded once per
                                     // stage. The Contains check keeps the list free of duplicates.
-                                    bool shouldRecordDie = BaseManager<UserManager>.Instance.PlayStageInfo != null && !BaseManager<UserManager>.Instance.PlayStageInfo.m_listDieCharacterTreeIndex.Contains(this.TreeIndex);
-                                    if (shouldRecordDie)
+                                    if (BaseManager<UserManager>.Instance.PlayStageInfo != null && !BaseManager<UserManager>.Instance.PlayStageInfo.m_listDieCharacterTreeIndex.Contains(this.TreeIndex))
                                     {
                                         BaseManager<UserManager>.Instance.PlayStageInfo.m_listDieCharacterTreeIndex.Add(this.TreeIndex);
                                     }
@@ -1182,16 +1083,14 @@ public partial class HaObject : BaseObject {
                             // stThrowData is read as the current HP. Linked objects get the same
                             // value.
                             BaseManager<BoardManager>.Instance.SetBoardData(character, eBoardDataType.E_BOARD_DATA_SET_CURRENT_HP, stThrowData);
-                            bool hasLinkObjects = this.DicLinkObject.Count > 0;
-                            if (hasLinkObjects)
+                            if (this.DicLinkObject.Count > 0)
                             {
                                 foreach (KeyValuePair<string, HaObject> linkObject in this.DicLinkObject)
                                 {
                                     BaseManager<BoardManager>.Instance.SetBoardData(linkObject.Value.OBJECT_DATA, eBoardDataType.E_BOARD_DATA_SET_CURRENT_HP, stThrowData);
                                 }
                             }
-                            bool showFeverGauge = this.FeverGauge.SHOW_GAUGE;
-                            if (showFeverGauge)
+                            if (this.FeverGauge.SHOW_GAUGE)
                             {
                                 this.FeverGauge.SetHPRatio(this.OBJECT_DATA.GetHPPercent());
                             }
@@ -1202,11 +1101,9 @@ public partial class HaObject : BaseObject {
             case eThrowEventType.E_THROW_EVENT_TYPE_AUTO_AI:
                 {
                     bool autoEnable = stThrowData.Temp_Bool1;
-                    bool hasAI = this.m_AI;
-                    if (hasAI)
+                    if (this.m_AI)
                     {
-                        bool isAuto = autoEnable;
-                        if (isAuto)
+                        if (autoEnable)
                         {
                             this.m_AI.SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
                         }
@@ -1225,8 +1122,7 @@ public partial class HaObject : BaseObject {
                 this.m_hitPosition = Vector3.zero;
                 break;
             case eThrowEventType.E_THROW_EVENT_TYPE_CHANGE_FACTOR:
-                bool factorTableExists = this.FactorTable != null;
-                if (factorTableExists)
+                if (this.FactorTable != null)
                 {
                     this.FactorTable.Change();
                 }
@@ -1243,8 +1139,7 @@ public partial class HaObject : BaseObject {
                     GameCharacter self = stThrowData.Temp_Object1 as GameCharacter;
                     int? stateValue = (int?)stThrowData.Temp_Int1;
                     float? stateTime = (float?)stThrowData.Temp_Float1;
-                    bool hasStateData = stateValue != null && stateTime != null;
-                    if (hasStateData)
+                    if (stateValue != null && stateTime != null)
                     {
                         // Values below 100 are crowd-control states. Values of 100 and up are
                         // damage-over-time states offset by 100, so for example 103 is
@@ -1255,16 +1150,14 @@ public partial class HaObject : BaseObject {
                             eHavanaObjectState havanaState = (eHavanaObjectState)stateValue.Value;
                             // If the state change is refused, the board is still updated, with the
                             // last flag set to true.
-                            bool stateChanged = this.ChangeHavanaState(havanaState, stateTime.Value);
-                            if (stateChanged)
+                            if (this.ChangeHavanaState(havanaState, stateTime.Value))
                             {
                                 this.SetConditionBoard(stateValue.Value, stateTime.Value, false);
                                 // Crowd control landing during a boss cast whose reserved skill is
                                 // tracked triggers the cancel option. It then removes the tracking
                                 // entry and the reservation, so the option fires only once per
                                 // cast.
-                                bool isBossCasting = this.AI != null && BaseManager<HavanaStoneOptionManager>.Instance.DicBossSkillCastingCheck.ContainsKey(this.AI.m_nReservationSkill);
-                                if (isBossCasting)
+                                if (this.AI != null && BaseManager<HavanaStoneOptionManager>.Instance.DicBossSkillCastingCheck.ContainsKey(this.AI.m_nReservationSkill))
                                 {
                                     BaseManager<HavanaStoneOptionManager>.Instance.CheckRankOptionCondition(eHavanaStoneRankOptionType.HAVANA_OPTION_BUBBLE_PER_ELITE_BOSS_SKILL_CANCEL, new object[]
                                     {
@@ -1277,8 +1170,7 @@ public partial class HaObject : BaseObject {
                                 }
                                 // Only stun and down clear the cast prefab. Other crowd-control
                                 // states leave a visible cast in place.
-                                bool cancelsCast = havanaState == eHavanaObjectState.E_HAVANA_STATE_STUN || havanaState == eHavanaObjectState.E_HAVANA_STATE_DOWN;
-                                if (cancelsCast)
+                                if (havanaState == eHavanaObjectState.E_HAVANA_STATE_STUN || havanaState == eHavanaObjectState.E_HAVANA_STATE_DOWN)
                                 {
                                     this.ClearCastSkillPrefab();
                                 }
@@ -1291,8 +1183,7 @@ public partial class HaObject : BaseObject {
                         else
                         {
                             eCharacterState dotState = (eCharacterState)(stateValue.Value - 100);
-                            bool dotChanged = this.ChangeDotState(dotState, stateTime.Value);
-                            if (dotChanged)
+                            if (this.ChangeDotState(dotState, stateTime.Value))
                             {
                                 this.SetConditionBoard(stateValue.Value, stateTime.Value, false);
                                 switch (dotState)
@@ -1318,15 +1209,13 @@ public partial class HaObject : BaseObject {
                     // A value of 0 or none is ignored. A crowd-control state is cleared only if it
                     // is the current one, while a damage-over-time state is always cleared with
                     // time -1.
-                    bool hasState = stateValue != null && stateValue.Value != 0;
-                    if (hasState)
+                    if (stateValue != null && stateValue.Value != 0)
                     {
                         bool isHavanaState = stateValue.Value < 100;
                         if (isHavanaState)
                         {
                             eHavanaObjectState havanaState = (eHavanaObjectState)stateValue.Value;
-                            bool isCurrentState = this.m_HavanaState == havanaState;
-                            if (isCurrentState)
+                            if (this.m_HavanaState == havanaState)
                             {
                                 this.ChangeHavanaState(eHavanaObjectState.E_HAVANA_STATE_NONE, -1f);
                             }
@@ -1343,8 +1232,7 @@ public partial class HaObject : BaseObject {
                 {
                     int? stateValue = (int?)stThrowData.Temp_Int1;
                     float? stateTime = (float?)stThrowData.Temp_Float1;
-                    bool hasStateData = stateValue != null && stateTime != null;
-                    if (hasStateData)
+                    if (stateValue != null && stateTime != null)
                     {
                         bool isHavanaState = stateValue.Value < 100;
                         if (isHavanaState)
@@ -1368,8 +1256,7 @@ public partial class HaObject : BaseObject {
             case eThrowEventType.E_THROW_EVENT_TYPE_SPECIAL_ATTACK:
                 {
                     BaseAI ai = this.GetAI();
-                    bool hasAI = ai != null;
-                    if (hasAI)
+                    if (ai != null)
                     {
                         ai.SpecialAttack();
                     }
@@ -1386,8 +1273,7 @@ public partial class HaObject : BaseObject {
                     BaseObject[] subSwapList = null;
                     // This assumes OBJECT_DATA exists. Sub characters are passed only when the
                     // owner belongs to a swap set, and null otherwise.
-                    bool hasSwapObject = owner.SwapObject != null;
-                    if (hasSwapObject)
+                    if (owner.SwapObject != null)
                     {
                         BaseSwapCharacter swapObject = owner.SwapObject;
                         subSwapList = swapObject.GetSubCharacter();
@@ -1399,8 +1285,7 @@ public partial class HaObject : BaseObject {
                 {
                     SkillInstance skillInstance = stThrowData.Temp_Object1 as SkillInstance;
                     Vector3? targetPosition = stThrowData.Temp_Object2 as Vector3?;
-                    bool noSkill = skillInstance == null;
-                    if (!noSkill)
+                    if (skillInstance != null)
                     {
                         Skill_TemplateData skillTemplate = skillInstance.GetSkillTemplate();
                         int rangeType = skillTemplate.GetInteger(eSkillTemplateProperty.RANGE_TYPE);
@@ -1418,15 +1303,12 @@ public partial class HaObject : BaseObject {
                             case 1002:
                                 {
                                     Vector3 destination = Vector3.zero;
-                                    bool hasSkill = skillInstance != null;
-                                    if (hasSkill)
+                                    if (skillInstance != null)
                                     {
                                         // Without a DataSet, this branch does nothing at all.
-                                        bool hasDataSet = skillInstance.DataSet.HasValue;
-                                        if (hasDataSet)
+                                        if (skillInstance.DataSet.HasValue)
                                         {
-                                            bool hasTarget = skillInstance.m_Target != null;
-                                            if (hasTarget)
+                                            if (skillInstance.m_Target != null)
                                             {
                                                 destination = skillInstance.m_Target.SelfTransform.position;
                                                 // Range type 3 aims at the saved position even when
@@ -1447,8 +1329,7 @@ public partial class HaObject : BaseObject {
                                             // Being exactly at the range counts as out of range.
                                             // For example, with range 5 and distance 5, the
                                             // character still moves.
-                                            bool isOutOfRange = Vector3.Distance(destination, this.SelfTransform.position) >= range;
-                                            if (isOutOfRange)
+                                            if (Vector3.Distance(destination, this.SelfTransform.position) >= range)
                                             {
                                                 Vector3 offset = this.SelfTransform.position - destination;
                                                 Vector3 normalized = offset.normalized;
@@ -1480,8 +1361,7 @@ public partial class HaObject : BaseObject {
                                                 Vector3 lookDir = destination - this.SelfTransform.position;
                                                 lookDir.y = 0f;
                                                 lookDir.Normalize();
-                                                bool hasLookDir = lookDir != Vector3.zero;
-                                                if (hasLookDir)
+                                                if (lookDir != Vector3.zero)
                                                 {
                                                     this.SelfTransform.forward = lookDir;
                                                 }
@@ -1502,12 +1382,10 @@ public partial class HaObject : BaseObject {
                             case 1:
                             case 5:
                                 {
-                                    bool hasSkill = skillInstance != null;
-                                    if (hasSkill)
+                                    if (skillInstance != null)
                                     {
                                         Vector3 movePosition = Vector3.zero;
-                                        bool hasTargetPosition = targetPosition != null;
-                                        if (hasTargetPosition)
+                                        if (targetPosition != null)
                                         {
                                             Vector3 moveDir = targetPosition.Value - this.SelfTransform.position;
                                             moveDir.y = 0f;
@@ -1516,8 +1394,7 @@ public partial class HaObject : BaseObject {
                                             movePosition = targetPosition.Value;
                                             // A target position of Vector3.zero counts as unset,
                                             // so the skill's saved position is used instead.
-                                            bool isZeroPosition = movePosition == Vector3.zero;
-                                            if (isZeroPosition)
+                                            if (movePosition == Vector3.zero)
                                             {
                                                 movePosition = skillInstance.OriginalPosition;
                                             }
@@ -1526,11 +1403,9 @@ public partial class HaObject : BaseObject {
                                         {
                                             this.m_AI.Direction = Vector3.zero;
                                             Vector3 targetDir = Vector3.zero;
-                                            bool noOriginalPosition = skillInstance.OriginalPosition == Vector3.zero;
-                                            if (noOriginalPosition)
+                                            if (skillInstance.OriginalPosition == Vector3.zero)
                                             {
-                                                bool hasTarget = skillInstance.m_Target != null;
-                                                if (hasTarget)
+                                                if (skillInstance.m_Target != null)
                                                 {
                                                     targetDir = skillInstance.m_Target.SelfTransform.position - this.SelfTransform.position;
                                                     targetDir.y = 0f;
@@ -1576,8 +1451,7 @@ public partial class HaObject : BaseObject {
                     break;
                 }
             case eThrowEventType.E_THROW_EVENT_TYPE_RESET_SKILLTARGET:
-                bool skillTargetExists = this.SKILL_TARGET != null;
-                if (skillTargetExists)
+                if (this.SKILL_TARGET != null)
                 {
                     this.SKILL_TARGET = null;
                 }
@@ -1585,16 +1459,14 @@ public partial class HaObject : BaseObject {
             case eThrowEventType.E_THROW_EVENT_TYPE_SKILLCANCEL:
                 // A reservation index of 0 means no skill is reserved. Cancelling clears the
                 // reservation and its flag together.
-                bool reservationPending = this.m_AI != null && this.m_AI.m_nReservationSkill != 0;
-                if (reservationPending)
+                if (this.m_AI != null && this.m_AI.m_nReservationSkill != 0)
                 {
                     this.m_AI.m_nReservationSkill = 0;
                     this.m_AI.m_bSkillID = false;
                 }
                 break;
             case eThrowEventType.E_THROW_EVENT_TYPE_CONTROL_MODE:
-                bool controlModeAIExists = this.m_AI != null;
-                if (controlModeAIExists)
+                if (this.m_AI != null)
                 {
                     // This unboxes Temp_Object1, so it must hold an eAIControlModeType.
                     this.m_AI.ControlMode = (eAIControlModeType)stThrowData.Temp_Object1;
@@ -1603,11 +1475,9 @@ public partial class HaObject : BaseObject {
             case eThrowEventType.E_THROW_EVENT_TYPE_AUTO_ENEMY_SEARCH_MODE:
                 {
                     bool? searchEnable = (bool?)stThrowData.Temp_Bool1;
-                    bool canSetSearch = this.m_AI != null && searchEnable != null;
-                    if (canSetSearch)
+                    if (this.m_AI != null && searchEnable != null)
                     {
-                        bool isSearchEnabled = searchEnable.Value;
-                        if (isSearchEnabled)
+                        if (searchEnable.Value)
                         {
                             this.m_AI.AutoSerachEnemy = eAIAutoSearchEnemyType.E_AI_AUTO_SEARCH_ENEMY_ENABLE;
                         }
@@ -1621,15 +1491,13 @@ public partial class HaObject : BaseObject {
             case eThrowEventType.E_THROW_EVENT_TYPE_USE_SOCIAL_SKILL:
                 {
                     GameCharacter owner = this.OBJECT_DATA;
-                    bool hasOwner = owner != null;
-                    if (hasOwner)
+                    if (owner != null)
                     {
                         SkillInstance socialSkill = stThrowData.Temp_Object1 as SkillInstance;
                         // This assumes m_AI exists. The special mode is reset even when no social
                         // skill was passed.
                         this.m_AI.SpecialMode = eAISpecialModeType.E_AI_SPECIAL_MODE_NONE;
-                        bool hasSocialSkill = socialSkill != null;
-                        if (hasSocialSkill)
+                        if (socialSkill != null)
                         {
                             stGetCustomData customData = default(stGetCustomData);
                             customData.Temp_Int1 = socialSkill.SkillDataIndex;
@@ -1653,8 +1521,7 @@ public partial class HaObject : BaseObject {
             case eThrowEventType.E_THROW_EVENT_TYPE_CREAT_MOVIE_CHATTING_BOARD:
                 {
                     BaseBoard chattingBoard = BaseManager<BoardManager>.Instance.AddBoard(this.OBJECT_DATA, eBoardType.E_BOARD_TYPE_MOVIE_CHATTING, default(Vector3));
-                    bool hasChattingBoard = chattingBoard != null;
-                    if (hasChattingBoard)
+                    if (chattingBoard != null)
                     {
                         chattingBoard.SetDatas(eBoardDataType.E_BOARD_DATA_SET_MOVIE_CHATTING, stThrowData);
                     }
@@ -1663,8 +1530,7 @@ public partial class HaObject : BaseObject {
             case eThrowEventType.E_THROW_EVENT_TYPE_CREAT_MOVIE_EMOTICON_BOARD:
                 {
                     BaseBoard emoticonBoard = BaseManager<BoardManager>.Instance.AddBoard(this.OBJECT_DATA, eBoardType.E_BOARD_TYPE_MOVIE_EMOTICON, default(Vector3));
-                    bool hasEmoticonBoard = emoticonBoard != null;
-                    if (hasEmoticonBoard)
+                    if (emoticonBoard != null)
                     {
                         emoticonBoard.SetDatas(eBoardDataType.E_BOARD_DATA_SET_MOVIE_EMOTICON, stThrowData);
                     }
@@ -1679,19 +1545,16 @@ public partial class HaObject : BaseObject {
                     bool isFailed = info.successCheck > eAttackSuccessCheck.SUCCESS;
                     if (!isFailed)
                     {
-                        bool noObjectData = this.OBJECT_DATA == null;
-                        if (!noObjectData)
+                        if (this.OBJECT_DATA != null)
                         {
                             List<SkillStat> subSkillStat = BaseManager<SkillManager>.Instance.GetSubSkillStat(this.OBJECT_DATA);
-                            bool hasSkillStat = subSkillStat != null;
-                            if (hasSkillStat)
+                            if (subSkillStat != null)
                             {
                                 for (int i = 0; i < subSkillStat.Count; i++)
                                 {
                                     // Only passives that trigger on attack, or on attack by skill,
                                     // are checked against the hit target.
-                                    bool isAttackPassive = subSkillStat[i].Skill_Apply_Type == ePassiveApplyType.E_SKILL_STAT_APPLY_TYPE_PASSIVE_USE_BY_ATTACK || subSkillStat[i].Skill_Apply_Type == ePassiveApplyType.E_SKILL_STAT_APPLY_TYPE_PASSIVE_USE_BY_ATTACK_SKILL;
-                                    if (isAttackPassive)
+                                    if (subSkillStat[i].Skill_Apply_Type == ePassiveApplyType.E_SKILL_STAT_APPLY_TYPE_PASSIVE_USE_BY_ATTACK || subSkillStat[i].Skill_Apply_Type == ePassiveApplyType.E_SKILL_STAT_APPLY_TYPE_PASSIVE_USE_BY_ATTACK_SKILL)
                                     {
                                         subSkillStat[i].CheckCondition(info, target);
                                     }
@@ -1708,19 +1571,16 @@ public partial class HaObject : BaseObject {
                     bool isFailed = info.successCheck > eAttackSuccessCheck.SUCCESS;
                     if (!isFailed)
                     {
-                        bool noObjectData = this.OBJECT_DATA == null;
-                        if (!noObjectData)
+                        if (this.OBJECT_DATA != null)
                         {
                             List<SkillStat> subSkillStat = BaseManager<SkillManager>.Instance.GetSubSkillStat(this.OBJECT_DATA);
-                            bool hasSkillStat = subSkillStat != null;
-                            if (hasSkillStat)
+                            if (subSkillStat != null)
                             {
                                 for (int i = 0; i < subSkillStat.Count; i++)
                                 {
                                     // Only get-hit passives are checked, with the attacker as the
                                     // other party.
-                                    bool isGetHitPassive = subSkillStat[i].Skill_Apply_Type == ePassiveApplyType.E_SKILL_STAT_APPLY_TYPE_PASSIVE_USE_BY_GETHIT;
-                                    if (isGetHitPassive)
+                                    if (subSkillStat[i].Skill_Apply_Type == ePassiveApplyType.E_SKILL_STAT_APPLY_TYPE_PASSIVE_USE_BY_GETHIT)
                                     {
                                         subSkillStat[i].CheckCondition(info, attacker);
                                     }
@@ -1742,17 +1602,14 @@ public partial class HaObject : BaseObject {
                         bool isNotAttackType = info.attackTypeCheck > eAttackType.NORMAL;
                         if (!isNotAttackType)
                         {
-                            bool noObjectData = this.OBJECT_DATA == null;
-                            if (!noObjectData)
+                            if (this.OBJECT_DATA != null)
                             {
                                 List<SkillStat> subSkillStat = BaseManager<SkillManager>.Instance.GetSubSkillStat(this.OBJECT_DATA);
-                                bool hasSkillStat = subSkillStat != null;
-                                if (hasSkillStat)
+                                if (subSkillStat != null)
                                 {
                                     for (int i = 0; i < subSkillStat.Count; i++)
                                     {
-                                        bool isBeforeAttackPassive = subSkillStat[i].Skill_Apply_Type == ePassiveApplyType.E_SKILL_STAT_APPLY_TYPE_PASSIVE_USE_BEFORE_ATTACK;
-                                        if (isBeforeAttackPassive)
+                                        if (subSkillStat[i].Skill_Apply_Type == ePassiveApplyType.E_SKILL_STAT_APPLY_TYPE_PASSIVE_USE_BEFORE_ATTACK)
                                         {
                                             subSkillStat[i].CheckCondition(info, target);
                                         }
@@ -1767,19 +1624,16 @@ public partial class HaObject : BaseObject {
                 {
                     stDamageInfo info = (stDamageInfo)stThrowData.Temp_Object1;
                     GameCharacter owner = stThrowData.Temp_Object3 as GameCharacter;
-                    bool noOwner = owner == null;
-                    if (!noOwner)
+                    if (owner != null)
                     {
                         // The kill passives are read from the owner passed in, not from this
                         // object, and the owner is also passed as the other party.
                         List<SkillStat> subSkillStat = BaseManager<SkillManager>.Instance.GetSubSkillStat(owner);
-                        bool hasSkillStat = subSkillStat != null;
-                        if (hasSkillStat)
+                        if (subSkillStat != null)
                         {
                             for (int i = 0; i < subSkillStat.Count; i++)
                             {
-                                bool isMonsterKillPassive = subSkillStat[i].Skill_Apply_Type == ePassiveApplyType.E_SKILL_STAT_APPLY_TYPE_PASSIVE_USE_BY_MONSTER_KILL;
-                                if (isMonsterKillPassive)
+                                if (subSkillStat[i].Skill_Apply_Type == ePassiveApplyType.E_SKILL_STAT_APPLY_TYPE_PASSIVE_USE_BY_MONSTER_KILL)
                                 {
                                     subSkillStat[i].CheckCondition(info, owner);
                                 }
@@ -1793,14 +1647,12 @@ public partial class HaObject : BaseObject {
                     float drainAmount = stThrowData.Temp_Float1;
                     // Zero or negative drain does nothing. A positive amount is cut to int, so 0.5
                     // heals 0 HP yet still shows a board of 0.
-                    bool hasDrain = drainAmount > 0f;
-                    if (hasDrain)
+                    if (drainAmount > 0f)
                     {
                         this.IncreaseHP((int)drainAmount);
                         this.OBJECT_DATA.m_Result_ViewFactor.TotalDrainHeal += (int)drainAmount;
                         BaseBoard healBoard = BaseManager<BoardManager>.Instance.AddBoard(this.OBJECT_DATA, eBoardType.E_BOARD_TYPE_HEAL, default(Vector3));
-                        bool hasHealBoard = healBoard != null;
-                        if (hasHealBoard)
+                        if (healBoard != null)
                         {
                             stGetCustomData customData = default(stGetCustomData);
                             customData.Temp_Int1 = (int)drainAmount;
@@ -1816,14 +1668,12 @@ public partial class HaObject : BaseObject {
                     // The rate is a percentage. For example, 250 damage at a rate of 20 gives 250
                     // × 0.2 = 50 HP drained.
                     float drainAmount = (float)damage * (drainRate * 0.01f);
-                    bool hasDrain = drainAmount > 0f;
-                    if (hasDrain)
+                    if (drainAmount > 0f)
                     {
                         this.IncreaseHP((int)drainAmount);
                         this.OBJECT_DATA.m_Result_ViewFactor.TotalDrainHeal += (int)drainAmount;
                         BaseBoard healBoard = BaseManager<BoardManager>.Instance.AddBoard(this.OBJECT_DATA, eBoardType.E_BOARD_TYPE_HEAL, default(Vector3));
-                        bool hasHealBoard = healBoard != null;
-                        if (hasHealBoard)
+                        if (healBoard != null)
                         {
                             stGetCustomData customData = default(stGetCustomData);
                             customData.Temp_Int1 = (int)drainAmount;
@@ -1839,8 +1689,7 @@ public partial class HaObject : BaseObject {
                     // so 12.7 takes 12 HP. It shows on the self-damage board.
                     this.IncreaseHP(-(int)reflectDamage);
                     BaseBoard damageBoard = BaseManager<BoardManager>.Instance.AddBoard(this.OBJECT_DATA, eBoardType.E_BOARD_TYPE_SELF_DAMAGE, default(Vector3));
-                    bool hasDamageBoard = damageBoard != null;
-                    if (hasDamageBoard)
+                    if (damageBoard != null)
                     {
                         stGetCustomData customData = default(stGetCustomData);
                         customData.Temp_Int1 = (int)reflectDamage;
@@ -1855,8 +1704,7 @@ public partial class HaObject : BaseObject {
                     for (int k = 0; k < 3; k++)
                     {
                         SkillInstance skill = this.OBJECT_DATA.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, k);
-                        bool hasSkill = skill != null;
-                        if (hasSkill)
+                        if (skill != null)
                         {
                             skill.DecreaseCooltime(1f);
                         }
@@ -1866,8 +1714,7 @@ public partial class HaObject : BaseObject {
             case eThrowEventType.E_THROW_EVENT_TYPE_DECREASE_SKILL_COOLTIME:
                 {
                     Skill_TemplateData skillTemplate = stThrowData.Temp_Object1 as Skill_TemplateData;
-                    bool noTemplate = skillTemplate == null;
-                    if (!noTemplate)
+                    if (skillTemplate != null)
                     {
                         // The template index is turned into an int to look up its cooldown entry.
                         // A value that cannot be converted throws.
@@ -1880,8 +1727,7 @@ public partial class HaObject : BaseObject {
             case eThrowEventType.E_THROW_EVENT_TYPE_SET_AGGRO_TARGET:
                 {
                     GameCharacter aggroTarget = stThrowData.Temp_Object1 as GameCharacter;
-                    bool canSetAggro = this.OBJECT_DATA != null && aggroTarget != null;
-                    if (canSetAggro)
+                    if (this.OBJECT_DATA != null && aggroTarget != null)
                     {
                         this.OBJECT_DATA.SetAggroTarget(aggroTarget);
                     }
@@ -1891,16 +1737,14 @@ public partial class HaObject : BaseObject {
                 {
                     float damageRate = stThrowData.Temp_Float1;
                     int? maxHp = this.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_MAX_HP, default(stGetCustomData));
-                    bool noMaxHp = maxHp == null;
-                    if (!noMaxHp)
+                    if (maxHp != null)
                     {
                         // The damage is a percentage of max HP. For example, 4000 max HP at a rate
                         // of 5 gives 4000 × 5 × 0.01 = 200 damage.
                         float damage = (float)maxHp.Value * damageRate * 0.01f;
                         this.IncreaseHP(-(int)damage);
                         BaseBoard damageBoard = BaseManager<BoardManager>.Instance.AddBoard(this.OBJECT_DATA, eBoardType.E_BOARD_TYPE_DAMAGE, default(Vector3));
-                        bool hasDamageBoard = damageBoard != null;
-                        if (hasDamageBoard)
+                        if (damageBoard != null)
                         {
                             stGetCustomData customData = default(stGetCustomData);
                             customData.Temp_Int1 = (int)damage;
