@@ -311,12 +311,12 @@ public partial class HaObject : BaseObject
 		// every possible name is removed before the equipped items are added back.
 		FactorTable.ClearSetItemData();
 
-		string[] array = Enum.GetNames(typeof(eItemSubTypeData));
-		if(array != null)
+		string[] subTypeNames = Enum.GetNames(typeof(eItemSubTypeData));
+		if(subTypeNames != null)
 		{
-			for(int nCount = 0; nCount < array.Length; nCount++)
+			for(int nCount = 0; nCount < subTypeNames.Length; nCount++)
 			{
-				FactorTable.RemoveGrowTemplateData(array[nCount]);
+				FactorTable.RemoveGrowTemplateData(subTypeNames[nCount]);
 			}	
 		}
 

@@ -335,9 +335,9 @@ public partial class HaObject : BaseObject
         if (TeamType != eHavanaTeamType.E_TEAM_PLAYER)
             return;
         {                       
-            ShakeCamera obj = shakePrefab.GetComponent<ShakeCamera>();
-            if (obj != null)
-                obj.Shaking();
+            ShakeCamera shakeCamera = shakePrefab.GetComponent<ShakeCamera>();
+            if (shakeCamera != null)
+                shakeCamera.Shaking();
         }
     }
 

@@ -79,7 +79,7 @@ public partial class HaObject : BaseObject
         this.m_bHitAnimationPlay = true;
         int property = 0;
         int skillUseType = 1;
-        float num = 0f;
+        float totalIntensity = 0f;
         this.listDeleteHitValue.Clear();
 
         for (int i = 0; i < this.m_listHitValue.Count; i++)
@@ -103,7 +103,7 @@ public partial class HaObject : BaseObject
             stHitColorAnimationData.m_fIntensity = damageMaterial.GetFloat(stHitColorAnimationData.m_Property, "_intensity", stHitColorAnimationData.m_SkillUseType) * damageMaterial.GetCurveValue(curveValue);
             this.m_listHitValue[i] = stHitColorAnimationData;
 
-            num += stHitColorAnimationData.m_fIntensity;
+            totalIntensity += stHitColorAnimationData.m_fIntensity;
             // Only the last entry's property and skill use type decide the colour and exponent.
             // Earlier entries add only intensity.
             property = stHitColorAnimationData.m_Property;
@@ -134,7 +134,7 @@ public partial class HaObject : BaseObject
                 int id = HavanaGlobal.GetShaderPropertyID("_intensity");
                 // The summed intensity of stacked hits is clamped here, so many simultaneous hits
                 // cannot push the shader value past the material's limit.
-                float value = damageMaterial.ClampMaxValue(id, num);
+                float value = damageMaterial.ClampMaxValue(id, totalIntensity);
 
                 if (materialPropertyBlock != null && renderer != null)
                 {
@@ -168,22 +168,22 @@ public partial class HaObject : BaseObject
         if (null == DamageMaterial.Instance)
             return;
 
-        SkinnedMeshRenderer component = objectData.GetComponent<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer skinnedRenderer = objectData.GetComponent<SkinnedMeshRenderer>();
 
-        if (component != null && DamageMaterial.Instance.DEFAULT_MATERIAL != null && !this.m_dicDamageMaterialInfo.ContainsKey(objectData))
+        if (skinnedRenderer != null && DamageMaterial.Instance.DEFAULT_MATERIAL != null && !this.m_dicDamageMaterialInfo.ContainsKey(objectData))
         {
             // Reading materials returns instanced copies. The resized array must be assigned back
             // for the extra slot to take effect.
-            Material[] materials = component.materials;
+            Material[] materials = skinnedRenderer.materials;
             Array.Resize<Material>(ref materials, materials.Length + 1);
 
             materials[materials.Length - 1] = DamageMaterial.Instance.DEFAULT_MATERIAL;
 
             int shaderPropertyID = HavanaGlobal.GetShaderPropertyID("_intensity");
-            component.materials = materials;
+            skinnedRenderer.materials = materials;
 
             HaObject.stDamageMateriaData stDamageMateriaData;
-            stDamageMateriaData.m_Render = component;
+            stDamageMateriaData.m_Render = skinnedRenderer;
             stDamageMateriaData.m_PropertyBlock = new MaterialPropertyBlock();
             // Starts the new slot at zero intensity, so the added material shows no tint until a
             // hit is played.

@@ -54,8 +54,8 @@ public partial class HaObject : BaseObject {
                     // This unboxes the same way, so Temp_Object1 must hold an eEventMovieType or
                     // the cast throws.
                     eEventMovieType movieType = (eEventMovieType)stThrowData.Temp_Object1;
-                    int aniID2 = stThrowData.Temp_Int1;
-                    this._ChangeEventMovieState(this.CharacterAnimator, movieType, aniID2);
+                    int aniID = stThrowData.Temp_Int1;
+                    this._ChangeEventMovieState(this.CharacterAnimator, movieType, aniID);
                     break;
                 }
             case eThrowEventType.E_THROW_EVENT_TYPE_CHANGE_SKILL_STATE:
@@ -252,19 +252,19 @@ public partial class HaObject : BaseObject {
                                 HaObject targetObject = stThrowData.Temp_Object1 as HaObject;
                                 if (targetSkillIndex != null && targetObject != null)
                                 {
-                                    GameCharacter owner2 = this.OBJECT_DATA;
-                                    bool hasOwner = owner2 != null;
+                                    GameCharacter owner = this.OBJECT_DATA;
+                                    bool hasOwner = owner != null;
                                     if (hasOwner)
                                     {
                                         // All cooldowns are reset before the skill is added, so
                                         // the targeted skill can start at once.
-                                        owner2.InitSkillCooltime();
-                                        owner2.AddSkillInstance(targetSkillIndex.Value, true);
+                                        owner.InitSkillCooltime();
+                                        owner.AddSkillInstance(targetSkillIndex.Value, true);
                                     }
-                                    // The skill is only looked up when owner2 exists.
-                                    if (hasOwner && owner2.IsSkill(targetSkillIndex.Value))
+                                    // The skill is only looked up when owner exists.
+                                    if (hasOwner && owner.IsSkill(targetSkillIndex.Value))
                                     {
-                                        SkillInstance targetSkill = owner2.GetSkillInstanceBySkillIndex(targetSkillIndex.Value);
+                                        SkillInstance targetSkill = owner.GetSkillInstanceBySkillIndex(targetSkillIndex.Value);
                                         // The normal-attack type goes to the ATTACK state using
                                         // the skill's NormalIndex. Every other type goes to the
                                         // SKILL state with the target's character object as the
@@ -296,8 +296,8 @@ public partial class HaObject : BaseObject {
                         }
                         else
                         {
-                            GameCharacter owner3 = this.OBJECT_DATA;
-                            if (owner3 != null)
+                            GameCharacter owner = this.OBJECT_DATA;
+                            if (owner != null)
                             {
                                 // A plain skill index clears the special mode and asks for the
                                 // skill with Temp_Bool1 false. This differs from the targeted,
