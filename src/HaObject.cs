@@ -878,7 +878,7 @@ public partial class HaObject : BaseObject
         {
             // The match is by reference, not by value, so only the very same instance object is
             // found.
-            if ((object)equipitem.ItemInstance == (object)itemInfo)
+            if (equipitem.ItemInstance == itemInfo)
             {
                 equipItem = equipitem;
                 break;

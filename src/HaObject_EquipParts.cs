@@ -508,12 +508,12 @@ public partial class HaObject : BaseObject
                     SkillClientDataSet clientData = skillInstance.ClientDataSet.Value;
                     if(skillInstance.SkillAction == eSkillAction.E_SKILL_ACTION_FIRST)
                     {
-                        int first = (int)clientData.FIRST_SOCIAL_NUMBER;
+                        int first = clientData.FIRST_SOCIAL_NUMBER;
                         animator.SetFloat(hash, (float)first);
                     }
                     else if(skillInstance.SkillAction == eSkillAction.E_SKILL_ACTION_LAST)
                     {
-                        int last = (int)clientData.LAST_SOCIAL_NUMBER;
+                        int last = clientData.LAST_SOCIAL_NUMBER;
                         animator.SetFloat(hash, (float)last);
                     }
                 }
@@ -558,12 +558,12 @@ public partial class HaObject : BaseObject
                         SkillClientDataSet clientData = skillInstance.ClientDataSet.Value;
                         if (skillInstance.SkillInstanceType == eSkillInstanceType.E_SKILL_INSTANCE_SKILL)
                         {
-                            int animaType = (int)clientData.ANI_TYPE;
+                            int animaType = clientData.ANI_TYPE;
                             animator.SetInteger(hashType, animaType);
                         }
                         else
                         {
-                            int skillNumber = (int)clientData.ANI_TYPE;
+                            int skillNumber = clientData.ANI_TYPE;
                             
                             // Skills that are not of the SKILL instance type keep SkillType at 0
                             // and pass ANI_TYPE as the SkillNumber float instead.

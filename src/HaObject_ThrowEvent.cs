@@ -1325,7 +1325,7 @@ public partial class HaObject : BaseObject {
                                                 destination = skillInstance.OriginalPosition;
                                             }
                                             float range = 0f;
-                                            range = (float)skillInstance.DataSet.Value.RANGE;
+                                            range = skillInstance.DataSet.Value.RANGE;
                                             // Being exactly at the range counts as out of range.
                                             // For example, with range 5 and distance 5, the
                                             // character still moves.
