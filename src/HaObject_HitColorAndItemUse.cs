@@ -86,28 +86,28 @@ public partial class HaObject : BaseObject
         {
             // The entries are structs, so this is a copy. It has to be written back into the list
             // after it is changed.
-            HaObject.stHitColorAnimationData stHitColorAnimationData = this.m_listHitValue[i];
-            stHitColorAnimationData.m_fTime += Time.smoothDeltaTime;
+            HaObject.stHitColorAnimationData hitValue = this.m_listHitValue[i];
+            hitValue.m_fTime += Time.smoothDeltaTime;
             // The normalized time runs from 0 to 1 across the hit. For example, 0.15 s into a 0.3
             // s hit gives 0.5 as the curve input.
-            float curveValue = stHitColorAnimationData.m_fTime / stHitColorAnimationData.m_fHitTime;
+            float curveValue = hitValue.m_fTime / hitValue.m_fHitTime;
 
             // An expired entry is sampled at the curve end (1) for this frame and then queued for
             // removal. Removing it inside this loop would shift the indices.
-            if (stHitColorAnimationData.m_fTime > stHitColorAnimationData.m_fHitTime)
+            if (hitValue.m_fTime > hitValue.m_fHitTime)
             {
                 curveValue = 1f;
-                this.listDeleteHitValue.Add(stHitColorAnimationData);
+                this.listDeleteHitValue.Add(hitValue);
             }
 
-            stHitColorAnimationData.m_fIntensity = damageMaterial.GetFloat(stHitColorAnimationData.m_Property, "_intensity", stHitColorAnimationData.m_SkillUseType) * damageMaterial.GetCurveValue(curveValue);
-            this.m_listHitValue[i] = stHitColorAnimationData;
+            hitValue.m_fIntensity = damageMaterial.GetFloat(hitValue.m_Property, "_intensity", hitValue.m_SkillUseType) * damageMaterial.GetCurveValue(curveValue);
+            this.m_listHitValue[i] = hitValue;
 
-            totalIntensity += stHitColorAnimationData.m_fIntensity;
+            totalIntensity += hitValue.m_fIntensity;
             // Only the last entry's property and skill use type decide the colour and exponent.
             // Earlier entries add only intensity.
-            property = stHitColorAnimationData.m_Property;
-            skillUseType = stHitColorAnimationData.m_SkillUseType;
+            property = hitValue.m_Property;
+            skillUseType = hitValue.m_SkillUseType;
         }
 
         for (int j = 0; j < this.listDeleteHitValue.Count; j++)
@@ -182,15 +182,15 @@ public partial class HaObject : BaseObject
             int shaderPropertyID = HavanaGlobal.GetShaderPropertyID("_intensity");
             skinnedRenderer.materials = materials;
 
-            HaObject.stDamageMateriaData stDamageMateriaData;
-            stDamageMateriaData.m_Render = skinnedRenderer;
-            stDamageMateriaData.m_PropertyBlock = new MaterialPropertyBlock();
+            HaObject.stDamageMateriaData materialData;
+            materialData.m_Render = skinnedRenderer;
+            materialData.m_PropertyBlock = new MaterialPropertyBlock();
             // Starts the new slot at zero intensity, so the added material shows no tint until a
             // hit is played.
-            stDamageMateriaData.m_PropertyBlock.SetFloat(shaderPropertyID, 0f);
-            stDamageMateriaData.m_Render.SetPropertyBlock(stDamageMateriaData.m_PropertyBlock);
+            materialData.m_PropertyBlock.SetFloat(shaderPropertyID, 0f);
+            materialData.m_Render.SetPropertyBlock(materialData.m_PropertyBlock);
 
-            this.m_dicDamageMaterialInfo.Add(objectData, stDamageMateriaData);
+            this.m_dicDamageMaterialInfo.Add(objectData, materialData);
         }
 
         // Recurses into every child, so attached parts already under this object also get the hit
@@ -634,33 +634,33 @@ public partial class HaObject : BaseObject
                         attachTransform = prefabInstance.transform;
                         scale = attachTransform.localScale;
 
-                        SkinnedMeshRenderer componentInChildren = prefabInstance.GetComponentInChildren<SkinnedMeshRenderer>();
+                        SkinnedMeshRenderer skinnedRenderer = prefabInstance.GetComponentInChildren<SkinnedMeshRenderer>();
 
-                        if (componentInChildren != null)
+                        if (skinnedRenderer != null)
                         {
-                            if (componentInChildren.rootBone != null)
+                            if (skinnedRenderer.rootBone != null)
                             {
                                 // The mesh's root bone and bones are remapped by name onto this
                                 // character's skeleton in m_dicBone, so the part deforms with the
                                 // character. Each name must exist in m_dicBone.
-                                componentInChildren.rootBone = this.m_dicBone[componentInChildren.rootBone.name];
+                                skinnedRenderer.rootBone = this.m_dicBone[skinnedRenderer.rootBone.name];
                             }
 
-                            if (componentInChildren.bones != null)
+                            if (skinnedRenderer.bones != null)
                             {
-                                Transform[] boneArray = new Transform[componentInChildren.bones.Length];
+                                Transform[] boneArray = new Transform[skinnedRenderer.bones.Length];
 
-                                for (int i = 0; i < componentInChildren.bones.Length; i++)
+                                for (int i = 0; i < skinnedRenderer.bones.Length; i++)
                                 {
-                                    if (componentInChildren.bones[i] == null)
+                                    if (skinnedRenderer.bones[i] == null)
                                     {
                                         continue;
                                     }
 
-                                    boneArray[i] = this.m_dicBone[componentInChildren.bones[i].name];
+                                    boneArray[i] = this.m_dicBone[skinnedRenderer.bones[i].name];
                                 }
 
-                                componentInChildren.bones = boneArray;
+                                skinnedRenderer.bones = boneArray;
                             }
                         }
 
