@@ -1288,19 +1288,19 @@ public partial class HaObject : BaseObject {
                     if (skillInstance != null)
                     {
                         Skill_TemplateData skillTemplate = skillInstance.GetSkillTemplate();
-                        int rangeType = skillTemplate.GetInteger(eSkillTemplateProperty.RANGE_TYPE);
+                        eSkillTemplateRangeType rangeType = (eSkillTemplateRangeType)skillTemplate.GetInteger(eSkillTemplateProperty.RANGE_TYPE);
                         float rangeDistance = skillTemplate.GetFloat(eSkillTemplateProperty.RANGE_DATA_3);
                         switch (rangeType)
                         {
                             // Range types 0, 2, 3, 4, 1001 and 1002 use the skill's DataSet range:
                             // cast in place if close enough, otherwise walk up. Types 1 and 5
                             // always move toward a point instead.
-                            case 0:
-                            case 2:
-                            case 3:
-                            case 4:
-                            case 1001:
-                            case 1002:
+                            case eSkillTemplateRangeType.E_RANGE_TYPE_NONE:
+                            case eSkillTemplateRangeType.E_RANGE_TYPE_TARGET_CIRCLE:
+                            case eSkillTemplateRangeType.E_RANGE_TYPE_RECTANGLE:
+                            case eSkillTemplateRangeType.E_RANGE_TYPE_AUTO_RECTANGLE:
+                            case eSkillTemplateRangeType.E_RANGE_TYPE_CAMP_ALL:
+                            case eSkillTemplateRangeType.E_RANGE_TYPE_CAMP_COLUMN:
                                 {
                                     Vector3 destination = Vector3.zero;
                                     if (skillInstance != null)
@@ -1314,8 +1314,7 @@ public partial class HaObject : BaseObject {
                                                 // Range type 3 aims at the saved position even when
                                                 // there is a target. The other types aim at the
                                                 // target.
-                                                bool isPositionRange = rangeType == 3;
-                                                if (isPositionRange)
+                                                if (rangeType == eSkillTemplateRangeType.E_RANGE_TYPE_RECTANGLE)
                                                 {
                                                     destination = skillInstance.OriginalPosition;
                                                 }
@@ -1379,8 +1378,8 @@ public partial class HaObject : BaseObject {
                                     }
                                     break;
                                 }
-                            case 1:
-                            case 5:
+                            case eSkillTemplateRangeType.E_RANGE_TYPE_SELF_CIRCLE:
+                            case eSkillTemplateRangeType.E_RANGE_TYPE_SELF_RECTANGLE:
                                 {
                                     if (skillInstance != null)
                                     {
