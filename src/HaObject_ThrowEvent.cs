@@ -1275,8 +1275,7 @@ public partial class HaObject : BaseObject {
                     // owner belongs to a swap set, and null otherwise.
                     if (owner.SwapObject != null)
                     {
-                        BaseSwapCharacter swapObject = owner.SwapObject;
-                        subSwapList = swapObject.GetSubCharacter();
+                        subSwapList = owner.SwapObject.GetSubCharacter();
                     }
                     BaseManager<SkillManager>.Instance.RunConditionSkill(this.OBJECT_DATA, target, condition, actionSkillInfo, actionSkillTemplateData, subSwapList);
                     break;
@@ -1330,8 +1329,7 @@ public partial class HaObject : BaseObject {
                                             // character still moves.
                                             if (Vector3.Distance(destination, this.SelfTransform.position) >= range)
                                             {
-                                                Vector3 offset = this.SelfTransform.position - destination;
-                                                Vector3 normalized = offset.normalized;
+                                                Vector3 normalized = (this.SelfTransform.position - destination).normalized;
                                                 // The move point lies on the line from the
                                                 // destination toward the character, at exactly the
                                                 // range. For example, at distance 8 with range 5, it
@@ -1413,8 +1411,7 @@ public partial class HaObject : BaseObject {
                                                     // the target along the flat direction. For example,
                                                     // 10 units away with RANGE_DATA_3 of 3, it stops 7
                                                     // units ahead.
-                                                    Vector3 approachPosition = skillInstance.m_Target.SelfTransform.position - targetDir * rangeDistance;
-                                                    movePosition = approachPosition;
+                                                    movePosition = skillInstance.m_Target.SelfTransform.position - targetDir * rangeDistance;
                                                     skillInstance.OriginalDir = targetDir;
                                                     // The direction is stored on the skill and applied
                                                     // to the transform, so the later cast faces the same
@@ -1427,8 +1424,7 @@ public partial class HaObject : BaseObject {
                                                 targetDir = skillInstance.OriginalPosition - this.SelfTransform.position;
                                                 targetDir.y = 0f;
                                                 targetDir.Normalize();
-                                                Vector3 approachPosition = skillInstance.OriginalPosition - targetDir * rangeDistance;
-                                                movePosition = approachPosition;
+                                                movePosition = skillInstance.OriginalPosition - targetDir * rangeDistance;
                                                 skillInstance.OriginalDir = targetDir;
                                                 this.SelfTransform.forward = targetDir;
                                             }
