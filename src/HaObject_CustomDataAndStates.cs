@@ -18,8 +18,7 @@ public partial class HaObject : BaseObject
                 }
             case eCustomDataType.E_CUSTOM_DATA_TYPE_MAX_HP:
                 {
-                    float CalcMaxHP = BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.DEFENCE_MAX_HP, OBJECT_DATA);
-                    return (int)(CalcMaxHP);
+                    return (int)BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.DEFENCE_MAX_HP, OBJECT_DATA);
 
                 }
 
@@ -73,14 +72,12 @@ public partial class HaObject : BaseObject
 
                    
 
-                    float value = BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.SPECIAL_MOVE_SPEED, OBJECT_DATA);
-                    return value;
+                    return BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.SPECIAL_MOVE_SPEED, OBJECT_DATA);
                 }
             case eCustomDataType.E_CUSTOM_DATA_TYPE_ATTACK_SPEED:
                 {
                     SkillInstance skillInstace = stgetCustomData.Temp_Object1 as SkillInstance;
-                    float value = BaseManager<FormulaTableManager>.Instance.CalcAttackSpeed(OBJECT_DATA, skillInstace);
-                    return value;
+                    return BaseManager<FormulaTableManager>.Instance.CalcAttackSpeed(OBJECT_DATA, skillInstace);
                 }
             case eCustomDataType.E_CUSTOM_DATA_TYPE_WALK_SPEED:
                 return FactorTable.GetValue(eGrowStatusType.WALK_SPEED);
@@ -292,8 +289,7 @@ public partial class HaObject : BaseObject
                 return (int)FactorTable.GetValue(eGrowStatusType.CURRENT_HP);
             case eCustomDataType.E_CUSTOM_DATA_TYPE_MAX_HP:
                 {
-                    float CalcMaxHP = BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.DEFENCE_MAX_HP, OBJECT_DATA);
-                    return (int)(CalcMaxHP);
+                    return (int)BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.DEFENCE_MAX_HP, OBJECT_DATA);
                 }
             case eCustomDataType.E_CUSTOM_DATA_TYPE_LEVEL:
                 return FactorTable.LEVEL;
@@ -308,14 +304,12 @@ public partial class HaObject : BaseObject
                         return 0f;
                     }
 
-                    float value = BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.SPECIAL_MOVE_SPEED, OBJECT_DATA);
-                    return value;
+                    return BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.SPECIAL_MOVE_SPEED, OBJECT_DATA);
                 }
             case eCustomDataType.E_CUSTOM_DATA_TYPE_ATTACK_SPEED:
                 {
                     SkillInstance skillInstace = TempData1 as SkillInstance;
-                    float value = BaseManager<FormulaTableManager>.Instance.CalcAttackSpeed(OBJECT_DATA, skillInstace);
-                    return value;
+                    return BaseManager<FormulaTableManager>.Instance.CalcAttackSpeed(OBJECT_DATA, skillInstace);
                 }
             case eCustomDataType.E_CUSTOM_DATA_TYPE_NON_TARGET:
                 return m_NonTarget;
