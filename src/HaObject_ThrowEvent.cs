@@ -318,20 +318,20 @@ public partial class HaObject : BaseObject {
             case eThrowEventType.E_THROW_EVENT_TYPE_USE_ITEM:
                 {
                     ItemInstanceInfo item = stThrowData.Temp_Object1 as ItemInstanceInfo;
-                    bool itemFlag = stThrowData.Temp_Bool1;
+                    bool refreshDefaultParts = stThrowData.Temp_Bool1;
                     // Equipment changes are not applied here. They are queued as equip work, and
                     // the flag is passed through as it is.
-                    this.AddEquipWork(HaObject.eEquipWorkType.USE_ITEM, item, eItemSubTypeData.E_ITEM_SUB_TYPE_NONE, itemFlag);
+                    this.AddEquipWork(HaObject.eEquipWorkType.USE_ITEM, item, eItemSubTypeData.E_ITEM_SUB_TYPE_NONE, refreshDefaultParts);
                     break;
                 }
             case eThrowEventType.E_THROW_EVENT_TYPE_USE_LIST_ITEM:
                 {
                     List<ItemInstanceInfo> items = stThrowData.Temp_Object1 as List<ItemInstanceInfo>;
-                    bool itemFlag = stThrowData.Temp_Bool1;
+                    bool refreshDefaultParts = stThrowData.Temp_Bool1;
                     // The load flag is set to true before the list work is queued, and the
                     // CLEAR_EQUIP_ITEM case does the same.
                     this.COMPLETE_LOAD_EQUIP_PARTS = true;
-                    this.AddEquipListWork(HaObject.eEquipWorkType.USE_LIST_ITEM, items, eItemSubTypeData.E_ITEM_SUB_TYPE_NONE, itemFlag);
+                    this.AddEquipListWork(HaObject.eEquipWorkType.USE_LIST_ITEM, items, eItemSubTypeData.E_ITEM_SUB_TYPE_NONE, refreshDefaultParts);
                     break;
                 }
             case eThrowEventType.E_THROW_EVENT_TYPE_PREVIEW_ITEM:
@@ -719,10 +719,9 @@ public partial class HaObject : BaseObject {
                     eAIStatus nextStatus = eAIStatus.E_AI_STATUS_IDLE;
                     if (introFlag != null)
                     {
-                        bool? isIntro = introFlag;
                         // Only an explicit true intro flag turns the next status into the intro
                         // and closes the targeting decal.
-                        if (isIntro.GetValueOrDefault() && isIntro != null)
+                        if (introFlag == true)
                         {
                             nextStatus = eAIStatus.E_AI_STATUS_INTRO;
                             this.CloseTargetingDecal();
@@ -733,11 +732,10 @@ public partial class HaObject : BaseObject {
                     {
                         if (this.m_AI)
                         {
-                            bool? spawnValue = spawnFlag;
                             // For monsters, only an explicit false spawn flag skips the spawn
                             // state. A missing flag or true plays the spawn animation with
                             // m_SpawnComplete false.
-                            if (!spawnValue.GetValueOrDefault() && spawnValue != null)
+                            if (spawnFlag == false)
                             {
                                 this.m_AI.m_SpawnComplete = true;
                                 if (nextStatus == eAIStatus.E_AI_STATUS_INTRO)
@@ -770,8 +768,7 @@ public partial class HaObject : BaseObject {
                             // as it is.
                             if (this.m_AI != null && spawnFlag != null)
                             {
-                                bool? playerSpawn = spawnFlag;
-                                if (playerSpawn.GetValueOrDefault() && playerSpawn != null)
+                                if (spawnFlag == true)
                                 {
                                     this.m_AI.m_SpawnComplete = true;
                                     this.m_AI.AddNextAI(eAIStatus.E_AI_STATUS_SPAWN, default(stGetCustomData));
