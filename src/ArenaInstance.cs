@@ -1,437 +1,716 @@
-using System.Collections.Generic;
-
 using UnityEngine;
-
 using SimpleJSON;
 
-/// <summary>
-/// Flat per-fighter snapshot for a team roster; holds only scalar stats, no gear or skills.
-/// </summary>
 [System.Serializable]
-public class ArenaCharacterSimpleInfo
+public class ArenaInstance : BaseData, System.IComparable<ArenaInstance>
 {
     [SerializeField]
-    int m_treeIndex = 0;
+    private string m_userNickName = string.Empty;           // 닉네임
     [SerializeField]
-    int m_level = 0;
+    private string m_guildName = string.Empty;              // 길드명
     [SerializeField]
-    int m_rank = 0;
+    private int m_totalBattleCount = 0;                     // 총횟수
     [SerializeField]
-    int m_awakeningRank = 0;
+    private int m_winCount = 0;                             // 승리
     [SerializeField]
-    float m_combatPower = 0.0f;
+    private int m_loseCount = 0;                            // 패배
+    [SerializeField]
+    protected int m_currSeasonRanking = -1;                   // 랭킹 현재 시즌
+    [SerializeField]
+    protected float m_currSeasonRankingRate = 100f;                // 랭킹 백분위 : 현재 시즌
+    [SerializeField]
+    private bool m_currSeasonPlay = false;                  // 현재 시즌에 플레이 유무. 현재 시즌의 최초 1회 플레이시에만 true.
+    [SerializeField]
+    private float m_prevSeasonArenaScore = 0;               // 이전 시즌 아레나 점수
+    [SerializeField]
+    private int m_prevSeasonRanking = -1;                   // 랭킹 - 이전 시즌
+    [SerializeField]
+    private float m_prevSeasonRankingRate = 100f;                // 랭킹 백분위 - 이전 시즌
+    [SerializeField]
+    private bool m_seasonRewardExists = false;              // 시즌 보상 유무        
+    [SerializeField]
+    private float m_ladderPoint = 0;                        // 사다리 포인트
+    [SerializeField]
+    private float m_arenaScore = 0;                         // 아레나 점수
+    [SerializeField]
+    private int m_winningStreakCount = 0;                   // 연승횟수
+    [SerializeField]
+    private int m_losingStreakCount = 0;                    // 연패횟수
 
-    /// <summary> 수정 여부 </summary>
-    bool m_bModifier = true;
+    /// <summary>
+    /// The default is the local clock in ticks at construction time.
+    /// </summary>
+    [SerializeField]
+    private long m_lastModifiedTime = System.DateTime.Now.Ticks;   // 최근 갱신 시각
 
-    #region Base
-    /// <summary> 생성자 </summary>
-    public ArenaCharacterSimpleInfo() { }
-    #endregion Base
+    private bool m_bModifier = true;
 
+    #region Property
 
-    #region Member variable
-    /// <summary> 트리 인덱스 </summary>
-    public int TreeIndex {
-        get { return m_treeIndex; }
-        // Setters mark the instance modified only when the value really changes; assigning the
-        // same value leaves the flag as it is.
-        set { if (value != m_treeIndex) { m_treeIndex = value; this.SetModifier(true); } }
+    public string UserNickName {
+        get { return m_userNickName; }
+        set {
+            // Every setter marks the instance modified only when the value actually changes, so
+            // assigning the same value again does not trigger a save.
+            if (value != m_userNickName)
+            {
+                m_userNickName = value;
+                SetModifier(true);
+            }
+        }
     }
 
-    /// <summary> 레벨 </summary>
-    public int Level {
-        get { return m_level; }
-        set { if (value != m_level) { m_level = value; this.SetModifier(true); } }
+    public string GuildName
+    {
+        get { return m_guildName; }
+        set
+        {
+            if (value != m_guildName)
+            {
+                m_guildName = value;
+                SetModifier(true);
+            }
+        }
     }
 
-    /// <summary> rank </summary>
-    public int Rank {
-        get { return m_rank; }
-        set { if (value != m_rank) { m_rank = value; this.SetModifier(true); } }
+    public int TotalBattleCount
+    {
+        get { return m_totalBattleCount; }
+        set
+        {
+            if (value != m_totalBattleCount)
+            {
+                m_totalBattleCount = value;
+                SetModifier(true); 
+            }
+        }
+    }
+    public int WinCount
+    {
+        get { return m_winCount; }
+        set
+        {
+            if (value != m_winCount)
+            {
+                m_winCount = value;
+                SetModifier(true);
+            }
+        }
+    }
+    public int LoseCount
+    {
+        get { return m_loseCount; }
+        set
+        {
+            if (value != m_loseCount)
+            {
+                m_loseCount = value;
+                SetModifier(true);
+            }
+        }
     }
 
-    /// <summary> 각성 rank </summary>
-    public int AwakeningRank {
-        get { return m_awakeningRank; }
-        set { if (value != m_awakeningRank) { m_awakeningRank = value; this.SetModifier(true); } }
+    public virtual int Ranking
+    {
+        get { return m_currSeasonRanking; }
+        set
+        {
+            if (value != m_currSeasonRanking)
+            {
+                m_currSeasonRanking = value;
+                SetModifier(true);
+            }
+        }
+    }
+    public virtual float RankingRate
+    {
+        get { return m_currSeasonRankingRate; }
+        set
+        {
+            if (value != m_currSeasonRankingRate)
+            {
+                m_currSeasonRankingRate = value;
+                SetModifier(true);
+            }
+        }
     }
 
-    /// <summary> 전투력 </summary>
-    public float CombatPower {
-        get { return m_combatPower; }
-        // Exact float comparison: any bit-level difference in combat power, however small, counts
-        // as a change.
-        set { if (value != m_combatPower) { m_combatPower = value; this.SetModifier(true); } }
+    public bool CurrentSeasonPlay
+    {
+        get { return m_currSeasonPlay; }
+        set
+        {
+            if (value != m_currSeasonPlay)
+            {
+                m_currSeasonPlay = value;
+                SetModifier(true);
+            }
+        }
     }
-    #endregion Member variable
 
+    public float PrevSeasonArenaScore
+    {
+        get { return m_prevSeasonArenaScore; }
+        set
+        {
+            if (value != m_prevSeasonArenaScore)
+            {
+                m_prevSeasonArenaScore = value;
+                SetModifier(true);
+            }
+        }
+    }
 
-    #region Function
-    /// <summary> 수정여부를 체크하여 수정뒀는지 확인한다. </summary>
+    public int PrevSeasonRanking
+    {
+        get { return m_prevSeasonRanking; }
+        set
+        {
+            if (value != m_prevSeasonRanking)
+            {
+                m_prevSeasonRanking = value;
+                SetModifier(true);
+            }
+        }
+    }
+    public float PrevSeasonRankingRate
+    {
+        get { return m_prevSeasonRankingRate; }
+        set
+        {
+            if (value != m_prevSeasonRankingRate)
+            {
+                m_prevSeasonRankingRate = value;
+                SetModifier(true);
+            }
+        }
+    }
+
+    public bool SeasonRewardExists
+    {
+        get { return m_seasonRewardExists; }
+        set
+        {
+            if (value != m_seasonRewardExists)
+            {
+                m_seasonRewardExists = value;
+                SetModifier(true);
+            }
+        }
+    }
+
+    public float LadderPoint
+    {
+        get { return m_ladderPoint; }
+        set
+        {
+            if (value != m_ladderPoint)
+            {
+                m_ladderPoint = value;
+                SetModifier(true);
+            }
+        }
+    }
+
+    public float ArenaScore
+    {
+        get { return m_arenaScore; }
+        set
+        {
+            if (value != m_arenaScore)
+            {
+                m_arenaScore = value;
+                SetModifier(true);
+            }
+        }
+    }
+
+    public int WinningStreakCount
+    {
+        get { return m_winningStreakCount; }
+        set
+        {
+            if (value != m_winningStreakCount)
+            {
+                m_winningStreakCount = value;
+                SetModifier(true);
+            }
+        }
+    }
+    public int LosingStreakCount
+    {
+        get { return m_losingStreakCount; }
+        set
+        {
+            if (value != m_losingStreakCount)
+            {
+                m_losingStreakCount = value;
+                SetModifier(true);
+            }
+        }
+    }
+
+    public long LastModifiedTime
+    {
+        get { return m_lastModifiedTime; }
+        set
+        {
+            if (value != m_lastModifiedTime)
+            {
+                m_lastModifiedTime = value;
+                SetModifier(true);
+            }
+        }
+    }
+
+    #endregion
+
+    #region virtual Function
+
     public bool IsModifier()
     {
         return m_bModifier;
     }
 
-    /// <summary> 수정 여부 강제 수정 </summary>
+    /// <summary>
+    /// SetModifier
+    /// </summary>
+    /// <param name="bModifier"></param>
     public void SetModifier(bool bModifier)
     {
+        // Setting the flag to true also marks the data fresh. Clearing it leaves FreshData as it
+        // is.
         m_bModifier = bModifier;
+        if (bModifier == true)
+            FreshData = true;
     }
 
-    /// <summary> Json 파싱 </summary>
-    public bool Parse(JSONObject dicData)
+    public bool IsEmpty
     {
-        if (null == dicData)
+        get
+        {
+            bool bEmpty = true;
+            // The result is true when the nickname is null or empty.
+            return bEmpty == string.IsNullOrEmpty(UserNickName);
+        }
+    }
+
+    public bool IsFirstUser
+    {
+        get
+        {
+            // A player counts as first-time only while no battle has been recorded.
+            return (0 == TotalBattleCount);
+        }
+    }
+
+    public bool CopyTo(ArenaInstance other, bool bCopyUUID = false)
+    {
+        if (other == null)
+        {
             return false;
+        }
 
-        // Assigning through the properties, not the fields, means a parse that brings new values
-        // sets the modified flag.
-        this.TreeIndex = JSONDataStruct.GetDataInt(dicData, "TREE_INDEX");
-        this.Level = JSONDataStruct.GetDataInt(dicData, "LEVEL");
-        this.Rank = JSONDataStruct.GetDataInt(dicData, "RANK");
-        this.AwakeningRank = JSONDataStruct.GetDataInt(dicData, "AWAKENINGRANK");
-        this.CombatPower = JSONDataStruct.GetDataFloat(dicData, "COMBAT_POWER");
+        // UUID is copied only on request, so by default the target keeps its own identity.
+        if (bCopyUUID)
+        {
+            other.UUID                   = UUID;
+        }
 
-        // Returns false only on null input; absent keys still produce true with whatever default
-        // GetDataInt/GetDataFloat yield.
+        other.UserNickName               = UserNickName;
+        other.GuildName                  = GuildName;
+        other.TotalBattleCount           = TotalBattleCount;
+        other.WinCount                   = WinCount;
+        other.LoseCount                  = LoseCount;
+        other.Ranking                    = Ranking;
+        other.RankingRate                = RankingRate;
+
+        other.CurrentSeasonPlay          = CurrentSeasonPlay;
+        other.m_prevSeasonArenaScore     = PrevSeasonArenaScore;
+        other.PrevSeasonRanking          = PrevSeasonRanking;
+        other.PrevSeasonRankingRate      = PrevSeasonRankingRate;
+        other.SeasonRewardExists         = SeasonRewardExists;
+        other.LadderPoint                = LadderPoint;
+        other.ArenaScore                 = ArenaScore;
+        other.WinningStreakCount         = WinningStreakCount;
+        other.LosingStreakCount          = LosingStreakCount;
+        other.LastModifiedTime = LastModifiedTime;
+
         return true;
     }
 
-    /// <summary> Json 파싱 인스턴스 생성 </summary>
-    public static ArenaCharacterSimpleInfo ParseToInstance(JSONObject dicData)
-    {
-        if (null == dicData)
-            return null;
-
-        ArenaCharacterSimpleInfo instance = new ArenaCharacterSimpleInfo();
-        if (false == instance.Parse(dicData))
-            return null;
-
-        return instance;
-    }
-
-    /// <summary> Json data </summary>
-    public JSONObject ToDictionary()
-    {
-        JSONObject dicData = JSONDataStruct.MakeDictionary();
-
-
-        // Key names must match the ones Parse reads, or a round trip loses the value.
-        dicData["TREE_INDEX"] = TreeIndex;
-        dicData["LEVEL"] = Level;
-        dicData["RANK"] = Rank;
-        dicData["AWAKENINGRANK"] = AwakeningRank;
-        dicData["COMBAT_POWER"] = CombatPower;
-
-        return dicData;
-    }
-    #endregion Function   
-}
-
-
-/// <summary> 아레나 정보 </summary>
-[System.Serializable]
-public class ArenaCharacterInstance : BaseData
-{
-    [SerializeField]
-    CharacterInstanceData m_characterInstance = null;       // 캐릭터 정보
-    [SerializeField]
-    List<SkillTreeInstance> m_listSkillTreeInstance = new List<SkillTreeInstance>();   // 메인 캐릭터 스킬트리 정보
-    [SerializeField]
-    List<SkillInstanceData> m_listSkillInstance = new List<SkillInstanceData>();       // 서브 캐릭터 스킬 정보
-
-    /// <summary> 수정 여부 </summary>
-    bool m_bModifier = true;
-
-    #region Base
-    /// <summary> 생성자 </summary>
-    public ArenaCharacterInstance() { }
-
-    /// <summary> 데이터 정리 </summary>
-    public override void ClearData()
-    {
-        // 캐릭터
-        if (null != m_characterInstance) {
-            // After ClearData every reference is null, so the property setters and ToDictionary
-            // must not be used on this instance again.
-            m_characterInstance.ClearData();
-            m_characterInstance = null;
-        }
-
-        // 메인 캐릭터 스킬트리
-        if (null != m_listSkillTreeInstance) {
-            for (int i = 0; i < m_listSkillTreeInstance.Count; ++i)
-                m_listSkillTreeInstance[i].ClearData();
-
-            m_listSkillTreeInstance.Clear();
-            m_listSkillTreeInstance = null;
-        }
-
-        // 서브 캐릭터 스킬
-        if (null != m_listSkillInstance) {
-            for (int i = 0; i < m_listSkillInstance.Count; ++i)
-                m_listSkillInstance[i].ClearData();
-
-            m_listSkillInstance.Clear();
-            m_listSkillInstance = null;
-        }
-    }
-    #endregion Base    
-
-
-    #region Member variable
-    /// <summary> 캐릭터 정보 </summary>
-    public CharacterInstanceData CharacterInfo {
-        get { return m_characterInstance; }
-        set { if (value != m_characterInstance) { m_characterInstance = value; this.SetModifier(true); } }
-    }
-
-    /// <summary> 메인 캐릭터 스킬 트리 정보 </summary>
-    public List<SkillTreeInstance> ListSkillTreeInfo { 
-        get
-        {
-            // Skill trees are visible only for a main character; with no character or a sub
-            // character the getter returns null even when the list holds entries.
-            if (null == CharacterInfo || false == CharacterInfo.IsMain)
-                return null;
-
-            return m_listSkillTreeInstance;
-        }
-        set
-        {
-            // Null is treated as a clear request rather than stored, so the backing list is never
-            // replaced by null here.
-            if (null == value) // 삭제 요청
-            {
-                m_listSkillTreeInstance.Clear();
-                this.SetModifier(true);
-            }
-            else if (value != m_listSkillTreeInstance)
-            {
-                m_listSkillTreeInstance.Clear();
-                m_listSkillTreeInstance.AddRange(value);
-                this.SetModifier(true);
-            }
-        }
-    }
-
-    /// <summary> 서브 캐릭터 스킬 정보 </summary>
-    public List<SkillInstanceData> ListSkillInfo 
-    { 
-        get
-        {
-            // Mirror of ListSkillTreeInfo: skills are visible only for a sub character.
-            if (null == CharacterInfo || CharacterInfo.IsMain)
-                return null;
-
-            return m_listSkillInstance;
-        }
-        set
-        {
-            if (null == value) // 삭제 요청
-            {
-                m_listSkillInstance.Clear();
-                this.SetModifier(true);
-            }
-            else if (value != m_listSkillInstance)
-            {
-                m_listSkillInstance.Clear();
-                m_listSkillInstance.AddRange(value);
-                this.SetModifier(true);
-            }
-        }
-    }
-    #endregion Member variable
-
-
-    #region Function    
-    /// <summary> 수정여부를 체크하여 수정뒀는지 확인한다. </summary>
-    public bool IsModifier()
-    {
-        bool bModifier = true;
-
-        // Also reports modified when the character data reports modified, not just this object's
-        // own flag.
-        return m_bModifier || (null != CharacterInfo && bModifier == CharacterInfo.IsModifier());
-    }
-
-    /// <summary> 수정 여부 강제 수정 </summary>
-    public void SetModifier(bool bModifier)
-    {
-        m_bModifier = bModifier;
-
-        // Clearing the flag never resets FreshData; only setting it does.
-        if (true == bModifier) {
-            this.FreshData = true;
-        }
-    }
-
-
-    #region Override function
-    /// <summary> Json 문자열 얻어오기 </summary>
     public override string ToString()
     {
-        JSONObject dicData = this.ToDictionary();
-
-        string stData = dicData.ToString();
-        // The dictionary is built only for this string, so it is disposed right after serialising.
-        dicData.Dispose();
-
-        return stData;
+        // The dictionary is disposed once it has been rendered, so it must not be reused after
+        // ToString.
+        var dic = ToDictionary();
+        var serializeData = dic.ToString();
+        dic.Dispose();
+        return serializeData;
     }
 
-    /// <summary> Json data </summary>
     public override JSONObject ToDictionary()
-    {		
-        JSONObject dicData = JSONDataStruct.MakeDictionary();
-        JSONObject dicEquipItemData = JSONDataStruct.MakeDictionary();
-        JSONArray listSkillTreeData = JSONDataStruct.MakeArray();
-        JSONArray listSkillData = JSONDataStruct.MakeArray();
+    {
+        var dicData = JSONDataStruct.MakeDictionary();
 
-        dicData["UUID"] = UUID;
-        // CharacterInfo must be set; a null character throws here rather than producing partial
-        // JSON.
-        dicData["CHARACTER_INFO"] = CharacterInfo.ToDictionary();
-        // Gear is written separately, keyed by item UUID, so Parse can rebuild it from the
-        // character's equip list.
-        foreach (ItemInstanceInfo itemInstance in CharacterInfo.ListItemInfo)
-        {
-            if (null != itemInstance)
-                dicEquipItemData.Add(itemInstance.UUID, itemInstance.ToDictionary());
-        }
-        dicData["EQUIP_ITEM_DIC"] = dicEquipItemData;
-        // Writes the backing lists directly, so both lists are saved regardless of IsMain.
-        foreach (SkillTreeInstance treeInstance in m_listSkillTreeInstance)
-        {
-            listSkillTreeData.Add(treeInstance.ToDictionary());
-        }
-        dicData["SKILL_TREE_LIST"] = listSkillTreeData;
-        foreach (SkillInstanceData skillInstance in m_listSkillInstance)
-        {
-            listSkillData.Add(skillInstance.ToDictionary());
-        }
-        dicData["SKILL_LIST"] = listSkillData;
+        dicData["USER_UUID"]             = UUID;
+        dicData["NICKNAME"]              = UserNickName;
+        dicData["GUILD_NAME"]            = GuildName;
+        dicData["TOTAL_BATTLE_COUNT"]    = TotalBattleCount;
+        dicData["WIN_COUNT"]             = WinCount;
+        dicData["LOSE_COUNT"]            = LoseCount;
+        dicData["RANKING"]               = Ranking;
+        dicData["RANKING_RATE"]          = RankingRate;
+        dicData["CURRENT_SEASON_PLAY"] = CurrentSeasonPlay;
+        dicData["PREV_SEASON_ARENA_SCORE"] = PrevSeasonArenaScore;
+        dicData["PREV_SEASON_RANKING"] = PrevSeasonRanking;
+        dicData["PREV_SEASON_RANKING_RATE"] = PrevSeasonRankingRate;
+        dicData["SEASON_REWARD_EXISTS"] = SeasonRewardExists;
+        dicData["LADDER_POINT"] = LadderPoint;
+        dicData["ARENA_SCORE"] = ArenaScore;
+        dicData["WINNING_STREAK_COUNT"] = WinningStreakCount;
+        dicData["LOSING_STREAK_COUNT"] = LosingStreakCount;
+        dicData["LAST_MODIFIED_TIME"] = LastModifiedTime;
 
         return dicData;
     }
 
-    /// <summary> Json 정보 파싱 </summary>
-    public override bool Parse(JSONObject dicData)
+    /// <param name="dicData"></param>
+    public override bool Parse(SimpleJSON.JSONObject dicData)
     {
         if (null == dicData)
-            return false;
-
-        object infoData = JSONDataStruct.GetDataObject(dicData, "CHARACTER_INFO");
-        object treeData = JSONDataStruct.GetDataObject(dicData, "SKILL_TREE_LIST");
-        object skillData = JSONDataStruct.GetDataObject(dicData, "SKILL_LIST");
-
-        JSONObject infoDic = infoData as JSONObject;
-        JSONArray treeList = treeData as JSONArray;
-        JSONArray skillList = skillData as JSONArray;
-
-        // All three sections are required; any one missing or of the wrong JSON type fails the
-        // whole parse with nothing assigned.
-        if (null == infoDic || null == treeList || null == skillList)
-            return false;
-
-        CharacterInstanceData characterInstanceData = CharacterInstanceData.ParseToInstance(infoDic);
-        if (null == characterInstanceData)
-            return false;
-
-        // UUID is set only after the character parses, so a failed parse leaves the previous UUID
-        // untouched.
-        UUID = JSONDataStruct.GetDataString(dicData, "UUID");
-
-        // 아이템 정보 파싱
-        object dicEquipItemData = JSONDataStruct.GetDataObject(dicData, "EQUIP_ITEM_DIC");
-        // The equip list inside CHARACTER_INFO holds item UUIDs; each is looked up in
-        // EQUIP_ITEM_DIC. Empty UUIDs and UUIDs with no matching entry are skipped.
-        object listItemRawData = JSONDataStruct.GetDataObject(infoDic, "EQUIP_ITEM_LIST");
-        JSONArray listItems = listItemRawData as JSONArray;
-        JSONObject dicItemData = dicEquipItemData as JSONObject;
-        if (null != listItems && null != dicItemData)
         {
-            for (int i = 0; i < listItems.Count; ++i)
-            {
-                string strEquipUUID = (string)listItems[i];
-
-                if (string.IsNullOrEmpty(strEquipUUID))
-                    continue;
-
-                object itemInstanceData = JSONDataStruct.GetDataObject(dicItemData, strEquipUUID);
-                JSONObject itemInstanceInfo = itemInstanceData as JSONObject;
-                if (null == itemInstanceInfo)
-                    continue;
-
-                ItemInstanceInfo equipItem = ItemInstanceInfo.ParseToInstance(itemInstanceInfo);
-
-                List<ItemInstanceInfo> listDisasterItem;
-                // Items displaced by equipping are returned in listDisasterItem and discarded
-                // here.
-                characterInstanceData.EquipItem(equipItem, out listDisasterItem);
-            }
+            return false;
         }
 
-        // Character is assigned only after its gear is equipped, so the stored character is
-        // already complete.
-        CharacterInfo = characterInstanceData;
-
-        // Both lists are rebuilt from scratch; entries that are not objects or fail to parse are
-        // dropped, not treated as errors.
-        m_listSkillTreeInstance.Clear();
-        for (int i = 0; i < treeList.Count; ++i)
-        {
-            JSONObject dicInfo = treeList[i].AsObject;
-            if (null == dicInfo)
-                continue;
-
-            SkillTreeInstance treeInstance = SkillTreeInstance.ParseToInstance(dicInfo);
-            if (null != treeInstance)
-                m_listSkillTreeInstance.Add(treeInstance);
-        }
-
-        m_listSkillInstance.Clear();
-        for (int i = 0; i < skillList.Count; ++i)
-        {
-            JSONObject dicInfo = skillList[i].AsObject;
-            if (null == dicInfo)
-                continue;
-
-            SkillInstanceData skillInstance = SkillInstanceData.ParseToInstance(dicInfo);
-            if (null != skillInstance)
-                m_listSkillInstance.Add(skillInstance);
-        }
+        // Keys must match those written by ToDictionary. The value for each missing key depends on
+        // what JSONDataStruct returns.
+        UUID = JSONDataStruct.GetDataString(dicData, "USER_UUID");
+        UserNickName = JSONDataStruct.GetDataString(dicData, "NICKNAME");
+        GuildName = JSONDataStruct.GetDataString(dicData, "GUILD_NAME");
+        TotalBattleCount = JSONDataStruct.GetDataInt(dicData, "TOTAL_BATTLE_COUNT");
+        WinCount = JSONDataStruct.GetDataInt(dicData, "WIN_COUNT");
+        LoseCount = JSONDataStruct.GetDataInt(dicData, "LOSE_COUNT");
+        Ranking = JSONDataStruct.GetDataInt(dicData, "RANKING");
+        // Each value goes through its property setter, so parsing marks the instance modified
+        // whenever a value differs from the current one.
+        RankingRate = JSONDataStruct.GetDataFloat(dicData, "RANKING_RATE");
+        CurrentSeasonPlay = JSONDataStruct.GetDataBool(dicData, "CURRENT_SEASON_PLAY");
+        PrevSeasonArenaScore = JSONDataStruct.GetDataFloat(dicData, "PREV_SEASON_ARENA_SCORE");
+        PrevSeasonRanking = JSONDataStruct.GetDataInt(dicData, "PREV_SEASON_RANKING");
+        PrevSeasonRankingRate = JSONDataStruct.GetDataFloat(dicData, "PREV_SEASON_RANKING_RATE");
+        SeasonRewardExists = JSONDataStruct.GetDataBool(dicData, "SEASON_REWARD_EXISTS");
+        LadderPoint = JSONDataStruct.GetDataFloat(dicData, "LADDER_POINT");
+        ArenaScore = JSONDataStruct.GetDataFloat(dicData, "ARENA_SCORE");
+        WinningStreakCount = JSONDataStruct.GetDataInt(dicData, "WINNING_STREAK_COUNT");
+        LosingStreakCount = JSONDataStruct.GetDataInt(dicData, "LOSING_STREAK_COUNT");
+        // LastModifiedTime is taken from the data, not from the clock.
+        LastModifiedTime = JSONDataStruct.GetDataLong(dicData, "LAST_MODIFIED_TIME");
 
         return true;
     }
 
-    /// <summary> Json 파싱 인스턴스 생성 </summary>
-    public static ArenaCharacterInstance ParseToInstance(string strData)
+    /// <param name="strData"></param>
+    public static ArenaInstance ParseToInstance(string strData) 
     {
+        // A null or empty string gives null instead of an empty instance.
         if (string.IsNullOrEmpty(strData))
+        {
             return null;
+        }
 
-        ArenaCharacterInstance instance = new ArenaCharacterInstance();
-        if (false == instance.Parse(strData))
+        var arenaInstance = new ArenaInstance();
+        if(false == arenaInstance.Parse(strData))
+        {
             return null;
+        }
 
-        return instance;
+        return arenaInstance;
     }
 
-    /// <summary> Json 파싱 인스턴스 생성 </summary>
-    public static ArenaCharacterInstance ParseToInstance(JSONObject dicData)
+    /// <param name="dicData"></param>
+    public static ArenaInstance ParseToInstance(JSONObject dicData) 
     {
         if (null == dicData)
             return null;
 
-        ArenaCharacterInstance instance = new ArenaCharacterInstance();
-        if (false == instance.Parse(dicData))
+        var arenaInstance = new ArenaInstance();
+
+        if (false == arenaInstance.Parse(dicData))
             return null;
 
-        return instance;
+        return arenaInstance;
     }
-    #endregion Override function
-    #endregion Function
+
+    #endregion
+
+    #region IComparable
+    /// <param name="other"></param>
+    public int CompareTo(ArenaInstance other)
+    {
+        // A null other counts as smaller, so nulls sort before every instance.
+        if (other == null)
+            return 1;
+
+        // Sorting is ascending by ArenaScore, so with List.Sort the lowest score comes first.
+        int nCompareResult = ArenaScore.CompareTo(other.ArenaScore);
+        if (nCompareResult == 0)
+        {
+            // 기존처럼 점수가 같다면??
+            // 랭킹으로 비교
+            return other.Ranking.CompareTo(Ranking);
+        }
+
+        return nCompareResult;
+    }
+
+    /// <summary>
+    /// A null entry and a Ranking of zero or below both count as unranked. Two unranked entries
+    /// compare equal, and an unranked entry sorts before any ranked one. Ranked entries sort by
+    /// ascending Ranking number.
+    /// </summary>
+    public static int CompareRanking(ArenaTeamInstance x, ArenaTeamInstance y)
+    {
+        // A Ranking of 0, which SetRankStatistics can set, is treated as unranked here as well.
+        if (x == null || 0 >= x.ArenaInfo.Ranking)
+        {
+            if (y == null || 0 >= y.ArenaInfo.Ranking)
+            {
+                return 0;
+            }
+            else
+            {
+                return -1;
+            }
+        }
+
+        if (y == null || 0 >= y.ArenaInfo.Ranking)
+        {
+            return 1;
+        }
+        else
+        {
+            return x.ArenaInfo.Ranking.CompareTo(y.ArenaInfo.Ranking);
+        }
+    }
+    #endregion
+
+    public void Clear()
+    {
+        UserNickName = string.Empty;
+        GuildName = string.Empty;
+        TotalBattleCount = 0;
+        WinCount = 0;
+        LoseCount = 0;
+        // -1 means unranked and a rate of 100 means bottom percentile, matching the field
+        // initialisers.
+        Ranking = -1;
+        RankingRate = 100;
+        CurrentSeasonPlay = false;
+        PrevSeasonArenaScore = 0;
+        PrevSeasonRanking = -1;
+        PrevSeasonRankingRate = 100;
+        SeasonRewardExists = false;
+        LadderPoint = 0;
+        ArenaScore = 0;
+        WinningStreakCount = 0;
+        LosingStreakCount = 0;
+        // Unlike the field initialiser, which uses the current time, Clear sets the timestamp to
+        // 0.
+        LastModifiedTime = 0;
+    }
+
+    /// <summary>
+    /// RepresentInfo is not part of Unity serialization. It is filled only by ParseRepresent.
+    /// </summary>
+    [System.NonSerialized]
+    private RepresentInstance m_representInfo = new RepresentInstance();
+
+    public RepresentInstance RepresentInfo
+    {
+        get { return m_representInfo; }
+    }
+
+    /// <param name="dicData"></param>
+    public static ArenaInstance ParseToInstanceRepresent(JSONObject dicData)
+    {
+        if (null == dicData)
+            return null;
+
+        var arenaInstance = new ArenaInstance();
+
+        if (false == arenaInstance.ParseRepresent(dicData))
+            return null;
+
+        return arenaInstance;
+    }
+
+    /// <summary>
+    /// 배틀 통계 정보 셋팅
+    /// </summary>
+    /// <param name="bWin">승리 여부</param>
+    public void SetBattleStatistics(bool bWin)
+    {
+        // Exactly one of WinCount and LoseCount grows per call, so TotalBattleCount stays their
+        // sum only if those setters are not used separately.
+        if (bWin)
+        {
+            IncreaseWinningStreakCount();
+
+            WinCount++;
+        }
+        else
+        {
+            IncreaseLosingStreakCount();
+
+            LoseCount++;
+        }
+
+        TotalBattleCount++;
+    }
+
+    /// <summary>
+    /// 연승 증가
+    /// </summary>
+    private void IncreaseWinningStreakCount()
+    {
+        // Both streaks are capped at MAX_SUCCESSIVE from the template data. A win clears the
+        // losing streak, and a loss clears the winning streak.
+        var maxCount = BaseManager<ArenaTemplateManager>.Instance.ArenaFactorData.MAX_SUCCESSIVE;
+
+        WinningStreakCount = Mathf.Min(WinningStreakCount + 1, maxCount);
+        LosingStreakCount = 0;
+    }
+
+    /// <summary>
+    /// 연패 증가
+    /// </summary>
+    private void IncreaseLosingStreakCount()
+    {
+        var maxCount = BaseManager<ArenaTemplateManager>.Instance.ArenaFactorData.MAX_SUCCESSIVE;
+
+        LosingStreakCount = Mathf.Min(LosingStreakCount + 1, maxCount);
+        WinningStreakCount = 0;
+    }
+
+    /// <summary>
+    /// 순위와 백분위 값 셋팅
+    /// </summary>
+    /// <param name="ranking"></param>
+    /// <param name="maxArenaUserCount"></param>
+    public void SetRankStatistics(int ranking, int maxArenaUserCount)
+    {
+        // A user count of zero or below leaves Ranking and RankingRate unchanged, which also
+        // avoids dividing by zero.
+        if (0 >= maxArenaUserCount)
+        {
+            return;
+        }
+
+        // Rank 0 is stored with a rate of 0 instead of going through the formula, which would give
+        // a negative percentile.
+        if(0 == ranking)
+        {
+            Ranking = 0;
+            RankingRate = 0;
+        }
+        else
+        {
+            Ranking = ranking;
+            // The percentile is the share of players ranked above this one. For example, rank 1 of
+            // 200 gives 0, and rank 51 of 200 gives (50 / 200) * 100 = 25.
+            RankingRate = ((float)(ranking - 1) / maxArenaUserCount) * 100f;
+        }
+    }
+
+    /// <summary>
+    /// 시즌 초기화
+    /// </summary>
+    public void ResetSeasonStatistics()
+    {
+        // Only a player who played this season has the season archived and the reward flag raised.
+        // Otherwise only the score is reset and the previous-season values are kept.
+        if (CurrentSeasonPlay)
+        {
+            // The previous-season fields must be written before ResetArenaScore, because it reads
+            // PrevSeasonArenaScore and PrevSeasonRanking to pick the grade.
+            PrevSeasonArenaScore = ArenaScore;
+            PrevSeasonRanking = Ranking;
+            PrevSeasonRankingRate = RankingRate;
+
+            Ranking = -1;
+            // TotalBattleCount is not cleared, so IsFirstUser stays false after a season reset.
+            LosingStreakCount = WinningStreakCount = LoseCount = WinCount = 0;
+            RankingRate = 100;
+
+            // This runs while CurrentSeasonPlay is still true, so a player who played keeps the
+            // grade earned. The flag is cleared only afterwards.
+            ResetArenaScore();
+
+            CurrentSeasonPlay = false;
+            SeasonRewardExists = true;
+        }
+        else
+        {
+            ResetArenaScore();
+        }
+        
+        // The timestamp is stamped even when ResetArenaScore returns early and leaves the score
+        // unchanged.
+        LastModifiedTime = System.DateTime.Now.Ticks;
+    }
+
+    /// <summary>
+    /// 아레나 스코어 리셋
+    /// </summary>
+    private void ResetArenaScore()
+    {
+        // With no ranking table or no row for the grade, ArenaScore is left as it was.
+        var arenaTable = BaseManager<ContentsTemplateManager>.Instance.GetArenaRankingData();
+        if (arenaTable == null)
+            return;
+
+        // The grade comes from the archived score and ranking, not from the current ArenaScore.
+        var nLevel = arenaTable.GetArenaGrade(PrevSeasonArenaScore, PrevSeasonRanking);
+        // A player who did not play this season drops one grade, never below 1. For example, grade
+        // 3 becomes 2 and grade 1 stays 1.
+        if (false == CurrentSeasonPlay)
+            nLevel = Mathf.Max(1, nLevel - 1);
+
+        var data = arenaTable.GetRankingDataInfo(nLevel);
+        if (data == null)
+            return;
+
+        ArenaScore = data.RESET_SCORE;
+    }
+
+    /// <param name="dicData"></param>
+    public bool ParseRepresent(JSONObject dicData)
+    {
+        if (false == Parse(dicData))
+        {
+            return false;
+        }
+
+        // The nested object is passed on even when the key is absent. RepresentInstance.Parse then
+        // receives whatever GetDataObject returned.
+        var elem = JSONDataStruct.GetDataObject(dicData, "REPRESENT_INFO") as JSONObject;
+
+        m_representInfo.Parse(elem);
+
+        return true;
+    }
+
+    public JSONObject ToDictionaryRepresent(RepresentInstance representInfo)
+    {
+        var dicData = ToDictionary();
+        // With a null representInfo the output equals ToDictionary, so ParseRepresent on it relies
+        // on how RepresentInstance handles a missing key.
+        if (representInfo != null)
+        {
+            dicData["REPRESENT_INFO"] = representInfo.ToDictionary();
+        }
+
+        return dicData;
+    }
 }
