@@ -98,8 +98,7 @@ public class VirtualFriendManager : BaseObject
 		{
 			// When TimeCheck reports a change, the manager is queued for both saving and update
 			// notification.
-			bool flag = value.TimeCheck();
-			if (flag)
+			if (value.TimeCheck())
 			{
 				_AddModifierManager(value);
 				_AddUpdateManager(value);
@@ -168,43 +167,42 @@ public class VirtualFriendManager : BaseObject
 			return ePacketResult.PACKET_RESULT_FRIEND_UNKNOWN_TARGET;
 		}
 		int count = m_listNickName.Count;
-		int rECOMMENDED_FRIEND_LIST_LIMIT = FriendSettings.RECOMMENDED_FRIEND_LIST_LIMIT;
+		int pickCount = FriendSettings.RECOMMENDED_FRIEND_LIST_LIMIT;
 		int friendCount = gameFriendManager.GetFriendCount(eFriendInstanceType.NONE);
 		// Pool size minus the owner's friends and requests, minus one for the owner. This bounds
 		// how many picks are possible; for example, 30 names and 9 links allow at most 20.
-		int num = count - friendCount;
-		num--;
-		if (num < rECOMMENDED_FRIEND_LIST_LIMIT)
+		int maxPicks = count - friendCount;
+		maxPicks--;
+		if (maxPicks < pickCount)
 		{
-			rECOMMENDED_FRIEND_LIST_LIMIT = num;
+			pickCount = maxPicks;
 		}
 		// At most 50 random draws, so the loop always ends even when skips leave fewer picks than
 		// requested.
-		int num2 = 50;
-		while (rECOMMENDED_FRIEND_LIST_LIMIT > 0 && num2 > 0)
+		int drawsLeft = 50;
+		while (pickCount > 0 && drawsLeft > 0)
 		{
-			num2--;
+			drawsLeft--;
 			int index = Random.Range(0, count);
-			string text = m_listNickName[index];
-			if (gameFriendManager.OWNER_NICK_NAME == text)
+			string nickName = m_listNickName[index];
+			if (gameFriendManager.OWNER_NICK_NAME == nickName)
 			{
 				continue;
 			}
-			bool flag = gameFriendManager.HasFriendData(text);
-			if (flag)
+			if (gameFriendManager.HasFriendData(nickName))
 			{
 				continue;
 			}
 			// With a null list, picks are counted but not recorded and not checked for duplicates.
 			if (listRecommend != null)
 			{
-				if (listRecommend.Contains(text))
+				if (listRecommend.Contains(nickName))
 				{
 					continue;
 				}
-				listRecommend.Add(text);
+				listRecommend.Add(nickName);
 			}
-			rECOMMENDED_FRIEND_LIST_LIMIT--;
+			pickCount--;
 		}
 		return ePacketResult.PACKET_RESULT_SUCCESSED;
 	}
@@ -224,33 +222,32 @@ public class VirtualFriendManager : BaseObject
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_UNKNOWN_TARGET;
 		}
-		FriendInstanceData friendData2 = targetManager.GetFriendData(strOwnerNickName);
-		if (friendData2 == null || friendData2.FRIEND_INSTANCE_TYPE != eFriendInstanceType.SEND_REQUEST)
+		FriendInstanceData targetFriendData = targetManager.GetFriendData(strOwnerNickName);
+		if (targetFriendData == null || targetFriendData.FRIEND_INSTANCE_TYPE != eFriendInstanceType.SEND_REQUEST)
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_UNKNOWN_TARGET;
 		}
-		bool flag = ownerManager.CheckDailyRequestAcceptable();
-		if (!flag)
+		if (!ownerManager.CheckDailyRequestAcceptable())
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_REGIST_DAILY_LIMIT;
 		}
-		int num = ownerManager.GetFriendCount(eFriendInstanceType.FRIEND);
-		if (num >= FriendSettings.FRIEND_LIST_LIMIT)
+		int ownerFriendCount = ownerManager.GetFriendCount(eFriendInstanceType.FRIEND);
+		if (ownerFriendCount >= FriendSettings.FRIEND_LIST_LIMIT)
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_REGISTED_LIST_FULL;
 		}
-		int num2 = targetManager.GetFriendCount(eFriendInstanceType.FRIEND);
-		if (num2 >= FriendSettings.FRIEND_LIST_LIMIT)
+		int targetFriendCount = targetManager.GetFriendCount(eFriendInstanceType.FRIEND);
+		if (targetFriendCount >= FriendSettings.FRIEND_LIST_LIMIT)
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_TARGET_LIST_FULL;
 		}
 		// The validity time is set to today's midnight tick in local time, the same for both
 		// sides.
-		long num3 = System.DateTime.Now.Date.Ticks;
+		long validTime = System.DateTime.Now.Date.Ticks;
 		friendData.FRIEND_INSTANCE_TYPE = eFriendInstanceType.FRIEND;
-		friendData.VALID_TIME = num3;
-		friendData2.FRIEND_INSTANCE_TYPE = eFriendInstanceType.FRIEND;
-		friendData2.VALID_TIME = num3;
+		friendData.VALID_TIME = validTime;
+		targetFriendData.FRIEND_INSTANCE_TYPE = eFriendInstanceType.FRIEND;
+		targetFriendData.VALID_TIME = validTime;
 		// Only the owner's daily accept count increases; the target's does not.
 		ownerManager.DAILY_ACCEPT_REQUEST_COUNT++;
 		_AddModifierManager(ownerManager);
@@ -266,13 +263,12 @@ public class VirtualFriendManager : BaseObject
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_UNKNOWN_TARGET;
 		}
-		bool flag = ownerManager.CheckDailyRequestAcceptable();
-		if (!flag)
+		if (!ownerManager.CheckDailyRequestAcceptable())
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_REGIST_DAILY_LIMIT;
 		}
-		int num = ownerManager.GetFriendCount(eFriendInstanceType.FRIEND);
-		if (num >= FriendSettings.FRIEND_LIST_LIMIT)
+		int ownerFriendCount = ownerManager.GetFriendCount(eFriendInstanceType.FRIEND);
+		if (ownerFriendCount >= FriendSettings.FRIEND_LIST_LIMIT)
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_REGISTED_LIST_FULL;
 		}
@@ -281,20 +277,19 @@ public class VirtualFriendManager : BaseObject
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_NOT_EXISTS_RECEIVED_REQUEST;
 		}
-		long num2 = System.DateTime.Now.Date.Ticks;
+		long validTime = System.DateTime.Now.Date.Ticks;
 		listTargetManager = new List<FriendInstanceManager>();
 		// The friend limit and daily limit are checked again on every entry, because each
 		// acceptance raises both counts. Requesters whose lists are full are skipped and stay
 		// pending.
 		for (int i = 0; i < friendDataList.Count; i++)
 		{
-			int num3 = ownerManager.GetFriendCount(eFriendInstanceType.FRIEND);
-			if (num3 >= FriendSettings.FRIEND_LIST_LIMIT)
+			int friendCount = ownerManager.GetFriendCount(eFriendInstanceType.FRIEND);
+			if (friendCount >= FriendSettings.FRIEND_LIST_LIMIT)
 			{
 				break;
 			}
-			flag = ownerManager.CheckDailyRequestAcceptable();
-			if (!flag)
+			if (!ownerManager.CheckDailyRequestAcceptable())
 			{
 				break;
 			}
@@ -308,17 +303,17 @@ public class VirtualFriendManager : BaseObject
 			{
 				continue;
 			}
-			int num4 = gameFriendManager.GetFriendCount(eFriendInstanceType.FRIEND);
-			if (num4 >= FriendSettings.FRIEND_LIST_LIMIT)
+			int requesterFriendCount = gameFriendManager.GetFriendCount(eFriendInstanceType.FRIEND);
+			if (requesterFriendCount >= FriendSettings.FRIEND_LIST_LIMIT)
 			{
 				continue;
 			}
 			friendInstanceData.FRIEND_INSTANCE_TYPE = eFriendInstanceType.FRIEND;
-			friendInstanceData.VALID_TIME = num2;
+			friendInstanceData.VALID_TIME = validTime;
 			// The requester is assumed to hold the matching sent entry; a null here would throw.
 			FriendInstanceData friendData = gameFriendManager.GetFriendData(strOwnerNickName);
 			friendData.FRIEND_INSTANCE_TYPE = eFriendInstanceType.FRIEND;
-			friendData.VALID_TIME = num2;
+			friendData.VALID_TIME = validTime;
 			ownerManager.DAILY_ACCEPT_REQUEST_COUNT++;
 			_AddModifierManager(gameFriendManager);
 			listTargetManager.Add(gameFriendManager);
@@ -335,8 +330,8 @@ public class VirtualFriendManager : BaseObject
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_UNKNOWN_TARGET;
 		}
-		int num = ownerManager.GetFriendCount(eFriendInstanceType.FRIEND);
-		if (num >= FriendSettings.FRIEND_LIST_LIMIT)
+		int ownerFriendCount = ownerManager.GetFriendCount(eFriendInstanceType.FRIEND);
+		if (ownerFriendCount >= FriendSettings.FRIEND_LIST_LIMIT)
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_REGISTED_LIST_FULL;
 		}
@@ -346,8 +341,7 @@ public class VirtualFriendManager : BaseObject
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_SEND_REQUEST_DAILY_LIMIT;
 		}
-		bool flag = ownerManager.CheckRequestSendable();
-		if (!flag)
+		if (!ownerManager.CheckRequestSendable())
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_SEND_REQUEST_DAILY_LIMIT;
 		}
@@ -358,18 +352,18 @@ public class VirtualFriendManager : BaseObject
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_ALREADY_EXIST_REQUEST;
 		}
-		FriendInstanceData friendData2 = targetManager.GetFriendData(strOwnerNickName);
-		if (friendData2 != null)
+		FriendInstanceData targetFriendData = targetManager.GetFriendData(strOwnerNickName);
+		if (targetFriendData != null)
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_ALREADY_EXIST_REQUEST;
 		}
-		int num2 = targetManager.GetFriendCount(eFriendInstanceType.FRIEND);
-		if (num2 >= FriendSettings.FRIEND_LIST_LIMIT)
+		int targetFriendCount = targetManager.GetFriendCount(eFriendInstanceType.FRIEND);
+		if (targetFriendCount >= FriendSettings.FRIEND_LIST_LIMIT)
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_TARGET_LIST_FULL;
 		}
-		int num3 = targetManager.GetFriendCount(eFriendInstanceType.RECV_REQUEST);
-		if (num3 >= FriendSettings.FRIEND_RECEIVE_LIST_LIMIT)
+		int targetRecvCount = targetManager.GetFriendCount(eFriendInstanceType.RECV_REQUEST);
+		if (targetRecvCount >= FriendSettings.FRIEND_RECEIVE_LIST_LIMIT)
 		{
 			return ePacketResult.PACKET_RESULT_FRIEND_TARGET_LIST_FULL;
 		}
