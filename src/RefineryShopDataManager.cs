@@ -23,31 +23,26 @@ public class RefineryShopDataManager : BaseManager<RefineryShopDataManager>
 	/// </summary>
 	private void _LoadJsonToFile(JSONNode root)
 	{
-		JSONObject jSONObject = root as JSONObject;
-		bool flag = jSONObject == null;
-		if (!flag)
+		JSONObject rootObject = root as JSONObject;
+		if (rootObject != null)
 		{
-			foreach (KeyValuePair<string, JSONNode> item in jSONObject)
+			foreach (KeyValuePair<string, JSONNode> item in rootObject)
 			{
-				flag = item.Value == null;
-				if (!flag)
+				if (item.Value != null)
 				{
 					// "F" formats the enum as its name, so the JSON key must match the member name
 					// exactly.
-					flag = item.Key == ((Enum)eRefineryShopType.REFINERY_SHOP_SOUL_STONE).ToString("F");
-					if (flag)
+					if (item.Key == eRefineryShopType.REFINERY_SHOP_SOUL_STONE.ToString("F"))
 					{
 						_LoadRefineryShopSoulStoneData(item.Value);
 						continue;
 					}
-					flag = item.Key == ((Enum)eRefineryShopType.REFINERY_SHOP_COMPLEX).ToString("F");
-					if (flag)
+					if (item.Key == eRefineryShopType.REFINERY_SHOP_COMPLEX.ToString("F"))
 					{
 						_LoadRefineryShopComplexData(item.Value);
 						continue;
 					}
-					flag = item.Key == ((Enum)eRefineryShopType.REFINERY_SETTING_DATA).ToString("F");
-					if (flag)
+					if (item.Key == eRefineryShopType.REFINERY_SETTING_DATA.ToString("F"))
 					{
 						_LoadSettingData(item.Value);
 					}
@@ -58,8 +53,7 @@ public class RefineryShopDataManager : BaseManager<RefineryShopDataManager>
 
 	private void _LoadRefineryShopSoulStoneData(JSONNode nodeData)
 	{
-		bool flag = nodeData == null;
-		if (!flag)
+		if (nodeData != null)
 		{
 			m_RefineryShopSoulStoneData.nRefineryMinRank = JSONDataStruct.GetDataInt(nodeData, "REFINERY_MIN_RANK");
 			m_RefineryShopSoulStoneData.nViewMinRank = JSONDataStruct.GetDataInt(nodeData, "VIEW_MIN_RANK");
@@ -73,17 +67,14 @@ public class RefineryShopDataManager : BaseManager<RefineryShopDataManager>
 	/// </summary>
 	private void _LoadRefineryShopComplexData(JSONNode nodeData)
 	{
-		bool flag = nodeData == null;
-		if (!flag)
+		if (nodeData != null)
 		{
-			JSONArray jSONArray = nodeData as JSONArray;
-			flag = jSONArray == null;
-			if (!flag)
+			JSONArray itemArray = nodeData as JSONArray;
+			if (itemArray != null)
 			{
-				foreach (JSONNode item in jSONArray)
+				foreach (JSONNode item in itemArray)
 				{
-					flag = item == null;
-					if (!flag)
+					if (item != null)
 					{
 						stRefineryShopComplexData value = default(stRefineryShopComplexData);
 						value.nBaseItemId = JSONDataStruct.GetDataInt(item, "BASE_ITEM_ID");
@@ -91,31 +82,29 @@ public class RefineryShopDataManager : BaseManager<RefineryShopDataManager>
 						value.strDisassembleRefineryKey = JSONDataStruct.GetDataString(item, "DISASSEMBLE_REFINERY_KEY");
 						value.strCombinationRefineryKey = JSONDataStruct.GetDataString(item, "COMBINATION_REFINERY_KEY");
 						value.nSortOrder = JSONDataStruct.GetDataInt(item, "SORT_ORDER");
-						List<stRefineryShopComplexData> value2 = null;
-						flag = !m_dicComplexShopData.ContainsKey(value.eTabType);
-						if (flag)
+						List<stRefineryShopComplexData> tabList = null;
+						if (!m_dicComplexShopData.ContainsKey(value.eTabType))
 						{
-							value2 = new List<stRefineryShopComplexData>();
+							tabList = new List<stRefineryShopComplexData>();
 						}
 						else
 						{
-							value2 = m_dicComplexShopData[value.eTabType];
+							tabList = m_dicComplexShopData[value.eTabType];
 						}
-						value2.Add(value);
+						tabList.Add(value);
 						// Writing back is needed for a new list; for an existing one it stores the
 						// same reference again.
-						m_dicComplexShopData[value.eTabType] = value2;
+						m_dicComplexShopData[value.eTabType] = tabList;
 					}
 				}
 				// Sorting runs after every entry is added, so the order does not depend on where
 				// entries sit in the JSON array.
-				using (Dictionary<eRefineryComplexTabType, List<stRefineryShopComplexData>>.Enumerator enumerator2 = m_dicComplexShopData.GetEnumerator())
+				using (Dictionary<eRefineryComplexTabType, List<stRefineryShopComplexData>>.Enumerator enumerator = m_dicComplexShopData.GetEnumerator())
 				{
-					while (enumerator2.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						KeyValuePair<eRefineryComplexTabType, List<stRefineryShopComplexData>> current = enumerator2.Current;
-						flag = current.Value == null;
-						if (!flag)
+						KeyValuePair<eRefineryComplexTabType, List<stRefineryShopComplexData>> current = enumerator.Current;
+						if (current.Value != null)
 						{
 							current.Value.Sort(ComplexDataSort);
 						}
@@ -133,30 +122,26 @@ public class RefineryShopDataManager : BaseManager<RefineryShopDataManager>
 	/// </summary>
 	private int ComplexDataSort(stRefineryShopComplexData data1, stRefineryShopComplexData data2)
 	{
-		bool flag = data1.nSortOrder == data2.nSortOrder;
 		int result;
-		if (flag)
+		if (data1.nSortOrder == data2.nSortOrder)
 		{
 			result = 0;
 		}
 		else
 		{
-			flag = data1.nBaseItemId == 0;
-			if (flag)
+			if (data1.nBaseItemId == 0)
 			{
 				result = 1;
 			}
 			else
 			{
-				flag = data2.nBaseItemId == 0;
-				if (flag)
+				if (data2.nBaseItemId == 0)
 				{
 					result = -1;
 				}
 				else
 				{
-					flag = data1.nSortOrder > data2.nSortOrder;
-					if (flag)
+					if (data1.nSortOrder > data2.nSortOrder)
 					{
 						result = 1;
 					}
@@ -172,8 +157,7 @@ public class RefineryShopDataManager : BaseManager<RefineryShopDataManager>
 
 	private void _LoadSettingData(JSONNode nodeData)
 	{
-		bool flag = nodeData == null;
-		if (!flag)
+		if (nodeData != null)
 		{
 			m_SettingData.strRefineryTryPopupTitle = JSONDataStruct.GetDataString(nodeData, "REFINERY_TRY_POPUP_TITLE");
 			m_SettingData.strRefineryTryPopupMessage = JSONDataStruct.GetDataString(nodeData, "REFINERY_TRY_POPUP_MESSAGE");
@@ -198,7 +182,6 @@ public class RefineryShopDataManager : BaseManager<RefineryShopDataManager>
 	/// </summary>
 	public List<stRefineryShopComplexData> GetComplexDataList(eRefineryComplexTabType tabType)
 	{
-		bool flag = !m_dicComplexShopData.ContainsKey(tabType);
-		return (!flag) ? m_dicComplexShopData[tabType] : null;
+		return m_dicComplexShopData.ContainsKey(tabType) ? m_dicComplexShopData[tabType] : null;
 	}
 }
