@@ -20,23 +20,18 @@ public class RefinerySoulStone_MasterList : BaseMasterList_EventHandler
 	{
 		m_listMasterInstaceData.Clear();
 		List<CharacterInstanceData> subCharacterList = BaseManager<UserManager>.Instance.GetSelf().Character_Instance.GetSubCharacterList(false);
-		bool flag = subCharacterList == null;
-		if (!flag)
+		if (subCharacterList != null)
 		{
 			for (int i = 0; i < subCharacterList.Count; i++)
 			{
 				CharacterInstanceData characterInstanceData = subCharacterList[i];
-				bool flag2 = characterInstanceData == null;
-				if (!flag2)
+				if (characterInstanceData != null)
 				{
-					flag2 = characterInstanceData.CharacterTemplate.GetInteger(eCharacterTemplateDataType.TYPE_CATEGORY) == 3;
-					if (!flag2)
+					if (characterInstanceData.CharacterTemplate.GetInteger(eCharacterTemplateDataType.TYPE_CATEGORY) != 3)
 					{
-						flag2 = characterInstanceData.Rank < BaseManager<RefineryShopDataManager>.Instance.GetRefineryShopSoulStoneData().nViewMinRank;
-						if (!flag2)
+						if (characterInstanceData.Rank >= BaseManager<RefineryShopDataManager>.Instance.GetRefineryShopSoulStoneData().nViewMinRank)
 						{
-							bool flag3 = characterInstanceData.FACTOR_TABLE != null;
-							if (flag3)
+							if (characterInstanceData.FACTOR_TABLE != null)
 							{
 								characterInstanceData.FACTOR_TABLE.SetSubCharacterViewPassiveGrowTemplate(characterInstanceData);
 							}
@@ -61,15 +56,12 @@ public class RefinerySoulStone_MasterList : BaseMasterList_EventHandler
 	/// </summary>
 	protected override void _Refresh()
 	{
-		bool flag = m_Grid == null || m_MasterGridItem == null;
-		if (!flag)
+		if (m_Grid != null && m_MasterGridItem != null)
 		{
 			GetMasterList();
-			bool flag2 = m_listMasterInstaceData == null;
-			if (!flag2)
+			if (m_listMasterInstaceData != null)
 			{
-				flag2 = m_SortTitleLabel != null;
-				if (flag2)
+				if (m_SortTitleLabel != null)
 				{
 					m_SortTitleLabel.text = BaseManager<StringTable>.Instance.GetString(BaseManager<GameSetting>.Instance.GetMasterSortListInfo(m_eSortType.ToString(), eMasterSortList.SORT_STRING));
 				}
@@ -78,46 +70,41 @@ public class RefinerySoulStone_MasterList : BaseMasterList_EventHandler
 				m_listMasterInstaceData.Sort(_SortComparer);
 				// Keeps the first created grid item so it can be auto-selected after layout. With
 				// an empty list it stays null, and OnClickGridItem then does nothing.
-				DeckSetting_MasterGridItem_EventHandler deckSetting_MasterGridItem_EventHandler = null;
+				DeckSetting_MasterGridItem_EventHandler firstGridItem = null;
 				for (int i = 0; i < m_listMasterInstaceData.Count; i++)
 				{
-					UnityEngine.GameObject gameObject = NGUITools.AddChild(m_Grid.SelfObject, m_MasterGridItem);
-					bool flag3 = gameObject != null;
-					if (flag3)
+					UnityEngine.GameObject itemObject = NGUITools.AddChild(m_Grid.SelfObject, m_MasterGridItem);
+					if (itemObject != null)
 					{
-						DeckSetting_MasterGridItem_EventHandler componentInChildren = gameObject.GetComponentInChildren<DeckSetting_MasterGridItem_EventHandler>();
-						flag3 = componentInChildren != null;
-						if (flag3)
+						DeckSetting_MasterGridItem_EventHandler gridItem = itemObject.GetComponentInChildren<DeckSetting_MasterGridItem_EventHandler>();
+						if (gridItem != null)
 						{
-							bool flag4 = deckSetting_MasterGridItem_EventHandler == null;
-							if (flag4)
+							if (firstGridItem == null)
 							{
-								deckSetting_MasterGridItem_EventHandler = componentInChildren;
+								firstGridItem = gridItem;
 							}
 							// Camp info is ignored because this list is not a deck setup.
-							componentInChildren.CampIndex = m_eCampIndex;
-							componentInChildren.IGNORE_CAMP_INFO = true;
-							componentInChildren.PARENT_MASTER_LIST = this;
-							componentInChildren.CHARACTER_INSTANCE_DATA = m_listMasterInstaceData[i];
-							componentInChildren.SetEventFunc(OnClickGridItem);
+							gridItem.CampIndex = m_eCampIndex;
+							gridItem.IGNORE_CAMP_INFO = true;
+							gridItem.PARENT_MASTER_LIST = this;
+							gridItem.CHARACTER_INSTANCE_DATA = m_listMasterInstaceData[i];
+							gridItem.SetEventFunc(OnClickGridItem);
 						}
-						m_Grid.PushBack(gameObject);
+						m_Grid.PushBack(itemObject);
 					}
 				}
 				m_Grid.Reposition();
 				m_Grid.ResetDragAmount();
-				OnClickGridItem(deckSetting_MasterGridItem_EventHandler);
+				OnClickGridItem(firstGridItem);
 			}
 		}
 	}
 
 	public override void OnClickGridItem(DeckSetting_MasterGridItem_EventHandler ClickItem)
 	{
-		bool flag = ClickItem == null;
-		if (!flag)
+		if (ClickItem != null)
 		{
-			bool flag2 = m_Parent == null;
-			if (!flag2)
+			if (m_Parent != null)
 			{
 				m_Parent.SelectMaster(ClickItem);
 			}

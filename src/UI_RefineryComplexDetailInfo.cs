@@ -51,8 +51,7 @@ public class UI_RefineryComplexDetailInfo : CacheObject
 	{
 		get
 		{
-			bool flag = m_Parent == null;
-			if (flag)
+			if (m_Parent == null)
 			{
 				m_Parent = SelfObject.GetComponentInParent<UI_RefineryComplexPage>();
 			}
@@ -75,8 +74,7 @@ public class UI_RefineryComplexDetailInfo : CacheObject
 	/// </summary>
 	public void SetData(string strRefineryKey)
 	{
-		bool flag = string.IsNullOrEmpty(strRefineryKey);
-		if (flag)
+		if (string.IsNullOrEmpty(strRefineryKey))
 		{
 			m_RefineryTemplate = null;
 			SetData(m_RefineryTemplate);
@@ -95,57 +93,48 @@ public class UI_RefineryComplexDetailInfo : CacheObject
 
 	public void Refresh()
 	{
-		bool flag = m_RefineryTemplate == null;
-		if (flag)
+		if (m_RefineryTemplate == null)
 		{
 			ShowRefineryInfo(false);
 		}
 		else
 		{
 			ShowRefineryInfo(true);
-			bool flag2 = m_RequireItem != null;
-			if (flag2)
+			if (m_RequireItem != null)
 			{
 				// The require item is shown by REQUIRE_ITEM_ID only, even for group-based recipes.
 				m_RequireItem.SetData(m_RefineryTemplate.REQUIRE_ITEM_ID, false);
 				m_RequireItem.SetCount(true, BaseManager<UserManager>.Instance.GetSelf().Item_Instance.GetItemCount(m_RefineryTemplate.REQUIRE_ITEM_ID));
 			}
-			flag2 = m_RequireCountLabel != null;
-			if (flag2)
+			if (m_RequireCountLabel != null)
 			{
 				m_RequireCountLabel.text = string.Format("x{0}", m_RefineryTemplate.REQUIRE_ITEM_COUNT.ToString("#,##0"));
 			}
-			flag2 = m_ExtractionItem != null;
-			if (flag2)
+			if (m_ExtractionItem != null)
 			{
 				m_ExtractionItem.SetData(m_RefineryTemplate.EXTRACTION_ITEM_ID, false);
 				m_ExtractionItem.SetCount(true, BaseManager<UserManager>.Instance.GetSelf().Item_Instance.GetItemCount(m_RefineryTemplate.EXTRACTION_ITEM_ID));
 			}
-			flag2 = m_ExtractionCountLabel != null;
-			if (flag2)
+			if (m_ExtractionCountLabel != null)
 			{
 				m_ExtractionCountLabel.text = string.Format("x{0}", m_RefineryTemplate.EXTRACTION_ITEM_COUNT.ToString("#,##0"));
 			}
-			bool flag3 = !m_RefineryTemplate.HasCost();
-			if (flag3)
+			if (!m_RefineryTemplate.HasCost())
 			{
 				ShowCostInfo(false);
 			}
 			else
 			{
 				ShowCostInfo(true);
-				flag2 = m_CostItemIcon != null;
-				if (flag2)
+				if (m_CostItemIcon != null)
 				{
 					m_CostItemIcon.spriteName = BaseManager<ItemManager>.Instance.GetItemInfo(m_RefineryTemplate.COST_ITEM_ID, eItemInfoDataType.ICON);
 				}
-				flag2 = m_CostCountLabel != null;
-				if (flag2)
+				if (m_CostCountLabel != null)
 				{
 					m_CostCountLabel.text = string.Format("x{0}", m_RefineryTemplate.COST_COUNT.ToString("#,##0"));
 				}
-				flag2 = m_WealthColorEnable != null;
-				if (flag2)
+				if (m_WealthColorEnable != null)
 				{
 					// Colors the cost according to whether the player holds enough of the cost
 					// item.
@@ -158,13 +147,11 @@ public class UI_RefineryComplexDetailInfo : CacheObject
 
 	private void ShowRefineryInfo(bool bShow)
 	{
-		bool flag = m_NoneRefineryObject != null;
-		if (flag)
+		if (m_NoneRefineryObject != null)
 		{
 			m_NoneRefineryObject.SetActive(!bShow);
 		}
-		flag = m_RefineryInfoObject != null;
-		if (flag)
+		if (m_RefineryInfoObject != null)
 		{
 			m_RefineryInfoObject.SetActive(bShow);
 		}
@@ -172,13 +159,11 @@ public class UI_RefineryComplexDetailInfo : CacheObject
 
 	private void ShowCostInfo(bool bShow)
 	{
-		bool flag = m_CostInfoObject != null;
-		if (flag)
+		if (m_CostInfoObject != null)
 		{
 			m_CostInfoObject.SetActive(bShow);
 		}
-		flag = m_NoneCostObject != null;
-		if (flag)
+		if (m_NoneCostObject != null)
 		{
 			m_NoneCostObject.SetActive(!bShow);
 		}
@@ -222,11 +207,9 @@ public class UI_RefineryComplexDetailInfo : CacheObject
 	private void OnReciveRefinery(object dicBody)
 	{
 		ePacketResult lastPacketResult = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.LastPacketResult;
-		bool flag = lastPacketResult != 0;
-		if (!flag)
+		if (lastPacketResult == 0)
 		{
-			bool flag2 = PARENT != null;
-			if (flag2)
+			if (PARENT != null)
 			{
 				PARENT.UpdateCurrentSelectSell();
 			}
@@ -241,8 +224,7 @@ public class UI_RefineryComplexDetailInfo : CacheObject
 	{
 		System.Collections.Generic.List<ItemInstanceInfo> list = new System.Collections.Generic.List<ItemInstanceInfo>();
 		ItemInstanceInfo itemInstanceInfo = BaseManager<ItemManager>.Instance.CreateItem(m_RefineryTemplate.EXTRACTION_ITEM_ID, true);
-		bool flag = itemInstanceInfo == null;
-		if (!flag)
+		if (itemInstanceInfo != null)
 		{
 			itemInstanceInfo.Count = m_RefineryTemplate.EXTRACTION_ITEM_COUNT;
 			list.Add(itemInstanceInfo);
