@@ -53,16 +53,16 @@ public class RefineryComplexGridSellData : IReuseCellData
 	/// </summary>
 	public bool HasValue()
 	{
-		int num;
+		bool hasValue;
 		if (m_RefineryShopComplexData.HasValue)
 		{
-			num = (m_RefineryShopComplexData.HasValue ? 1 : 0);
+			hasValue = m_RefineryShopComplexData.HasValue;
 		}
 		else
 		{
-			num = 0;
+			hasValue = false;
 		}
-		return (byte)num != 0;
+		return hasValue;
 	}
 
 	/// <summary>
@@ -80,8 +80,7 @@ public class RefineryComplexGridSellData : IReuseCellData
 
 	public stRefineryShopComplexData? GetData()
 	{
-		bool flag = !HasValue();
-		return (!flag) ? m_RefineryShopComplexData : null;
+		return HasValue() ? m_RefineryShopComplexData : null;
 	}
 }
 
@@ -115,11 +114,9 @@ public class RefineryComplexGridSell : UIReuseScrollViewCell
 	public override void UpdateData(IReuseCellData CellData)
 	{
 		RefineryComplexGridSellData refineryComplexGridSellData = CellData as RefineryComplexGridSellData;
-		bool flag = refineryComplexGridSellData == null;
-		if (!flag)
+		if (refineryComplexGridSellData != null)
 		{
-			flag = !refineryComplexGridSellData.HasValue();
-			if (!flag)
+			if (refineryComplexGridSellData.HasValue())
 			{
 				m_ShopComplexData = refineryComplexGridSellData.GetData().Value;
 				m_Parnet = refineryComplexGridSellData.PARENT;
@@ -133,25 +130,20 @@ public class RefineryComplexGridSell : UIReuseScrollViewCell
 	public override void Refresh()
 	{
 		// A zero base item id leaves the cell showing whatever it held before.
-		bool flag = m_ShopComplexData.nBaseItemId == 0;
-		if (!flag)
+		if (m_ShopComplexData.nBaseItemId != 0)
 		{
 			BaseItemTemplate itemTemplate = BaseManager<ItemManager>.Instance.GetItemTemplate(m_ShopComplexData.nBaseItemId);
-			flag = itemTemplate == null;
-			if (!flag)
+			if (itemTemplate != null)
 			{
-				bool flag2 = m_ItemGrid != null;
-				if (flag2)
+				if (m_ItemGrid != null)
 				{
 					m_ItemGrid.SetData(itemTemplate, false);
 				}
-				flag2 = m_ItemName != null;
-				if (flag2)
+				if (m_ItemName != null)
 				{
 					m_ItemName.text = BaseManager<StringTable>.Instance.GetString(BaseManager<ItemManager>.Instance.GetItemInfo(itemTemplate, eItemInfoDataType.NAME));
 				}
-				flag2 = m_ItemCount != null;
-				if (flag2)
+				if (m_ItemCount != null)
 				{
 					// "#,##0" shows digit grouping, for example 12345 as "12,345".
 					m_ItemCount.text = BaseManager<UserManager>.Instance.GetSelf().Item_Instance.GetItemCount(itemTemplate).ToString("#,##0");
@@ -162,8 +154,7 @@ public class RefineryComplexGridSell : UIReuseScrollViewCell
 
 	public void OnClickGrid()
 	{
-		bool flag = m_onClickFunc != null;
-		if (flag)
+		if (m_onClickFunc != null)
 		{
 			// Passes the cell index so the page can remember the selection.
 			m_onClickFunc(m_ShopComplexData, Index);

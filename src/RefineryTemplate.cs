@@ -47,8 +47,7 @@ public class RefineryTemplate
 	/// </summary>
 	public RefineryTemplate(string strKey, JSONNode nodeData)
 	{
-		bool flag = nodeData == null;
-		if (!flag)
+		if (nodeData != null)
 		{
 			m_strKey = strKey;
 			m_nExtractionItemID = JSONDataStruct.GetDataInt(nodeData, eRefineryTemplateProperty.EXTRACTION_ITEM_ID);
@@ -69,23 +68,20 @@ public class RefineryTemplate
 	/// </summary>
 	public bool IsInvalidData()
 	{
-		bool flag = m_nExtractionItemID == 0 || m_nExtractionItemCount == 0;
-		if (flag)
+		if (m_nExtractionItemID == 0 || m_nExtractionItemCount == 0)
 		{
 			return false;
 		}
 		switch (m_eRequireItemType)
 		{
 		case eRefineryRequireItemType.E_ITEM_ID:
-			flag = m_nRequireItemId == 0;
-			if (flag)
+			if (m_nRequireItemId == 0)
 			{
 				return false;
 			}
 			break;
 		case eRefineryRequireItemType.E_GROUP_ID:
-			flag = string.IsNullOrEmpty(m_strRequireItemGroupID);
-			if (flag)
+			if (string.IsNullOrEmpty(m_strRequireItemGroupID))
 			{
 				return false;
 			}
@@ -100,7 +96,6 @@ public class RefineryTemplate
 	/// </summary>
 	public bool HasCost()
 	{
-		bool flag = m_nCostID == 0 || m_nCostCount == 0;
-		return !flag;
+		return m_nCostID != 0 && m_nCostCount != 0;
 	}
 }

@@ -33,22 +33,19 @@ public class UI_RefineryComplexPage : BaseRefineryPage
 	public override void Init()
 	{
 		m_CurrentTabType = eRefineryComplexTabType.E_TAB_FIRE_ESSENCE;
-		bool flag = m_TabList != null;
-		if (flag)
+		if (m_TabList != null)
 		{
 			// SelectTab calls ChangeTab, which returns early because the tab already matches, so
 			// the grid is only built by the Refresh at the end.
 			m_TabList.SelectTab(m_CurrentTabType);
 		}
-		flag = m_DisassembleRefinery != null;
-		if (flag)
+		if (m_DisassembleRefinery != null)
 		{
 			m_DisassembleRefinery.Init();
 			// PARENT is set after Init, which is fine because Init does not use PARENT.
 			m_DisassembleRefinery.PARENT = this;
 		}
-		flag = m_CombinationRefinery != null;
-		if (flag)
+		if (m_CombinationRefinery != null)
 		{
 			m_CombinationRefinery.Init();
 			m_CombinationRefinery.PARENT = this;
@@ -60,15 +57,13 @@ public class UI_RefineryComplexPage : BaseRefineryPage
 
 	public override void Refresh()
 	{
-		bool flag = m_Grid == null;
-		if (!flag)
+		if (m_Grid != null)
 		{
 			m_Grid.ClearItem(false);
 			m_Grid.InitData(null);
 			List<stRefineryShopComplexData> complexDataList = BaseManager<RefineryShopDataManager>.Instance.GetComplexDataList(m_CurrentTabType);
-			bool flag2 = complexDataList == null;
 			// A tab with no data still resets the grid so old cells disappear.
-			if (flag2)
+			if (complexDataList == null)
 			{
 				m_Grid.SetPostion(0);
 				m_Grid.UpdateAllCellData();
@@ -94,8 +89,7 @@ public class UI_RefineryComplexPage : BaseRefineryPage
 	/// </summary>
 	public void ChangeTab(eRefineryComplexTabType TabType)
 	{
-		bool flag = m_CurrentTabType == TabType;
-		if (!flag)
+		if (m_CurrentTabType != TabType)
 		{
 			m_CurrentTabType = TabType;
 			m_nSelectSell = -1;
@@ -106,13 +100,11 @@ public class UI_RefineryComplexPage : BaseRefineryPage
 	private void OnClickItem(stRefineryShopComplexData complexData, int nSellIndex)
 	{
 		m_nSelectSell = nSellIndex;
-		bool flag = m_DisassembleRefinery != null;
-		if (flag)
+		if (m_DisassembleRefinery != null)
 		{
 			m_DisassembleRefinery.SetData(complexData.strDisassembleRefineryKey);
 		}
-		flag = m_CombinationRefinery != null;
-		if (flag)
+		if (m_CombinationRefinery != null)
 		{
 			m_CombinationRefinery.SetData(complexData.strCombinationRefineryKey);
 		}
@@ -123,18 +115,15 @@ public class UI_RefineryComplexPage : BaseRefineryPage
 	/// </summary>
 	public void UpdateCurrentSelectSell()
 	{
-		bool flag = m_Grid != null;
-		if (flag)
+		if (m_Grid != null)
 		{
 			m_Grid.RefreshAllCellData();
 		}
-		flag = m_DisassembleRefinery != null;
-		if (flag)
+		if (m_DisassembleRefinery != null)
 		{
 			m_DisassembleRefinery.Refresh();
 		}
-		flag = m_CombinationRefinery != null;
-		if (flag)
+		if (m_CombinationRefinery != null)
 		{
 			m_CombinationRefinery.Refresh();
 		}

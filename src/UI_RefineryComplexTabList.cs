@@ -24,8 +24,7 @@ public class UI_RefineryComplexTabList : CacheObject
 	{
 		get
 		{
-			bool flag = m_Parent == null;
-			if (flag)
+			if (m_Parent == null)
 			{
 				m_Parent = SelfObject.GetComponentInParent<UI_RefineryComplexPage>();
 			}
@@ -39,22 +38,18 @@ public class UI_RefineryComplexTabList : CacheObject
 
 	public void SelectTab(eRefineryComplexTabType TabType)
 	{
-		bool flag = PARENT != null;
-		if (flag)
+		if (PARENT != null)
 		{
 			PARENT.ChangeTab(TabType);
 		}
-		bool flag2 = m_arrTab == null;
-		if (!flag2)
+		if (m_arrTab != null)
 		{
 			for (int i = 0; i < m_arrTab.Length; i++)
 			{
 				// Entries that are null or have no toggle are skipped.
-				flag2 = m_arrTab[i] == null || m_arrTab[i].m_Toggle == null;
-				if (!flag2)
+				if (m_arrTab[i] != null && m_arrTab[i].m_Toggle != null)
 				{
-					flag2 = m_arrTab[i].m_eTabType == TabType;
-					if (flag2)
+					if (m_arrTab[i].m_eTabType == TabType)
 					{
 						// The second argument false is passed to NGUI's UIToggle.Set so toggling
 						// here does not re-enter the click handlers.
