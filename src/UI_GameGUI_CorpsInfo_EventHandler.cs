@@ -78,14 +78,14 @@ public class UI_GameGUI_CorpsInfo_EventHandler : CacheObject
 		// Always re-reads the current swap character, so Refresh after a swap points the buttons
 		// at the new hero.
 		m_MainCharacter = SWAP_CHARACTER.GetCurrentSwapCharacter();
-		string text = string.Empty;
+		string iconName = string.Empty;
 		if (m_MainCharacter != null)
 		{
-			text = BaseManager<CharacterManager>.Instance.GetCharacterInfo(m_MainCharacter.ObjectData, eCharacterInfoDataType.INGAME_IMAGE);
+			iconName = BaseManager<CharacterManager>.Instance.GetCharacterInfo(m_MainCharacter.ObjectData, eCharacterInfoDataType.INGAME_IMAGE);
 		}
 		if (m_miniCharIcon != null)
 		{
-			m_miniCharIcon.spriteName = text;
+			m_miniCharIcon.spriteName = iconName;
 		}
 	}
 
@@ -145,9 +145,9 @@ public class UI_GameGUI_CorpsInfo_EventHandler : CacheObject
 		}
 		// Cooldowns are shown against a floor duration: 10 seconds normally, 2 seconds when the
 		// global swap cooldown is the larger value.
-		float num = SWAP_CHARACTER.GLOBAL_SWAP_COOLTIME;
-		float num2 = SWAP_CHARACTER.GetSwapCooltime(m_MainCharacter);
-		float num3 = 10f;
+		float globalSwapCooltime = SWAP_CHARACTER.GLOBAL_SWAP_COOLTIME;
+		float minRestTime = SWAP_CHARACTER.GetSwapCooltime(m_MainCharacter);
+		float minCooltime = 10f;
 		BaseObject currentSwapCharacter = SWAP_CHARACTER.GetCurrentSwapCharacter();
 		// The hero shown as current shows its own swap cooldown as the minimum remaining time; a
 		// dead current hero leaves the buttons untouched.
@@ -160,17 +160,17 @@ public class UI_GameGUI_CorpsInfo_EventHandler : CacheObject
 		}
 		else
 		{
-			if (num > num2)
+			if (globalSwapCooltime > minRestTime)
 			{
-				num2 = num;
-				num3 = 2f;
+				minRestTime = globalSwapCooltime;
+				minCooltime = 2f;
 			}
 			// For a non-current character the remaining-time floor ends up zero, so only each
 			// skill's own cooldown shows.
-			num2 = 0f;
+			minRestTime = 0f;
 		}
-		UISprite uISprite = null;
-		UILabel uILabel = null;
+		UISprite sprite = null;
+		UILabel label = null;
 		if (m_arrSkillCooltimeSprite == null)
 		{
 			return;
@@ -192,39 +192,39 @@ public class UI_GameGUI_CorpsInfo_EventHandler : CacheObject
 			SkillInstance skillByIndex = m_MainCharacter.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, i);
 			if (skillByIndex != null && skillByIndex.DataSet.HasValue)
 			{
-				int sKILL_PROPERTY = skillByIndex.DataSet.Value.SKILL_PROPERTY;
-				uISprite = m_arrSkillCooltimeSprite[i];
-				uILabel = m_arrSkillCooltimeLabel[i];
-				float num4 = 0f;
-				float num5 = skillByIndex.GetRestCooltime();
+				int skillProperty = skillByIndex.DataSet.Value.SKILL_PROPERTY;
+				sprite = m_arrSkillCooltimeSprite[i];
+				label = m_arrSkillCooltimeLabel[i];
+				float fill = 0f;
+				float restTime = skillByIndex.GetRestCooltime();
 				float cooltime = skillByIndex.GetCooltime();
 				// Remaining time is raised to the swap floor and the duration to the minimum, e.g.
 				// 3 s left of a 6 s skill gives 3/10 = 0.3 fill.
-				if (num5 < num2)
+				if (restTime < minRestTime)
 				{
-					num5 = num2;
+					restTime = minRestTime;
 				}
-				if (cooltime < num3)
+				if (cooltime < minCooltime)
 				{
-					cooltime = num3;
+					cooltime = minCooltime;
 				}
 				// Zero remaining or zero duration gives an empty fill, which also marks the skill
 				// as ready below.
-				num4 = ((num5 == 0f || cooltime == 0f) ? 0f : (num5 / cooltime));
-				uISprite.fillAmount = num4;
-				if (num4 == 0f)
+				fill = ((restTime == 0f || cooltime == 0f) ? 0f : (restTime / cooltime));
+				sprite.fillAmount = fill;
+				if (fill == 0f)
 				{
-					uILabel.enabled = false;
+					label.enabled = false;
 					m_arrSkillCoolEffect[i].gameObject.SetActive(true);
-					m_arrSkillCoolEffect[i].SetEffect(sKILL_PROPERTY);
+					m_arrSkillCoolEffect[i].SetEffect(skillProperty);
 				}
 				else
 				{
-					uILabel.enabled = true;
+					label.enabled = true;
 					// Whole seconds only; 2.6 shows as "3".
-					uILabel.text = num5.ToString("0");
+					label.text = restTime.ToString("0");
 					m_arrSkillCoolEffect[i].gameObject.SetActive(false);
-					m_arrSkillCoolEffect[i].SetEffect(sKILL_PROPERTY);
+					m_arrSkillCoolEffect[i].SetEffect(skillProperty);
 				}
 				continue;
 			}
@@ -329,8 +329,7 @@ public class UI_GameGUI_CorpsInfo_EventHandler : CacheObject
 			SkillInstance skillByIndex = m_MainCharacter.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 0);
 			if (skillByIndex != null && skillByIndex.DataSet.HasValue && !(m_arrSkillCoolEffect[0] == null))
 			{
-				int sKILL_PROPERTY = skillByIndex.DataSet.Value.SKILL_PROPERTY;
-				m_arrSkillCoolEffect[0].OnClickEffect(sKILL_PROPERTY);
+				m_arrSkillCoolEffect[0].OnClickEffect(skillByIndex.DataSet.Value.SKILL_PROPERTY);
 			}
 		}
 	}
@@ -347,8 +346,7 @@ public class UI_GameGUI_CorpsInfo_EventHandler : CacheObject
 			SkillInstance skillByIndex = m_MainCharacter.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 1);
 			if (skillByIndex != null && skillByIndex.DataSet.HasValue && !(m_arrSkillCoolEffect[1] == null))
 			{
-				int sKILL_PROPERTY = skillByIndex.DataSet.Value.SKILL_PROPERTY;
-				m_arrSkillCoolEffect[1].OnClickEffect(sKILL_PROPERTY);
+				m_arrSkillCoolEffect[1].OnClickEffect(skillByIndex.DataSet.Value.SKILL_PROPERTY);
 			}
 		}
 	}
@@ -365,8 +363,7 @@ public class UI_GameGUI_CorpsInfo_EventHandler : CacheObject
 			SkillInstance skillByIndex = m_MainCharacter.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 2);
 			if (skillByIndex != null && skillByIndex.DataSet.HasValue && !(m_arrSkillCoolEffect[2] == null))
 			{
-				int sKILL_PROPERTY = skillByIndex.DataSet.Value.SKILL_PROPERTY;
-				m_arrSkillCoolEffect[2].OnClickEffect(sKILL_PROPERTY);
+				m_arrSkillCoolEffect[2].OnClickEffect(skillByIndex.DataSet.Value.SKILL_PROPERTY);
 			}
 		}
 	}
