@@ -91,11 +91,11 @@ public class StageBossAI1 : DefaultAI
 		m_AIElapseTime += Time.smoothDeltaTime;
 		// Division by zero if SetPage has not run yet: float modulo by 0 gives NaN, no page
 		// matches and m_nCurrentPage keeps its old value.
-		float num = m_AIElapseTime % m_fTotalPageTime;
+		float remainingTime = m_AIElapseTime % m_fTotalPageTime;
 		for (int i = 0; i < m_nTotalPageCount; i++)
 		{
-			num -= m_AIPageTime[i];
-			if (!(num <= 0f))
+			remainingTime -= m_AIPageTime[i];
+			if (!(remainingTime <= 0f))
 			{
 				continue;
 			}
@@ -139,9 +139,8 @@ public class StageBossAI1 : DefaultAI
 				}
 			}
 		}
-		int num = m_nLastUseSkillID;
 		// Throws if m_nLastUseSkillID is 0 or above Count, or if the list is empty.
-		SkillInstance skillInstance = skillList[num - 1];
+		SkillInstance skillInstance = skillList[m_nLastUseSkillID - 1];
 		// A null slot is returned without advancing, so the sequence stays stuck on that slot.
 		if (skillInstance != null)
 		{
@@ -164,8 +163,7 @@ public class StageBossAI1 : DefaultAI
 		if (target != null)
 		{
 			BaseObject targetChar = null;
-			bool flag = BaseManager<BattleTutorialManager>.Instance.PLAY_BATTLE_TUTORIAL;
-			if (flag)
+			if (BaseManager<BattleTutorialManager>.Instance.PLAY_BATTLE_TUTORIAL)
 			{
 				targetChar = BaseManager<BattleTutorialManager>.Instance.GetTargetCharacter(m_baseObject, target.SkillDataIndex);
 			}
@@ -184,8 +182,7 @@ public class StageBossAI1 : DefaultAI
 		if (target != null)
 		{
 			BaseObject targetChar = null;
-			bool flag = BaseManager<BattleTutorialManager>.Instance.PLAY_BATTLE_TUTORIAL;
-			if (flag)
+			if (BaseManager<BattleTutorialManager>.Instance.PLAY_BATTLE_TUTORIAL)
 			{
 				targetChar = BaseManager<BattleTutorialManager>.Instance.GetTargetCharacter(m_baseObject, target.SkillDataIndex);
 			}
@@ -458,16 +455,16 @@ public class StageBossAI1 : DefaultAI
 		}
 		// Order matters: the old status's exit hook, then the base change, then the new status's
 		// enter hook.
-		int num = (int)CurrentStatus;
-		int num2 = (int)status;
-		if (m_statusAI[num].ExitDelegate != null)
+		int oldIndex = (int)CurrentStatus;
+		int newIndex = (int)status;
+		if (m_statusAI[oldIndex].ExitDelegate != null)
 		{
-			m_statusAI[num].ExitDelegate();
+			m_statusAI[oldIndex].ExitDelegate();
 		}
 		base.ChangeStatus(status);
-		if (m_statusAI[num2].EnterDelegate != null)
+		if (m_statusAI[newIndex].EnterDelegate != null)
 		{
-			m_statusAI[num2].EnterDelegate();
+			m_statusAI[newIndex].EnterDelegate();
 		}
 	}
 
@@ -548,8 +545,7 @@ public class StageBossAI1 : DefaultAI
 					SetInvincible(5f);
 				}
 				BaseObject baseObject = null;
-				bool flag = BaseManager<BattleTutorialManager>.Instance.PLAY_BATTLE_TUTORIAL;
-				if (flag)
+				if (BaseManager<BattleTutorialManager>.Instance.PLAY_BATTLE_TUTORIAL)
 				{
 					baseObject = BaseManager<BattleTutorialManager>.Instance.GetTargetCharacter(base.m_baseObject, instance.SkillDataIndex);
 				}
@@ -612,8 +608,7 @@ public class StageBossAI1 : DefaultAI
 	{
 		// Checked here before GetSequenceSkill, because that call advances the sequence even if
 		// the reservation is later refused.
-		bool flag = IsAddStatusPossible(eAIStatus.E_AI_STATUS_SKILL);
-		if (flag)
+		if (IsAddStatusPossible(eAIStatus.E_AI_STATUS_SKILL))
 		{
 			SkillInstance instance = GetSequenceSkill();
 			SkillReservation(instance);
