@@ -78,11 +78,11 @@ public class StoryAI : BaseAI
 		{
 			Transform outroTarget = nextAI.stSetAiData.Temp_Object1 as Transform;
 			// Outro animation defaults to true when no flag is given.
-			bool? flag = (bool?)nextAI.stSetAiData.Temp_Bool1;
+			bool? outroFlag = nextAI.stSetAiData.Temp_Bool1;
 			bool outroAnimation = true;
-			if (flag.HasValue)
+			if (outroFlag.HasValue)
 			{
-				outroAnimation = flag.Value;
+				outroAnimation = outroFlag.Value;
 			}
 			ProcessOutro(outroTarget, outroAnimation);
 			break;
@@ -191,14 +191,14 @@ public class StoryAI : BaseAI
 		stNextAI item = default(stNextAI);
 		item.nextStatus = aiStatus;
 		item.stSetAiData = stAiData;
-		bool flag = true;
+		bool addToQueue = true;
 		// An idle request is dropped while social, skill or win is active and other entries are
 		// already queued, so it cannot get in ahead of them.
 		if (_IsExceptionState(aiStatus) && m_listNextAI.Count != 0)
 		{
-			flag = false;
+			addToQueue = false;
 		}
-		if (flag)
+		if (addToQueue)
 		{
 			m_listNextAI.Add(item);
 		}

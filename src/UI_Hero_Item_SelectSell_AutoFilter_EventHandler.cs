@@ -220,7 +220,7 @@ public class UI_Hero_Item_SelectSell_AutoFilter_EventHandler : BasePopup
 
         // For example, rank 3 gives 1 << 2 = 4 = Grade3. Ranks outside 1..6 give a value the enum
         // does not define, and this returns 0.
-        var flag = (int)(1 << (itemInstanceInfo.Template.ItemRank - 1));
+        var flag = 1 << (itemInstanceInfo.Template.ItemRank - 1);
 
         if (!Enum.IsDefined(typeof(eGrade), flag))
             return 0;
@@ -324,7 +324,7 @@ public class UI_Hero_Item_SelectSell_AutoFilter_EventHandler : BasePopup
 
                 // Tab i stands for bit 1 << i, so tab list order must follow the enum order. Extra
                 // tabs beyond the enum stay hidden.
-                var flag = (int)(1 << i);
+                var flag = 1 << i;
 
                 if (Enum.IsDefined(typeof(eType), flag) && ((int)m_CurTypeFlags & flag) == flag)
                 {
@@ -344,7 +344,7 @@ public class UI_Hero_Item_SelectSell_AutoFilter_EventHandler : BasePopup
                 if (m_GradeTabList[i] == null)
                     continue;
 
-                var flag = (int)(1 << i);
+                var flag = 1 << i;
 
                 if (Enum.IsDefined(typeof(eGrade), flag) && ((int)m_CurGradeFlags & flag) == flag)
                 {
