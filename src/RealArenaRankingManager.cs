@@ -28,10 +28,9 @@ public class RealArenaRankingManager : BaseArenaRankingManager<RealArenaRankingM
 	/// </summary>
 	protected override void SendSeasonInit(bool isProcessing)
 	{
-		JSONObject text = JSONDataStruct.MakeDictionary();
-		text.Add(eRankingMessageBody.ArenaInitProcess.ToString(), isProcessing);
-		string param_jsonString = text.ToString();
-		ServerBaseManager<Server_RankManager>.Instance.SendRankingMessageAll(eRankingMessageType.ArenaSeasonInit, param_jsonString);
+		JSONObject body = JSONDataStruct.MakeDictionary();
+		body.Add(eRankingMessageBody.ArenaInitProcess.ToString(), isProcessing);
+		ServerBaseManager<Server_RankManager>.Instance.SendRankingMessageAll(eRankingMessageType.ArenaSeasonInit, body.ToString());
 	}
 
 	public override void UpdateHighRanker()
@@ -86,14 +85,14 @@ public class RealArenaRankingManager : BaseArenaRankingManager<RealArenaRankingM
 		{
 			return null;
 		}
-		JSONObject text = JSONDataStruct.MakeDictionary();
-		JSONArray text2 = JSONDataStruct.MakeArray();
+		JSONObject body = JSONDataStruct.MakeDictionary();
+		JSONArray enemyArray = JSONDataStruct.MakeArray();
 		foreach (ArenaTeamInstance current in rankingList)
 		{
-			text2.Add(current.ToDictionarySimple());
+			enemyArray.Add(current.ToDictionarySimple());
 		}
-		text.Add(eRankingMessageBody.ArenaEnemyList.ToString(), text2);
-		return text;
+		body.Add(eRankingMessageBody.ArenaEnemyList.ToString(), enemyArray);
+		return body;
 	}
 
 	protected override IEnumerator OnStart()
@@ -123,19 +122,19 @@ public class RealArenaRankingManager : BaseArenaRankingManager<RealArenaRankingM
 		{
 			this.SaveArenaTeamInstance(current, this.m_PacketBuilder);
 		}
-		foreach (string current2 in this.m_setModifiedHistory)
+		foreach (string arenaUUID in this.m_setModifiedHistory)
 		{
-			this.SaveArenaHistoryList(current2, this.m_PacketBuilder);
+			this.SaveArenaHistoryList(arenaUUID, this.m_PacketBuilder);
 		}
-		foreach (ArenaTeamInstance current3 in this.m_listDeleteArenaTeamInstance)
+		foreach (ArenaTeamInstance teamInstance in this.m_listDeleteArenaTeamInstance)
 		{
-			this.DeleteArenaTeamInstance(current3, this.m_PacketBuilder);
+			this.DeleteArenaTeamInstance(teamInstance, this.m_PacketBuilder);
 		}
 		// Delete lists are cleared right after being queued so each delete is sent once.
 		this.m_listDeleteArenaTeamInstance.Clear();
-		foreach (ArenaHistoryInstance current4 in this.m_listDeleteArenaHistoryInstance)
+		foreach (ArenaHistoryInstance historyInstance in this.m_listDeleteArenaHistoryInstance)
 		{
-			this.DeleteArenaHistoryList(current4.UUID, this.m_PacketBuilder);
+			this.DeleteArenaHistoryList(historyInstance.UUID, this.m_PacketBuilder);
 		}
 		this.m_listDeleteArenaHistoryInstance.Clear();
 		// Clears the modified sets after their entries are written, so the next frame only saves

@@ -48,12 +48,12 @@ public class RealEmergenceRaidRankingManager : BaseEmergenceRaidRankingManager<R
 		{
 			return;
 		}
-		JSONObject text = JSONDataStruct.MakeDictionary();
-		text.Clear();
-		text[eRankingMessageBody.EmergenceRaidDiscoverer.ToString()] = discovererNickName;
-		text[eRankingMessageBody.EmergenceRaidCloseResult.ToString()] = bFinished;
-		text[eRankingMessageBody.EmergenceRaidBossIndex.ToString()] = bossIndex;
-		text.Dispose();
+		JSONObject body = JSONDataStruct.MakeDictionary();
+		body.Clear();
+		body[eRankingMessageBody.EmergenceRaidDiscoverer.ToString()] = discovererNickName;
+		body[eRankingMessageBody.EmergenceRaidCloseResult.ToString()] = bFinished;
+		body[eRankingMessageBody.EmergenceRaidBossIndex.ToString()] = bossIndex;
+		body.Dispose();
 	}
 
 	/// <summary>
