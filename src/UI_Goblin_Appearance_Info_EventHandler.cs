@@ -81,9 +81,7 @@ public class UI_Goblin_Appearance_Info_EventHandler : BaseDeckSetting_Appearance
 		{
 			m_GoblinState_Deffence_Label.text = string.Empty;
 		}
-		List<int> vIEW_BOSS_TID = m_StageTemplate.VIEW_BOSS_TID;
-		List<int> vIEW_BOSS_LV = m_StageTemplate.VIEW_BOSS_LV;
-		RefreshBossInfo(vIEW_BOSS_TID, vIEW_BOSS_LV);
+		RefreshBossInfo(m_StageTemplate.VIEW_BOSS_TID, m_StageTemplate.VIEW_BOSS_LV);
 	}
 
 	private void RefreshBossInfo(List<int> MonsterID, List<int> MonsterLV)
@@ -102,10 +100,10 @@ public class UI_Goblin_Appearance_Info_EventHandler : BaseDeckSetting_Appearance
 		}
 		if (m_CharTemplate != null)
 		{
-			eCharacterProperty integer = (eCharacterProperty)m_CharTemplate.GetInteger(eCharacterTemplateDataType.PROPERTY);
-			eCharacterSoldier integer2 = (eCharacterSoldier)m_CharTemplate.GetInteger(eCharacterTemplateDataType.TYPE_SOLDIER);
-			CharacterPropertyInfo propertyInfo = BaseManager<CharacterManager>.Instance.GetPropertyInfo(integer.ToString());
-			CharacterSoldierInfo soldierInfo = BaseManager<CharacterManager>.Instance.GetSoldierInfo(integer2.ToString());
+			eCharacterProperty property = (eCharacterProperty)m_CharTemplate.GetInteger(eCharacterTemplateDataType.PROPERTY);
+			eCharacterSoldier soldier = (eCharacterSoldier)m_CharTemplate.GetInteger(eCharacterTemplateDataType.TYPE_SOLDIER);
+			CharacterPropertyInfo propertyInfo = BaseManager<CharacterManager>.Instance.GetPropertyInfo(property.ToString());
+			CharacterSoldierInfo soldierInfo = BaseManager<CharacterManager>.Instance.GetSoldierInfo(soldier.ToString());
 			// A missing property or soldier entry skips the icon and name, and also the stats
 			// below.
 			if (propertyInfo == null || soldierInfo == null)
@@ -114,35 +112,35 @@ public class UI_Goblin_Appearance_Info_EventHandler : BaseDeckSetting_Appearance
 			}
 			if (m_GoblinSprite != null)
 			{
-				string characterInfo = BaseManager<CharacterManager>.Instance.GetCharacterInfo(m_CharTemplate, eCharacterInfoDataType.ICON);
+				string iconName = BaseManager<CharacterManager>.Instance.GetCharacterInfo(m_CharTemplate, eCharacterInfoDataType.ICON);
 				if (m_GoblinSprite != null)
 				{
-					m_GoblinSprite.spriteName = characterInfo;
+					m_GoblinSprite.spriteName = iconName;
 				}
 			}
 			if (m_GoblinName_Label != null)
 			{
-				string characterInfo2 = BaseManager<CharacterManager>.Instance.GetCharacterInfo(m_CharTemplate, eCharacterInfoDataType.NAME);
-				m_GoblinName_Label.text = BaseManager<StringTable>.Instance.GetString(characterInfo2);
+				string nameKey = BaseManager<CharacterManager>.Instance.GetCharacterInfo(m_CharTemplate, eCharacterInfoDataType.NAME);
+				m_GoblinName_Label.text = BaseManager<StringTable>.Instance.GetString(nameKey);
 			}
 		}
 		if (m_CharacterFactorTable != null)
 		{
-			float num = BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.DEFENCE_MAX_HP, m_CharacterFactorTable);
-			float num2 = BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.ATTACK_DAMAGE, m_CharacterFactorTable);
-			float num3 = BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.TOTAL_DEFENCE, m_CharacterFactorTable);
+			float maxHp = BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.DEFENCE_MAX_HP, m_CharacterFactorTable);
+			float attack = BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.ATTACK_DAMAGE, m_CharacterFactorTable);
+			float defence = BaseManager<FormulaTableManager>.Instance.CalcStat(eStatCalcType.TOTAL_DEFENCE, m_CharacterFactorTable);
 			if (m_GoblinState_HP_Label != null)
 			{
 				// Stats are rounded and grouped, e.g. 12345.6 shows as "12,346".
-				m_GoblinState_HP_Label.text = num.ToString("#,##0");
+				m_GoblinState_HP_Label.text = maxHp.ToString("#,##0");
 			}
 			if (m_GoblinState_Attack_Label != null)
 			{
-				m_GoblinState_Attack_Label.text = num2.ToString("#,##0");
+				m_GoblinState_Attack_Label.text = attack.ToString("#,##0");
 			}
 			if (m_GoblinState_Deffence_Label != null)
 			{
-				m_GoblinState_Deffence_Label.text = num3.ToString("#,##0");
+				m_GoblinState_Deffence_Label.text = defence.ToString("#,##0");
 			}
 		}
 	}

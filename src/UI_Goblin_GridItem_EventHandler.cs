@@ -80,10 +80,10 @@ public class UI_Goblin_GridItem_EventHandler : MonoBehaviour
 	{
 		if (m_RequireCountLabel != null)
 		{
-			int cOST_COUNT = m_StageTemplate.COST_COUNT;
+			int costCount = m_StageTemplate.COST_COUNT;
 			// Shown as a negative number because entering spends that many tickets, e.g. 2 shows
 			// "-2".
-			m_RequireCountLabel.text = "-" + cOST_COUNT.ToString();
+			m_RequireCountLabel.text = "-" + costCount.ToString();
 		}
 		if (m_TitleLabel != null)
 		{
@@ -95,8 +95,7 @@ public class UI_Goblin_GridItem_EventHandler : MonoBehaviour
 	{
 		if (!(m_RequireLvValue == null) && m_StageSettingData != null)
 		{
-			string oPEN_CONDITION_TOOLTIP = m_StageSettingData.OPEN_CONDITION_TOOLTIP;
-			m_RequireLvValue.text = BaseManager<StringTable>.Instance.GetString(oPEN_CONDITION_TOOLTIP);
+			m_RequireLvValue.text = BaseManager<StringTable>.Instance.GetString(m_StageSettingData.OPEN_CONDITION_TOOLTIP);
 		}
 	}
 
@@ -110,10 +109,10 @@ public class UI_Goblin_GridItem_EventHandler : MonoBehaviour
 		{
 			return;
 		}
-		foreach (string oPEN_CONDITION in m_StageTemplate.OPEN_CONDITION)
+		foreach (string condition in m_StageTemplate.OPEN_CONDITION)
 		{
 			// Conditions are stored as strings and must parse as integers, or Convert throws.
-			nConditionIndex = Convert.ToInt32(oPEN_CONDITION);
+			nConditionIndex = Convert.ToInt32(condition);
 			int selectTreeIndex = BaseManager<UserManager>.Instance.GetSelf().User_Instance.SelectTreeIndex;
 			if (!BaseManager<ConditionManager>.Instance.CheckCondition(nConditionIndex, null, selectTreeIndex))
 			{

@@ -50,11 +50,11 @@ public class Ui_Troop_Destiny_Info_Popup_EventHandler : BasePopup
 		{
 			this.m_DescLabel.text = BaseManager<StringTable>.Instance.GetString(infoData.MAIN_STORY);
 		}
-		List<string> lIST_TREE_INDEX = infoData.LIST_TREE_INDEX;
-		List<string> lIST_SUB_STROY = infoData.LIST_SUB_STROY;
+		List<string> treeIndexList = infoData.LIST_TREE_INDEX;
+		List<string> subStoryList = infoData.LIST_SUB_STROY;
 		// Row count follows the tree index list; a shorter story list leaves the remaining rows
 		// with empty stories.
-		int count = lIST_TREE_INDEX.Count;
+		int count = treeIndexList.Count;
 		if (this.m_Grid == null || this.m_DestinyInfoGridItem == null)
 		{
 			return;
@@ -63,22 +63,22 @@ public class Ui_Troop_Destiny_Info_Popup_EventHandler : BasePopup
 		this.m_Grid.ClearData(true, false);
 		for (int i = 0; i < count; i++)
 		{
-			GameObject gameObject = NGUITools.AddChild(this.m_Grid.SelfObject, this.m_DestinyInfoGridItem);
-			UI_Troop_DestinyInfo_GridItem_EventHandler component = gameObject.GetComponent<UI_Troop_DestinyInfo_GridItem_EventHandler>();
-			if (!(component == null))
+			GameObject itemObject = NGUITools.AddChild(this.m_Grid.SelfObject, this.m_DestinyInfoGridItem);
+			UI_Troop_DestinyInfo_GridItem_EventHandler gridItem = itemObject.GetComponent<UI_Troop_DestinyInfo_GridItem_EventHandler>();
+			if (!(gridItem == null))
 			{
-				int integer = 0;
-				if (lIST_TREE_INDEX.Count > i)
+				int treeIndex = 0;
+				if (treeIndexList.Count > i)
 				{
-					integer = HavanaGlobal.GetInteger(lIST_TREE_INDEX[i]);
+					treeIndex = HavanaGlobal.GetInteger(treeIndexList[i]);
 				}
 				string strStroy = string.Empty;
-				if (lIST_SUB_STROY.Count > i)
+				if (subStoryList.Count > i)
 				{
-					strStroy = BaseManager<StringTable>.Instance.GetString(lIST_SUB_STROY[i]);
+					strStroy = BaseManager<StringTable>.Instance.GetString(subStoryList[i]);
 				}
-				component.init(integer, strStroy);
-				this.m_Grid.PushBack(gameObject);
+				gridItem.init(treeIndex, strStroy);
+				this.m_Grid.PushBack(itemObject);
 			}
 		}
 		// Drag is reset before Reposition so a reused popup starts scrolled to the top.
