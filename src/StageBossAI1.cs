@@ -558,15 +558,15 @@ public class StageBossAI1 : DefaultAI
 				{
 					// A DEST of 2 or 6 retargets to the nearest ally, and 0 targets the boss
 					// itself; other values keep the enemy target.
-					int integer = skillTemplate.GetInteger(eSkillTemplateProperty.DEST);
-					if (integer == 2 || integer == 6)
+					int destType = skillTemplate.GetInteger(eSkillTemplateProperty.DEST);
+					if (destType == 2 || destType == 6)
 					{
 						if (base.m_baseObject != null)
 						{
 							baseObject = BaseManager<CharacterManager>.Instance.GetNearRangeAllyCharacter(base.m_baseObject, 9999f);
 						}
 					}
-					else if (integer == 0 && base.m_baseObject != null)
+					else if (destType == 0 && base.m_baseObject != null)
 					{
 						baseObject = base.m_baseObject;
 					}

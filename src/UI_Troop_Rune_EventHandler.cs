@@ -314,21 +314,21 @@ public class UI_Troop_Rune_EventHandler : CacheObject
 		}
 		string title = HavanaString.GetCommonString(eHavanaStringKey.STRING_RUNE_SAVE_TITLE);
 		// If the popup cannot be made, nothing is shown and the pending changes stay unsaved.
-		GameObject gameObject = BaseManager<PopupManager>.Instance.MakePopupObject(this.m_EquipPopupObject);
-		if (gameObject == null)
+		GameObject popupObject = BaseManager<PopupManager>.Instance.MakePopupObject(this.m_EquipPopupObject);
+		if (popupObject == null)
 		{
 			return;
 		}
-		UI_Troop_Rune_Equip_Popup_EventHandler component = gameObject.GetComponent<UI_Troop_Rune_Equip_Popup_EventHandler>();
-		if (component != null)
+		UI_Troop_Rune_Equip_Popup_EventHandler popup = popupObject.GetComponent<UI_Troop_Rune_Equip_Popup_EventHandler>();
+		if (popup != null)
 		{
 			// Both buttons destroy the popup when clicked. Cancel keeps the edits, because
 			// _EquipCancel is empty.
-			component.OKButtonEvent(new Action(this._EquipOK), true, eMessageBoxExitMode.OnClickDestroy);
-			component.CancelButtonEvent(new Action(this._EquipCancel), true, eMessageBoxExitMode.OnClickDestroy);
-			component.SetTitle(title);
-			component.SetText(messsage);
-			component.SetButton(freeButton, totalUnEquipPrice);
+			popup.OKButtonEvent(new Action(this._EquipOK), true, eMessageBoxExitMode.OnClickDestroy);
+			popup.CancelButtonEvent(new Action(this._EquipCancel), true, eMessageBoxExitMode.OnClickDestroy);
+			popup.SetTitle(title);
+			popup.SetText(messsage);
+			popup.SetButton(freeButton, totalUnEquipPrice);
 		}
 	}
 
@@ -417,19 +417,19 @@ public class UI_Troop_Rune_EventHandler : CacheObject
 			messsage = HavanaString.GetCommonString(eHavanaStringKey.STRING_RUNE_SAVE_TOOLTIP_2);
 		}
 		string title = HavanaString.GetCommonString(eHavanaStringKey.STRING_RUNE_SAVE_TITLE);
-		GameObject gameObject = BaseManager<PopupManager>.Instance.MakePopupObject(this.m_EquipPopupObject);
-		if (gameObject == null)
+		GameObject popupObject = BaseManager<PopupManager>.Instance.MakePopupObject(this.m_EquipPopupObject);
+		if (popupObject == null)
 		{
 			return;
 		}
-		UI_Troop_Rune_Equip_Popup_EventHandler component = gameObject.GetComponent<UI_Troop_Rune_Equip_Popup_EventHandler>();
-		if (component != null)
+		UI_Troop_Rune_Equip_Popup_EventHandler popup = popupObject.GetComponent<UI_Troop_Rune_Equip_Popup_EventHandler>();
+		if (popup != null)
 		{
-			component.OKButtonEvent(new Action(this._BackButtonEquipSave), true, eMessageBoxExitMode.OnClickDestroy);
-			component.CancelButtonEvent(new Action(this._BackButtonEquipCancel), true, eMessageBoxExitMode.OnClickDestroy);
-			component.SetTitle(title);
-			component.SetText(messsage);
-			component.SetButton(freeButton, totalUnEquipPrice);
+			popup.OKButtonEvent(new Action(this._BackButtonEquipSave), true, eMessageBoxExitMode.OnClickDestroy);
+			popup.CancelButtonEvent(new Action(this._BackButtonEquipCancel), true, eMessageBoxExitMode.OnClickDestroy);
+			popup.SetTitle(title);
+			popup.SetText(messsage);
+			popup.SetButton(freeButton, totalUnEquipPrice);
 		}
 	}
 

@@ -134,14 +134,14 @@ public class Ui_Troop_BaseDestinyNode_EventHandler : MonoBehaviour
 
 	public void CreateChracterInfo(eDestinyConditionOption edestinyconditionoption, int index, int treeIndex = 0, eDestinyNode _DestinyNode = eDestinyNode.SUB)
 	{
-		GameObject gameObject = NGUITools.AddChild(this.m_Grid.gameObject, this.m_DestinyNodeCharacterInfoPrefab);
-		if (gameObject != null)
+		GameObject infoObject = NGUITools.AddChild(this.m_Grid.gameObject, this.m_DestinyNodeCharacterInfoPrefab);
+		if (infoObject != null)
 		{
-			Ui_Troop_DestinyNode_CharacterInfo_EventHandler component = gameObject.GetComponent<Ui_Troop_DestinyNode_CharacterInfo_EventHandler>();
-			if (component != null)
+			Ui_Troop_DestinyNode_CharacterInfo_EventHandler nodeInfo = infoObject.GetComponent<Ui_Troop_DestinyNode_CharacterInfo_EventHandler>();
+			if (nodeInfo != null)
 			{
-				component.Init(edestinyconditionoption, index, treeIndex, _DestinyNode);
-				this.m_DestinyNodeChracterInfoList.Add(component);
+				nodeInfo.Init(edestinyconditionoption, index, treeIndex, _DestinyNode);
+				this.m_DestinyNodeChracterInfoList.Add(nodeInfo);
 			}
 		}
 	}

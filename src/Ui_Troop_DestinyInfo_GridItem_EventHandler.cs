@@ -13,14 +13,14 @@ public class UI_Troop_DestinyInfo_GridItem_EventHandler : BaseScrollItem
 
 	public void init(int CharacterTreeIndex, string strStroy)
 	{
-		string characterInfo = BaseManager<CharacterManager>.Instance.GetCharacterInfo(CharacterTreeIndex, eCharacterInfoDataType.ICON);
-		string characterInfo2 = BaseManager<CharacterManager>.Instance.GetCharacterInfo(CharacterTreeIndex, eCharacterInfoDataType.NAME);
+		string iconName = BaseManager<CharacterManager>.Instance.GetCharacterInfo(CharacterTreeIndex, eCharacterInfoDataType.ICON);
+		string nameKey = BaseManager<CharacterManager>.Instance.GetCharacterInfo(CharacterTreeIndex, eCharacterInfoDataType.NAME);
 		// With no icon for the tree index, a blank icon and empty name are used, and a newline is
 		// appended to the story.
-		if (string.IsNullOrEmpty(characterInfo))
+		if (string.IsNullOrEmpty(iconName))
 		{
-			characterInfo = BaseManager<GameSetting>.Instance.GetGameData(eSettingData.BLANK_ICON);
-			characterInfo2 = string.Empty;
+			iconName = BaseManager<GameSetting>.Instance.GetGameData(eSettingData.BLANK_ICON);
+			nameKey = string.Empty;
 			strStroy = StringUtils.Append(new string[]
 			{
 				strStroy,
@@ -29,11 +29,11 @@ public class UI_Troop_DestinyInfo_GridItem_EventHandler : BaseScrollItem
 		}
 		if (this.m_CharacterIcon != null)
 		{
-			this.m_CharacterIcon.spriteName = characterInfo;
+			this.m_CharacterIcon.spriteName = iconName;
 		}
 		if (this.m_CharacterNameLabel != null)
 		{
-			this.m_CharacterNameLabel.text = BaseManager<StringTable>.Instance.GetString(characterInfo2);
+			this.m_CharacterNameLabel.text = BaseManager<StringTable>.Instance.GetString(nameKey);
 		}
 		if (this.m_DestinyStoryLabel != null)
 		{

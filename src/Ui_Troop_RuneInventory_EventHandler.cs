@@ -235,24 +235,24 @@ public class Ui_Troop_RuneInventory_EventHandler : CacheObject, ITroopRune
 				{
 					continue;
 				}
-				GameObject gameObject = NGUITools.AddChild(this.m_RuneGrid.gameObject, this.m_RuneGridItemPrefab);
-				if (gameObject != null)
+				GameObject itemObject = NGUITools.AddChild(this.m_RuneGrid.gameObject, this.m_RuneGridItemPrefab);
+				if (itemObject != null)
 				{
-					Ui_RuneGridItem_EventHandler component = gameObject.GetComponent<Ui_RuneGridItem_EventHandler>();
-					if (component != null)
+					Ui_RuneGridItem_EventHandler gridItem = itemObject.GetComponent<Ui_RuneGridItem_EventHandler>();
+					if (gridItem != null)
 					{
-						component.PARENT_HANDLER = this;
+						gridItem.PARENT_HANDLER = this;
 						// Records which UUIDs got an item, so the pending-removal pass below does
 						// not add a second item for the same rune.
 						this.m_listCreateUUID.Add(runeItemInstanceInfoList[i].UUID);
-						component.Init(this, runeItemInstanceInfoList[i], _eRuneGridItemState);
+						gridItem.Init(this, runeItemInstanceInfoList[i], _eRuneGridItemState);
 						if (this.PARENT_HANDLER.RuneSortType != eRuneSortType.SORT_ALL && !BaseManager<ItemManager>.Instance.IsSortRuneItem(runeItemInstanceInfoList[i], this.PARENT_HANDLER.RuneSortType))
 						{
-							component.SelfObject.SetActive(false);
+							gridItem.SelfObject.SetActive(false);
 						}
 						if (this.RuneSlotType != eRuneSlot.NONE && !this.bActiveRune(runeItemInstanceInfoList[i].Template.ItemSubType))
 						{
-							component.SelfObject.SetActive(false);
+							gridItem.SelfObject.SetActive(false);
 						}
 					}
 				}
@@ -547,13 +547,13 @@ public class Ui_Troop_RuneInventory_EventHandler : CacheObject, ITroopRune
 				{
 					continue;
 				}
-				GameObject gameObject = NGUITools.AddChild(this.m_RuneGrid.gameObject, this.m_RuneGridItemPrefab);
-				if (gameObject != null)
+				GameObject itemObject = NGUITools.AddChild(this.m_RuneGrid.gameObject, this.m_RuneGridItemPrefab);
+				if (itemObject != null)
 				{
-					Ui_RuneGridItem_EventHandler component = gameObject.GetComponent<Ui_RuneGridItem_EventHandler>();
-					if (component != null)
+					Ui_RuneGridItem_EventHandler gridItem = itemObject.GetComponent<Ui_RuneGridItem_EventHandler>();
+					if (gridItem != null)
 					{
-						component.Init(this, runeItemInstanceInfoList[i], _eRuneGridItemState);
+						gridItem.Init(this, runeItemInstanceInfoList[i], _eRuneGridItemState);
 					}
 				}
 			}
