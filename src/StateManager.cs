@@ -913,9 +913,9 @@ public class StateManager : BaseManager<StateManager>
 
     public GameObject GetStateObject(string strKey)
     {
-        GameObject gameObject = null;
-        m_dicObject.TryGetValue(strKey, out gameObject);
-        return gameObject;
+        GameObject stateObject = null;
+        m_dicObject.TryGetValue(strKey, out stateObject);
+        return stateObject;
     }
 
 	public int GetLobbyBackGroundNumber()

@@ -34,10 +34,10 @@ public class UI_GameStart_EventHandler : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = false;
+		bool isReady = false;
 		// Any state other than a stage state counts as ready at once.
-		flag = ((!(stageState != null)) ? true : stageState.READY);
-		if (flag)
+		isReady = stageState == null || stageState.READY;
+		if (isReady)
 		{
 			if (m_animator == null)
 			{

@@ -153,12 +153,12 @@ public class UI_Goblin_GridItem_EventHandler : MonoBehaviour
 		{
 			return;
 		}
-		BaseDeckSetting_EventHandler componentInChildren = uiObject.GetComponentInChildren<BaseDeckSetting_EventHandler>();
-		if (componentInChildren == null)
+		BaseDeckSetting_EventHandler deckSetting = uiObject.GetComponentInChildren<BaseDeckSetting_EventHandler>();
+		if (deckSetting == null)
 		{
 			return;
 		}
 		// Passes this entry's stage to the deck setting screen once it has loaded.
-		componentInChildren.STAGE_TEMPLATE = m_StageTemplate;
+		deckSetting.STAGE_TEMPLATE = m_StageTemplate;
 	}
 }

@@ -360,26 +360,26 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
 
   public override bool CheckGridCount(ItemInstanceInfo _ClickedItem)
   {
-    bool flag = false;
+    bool isFull = false;
     // Returns true when the grid is already full, meaning no more materials can be added.
     if (this.m_listMaterialItemInstanceInfo.Count >= this.m_nRequireCount)
-      flag = true;
-    return flag;
+      isFull = true;
+    return isFull;
   }
 
   public override bool CheckItem(ItemInstanceInfo _ClickedItem)
   {
-    bool flag = false;
+    bool found = false;
     // The match is by reference, not by item id.
     foreach (ItemInstanceInfo itemInstanceInfo in this.m_listMaterialItemInstanceInfo)
     {
       if (itemInstanceInfo == _ClickedItem)
       {
-        flag = true;
+        found = true;
         break;
       }
     }
-    return flag;
+    return found;
   }
 
   private void GridObjectActiveControl(int nIndex, bool bActive)

@@ -80,7 +80,7 @@ public class WorldBossMainSpawnTrigger : HavanaTrigger
 		if (EventComplete)
 		{
 			// Always true, so the event-start flag is cleared on every completion path.
-			bool flag = true;
+			bool bEndEvent = true;
 			if (m_eSpawnEventType == eHavanaSpawnGroupEventType.E_HAVANA_TRIGGER_SPAWN_GROUP_EVENT_TIME)
 			{
 				if (m_fEventLifeTime > m_fEventElapsedTime)
@@ -106,7 +106,7 @@ public class WorldBossMainSpawnTrigger : HavanaTrigger
 			}
 			
             // 연출 끝.
-			if (flag)
+			if (bEndEvent)
 			{
 				m_bEventStart = false;
 			}
