@@ -279,12 +279,12 @@ public class RealArenaRankingManager : BaseArenaRankingManager<RealArenaRankingM
 				{
 					// The raw record also holds the owner's USER_UUID, read before the JSON object
 					// is disposed.
-					JSONObject jSONObject = SimpleJSON.JSON.Parse(data) as SimpleJSON.JSONObject;
-					string dataString = JSONDataStruct.GetDataString(jSONObject, "USER_UUID");
-					ArenaHistoryInstance arenaHistoryInstance = ArenaHistoryInstance.ParseToInstance(jSONObject);
-					if (jSONObject != null)
+					JSONObject historyObject = SimpleJSON.JSON.Parse(data) as SimpleJSON.JSONObject;
+					string dataString = JSONDataStruct.GetDataString(historyObject, "USER_UUID");
+					ArenaHistoryInstance arenaHistoryInstance = ArenaHistoryInstance.ParseToInstance(historyObject);
+					if (historyObject != null)
 					{
-						jSONObject.Dispose();
+						historyObject.Dispose();
 					}
 					if (arenaHistoryInstance != null)
 					{

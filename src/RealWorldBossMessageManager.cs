@@ -92,21 +92,21 @@ internal class RealWorldBossMessageManager : VirtualWorldBossMessageManager
 		{
 			return false;
 		}
-		JSONArray jSONArray = dataObj as JSONArray;
-		if (null == jSONArray)
+		JSONArray dataArray = dataObj as JSONArray;
+		if (null == dataArray)
 		{
 			return false;
 		}
-		for (int i = 0; i < jSONArray.Count; i++)
+		for (int i = 0; i < dataArray.Count; i++)
 		{
-			JSONObject jSONObject = jSONArray[i] as JSONObject;
-			if (null != jSONObject)
+			JSONObject dataObject = dataArray[i] as JSONObject;
+			if (null != dataObject)
 			{
-				WorldBossInstance worldBossInstance = WorldBossInstance.ParseToInstance(jSONObject);
+				WorldBossInstance worldBossInstance = WorldBossInstance.ParseToInstance(dataObject);
 				if (worldBossInstance != null)
 				{
-					WorldBossInstance worldBossInstance2 = user.DATA_BASE.WorldBoss_Instance_Manager.GetWorldBossInstance(worldBossInstance.SeasonGrade, worldBossInstance.WorldBossEpisode);
-					if (worldBossInstance2 == null)
+					WorldBossInstance existing = user.DATA_BASE.WorldBoss_Instance_Manager.GetWorldBossInstance(worldBossInstance.SeasonGrade, worldBossInstance.WorldBossEpisode);
+					if (existing == null)
 					{
 						user.DATA_BASE.WorldBoss_Instance_Manager.AddWorldBossInstance(worldBossInstance);
 					}
@@ -144,18 +144,18 @@ internal class RealWorldBossMessageManager : VirtualWorldBossMessageManager
 		{
 			return false;
 		}
-		JSONObject jSONObject = dataObj as JSONObject;
-		if (null == jSONObject)
+		JSONObject dataObject = dataObj as JSONObject;
+		if (null == dataObject)
 		{
 			return false;
 		}
-		WorldBossInstance worldBossInstance = WorldBossInstance.ParseToInstance(jSONObject);
+		WorldBossInstance worldBossInstance = WorldBossInstance.ParseToInstance(dataObject);
 		if (worldBossInstance == null)
 		{
 			return false;
 		}
-		WorldBossInstance worldBossInstance2 = user.DATA_BASE.WorldBoss_Instance_Manager.GetWorldBossInstance(worldBossInstance.SeasonGrade, worldBossInstance.WorldBossEpisode);
-		if (worldBossInstance2 == null)
+		WorldBossInstance existing = user.DATA_BASE.WorldBoss_Instance_Manager.GetWorldBossInstance(worldBossInstance.SeasonGrade, worldBossInstance.WorldBossEpisode);
+		if (existing == null)
 		{
 			user.DATA_BASE.WorldBoss_Instance_Manager.AddWorldBossInstance(worldBossInstance);
 		}
@@ -186,17 +186,17 @@ internal class RealWorldBossMessageManager : VirtualWorldBossMessageManager
 		{
 			return false;
 		}
-		JSONArray jSONArray = dataObj as JSONArray;
-		if (null == jSONArray || jSONArray.Count == 0)
+		JSONArray dataArray = dataObj as JSONArray;
+		if (null == dataArray || dataArray.Count == 0)
 		{
 			return false;
 		}
-		for (int i = 0; i < jSONArray.Count; i++)
+		for (int i = 0; i < dataArray.Count; i++)
 		{
-			JSONObject jSONObject = jSONArray[i] as JSONObject;
-			if (null != jSONObject)
+			JSONObject dataObject = dataArray[i] as JSONObject;
+			if (null != dataObject)
 			{
-				WorldBossInstance instance = WorldBossInstance.ParseToInstance(jSONObject);
+				WorldBossInstance instance = WorldBossInstance.ParseToInstance(dataObject);
 				user.DATA_BASE.WorldBoss_Instance_Manager.AddFriendWorldBossData(instance);
 			}
 		}

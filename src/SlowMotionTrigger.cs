@@ -121,11 +121,11 @@ public class SlowMotionTrigger : HavanaTrigger
       this.felapsedtime = 0.0f;
       return eHavanaTriggerUpdateResult.E_HAVANA_TRIGGER_UPDATE_RESULT_END;
     }
-    if ((UnityEngine.Object) this.SlowSelectCharacter != (UnityEngine.Object) null)
+    if (this.SlowSelectCharacter != null)
     {
       HaObject parent = this.SlowSelectCharacter.Parent as HaObject;
       // A frozen selected unit ends the slowdown early and restores the game speed.
-      if ((UnityEngine.Object) parent != (UnityEngine.Object) null && parent.isFrozen == eFrozenMode.e_FROZEN)
+      if (parent != null && parent.isFrozen == eFrozenMode.e_FROZEN)
       {
         this.TimeScaleInit();
         return eHavanaTriggerUpdateResult.E_HAVANA_TRIGGER_UPDATE_RESULT_END;
@@ -150,18 +150,18 @@ public class SlowMotionTrigger : HavanaTrigger
         {
           // This is progress from 0 to 1. With SlowTime 2 and 1 s elapsed, the default curve gives
           // 0.2.
-          float num = this.m_Curve.Evaluate(this.felapsedtime / this.SlowTime);
+          float curveScale = this.m_Curve.Evaluate(this.felapsedtime / this.SlowTime);
           // A negative curve value is replaced by 0.1 rather than clamped to zero.
-          if (num < 0.0f)
-            num = 0.1f;
-          Time.timeScale = num;
-          if ((UnityEngine.Object) CameraController.Instance != (UnityEngine.Object) null)
-            CameraController.Instance.m_CurrentTimeScale = num;
+          if (curveScale < 0.0f)
+            curveScale = 0.1f;
+          Time.timeScale = curveScale;
+          if (CameraController.Instance != null)
+            CameraController.Instance.m_CurrentTimeScale = curveScale;
         }
         else
         {
           Time.timeScale = this.m_fTimeScale;
-          if ((UnityEngine.Object) CameraController.Instance != (UnityEngine.Object) null)
+          if (CameraController.Instance != null)
             CameraController.Instance.m_CurrentTimeScale = this.m_fTimeScale;
         }
         return eHavanaTriggerUpdateResult.E_HAVANA_TRIGGER_UPDATE_RESULT_WAIT;
@@ -175,7 +175,7 @@ public class SlowMotionTrigger : HavanaTrigger
     this.m_fStartTime = Time.realtimeSinceStartup;
     this.felapsedtime = 0.0f;
     this.m_bExec = true;
-    if ((UnityEngine.Object) CameraController.Instance != (UnityEngine.Object) null)
+    if (CameraController.Instance != null)
     {
       // The speed to restore is only captured when a camera controller exists. Otherwise the value
       // from an earlier run, or 1, is kept.
@@ -192,18 +192,18 @@ public class SlowMotionTrigger : HavanaTrigger
       {
         case eSlowExecptionType.E_SLOW_EXECPTION_TYPE_SELECT:
           HaObject haObject1 = null;
-          if ((UnityEngine.Object) this.SlowSelectCharacter != (UnityEngine.Object) null)
+          if (this.SlowSelectCharacter != null)
             haObject1 = this.SlowSelectCharacter.Parent as HaObject;
-          if ((UnityEngine.Object) haObject1 != (UnityEngine.Object) null)
+          if (haObject1 != null)
             haObject1.UNSCALE_HAOBJECT = true;
           // This passes a null object when no selected unit is found.
           BaseManager<HaObjectManager>.Instance.TimeSlip(haObject1, this.m_fTimeScale, this.m_fTime);
           break;
         case eSlowExecptionType.E_SLOW_EXECPTION_TYPE_TEAM:
           HaObject haObject2 = null;
-          if ((UnityEngine.Object) this.SlowSelectCharacter != (UnityEngine.Object) null)
+          if (this.SlowSelectCharacter != null)
             haObject2 = this.SlowSelectCharacter.Parent as HaObject;
-          if ((UnityEngine.Object) haObject2 != (UnityEngine.Object) null)
+          if (haObject2 != null)
           {
             haObject2.UNSCALE_HAOBJECT = true;
             // The team exemption is only applied when a selected unit exists.
@@ -213,9 +213,9 @@ public class SlowMotionTrigger : HavanaTrigger
         case eSlowExecptionType.E_SLOW_EXECPTION_TYPE_MAIN:
           GameCharacter mainCharacter = BaseManager<SwapCharacterManager>.Instance.GetCurrentMainCharacter(BaseManager<UserManager>.Instance.SELF_LOGIN_ID);
           HaObject haObject3 = null;
-          if ((UnityEngine.Object) mainCharacter != (UnityEngine.Object) null)
+          if (mainCharacter != null)
             haObject3 = mainCharacter.Parent as HaObject;
-          if ((UnityEngine.Object) haObject3 != (UnityEngine.Object) null)
+          if (haObject3 != null)
             haObject3.UNSCALE_HAOBJECT = true;
           BaseManager<HaObjectManager>.Instance.TimeSlip(haObject3, this.m_fTimeScale, this.m_fTime);
           break;
@@ -228,14 +228,14 @@ public class SlowMotionTrigger : HavanaTrigger
   {
     // If the stored speed is still below 1, the current normal or double speed setting is used
     // instead.
-    if (this.m_prevTimeScale < 1.0f && (UnityEngine.Object) BaseManager<UIManager>.Instance.GAME_GUI != (UnityEngine.Object) null)
+    if (this.m_prevTimeScale < 1.0f && BaseManager<UIManager>.Instance.GAME_GUI != null)
     {
       if (BaseManager<UIManager>.Instance.GAME_GUI.IsGameSpeedDouble())
         this.m_prevTimeScale = HavanaGlobal.GAME_SPEED_DOUBLE;
       else
         this.m_prevTimeScale = HavanaGlobal.GAME_SPEED_NORMAL;
     }
-    if ((UnityEngine.Object) BaseManager<OptionManager>.Instance != (UnityEngine.Object) null)
+    if (BaseManager<OptionManager>.Instance != null)
       BaseManager<OptionManager>.Instance.SetTimeScale(this.m_prevTimeScale, false);
   }
 

@@ -122,10 +122,10 @@ public class UI_FastClear_Result_EventHandler : CacheObject {
                                 int skillValue = 0;
                                 BaseManager<ClientGuildManager>.Instance.MyGuildData.GetSkillData(eGuildSkillLineType.TYPE_EXP_BONUS, out skillLevel, out skillValue);
 
-                                float value2 = GuildSettings.GetSkillAccumulateValue(eGuildSkillLineType.TYPE_EXP_BONUS, skillLevel, skillValue);
+                                float bonusPercent = GuildSettings.GetSkillAccumulateValue(eGuildSkillLineType.TYPE_EXP_BONUS, skillLevel, skillValue);
                                 // The guild bonus is a percentage of the base experience, rounded
                                 // up. For example, 5% of 101 gives 6.
-                                GuildExp = Mathf.CeilToInt(ExpIteminfo.DATA_ID_INT * (value2 * 0.01f));
+                                GuildExp = Mathf.CeilToInt(ExpIteminfo.DATA_ID_INT * (bonusPercent * 0.01f));
                             }
 
                             float fExpBoostValue = BaseManager<UserManager>.Instance.GetSelf().Booster_Instance_manager.GetBoosterEffect(eBoosterCategory.E_BOOSTER_CATEGORY_EXP, (int)m_StageTemplate.STAGE_TYPE);

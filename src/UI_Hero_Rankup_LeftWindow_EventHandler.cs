@@ -57,7 +57,7 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
   {
     this._CreateSimpleGridItem();
     this._CreateDetailGridItem();
-    if (!((UnityEngine.Object) this.m_PageDescToolTip != (UnityEngine.Object) null))
+    if (this.m_PageDescToolTip == null)
       return;
     this.m_PageDescToolTip.text = BaseManager<StringTable>.Instance.GetString(eHavanaStringKey.STRING_ITEM_EX_ENHANCE_TOOLTIP.ToString("F"));
   }
@@ -69,7 +69,7 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
       GameObject child = NGUITools.AddChild(slot, this.m_SimpleGridItemPrefab);
       // Creation stops at the first failed AddChild. Later slots then have no grid item, so the
       // list can be shorter than the slot list, and AddItem indexing past it throws.
-      if ((UnityEngine.Object) child == (UnityEngine.Object) null)
+      if (child == null)
         break;
       Hero_Item_GridItem component = child.GetComponent<Hero_Item_GridItem>();
       this.m_listSimpleGridItem.Add(component);
@@ -82,7 +82,7 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
     foreach (GameObject slot in this.m_listDetailGridItemSlot)
     {
       GameObject child = NGUITools.AddChild(slot, this.m_DetailGridItemPrefab);
-      if ((UnityEngine.Object) child == (UnityEngine.Object) null)
+      if (child == null)
         break;
       Hero_Item_GridItem component = child.GetComponent<Hero_Item_GridItem>();
       this.m_listDetailGridItem.Add(component);
@@ -97,18 +97,18 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
     // more both show the off button.
     if (this.m_listMaterialItemInstanceInfo.Count == this.MAIN_ITEM_INSTANCE.Template.RankupRequireItemCount)
     {
-      if ((UnityEngine.Object) this.m_Levelup_On_Button != (UnityEngine.Object) null)
+      if (this.m_Levelup_On_Button != null)
         this.m_Levelup_On_Button.SetActive(true);
       // An early return is used, so nothing may be added after this if/else without restructuring.
-      if (!((UnityEngine.Object) this.m_Levelup_Off_Button != (UnityEngine.Object) null))
+      if (this.m_Levelup_Off_Button == null)
         return;
       this.m_Levelup_Off_Button.SetActive(false);
     }
     else
     {
-      if ((UnityEngine.Object) this.m_Levelup_On_Button != (UnityEngine.Object) null)
+      if (this.m_Levelup_On_Button != null)
         this.m_Levelup_On_Button.SetActive(false);
-      if (!((UnityEngine.Object) this.m_Levelup_Off_Button != (UnityEngine.Object) null))
+      if (this.m_Levelup_Off_Button == null)
         return;
       this.m_Levelup_Off_Button.SetActive(true);
     }
@@ -136,25 +136,25 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
     Color afterFontColor = Color.white;
     if (afterUIData != null)
       afterFontColor = afterUIData.FONT_COLOR;
-    if ((UnityEngine.Object) this.m_PrevRank_Label != (UnityEngine.Object) null)
+    if (this.m_PrevRank_Label != null)
     {
       string str = BaseManager<StringTable>.Instance.GetString("STRING_RANK_" + prevRank.ToString());
       this.m_PrevRank_Label.color = prevFontColor;
       this.m_PrevRank_Label.text = str;
     }
-    if ((UnityEngine.Object) this.m_AfterRank_Label != (UnityEngine.Object) null)
+    if (this.m_AfterRank_Label != null)
     {
       string str = BaseManager<StringTable>.Instance.GetString("STRING_RANK_" + afterRank.ToString());
       this.m_AfterRank_Label.color = afterFontColor;
       this.m_AfterRank_Label.text = str;
     }
-    if ((UnityEngine.Object) this.m_PrevMaxLV_Label != (UnityEngine.Object) null)
+    if (this.m_PrevMaxLV_Label != null)
       this.m_PrevMaxLV_Label.text = prevMaxLevel.ToString();
-    if ((UnityEngine.Object) this.m_AfterMaxLV_Label != (UnityEngine.Object) null)
+    if (this.m_AfterMaxLV_Label != null)
       this.m_AfterMaxLV_Label.text = afterMaxLevel.ToString();
-    if ((UnityEngine.Object) this.m_PrevLV_Label != (UnityEngine.Object) null)
+    if (this.m_PrevLV_Label != null)
       this.m_PrevLV_Label.text = this.MAIN_ITEM_INSTANCE.ItemLevel.ToString();
-    if ((UnityEngine.Object) this.m_AfterLV_Label != (UnityEngine.Object) null)
+    if (this.m_AfterLV_Label != null)
       this.m_AfterLV_Label.text = this.m_MainItemUpGradSimulInfo.ItemLevel.ToString();
     this.m_nRequireCount = this.MAIN_ITEM_INSTANCE.Template.RankupRequireItemCount;
     this.m_AddCost = this.MAIN_ITEM_INSTANCE.Template.RankupRequireWealthCost;
@@ -165,17 +165,17 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
     {
       for (int index = 0; index < this.m_GridDisableObject.Length; ++index)
       {
-        if ((UnityEngine.Object) this.m_GridDisableObject[index] != (UnityEngine.Object) null)
+        if (this.m_GridDisableObject[index] != null)
           this.m_GridDisableObject[index].SetActive(true);
-        if (this.m_GridEnableObject != null && this.m_GridEnableObject.Length > index && (UnityEngine.Object) this.m_GridEnableObject[index] != (UnityEngine.Object) null)
+        if (this.m_GridEnableObject != null && this.m_GridEnableObject.Length > index && this.m_GridEnableObject[index] != null)
           this.m_GridEnableObject[index].SetActive(false);
       }
       // The requirement may exceed the array lengths, so each index is bounds-checked.
       for (int index = 0; index < this.m_nRequireCount; ++index)
       {
-        if (this.m_GridDisableObject.Length > index && (UnityEngine.Object) this.m_GridDisableObject[index] != (UnityEngine.Object) null)
+        if (this.m_GridDisableObject.Length > index && this.m_GridDisableObject[index] != null)
           this.m_GridDisableObject[index].SetActive(false);
-        if (this.m_GridEnableObject != null && this.m_GridEnableObject.Length > index && (UnityEngine.Object) this.m_GridEnableObject[index] != (UnityEngine.Object) null)
+        if (this.m_GridEnableObject != null && this.m_GridEnableObject.Length > index && this.m_GridEnableObject[index] != null)
           this.m_GridEnableObject[index].SetActive(true);
       }
     }
@@ -183,16 +183,16 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
     {
       for (int index = 0; index < this.m_DetailGridDisableObject.Length; ++index)
       {
-        if ((UnityEngine.Object) this.m_DetailGridDisableObject[index] != (UnityEngine.Object) null)
+        if (this.m_DetailGridDisableObject[index] != null)
           this.m_DetailGridDisableObject[index].SetActive(true);
-        if (this.m_DetailGridEnableObject != null && this.m_DetailGridEnableObject.Length > index && (UnityEngine.Object) this.m_DetailGridEnableObject[index] != (UnityEngine.Object) null)
+        if (this.m_DetailGridEnableObject != null && this.m_DetailGridEnableObject.Length > index && this.m_DetailGridEnableObject[index] != null)
           this.m_DetailGridEnableObject[index].SetActive(false);
       }
       for (int index = 0; index < this.m_nRequireCount; ++index)
       {
-        if (this.m_DetailGridDisableObject.Length > index && (UnityEngine.Object) this.m_DetailGridDisableObject[index] != (UnityEngine.Object) null)
+        if (this.m_DetailGridDisableObject.Length > index && this.m_DetailGridDisableObject[index] != null)
           this.m_DetailGridDisableObject[index].SetActive(false);
-        if (this.m_DetailGridEnableObject != null && this.m_DetailGridEnableObject.Length > index && (UnityEngine.Object) this.m_DetailGridEnableObject[index] != (UnityEngine.Object) null)
+        if (this.m_DetailGridEnableObject != null && this.m_DetailGridEnableObject.Length > index && this.m_DetailGridEnableObject[index] != null)
           this.m_DetailGridEnableObject[index].SetActive(true);
       }
     }
@@ -201,15 +201,15 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
 
   protected override void _RefreshLabel()
   {
-    if ((UnityEngine.Object) this.m_RequireCostColorEventHandler != (UnityEngine.Object) null)
+    if (this.m_RequireCostColorEventHandler != null)
     {
       // The cost is cast to int here, while the label below formats the raw m_AddCost.
       this.m_RequireCostColorEventHandler.SetWealthItem(1, (int) this.m_AddCost, true);
       this.m_RequireCostColorEventHandler.Refresh();
     }
-    if ((UnityEngine.Object) this.m_RequireCostLabel != (UnityEngine.Object) null)
+    if (this.m_RequireCostLabel != null)
       this.m_RequireCostLabel.text = string.Format("x{0}", (object) this.m_AddCost);
-    if (!((UnityEngine.Object) this.m_RequireCountLabel != (UnityEngine.Object) null))
+    if (this.m_RequireCountLabel == null)
       return;
     this.m_RequireCountLabel.text = string.Format("({0}/{1})", (object) this.m_nCurrentGridCount, (object) this.m_nRequireCount);
   }
@@ -275,7 +275,7 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
   {
     // The main handler is told which item was tapped before it is removed, so CallRemoveItem can
     // act on it. MATERIAL_SELECTED is cleared so the item can be picked again.
-    if ((UnityEngine.Object) handler == (UnityEngine.Object) null || (UnityEngine.Object) this.m_LevelupMainEventHandler == (UnityEngine.Object) null)
+    if (handler == null || this.m_LevelupMainEventHandler == null)
       return;
     this.m_LevelupMainEventHandler.TARGET_ITEM_INSTANCE = handler.ITEM_INSTANCE;
     this.m_LevelupMainEventHandler.CHARINSTANCE_DATA = handler.CHARACTER_INSTANCE_DATA;
@@ -419,18 +419,18 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
     this.RemoveleftallItem();
     this.m_LevelupMainEventHandler.RefreshRightView();
     this.Refresh();
-    if ((UnityEngine.Object) this.MAIN_GRIDITEM != (UnityEngine.Object) null)
+    if (this.MAIN_GRIDITEM != null)
       this.MAIN_GRIDITEM.Refresh();
     // The main item is replaced with the newly created item taken from the user data set, after
     // the old grid item has been refreshed.
     this.MAIN_ITEM_INSTANCE = BaseManager<UserManager>.Instance.GetSelf().DATA_SET.m_CreateNewItem;
-    if ((UnityEngine.Object) this.m_ReslutPopUpObject != (UnityEngine.Object) null)
+    if (this.m_ReslutPopUpObject != null)
     {
       GameObject child = NGUITools.AddChild((GameObject) null, this.m_ReslutPopUpObject);
-      if ((UnityEngine.Object) child != (UnityEngine.Object) null)
+      if (child != null)
       {
         UI_Hero_RankUp_Result_EventHandler component = child.GetComponent<UI_Hero_RankUp_Result_EventHandler>();
-        if ((UnityEngine.Object) component != (UnityEngine.Object) null)
+        if (component != null)
         {
           component.ParentHandler = this;
           component.Init(this.m_prevItemInstanceInfo, this.MAIN_ITEM_INSTANCE);
@@ -452,7 +452,7 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
     for (int index = 0; index < haObjects.Length; ++index)
     {
       HaObject haObject = haObjects[index];
-      if (!((UnityEngine.Object) haObject == (UnityEngine.Object) null) && partItem != null)
+      if (haObject != null && partItem != null)
       {
         stGetCustomData customData = new stGetCustomData();
         customData.Temp_Object1 = (object) partItem;
@@ -499,7 +499,7 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
     float delayTime = 0.1f;
     if ((int) this.GRID_MODE == 0)
     {
-      if ((UnityEngine.Object) this.m_GridEffectPrefab != (UnityEngine.Object) null)
+      if (this.m_GridEffectPrefab != null)
       {
         for (int index = 0; index < this.m_listSimpleGridItem.Count; ++index)
         {
@@ -511,7 +511,7 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
         }
       }
     }
-    else if ((UnityEngine.Object) this.m_GridEffectPrefab != (UnityEngine.Object) null)
+    else if (this.m_GridEffectPrefab != null)
     {
       for (int index = 0; index < this.m_listDetailGridItem.Count; ++index)
       {
@@ -523,12 +523,12 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
       }
     }
     GameObject detailGridEffect = (GameObject) null;
-    if ((UnityEngine.Object) this.m_DetailGridEffectPrefab != (UnityEngine.Object) null)
+    if (this.m_DetailGridEffectPrefab != null)
       detailGridEffect = NGUITools.AddChild(this.m_MainItemPos, this.m_DetailGridEffectPrefab);
     // Waits until the main effect object is destroyed, since Unity's null check becomes true after
     // destruction. If the effect never destroys itself, the coroutine never returns and the
     // request is never sent.
-    while ((UnityEngine.Object) detailGridEffect != (UnityEngine.Object) null)
+    while (detailGridEffect != null)
       yield return null;
   }
 }
