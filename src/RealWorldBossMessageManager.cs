@@ -213,14 +213,14 @@ internal class RealWorldBossMessageManager : VirtualWorldBossMessageManager
 		{
 			return false;
 		}
-		string text = (string)dataObj;
-		if (string.IsNullOrEmpty(text))
+		string resultName = (string)dataObj;
+		if (string.IsNullOrEmpty(resultName))
 		{
 			return false;
 		}
 		// Enum.Parse throws on a name that is not an eRankingMessageResult member; nothing here
 		// catches it.
-		result = (eRankingMessageResult)Enum.Parse(typeof(eRankingMessageResult), text);
+		result = (eRankingMessageResult)Enum.Parse(typeof(eRankingMessageResult), resultName);
 		if (result != eRankingMessageResult.Success)
 		{
 			// For get and update instance messages a non-success result still lets the rest of the

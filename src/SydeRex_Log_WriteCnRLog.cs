@@ -768,7 +768,7 @@ public class SydeRex_Log_WriteCnRLog : SydeRexBase
 		{
 			return false;
 		}
-		string text = string.Empty;
+		string subReasonName = string.Empty;
 		try
 		{
 			switch (reason)
@@ -776,34 +776,34 @@ public class SydeRex_Log_WriteCnRLog : SydeRexBase
 			case SydeRex_Log_WriteCnRLog.eAddReason.A_BUY_WEALTH:
 				// Enum.GetName returns null for a number the enum does not define. In that case
 				// the field is sent with a null value.
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_BUY_WEALTH_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_BUY_WEALTH_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eAddReason.A_PLAY:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_PLAY_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_PLAY_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eAddReason.A_SELL:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_SELL_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_SELL_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eAddReason.A_REWARD:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_REWARD_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_REWARD_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eAddReason.A_QUEST:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_QUEST_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_QUEST_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eAddReason.A_EVENT:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_EVENT_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_EVENT_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eAddReason.A_GUILD:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_GUILD_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_GUILD_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eAddReason.A_KAKAOSOCIAL:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_KAKAOSOCIAL_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_KAKAOSOCIAL_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eAddReason.A_GACHA:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_GACHA_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_GACHA_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eAddReason.A_FRIEND:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_FRIEND_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eA_FRIEND_SubReason), subReason);
 				break;
 			default:
 				return false;
@@ -819,7 +819,7 @@ public class SydeRex_Log_WriteCnRLog : SydeRexBase
 		base.AddBody("reason", reason.ToString());
 		if (subReason != 0)
 		{
-			base.AddBody("subReason", text);
+			base.AddBody("subReason", subReasonName);
 		}
 		return true;
 	}
@@ -834,40 +834,40 @@ public class SydeRex_Log_WriteCnRLog : SydeRexBase
 		{
 			return false;
 		}
-		string text = string.Empty;
+		string subReasonName = string.Empty;
 		try
 		{
 			switch (reason)
 			{
 			case SydeRex_Log_WriteCnRLog.eSubReason.S_PLAY:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_PLAY_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_PLAY_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eSubReason.S_SHOP:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_SHOP_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_SHOP_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eSubReason.S_GACHA:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_GACHA_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_GACHA_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eSubReason.S_SKILL:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_SKILL_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_SKILL_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eSubReason.S_MASTER:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_MASTER_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_MASTER_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eSubReason.S_EQUIPITEM:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_EQUIPITEM_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_EQUIPITEM_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eSubReason.S_RUNE:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_RUNE_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_RUNE_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eSubReason.S_CONTENTS:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_CONTENTS_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_CONTENTS_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eSubReason.S_ITEM:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_ITEM_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_ITEM_SubReason), subReason);
 				break;
 			case SydeRex_Log_WriteCnRLog.eSubReason.S_GUILD:
-				text = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_GUILD_SubReason), subReason);
+				subReasonName = Enum.GetName(typeof(SydeRex_Log_WriteCnRLog.eS_GUILD_SubReason), subReason);
 				break;
 			default:
 				return false;
@@ -883,7 +883,7 @@ public class SydeRex_Log_WriteCnRLog : SydeRexBase
 		base.AddBody("reason", reason.ToString());
 		if (subReason != 0)
 		{
-			base.AddBody("subReason", text);
+			base.AddBody("subReason", subReasonName);
 		}
 		return true;
 	}

@@ -90,12 +90,12 @@ public class UI_GuideMainMissionPage : BaseGuideMissionPage
 
 			// Scrolls so the row holding the current level is in view. With 5 per line, LEVEL 12
 			// and MAX_LEVEL 30: row 2 of last row index 5, drag 0.4.
-			int num1 = (missionInstanceData.LEVEL - 1) / nPerLine;
-			int num2 = missionInstanceData.MISSION_DATA.MAX_LEVEL / nPerLine - 1;
+			int currentRow = (missionInstanceData.LEVEL - 1) / nPerLine;
+			int lastRow = missionInstanceData.MISSION_DATA.MAX_LEVEL / nPerLine - 1;
 
 			// With one row or fewer there is nothing to scroll, so the drag stays at the top and a
 			// zero divisor is avoided.
-			float fValue = num2 > 0 ? (float)num1 / (float)num2 : 0f;
+			float fValue = lastRow > 0 ? (float)currentRow / (float)lastRow : 0f;
 
 			// The position is reset before the drag amount is set, so the drag is measured from
 			// the start of the list.

@@ -774,7 +774,7 @@ public class WorldBossAI_Infinity : BaseAI
             m_bSkillID = false;
             stGetCustomData data = new stGetCustomData();
             data.Temp_Object1 = baseObject;
-            data.Temp_Int1 = (int)0;
+            data.Temp_Int1 = 0;
             data.Temp_Bool1 = false;
 
             AddNextAI(eAIStatus.E_AI_STATUS_ATTACK, data);
