@@ -37,14 +37,14 @@ public class Ui_Troop_Destiny_Info_Popup_EventHandler : BasePopup
 	{
 		if (this.m_TitleLabel != null)
 		{
-			string @string = BaseManager<StringTable>.Instance.GetString(infoData.MAIN_TITLE);
+			string title = BaseManager<StringTable>.Instance.GetString(infoData.MAIN_TITLE);
 			// Literal backslash-n sequences in the title string are removed, leaving the title on
 			// one line.
-			if (@string.Contains("\\n"))
+			if (title.Contains("\\n"))
 			{
-				@string = @string.Replace("\\n", string.Empty);
+				title = title.Replace("\\n", string.Empty);
 			}
-			this.m_TitleLabel.text = @string;
+			this.m_TitleLabel.text = title;
 		}
 		if (this.m_DescLabel != null)
 		{

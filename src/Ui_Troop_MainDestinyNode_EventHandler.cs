@@ -17,14 +17,14 @@ public class Ui_Troop_MainDestinyNode_EventHandler : Ui_Troop_BaseDestinyNode_Ev
 		}
 		if (this.m_DestinyTitleLabel != null)
 		{
-			string text = string.Empty;
+			string title = string.Empty;
 			if (this.DESTINY_TEMPLATE_DATA != null && base.PARENT != null)
 			{
 				// Assumes PARENT.CHARACTER_INST_DATA is set whenever PARENT is.
-				string @string = base.PARENT.CHARACTER_INST_DATA.CharacterTemplate.GetString(eCharacterTemplateDataType.DESTINY_DATA_ID);
-				text = BaseManager<StringTable>.Instance.GetString(BaseManager<DestinyDataManager>.Instance.GetMainTitle(@string));
+				string destinyDataId = base.PARENT.CHARACTER_INST_DATA.CharacterTemplate.GetString(eCharacterTemplateDataType.DESTINY_DATA_ID);
+				title = BaseManager<StringTable>.Instance.GetString(BaseManager<DestinyDataManager>.Instance.GetMainTitle(destinyDataId));
 			}
-			this.m_DestinyTitleLabel.text = text;
+			this.m_DestinyTitleLabel.text = title;
 		}
 		if (this.m_DestinyDescLabel != null && this.DESTINY_TEMPLATE_DATA != null)
 		{

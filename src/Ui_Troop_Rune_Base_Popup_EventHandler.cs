@@ -85,9 +85,9 @@ public class Ui_Troop_Rune_Base_Popup_EventHandler : BasePopup
 			{
 				// Status names that contain "PER" are shown as percentages. All other status
 				// values are truncated to whole numbers.
-				string text = "STRING_" + growValue.statusType.ToString("F");
-				this.m_StatInfoList[i].m_StatTitleLabel.text = BaseManager<StringTable>.Instance.GetString(text);
-				if (text.Contains("PER"))
+				string statKey = "STRING_" + growValue.statusType.ToString("F");
+				this.m_StatInfoList[i].m_StatTitleLabel.text = BaseManager<StringTable>.Instance.GetString(statKey);
+				if (statKey.Contains("PER"))
 				{
 					float percentValue = (float)Math.Round((double)growValue.fValue, 1);
 					// This overwrites the Math.Round result. The value is scaled by 10, rounded by
