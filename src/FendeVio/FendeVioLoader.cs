@@ -270,9 +270,9 @@ namespace FendeVio {
 				yield break;
 			}
 			yield return StartCoroutine(request);
-			string text = request.GetAsset<TextAsset>().text;
+			string configJson = request.GetAsset<TextAsset>().text;
 			// Fields missing from the JSON keep their default values.
-			fendevio.configuration = JsonUtility.FromJson<Configuration>(text);
+			fendevio.configuration = JsonUtility.FromJson<Configuration>(configJson);
 		}
 
 

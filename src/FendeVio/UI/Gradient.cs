@@ -36,28 +36,28 @@ namespace FendeVio.UI
 			{
 				return;
 			}
-			float positionY = vertexList[0].position.y;
-			float positionY2 = vertexList[0].position.y;
+			float minY = vertexList[0].position.y;
+			float maxY = vertexList[0].position.y;
 			for (int i = 1; i < count; i++)
 			{
 				UIVertex value = vertexList[i];
 				float y = value.position.y;
-				if (y > positionY2)
+				if (y > maxY)
 				{
-					positionY2 = y;
+					maxY = y;
 				}
-				else if (y < positionY)
+				else if (y < minY)
 				{
-					positionY = y;
+					minY = y;
 				}
 			}
-			float num = positionY2 - positionY;
+			float height = maxY - minY;
 			for (int j = 0; j < count; j++)
 			{
 				UIVertex value = vertexList[j];
 				// For example, with y from -50 to 50, a vertex at 0 gets t = 0.5, which is halfway
 				// between the two colours.
-				value.color = Color32.Lerp(this.bottomColor, this.topColor, (value.position.y - positionY) / num);
+				value.color = Color32.Lerp(this.bottomColor, this.topColor, (value.position.y - minY) / height);
 				vertexList[j] = value;
 			}
 		}
