@@ -81,11 +81,11 @@ public class Popup_PropertyInitiator : iPopupSystem
 
         // An empty icon name keeps the sprite it had before, while the effect sprite below is set
         // even when its name is empty.
-        string strIcon = BaseManager<GameSetting>.Instance.GetInvokeSkillIcon_Initiator((int)nPropertyValue);
+        string strIcon = BaseManager<GameSetting>.Instance.GetInvokeSkillIcon_Initiator(nPropertyValue);
         if (strIcon != string.Empty)
             m_spriteIcon.spriteName = strIcon;
 
-        string strEffectIcon = BaseManager<GameSetting>.Instance.GetInvokeSkillIcon_Result((int)nPropertyValue);
+        string strEffectIcon = BaseManager<GameSetting>.Instance.GetInvokeSkillIcon_Result(nPropertyValue);
         if (m_spriteEffectIcon != null)
             m_spriteEffectIcon.spriteName = strEffectIcon;
     }

@@ -70,12 +70,12 @@ public class Popup_PropertyReciever : iPopupSystem
             {
                 base.gameObject.SetActive(true);
 
-                string szIcon = BaseManager<GameSetting>.Instance.GetInvokeSkillIcon_Receiver((int)nState);
+                string szIcon = BaseManager<GameSetting>.Instance.GetInvokeSkillIcon_Receiver(nState);
                 m_spriteIcon.spriteName = szIcon;
 
                 m_objReceiverTip.SetActive(true);
 
-                string szEffectIcon = BaseManager<GameSetting>.Instance.GetInvokeSkillIcon_Result((int)nState);
+                string szEffectIcon = BaseManager<GameSetting>.Instance.GetInvokeSkillIcon_Result(nState);
                 m_spriteEffectIcon.spriteName = szEffectIcon;
 
                 return;

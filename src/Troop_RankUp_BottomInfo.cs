@@ -351,7 +351,7 @@ public class Troop_RankUp_BottomInfo : MonoBehaviour
         // fScale is the square root of 10 divided by the icon count, for example 2.5 icons' worth
         // at 4 nodes gives about 1.58. Here it only feeds the x offset; the icon scale uses
         // nShrink.
-        float fScale = (float)System.Math.Sqrt((float)fAreaSize / (float)listHexaIcon.Count);
+        float fScale = (float)System.Math.Sqrt(fAreaSize / (float)listHexaIcon.Count);
 
         float fShrink = 5f;   //노드가 적으면 커지고 노드가 많으면 작아진다.
 
@@ -360,7 +360,7 @@ public class Troop_RankUp_BottomInfo : MonoBehaviour
         // Icon scale is the fourth root of 5 divided by the node count, so 5 nodes keep prefab
         // size, 80 nodes scale to 0.5 and fewer than 5 enlarge them. A zero count would divide by
         // zero, but the placement loop below then never runs.
-        float nShrink = (float)System.Math.Pow((float)fShrink / (float)nMax, 0.25f);
+        float nShrink = (float)System.Math.Pow(fShrink / (float)nMax, 0.25f);
         float height = 360f;
         GameObject root = NGUITools.GetRoot(this.gameObject);
         UIRoot sc = root.GetComponent<UIRoot>();
@@ -458,7 +458,7 @@ public class Troop_RankUp_BottomInfo : MonoBehaviour
 
         // Ex icons are scaled directly by the square root of 6 divided by the count, so 6 groups
         // keep prefab size and 24 groups give half size.
-        float fScale = (float)System.Math.Sqrt((float)fAreaSize / (float)listHexaIcon.Count);
+        float fScale = (float)System.Math.Sqrt(fAreaSize / (float)listHexaIcon.Count);
 
         float height = 360f;
         GameObject root = NGUITools.GetRoot(this.gameObject);

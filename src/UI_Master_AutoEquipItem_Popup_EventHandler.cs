@@ -185,7 +185,7 @@ public class UI_Master_AutoEquipItem_Popup_EventHandler : CacheObject
             float fReinforceHP = reinforceGrowData.GetValue(eGrowStatusType.ITEM_BASE_HP);
             float fLevelHP = levelGrowData.GetValue(eGrowStatusType.ITEM_BASE_HP);
             // For example, normal HP 200, level HP 50 and reinforce 10 give 250 * 1.1 = 275.
-            hp_cur += ((fNormalHP + fLevelHP) * (1f + ((float)fReinforceHP * 0.01f)));
+            hp_cur += ((fNormalHP + fLevelHP) * (1f + (fReinforceHP * 0.01f)));
 
 
 
@@ -193,7 +193,7 @@ public class UI_Master_AutoEquipItem_Popup_EventHandler : CacheObject
             float fNormalDefense = normalGrowData.GetValue(eGrowStatusType.ITEM_BASE_DEFENSE);
             float fReinforceDefense = reinforceGrowData.GetValue(eGrowStatusType.ITEM_BASE_DEFENSE);
             float fLevelDefense = levelGrowData.GetValue(eGrowStatusType.ITEM_BASE_DEFENSE);
-            defence_cur += ((fNormalDefense + fLevelDefense) * (1f + ((float)fReinforceDefense * 0.01f)));
+            defence_cur += ((fNormalDefense + fLevelDefense) * (1f + (fReinforceDefense * 0.01f)));
 
 
             //공격력
@@ -209,7 +209,7 @@ public class UI_Master_AutoEquipItem_Popup_EventHandler : CacheObject
 
             // Damage counts both option damage and base damage, each scaled by its own reinforce
             // percent.
-            damage_cur += (((fNormalOptionDamage + fLevelOptionDamage) * (1f + ((float)fReinforceOptionDamage * 0.01f))) + ((fNormalDamage + fLevelDamage) * (1f + ((float)fReinforceDamage * 0.01f))));
+            damage_cur += (((fNormalOptionDamage + fLevelOptionDamage) * (1f + (fReinforceOptionDamage * 0.01f))) + ((fNormalDamage + fLevelDamage) * (1f + (fReinforceDamage * 0.01f))));
         }
 
         if (listAfterItem != null)
@@ -224,13 +224,13 @@ public class UI_Master_AutoEquipItem_Popup_EventHandler : CacheObject
                 float fNormalHP = normalGrowData.GetValue(eGrowStatusType.ITEM_BASE_HP);
                 float fReinforceHP = reinforceGrowData.GetValue(eGrowStatusType.ITEM_BASE_HP);
                 float fLevelHP = levelGrowData.GetValue(eGrowStatusType.ITEM_BASE_HP);
-                hp_after += ((fNormalHP + fLevelHP) * (1f + ((float)fReinforceHP * 0.01f)));
+                hp_after += ((fNormalHP + fLevelHP) * (1f + (fReinforceHP * 0.01f)));
 
                 //방어력
                 float fNormalDefense = normalGrowData.GetValue(eGrowStatusType.ITEM_BASE_DEFENSE);
                 float fReinforceDefense = reinforceGrowData.GetValue(eGrowStatusType.ITEM_BASE_DEFENSE);
                 float fLevelDefense = levelGrowData.GetValue(eGrowStatusType.ITEM_BASE_DEFENSE);
-                defence_after += ((fNormalDefense + fLevelDefense) * (1f + ((float)fReinforceDefense * 0.01f)));
+                defence_after += ((fNormalDefense + fLevelDefense) * (1f + (fReinforceDefense * 0.01f)));
 
 
                 //공격력
@@ -244,7 +244,7 @@ public class UI_Master_AutoEquipItem_Popup_EventHandler : CacheObject
                 float fReinforceDamage = reinforceGrowData.GetValue(eGrowStatusType.ITEM_BASE_DAMAGE);
                 float fLevelDamage = levelGrowData.GetValue(eGrowStatusType.ITEM_BASE_DAMAGE);
 
-                damage_after += (((fNormalOptionDamage + fLevelOptionDamage) * (1f + ((float)fReinforceOptionDamage * 0.01f))) + ((fNormalDamage + fLevelDamage) * (1f + ((float)fReinforceDamage * 0.01f))));
+                damage_after += (((fNormalOptionDamage + fLevelOptionDamage) * (1f + (fReinforceOptionDamage * 0.01f))) + ((fNormalDamage + fLevelDamage) * (1f + (fReinforceDamage * 0.01f))));
             }
         }
         else
