@@ -491,7 +491,7 @@ public class ServerBodyMaker
 				// data packs to {"<NORMAL>":{"<status>":value}}.
 				if(dicGrowValue.Count > 0)
 				{
-					dicItemInfo.Add(((int)j).ToString(), dicGrowValue);
+					dicItemInfo.Add(j.ToString(), dicGrowValue);
 				}
 			}
 		}

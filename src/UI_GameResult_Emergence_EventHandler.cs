@@ -59,7 +59,7 @@ public class UI_GameResult_Emergence_EventHandler : UI_GameResult_Stage_EventHan
         {
             float bossHPRatio = BaseManager<EmergenceRaid_Manager>.Instance.PlayedEmergenceRaidInfo.GetBossHPRatio();
             if (m_BossHPBarSprite != null)
-                m_BossHPBarSprite.fillAmount = (float)bossHPRatio * 0.01f;
+                m_BossHPBarSprite.fillAmount = bossHPRatio * 0.01f;
         }
 
         if (m_BossHP_Label != null && m_BossHPBarSprite != null)

@@ -320,7 +320,7 @@ public class UI_InGame_Master : CacheObject {
 
 				// The bar fills as the cooldown runs down, e.g. 2 of 8 seconds left fills 0.75; a
 				// zero max shows full.
-				m_MasterActiveSkillCooltimeBar.fillAmount = maxCooldown > 0.0f ? 1.0f - ((float)currentCooltime / (float)maxCooldown) : 1.0f;
+				m_MasterActiveSkillCooltimeBar.fillAmount = maxCooldown > 0.0f ? 1.0f - (currentCooltime / maxCooldown) : 1.0f;
 			}
 		}
 	}

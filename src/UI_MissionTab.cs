@@ -60,7 +60,7 @@ public class UI_MissionTab : CacheObject {
             if (m_arrUIToggle[i] == null)
                 continue;
 
-            if(i == (int)missionTapType)
+            if(i == missionTapType)
             {
                 // The second argument to Set is false, so no toggle change event is raised here
                 // and only this tab's state is changed.
