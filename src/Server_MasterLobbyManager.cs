@@ -407,7 +407,7 @@ public class Lobby_P2P_Message : uLink.MonoBehaviour
 
         if( m_PublicPacketResult != null )
         {
-            m_PublicPacketResult( lMasterKey, (eTCP_MessageType)messageType, dicMessage );
+            m_PublicPacketResult( lMasterKey, messageType, dicMessage );
         }
     }
 
