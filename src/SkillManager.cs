@@ -2924,79 +2924,79 @@ public class SkillManager : BaseManager<SkillManager> {
 			return null;
 		}
 		bool bWorld = false;
-		string[] array1 = strEffectData.Split('$');
-		string[] array2 = null;
-		string[] array3 = null;
+		string[] sections = strEffectData.Split('$');
+		string[] vectors = null;
+		string[] effectFields = null;
 		Vector3 offset = Vector3.zero;
 		Vector3 scale = Vector3.one;
 
-		string[] array4 = null;
+		string[] timeFields = null;
 
 		float fIntervalTime = 0;
 		float fAddTime = 1;
 
 		// With one or two '$' fields, offset and scale keep their defaults and the interval and
 		// add times are not read.
-		if (array1.Length == 1) {
+		if (sections.Length == 1) {
 			bWorld = false;
-			array3 = array1[0].Split('@');
-		} else if (array1.Length == 2) {
-			bWorld = ConvertBool(array1[0]);
-			array4 = array1[1].Split('#');
-			array3 = array4[0].Split('@');
-		} else if (array1.Length > 2) {
-			bWorld = ConvertBool(array1[0]);
-			array2 = array1[1].Split('@');
-			array4 = array1[2].Split('#');
-			array3 = array4[0].Split('@');
-			if (array2.Length == 1) {
+			effectFields = sections[0].Split('@');
+		} else if (sections.Length == 2) {
+			bWorld = ConvertBool(sections[0]);
+			timeFields = sections[1].Split('#');
+			effectFields = timeFields[0].Split('@');
+		} else if (sections.Length > 2) {
+			bWorld = ConvertBool(sections[0]);
+			vectors = sections[1].Split('@');
+			timeFields = sections[2].Split('#');
+			effectFields = timeFields[0].Split('@');
+			if (vectors.Length == 1) {
 				// Each vector needs three '%' parts; fewer throw from the array index before
 				// ConvertFloat can absorb it.
-				string[] arrayOffset = array2[0].Split('%');
+				string[] arrayOffset = vectors[0].Split('%');
 				offset = new Vector3(ConvertFloat(arrayOffset[0]), ConvertFloat(arrayOffset[1]), ConvertFloat(arrayOffset[2]));
-			} else if (array2.Length > 1) {
-				string[] arrayOffset = array2[0].Split('%');
+			} else if (vectors.Length > 1) {
+				string[] arrayOffset = vectors[0].Split('%');
 				offset = new Vector3(ConvertFloat(arrayOffset[0]), ConvertFloat(arrayOffset[1]), ConvertFloat(arrayOffset[2]));
 
-				string[] arrayScale = array2[1].Split('%');
+				string[] arrayScale = vectors[1].Split('%');
 				scale = new Vector3(ConvertFloat(arrayScale[0]), ConvertFloat(arrayScale[1]), ConvertFloat(arrayScale[2]));
 			}
-			if (array4 != null) {
-				if (array4.Length > 1) {
-					fIntervalTime = ConvertFloat(array4[1]);
+			if (timeFields != null) {
+				if (timeFields.Length > 1) {
+					fIntervalTime = ConvertFloat(timeFields[1]);
 				}
-				if (array4.Length > 2) {
-					fAddTime = ConvertFloat(array4[2]);
+				if (timeFields.Length > 2) {
+					fAddTime = ConvertFloat(timeFields[2]);
 				}
 			}
 		}
 
 
-		if (array3.Length < 3) {
+		if (effectFields.Length < 3) {
 			return null;
-		} else if (array3[2].CompareTo("NULL") == 0) {
+		} else if (effectFields[2].CompareTo("NULL") == 0) {
 			return null;
 		}
-		int nComboType = ConvertInt(array3[0]);
+		int nComboType = ConvertInt(effectFields[0]);
 
 		//여러개의 미사일을 발사할 때 개별 과녁 부위를 다르게 지정하기 위해서는 별도로 쓰세요
 		int nCombo = 0;
-		if (array3.Length > 3) {
-			nCombo = ConvertInt(array3[3]);
+		if (effectFields.Length > 3) {
+			nCombo = ConvertInt(effectFields[3]);
 		}
 
 		int nDirMode = 0;
-		if (array3.Length > 4) {
-			nDirMode = ConvertInt(array3[4]);
+		if (effectFields.Length > 4) {
+			nDirMode = ConvertInt(effectFields[4]);
 		}
 
 		float fCurved = 0f;
-		if (array3.Length > 5) {
-			fCurved = ConvertFloat(array3[5]);
+		if (effectFields.Length > 5) {
+			fCurved = ConvertFloat(effectFields[5]);
 		}
 		stSkillEffectData newEffectData = new stSkillEffectData() {
-			strEffectName = array3[2],
-			BoneTransName = array3[1],
+			strEffectName = effectFields[2],
+			BoneTransName = effectFields[1],
 			bWorld = bWorld,
 			adjustScale = true,
 			offset = offset,
