@@ -110,7 +110,7 @@ public class UI_GameGUI_CorpsInfo_EventHandler : CacheObject
 		}
 		for (int i = 0; i < m_arrSkillIconSprite.Length; i++)
 		{
-			if (!(m_arrSkillIconSprite[i] == null) && !string.IsNullOrEmpty(m_arrSkillIconSprite[i].spriteName))
+			if (m_arrSkillIconSprite[i] != null && !string.IsNullOrEmpty(m_arrSkillIconSprite[i].spriteName))
 			{
 				if (bDie)
 				{
@@ -256,7 +256,7 @@ public class UI_GameGUI_CorpsInfo_EventHandler : CacheObject
 		{
 			for (int i = 0; i < m_arrSkillIconSprite.Length; i++)
 			{
-				if (!(m_arrSkillIconSprite[i] == null))
+				if (m_arrSkillIconSprite[i] != null)
 				{
 					m_arrSkillIconSprite[i].spriteName = string.Empty;
 				}
@@ -266,13 +266,13 @@ public class UI_GameGUI_CorpsInfo_EventHandler : CacheObject
 		{
 			for (int j = 0; j < m_arrSkillInfo.Length; j++)
 			{
-				if (!(m_arrSkillInfo[j] == null))
+				if (m_arrSkillInfo[j] != null)
 				{
 					m_arrSkillInfo[j].Init();
 				}
 			}
 		}
-		if (!(m_MainCharacter == null))
+		if (m_MainCharacter != null)
 		{
 			// Indexes the skill-info array by the icon index, so it must be at least as long as
 			// the icon array when set.
@@ -327,7 +327,7 @@ public class UI_GameGUI_CorpsInfo_EventHandler : CacheObject
 		if (!aiControlMode.HasValue || ((aiControlMode != eAIControlModeType.E_AI_CONTROL_SKILL_DISABLE || !aiControlMode.HasValue) && (aiControlMode != eAIControlModeType.E_AI_CONTROL_ALL_DISABLE || !aiControlMode.HasValue)))
 		{
 			SkillInstance skillByIndex = m_MainCharacter.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 0);
-			if (skillByIndex != null && skillByIndex.DataSet.HasValue && !(m_arrSkillCoolEffect[0] == null))
+			if (skillByIndex != null && skillByIndex.DataSet.HasValue && m_arrSkillCoolEffect[0] != null)
 			{
 				m_arrSkillCoolEffect[0].OnClickEffect(skillByIndex.DataSet.Value.SKILL_PROPERTY);
 			}
@@ -344,7 +344,7 @@ public class UI_GameGUI_CorpsInfo_EventHandler : CacheObject
 		if (!aiControlMode.HasValue || ((aiControlMode != eAIControlModeType.E_AI_CONTROL_SKILL_DISABLE || !aiControlMode.HasValue) && (aiControlMode != eAIControlModeType.E_AI_CONTROL_ALL_DISABLE || !aiControlMode.HasValue)))
 		{
 			SkillInstance skillByIndex = m_MainCharacter.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 1);
-			if (skillByIndex != null && skillByIndex.DataSet.HasValue && !(m_arrSkillCoolEffect[1] == null))
+			if (skillByIndex != null && skillByIndex.DataSet.HasValue && m_arrSkillCoolEffect[1] != null)
 			{
 				m_arrSkillCoolEffect[1].OnClickEffect(skillByIndex.DataSet.Value.SKILL_PROPERTY);
 			}
@@ -361,7 +361,7 @@ public class UI_GameGUI_CorpsInfo_EventHandler : CacheObject
 		if (!aiControlMode.HasValue || ((aiControlMode != eAIControlModeType.E_AI_CONTROL_SKILL_DISABLE || !aiControlMode.HasValue) && (aiControlMode != eAIControlModeType.E_AI_CONTROL_ALL_DISABLE || !aiControlMode.HasValue)))
 		{
 			SkillInstance skillByIndex = m_MainCharacter.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 2);
-			if (skillByIndex != null && skillByIndex.DataSet.HasValue && !(m_arrSkillCoolEffect[2] == null))
+			if (skillByIndex != null && skillByIndex.DataSet.HasValue && m_arrSkillCoolEffect[2] != null)
 			{
 				m_arrSkillCoolEffect[2].OnClickEffect(skillByIndex.DataSet.Value.SKILL_PROPERTY);
 			}

@@ -93,7 +93,7 @@ public class UI_Goblin_GridItem_EventHandler : MonoBehaviour
 
 	private void Off_Refresh()
 	{
-		if (!(m_RequireLvValue == null) && m_StageSettingData != null)
+		if (m_RequireLvValue != null && m_StageSettingData != null)
 		{
 			m_RequireLvValue.text = BaseManager<StringTable>.Instance.GetString(m_StageSettingData.OPEN_CONDITION_TOOLTIP);
 		}

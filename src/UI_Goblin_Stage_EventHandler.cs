@@ -89,7 +89,7 @@ public class UI_Goblin_Stage_EventHandler : MonoBehaviour
 		{
 			for (int i = 0; i < m_arrGoblin_GridItem.Length; i++)
 			{
-				if (!(m_arrGoblin_GridItem[i] == null) && m_arrGoblin_GridItem[i].STAGE_TAMPLATE == templateData)
+				if (m_arrGoblin_GridItem[i] != null && m_arrGoblin_GridItem[i].STAGE_TAMPLATE == templateData)
 				{
 					m_arrGoblin_GridItem[i].OnClickDeckSetting();
 					break;

@@ -829,7 +829,7 @@ public class UI_Hero_AutoEquipItem_Popup_EventHandler : CacheObject
 		List<string>	list	= JSONDataStruct.GetDataArrayString(itemData, "DELETE");
 		HaObject		object1 = BaseManager<HaObjectManager>.Instance.GetObject(m_charInstanceData.UUID);
 
-		if(!(object1 == null) && list != null)
+		if(object1 != null && list != null)
 		{
 			for(int i = 0; i < list.Count; i++)
 			{

@@ -65,7 +65,7 @@ public class Ui_Troop_Destiny_Info_Popup_EventHandler : BasePopup
 		{
 			GameObject itemObject = NGUITools.AddChild(this.m_Grid.SelfObject, this.m_DestinyInfoGridItem);
 			UI_Troop_DestinyInfo_GridItem_EventHandler gridItem = itemObject.GetComponent<UI_Troop_DestinyInfo_GridItem_EventHandler>();
-			if (!(gridItem == null))
+			if (gridItem != null)
 			{
 				int treeIndex = 0;
 				if (treeIndexList.Count > i)
