@@ -52,10 +52,9 @@ namespace FendeVio.Social
 				result.rawResult = loginResult.RawResult;
 				if (loginResult.Error != null)
 				{
-					FacebookLoginResponse facebookLoginResponse = result;
 					// Errors are appended with a "|" separator, so messages from several steps can
 					// pile up in one string.
-					facebookLoginResponse.error = facebookLoginResponse.error + "| Login Error: " + loginResult.Error;
+					result.error = result.error + "| Login Error: " + loginResult.Error;
 					result.status = Enum.Status.Error;
 					result.process = (Enum.FacebookProcess)2;
 				}
@@ -78,12 +77,10 @@ namespace FendeVio.Social
 						}
 						else
 						{
-							FacebookLoginResponse facebookLoginResponse2 = result;
-							facebookLoginResponse2.error = facebookLoginResponse2.error + "| Get Field Error: " + fieldResult.Error;
+							result.error = result.error + "| Get Field Error: " + fieldResult.Error;
 							result.status = Enum.Status.Error;
 						}
-						FacebookLoginResponse facebookLoginResponse3 = result;
-						facebookLoginResponse3.process = (Enum.FacebookProcess)((int)facebookLoginResponse3.process + 1);
+						result.process = (Enum.FacebookProcess)((int)result.process + 1);
 					}, null);
 					FB.API("/me/picture?type=square&width=128&height=128", HttpMethod.GET, delegate(IGraphResult pictureResult)
 					{
@@ -93,12 +90,10 @@ namespace FendeVio.Social
 						}
 						else
 						{
-							FacebookLoginResponse facebookLoginResponse4 = result;
-							facebookLoginResponse4.error = facebookLoginResponse4.error + "| Get Picture Error: " + pictureResult.Error;
+							result.error = result.error + "| Get Picture Error: " + pictureResult.Error;
 							result.status = Enum.Status.Error;
 						}
-						FacebookLoginResponse facebookLoginResponse5 = result;
-						facebookLoginResponse5.process = (Enum.FacebookProcess)((int)facebookLoginResponse5.process + 1);
+						result.process = (Enum.FacebookProcess)((int)result.process + 1);
 					}, null);
 				}
 				else
