@@ -71,9 +71,9 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
       // list can be shorter than the slot list, and AddItem indexing past it throws.
       if (child == null)
         break;
-      Hero_Item_GridItem component = child.GetComponent<Hero_Item_GridItem>();
-      this.m_listSimpleGridItem.Add(component);
-      ((Component) component).gameObject.SetActive(false);
+      Hero_Item_GridItem gridItem = child.GetComponent<Hero_Item_GridItem>();
+      this.m_listSimpleGridItem.Add(gridItem);
+      gridItem.gameObject.SetActive(false);
     }
   }
 
@@ -84,9 +84,9 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
       GameObject child = NGUITools.AddChild(slot, this.m_DetailGridItemPrefab);
       if (child == null)
         break;
-      Hero_Item_GridItem component = child.GetComponent<Hero_Item_GridItem>();
-      this.m_listDetailGridItem.Add(component);
-      ((Component) component).gameObject.SetActive(false);
+      Hero_Item_GridItem gridItem = child.GetComponent<Hero_Item_GridItem>();
+      this.m_listDetailGridItem.Add(gridItem);
+      gridItem.gameObject.SetActive(false);
     }
   }
 
@@ -208,10 +208,10 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
       this.m_RequireCostColorEventHandler.Refresh();
     }
     if (this.m_RequireCostLabel != null)
-      this.m_RequireCostLabel.text = string.Format("x{0}", (object) this.m_AddCost);
+      this.m_RequireCostLabel.text = string.Format("x{0}", this.m_AddCost);
     if (this.m_RequireCountLabel == null)
       return;
-    this.m_RequireCountLabel.text = string.Format("({0}/{1})", (object) this.m_nCurrentGridCount, (object) this.m_nRequireCount);
+    this.m_RequireCountLabel.text = string.Format("({0}/{1})", this.m_nCurrentGridCount, this.m_nRequireCount);
   }
 
   public override bool AddItem(ItemInstanceInfo _ClickedItem, int SelectedCount = 0)
@@ -429,11 +429,11 @@ public class UI_Hero_Rankup_LeftWindow_EventHandler : UI_Item_UpGrade_Base_Event
       GameObject child = NGUITools.AddChild((GameObject) null, this.m_ReslutPopUpObject);
       if (child != null)
       {
-        UI_Hero_RankUp_Result_EventHandler component = child.GetComponent<UI_Hero_RankUp_Result_EventHandler>();
-        if (component != null)
+        UI_Hero_RankUp_Result_EventHandler resultPopup = child.GetComponent<UI_Hero_RankUp_Result_EventHandler>();
+        if (resultPopup != null)
         {
-          component.ParentHandler = this;
-          component.Init(this.m_prevItemInstanceInfo, this.MAIN_ITEM_INSTANCE);
+          resultPopup.ParentHandler = this;
+          resultPopup.Init(this.m_prevItemInstanceInfo, this.MAIN_ITEM_INSTANCE);
         }
       }
     }
