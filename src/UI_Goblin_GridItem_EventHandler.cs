@@ -80,10 +80,10 @@ public class UI_Goblin_GridItem_EventHandler : MonoBehaviour
 	{
 		if (m_RequireCountLabel != null)
 		{
-			int cOST_COUNT = m_StageTemplate.COST_COUNT;
+			int costCount = m_StageTemplate.COST_COUNT;
 			// Shown as a negative number because entering spends that many tickets, e.g. 2 shows
 			// "-2".
-			m_RequireCountLabel.text = "-" + cOST_COUNT.ToString();
+			m_RequireCountLabel.text = "-" + costCount.ToString();
 		}
 		if (m_TitleLabel != null)
 		{
@@ -93,10 +93,9 @@ public class UI_Goblin_GridItem_EventHandler : MonoBehaviour
 
 	private void Off_Refresh()
 	{
-		if (!(m_RequireLvValue == null) && m_StageSettingData != null)
+		if (m_RequireLvValue != null && m_StageSettingData != null)
 		{
-			string oPEN_CONDITION_TOOLTIP = m_StageSettingData.OPEN_CONDITION_TOOLTIP;
-			m_RequireLvValue.text = BaseManager<StringTable>.Instance.GetString(oPEN_CONDITION_TOOLTIP);
+			m_RequireLvValue.text = BaseManager<StringTable>.Instance.GetString(m_StageSettingData.OPEN_CONDITION_TOOLTIP);
 		}
 	}
 
@@ -110,10 +109,10 @@ public class UI_Goblin_GridItem_EventHandler : MonoBehaviour
 		{
 			return;
 		}
-		foreach (string oPEN_CONDITION in m_StageTemplate.OPEN_CONDITION)
+		foreach (string condition in m_StageTemplate.OPEN_CONDITION)
 		{
 			// Conditions are stored as strings and must parse as integers, or Convert throws.
-			nConditionIndex = Convert.ToInt32(oPEN_CONDITION);
+			nConditionIndex = Convert.ToInt32(condition);
 			int selectTreeIndex = BaseManager<UserManager>.Instance.GetSelf().User_Instance.SelectTreeIndex;
 			if (!BaseManager<ConditionManager>.Instance.CheckCondition(nConditionIndex, null, selectTreeIndex))
 			{
@@ -154,12 +153,12 @@ public class UI_Goblin_GridItem_EventHandler : MonoBehaviour
 		{
 			return;
 		}
-		BaseDeckSetting_EventHandler componentInChildren = uiObject.GetComponentInChildren<BaseDeckSetting_EventHandler>();
-		if (componentInChildren == null)
+		BaseDeckSetting_EventHandler deckSetting = uiObject.GetComponentInChildren<BaseDeckSetting_EventHandler>();
+		if (deckSetting == null)
 		{
 			return;
 		}
 		// Passes this entry's stage to the deck setting screen once it has loaded.
-		componentInChildren.STAGE_TEMPLATE = m_StageTemplate;
+		deckSetting.STAGE_TEMPLATE = m_StageTemplate;
 	}
 }
