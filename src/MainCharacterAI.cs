@@ -75,8 +75,8 @@ public class MainCharacterAI : BaseAI
 	{
 		// NavMesh areas are indexed, but the move component takes a bit mask, so the area index is
 		// shifted into a single bit. For example, area 3 becomes the mask 8.
-		int num = 1 << NavMesh.GetAreaFromName("NotCharWalkable");
-		this.MOVE_COMPONENT.SetIgnoreAreaMask(num);
+		int areaMask = 1 << NavMesh.GetAreaFromName("NotCharWalkable");
+		this.MOVE_COMPONENT.SetIgnoreAreaMask(areaMask);
 	}
 
 	/// <summary>
@@ -171,7 +171,7 @@ public class MainCharacterAI : BaseAI
 		}
 		if (this.m_autoType != eAIAutoType.E_AI_AUTO_ENABLE_JOYSTICK)
 		{
-			float num = 0f;
+			float attackRange = 0f;
 			float? customDataFloat;
 			// A reserved skill takes its reach from the skill data. Otherwise the reach of the
 			// current normal attack in the combo, m_nNormalIndex, is used. A null result leaves
@@ -194,7 +194,7 @@ public class MainCharacterAI : BaseAI
 			}
 			if (customDataFloat != null)
 			{
-				num = customDataFloat.Value;
+				attackRange = customDataFloat.Value;
 			}
 			if (this.m_autoType == eAIAutoType.E_AI_AUTO_ENABLE)
 			{
@@ -203,9 +203,9 @@ public class MainCharacterAI : BaseAI
 				{
 					BaseMove destMove = gameCharacter.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
 					Vector3 vector;
-					// GetMovePosition returns true when the enemy is already within range num.
+					// GetMovePosition returns true when the enemy is already within range attackRange.
 					// Otherwise it writes an approach point into vector.
-					bool bInRange = this.GetMovePosition(this.MOVE_COMPONENT, destMove, num, out vector);
+					bool bInRange = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out vector);
 					if (bInRange)
 					{
 						this.StopDestination(false);
@@ -256,7 +256,7 @@ public class MainCharacterAI : BaseAI
 		}
 		// Default arrival radius. It is replaced by the reserved skill's reach while a skill is
 		// pending.
-		float num2 = 0.2f;
+		float arriveRange = 0.2f;
 		if (this.m_nReservationSkill != 0)
 		{
 			// skillInstance is dereferenced without a null check, so m_nReservationSkill must name
@@ -274,8 +274,8 @@ public class MainCharacterAI : BaseAI
 					stGetCustomData.Temp_Bool1 = false;
 					stGetCustomData.Temp_Int1 = this.m_nReservationSkill;
 					stGetCustomData.Temp_Bool2 = this.m_bSkillID;
-					num2 = this.Parent.GetCustomDataFloat(eCustomDataType.E_CUSTOM_DATA_TYPE_NEXT_ATTACK_RANGE, stGetCustomData);
-					if (!this.RangeCheck(this.m_baseObject.SelfTransform.position, baseObject2.SelfTransform.position, num2))
+					arriveRange = this.Parent.GetCustomDataFloat(eCustomDataType.E_CUSTOM_DATA_TYPE_NEXT_ATTACK_RANGE, stGetCustomData);
+					if (!this.RangeCheck(this.m_baseObject.SelfTransform.position, baseObject2.SelfTransform.position, arriveRange))
 					{
 						BaseManager<MainCharacterController>.Instance.PathDraw = false;
 						Vector3 position2 = baseObject2.SelfTransform.position;
@@ -290,7 +290,7 @@ public class MainCharacterAI : BaseAI
 						attackData.Temp_Bool1 = false;
 						this.AddNextAI(eAIStatus.E_AI_STATUS_ATTACK, attackData);
 						this.m_bUpdate = false;
-						num2 = 0.2f;
+						arriveRange = 0.2f;
 						if (this.m_autoType == eAIAutoType.E_AI_AUTO_ENABLE_JOYSTICK)
 						{
 							BaseManager<MainCharacterController>.Instance.PathDraw = true;
@@ -306,10 +306,10 @@ public class MainCharacterAI : BaseAI
 				stGetCustomData.Temp_Bool1 = false;
 				stGetCustomData.Temp_Int1 = this.m_nReservationSkill;
 				stGetCustomData.Temp_Bool2 = this.m_bSkillID;
-				num2 = this.Parent.GetCustomDataFloat(eCustomDataType.E_CUSTOM_DATA_TYPE_NEXT_ATTACK_RANGE, stGetCustomData);
+				arriveRange = this.Parent.GetCustomDataFloat(eCustomDataType.E_CUSTOM_DATA_TYPE_NEXT_ATTACK_RANGE, stGetCustomData);
 				// The 0.5 added to the reach gives some slack, so a ground-targeted skill fires
 				// slightly before the exact cast distance is reached.
-				if (this.RangeCheck(this.m_baseObject.SelfTransform.position, this.m_movePosition, num2 + 0.5f))
+				if (this.RangeCheck(this.m_baseObject.SelfTransform.position, this.m_movePosition, arriveRange + 0.5f))
 				{
 					this.StopDestination(false);
 					stGetCustomData skillData = default(stGetCustomData);
@@ -320,7 +320,7 @@ public class MainCharacterAI : BaseAI
 					skillData.Temp_Object2 = null;
 					this.AddNextAI(eAIStatus.E_AI_STATUS_SKILL, skillData);
 					this.m_bUpdate = false;
-					num2 = 0.2f;
+					arriveRange = 0.2f;
 					if (this.m_autoType == eAIAutoType.E_AI_AUTO_ENABLE_JOYSTICK)
 					{
 						this.SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
@@ -343,7 +343,7 @@ public class MainCharacterAI : BaseAI
 		// block it.
 		position3.y = 0f;
 		movePosition.y = 0f;
-		if (this.RangeCheck(position3, movePosition, num2))
+		if (this.RangeCheck(position3, movePosition, arriveRange))
 		{
 			if (this.m_nReservationSkill != 0)
 			{
@@ -353,7 +353,7 @@ public class MainCharacterAI : BaseAI
 				stGetCustomData.Temp_Bool1 = false;
 				this.AddNextAI(eAIStatus.E_AI_STATUS_ATTACK, stGetCustomData);
 				this.m_bUpdate = false;
-				num2 = 0.2f;
+				arriveRange = 0.2f;
 				if (this.m_autoType == eAIAutoType.E_AI_AUTO_ENABLE_JOYSTICK)
 				{
 					BaseManager<MainCharacterController>.Instance.PathDraw = true;
@@ -363,19 +363,19 @@ public class MainCharacterAI : BaseAI
 			}
 			if (this.m_autoType == eAIAutoType.E_AI_AUTO_ENABLE)
 			{
-				bool flag = false;
+				bool reachedPathPoint = false;
 				Vector3 position4 = BaseManager<PathManager>.Instance.GetPosition(this.m_nLastAutoPoint);
 				// The path index only advances when the spot just reached is the path point
 				// itself. Arriving at a chase point instead sends the character to idle.
 				if (position4 == this.m_movePosition)
 				{
 					this.m_nLastAutoPoint++;
-					flag = true;
+					reachedPathPoint = true;
 				}
 				if (this.m_nLastAutoPoint != -1)
 				{
 					Vector3 position5 = BaseManager<PathManager>.Instance.GetPosition(this.m_nLastAutoPoint);
-					if (flag)
+					if (reachedPathPoint)
 					{
 						this.m_movePosition = position5;
 						this.m_movePosition = this.MoveDestination(this.m_movePosition, 0f);
@@ -566,7 +566,7 @@ public class MainCharacterAI : BaseAI
 			// Auto mode tries an auto skill between swings. Any reservation it creates changes the
 			// reach used for the next attack.
 			this.RunSkill();
-			float num = 0f;
+			float attackRange = 0f;
 			float? customDataFloat;
 			if (this.m_nReservationSkill != 0)
 			{
@@ -586,7 +586,7 @@ public class MainCharacterAI : BaseAI
 			}
 			if (customDataFloat != null)
 			{
-				num = customDataFloat.Value;
+				attackRange = customDataFloat.Value;
 			}
 			GameCharacter gameCharacter2 = this.SearchEnemy();
 			// Unity's bool operator on gameCharacter2 also rejects destroyed objects. Attacks only
@@ -596,7 +596,7 @@ public class MainCharacterAI : BaseAI
 				// The range test uses the newly found enemy's movable, the same enemy the attack is queued on.
 				BaseMove destMove = gameCharacter2.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
 				Vector3 vector;
-				bool movePosition = this.GetMovePosition(this.MOVE_COMPONENT, destMove, num, out vector);
+				bool movePosition = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out vector);
 				if (movePosition && this.IsValidAttackTime())
 				{
 					if (this.IsNextAI(eAIStatus.E_AI_STATUS_MOVE))
@@ -769,7 +769,7 @@ public class MainCharacterAI : BaseAI
 		}
 		else
 		{
-			bool flag = false;
+			bool nextSkillReserved = false;
 			// Special mode advances in two steps, BEGIN_SKILL to ATTACK_SKILL to NONE. Each step
 			// reserves the matching special or end skill and forces it as the next cast.
 			if (this.m_aiSpecialMode == eAISpecialModeType.E_AI_SPECIAL_MODE_BEGIN_SKILL)
@@ -785,7 +785,7 @@ public class MainCharacterAI : BaseAI
 						this.m_nReservationSkill = specialSkill.SkillDataIndex;
 						this.m_bSkillID = true;
 						this.m_bForceSkill = true;
-						flag = true;
+						nextSkillReserved = true;
 					}
 				}
 			}
@@ -802,11 +802,11 @@ public class MainCharacterAI : BaseAI
 						this.m_nReservationSkill = specialEndSkill.SkillDataIndex;
 						this.m_bSkillID = true;
 						this.m_bForceSkill = true;
-						flag = true;
+						nextSkillReserved = true;
 					}
 				}
 			}
-			if (!flag)
+			if (!nextSkillReserved)
 			{
 				if (!this.IsNextAI())
 				{
@@ -916,7 +916,7 @@ public class MainCharacterAI : BaseAI
 				BaseObject.ThrowObject(this.Parent, eThrowEventType.E_THROW_EVENT_TYPE_SET_TARGET, stGetCustomData);
 				baseObject = null;
 			}
-			float num = 0f;
+			float attackRange = 0f;
 			if (this.RunSkill())
 			{
 				baseObject = (this.m_baseObject.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_SKILL_TARGET, null, null, null) as GameCharacter);
@@ -940,7 +940,7 @@ public class MainCharacterAI : BaseAI
 			}
 			if (customDataFloat != null)
 			{
-				num = customDataFloat.Value;
+				attackRange = customDataFloat.Value;
 			}
 			if (baseObject)
 			{
@@ -952,7 +952,7 @@ public class MainCharacterAI : BaseAI
 				}
 				BaseMove destMove = baseObject.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
 				Vector3 zero = Vector3.zero;
-				bool movePosition = this.GetMovePosition(this.MOVE_COMPONENT, destMove, num, out zero);
+				bool movePosition = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out zero);
 				stGetCustomData stGetCustomData = default(stGetCustomData);
 				if (movePosition)
 				{
@@ -992,7 +992,7 @@ public class MainCharacterAI : BaseAI
 				{
 					BaseMove destMove2 = gameCharacter.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
 					Vector3 zero2 = Vector3.zero;
-					bool movePosition2 = this.GetMovePosition(this.MOVE_COMPONENT, destMove2, num, out zero2);
+					bool movePosition2 = this.GetMovePosition(this.MOVE_COMPONENT, destMove2, attackRange, out zero2);
 					stGetCustomData stGetCustomData = default(stGetCustomData);
 					if (movePosition2)
 					{
@@ -1174,31 +1174,31 @@ public class MainCharacterAI : BaseAI
 				}
 				else
 				{
-					Transform formation2 = formation.GetFormation(subCharacterAI.SUB_INDEX);
-					if (formation2 != null)
+					Transform slotTransform = formation.GetFormation(subCharacterAI.SUB_INDEX);
+					if (slotTransform != null)
 					{
 						// Slot offset = formation root local position + slot local position,
 						// rotated to face the move direction and then scaled per axis. For
 						// example, a slot at (1,0,-1) facing +X becomes (-1,0,-1).
-						Vector3 vector2 = quaternion * (formation.SelfTransform.localPosition + formation2.localPosition);
-						vector2.Scale(formation2.lossyScale);
-						Vector3 vector3 = vectorPosition + vector2;
-						vector3.y = vectorPosition.y;
-						NavMeshHit navMeshHit2;
+						Vector3 slotOffset = quaternion * (formation.SelfTransform.localPosition + slotTransform.localPosition);
+						slotOffset.Scale(slotTransform.lossyScale);
+						Vector3 slotPosition = vectorPosition + slotOffset;
+						slotPosition.y = vectorPosition.y;
+						NavMeshHit slotHit;
 						// This snaps to the navmesh within 5 units. When no navmesh is found
 						// there, the raw point is kept.
-						if (NavMesh.SamplePosition(vector3, out navMeshHit2, 5f, -1))
+						if (NavMesh.SamplePosition(slotPosition, out slotHit, 5f, -1))
 						{
-							vector3 = navMeshHit2.position;
+							slotPosition = slotHit.position;
 						}
 						if (subCharacterAI.CurrentStatus == eAIStatus.E_AI_STATUS_IDLE || subCharacterAI.CurrentStatus == eAIStatus.E_AI_STATUS_MOVE)
 						{
-							subCharacterAI.ProcessMove(vector3, bCollisionMove, false);
+							subCharacterAI.ProcessMove(slotPosition, bCollisionMove, false);
 						}
 						else
 						{
 							stGetCustomData stGetCustomData = default(stGetCustomData);
-							stGetCustomData.Temp_Object1 = vector3;
+							stGetCustomData.Temp_Object1 = slotPosition;
 							stGetCustomData.Temp_Bool1 = bCollisionMove;
 							stGetCustomData.Temp_Object2 = null;
 							stGetCustomData.Temp_Object3 = null;
@@ -1309,37 +1309,37 @@ public class MainCharacterAI : BaseAI
 			BaseManager<SkillManager>.Instance.SkillImmediateFire(havanaSkill, true);
 			return true;
 		}
-		SkillInstance skillByIndex = this.AI_TARGET.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 0);
-		SkillInstance skillByIndex2 = this.AI_TARGET.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 1);
-		SkillInstance skillByIndex3 = this.AI_TARGET.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 2);
-		bool flag = false;
-		bool flag2 = false;
-		bool flag3 = false;
-		if (skillByIndex != null && skillByIndex.GetRestCooltime() <= 0f)
+		SkillInstance firstSkill = this.AI_TARGET.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 0);
+		SkillInstance secondSkill = this.AI_TARGET.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 1);
+		SkillInstance thirdSkill = this.AI_TARGET.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 2);
+		bool firstReady = false;
+		bool secondReady = false;
+		bool thirdReady = false;
+		if (firstSkill != null && firstSkill.GetRestCooltime() <= 0f)
 		{
-			flag = true;
+			firstReady = true;
 		}
-		if (skillByIndex2 != null && skillByIndex2.GetRestCooltime() <= 0f)
+		if (secondSkill != null && secondSkill.GetRestCooltime() <= 0f)
 		{
-			flag2 = true;
+			secondReady = true;
 		}
-		if (skillByIndex3 != null && skillByIndex3.GetRestCooltime() <= 0f)
+		if (thirdSkill != null && thirdSkill.GetRestCooltime() <= 0f)
 		{
-			flag3 = true;
+			thirdReady = true;
 		}
-		if (flag)
+		if (firstReady)
 		{
-			BaseManager<SkillManager>.Instance.SkillImmediateFire(skillByIndex, true);
+			BaseManager<SkillManager>.Instance.SkillImmediateFire(firstSkill, true);
 			return true;
 		}
-		if (flag2)
+		if (secondReady)
 		{
-			BaseManager<SkillManager>.Instance.SkillImmediateFire(skillByIndex2, true);
+			BaseManager<SkillManager>.Instance.SkillImmediateFire(secondSkill, true);
 			return true;
 		}
-		if (flag3)
+		if (thirdReady)
 		{
-			BaseManager<SkillManager>.Instance.SkillImmediateFire(skillByIndex3, true);
+			BaseManager<SkillManager>.Instance.SkillImmediateFire(thirdSkill, true);
 			return true;
 		}
 		return false;
@@ -1367,20 +1367,20 @@ public class MainCharacterAI : BaseAI
 		{
 			return false;
 		}
-		bool flag = baseSwapCharacter.IsValidCharacterIndex(1);
-		bool flag2 = baseSwapCharacter.IsValidCharacterIndex(2);
+		bool validSlot1 = baseSwapCharacter.IsValidCharacterIndex(1);
+		bool validSlot2 = baseSwapCharacter.IsValidCharacterIndex(2);
 		if (nIndex == -1)
 		{
 			// Range(0, 2) on integers excludes 2, so each order is chosen with a one-in-two
 			// chance.
 			if (UnityEngine.Random.Range(0, 2) == 0)
 			{
-				if (flag && !baseSwapCharacter.IsDieCheck(1))
+				if (validSlot1 && !baseSwapCharacter.IsDieCheck(1))
 				{
 					baseSwapCharacter = BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(baseSwapCharacter, 0, 0);
 					return true;
 				}
-				if (flag2 && !baseSwapCharacter.IsDieCheck(2))
+				if (validSlot2 && !baseSwapCharacter.IsDieCheck(2))
 				{
 					baseSwapCharacter = BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(baseSwapCharacter, 1, 0);
 					return true;
@@ -1388,12 +1388,12 @@ public class MainCharacterAI : BaseAI
 			}
 			else
 			{
-				if (flag2 && !baseSwapCharacter.IsDieCheck(2))
+				if (validSlot2 && !baseSwapCharacter.IsDieCheck(2))
 				{
 					baseSwapCharacter = BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(baseSwapCharacter, 1, 0);
 					return true;
 				}
-				if (flag && !baseSwapCharacter.IsDieCheck(1))
+				if (validSlot1 && !baseSwapCharacter.IsDieCheck(1))
 				{
 					baseSwapCharacter = BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(baseSwapCharacter, 0, 0);
 					return true;
@@ -1438,9 +1438,9 @@ public class MainCharacterAI : BaseAI
 	{
 		for (int i = listData.Count; i > 1; i--)
 		{
-			int num = MainCharacterAI.s_Random.Next(i);
-			SkillInstance value = listData[num];
-			listData[num] = listData[i - 1];
+			int swapIndex = MainCharacterAI.s_Random.Next(i);
+			SkillInstance value = listData[swapIndex];
+			listData[swapIndex] = listData[i - 1];
 			listData[i - 1] = value;
 		}
 	}
