@@ -56,18 +56,18 @@ public class MiniGame_board_hp : MiniGame_board_base
 			}
 			else
 			{
-				stHPAnimation value2 = default(stHPAnimation);
+				stHPAnimation hpAnimation = default(stHPAnimation);
 				// The first queued step waits 1 second before draining; later steps queued behind
 				// it wait only 0.2 seconds.
-				float num = 1f;
+				float startDelay = 1f;
 				if (m_listHPAnimation.Count > 0)
 				{
-					num = 0.2f;
+					startDelay = 0.2f;
 				}
-				value2.START_TIME = Time.realtimeSinceStartup + num;
-				value2.START_VALUE = fillAmount;
-				value2.END_VALUE = value;
-				m_listHPAnimation.Add(value2);
+				hpAnimation.START_TIME = Time.realtimeSinceStartup + startDelay;
+				hpAnimation.START_VALUE = fillAmount;
+				hpAnimation.END_VALUE = value;
+				m_listHPAnimation.Add(hpAnimation);
 			}
 		}
 	}
@@ -80,25 +80,25 @@ public class MiniGame_board_hp : MiniGame_board_base
 		case eBoardDataType.E_BOARD_DATA_SET_MAX_HP:
 		{
 			SelfObject.SetActive(true);
-			int? num4 = stSetData.Temp_Int1;
-			if (num4.HasValue)
+			int? maxHP = stSetData.Temp_Int1;
+			if (maxHP.HasValue)
 			{
-				m_nMaxHP = num4.Value;
+				m_nMaxHP = maxHP.Value;
 				m_bRefresh = true;
 			}
 			break;
 		}
 		case eBoardDataType.E_BOARD_DATA_SET_CURRENT_HP:
 		{
-			int? num2 = stSetData.Temp_Int1;
-			if (num2.HasValue)
+			int? currentHP = stSetData.Temp_Int1;
+			if (currentHP.HasValue)
 			{
 				// Plays the damage animation only when HP drops and the board is visible.
-				if (m_nCurrentHP > num2.Value && SELF_ANIMATOR != null && SelfObject.activeSelf)
+				if (m_nCurrentHP > currentHP.Value && SELF_ANIMATOR != null && SelfObject.activeSelf)
 				{
 					SELF_ANIMATOR.SetBool("Damage", true);
 				}
-				m_nCurrentHP = num2.Value;
+				m_nCurrentHP = currentHP.Value;
 				m_bRefresh = true;
 			}
 			break;
@@ -116,12 +116,12 @@ public class MiniGame_board_hp : MiniGame_board_base
 		{
 			// Zero or negative HP or max HP gives an empty bar, which also avoids dividing by
 			// zero.
-			float num = (float)m_nCurrentHP / (float)m_nMaxHP;
+			float hpRatio = (float)m_nCurrentHP / (float)m_nMaxHP;
 			if (m_nCurrentHP <= 0 || m_nMaxHP <= 0)
 			{
-				num = 0f;
+				hpRatio = 0f;
 			}
-			m_progressBar.value = num;
+			m_progressBar.value = hpRatio;
 			_RefreshHPAnimation();
 			m_bRefresh = false;
 		}
@@ -135,13 +135,13 @@ public class MiniGame_board_hp : MiniGame_board_base
 			{
 				// Closes the gap by gap times the frame delta each frame, e.g. gap 0.5 at 0.02s
 				// shrinks by 0.01, so the bar eases in.
-				float num2 = m_animationBar.fillAmount - m_progressBar.value;
-				num2 *= Time.smoothDeltaTime;
-				m_animationBar.fillAmount -= num2;
-				float num3 = m_animationBar.fillAmount - m_progressBar.value;
+				float drainStep = m_animationBar.fillAmount - m_progressBar.value;
+				drainStep *= Time.smoothDeltaTime;
+				m_animationBar.fillAmount -= drainStep;
+				float remainingGap = m_animationBar.fillAmount - m_progressBar.value;
 				// A step ends within 0.01 of the real value; only the head of the queue drains at
 				// a time.
-				if (Math.Abs(num3) < 0.01f)
+				if (Math.Abs(remainingGap) < 0.01f)
 				{
 					m_listHPAnimation.RemoveAt(0);
 				}
