@@ -334,20 +334,20 @@ public class MiniGameAI : CacheObject
 	/// </summary>
 	public float InitAttackTime()
 	{
-		float num = 0f;
+		float delay = 0f;
 		if (this.m_MiniObject != null)
 		{
 			if (this.m_MiniObject.TeamType != eHavanaTeamType.E_TEAM_PLAYER)
 			{
-				num = 0.25f;
+				delay = 0.25f;
 			}
 			else
 			{
-				num = 0f;
+				delay = 0f;
 			}
 		}
-		this.m_fAttackEnableTime = Time.time + num;
-		return num;
+		this.m_fAttackEnableTime = Time.time + delay;
+		return delay;
 	}
 
 	public bool IsValidAttackTime()
@@ -613,32 +613,32 @@ public class MiniGameAI : CacheObject
 			bool temp_Bool2 = nextAI.stSetAiData.Temp_Bool1;
 			// Temp_Int1 is a plain int, so this nullable is never null; any move therefore sets
 			// the reservation, and a move with Temp_Int1 0 clears it.
-			int? num = (int?)nextAI.stSetAiData.Temp_Int1;
+			int? skillIndex = nextAI.stSetAiData.Temp_Int1;
 			eAIAutoType? eaiautoType = nextAI.stSetAiData.Temp_Object3 as eAIAutoType?;
 			bool temp_Bool3 = nextAI.stSetAiData.Temp_Bool2;
 			if (vector != null)
 			{
 				this.ProcessMove((Vector3)vector, temp_Bool2, temp_Bool3);
 			}
-			if (num != null)
+			if (skillIndex != null)
 			{
-				this.m_nReservationSkill = (int)num;
+				this.m_nReservationSkill = (int)skillIndex;
 				this.m_bSkillID = true;
 			}
 			break;
 		}
 		case eAIStatus.E_AI_STATUS_SKILL:
 		{
-			int? num2 = (int?)nextAI.stSetAiData.Temp_Int1;
-			BaseObject baseObject2 = nextAI.stSetAiData.Temp_Object1 as BaseObject;
+			int? skillIndex = nextAI.stSetAiData.Temp_Int1;
+			BaseObject skillTarget = nextAI.stSetAiData.Temp_Object1 as BaseObject;
 			bool temp_Bool4 = nextAI.stSetAiData.Temp_Bool1;
 			bool temp_Bool5 = nextAI.stSetAiData.Temp_Bool2;
 			// A position passed as anything other than a boxed Vector3 is read as missing and
 			// becomes Vector3.zero.
-			Vector3? vector2 = nextAI.stSetAiData.Temp_Object2 as Vector3?;
-			if (num2 != null)
+			Vector3? skillPosition = nextAI.stSetAiData.Temp_Object2 as Vector3?;
+			if (skillIndex != null)
 			{
-				this.ProcessSkill((int)num2, baseObject2, temp_Bool4, temp_Bool5, vector2 ?? Vector3.zero);
+				this.ProcessSkill((int)skillIndex, skillTarget, temp_Bool4, temp_Bool5, skillPosition ?? Vector3.zero);
 			}
 			break;
 		}
@@ -674,14 +674,14 @@ public class MiniGameAI : CacheObject
 			else
 			{
 				Vector3 a = Vector3.zero;
-				bool flag = false;
+				bool inRange = false;
 				if (this.m_MiniObject.TargetObject != null)
 				{
 					BaseMove selfMove = this.m_MiniObject.MOVE_COMPONENT;
 					BaseMove targetMove = this.m_MiniObject.TargetObject.MOVE_COMPONENT;
-					flag = this.GetMovePosition(selfMove, targetMove, range, out a);
+					inRange = this.GetMovePosition(selfMove, targetMove, range, out a);
 				}
-				if (!flag)
+				if (!inRange)
 				{
 					this.m_nNormalIndex = nNormalIndex;
 					this.ForceNextAI(eAIStatus.E_AI_STATUS_MOVE, new stGetCustomData
@@ -867,8 +867,8 @@ public class MiniGameAI : CacheObject
 		Vector3 normalized = (selfMove.SelfTransform.position - targetMove.SelfTransform.position).normalized;
 		Vector3 b = normalized * targetMove.GetRadius() * HavanaGlobal.RADIUS_OFFSET;
 		movePosition = targetMove.SelfTransform.position + b;
-		float num = Vector3.Distance(movePosition, selfMove.SelfTransform.position);
-		return num < fRange * 0.95f;
+		float distance = Vector3.Distance(movePosition, selfMove.SelfTransform.position);
+		return distance < fRange * 0.95f;
 	}
 
 	private void OnDestroy()
