@@ -185,22 +185,21 @@ public class FormationManager : BaseManager<FormationManager>
 		}
 		// Counting starts at 1 to include the main character. Example: 3 non-null subs, 2 of them
 		// attack or defence, look up size 4 with count 2.
-		int num = 1;
-		int num2 = 0;
+		int characterCount = 1;
+		int shotRangeCount = 0;
 		for (int i = 0; i < arrSubCharacter.Length; i++)
 		{
 			// Null slots count toward neither total.
 			if (!(arrSubCharacter[i] == null))
 			{
-				num++;
+				characterCount++;
 				if (arrSubCharacter[i].SoldierType == eCharacterSoldier.E_CHARACTER_SOLDIER_ATTACK || arrSubCharacter[i].SoldierType == eCharacterSoldier.E_CHARACTER_SOLDIER_DEFENCE)
 				{
-					num2++;
+					shotRangeCount++;
 				}
 			}
 		}
-		FormationInfoData formatioInfoData = formationInstance.GetFormatioInfoData(num, num2);
-		return formatioInfoData;
+		return formationInstance.GetFormatioInfoData(characterCount, shotRangeCount);
 	}
 
 	/// <summary>
@@ -217,20 +216,20 @@ public class FormationManager : BaseManager<FormationManager>
 		{
 			return string.Empty;
 		}
-		int num = 1;
-		int num2 = 0;
+		int characterCount = 1;
+		int shotRangeCount = 0;
 		for (int i = 0; i < arrSubCharacter.Length; i++)
 		{
 			if (!(arrSubCharacter[i] == null))
 			{
-				num++;
+				characterCount++;
 				if (arrSubCharacter[i].SoldierType == eCharacterSoldier.E_CHARACTER_SOLDIER_ATTACK || arrSubCharacter[i].SoldierType == eCharacterSoldier.E_CHARACTER_SOLDIER_DEFENCE)
 				{
-					num2++;
+					shotRangeCount++;
 				}
 			}
 		}
-		FormationInfoData formatioInfoData = formationInstance.GetFormatioInfoData(num, num2);
+		FormationInfoData formatioInfoData = formationInstance.GetFormatioInfoData(characterCount, shotRangeCount);
 		if (formatioInfoData == null)
 		{
 			return string.Empty;
