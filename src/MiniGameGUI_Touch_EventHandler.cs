@@ -61,15 +61,15 @@ public class MiniGameGUI_Touch_EventHandler : MonoBehaviour
 		}
 		Vector2 pos = UICamera.currentTouch.pos;
 		Ray ray = Camera.main.ScreenPointToRay(pos);
-		int num = 0;
+		int layerMask = 0;
 		// Hits both ground and units so the drag can end on either one.
-		num |= 1 << LayerMask.NameToLayer("Terrain");
-		num |= 1 << LayerMask.NameToLayer("Character");
+		layerMask |= 1 << LayerMask.NameToLayer("Terrain");
+		layerMask |= 1 << LayerMask.NameToLayer("Character");
 		RaycastHit raycastHit = default(RaycastHit);
-		bool flag = Physics.Raycast(ray, out raycastHit, 100f, num);
+		bool hit = Physics.Raycast(ray, out raycastHit, 100f, layerMask);
 		MiniGameObject miniGameObject = null;
 		Vector3 up = Vector3.zero;
-		if (flag)
+		if (hit)
 		{
 			up = raycastHit.point;
 			GameObject gameObject = raycastHit.collider.gameObject;
@@ -80,15 +80,15 @@ public class MiniGameGUI_Touch_EventHandler : MonoBehaviour
 		{
 			up = this.prevPosition;
 		}
-		bool flag2 = false;
+		bool onEnemy = false;
 		if (miniGameObject != null)
 		{
 			if (miniGameObject.TeamType != eHavanaTeamType.E_TEAM_PLAYER)
 			{
-				flag2 = true;
+				onEnemy = true;
 			}
 		}
-		if (!flag2)
+		if (!onEnemy)
 		{
 			this.bMove = true;
 		}
