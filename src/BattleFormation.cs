@@ -147,10 +147,10 @@ public class FormationManager : BaseManager<FormationManager>
 			}
 			else if (keyValuePair.Value is SimpleJSON.JSONArray)
 			{
-				SimpleJSON.JSONArray jsonarray2 = keyValuePair.Value.AsArray;
-				for (int j = 0; j < jsonarray2.Count; j++)
+				SimpleJSON.JSONArray jsonarray = keyValuePair.Value.AsArray;
+				for (int j = 0; j < jsonarray.Count; j++)
 				{
-					FormationInfoData formationInfoData = new FormationInfoData(jsonarray2[j]);
+					FormationInfoData formationInfoData = new FormationInfoData(jsonarray[j]);
 					int mainTreeIndex = formationInfoData.GetMainTreeIndex();
 					// Rows with main tree index 0 are skipped.
 					if (mainTreeIndex != 0)

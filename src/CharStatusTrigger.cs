@@ -48,10 +48,10 @@ public class CharStatusTrigger : HavanaTrigger
 				Transform child = BaseManager<AIManager>.Instance.SelfTransform.GetChild(j);
 				if (!(child == null))
 				{
-					BaseAI component = child.GetComponent<BaseAI>();
-					if (!(component == null))
+					BaseAI ai = child.GetComponent<BaseAI>();
+					if (!(ai == null))
 					{
-						component.Pause = true;
+						ai.Pause = true;
 					}
 				}
 			}
@@ -61,13 +61,13 @@ public class CharStatusTrigger : HavanaTrigger
 		{
 			for (int i = 0; i < BaseManager<AIManager>.Instance.SelfTransform.childCount; i++)
 			{
-				Transform child2 = BaseManager<AIManager>.Instance.SelfTransform.GetChild(i);
-				if (!(child2 == null))
+				Transform child = BaseManager<AIManager>.Instance.SelfTransform.GetChild(i);
+				if (!(child == null))
 				{
-					BaseAI component2 = child2.GetComponent<BaseAI>();
-					if (!(component2 == null))
+					BaseAI ai = child.GetComponent<BaseAI>();
+					if (!(ai == null))
 					{
-						component2.Pause = false;
+						ai.Pause = false;
 					}
 				}
 			}

@@ -126,14 +126,14 @@ public class MiniGameGUI_Touch_EventHandler : MonoBehaviour
 				{
 					if (this.bMove)
 					{
-						MiniGameAI aI = component.GetAI();
-						if (aI != null)
+						MiniGameAI ai = component.GetAI();
+						if (ai != null)
 						{
 							component.TargetObject = null;
 							// Player input replaces everything queued, so a stale transition
 							// cannot override the command.
-							aI.ClearNextAI(eAIStatus.E_AI_STATUS_NONE);
-							aI.AddNextAI(eAIStatus.E_AI_STATUS_MOVE, new stGetCustomData
+							ai.ClearNextAI(eAIStatus.E_AI_STATUS_NONE);
+							ai.AddNextAI(eAIStatus.E_AI_STATUS_MOVE, new stGetCustomData
 							{
 								Temp_Object1 = this.prevPosition, 
 								Temp_Bool1 = true, 
@@ -145,11 +145,11 @@ public class MiniGameGUI_Touch_EventHandler : MonoBehaviour
 					}
 					else
 					{
-						MiniGameAI aI2 = component.GetAI();
-						if (aI2 != null)
+						MiniGameAI ai = component.GetAI();
+						if (ai != null)
 						{
-							aI2.ClearNextAI(eAIStatus.E_AI_STATUS_NONE);
-							aI2.AddNextAI(eAIStatus.E_AI_STATUS_ATTACK, new stGetCustomData
+							ai.ClearNextAI(eAIStatus.E_AI_STATUS_NONE);
+							ai.AddNextAI(eAIStatus.E_AI_STATUS_ATTACK, new stGetCustomData
 							{
 								Temp_Object1 = component.TargetObject, 
 								Temp_Int1 = 0, 

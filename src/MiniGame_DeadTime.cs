@@ -147,19 +147,19 @@ public class MiniGame_DeadTime : CacheObject
 		m_arrAnimator = null;
 		if (MiniGameHandler.Instance != null)
 		{
-			ShakeCamera component = base.SelfTransform.GetComponent<ShakeCamera>();
-			if (component != null)
+			ShakeCamera shakeCamera = base.SelfTransform.GetComponent<ShakeCamera>();
+			if (shakeCamera != null)
 			{
-				component.DestroyShaking();
+				shakeCamera.DestroyShaking();
 			}
 			MiniGameHandler.Instance.DespawnEffect(base.SelfTransform);
 		}
 		else
 		{
-			ShakeCamera component2 = base.SelfTransform.GetComponent<ShakeCamera>();
-			if (component2 != null)
+			ShakeCamera shakeCamera = base.SelfTransform.GetComponent<ShakeCamera>();
+			if (shakeCamera != null)
 			{
-				component2.DestroyShaking();
+				shakeCamera.DestroyShaking();
 			}
 			UnityEngine.Object.Destroy(base.SelfObject);
 		}
