@@ -33,18 +33,18 @@ public class AggroFormula : BaseFormula
 
 	public float CalcAggro(eAggroCalcType _eAggroCalcType, AggroInfo aggroInfo)
 	{
-		float num = 0f;
+		float aggro = 0f;
 		// Any other calculation type yields 0.
 		switch (_eAggroCalcType)
 		{
 		case eAggroCalcType.FIRST:
-			num = this.CalcAggroFirst(aggroInfo);
+			aggro = this.CalcAggroFirst(aggroInfo);
 			break;
 		case eAggroCalcType.SECOND:
-			num = this.CalcAggroSecond(aggroInfo);
+			aggro = this.CalcAggroSecond(aggroInfo);
 			break;
 		}
-		return num;
+		return aggro;
 	}
 
 	public float CalcAggroFirst(AggroInfo aggroInfo)

@@ -129,13 +129,13 @@ public class FriendServerMessage : uLink.MonoBehaviour
 			m_dicFriendRequestCallback.TryGetValue(requester, out value);
 			if (value != null && value.ContainsKey(messageType))
 			{
-				FriendPacketResult value2 = null;
-				value.TryGetValue(messageType, out value2);
+				FriendPacketResult callback = null;
+				value.TryGetValue(messageType, out callback);
 				// A delegate whose Target is null is not invoked and stays registered. For a
 				// static method the Target is always null, so such a callback never fires.
-				if (value2 != null && value2.Target != null)
+				if (callback != null && callback.Target != null)
 				{
-					value2(requester, messageType, dicMessage);
+					callback(requester, messageType, dicMessage);
 					value.Remove(messageType);
 				}
 			}
@@ -181,12 +181,12 @@ public class FriendServerMessage : uLink.MonoBehaviour
 		if (HavanaGlobal.SERVER_MODE)
 		{
 			string initIPAddress = ServerInfoManager.GetInitIPAddress(eGameMode.E_GAME_MODE_FRIEND);
-			int num = ServerInfoManager.GetInitPort(eGameMode.E_GAME_MODE_FRIEND);
+			int initPort = ServerInfoManager.GetInitPort(eGameMode.E_GAME_MODE_FRIEND);
 			int serverIndex = ServerBaseManager<Server_GameManager>.Instance.SERVER_INDEX;
 			// Each server index takes two ports above the base port. For example, base 7000 and
 			// index 3 listen on 7000 + 4 = 7004, while the remote friend server is at 7001.
-			int listenPort = num + (serverIndex - 1) * 2;
-			Connect(initIPAddress, num + 1, listenPort);
+			int listenPort = initPort + (serverIndex - 1) * 2;
+			Connect(initIPAddress, initPort + 1, listenPort);
 		}
 	}
 
@@ -239,9 +239,9 @@ public class FriendServerMessage : uLink.MonoBehaviour
 			ServerBaseManager<Server_FriendManager>.Instance.RemoveFriendServerMessage(peer);
 			return;
 		}
-		int num = m_defaultInitPort;
+		int initPort = m_defaultInitPort;
 		uLink.NetworkEndPoint endpoint = peer.endpoint;
-		if (num != endpoint.port)
+		if (initPort != endpoint.port)
 		{
 			m_friendServerConnector.port = m_defaultInitPort;
 		}

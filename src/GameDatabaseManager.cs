@@ -128,7 +128,7 @@ public class GameDatabaseManager : BaseManager<GameDatabaseManager>, IGameDataba
 
     private void StartClient()
     {
-        int num = 1;
+        int recvCallbackCount = 1;
 
         // A null config leaves m_listNetClient null. No relay is then started, and IsConnected
         // stays false.
@@ -141,9 +141,9 @@ public class GameDatabaseManager : BaseManager<GameDatabaseManager>, IGameDataba
             RelayServerConnectData data = listConFig[i];
             data.netClient = new NetClient(data.config);
 
-            // num is 1, so each client gets exactly one receive callback. RecvCallbackCount from
+            // recvCallbackCount is 1, so each client gets exactly one receive callback. RecvCallbackCount from
             // the config is not used here.
-            for(int j = 0; j < num; j++)
+            for(int j = 0; j < recvCallbackCount; j++)
             {
                 // A plain SynchronizationContext posts to the thread pool. MessageCallBack
                 // therefore runs off the Unity main thread, which is why the shared collections
