@@ -634,11 +634,11 @@ public class GameGUI : CacheObject
 
             var list = MAIN_CHARACTER.CharacterSkillNodeData.GetListString(eCharacterSkillProperty.LANLEFEN_SKILL);
 
-            foreach (var sKILL_HAVANA in list)
+            foreach (var lanlefenSkillId in list)
             {
-                if (sKILL_HAVANA == stoneSkill.SKILL_ID)
+                if (lanlefenSkillId == stoneSkill.SKILL_ID)
                 {
-                    LanlefenSkill = MAIN_CHARACTER.GetLanlefenSkill(Convert.ToInt32(sKILL_HAVANA));
+                    LanlefenSkill = MAIN_CHARACTER.GetLanlefenSkill(Convert.ToInt32(lanlefenSkillId));
                 }
             }
         }
