@@ -136,7 +136,7 @@ public class ChatServerConnector : uLink.MonoBehaviour
                 {
                     int nCount = JSONDataStruct.GetDataInt(rootJson, "INDEX");
 
-                    BaseManager<UIManager>.Instance.ShowChatChannelChange((int)nCount);
+                    BaseManager<UIManager>.Instance.ShowChatChannelChange(nCount);
                 }
                 break;
 

@@ -867,7 +867,7 @@ public partial class CheatCondition
 				bFirst = true;
 			}
 			// 스테이지 별 3으로 해서 클리어
-			server._SetStageClear(stageInfo, template, 1.0f, (int)0);
+			server._SetStageClear(stageInfo, template, 1.0f, 0);
 			// The first-clear reward is given only when the stage record is new, so running this
 			// again does not repeat rewards.
 			if (bFirst)
@@ -912,7 +912,7 @@ public partial class CheatCondition
 				bFirst = true;
 			}
 			// 스테이지 별 3으로 해서 클리어
-			server._SetStageClear(stageInfo, template, 1.0f, (int)0);
+			server._SetStageClear(stageInfo, template, 1.0f, 0);
 			if (bFirst)
 			{
 				server._SetStageFirstReward(template, stageInfo.TEMPLATE.REWARD_SEND_TYPE, string.Empty, string.Empty, string.Empty);
