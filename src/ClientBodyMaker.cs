@@ -297,13 +297,13 @@ public class ClientBodyMaker
 
         for (int i = 0; i < listCharacter.Count; i++)
         {
-            GameCharacter gameObject = listCharacter[i];
-            if (gameObject == null)
+            GameCharacter character = listCharacter[i];
+            if (character == null)
                 continue;
 
             JSONObject jsonBody02 = JSONDataStruct.MakeDictionary();
-            Vector3 position = gameObject.SelfTransform.position;
-            Quaternion rotation = gameObject.SelfTransform.rotation;
+            Vector3 position = character.SelfTransform.position;
+            Quaternion rotation = character.SelfTransform.rotation;
 
             // Position and rotation go out as Unity's ToString text, for example "(1.0, 2.0,
             // 3.0)", which is rounded to the default precision rather than sent as numbers.
@@ -334,8 +334,7 @@ public class ClientBodyMaker
                 jsonBody02.Add("SUB_CHARACTER", jsonSubCharacterArray);
             }
 
-            // gameObject is already a GameCharacter, so this cast changes nothing.
-            jsonBody01.Add(((GameCharacter)gameObject).UUID, jsonBody02);
+            jsonBody01.Add(character.UUID, jsonBody02);
         }
 
         body.Add(ePacket_BodyType_Client.ROOM_NEW_USER.ToString("F"), jsonBody01);
@@ -399,13 +398,13 @@ public class ClientBodyMaker
         // 메인 캐릭터
         for (int i = 0; i < listCharacter.Count; i++)
         {
-            GameCharacter gameObject = listCharacter[i];
-            if (gameObject == null)
+            GameCharacter character = listCharacter[i];
+            if (character == null)
                 continue;
 
             // Characters without a HaObjectNeworkCharacter on their parent are skipped silently
             // and add nothing to TRANSFORM.
-            HaObjectNeworkCharacter networkCharacter = gameObject.Parent.GetComponent<HaObjectNeworkCharacter>();
+            HaObjectNeworkCharacter networkCharacter = character.Parent.GetComponent<HaObjectNeworkCharacter>();
             if (networkCharacter == null)
                 continue;
 
