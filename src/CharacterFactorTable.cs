@@ -631,11 +631,11 @@ public class CharacterFactorTable
 		GrowTemplateData data = new GrowTemplateData();
 		data.SetValue(GrowTable.Get(GROW_TABLE_ID).Get(1, 0));
 		
-		float value = data.GetValue(eGrowStatusType.CHA_DAMAGE) * Mathf.Pow(1.6f, nWave);
-		float value2 = data.GetValue(eGrowStatusType.CHA_DEFENSE) * Mathf.Pow(1.25f, nWave);
+		float damage = data.GetValue(eGrowStatusType.CHA_DAMAGE) * Mathf.Pow(1.6f, nWave);
+		float defense = data.GetValue(eGrowStatusType.CHA_DEFENSE) * Mathf.Pow(1.25f, nWave);
 		
-		data.SetValue(eGrowStatusType.CHA_DAMAGE, value);
-		data.SetValue(eGrowStatusType.CHA_DEFENSE, value2);
+		data.SetValue(eGrowStatusType.CHA_DAMAGE, damage);
+		data.SetValue(eGrowStatusType.CHA_DEFENSE, defense);
 		
 		DefaultStatus = data;
 		m_bChanged = true;

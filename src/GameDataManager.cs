@@ -150,11 +150,11 @@ using Assets.SimpleZip;
 	    {
 	        double recieved = e.BytesReceived;
 	        double toRecieve = e.TotalBytesToReceive;
-	        string str = HavanaGlobal.GetSize(recieved);
-	        string str2 = HavanaGlobal.GetSize(toRecieve);
+	        string receivedSize = HavanaGlobal.GetSize(recieved);
+	        string totalSize = HavanaGlobal.GetSize(toRecieve);
 	        lock (lockObject)
 	        {
-	            m_ResultString = string.Format("{0} / {1} ({2}%)", str, str2, e.ProgressPercentage.ToString());
+	            m_ResultString = string.Format("{0} / {1} ({2}%)", receivedSize, totalSize, e.ProgressPercentage.ToString());
 	        }
 	    }
 
