@@ -88,10 +88,10 @@ public class MainCharacterAI : BaseAI
 	{
 		// Read before base.SetAuto overwrites m_autoType, so the old and new modes can be
 		// compared.
-		eAIAutoType autoType2 = this.m_autoType;
+		eAIAutoType previousAutoType = this.m_autoType;
 		base.SetAuto(autoType);
 		this.m_nLastAutoPoint = 0;
-		if (autoType2 == eAIAutoType.E_AI_AUTO_ENABLE && this.m_eStatus == eAIStatus.E_AI_STATUS_MOVE && this.m_autoType != eAIAutoType.E_AI_AUTO_ENABLE_JOYSTICK)
+		if (previousAutoType == eAIAutoType.E_AI_AUTO_ENABLE && this.m_eStatus == eAIStatus.E_AI_STATUS_MOVE && this.m_autoType != eAIAutoType.E_AI_AUTO_ENABLE_JOYSTICK)
 		{
 			this.AddNextAI(eAIStatus.E_AI_STATUS_IDLE, default(stGetCustomData));
 			this.StopDestination(false);
@@ -267,25 +267,24 @@ public class MainCharacterAI : BaseAI
 			// switching from joystick to auto.
 			if (skillInstance.SkillToggleType == eSkillDataToggleType.E_TYPE_TOGGLE_TAPTAP_ENEMY)
 			{
-				BaseObject baseObject2 = this.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET, null, null, null) as BaseObject;
-				if (baseObject2 != null)
+				BaseObject target = this.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET, null, null, null) as BaseObject;
+				if (target != null)
 				{
 					stGetCustomData stGetCustomData = default(stGetCustomData);
 					stGetCustomData.Temp_Bool1 = false;
 					stGetCustomData.Temp_Int1 = this.m_nReservationSkill;
 					stGetCustomData.Temp_Bool2 = this.m_bSkillID;
 					arriveRange = this.Parent.GetCustomDataFloat(eCustomDataType.E_CUSTOM_DATA_TYPE_NEXT_ATTACK_RANGE, stGetCustomData);
-					if (!this.RangeCheck(this.m_baseObject.SelfTransform.position, baseObject2.SelfTransform.position, arriveRange))
+					if (!this.RangeCheck(this.m_baseObject.SelfTransform.position, target.SelfTransform.position, arriveRange))
 					{
 						BaseManager<MainCharacterController>.Instance.PathDraw = false;
-						Vector3 position2 = baseObject2.SelfTransform.position;
-						this.m_movePosition = position2;
+						this.m_movePosition = target.SelfTransform.position;
 					}
 					else
 					{
 						this.StopDestination(false);
 						stGetCustomData attackData = default(stGetCustomData);
-						attackData.Temp_Object1 = baseObject2;
+						attackData.Temp_Object1 = target;
 						attackData.Temp_Int1 = 0;
 						attackData.Temp_Bool1 = false;
 						this.AddNextAI(eAIStatus.E_AI_STATUS_ATTACK, attackData);
@@ -337,13 +336,13 @@ public class MainCharacterAI : BaseAI
 				yield break;
 			}
 		}
-		Vector3 position3 = this.m_baseObject.SelfTransform.position;
+		Vector3 selfPosition = this.m_baseObject.SelfTransform.position;
 		Vector3 movePosition = this.m_movePosition;
 		// Arrival is measured on the ground plane only, so height differences on slopes do not
 		// block it.
-		position3.y = 0f;
+		selfPosition.y = 0f;
 		movePosition.y = 0f;
-		if (this.RangeCheck(position3, movePosition, arriveRange))
+		if (this.RangeCheck(selfPosition, movePosition, arriveRange))
 		{
 			if (this.m_nReservationSkill != 0)
 			{
@@ -364,20 +363,20 @@ public class MainCharacterAI : BaseAI
 			if (this.m_autoType == eAIAutoType.E_AI_AUTO_ENABLE)
 			{
 				bool reachedPathPoint = false;
-				Vector3 position4 = BaseManager<PathManager>.Instance.GetPosition(this.m_nLastAutoPoint);
+				Vector3 pathPoint = BaseManager<PathManager>.Instance.GetPosition(this.m_nLastAutoPoint);
 				// The path index only advances when the spot just reached is the path point
 				// itself. Arriving at a chase point instead sends the character to idle.
-				if (position4 == this.m_movePosition)
+				if (pathPoint == this.m_movePosition)
 				{
 					this.m_nLastAutoPoint++;
 					reachedPathPoint = true;
 				}
 				if (this.m_nLastAutoPoint != -1)
 				{
-					Vector3 position5 = BaseManager<PathManager>.Instance.GetPosition(this.m_nLastAutoPoint);
+					Vector3 nextPathPoint = BaseManager<PathManager>.Instance.GetPosition(this.m_nLastAutoPoint);
 					if (reachedPathPoint)
 					{
-						this.m_movePosition = position5;
+						this.m_movePosition = nextPathPoint;
 						this.m_movePosition = this.MoveDestination(this.m_movePosition, 0f);
 					}
 					else
@@ -422,10 +421,10 @@ public class MainCharacterAI : BaseAI
 				{
 					if (this.m_nLastAutoPoint != -1)
 					{
-						Vector3 position6 = BaseManager<PathManager>.Instance.GetPosition(this.m_nLastAutoPoint);
-						if (!this.RangeCheck(position6, this.SelfTransform.position, 0.3f))
+						Vector3 pathPoint = BaseManager<PathManager>.Instance.GetPosition(this.m_nLastAutoPoint);
+						if (!this.RangeCheck(pathPoint, this.SelfTransform.position, 0.3f))
 						{
-							this.m_movePosition = position6;
+							this.m_movePosition = pathPoint;
 							this.m_movePosition = this.MoveDestination(this.m_movePosition, 0f);
 						}
 						else
@@ -588,16 +587,16 @@ public class MainCharacterAI : BaseAI
 			{
 				attackRange = customDataFloat.Value;
 			}
-			GameCharacter gameCharacter2 = this.SearchEnemy();
-			// Unity's bool operator on gameCharacter2 also rejects destroyed objects. Attacks only
+			GameCharacter enemy = this.SearchEnemy();
+			// Unity's bool operator on enemy also rejects destroyed objects. Attacks only
 			// chain when the target is valid and m_bSingleAttack is off.
-			if (gameCharacter2 && this.CheckInvalidTarget(gameCharacter2) && !this.m_bSingleAttack)
+			if (enemy && this.CheckInvalidTarget(enemy) && !this.m_bSingleAttack)
 			{
 				// The range test uses the newly found enemy's movable, the same enemy the attack is queued on.
-				BaseMove destMove = gameCharacter2.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
+				BaseMove destMove = enemy.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
 				Vector3 vector;
-				bool movePosition = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out vector);
-				if (movePosition && this.IsValidAttackTime())
+				bool inRange = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out vector);
+				if (inRange && this.IsValidAttackTime())
 				{
 					if (this.IsNextAI(eAIStatus.E_AI_STATUS_MOVE))
 					{
@@ -605,7 +604,7 @@ public class MainCharacterAI : BaseAI
 						yield break;
 					}
 					stGetCustomData stGetCustomData = default(stGetCustomData);
-					stGetCustomData.Temp_Object1 = gameCharacter2;
+					stGetCustomData.Temp_Object1 = enemy;
 					stGetCustomData.Temp_Int1 = 0;
 					stGetCustomData.Temp_Bool1 = false;
 					this.AddNextAI(eAIStatus.E_AI_STATUS_ATTACK, stGetCustomData);
@@ -791,11 +790,11 @@ public class MainCharacterAI : BaseAI
 			}
 			else if (this.m_aiSpecialMode == eAISpecialModeType.E_AI_SPECIAL_MODE_ATTACK_SKILL)
 			{
-				GameCharacter gameCharacter2 = this.m_baseObject;
-				if (gameCharacter2 != null)
+				GameCharacter gameCharacter = this.m_baseObject;
+				if (gameCharacter != null)
 				{
 					this.SpecialMode = eAISpecialModeType.E_AI_SPECIAL_MODE_NONE;
-					SkillInstance specialEndSkill = gameCharacter2.GetSpecialEndSkill();
+					SkillInstance specialEndSkill = gameCharacter.GetSpecialEndSkill();
 					if (specialEndSkill != null)
 					{
 						this.AddNextAI(eAIStatus.E_AI_STATUS_IDLE, default(stGetCustomData));
@@ -951,10 +950,10 @@ public class MainCharacterAI : BaseAI
 					return;
 				}
 				BaseMove destMove = baseObject.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
-				Vector3 zero = Vector3.zero;
-				bool movePosition = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out zero);
+				Vector3 approachPoint = Vector3.zero;
+				bool inRange = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out approachPoint);
 				stGetCustomData stGetCustomData = default(stGetCustomData);
-				if (movePosition)
+				if (inRange)
 				{
 					this.StopDestination(false);
 					if (this.IsValidAttackTime())
@@ -974,7 +973,7 @@ public class MainCharacterAI : BaseAI
 					}
 					return;
 				}
-				stGetCustomData.Temp_Object1 = zero;
+				stGetCustomData.Temp_Object1 = approachPoint;
 				stGetCustomData.Temp_Bool1 = false;
 				stGetCustomData.Temp_Object2 = null;
 				stGetCustomData.Temp_Object3 = null;
@@ -990,11 +989,11 @@ public class MainCharacterAI : BaseAI
 				GameCharacter gameCharacter = this.SearchEnemy();
 				if (gameCharacter != null)
 				{
-					BaseMove destMove2 = gameCharacter.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
-					Vector3 zero2 = Vector3.zero;
-					bool movePosition2 = this.GetMovePosition(this.MOVE_COMPONENT, destMove2, attackRange, out zero2);
+					BaseMove destMove = gameCharacter.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
+					Vector3 approachPoint = Vector3.zero;
+					bool inRange = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out approachPoint);
 					stGetCustomData stGetCustomData = default(stGetCustomData);
-					if (movePosition2)
+					if (inRange)
 					{
 						this.StopDestination(false);
 						if (this.IsValidAttackTime())
@@ -1014,7 +1013,7 @@ public class MainCharacterAI : BaseAI
 						}
 						return;
 					}
-					stGetCustomData.Temp_Object1 = zero2;
+					stGetCustomData.Temp_Object1 = approachPoint;
 					stGetCustomData.Temp_Bool1 = false;
 					stGetCustomData.Temp_Object2 = null;
 					stGetCustomData.Temp_Object3 = null;
@@ -1292,13 +1291,13 @@ public class MainCharacterAI : BaseAI
 		}
 		SkillInstance havanaSkill = this.AI_TARGET.GetHavanaSkill();
 		BaseObject baseObject = null;
-		BaseObject baseObject2 = null;
+		BaseObject allyObject = null;
 		baseObject = (this.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET, null, null, null) as BaseObject);
 		// The ally lookup falls back to self, but its result is not used below.
-		baseObject2 = BaseManager<CharacterManager>.Instance.GetNearRangeAllyCharacter(this.m_baseObject, 9999f, null);
-		if (baseObject2 == null)
+		allyObject = BaseManager<CharacterManager>.Instance.GetNearRangeAllyCharacter(this.m_baseObject, 9999f, null);
+		if (allyObject == null)
 		{
-			baseObject2 = this.m_baseObject;
+			allyObject = this.m_baseObject;
 		}
 		if (baseObject == null)
 		{
