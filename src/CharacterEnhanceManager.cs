@@ -28,9 +28,9 @@ public class CharacterEnhanceManager : BaseManager<CharacterEnhanceManager>
 
             if (objArray != null)
             {
-                foreach (var obj2 in objArray)
+                foreach (var enhanceNode in objArray)
                 {
-                    enhanceTemplate.AddEnhance(obj2);
+                    enhanceTemplate.AddEnhance(enhanceNode);
                 }
             }
 

@@ -265,8 +265,8 @@ public class FriendServerMessage : uLink.MonoBehaviour
 		else
 		{
 			PrintPacketLog("from", m_friendServerConnector.p2p.ToString(), requester, messageType, strMessage);
-			SimpleJSON.JSONNode parsedMessage2 = SimpleJSON.JSON.Parse(strMessage);
-			_ReceivedFriendMessage(requester, messageType, parsedMessage2);
+			SimpleJSON.JSONNode parsedMessage = SimpleJSON.JSON.Parse(strMessage);
+			_ReceivedFriendMessage(requester, messageType, parsedMessage);
 		}
 	}
 }
