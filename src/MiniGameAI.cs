@@ -602,23 +602,22 @@ public class MiniGameAI : CacheObject
 		case eAIStatus.E_AI_STATUS_ATTACK:
 		{
 			BaseObject baseObject = nextAI.stSetAiData.Temp_Object1 as BaseObject;
-			int temp_Int = nextAI.stSetAiData.Temp_Int1;
-			bool temp_Bool = nextAI.stSetAiData.Temp_Bool1;
-			this.ProcessAttack(baseObject, temp_Int, temp_Bool);
+			int normalIndex = nextAI.stSetAiData.Temp_Int1;
+			bool force = nextAI.stSetAiData.Temp_Bool1;
+			this.ProcessAttack(baseObject, normalIndex, force);
 			break;
 		}
 		case eAIStatus.E_AI_STATUS_MOVE:
 		{
 			Vector3? vector = nextAI.stSetAiData.Temp_Object1 as Vector3?;
-			bool temp_Bool2 = nextAI.stSetAiData.Temp_Bool1;
+			bool collisionMove = nextAI.stSetAiData.Temp_Bool1;
 			// Temp_Int1 is a plain int, so this nullable is never null; any move therefore sets
 			// the reservation, and a move with Temp_Int1 0 clears it.
 			int? skillIndex = nextAI.stSetAiData.Temp_Int1;
-			eAIAutoType? eaiautoType = nextAI.stSetAiData.Temp_Object3 as eAIAutoType?;
-			bool temp_Bool3 = nextAI.stSetAiData.Temp_Bool2;
+			bool delayAfterMove = nextAI.stSetAiData.Temp_Bool2;
 			if (vector != null)
 			{
-				this.ProcessMove((Vector3)vector, temp_Bool2, temp_Bool3);
+				this.ProcessMove((Vector3)vector, collisionMove, delayAfterMove);
 			}
 			if (skillIndex != null)
 			{
@@ -631,14 +630,14 @@ public class MiniGameAI : CacheObject
 		{
 			int? skillIndex = nextAI.stSetAiData.Temp_Int1;
 			BaseObject skillTarget = nextAI.stSetAiData.Temp_Object1 as BaseObject;
-			bool temp_Bool4 = nextAI.stSetAiData.Temp_Bool1;
-			bool temp_Bool5 = nextAI.stSetAiData.Temp_Bool2;
+			bool useSkillID = nextAI.stSetAiData.Temp_Bool1;
+			bool forceSkill = nextAI.stSetAiData.Temp_Bool2;
 			// A position passed as anything other than a boxed Vector3 is read as missing and
 			// becomes Vector3.zero.
 			Vector3? skillPosition = nextAI.stSetAiData.Temp_Object2 as Vector3?;
 			if (skillIndex != null)
 			{
-				this.ProcessSkill((int)skillIndex, skillTarget, temp_Bool4, temp_Bool5, skillPosition ?? Vector3.zero);
+				this.ProcessSkill((int)skillIndex, skillTarget, useSkillID, forceSkill, skillPosition ?? Vector3.zero);
 			}
 			break;
 		}
@@ -841,9 +840,9 @@ public class MiniGameAI : CacheObject
 				}
 			}
 			this.m_listNextAI.Clear();
-			foreach (stNextAI current2 in list)
+			foreach (stNextAI current in list)
 			{
-				this.m_listNextAI.Add(current2);
+				this.m_listNextAI.Add(current);
 			}
 			list.Clear();
 		}

@@ -27,11 +27,11 @@ public class MiniGame_board_damage : MiniGame_board_base
 		{
 			return;
 		}
-		bool temp_Bool = stSetData.Temp_Bool1;
-		string temp_string = stSetData.Temp_string1;
+		bool isHit = stSetData.Temp_Bool1;
+		string damageText = stSetData.Temp_string1;
 		// Temp_Bool1 picks the hit style; false copies the miss label's gradient and outline
 		// colors instead.
-		if (temp_Bool)
+		if (isHit)
 		{
 			m_Label.gradientBottom = DamageColor.gradientBottom;
 			m_Label.gradientTop = DamageColor.gradientTop;
@@ -43,6 +43,6 @@ public class MiniGame_board_damage : MiniGame_board_base
 			m_Label.gradientTop = misscolor.gradientTop;
 			m_Label.effectColor = misscolor.effectColor;
 		}
-		m_Label.text = temp_string;
+		m_Label.text = damageText;
 	}
 }
