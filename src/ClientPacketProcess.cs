@@ -220,7 +220,7 @@ public class ClientPacketProcess
     /// <param name="recvBody">수신받은 Body</param>
     public void ProcessBody(JSONObject recvBody)
     {
-        if (null == (JSONNode)recvBody)
+        if (null == recvBody)
         {
             return;
         }
@@ -2447,7 +2447,7 @@ public class ClientPacketProcess
     /// <param name="recvBody"></param>
     private void _ArenaSelfInfoUpdate(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody)
+        if (null == recvBody)
         {
             return;
         }
@@ -2467,7 +2467,7 @@ public class ClientPacketProcess
     /// <param name="recvBody"></param>
     private void _ArenaEnemySimpleListUpdate(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody)
+        if (null == recvBody)
         {
             return;
         }
@@ -2503,7 +2503,7 @@ public class ClientPacketProcess
 
     private void _ArenaEnemyListInitTimeUpdate(JSONNode recvBody)
     {
-        if( null == (JSONNode)recvBody ) {
+        if( null == recvBody ) {
             return;
         }
 
@@ -2524,7 +2524,7 @@ public class ClientPacketProcess
     /// <param name="recvBody"></param>
     private void _ArenaEnemyDetailInfoUpdate(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody)
+        if (null == recvBody)
         {
             return;
         }
@@ -2552,7 +2552,7 @@ public class ClientPacketProcess
     /// <param name="recvBody"></param>
     private void _ArenaEnemySimpleUpdate(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody)
+        if (null == recvBody)
         {
             return;
         }
@@ -2580,7 +2580,7 @@ public class ClientPacketProcess
     /// <param name="recvBody"></param>
     private void _ArenaHistoryListUpdate(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody)
+        if (null == recvBody)
         {
             return;
         }
@@ -2611,7 +2611,7 @@ public class ClientPacketProcess
 
     private void _ArenaRankingUpdate(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody)
+        if (null == recvBody)
         {
             return;
         }
@@ -2642,7 +2642,7 @@ public class ClientPacketProcess
 
     private void _ArenaSeasonRewardExistsUpdate(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody)
+        if (null == recvBody)
         {
             return;
         }
@@ -2660,7 +2660,7 @@ public class ClientPacketProcess
 
     private void _FirstLoginUpdate(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody)
+        if (null == recvBody)
         {
             return;
         }
@@ -2755,7 +2755,7 @@ public class ClientPacketProcess
 
     private void _WorldBossSeasonInfoUpdate(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody)
+        if (null == recvBody)
         {
             return;
         }
@@ -2780,7 +2780,7 @@ public class ClientPacketProcess
 
     private void _WorldBossSelfInfoUpdate(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody)
+        if (null == recvBody)
         {
             return;
         }
@@ -2812,7 +2812,7 @@ public class ClientPacketProcess
     }
     
     private void _SetExistWorldBossRankingReward( JSONNode recvBody ) {
-        if( null == (JSONNode)recvBody ) {
+        if( null == recvBody ) {
             return;
         }
 
@@ -2822,7 +2822,7 @@ public class ClientPacketProcess
     }
 
     private void _WorldBossInfinity_New_Record_Update( JSONNode recvBody ) {
-        if( null == (JSONNode)recvBody ) {
+        if( null == recvBody ) {
             return;
         }
 
@@ -2835,7 +2835,7 @@ public class ClientPacketProcess
 
     private void _Inventory_Slot_Change( JSONNode recvBody ) {
 
-        if( null == (JSONNode)recvBody ) {
+        if( null == recvBody ) {
             return;
         }
 
@@ -2873,7 +2873,7 @@ public class ClientPacketProcess
     /// <param name="recvBody"></param>
     private void _WorldBossRankingUpdate(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody)
+        if (null == recvBody)
         {
             return;
         }
@@ -2942,7 +2942,7 @@ public class ClientPacketProcess
     /// <param name="recvBody"></param>
     private void _WorldBossFriendRankingUpdate(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody)
+        if (null == recvBody)
         {            
             return;
         }
@@ -2976,7 +2976,7 @@ public class ClientPacketProcess
     /// <param name="recvBody"></param>
     private void _WorldBossEndStateUpdate(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody)
+        if (null == recvBody)
         {            
             return;
         }
@@ -3006,7 +3006,7 @@ public class ClientPacketProcess
     /// <param name="recvBody"></param>
     private void _FriendRecommendList(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody) {
+        if (null == recvBody) {
             return;
         }
 
@@ -3036,7 +3036,7 @@ public class ClientPacketProcess
     /// <param name="recvBody"></param>
     private void _FriendListTemp(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody) {
+        if (null == recvBody) {
             return;
         }
 
@@ -3070,7 +3070,7 @@ public class ClientPacketProcess
 
     private void _FriendDeleteListTemp(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody) {
+        if (null == recvBody) {
             return;
         }
 
@@ -3571,7 +3571,7 @@ public class ClientPacketProcess
 
     private void _SaveMarketReviewVisit(JSONNode recvBody)
     {
-        if (null == (JSONNode)recvBody)
+        if (null == recvBody)
         {
             return;
         }
