@@ -230,7 +230,7 @@ public class ArenaDefenceTowerAI : DefaultAI
 				}
 			}
 
-			bool? bFirstSkillCondition = (bool?)Parent.GetCustomDataBool(eCustomDataType.E_CUSTOM_DATA_TYPE_SELECT_SKILL_FIRST_CONDITION);
+			bool? bFirstSkillCondition = Parent.GetCustomDataBool(eCustomDataType.E_CUSTOM_DATA_TYPE_SELECT_SKILL_FIRST_CONDITION);
 
 			// When the first-skill condition holds and the skill is not forced, the cooldown is
 			// started here and the unit goes into a social action instead of the SKILL status.

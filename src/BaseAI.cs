@@ -393,7 +393,7 @@ public class BaseAI : BaseObject
                             // target is already nearer than the lunge length (the magnitude of
                             // FIRST_SOCIAL_MOVE_POS), the lunge is skipped and the attack starts
                             // at once.
-                            if ((int)fMoveType == 1)
+                            if (fMoveType == 1)
                             {
                                 if (attackTarget == null)
                                 {
@@ -2706,8 +2706,8 @@ public class BaseAI : BaseObject
             case eAIStatus.E_AI_STATUS_ATTACK:
                 {
                     BaseObject baseObject = nextAI.stSetAiData.Temp_Object1 as BaseObject;
-                    int nNormalIndex = (int)nextAI.stSetAiData.Temp_Int1;
-                    bool bSkillForce = (bool)nextAI.stSetAiData.Temp_Bool1;
+                    int nNormalIndex = nextAI.stSetAiData.Temp_Int1;
+                    bool bSkillForce = nextAI.stSetAiData.Temp_Bool1;
                     ProcessAttack(baseObject, nNormalIndex, bSkillForce);
                     break;
                 }
@@ -2718,10 +2718,10 @@ public class BaseAI : BaseObject
                     // optional skill to reserve by ID on arrival, and Temp_Object3 an optional
                     // auto mode.
                     Vector3? position = nextAI.stSetAiData.Temp_Object1 as Vector3?;
-                    bool bCollisionMove = (bool)nextAI.stSetAiData.Temp_Bool1;
+                    bool bCollisionMove = nextAI.stSetAiData.Temp_Bool1;
                     SkillInstance moveSkillInstance = nextAI.stSetAiData.Temp_Object2 as SkillInstance;
                     eAIAutoType? autoType = nextAI.stSetAiData.Temp_Object3 as eAIAutoType?;
-                    bool bDelayAfterMove = (bool)nextAI.stSetAiData.Temp_Bool2;
+                    bool bDelayAfterMove = nextAI.stSetAiData.Temp_Bool2;
 
                     if (position.HasValue)
                     {
@@ -2743,10 +2743,10 @@ public class BaseAI : BaseObject
                     // SKILL payload: Temp_Int1 is the skill, Temp_Bool1 means an ID rather than an
                     // index, Temp_Bool2 forces the skill, and Temp_Object2 is an optional boxed
                     // cast position.
-                    int? skillIndex = (int?)nextAI.stSetAiData.Temp_Int1;
+                    int? skillIndex = nextAI.stSetAiData.Temp_Int1;
                     BaseObject baseObject = nextAI.stSetAiData.Temp_Object1 as BaseObject;
-                    bool bSkillID = (bool)nextAI.stSetAiData.Temp_Bool1;
-                    bool bForceSkill = (bool)nextAI.stSetAiData.Temp_Bool2;
+                    bool bSkillID = nextAI.stSetAiData.Temp_Bool1;
+                    bool bForceSkill = nextAI.stSetAiData.Temp_Bool2;
                     Vector3? position = nextAI.stSetAiData.Temp_Object2 as Vector3?;
                     if (skillIndex.HasValue)
                     {
@@ -2762,7 +2762,7 @@ public class BaseAI : BaseObject
             case eAIStatus.E_AI_STATUS_SOCIAL:
                 {
                     eSocialType? socialType = nextAI.stSetAiData.Temp_Object1 as eSocialType?;
-                    int nSocialNumber = (int)nextAI.stSetAiData.Temp_Int1;
+                    int nSocialNumber = nextAI.stSetAiData.Temp_Int1;
                     GameCharacter targetCharacter = nextAI.stSetAiData.Temp_Object2 as GameCharacter;
                     ProcessSocial(socialType.HasValue ? socialType.Value : eSocialType.E_SOCIAL_TYPE_NORMAL, nSocialNumber, targetCharacter);
                 }
@@ -2797,7 +2797,7 @@ public class BaseAI : BaseObject
                 {
                     Transform warpPosition = nextAI.stSetAiData.Temp_Object1 as Transform;
                     // An outro without a value in Temp_Bool1 counts as a success.
-                    bool? isSuccess = (bool?)nextAI.stSetAiData.Temp_Bool1;
+                    bool? isSuccess = nextAI.stSetAiData.Temp_Bool1;
 
                     bool isSuccessState = true;
                     if (isSuccess.HasValue)

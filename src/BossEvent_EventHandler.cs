@@ -116,7 +116,7 @@ public class BossEvent_EventHandler : CacheObject
 			
 			// Spawn animation custom data: when it is missing or 0, the end timer starts at once.
 			// When it is non-zero, the timer waits for the AI to report spawn complete.
-			int? m_SpawnAni = (int?)haObject.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_MONSTER_SPAWN_ANI);
+			int? m_SpawnAni = haObject.GetCustomDataInt(eCustomDataType.E_CUSTOM_DATA_TYPE_MONSTER_SPAWN_ANI);
 			
 			// custom으로 예외처리가 없다면 애니메이션을 대기 한다.
 			// custom에 0세팅이 되어 있다면 보스의 start에니메이션이 없으니 대기 없음

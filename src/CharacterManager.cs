@@ -1502,7 +1502,7 @@ public class CharacterManager : BaseManager<CharacterManager>
 
         // The search range comes from the caller's custom data. With no value, nothing is
         // returned.
-        float? fRadius = (float?)baseObject.Parent.GetCustomDataFloat(eCustomDataType.E_CUSTOM_DATA_TYPE_SEARCH_RANGE);
+        float? fRadius = baseObject.Parent.GetCustomDataFloat(eCustomDataType.E_CUSTOM_DATA_TYPE_SEARCH_RANGE);
         if (fRadius.HasValue == false) return null;
 
         foreach (GameCharacter find_Character in m_listCharacter)

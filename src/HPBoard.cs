@@ -136,7 +136,7 @@ public class HPBoard : BaseBoard
 			break;
 		case eBoardDataType.E_BOARD_DATA_SET_MAX_HP:
 			{
-				int? nMaxHP = (int?)stSetData.Temp_Int1;
+				int? nMaxHP = stSetData.Temp_Int1;
 				if (nMaxHP != null) 
 				{
 					m_nMaxHP = nMaxHP.Value;
@@ -146,7 +146,7 @@ public class HPBoard : BaseBoard
 			break;
 		case eBoardDataType.E_BOARD_DATA_SET_CURRENT_HP:
 			{
-				int? nCurrentHP = (int?)stSetData.Temp_Int1;
+				int? nCurrentHP = stSetData.Temp_Int1;
 				if (nCurrentHP != null) 
 				{
 					// The damage animation only plays when HP drops and the board object is
