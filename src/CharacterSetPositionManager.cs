@@ -61,7 +61,7 @@ public class CharacterSetPositionManager : BaseManager<CharacterSetPositionManag
             treeIndex = 201;
             break;
         }
-        return GetSetPositionTemplate((int)treeIndex, equipType, nPosition);
+        return GetSetPositionTemplate(treeIndex, equipType, nPosition);
     }
 
     public CharacterSetPositionTemplate GetSetPositionTemplate(int nTreeIndex, eItemSubTypeData equipType, eItemPositionType nPosition)

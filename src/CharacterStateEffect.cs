@@ -63,7 +63,7 @@ public class CharacterStateEffect : MonoBehaviour {
 
         for( int n = 0; n < data.ListBoneTransfrom.Count; n++ )
         {
-            if( (int)data.ListMode[n] != 0 )
+            if( data.ListMode[n] != 0 )
             {
                 continue;//Dot에서 처리.
             }

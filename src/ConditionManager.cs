@@ -776,7 +776,7 @@ public class ConditionManager : BaseManager<ConditionManager>
                 if (template == null)
                     continue;
 
-                string strInfoID = (string)template.GetString(eCharacterTemplateDataType.CHARACTER_INFO_ID);
+                string strInfoID = template.GetString(eCharacterTemplateDataType.CHARACTER_INFO_ID);
                 // The character info id is expected to be numeric; otherwise Convert.ToInt32
                 // throws.
                 int nTreeIndex = Convert.ToInt32(strInfoID);

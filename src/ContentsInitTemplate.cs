@@ -93,7 +93,7 @@ public class ContentsInitTemplate : BaseTemplateData<ContentsInitDataType>
             nextMonth = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, hour, minute, 0);
             // Moves to the given weekday within the current Sunday-to-Saturday week; e.g. on a
             // Friday with dayOfWeek 1 this goes back four days to Monday.
-            nextMonth = nextMonth.AddDays((int)dayOfWeek - (int)nextMonth.DayOfWeek);
+            nextMonth = nextMonth.AddDays(dayOfWeek - (int)nextMonth.DayOfWeek);
             if (DateTime.Now > nextMonth)
             {
                 // Any other WEEK_TYPE leaves a past time unchanged, so the result can be earlier

@@ -99,7 +99,7 @@ public class DamageBoard : BaseBoard
                     nColor = stSetData.Temp_Object1 as System.Nullable<Color>;
 
                     if (nColor.HasValue == true && m_label != null)
-                        m_label.color = (Color)nColor.Value;
+                        m_label.color = nColor.Value;
 
                     break;
                 }

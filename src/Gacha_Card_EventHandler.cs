@@ -172,7 +172,7 @@ public class Gacha_Card_EventHandler : CacheObject
 						{
 							m_BackRenderer.material = ControlHandler.SP_Armor_Material;
 
-                            if ((int)info.Template.ItemRank == 4)
+                            if (info.Template.ItemRank == 4)
                             {
                                 m_eCardType = eCardType.RARE;
                             }
@@ -194,7 +194,7 @@ public class Gacha_Card_EventHandler : CacheObject
 						{
 							m_BackRenderer.material = ControlHandler.SP_Weapon_Material;
 
-							if ((int)info.Template.ItemRank == 4)
+							if (info.Template.ItemRank == 4)
                             {
                                 m_eCardType = eCardType.RARE;
                             }
@@ -217,7 +217,7 @@ public class Gacha_Card_EventHandler : CacheObject
 						{
 							m_BackRenderer.material = ControlHandler.SP_Acc_Material;
 
-							if ((int)info.Template.ItemRank == 4)
+							if (info.Template.ItemRank == 4)
                             {
                                 m_eCardType = eCardType.RARE;
                             }

@@ -982,7 +982,7 @@ public class ItemInstanceInfo : BaseData
 
 			itemSkillData					= new stItemSkillData();
 			itemSkillData.SKILL_ID			= arrSkill[0];
-			itemSkillData.SKILL_LEVEL		= (int)System.Convert.ToInt32(arrSkill[1]);			
+			itemSkillData.SKILL_LEVEL		= System.Convert.ToInt32(arrSkill[1]);			
 
 			m_listItemSkill.Add(itemSkillData);
 		}

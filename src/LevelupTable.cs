@@ -34,8 +34,8 @@ public class LevelupTable : BaseManager<LevelupTable>
             // Rows are passed to AddLevel in file order, with no sorting here.
             foreach (JSONNode listItemValData in val)
             {
-                int nLevel = listItemValData[((eCharacterLevelProperty)eCharacterLevelProperty.LEVEL).ToString("F")].AsInt;
-                int nExp = listItemValData[((eCharacterLevelProperty)eCharacterLevelProperty.EXP).ToString("F")].AsInt;
+                int nLevel = listItemValData[eCharacterLevelProperty.LEVEL.ToString("F")].AsInt;
+                int nExp = listItemValData[eCharacterLevelProperty.EXP.ToString("F")].AsInt;
 
                 levelData.AddLevel(nLevel, nExp);
             }

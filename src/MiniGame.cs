@@ -96,7 +96,7 @@ public class MiniGameObject : BaseObject {
 			m_AI.SetMiniGameObject(this);
 		
 		// Move
-		m_Move = (NavMeshMove)SelfObject.GetComponent<NavMeshMove>();
+		m_Move = SelfObject.GetComponent<NavMeshMove>();
 		if(m_Move != null)
 		{
 			m_Move.Parent = this;

@@ -195,7 +195,7 @@ public class MovieAction_TUTORIAL_SELECTED_OBJECT : MovieAction_Base
 		// searched by the same name.
 		if( button != null && button.name.Equals( m_EventObjectName ) )
 		{
-			m_Button = button as UIButton;
+			m_Button = button;
 			return;
 		}
 
@@ -228,14 +228,14 @@ public class MovieAction_TUTORIAL_SELECTED_OBJECT : MovieAction_Base
 		UIToggle toggle = m_SelectedObject.GetComponent<UIToggle>();
 		if( toggle != null )
 		{
-			m_Toggle = toggle as UIToggle;
+			m_Toggle = toggle;
 			return;
 		}
 
 		UIToggle[] m_arrButton = m_SelectedObject.GetComponentsInChildren<UIToggle>();
         foreach (UIToggle tempToggle in m_arrButton)
         {
-            m_Toggle = tempToggle as UIToggle;
+            m_Toggle = tempToggle;
             return;
         }
     }
@@ -250,7 +250,7 @@ public class MovieAction_TUTORIAL_SELECTED_OBJECT : MovieAction_Base
 		UIEventTrigger eventTrigger = m_SelectedObject.GetComponent<UIEventTrigger>();
 		if( eventTrigger != null && eventTrigger.name.Equals( m_EventObjectName ) )
 		{
-			m_EventTrigger = eventTrigger as UIEventTrigger;
+			m_EventTrigger = eventTrigger;
 			return;
 		}
 

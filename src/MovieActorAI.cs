@@ -84,7 +84,7 @@ public class MovieActorAI : MainCharacterAI
             {
                 AddNextAI(eAIStatus.E_AI_STATUS_MOVE, new stGetCustomData()
                 {
-                    Temp_Object1 = (Vector3)targetObject.SelfTransform.position,
+                    Temp_Object1 = targetObject.SelfTransform.position,
                     Temp_Bool1 = false,
                     Temp_Object2 = null,
                     Temp_Object3 = null,
@@ -237,7 +237,7 @@ public class MovieActorAI : MainCharacterAI
                 {
                     AddNextAI(eAIStatus.E_AI_STATUS_MOVE, new stGetCustomData()
                     {
-                        Temp_Object1 = (Vector3)targetObject.SelfTransform.position,
+                        Temp_Object1 = targetObject.SelfTransform.position,
                         Temp_Bool1 = false,
                         Temp_Object2 = null,
                         Temp_Object3 = null,
@@ -436,8 +436,8 @@ public class MovieActorAI : MainCharacterAI
             m_movePosition = targetObject.SelfTransform.position - distanceVector;
         }
 
-        Vector3 vecSelfPosition = (Vector3)m_baseObject.SelfTransform.position;
-        Vector3 bectPosition = (Vector3)m_movePosition;
+        Vector3 vecSelfPosition = m_baseObject.SelfTransform.position;
+        Vector3 bectPosition = m_movePosition;
 
         // Heights are zeroed so only horizontal distance decides whether the actor already stands
         // at the destination.
