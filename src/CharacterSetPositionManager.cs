@@ -52,13 +52,13 @@ public class CharacterSetPositionManager : BaseManager<CharacterSetPositionManag
         switch (classType)
         {
         case eCharacterClass.E_CHARACTER_CLASS_KNIGHT:
-            treeIndex = 1;
+            treeIndex = HavanaGlobal.KEI_TREE_INDEX;
             break;
         case eCharacterClass.E_CHARACTER_CLASS_ARCHER:
-            treeIndex = 101;
+            treeIndex = HavanaGlobal.IRENE_TREE_INDEX;
             break;
         case eCharacterClass.E_CHARACTER_CLASS_MAGE:
-            treeIndex = 201;
+            treeIndex = HavanaGlobal.LEAH_TREE_INDEX;
             break;
         }
         return GetSetPositionTemplate(treeIndex, equipType, nPosition);

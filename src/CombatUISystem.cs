@@ -256,9 +256,9 @@ public class CombatUISystem : CacheObject
 
 		// Characters are fetched by slot keys 1, 101 and 201, each paired with its own highlight
 		// array below.
-		GameCharacter mainCharacter_1 = swapCharacter.GetMainCharacter(1);
-		GameCharacter mainCharacter_2 = swapCharacter.GetMainCharacter(101);
-		GameCharacter mainCharacter_3 = swapCharacter.GetMainCharacter(201);
+		GameCharacter mainCharacter_1 = swapCharacter.GetMainCharacter(HavanaGlobal.KEI_TREE_INDEX);
+		GameCharacter mainCharacter_2 = swapCharacter.GetMainCharacter(HavanaGlobal.IRENE_TREE_INDEX);
+		GameCharacter mainCharacter_3 = swapCharacter.GetMainCharacter(HavanaGlobal.LEAH_TREE_INDEX);
 
 		_CheckCharacter (swapCharacter, mainCharacter_1, m_arrHighLightSkill_1);
 		_CheckCharacter (swapCharacter, mainCharacter_2, m_arrHighLightSkill_2);

@@ -25,12 +25,12 @@ public class EquipmentBook_SelectCharacter_EventHandler : MonoBehaviour
         for (int i = 0; i < m_SelectCharacterTabList.Count; i++)
             m_SelectCharacterTabList[i].Set(false, false);
 
-        if (SELCET_CHARACTER_TREE_INDEX == 1)
+        if (SELCET_CHARACTER_TREE_INDEX == HavanaGlobal.KEI_TREE_INDEX)
         {
             m_SelectCharacterTabList[0].Set(true, false);
             m_UISelectedButtonScaleList[0].OnPress(true);
         }
-        else if (SELCET_CHARACTER_TREE_INDEX == 101)
+        else if (SELCET_CHARACTER_TREE_INDEX == HavanaGlobal.IRENE_TREE_INDEX)
         {
             m_SelectCharacterTabList[1].Set(true, false);
             m_UISelectedButtonScaleList[1].OnPress(true);

@@ -865,7 +865,7 @@ public class MainCharacterAI : BaseAI
 		{
 			return false;
 		}
-		if (currentMainCharacter.TreeIndex != 1)
+		if (currentMainCharacter.TreeIndex != HavanaGlobal.KEI_TREE_INDEX)
 		{
 			return false;
 		}
