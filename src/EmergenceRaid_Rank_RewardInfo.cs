@@ -28,7 +28,7 @@ public class EmergenceRaid_Rank_RewardInfo
             // An unlisted rank under 10 falls back to the entry for rank 10 and returns true even
             // if that entry is missing. For example, rank 4 with only a rank-10 entry gets the
             // rank-10 reward.
-            if (nRank < 10)
+            if (nRank < nLimitRankingLevel)
             {
                 m_dicEmergenceRaid_RewardInfo.TryGetValue(nLimitRankingLevel, out rewradInfo);
                 return true; 
