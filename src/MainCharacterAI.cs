@@ -202,10 +202,10 @@ public class MainCharacterAI : BaseAI
 				if (gameCharacter != null)
 				{
 					BaseMove destMove = gameCharacter.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
-					Vector3 vector;
+					Vector3 approachPoint;
 					// GetMovePosition returns true when the enemy is already within range attackRange.
-					// Otherwise it writes an approach point into vector.
-					bool bInRange = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out vector);
+					// Otherwise it writes an approach point into approachPoint.
+					bool bInRange = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out approachPoint);
 					if (bInRange)
 					{
 						this.StopDestination(false);
@@ -226,7 +226,7 @@ public class MainCharacterAI : BaseAI
 						this.m_bUpdate = false;
 						yield break;
 					}
-					this.m_movePosition = vector;
+					this.m_movePosition = approachPoint;
 				}
 				else if (this.m_nLastAutoPoint >= 0)
 				{
@@ -594,8 +594,8 @@ public class MainCharacterAI : BaseAI
 			{
 				// The range test uses the newly found enemy's movable, the same enemy the attack is queued on.
 				BaseMove destMove = enemy.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
-				Vector3 vector;
-				bool inRange = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out vector);
+				Vector3 approachPoint;
+				bool inRange = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out approachPoint);
 				if (inRange && this.IsValidAttackTime())
 				{
 					if (this.IsNextAI(eAIStatus.E_AI_STATUS_MOVE))
@@ -1143,9 +1143,9 @@ public class MainCharacterAI : BaseAI
 		}
 		// When the goal equals the current position, this direction is zero. LookRotation then
 		// logs a warning and returns identity, so the formation is not rotated.
-		Vector3 vector = vectorPosition - this.SelfTransform.position;
-		vector.Normalize();
-		Quaternion quaternion = Quaternion.LookRotation(vector);
+		Vector3 moveDirection = vectorPosition - this.SelfTransform.position;
+		moveDirection.Normalize();
+		Quaternion formationRotation = Quaternion.LookRotation(moveDirection);
 		for (int i = 0; i < this.Child_AI.Count; i++)
 		{
 			subCharacterAI = this.Child_AI[i];
@@ -1179,7 +1179,7 @@ public class MainCharacterAI : BaseAI
 						// Slot offset = formation root local position + slot local position,
 						// rotated to face the move direction and then scaled per axis. For
 						// example, a slot at (1,0,-1) facing +X becomes (-1,0,-1).
-						Vector3 slotOffset = quaternion * (formation.SelfTransform.localPosition + slotTransform.localPosition);
+						Vector3 slotOffset = formationRotation * (formation.SelfTransform.localPosition + slotTransform.localPosition);
 						slotOffset.Scale(slotTransform.lossyScale);
 						Vector3 slotPosition = vectorPosition + slotOffset;
 						slotPosition.y = vectorPosition.y;
