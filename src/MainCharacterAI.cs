@@ -817,9 +817,8 @@ public class MainCharacterAI : BaseAI
 				}
 				else if (this.m_listNextAI.Count > 0)
 				{
-					string str = "Skill 33?????";
 					stNextAI stNextAI = this.m_listNextAI[0];
-					DebugCustom.Log(str + stNextAI.nextStatus.ToString(), DebugColor.green);
+					DebugCustom.Log("Skill 33?????" + stNextAI.nextStatus.ToString(), DebugColor.green);
 				}
 			}
 		}

@@ -540,9 +540,8 @@ public class MiniGameAI : CacheObject
 		}
 		else if (0 < this.m_listNextAI.Count)
 		{
-			string text = "Skill 33?????";
 			stNextAI stNextAI = this.m_listNextAI[0];
-			DebugCustom.Log(text + stNextAI.nextStatus, DebugColor.green);
+			DebugCustom.Log("Skill 33?????" + stNextAI.nextStatus, DebugColor.green);
 		}
 		// The reservation is consumed on every exit path so the next approach uses the normal
 		// range.
@@ -672,20 +671,20 @@ public class MiniGameAI : CacheObject
 			}
 			else
 			{
-				Vector3 a = Vector3.zero;
+				Vector3 approachPoint = Vector3.zero;
 				bool inRange = false;
 				if (this.m_MiniObject.TargetObject != null)
 				{
 					BaseMove selfMove = this.m_MiniObject.MOVE_COMPONENT;
 					BaseMove targetMove = this.m_MiniObject.TargetObject.MOVE_COMPONENT;
-					inRange = this.GetMovePosition(selfMove, targetMove, range, out a);
+					inRange = this.GetMovePosition(selfMove, targetMove, range, out approachPoint);
 				}
 				if (!inRange)
 				{
 					this.m_nNormalIndex = nNormalIndex;
 					this.ForceNextAI(eAIStatus.E_AI_STATUS_MOVE, new stGetCustomData
 					{
-						Temp_Object1 = a,
+						Temp_Object1 = approachPoint,
 						Temp_Bool1 = false,
 						Temp_Object2 = null,
 						Temp_Object3 = null,
@@ -863,9 +862,9 @@ public class MiniGameAI : CacheObject
 		}
 		// If both units share a position, normalized returns zero and the point is the target's
 		// centre.
-		Vector3 normalized = (selfMove.SelfTransform.position - targetMove.SelfTransform.position).normalized;
-		Vector3 b = normalized * targetMove.GetRadius() * HavanaGlobal.RADIUS_OFFSET;
-		movePosition = targetMove.SelfTransform.position + b;
+		Vector3 direction = (selfMove.SelfTransform.position - targetMove.SelfTransform.position).normalized;
+		Vector3 offset = direction * targetMove.GetRadius() * HavanaGlobal.RADIUS_OFFSET;
+		movePosition = targetMove.SelfTransform.position + offset;
 		float distance = Vector3.Distance(movePosition, selfMove.SelfTransform.position);
 		return distance < fRange * 0.95f;
 	}
