@@ -135,12 +135,12 @@ public class FormationManager : BaseManager<FormationManager>
 					for (int i = 0; i < jsonarray.Count; i++)
 					{
 						eCharacterSoldier key = (eCharacterSoldier)jsonarray[i]["TYPE_SOLDIER"].AsInt;
-						int asInt = jsonarray[i]["MASTER_ORDER"].AsInt;
+						int masterOrder = jsonarray[i]["MASTER_ORDER"].AsInt;
 						// The first MASTER_ORDER seen for a soldier type is kept and later ones
 						// are skipped.
 						if (!this.m_dicOrderOfPriorty.ContainsKey(key))
 						{
-							this.m_dicOrderOfPriorty.Add(key, asInt);
+							this.m_dicOrderOfPriorty.Add(key, masterOrder);
 						}
 					}
 				}

@@ -68,17 +68,17 @@ public class MiniGameGUI_Touch_EventHandler : MonoBehaviour
 		RaycastHit raycastHit = default(RaycastHit);
 		bool hit = Physics.Raycast(ray, out raycastHit, 100f, layerMask);
 		MiniGameObject miniGameObject = null;
-		Vector3 up = Vector3.zero;
+		Vector3 touchPoint = Vector3.zero;
 		if (hit)
 		{
-			up = raycastHit.point;
+			touchPoint = raycastHit.point;
 			GameObject gameObject = raycastHit.collider.gameObject;
 			miniGameObject = gameObject.GetComponent<MiniGameObject>();
-			this.prevPosition = up;
+			this.prevPosition = touchPoint;
 		}
 		else if (this.prevPosition != Vector3.zero)
 		{
-			up = this.prevPosition;
+			touchPoint = this.prevPosition;
 		}
 		bool onEnemy = false;
 		if (miniGameObject != null)
