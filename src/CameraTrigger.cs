@@ -329,29 +329,29 @@ public class CameraTrigger : HavanaTrigger
 		{
 			return;
 		}
-		Quaternion quaternion = Quaternion.Euler(m_Rotation);
-		Vector3 zero = Vector3.zero;
+		Quaternion cameraRotation = Quaternion.Euler(m_Rotation);
+		Vector3 cameraPosition = Vector3.zero;
 		// Type 0 previews at m_Distance; any other value previews at m_minDistance.
 		if (m_nGizmoApplyDistanceType == 0)
 		{
 			// Back along the rotated axis, e.g. rotation (30,0,0) with distance 5 gives about (0,
 			// 2.5, -4.33) before the offset.
-			zero = quaternion * (Vector3.back * m_Distance);
+			cameraPosition = cameraRotation * (Vector3.back * m_Distance);
 		}
 		else
 		{
-			zero = quaternion * (Vector3.back * m_minDistance);
+			cameraPosition = cameraRotation * (Vector3.back * m_minDistance);
 		}
-		zero += m_Offset;
-		m_Camera.transform.localPosition = zero;
+		cameraPosition += m_Offset;
+		m_Camera.transform.localPosition = cameraPosition;
 		if (m_bCameraPositionUse)
 		{
 			// With a fixed position, the look point is m_LookOffset in the parent's local space.
-			m_Camera.transform.localRotation = Quaternion.LookRotation(m_LookOffset - zero);
+			m_Camera.transform.localRotation = Quaternion.LookRotation(m_LookOffset - cameraPosition);
 		}
 		else if (m_TargetObject != null)
 		{
-			m_Camera.transform.localRotation = Quaternion.LookRotation(m_TargetObject.transform.localPosition + m_LookOffset - zero);
+			m_Camera.transform.localRotation = Quaternion.LookRotation(m_TargetObject.transform.localPosition + m_LookOffset - cameraPosition);
 		}
 	}
 }
