@@ -82,12 +82,12 @@ public class CameraTrigger : HavanaTrigger
 	/// </summary>
 	public override void InitTrigger()
 	{
-		foreach (Transform item in SelfTransform)
+		foreach (Transform child in SelfTransform)
 		{
-			GameObject gameObject = item.gameObject;
-			if (gameObject != null)
+			GameObject childObject = child.gameObject;
+			if (childObject != null)
 			{
-				gameObject.SetActive(false);
+				childObject.SetActive(false);
 			}
 		}
 		// A start camera is applied here at init and its UpdateTrigger then only returns END, so
