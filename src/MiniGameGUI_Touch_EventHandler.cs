@@ -72,8 +72,8 @@ public class MiniGameGUI_Touch_EventHandler : MonoBehaviour
 		if (hit)
 		{
 			touchPoint = raycastHit.point;
-			GameObject gameObject = raycastHit.collider.gameObject;
-			miniGameObject = gameObject.GetComponent<MiniGameObject>();
+			GameObject hitObject = raycastHit.collider.gameObject;
+			miniGameObject = hitObject.GetComponent<MiniGameObject>();
 			this.prevPosition = touchPoint;
 		}
 		else if (this.prevPosition != Vector3.zero)
