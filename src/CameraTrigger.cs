@@ -94,39 +94,39 @@ public class CameraTrigger : HavanaTrigger
 		// the camera is set exactly once.
 		if (m_StartCamera)
 		{
-			SimpleJSON.JSONObject jSONObject = JSONDataStruct.MakeDictionary();
+			SimpleJSON.JSONObject actionData = JSONDataStruct.MakeDictionary();
 			// Duration -1.0 with loop true sends an action that is meant to stay until replaced.
-			jSONObject.Add("duration", "-1.0");
-			jSONObject.Add("rotation", m_Rotation.ToString());
-			jSONObject.Add("distance", m_Distance.ToString());
-			jSONObject.Add("start_distance", m_startDistance.ToString());
-			jSONObject.Add("min_distance", m_minDistance.ToString());
-			jSONObject.Add("RotateSpeed", m_RotateSpeed.ToString());
-			jSONObject.Add("DistanceSpeed", m_DistanceSpeed.ToString());
-			jSONObject.Add("MoveSpeed", m_MoveSpeed.ToString());
-			jSONObject.Add("loop", "true");
-			jSONObject.Add("offset", m_Offset.ToString());
-			jSONObject.Add("lookoffset", m_LookOffset.ToString());
-			jSONObject.Add("RotateAnimation", m_RotateAnimation.ToString());
-			jSONObject.Add("DistanceAnimation", m_DistanceAnimation.ToString());
-			jSONObject.Add("MoveAnimation", m_MoveAnimation.ToString());
-			jSONObject.Add("IdleOffsetDistance", m_IdleOffsetDistance.ToString());
-			jSONObject.Add("IdleOffsetApplyTime", m_IdleOffsetApplyTime.ToString());
-			jSONObject.Add("RenderTerrain", m_RenderTerrain.ToString());
-			jSONObject.Add("WorldSpace", m_WorldSpace.ToString());
-			jSONObject.Add("CameraPosUse", m_bCameraPositionUse.ToString());
-			jSONObject.Add("Check_SmartCamera_Use", m_bCheckCameraCenterPos.ToString());
-			jSONObject.Add("Check_SmartCamera_Range_Use", m_bCheckSmartCameraRangeUse.ToString());
-			jSONObject.Add("SmartCamera_Range", m_fSmartCameraMoveRange.ToString());
-			jSONObject.Add("CheckStartTime", m_fCheckStartTime.ToString());
-			jSONObject.Add("CheckTime", m_fCheckTime.ToString());
-			jSONObject.Add("WidthValue", m_fWidthValue.ToString());
-			jSONObject.Add("HeightValue", m_fHeightValue.ToString());
-			jSONObject.Add("CenterPosRate", m_fCenterPointRate.ToString());
-			jSONObject.Add("SmartDistanceSpeed", m_fSmartDistanceSpeed.ToString());
-			jSONObject.Add("SmartMoveSpeed", m_fSmartMoveSpeed.ToString());
+			actionData.Add("duration", "-1.0");
+			actionData.Add("rotation", m_Rotation.ToString());
+			actionData.Add("distance", m_Distance.ToString());
+			actionData.Add("start_distance", m_startDistance.ToString());
+			actionData.Add("min_distance", m_minDistance.ToString());
+			actionData.Add("RotateSpeed", m_RotateSpeed.ToString());
+			actionData.Add("DistanceSpeed", m_DistanceSpeed.ToString());
+			actionData.Add("MoveSpeed", m_MoveSpeed.ToString());
+			actionData.Add("loop", "true");
+			actionData.Add("offset", m_Offset.ToString());
+			actionData.Add("lookoffset", m_LookOffset.ToString());
+			actionData.Add("RotateAnimation", m_RotateAnimation.ToString());
+			actionData.Add("DistanceAnimation", m_DistanceAnimation.ToString());
+			actionData.Add("MoveAnimation", m_MoveAnimation.ToString());
+			actionData.Add("IdleOffsetDistance", m_IdleOffsetDistance.ToString());
+			actionData.Add("IdleOffsetApplyTime", m_IdleOffsetApplyTime.ToString());
+			actionData.Add("RenderTerrain", m_RenderTerrain.ToString());
+			actionData.Add("WorldSpace", m_WorldSpace.ToString());
+			actionData.Add("CameraPosUse", m_bCameraPositionUse.ToString());
+			actionData.Add("Check_SmartCamera_Use", m_bCheckCameraCenterPos.ToString());
+			actionData.Add("Check_SmartCamera_Range_Use", m_bCheckSmartCameraRangeUse.ToString());
+			actionData.Add("SmartCamera_Range", m_fSmartCameraMoveRange.ToString());
+			actionData.Add("CheckStartTime", m_fCheckStartTime.ToString());
+			actionData.Add("CheckTime", m_fCheckTime.ToString());
+			actionData.Add("WidthValue", m_fWidthValue.ToString());
+			actionData.Add("HeightValue", m_fHeightValue.ToString());
+			actionData.Add("CenterPosRate", m_fCenterPointRate.ToString());
+			actionData.Add("SmartDistanceSpeed", m_fSmartDistanceSpeed.ToString());
+			actionData.Add("SmartMoveSpeed", m_fSmartMoveSpeed.ToString());
 			// Force-starts the action, so it replaces whatever camera action is running.
-			CameraController.Instance.ChangeDefaultAction(jSONObject.ToString(), true);
+			CameraController.Instance.ChangeDefaultAction(actionData.ToString(), true);
 			// Guards against the trigger having been destroyed during the controller call before
 			// its transform is read.
 			if (this != null && SelfTransform != null)
@@ -189,39 +189,39 @@ public class CameraTrigger : HavanaTrigger
 	/// </summary>
 	public string MakeJSON()
 	{
-		SimpleJSON.JSONObject jSONObject = JSONDataStruct.MakeDictionary();
-		jSONObject.Add("duration", "-1.0");
-		jSONObject.Add("rotation", m_Rotation.ToString());
-		jSONObject.Add("distance", m_Distance.ToString());
-		jSONObject.Add("start_distance", m_startDistance.ToString());
+		SimpleJSON.JSONObject actionData = JSONDataStruct.MakeDictionary();
+		actionData.Add("duration", "-1.0");
+		actionData.Add("rotation", m_Rotation.ToString());
+		actionData.Add("distance", m_Distance.ToString());
+		actionData.Add("start_distance", m_startDistance.ToString());
 		// Float and vector values are written with ToString, so they use the current culture's
 		// number format and Vector3's rounded text form.
-		jSONObject.Add("min_distance", m_minDistance.ToString());
-		jSONObject.Add("RotateSpeed", m_RotateSpeed.ToString());
-		jSONObject.Add("DistanceSpeed", m_DistanceSpeed.ToString());
-		jSONObject.Add("MoveSpeed", m_MoveSpeed.ToString());
-		jSONObject.Add("loop", "true");
-		jSONObject.Add("offset", m_Offset.ToString());
-		jSONObject.Add("lookoffset", m_LookOffset.ToString());
-		jSONObject.Add("RotateAnimation", m_RotateAnimation.ToString());
-		jSONObject.Add("DistanceAnimation", m_DistanceAnimation.ToString());
-		jSONObject.Add("MoveAnimation", m_MoveAnimation.ToString());
-		jSONObject.Add("IdleOffsetDistance", m_IdleOffsetDistance.ToString());
-		jSONObject.Add("IdleOffsetApplyTime", m_IdleOffsetApplyTime.ToString());
-		jSONObject.Add("RenderTerrain", m_RenderTerrain.ToString());
-		jSONObject.Add("WorldSpace", m_WorldSpace.ToString());
-		jSONObject.Add("CameraPosUse", m_bCameraPositionUse.ToString());
-		jSONObject.Add("Check_SmartCamera_Use", m_bCheckCameraCenterPos.ToString());
-		jSONObject.Add("Check_SmartCamera_Range_Use", m_bCheckSmartCameraRangeUse.ToString());
-		jSONObject.Add("SmartCamera_Range", m_fSmartCameraMoveRange.ToString());
-		jSONObject.Add("CheckStartTime", m_fCheckStartTime.ToString());
-		jSONObject.Add("CheckTime", m_fCheckTime.ToString());
-		jSONObject.Add("WidthValue", m_fWidthValue.ToString());
-		jSONObject.Add("HeightValue", m_fHeightValue.ToString());
-		jSONObject.Add("CenterPosRate", m_fCenterPointRate.ToString());
-		jSONObject.Add("SmartDistanceSpeed", m_fSmartDistanceSpeed.ToString());
-		jSONObject.Add("SmartMoveSpeed", m_fSmartMoveSpeed.ToString());
-		return jSONObject.ToString();
+		actionData.Add("min_distance", m_minDistance.ToString());
+		actionData.Add("RotateSpeed", m_RotateSpeed.ToString());
+		actionData.Add("DistanceSpeed", m_DistanceSpeed.ToString());
+		actionData.Add("MoveSpeed", m_MoveSpeed.ToString());
+		actionData.Add("loop", "true");
+		actionData.Add("offset", m_Offset.ToString());
+		actionData.Add("lookoffset", m_LookOffset.ToString());
+		actionData.Add("RotateAnimation", m_RotateAnimation.ToString());
+		actionData.Add("DistanceAnimation", m_DistanceAnimation.ToString());
+		actionData.Add("MoveAnimation", m_MoveAnimation.ToString());
+		actionData.Add("IdleOffsetDistance", m_IdleOffsetDistance.ToString());
+		actionData.Add("IdleOffsetApplyTime", m_IdleOffsetApplyTime.ToString());
+		actionData.Add("RenderTerrain", m_RenderTerrain.ToString());
+		actionData.Add("WorldSpace", m_WorldSpace.ToString());
+		actionData.Add("CameraPosUse", m_bCameraPositionUse.ToString());
+		actionData.Add("Check_SmartCamera_Use", m_bCheckCameraCenterPos.ToString());
+		actionData.Add("Check_SmartCamera_Range_Use", m_bCheckSmartCameraRangeUse.ToString());
+		actionData.Add("SmartCamera_Range", m_fSmartCameraMoveRange.ToString());
+		actionData.Add("CheckStartTime", m_fCheckStartTime.ToString());
+		actionData.Add("CheckTime", m_fCheckTime.ToString());
+		actionData.Add("WidthValue", m_fWidthValue.ToString());
+		actionData.Add("HeightValue", m_fHeightValue.ToString());
+		actionData.Add("CenterPosRate", m_fCenterPointRate.ToString());
+		actionData.Add("SmartDistanceSpeed", m_fSmartDistanceSpeed.ToString());
+		actionData.Add("SmartMoveSpeed", m_fSmartMoveSpeed.ToString());
+		return actionData.ToString();
 	}
 
 	/// <summary>
@@ -257,36 +257,36 @@ public class CameraTrigger : HavanaTrigger
 	/// </summary>
 	public void ApplyCameraTrigger(GameObject objectData = null, bool bForceStart = false)
 	{
-		SimpleJSON.JSONObject jSONObject = JSONDataStruct.MakeDictionary();
-		jSONObject.Add("duration", "-1.0");
-		jSONObject.Add("rotation", m_Rotation.ToString());
-		jSONObject.Add("distance", m_Distance.ToString());
-		jSONObject.Add("start_distance", m_startDistance.ToString());
-		jSONObject.Add("min_distance", m_minDistance.ToString());
-		jSONObject.Add("RotateSpeed", m_RotateSpeed.ToString());
-		jSONObject.Add("DistanceSpeed", m_DistanceSpeed.ToString());
-		jSONObject.Add("MoveSpeed", m_MoveSpeed.ToString());
-		jSONObject.Add("loop", "true");
-		jSONObject.Add("offset", m_Offset.ToString());
-		jSONObject.Add("lookoffset", m_LookOffset.ToString());
-		jSONObject.Add("RotateAnimation", m_RotateAnimation.ToString());
-		jSONObject.Add("DistanceAnimation", m_DistanceAnimation.ToString());
-		jSONObject.Add("MoveAnimation", m_MoveAnimation.ToString());
-		jSONObject.Add("IdleOffsetDistance", m_IdleOffsetDistance.ToString());
-		jSONObject.Add("IdleOffsetApplyTime", m_IdleOffsetApplyTime.ToString());
-		jSONObject.Add("RenderTerrain", m_RenderTerrain.ToString());
-		jSONObject.Add("WorldSpace", m_WorldSpace.ToString());
-		jSONObject.Add("CameraPosUse", m_bCameraPositionUse.ToString());
-		jSONObject.Add("Check_SmartCamera_Use", m_bCheckCameraCenterPos.ToString());
-		jSONObject.Add("Check_SmartCamera_Range_Use", m_bCheckSmartCameraRangeUse.ToString());
-		jSONObject.Add("SmartCamera_Range", m_fSmartCameraMoveRange.ToString());
-		jSONObject.Add("CheckStartTime", m_fCheckStartTime.ToString());
-		jSONObject.Add("CheckTime", m_fCheckTime.ToString());
-		jSONObject.Add("WidthValue", m_fWidthValue.ToString());
-		jSONObject.Add("HeightValue", m_fHeightValue.ToString());
-		jSONObject.Add("CenterPosRate", m_fCenterPointRate.ToString());
-		jSONObject.Add("SmartDistanceSpeed", m_fSmartDistanceSpeed.ToString());
-		jSONObject.Add("SmartMoveSpeed", m_fSmartMoveSpeed.ToString());
+		SimpleJSON.JSONObject actionData = JSONDataStruct.MakeDictionary();
+		actionData.Add("duration", "-1.0");
+		actionData.Add("rotation", m_Rotation.ToString());
+		actionData.Add("distance", m_Distance.ToString());
+		actionData.Add("start_distance", m_startDistance.ToString());
+		actionData.Add("min_distance", m_minDistance.ToString());
+		actionData.Add("RotateSpeed", m_RotateSpeed.ToString());
+		actionData.Add("DistanceSpeed", m_DistanceSpeed.ToString());
+		actionData.Add("MoveSpeed", m_MoveSpeed.ToString());
+		actionData.Add("loop", "true");
+		actionData.Add("offset", m_Offset.ToString());
+		actionData.Add("lookoffset", m_LookOffset.ToString());
+		actionData.Add("RotateAnimation", m_RotateAnimation.ToString());
+		actionData.Add("DistanceAnimation", m_DistanceAnimation.ToString());
+		actionData.Add("MoveAnimation", m_MoveAnimation.ToString());
+		actionData.Add("IdleOffsetDistance", m_IdleOffsetDistance.ToString());
+		actionData.Add("IdleOffsetApplyTime", m_IdleOffsetApplyTime.ToString());
+		actionData.Add("RenderTerrain", m_RenderTerrain.ToString());
+		actionData.Add("WorldSpace", m_WorldSpace.ToString());
+		actionData.Add("CameraPosUse", m_bCameraPositionUse.ToString());
+		actionData.Add("Check_SmartCamera_Use", m_bCheckCameraCenterPos.ToString());
+		actionData.Add("Check_SmartCamera_Range_Use", m_bCheckSmartCameraRangeUse.ToString());
+		actionData.Add("SmartCamera_Range", m_fSmartCameraMoveRange.ToString());
+		actionData.Add("CheckStartTime", m_fCheckStartTime.ToString());
+		actionData.Add("CheckTime", m_fCheckTime.ToString());
+		actionData.Add("WidthValue", m_fWidthValue.ToString());
+		actionData.Add("HeightValue", m_fHeightValue.ToString());
+		actionData.Add("CenterPosRate", m_fCenterPointRate.ToString());
+		actionData.Add("SmartDistanceSpeed", m_fSmartDistanceSpeed.ToString());
+		actionData.Add("SmartMoveSpeed", m_fSmartMoveSpeed.ToString());
 		if (objectData == null)
 		{
 			GameCharacter currentMainCharacter = BaseManager<SwapCharacterManager>.Instance.GetCurrentMainCharacter(BaseManager<UserManager>.Instance.SELF_LOGIN_ID);
@@ -301,7 +301,7 @@ public class CameraTrigger : HavanaTrigger
 			// The target is set before ChangeDefaultAction so the new action starts against the
 			// intended object.
 			instance.m_target = objectData;
-			instance.ChangeDefaultAction(jSONObject.ToString(), bForceStart);
+			instance.ChangeDefaultAction(actionData.ToString(), bForceStart);
 			if (m_bCameraPositionUse)
 			{
 				instance.m_targetPosition = base.transform.position;
