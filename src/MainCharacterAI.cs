@@ -641,9 +641,8 @@ public class MainCharacterAI : BaseAI
 		}
 		else if (this.m_listNextAI.Count > 0)
 		{
-			string str = "Attack ?????";
 			stNextAI stNextAI = this.m_listNextAI[0];
-			DebugCustom.Log(str + stNextAI.nextStatus.ToString(), DebugColor.yellow);
+			DebugCustom.Log("Attack ?????" + stNextAI.nextStatus.ToString(), DebugColor.yellow);
 		}
 		// Runs the base Attack coroutine through the wrapper below, because a coroutine cannot
 		// yield on a base call directly.
