@@ -135,22 +135,22 @@ public class FormationManager : BaseManager<FormationManager>
 					for (int i = 0; i < jsonarray.Count; i++)
 					{
 						eCharacterSoldier key = (eCharacterSoldier)jsonarray[i]["TYPE_SOLDIER"].AsInt;
-						int asInt = jsonarray[i]["MASTER_ORDER"].AsInt;
+						int masterOrder = jsonarray[i]["MASTER_ORDER"].AsInt;
 						// The first MASTER_ORDER seen for a soldier type is kept and later ones
 						// are skipped.
 						if (!this.m_dicOrderOfPriorty.ContainsKey(key))
 						{
-							this.m_dicOrderOfPriorty.Add(key, asInt);
+							this.m_dicOrderOfPriorty.Add(key, masterOrder);
 						}
 					}
 				}
 			}
 			else if (keyValuePair.Value is SimpleJSON.JSONArray)
 			{
-				SimpleJSON.JSONArray jsonarray2 = keyValuePair.Value.AsArray;
-				for (int j = 0; j < jsonarray2.Count; j++)
+				SimpleJSON.JSONArray jsonarray = keyValuePair.Value.AsArray;
+				for (int j = 0; j < jsonarray.Count; j++)
 				{
-					FormationInfoData formationInfoData = new FormationInfoData(jsonarray2[j]);
+					FormationInfoData formationInfoData = new FormationInfoData(jsonarray[j]);
 					int mainTreeIndex = formationInfoData.GetMainTreeIndex();
 					// Rows with main tree index 0 are skipped.
 					if (mainTreeIndex != 0)
@@ -185,22 +185,21 @@ public class FormationManager : BaseManager<FormationManager>
 		}
 		// Counting starts at 1 to include the main character. Example: 3 non-null subs, 2 of them
 		// attack or defence, look up size 4 with count 2.
-		int num = 1;
-		int num2 = 0;
+		int characterCount = 1;
+		int shotRangeCount = 0;
 		for (int i = 0; i < arrSubCharacter.Length; i++)
 		{
 			// Null slots count toward neither total.
 			if (!(arrSubCharacter[i] == null))
 			{
-				num++;
+				characterCount++;
 				if (arrSubCharacter[i].SoldierType == eCharacterSoldier.E_CHARACTER_SOLDIER_ATTACK || arrSubCharacter[i].SoldierType == eCharacterSoldier.E_CHARACTER_SOLDIER_DEFENCE)
 				{
-					num2++;
+					shotRangeCount++;
 				}
 			}
 		}
-		FormationInfoData formatioInfoData = formationInstance.GetFormatioInfoData(num, num2);
-		return formatioInfoData;
+		return formationInstance.GetFormatioInfoData(characterCount, shotRangeCount);
 	}
 
 	/// <summary>
@@ -217,20 +216,20 @@ public class FormationManager : BaseManager<FormationManager>
 		{
 			return string.Empty;
 		}
-		int num = 1;
-		int num2 = 0;
+		int characterCount = 1;
+		int shotRangeCount = 0;
 		for (int i = 0; i < arrSubCharacter.Length; i++)
 		{
 			if (!(arrSubCharacter[i] == null))
 			{
-				num++;
+				characterCount++;
 				if (arrSubCharacter[i].SoldierType == eCharacterSoldier.E_CHARACTER_SOLDIER_ATTACK || arrSubCharacter[i].SoldierType == eCharacterSoldier.E_CHARACTER_SOLDIER_DEFENCE)
 				{
-					num2++;
+					shotRangeCount++;
 				}
 			}
 		}
-		FormationInfoData formatioInfoData = formationInstance.GetFormatioInfoData(num, num2);
+		FormationInfoData formatioInfoData = formationInstance.GetFormatioInfoData(characterCount, shotRangeCount);
 		if (formatioInfoData == null)
 		{
 			return string.Empty;

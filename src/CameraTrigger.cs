@@ -82,51 +82,51 @@ public class CameraTrigger : HavanaTrigger
 	/// </summary>
 	public override void InitTrigger()
 	{
-		foreach (Transform item in SelfTransform)
+		foreach (Transform child in SelfTransform)
 		{
-			GameObject gameObject = item.gameObject;
-			if (gameObject != null)
+			GameObject childObject = child.gameObject;
+			if (childObject != null)
 			{
-				gameObject.SetActive(false);
+				childObject.SetActive(false);
 			}
 		}
 		// A start camera is applied here at init and its UpdateTrigger then only returns END, so
 		// the camera is set exactly once.
 		if (m_StartCamera)
 		{
-			SimpleJSON.JSONObject jSONObject = JSONDataStruct.MakeDictionary();
+			SimpleJSON.JSONObject actionData = JSONDataStruct.MakeDictionary();
 			// Duration -1.0 with loop true sends an action that is meant to stay until replaced.
-			jSONObject.Add("duration", "-1.0");
-			jSONObject.Add("rotation", m_Rotation.ToString());
-			jSONObject.Add("distance", m_Distance.ToString());
-			jSONObject.Add("start_distance", m_startDistance.ToString());
-			jSONObject.Add("min_distance", m_minDistance.ToString());
-			jSONObject.Add("RotateSpeed", m_RotateSpeed.ToString());
-			jSONObject.Add("DistanceSpeed", m_DistanceSpeed.ToString());
-			jSONObject.Add("MoveSpeed", m_MoveSpeed.ToString());
-			jSONObject.Add("loop", "true");
-			jSONObject.Add("offset", m_Offset.ToString());
-			jSONObject.Add("lookoffset", m_LookOffset.ToString());
-			jSONObject.Add("RotateAnimation", m_RotateAnimation.ToString());
-			jSONObject.Add("DistanceAnimation", m_DistanceAnimation.ToString());
-			jSONObject.Add("MoveAnimation", m_MoveAnimation.ToString());
-			jSONObject.Add("IdleOffsetDistance", m_IdleOffsetDistance.ToString());
-			jSONObject.Add("IdleOffsetApplyTime", m_IdleOffsetApplyTime.ToString());
-			jSONObject.Add("RenderTerrain", m_RenderTerrain.ToString());
-			jSONObject.Add("WorldSpace", m_WorldSpace.ToString());
-			jSONObject.Add("CameraPosUse", m_bCameraPositionUse.ToString());
-			jSONObject.Add("Check_SmartCamera_Use", m_bCheckCameraCenterPos.ToString());
-			jSONObject.Add("Check_SmartCamera_Range_Use", m_bCheckSmartCameraRangeUse.ToString());
-			jSONObject.Add("SmartCamera_Range", m_fSmartCameraMoveRange.ToString());
-			jSONObject.Add("CheckStartTime", m_fCheckStartTime.ToString());
-			jSONObject.Add("CheckTime", m_fCheckTime.ToString());
-			jSONObject.Add("WidthValue", m_fWidthValue.ToString());
-			jSONObject.Add("HeightValue", m_fHeightValue.ToString());
-			jSONObject.Add("CenterPosRate", m_fCenterPointRate.ToString());
-			jSONObject.Add("SmartDistanceSpeed", m_fSmartDistanceSpeed.ToString());
-			jSONObject.Add("SmartMoveSpeed", m_fSmartMoveSpeed.ToString());
+			actionData.Add("duration", "-1.0");
+			actionData.Add("rotation", m_Rotation.ToString());
+			actionData.Add("distance", m_Distance.ToString());
+			actionData.Add("start_distance", m_startDistance.ToString());
+			actionData.Add("min_distance", m_minDistance.ToString());
+			actionData.Add("RotateSpeed", m_RotateSpeed.ToString());
+			actionData.Add("DistanceSpeed", m_DistanceSpeed.ToString());
+			actionData.Add("MoveSpeed", m_MoveSpeed.ToString());
+			actionData.Add("loop", "true");
+			actionData.Add("offset", m_Offset.ToString());
+			actionData.Add("lookoffset", m_LookOffset.ToString());
+			actionData.Add("RotateAnimation", m_RotateAnimation.ToString());
+			actionData.Add("DistanceAnimation", m_DistanceAnimation.ToString());
+			actionData.Add("MoveAnimation", m_MoveAnimation.ToString());
+			actionData.Add("IdleOffsetDistance", m_IdleOffsetDistance.ToString());
+			actionData.Add("IdleOffsetApplyTime", m_IdleOffsetApplyTime.ToString());
+			actionData.Add("RenderTerrain", m_RenderTerrain.ToString());
+			actionData.Add("WorldSpace", m_WorldSpace.ToString());
+			actionData.Add("CameraPosUse", m_bCameraPositionUse.ToString());
+			actionData.Add("Check_SmartCamera_Use", m_bCheckCameraCenterPos.ToString());
+			actionData.Add("Check_SmartCamera_Range_Use", m_bCheckSmartCameraRangeUse.ToString());
+			actionData.Add("SmartCamera_Range", m_fSmartCameraMoveRange.ToString());
+			actionData.Add("CheckStartTime", m_fCheckStartTime.ToString());
+			actionData.Add("CheckTime", m_fCheckTime.ToString());
+			actionData.Add("WidthValue", m_fWidthValue.ToString());
+			actionData.Add("HeightValue", m_fHeightValue.ToString());
+			actionData.Add("CenterPosRate", m_fCenterPointRate.ToString());
+			actionData.Add("SmartDistanceSpeed", m_fSmartDistanceSpeed.ToString());
+			actionData.Add("SmartMoveSpeed", m_fSmartMoveSpeed.ToString());
 			// Force-starts the action, so it replaces whatever camera action is running.
-			CameraController.Instance.ChangeDefaultAction(jSONObject.ToString(), true);
+			CameraController.Instance.ChangeDefaultAction(actionData.ToString(), true);
 			// Guards against the trigger having been destroyed during the controller call before
 			// its transform is read.
 			if (this != null && SelfTransform != null)
@@ -189,39 +189,39 @@ public class CameraTrigger : HavanaTrigger
 	/// </summary>
 	public string MakeJSON()
 	{
-		SimpleJSON.JSONObject jSONObject = JSONDataStruct.MakeDictionary();
-		jSONObject.Add("duration", "-1.0");
-		jSONObject.Add("rotation", m_Rotation.ToString());
-		jSONObject.Add("distance", m_Distance.ToString());
-		jSONObject.Add("start_distance", m_startDistance.ToString());
+		SimpleJSON.JSONObject actionData = JSONDataStruct.MakeDictionary();
+		actionData.Add("duration", "-1.0");
+		actionData.Add("rotation", m_Rotation.ToString());
+		actionData.Add("distance", m_Distance.ToString());
+		actionData.Add("start_distance", m_startDistance.ToString());
 		// Float and vector values are written with ToString, so they use the current culture's
 		// number format and Vector3's rounded text form.
-		jSONObject.Add("min_distance", m_minDistance.ToString());
-		jSONObject.Add("RotateSpeed", m_RotateSpeed.ToString());
-		jSONObject.Add("DistanceSpeed", m_DistanceSpeed.ToString());
-		jSONObject.Add("MoveSpeed", m_MoveSpeed.ToString());
-		jSONObject.Add("loop", "true");
-		jSONObject.Add("offset", m_Offset.ToString());
-		jSONObject.Add("lookoffset", m_LookOffset.ToString());
-		jSONObject.Add("RotateAnimation", m_RotateAnimation.ToString());
-		jSONObject.Add("DistanceAnimation", m_DistanceAnimation.ToString());
-		jSONObject.Add("MoveAnimation", m_MoveAnimation.ToString());
-		jSONObject.Add("IdleOffsetDistance", m_IdleOffsetDistance.ToString());
-		jSONObject.Add("IdleOffsetApplyTime", m_IdleOffsetApplyTime.ToString());
-		jSONObject.Add("RenderTerrain", m_RenderTerrain.ToString());
-		jSONObject.Add("WorldSpace", m_WorldSpace.ToString());
-		jSONObject.Add("CameraPosUse", m_bCameraPositionUse.ToString());
-		jSONObject.Add("Check_SmartCamera_Use", m_bCheckCameraCenterPos.ToString());
-		jSONObject.Add("Check_SmartCamera_Range_Use", m_bCheckSmartCameraRangeUse.ToString());
-		jSONObject.Add("SmartCamera_Range", m_fSmartCameraMoveRange.ToString());
-		jSONObject.Add("CheckStartTime", m_fCheckStartTime.ToString());
-		jSONObject.Add("CheckTime", m_fCheckTime.ToString());
-		jSONObject.Add("WidthValue", m_fWidthValue.ToString());
-		jSONObject.Add("HeightValue", m_fHeightValue.ToString());
-		jSONObject.Add("CenterPosRate", m_fCenterPointRate.ToString());
-		jSONObject.Add("SmartDistanceSpeed", m_fSmartDistanceSpeed.ToString());
-		jSONObject.Add("SmartMoveSpeed", m_fSmartMoveSpeed.ToString());
-		return jSONObject.ToString();
+		actionData.Add("min_distance", m_minDistance.ToString());
+		actionData.Add("RotateSpeed", m_RotateSpeed.ToString());
+		actionData.Add("DistanceSpeed", m_DistanceSpeed.ToString());
+		actionData.Add("MoveSpeed", m_MoveSpeed.ToString());
+		actionData.Add("loop", "true");
+		actionData.Add("offset", m_Offset.ToString());
+		actionData.Add("lookoffset", m_LookOffset.ToString());
+		actionData.Add("RotateAnimation", m_RotateAnimation.ToString());
+		actionData.Add("DistanceAnimation", m_DistanceAnimation.ToString());
+		actionData.Add("MoveAnimation", m_MoveAnimation.ToString());
+		actionData.Add("IdleOffsetDistance", m_IdleOffsetDistance.ToString());
+		actionData.Add("IdleOffsetApplyTime", m_IdleOffsetApplyTime.ToString());
+		actionData.Add("RenderTerrain", m_RenderTerrain.ToString());
+		actionData.Add("WorldSpace", m_WorldSpace.ToString());
+		actionData.Add("CameraPosUse", m_bCameraPositionUse.ToString());
+		actionData.Add("Check_SmartCamera_Use", m_bCheckCameraCenterPos.ToString());
+		actionData.Add("Check_SmartCamera_Range_Use", m_bCheckSmartCameraRangeUse.ToString());
+		actionData.Add("SmartCamera_Range", m_fSmartCameraMoveRange.ToString());
+		actionData.Add("CheckStartTime", m_fCheckStartTime.ToString());
+		actionData.Add("CheckTime", m_fCheckTime.ToString());
+		actionData.Add("WidthValue", m_fWidthValue.ToString());
+		actionData.Add("HeightValue", m_fHeightValue.ToString());
+		actionData.Add("CenterPosRate", m_fCenterPointRate.ToString());
+		actionData.Add("SmartDistanceSpeed", m_fSmartDistanceSpeed.ToString());
+		actionData.Add("SmartMoveSpeed", m_fSmartMoveSpeed.ToString());
+		return actionData.ToString();
 	}
 
 	/// <summary>
@@ -257,36 +257,36 @@ public class CameraTrigger : HavanaTrigger
 	/// </summary>
 	public void ApplyCameraTrigger(GameObject objectData = null, bool bForceStart = false)
 	{
-		SimpleJSON.JSONObject jSONObject = JSONDataStruct.MakeDictionary();
-		jSONObject.Add("duration", "-1.0");
-		jSONObject.Add("rotation", m_Rotation.ToString());
-		jSONObject.Add("distance", m_Distance.ToString());
-		jSONObject.Add("start_distance", m_startDistance.ToString());
-		jSONObject.Add("min_distance", m_minDistance.ToString());
-		jSONObject.Add("RotateSpeed", m_RotateSpeed.ToString());
-		jSONObject.Add("DistanceSpeed", m_DistanceSpeed.ToString());
-		jSONObject.Add("MoveSpeed", m_MoveSpeed.ToString());
-		jSONObject.Add("loop", "true");
-		jSONObject.Add("offset", m_Offset.ToString());
-		jSONObject.Add("lookoffset", m_LookOffset.ToString());
-		jSONObject.Add("RotateAnimation", m_RotateAnimation.ToString());
-		jSONObject.Add("DistanceAnimation", m_DistanceAnimation.ToString());
-		jSONObject.Add("MoveAnimation", m_MoveAnimation.ToString());
-		jSONObject.Add("IdleOffsetDistance", m_IdleOffsetDistance.ToString());
-		jSONObject.Add("IdleOffsetApplyTime", m_IdleOffsetApplyTime.ToString());
-		jSONObject.Add("RenderTerrain", m_RenderTerrain.ToString());
-		jSONObject.Add("WorldSpace", m_WorldSpace.ToString());
-		jSONObject.Add("CameraPosUse", m_bCameraPositionUse.ToString());
-		jSONObject.Add("Check_SmartCamera_Use", m_bCheckCameraCenterPos.ToString());
-		jSONObject.Add("Check_SmartCamera_Range_Use", m_bCheckSmartCameraRangeUse.ToString());
-		jSONObject.Add("SmartCamera_Range", m_fSmartCameraMoveRange.ToString());
-		jSONObject.Add("CheckStartTime", m_fCheckStartTime.ToString());
-		jSONObject.Add("CheckTime", m_fCheckTime.ToString());
-		jSONObject.Add("WidthValue", m_fWidthValue.ToString());
-		jSONObject.Add("HeightValue", m_fHeightValue.ToString());
-		jSONObject.Add("CenterPosRate", m_fCenterPointRate.ToString());
-		jSONObject.Add("SmartDistanceSpeed", m_fSmartDistanceSpeed.ToString());
-		jSONObject.Add("SmartMoveSpeed", m_fSmartMoveSpeed.ToString());
+		SimpleJSON.JSONObject actionData = JSONDataStruct.MakeDictionary();
+		actionData.Add("duration", "-1.0");
+		actionData.Add("rotation", m_Rotation.ToString());
+		actionData.Add("distance", m_Distance.ToString());
+		actionData.Add("start_distance", m_startDistance.ToString());
+		actionData.Add("min_distance", m_minDistance.ToString());
+		actionData.Add("RotateSpeed", m_RotateSpeed.ToString());
+		actionData.Add("DistanceSpeed", m_DistanceSpeed.ToString());
+		actionData.Add("MoveSpeed", m_MoveSpeed.ToString());
+		actionData.Add("loop", "true");
+		actionData.Add("offset", m_Offset.ToString());
+		actionData.Add("lookoffset", m_LookOffset.ToString());
+		actionData.Add("RotateAnimation", m_RotateAnimation.ToString());
+		actionData.Add("DistanceAnimation", m_DistanceAnimation.ToString());
+		actionData.Add("MoveAnimation", m_MoveAnimation.ToString());
+		actionData.Add("IdleOffsetDistance", m_IdleOffsetDistance.ToString());
+		actionData.Add("IdleOffsetApplyTime", m_IdleOffsetApplyTime.ToString());
+		actionData.Add("RenderTerrain", m_RenderTerrain.ToString());
+		actionData.Add("WorldSpace", m_WorldSpace.ToString());
+		actionData.Add("CameraPosUse", m_bCameraPositionUse.ToString());
+		actionData.Add("Check_SmartCamera_Use", m_bCheckCameraCenterPos.ToString());
+		actionData.Add("Check_SmartCamera_Range_Use", m_bCheckSmartCameraRangeUse.ToString());
+		actionData.Add("SmartCamera_Range", m_fSmartCameraMoveRange.ToString());
+		actionData.Add("CheckStartTime", m_fCheckStartTime.ToString());
+		actionData.Add("CheckTime", m_fCheckTime.ToString());
+		actionData.Add("WidthValue", m_fWidthValue.ToString());
+		actionData.Add("HeightValue", m_fHeightValue.ToString());
+		actionData.Add("CenterPosRate", m_fCenterPointRate.ToString());
+		actionData.Add("SmartDistanceSpeed", m_fSmartDistanceSpeed.ToString());
+		actionData.Add("SmartMoveSpeed", m_fSmartMoveSpeed.ToString());
 		if (objectData == null)
 		{
 			GameCharacter currentMainCharacter = BaseManager<SwapCharacterManager>.Instance.GetCurrentMainCharacter(BaseManager<UserManager>.Instance.SELF_LOGIN_ID);
@@ -301,7 +301,7 @@ public class CameraTrigger : HavanaTrigger
 			// The target is set before ChangeDefaultAction so the new action starts against the
 			// intended object.
 			instance.m_target = objectData;
-			instance.ChangeDefaultAction(jSONObject.ToString(), bForceStart);
+			instance.ChangeDefaultAction(actionData.ToString(), bForceStart);
 			if (m_bCameraPositionUse)
 			{
 				instance.m_targetPosition = base.transform.position;
@@ -329,29 +329,29 @@ public class CameraTrigger : HavanaTrigger
 		{
 			return;
 		}
-		Quaternion quaternion = Quaternion.Euler(m_Rotation);
-		Vector3 zero = Vector3.zero;
+		Quaternion cameraRotation = Quaternion.Euler(m_Rotation);
+		Vector3 cameraPosition = Vector3.zero;
 		// Type 0 previews at m_Distance; any other value previews at m_minDistance.
 		if (m_nGizmoApplyDistanceType == 0)
 		{
 			// Back along the rotated axis, e.g. rotation (30,0,0) with distance 5 gives about (0,
 			// 2.5, -4.33) before the offset.
-			zero = quaternion * (Vector3.back * m_Distance);
+			cameraPosition = cameraRotation * (Vector3.back * m_Distance);
 		}
 		else
 		{
-			zero = quaternion * (Vector3.back * m_minDistance);
+			cameraPosition = cameraRotation * (Vector3.back * m_minDistance);
 		}
-		zero += m_Offset;
-		m_Camera.transform.localPosition = zero;
+		cameraPosition += m_Offset;
+		m_Camera.transform.localPosition = cameraPosition;
 		if (m_bCameraPositionUse)
 		{
 			// With a fixed position, the look point is m_LookOffset in the parent's local space.
-			m_Camera.transform.localRotation = Quaternion.LookRotation(m_LookOffset - zero);
+			m_Camera.transform.localRotation = Quaternion.LookRotation(m_LookOffset - cameraPosition);
 		}
 		else if (m_TargetObject != null)
 		{
-			m_Camera.transform.localRotation = Quaternion.LookRotation(m_TargetObject.transform.localPosition + m_LookOffset - zero);
+			m_Camera.transform.localRotation = Quaternion.LookRotation(m_TargetObject.transform.localPosition + m_LookOffset - cameraPosition);
 		}
 	}
 }

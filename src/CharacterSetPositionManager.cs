@@ -52,16 +52,16 @@ public class CharacterSetPositionManager : BaseManager<CharacterSetPositionManag
         switch (classType)
         {
         case eCharacterClass.E_CHARACTER_CLASS_KNIGHT:
-            treeIndex = 1;
+            treeIndex = HavanaGlobal.KEI_TREE_INDEX;
             break;
         case eCharacterClass.E_CHARACTER_CLASS_ARCHER:
-            treeIndex = 101;
+            treeIndex = HavanaGlobal.IRENE_TREE_INDEX;
             break;
         case eCharacterClass.E_CHARACTER_CLASS_MAGE:
-            treeIndex = 201;
+            treeIndex = HavanaGlobal.LEAH_TREE_INDEX;
             break;
         }
-        return GetSetPositionTemplate((int)treeIndex, equipType, nPosition);
+        return GetSetPositionTemplate(treeIndex, equipType, nPosition);
     }
 
     public CharacterSetPositionTemplate GetSetPositionTemplate(int nTreeIndex, eItemSubTypeData equipType, eItemPositionType nPosition)

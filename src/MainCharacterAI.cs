@@ -75,8 +75,8 @@ public class MainCharacterAI : BaseAI
 	{
 		// NavMesh areas are indexed, but the move component takes a bit mask, so the area index is
 		// shifted into a single bit. For example, area 3 becomes the mask 8.
-		int num = 1 << NavMesh.GetAreaFromName("NotCharWalkable");
-		this.MOVE_COMPONENT.SetIgnoreAreaMask(num);
+		int areaMask = 1 << NavMesh.GetAreaFromName("NotCharWalkable");
+		this.MOVE_COMPONENT.SetIgnoreAreaMask(areaMask);
 	}
 
 	/// <summary>
@@ -88,10 +88,10 @@ public class MainCharacterAI : BaseAI
 	{
 		// Read before base.SetAuto overwrites m_autoType, so the old and new modes can be
 		// compared.
-		eAIAutoType autoType2 = this.m_autoType;
+		eAIAutoType previousAutoType = this.m_autoType;
 		base.SetAuto(autoType);
 		this.m_nLastAutoPoint = 0;
-		if (autoType2 == eAIAutoType.E_AI_AUTO_ENABLE && this.m_eStatus == eAIStatus.E_AI_STATUS_MOVE && this.m_autoType != eAIAutoType.E_AI_AUTO_ENABLE_JOYSTICK)
+		if (previousAutoType == eAIAutoType.E_AI_AUTO_ENABLE && this.m_eStatus == eAIStatus.E_AI_STATUS_MOVE && this.m_autoType != eAIAutoType.E_AI_AUTO_ENABLE_JOYSTICK)
 		{
 			this.AddNextAI(eAIStatus.E_AI_STATUS_IDLE, default(stGetCustomData));
 			this.StopDestination(false);
@@ -171,7 +171,7 @@ public class MainCharacterAI : BaseAI
 		}
 		if (this.m_autoType != eAIAutoType.E_AI_AUTO_ENABLE_JOYSTICK)
 		{
-			float num = 0f;
+			float attackRange = 0f;
 			float? customDataFloat;
 			// A reserved skill takes its reach from the skill data. Otherwise the reach of the
 			// current normal attack in the combo, m_nNormalIndex, is used. A null result leaves
@@ -194,7 +194,7 @@ public class MainCharacterAI : BaseAI
 			}
 			if (customDataFloat != null)
 			{
-				num = customDataFloat.Value;
+				attackRange = customDataFloat.Value;
 			}
 			if (this.m_autoType == eAIAutoType.E_AI_AUTO_ENABLE)
 			{
@@ -202,10 +202,10 @@ public class MainCharacterAI : BaseAI
 				if (gameCharacter != null)
 				{
 					BaseMove destMove = gameCharacter.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
-					Vector3 vector;
-					// GetMovePosition returns true when the enemy is already within range num.
-					// Otherwise it writes an approach point into vector.
-					bool bInRange = this.GetMovePosition(this.MOVE_COMPONENT, destMove, num, out vector);
+					Vector3 approachPoint;
+					// GetMovePosition returns true when the enemy is already within range attackRange.
+					// Otherwise it writes an approach point into approachPoint.
+					bool bInRange = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out approachPoint);
 					if (bInRange)
 					{
 						this.StopDestination(false);
@@ -226,7 +226,7 @@ public class MainCharacterAI : BaseAI
 						this.m_bUpdate = false;
 						yield break;
 					}
-					this.m_movePosition = vector;
+					this.m_movePosition = approachPoint;
 				}
 				else if (this.m_nLastAutoPoint >= 0)
 				{
@@ -256,7 +256,7 @@ public class MainCharacterAI : BaseAI
 		}
 		// Default arrival radius. It is replaced by the reserved skill's reach while a skill is
 		// pending.
-		float num2 = 0.2f;
+		float arriveRange = 0.2f;
 		if (this.m_nReservationSkill != 0)
 		{
 			// skillInstance is dereferenced without a null check, so m_nReservationSkill must name
@@ -267,30 +267,29 @@ public class MainCharacterAI : BaseAI
 			// switching from joystick to auto.
 			if (skillInstance.SkillToggleType == eSkillDataToggleType.E_TYPE_TOGGLE_TAPTAP_ENEMY)
 			{
-				BaseObject baseObject2 = this.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET, null, null, null) as BaseObject;
-				if (baseObject2 != null)
+				BaseObject target = this.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET, null, null, null) as BaseObject;
+				if (target != null)
 				{
 					stGetCustomData stGetCustomData = default(stGetCustomData);
 					stGetCustomData.Temp_Bool1 = false;
 					stGetCustomData.Temp_Int1 = this.m_nReservationSkill;
 					stGetCustomData.Temp_Bool2 = this.m_bSkillID;
-					num2 = this.Parent.GetCustomDataFloat(eCustomDataType.E_CUSTOM_DATA_TYPE_NEXT_ATTACK_RANGE, stGetCustomData);
-					if (!this.RangeCheck(this.m_baseObject.SelfTransform.position, baseObject2.SelfTransform.position, num2))
+					arriveRange = this.Parent.GetCustomDataFloat(eCustomDataType.E_CUSTOM_DATA_TYPE_NEXT_ATTACK_RANGE, stGetCustomData);
+					if (!this.RangeCheck(this.m_baseObject.SelfTransform.position, target.SelfTransform.position, arriveRange))
 					{
 						BaseManager<MainCharacterController>.Instance.PathDraw = false;
-						Vector3 position2 = baseObject2.SelfTransform.position;
-						this.m_movePosition = position2;
+						this.m_movePosition = target.SelfTransform.position;
 					}
 					else
 					{
 						this.StopDestination(false);
 						stGetCustomData attackData = default(stGetCustomData);
-						attackData.Temp_Object1 = baseObject2;
+						attackData.Temp_Object1 = target;
 						attackData.Temp_Int1 = 0;
 						attackData.Temp_Bool1 = false;
 						this.AddNextAI(eAIStatus.E_AI_STATUS_ATTACK, attackData);
 						this.m_bUpdate = false;
-						num2 = 0.2f;
+						arriveRange = 0.2f;
 						if (this.m_autoType == eAIAutoType.E_AI_AUTO_ENABLE_JOYSTICK)
 						{
 							BaseManager<MainCharacterController>.Instance.PathDraw = true;
@@ -306,10 +305,10 @@ public class MainCharacterAI : BaseAI
 				stGetCustomData.Temp_Bool1 = false;
 				stGetCustomData.Temp_Int1 = this.m_nReservationSkill;
 				stGetCustomData.Temp_Bool2 = this.m_bSkillID;
-				num2 = this.Parent.GetCustomDataFloat(eCustomDataType.E_CUSTOM_DATA_TYPE_NEXT_ATTACK_RANGE, stGetCustomData);
+				arriveRange = this.Parent.GetCustomDataFloat(eCustomDataType.E_CUSTOM_DATA_TYPE_NEXT_ATTACK_RANGE, stGetCustomData);
 				// The 0.5 added to the reach gives some slack, so a ground-targeted skill fires
 				// slightly before the exact cast distance is reached.
-				if (this.RangeCheck(this.m_baseObject.SelfTransform.position, this.m_movePosition, num2 + 0.5f))
+				if (this.RangeCheck(this.m_baseObject.SelfTransform.position, this.m_movePosition, arriveRange + 0.5f))
 				{
 					this.StopDestination(false);
 					stGetCustomData skillData = default(stGetCustomData);
@@ -320,7 +319,7 @@ public class MainCharacterAI : BaseAI
 					skillData.Temp_Object2 = null;
 					this.AddNextAI(eAIStatus.E_AI_STATUS_SKILL, skillData);
 					this.m_bUpdate = false;
-					num2 = 0.2f;
+					arriveRange = 0.2f;
 					if (this.m_autoType == eAIAutoType.E_AI_AUTO_ENABLE_JOYSTICK)
 					{
 						this.SetAuto(eAIAutoType.E_AI_AUTO_ENABLE);
@@ -337,13 +336,13 @@ public class MainCharacterAI : BaseAI
 				yield break;
 			}
 		}
-		Vector3 position3 = this.m_baseObject.SelfTransform.position;
+		Vector3 selfPosition = this.m_baseObject.SelfTransform.position;
 		Vector3 movePosition = this.m_movePosition;
 		// Arrival is measured on the ground plane only, so height differences on slopes do not
 		// block it.
-		position3.y = 0f;
+		selfPosition.y = 0f;
 		movePosition.y = 0f;
-		if (this.RangeCheck(position3, movePosition, num2))
+		if (this.RangeCheck(selfPosition, movePosition, arriveRange))
 		{
 			if (this.m_nReservationSkill != 0)
 			{
@@ -353,7 +352,7 @@ public class MainCharacterAI : BaseAI
 				stGetCustomData.Temp_Bool1 = false;
 				this.AddNextAI(eAIStatus.E_AI_STATUS_ATTACK, stGetCustomData);
 				this.m_bUpdate = false;
-				num2 = 0.2f;
+				arriveRange = 0.2f;
 				if (this.m_autoType == eAIAutoType.E_AI_AUTO_ENABLE_JOYSTICK)
 				{
 					BaseManager<MainCharacterController>.Instance.PathDraw = true;
@@ -363,21 +362,21 @@ public class MainCharacterAI : BaseAI
 			}
 			if (this.m_autoType == eAIAutoType.E_AI_AUTO_ENABLE)
 			{
-				bool flag = false;
-				Vector3 position4 = BaseManager<PathManager>.Instance.GetPosition(this.m_nLastAutoPoint);
+				bool reachedPathPoint = false;
+				Vector3 pathPoint = BaseManager<PathManager>.Instance.GetPosition(this.m_nLastAutoPoint);
 				// The path index only advances when the spot just reached is the path point
 				// itself. Arriving at a chase point instead sends the character to idle.
-				if (position4 == this.m_movePosition)
+				if (pathPoint == this.m_movePosition)
 				{
 					this.m_nLastAutoPoint++;
-					flag = true;
+					reachedPathPoint = true;
 				}
 				if (this.m_nLastAutoPoint != -1)
 				{
-					Vector3 position5 = BaseManager<PathManager>.Instance.GetPosition(this.m_nLastAutoPoint);
-					if (flag)
+					Vector3 nextPathPoint = BaseManager<PathManager>.Instance.GetPosition(this.m_nLastAutoPoint);
+					if (reachedPathPoint)
 					{
-						this.m_movePosition = position5;
+						this.m_movePosition = nextPathPoint;
 						this.m_movePosition = this.MoveDestination(this.m_movePosition, 0f);
 					}
 					else
@@ -422,10 +421,10 @@ public class MainCharacterAI : BaseAI
 				{
 					if (this.m_nLastAutoPoint != -1)
 					{
-						Vector3 position6 = BaseManager<PathManager>.Instance.GetPosition(this.m_nLastAutoPoint);
-						if (!this.RangeCheck(position6, this.SelfTransform.position, 0.3f))
+						Vector3 pathPoint = BaseManager<PathManager>.Instance.GetPosition(this.m_nLastAutoPoint);
+						if (!this.RangeCheck(pathPoint, this.SelfTransform.position, 0.3f))
 						{
-							this.m_movePosition = position6;
+							this.m_movePosition = pathPoint;
 							this.m_movePosition = this.MoveDestination(this.m_movePosition, 0f);
 						}
 						else
@@ -566,7 +565,7 @@ public class MainCharacterAI : BaseAI
 			// Auto mode tries an auto skill between swings. Any reservation it creates changes the
 			// reach used for the next attack.
 			this.RunSkill();
-			float num = 0f;
+			float attackRange = 0f;
 			float? customDataFloat;
 			if (this.m_nReservationSkill != 0)
 			{
@@ -586,18 +585,18 @@ public class MainCharacterAI : BaseAI
 			}
 			if (customDataFloat != null)
 			{
-				num = customDataFloat.Value;
+				attackRange = customDataFloat.Value;
 			}
-			GameCharacter gameCharacter2 = this.SearchEnemy();
-			// Unity's bool operator on gameCharacter2 also rejects destroyed objects. Attacks only
+			GameCharacter enemy = this.SearchEnemy();
+			// Unity's bool operator on enemy also rejects destroyed objects. Attacks only
 			// chain when the target is valid and m_bSingleAttack is off.
-			if (gameCharacter2 && this.CheckInvalidTarget(gameCharacter2) && !this.m_bSingleAttack)
+			if (enemy && this.CheckInvalidTarget(enemy) && !this.m_bSingleAttack)
 			{
 				// The range test uses the newly found enemy's movable, the same enemy the attack is queued on.
-				BaseMove destMove = gameCharacter2.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
-				Vector3 vector;
-				bool movePosition = this.GetMovePosition(this.MOVE_COMPONENT, destMove, num, out vector);
-				if (movePosition && this.IsValidAttackTime())
+				BaseMove destMove = enemy.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
+				Vector3 approachPoint;
+				bool inRange = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out approachPoint);
+				if (inRange && this.IsValidAttackTime())
 				{
 					if (this.IsNextAI(eAIStatus.E_AI_STATUS_MOVE))
 					{
@@ -605,7 +604,7 @@ public class MainCharacterAI : BaseAI
 						yield break;
 					}
 					stGetCustomData stGetCustomData = default(stGetCustomData);
-					stGetCustomData.Temp_Object1 = gameCharacter2;
+					stGetCustomData.Temp_Object1 = enemy;
 					stGetCustomData.Temp_Int1 = 0;
 					stGetCustomData.Temp_Bool1 = false;
 					this.AddNextAI(eAIStatus.E_AI_STATUS_ATTACK, stGetCustomData);
@@ -642,9 +641,8 @@ public class MainCharacterAI : BaseAI
 		}
 		else if (this.m_listNextAI.Count > 0)
 		{
-			string str = "Attack ?????";
 			stNextAI stNextAI = this.m_listNextAI[0];
-			DebugCustom.Log(str + stNextAI.nextStatus.ToString(), DebugColor.yellow);
+			DebugCustom.Log("Attack ?????" + stNextAI.nextStatus.ToString(), DebugColor.yellow);
 		}
 		// Runs the base Attack coroutine through the wrapper below, because a coroutine cannot
 		// yield on a base call directly.
@@ -769,7 +767,7 @@ public class MainCharacterAI : BaseAI
 		}
 		else
 		{
-			bool flag = false;
+			bool nextSkillReserved = false;
 			// Special mode advances in two steps, BEGIN_SKILL to ATTACK_SKILL to NONE. Each step
 			// reserves the matching special or end skill and forces it as the next cast.
 			if (this.m_aiSpecialMode == eAISpecialModeType.E_AI_SPECIAL_MODE_BEGIN_SKILL)
@@ -785,28 +783,28 @@ public class MainCharacterAI : BaseAI
 						this.m_nReservationSkill = specialSkill.SkillDataIndex;
 						this.m_bSkillID = true;
 						this.m_bForceSkill = true;
-						flag = true;
+						nextSkillReserved = true;
 					}
 				}
 			}
 			else if (this.m_aiSpecialMode == eAISpecialModeType.E_AI_SPECIAL_MODE_ATTACK_SKILL)
 			{
-				GameCharacter gameCharacter2 = this.m_baseObject;
-				if (gameCharacter2 != null)
+				GameCharacter gameCharacter = this.m_baseObject;
+				if (gameCharacter != null)
 				{
 					this.SpecialMode = eAISpecialModeType.E_AI_SPECIAL_MODE_NONE;
-					SkillInstance specialEndSkill = gameCharacter2.GetSpecialEndSkill();
+					SkillInstance specialEndSkill = gameCharacter.GetSpecialEndSkill();
 					if (specialEndSkill != null)
 					{
 						this.AddNextAI(eAIStatus.E_AI_STATUS_IDLE, default(stGetCustomData));
 						this.m_nReservationSkill = specialEndSkill.SkillDataIndex;
 						this.m_bSkillID = true;
 						this.m_bForceSkill = true;
-						flag = true;
+						nextSkillReserved = true;
 					}
 				}
 			}
-			if (!flag)
+			if (!nextSkillReserved)
 			{
 				if (!this.IsNextAI())
 				{
@@ -818,9 +816,8 @@ public class MainCharacterAI : BaseAI
 				}
 				else if (this.m_listNextAI.Count > 0)
 				{
-					string str = "Skill 33?????";
 					stNextAI stNextAI = this.m_listNextAI[0];
-					DebugCustom.Log(str + stNextAI.nextStatus.ToString(), DebugColor.green);
+					DebugCustom.Log("Skill 33?????" + stNextAI.nextStatus.ToString(), DebugColor.green);
 				}
 			}
 		}
@@ -866,7 +863,7 @@ public class MainCharacterAI : BaseAI
 		{
 			return false;
 		}
-		if (currentMainCharacter.TreeIndex != 1)
+		if (currentMainCharacter.TreeIndex != HavanaGlobal.KEI_TREE_INDEX)
 		{
 			return false;
 		}
@@ -916,7 +913,7 @@ public class MainCharacterAI : BaseAI
 				BaseObject.ThrowObject(this.Parent, eThrowEventType.E_THROW_EVENT_TYPE_SET_TARGET, stGetCustomData);
 				baseObject = null;
 			}
-			float num = 0f;
+			float attackRange = 0f;
 			if (this.RunSkill())
 			{
 				baseObject = (this.m_baseObject.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_SKILL_TARGET, null, null, null) as GameCharacter);
@@ -940,7 +937,7 @@ public class MainCharacterAI : BaseAI
 			}
 			if (customDataFloat != null)
 			{
-				num = customDataFloat.Value;
+				attackRange = customDataFloat.Value;
 			}
 			if (baseObject)
 			{
@@ -951,10 +948,10 @@ public class MainCharacterAI : BaseAI
 					return;
 				}
 				BaseMove destMove = baseObject.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
-				Vector3 zero = Vector3.zero;
-				bool movePosition = this.GetMovePosition(this.MOVE_COMPONENT, destMove, num, out zero);
+				Vector3 approachPoint = Vector3.zero;
+				bool inRange = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out approachPoint);
 				stGetCustomData stGetCustomData = default(stGetCustomData);
-				if (movePosition)
+				if (inRange)
 				{
 					this.StopDestination(false);
 					if (this.IsValidAttackTime())
@@ -974,7 +971,7 @@ public class MainCharacterAI : BaseAI
 					}
 					return;
 				}
-				stGetCustomData.Temp_Object1 = zero;
+				stGetCustomData.Temp_Object1 = approachPoint;
 				stGetCustomData.Temp_Bool1 = false;
 				stGetCustomData.Temp_Object2 = null;
 				stGetCustomData.Temp_Object3 = null;
@@ -990,11 +987,11 @@ public class MainCharacterAI : BaseAI
 				GameCharacter gameCharacter = this.SearchEnemy();
 				if (gameCharacter != null)
 				{
-					BaseMove destMove2 = gameCharacter.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
-					Vector3 zero2 = Vector3.zero;
-					bool movePosition2 = this.GetMovePosition(this.MOVE_COMPONENT, destMove2, num, out zero2);
+					BaseMove destMove = gameCharacter.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_MOVABLE, null, null, null) as BaseMove;
+					Vector3 approachPoint = Vector3.zero;
+					bool inRange = this.GetMovePosition(this.MOVE_COMPONENT, destMove, attackRange, out approachPoint);
 					stGetCustomData stGetCustomData = default(stGetCustomData);
-					if (movePosition2)
+					if (inRange)
 					{
 						this.StopDestination(false);
 						if (this.IsValidAttackTime())
@@ -1014,7 +1011,7 @@ public class MainCharacterAI : BaseAI
 						}
 						return;
 					}
-					stGetCustomData.Temp_Object1 = zero2;
+					stGetCustomData.Temp_Object1 = approachPoint;
 					stGetCustomData.Temp_Bool1 = false;
 					stGetCustomData.Temp_Object2 = null;
 					stGetCustomData.Temp_Object3 = null;
@@ -1144,9 +1141,9 @@ public class MainCharacterAI : BaseAI
 		}
 		// When the goal equals the current position, this direction is zero. LookRotation then
 		// logs a warning and returns identity, so the formation is not rotated.
-		Vector3 vector = vectorPosition - this.SelfTransform.position;
-		vector.Normalize();
-		Quaternion quaternion = Quaternion.LookRotation(vector);
+		Vector3 moveDirection = vectorPosition - this.SelfTransform.position;
+		moveDirection.Normalize();
+		Quaternion formationRotation = Quaternion.LookRotation(moveDirection);
 		for (int i = 0; i < this.Child_AI.Count; i++)
 		{
 			subCharacterAI = this.Child_AI[i];
@@ -1174,31 +1171,31 @@ public class MainCharacterAI : BaseAI
 				}
 				else
 				{
-					Transform formation2 = formation.GetFormation(subCharacterAI.SUB_INDEX);
-					if (formation2 != null)
+					Transform slotTransform = formation.GetFormation(subCharacterAI.SUB_INDEX);
+					if (slotTransform != null)
 					{
 						// Slot offset = formation root local position + slot local position,
 						// rotated to face the move direction and then scaled per axis. For
 						// example, a slot at (1,0,-1) facing +X becomes (-1,0,-1).
-						Vector3 vector2 = quaternion * (formation.SelfTransform.localPosition + formation2.localPosition);
-						vector2.Scale(formation2.lossyScale);
-						Vector3 vector3 = vectorPosition + vector2;
-						vector3.y = vectorPosition.y;
-						NavMeshHit navMeshHit2;
+						Vector3 slotOffset = formationRotation * (formation.SelfTransform.localPosition + slotTransform.localPosition);
+						slotOffset.Scale(slotTransform.lossyScale);
+						Vector3 slotPosition = vectorPosition + slotOffset;
+						slotPosition.y = vectorPosition.y;
+						NavMeshHit slotHit;
 						// This snaps to the navmesh within 5 units. When no navmesh is found
 						// there, the raw point is kept.
-						if (NavMesh.SamplePosition(vector3, out navMeshHit2, 5f, -1))
+						if (NavMesh.SamplePosition(slotPosition, out slotHit, 5f, -1))
 						{
-							vector3 = navMeshHit2.position;
+							slotPosition = slotHit.position;
 						}
 						if (subCharacterAI.CurrentStatus == eAIStatus.E_AI_STATUS_IDLE || subCharacterAI.CurrentStatus == eAIStatus.E_AI_STATUS_MOVE)
 						{
-							subCharacterAI.ProcessMove(vector3, bCollisionMove, false);
+							subCharacterAI.ProcessMove(slotPosition, bCollisionMove, false);
 						}
 						else
 						{
 							stGetCustomData stGetCustomData = default(stGetCustomData);
-							stGetCustomData.Temp_Object1 = vector3;
+							stGetCustomData.Temp_Object1 = slotPosition;
 							stGetCustomData.Temp_Bool1 = bCollisionMove;
 							stGetCustomData.Temp_Object2 = null;
 							stGetCustomData.Temp_Object3 = null;
@@ -1292,13 +1289,13 @@ public class MainCharacterAI : BaseAI
 		}
 		SkillInstance havanaSkill = this.AI_TARGET.GetHavanaSkill();
 		BaseObject baseObject = null;
-		BaseObject baseObject2 = null;
+		BaseObject allyObject = null;
 		baseObject = (this.Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_TARGET, null, null, null) as BaseObject);
 		// The ally lookup falls back to self, but its result is not used below.
-		baseObject2 = BaseManager<CharacterManager>.Instance.GetNearRangeAllyCharacter(this.m_baseObject, 9999f, null);
-		if (baseObject2 == null)
+		allyObject = BaseManager<CharacterManager>.Instance.GetNearRangeAllyCharacter(this.m_baseObject, 9999f, null);
+		if (allyObject == null)
 		{
-			baseObject2 = this.m_baseObject;
+			allyObject = this.m_baseObject;
 		}
 		if (baseObject == null)
 		{
@@ -1309,37 +1306,37 @@ public class MainCharacterAI : BaseAI
 			BaseManager<SkillManager>.Instance.SkillImmediateFire(havanaSkill, true);
 			return true;
 		}
-		SkillInstance skillByIndex = this.AI_TARGET.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 0);
-		SkillInstance skillByIndex2 = this.AI_TARGET.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 1);
-		SkillInstance skillByIndex3 = this.AI_TARGET.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 2);
-		bool flag = false;
-		bool flag2 = false;
-		bool flag3 = false;
-		if (skillByIndex != null && skillByIndex.GetRestCooltime() <= 0f)
+		SkillInstance firstSkill = this.AI_TARGET.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 0);
+		SkillInstance secondSkill = this.AI_TARGET.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 1);
+		SkillInstance thirdSkill = this.AI_TARGET.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL_TREE_USE, 2);
+		bool firstReady = false;
+		bool secondReady = false;
+		bool thirdReady = false;
+		if (firstSkill != null && firstSkill.GetRestCooltime() <= 0f)
 		{
-			flag = true;
+			firstReady = true;
 		}
-		if (skillByIndex2 != null && skillByIndex2.GetRestCooltime() <= 0f)
+		if (secondSkill != null && secondSkill.GetRestCooltime() <= 0f)
 		{
-			flag2 = true;
+			secondReady = true;
 		}
-		if (skillByIndex3 != null && skillByIndex3.GetRestCooltime() <= 0f)
+		if (thirdSkill != null && thirdSkill.GetRestCooltime() <= 0f)
 		{
-			flag3 = true;
+			thirdReady = true;
 		}
-		if (flag)
+		if (firstReady)
 		{
-			BaseManager<SkillManager>.Instance.SkillImmediateFire(skillByIndex, true);
+			BaseManager<SkillManager>.Instance.SkillImmediateFire(firstSkill, true);
 			return true;
 		}
-		if (flag2)
+		if (secondReady)
 		{
-			BaseManager<SkillManager>.Instance.SkillImmediateFire(skillByIndex2, true);
+			BaseManager<SkillManager>.Instance.SkillImmediateFire(secondSkill, true);
 			return true;
 		}
-		if (flag3)
+		if (thirdReady)
 		{
-			BaseManager<SkillManager>.Instance.SkillImmediateFire(skillByIndex3, true);
+			BaseManager<SkillManager>.Instance.SkillImmediateFire(thirdSkill, true);
 			return true;
 		}
 		return false;
@@ -1367,20 +1364,20 @@ public class MainCharacterAI : BaseAI
 		{
 			return false;
 		}
-		bool flag = baseSwapCharacter.IsValidCharacterIndex(1);
-		bool flag2 = baseSwapCharacter.IsValidCharacterIndex(2);
+		bool validSlot1 = baseSwapCharacter.IsValidCharacterIndex(1);
+		bool validSlot2 = baseSwapCharacter.IsValidCharacterIndex(2);
 		if (nIndex == -1)
 		{
 			// Range(0, 2) on integers excludes 2, so each order is chosen with a one-in-two
 			// chance.
 			if (UnityEngine.Random.Range(0, 2) == 0)
 			{
-				if (flag && !baseSwapCharacter.IsDieCheck(1))
+				if (validSlot1 && !baseSwapCharacter.IsDieCheck(1))
 				{
 					baseSwapCharacter = BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(baseSwapCharacter, 0, 0);
 					return true;
 				}
-				if (flag2 && !baseSwapCharacter.IsDieCheck(2))
+				if (validSlot2 && !baseSwapCharacter.IsDieCheck(2))
 				{
 					baseSwapCharacter = BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(baseSwapCharacter, 1, 0);
 					return true;
@@ -1388,12 +1385,12 @@ public class MainCharacterAI : BaseAI
 			}
 			else
 			{
-				if (flag2 && !baseSwapCharacter.IsDieCheck(2))
+				if (validSlot2 && !baseSwapCharacter.IsDieCheck(2))
 				{
 					baseSwapCharacter = BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(baseSwapCharacter, 1, 0);
 					return true;
 				}
-				if (flag && !baseSwapCharacter.IsDieCheck(1))
+				if (validSlot1 && !baseSwapCharacter.IsDieCheck(1))
 				{
 					baseSwapCharacter = BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(baseSwapCharacter, 0, 0);
 					return true;
@@ -1438,9 +1435,9 @@ public class MainCharacterAI : BaseAI
 	{
 		for (int i = listData.Count; i > 1; i--)
 		{
-			int num = MainCharacterAI.s_Random.Next(i);
-			SkillInstance value = listData[num];
-			listData[num] = listData[i - 1];
+			int swapIndex = MainCharacterAI.s_Random.Next(i);
+			SkillInstance value = listData[swapIndex];
+			listData[swapIndex] = listData[i - 1];
 			listData[i - 1] = value;
 		}
 	}

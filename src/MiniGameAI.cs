@@ -334,20 +334,20 @@ public class MiniGameAI : CacheObject
 	/// </summary>
 	public float InitAttackTime()
 	{
-		float num = 0f;
+		float delay = 0f;
 		if (this.m_MiniObject != null)
 		{
 			if (this.m_MiniObject.TeamType != eHavanaTeamType.E_TEAM_PLAYER)
 			{
-				num = 0.25f;
+				delay = 0.25f;
 			}
 			else
 			{
-				num = 0f;
+				delay = 0f;
 			}
 		}
-		this.m_fAttackEnableTime = Time.time + num;
-		return num;
+		this.m_fAttackEnableTime = Time.time + delay;
+		return delay;
 	}
 
 	public bool IsValidAttackTime()
@@ -540,9 +540,8 @@ public class MiniGameAI : CacheObject
 		}
 		else if (0 < this.m_listNextAI.Count)
 		{
-			string text = "Skill 33?????";
 			stNextAI stNextAI = this.m_listNextAI[0];
-			DebugCustom.Log(text + stNextAI.nextStatus, DebugColor.green);
+			DebugCustom.Log("Skill 33?????" + stNextAI.nextStatus, DebugColor.green);
 		}
 		// The reservation is consumed on every exit path so the next approach uses the normal
 		// range.
@@ -602,43 +601,42 @@ public class MiniGameAI : CacheObject
 		case eAIStatus.E_AI_STATUS_ATTACK:
 		{
 			BaseObject baseObject = nextAI.stSetAiData.Temp_Object1 as BaseObject;
-			int temp_Int = nextAI.stSetAiData.Temp_Int1;
-			bool temp_Bool = nextAI.stSetAiData.Temp_Bool1;
-			this.ProcessAttack(baseObject, temp_Int, temp_Bool);
+			int normalIndex = nextAI.stSetAiData.Temp_Int1;
+			bool force = nextAI.stSetAiData.Temp_Bool1;
+			this.ProcessAttack(baseObject, normalIndex, force);
 			break;
 		}
 		case eAIStatus.E_AI_STATUS_MOVE:
 		{
 			Vector3? vector = nextAI.stSetAiData.Temp_Object1 as Vector3?;
-			bool temp_Bool2 = nextAI.stSetAiData.Temp_Bool1;
+			bool collisionMove = nextAI.stSetAiData.Temp_Bool1;
 			// Temp_Int1 is a plain int, so this nullable is never null; any move therefore sets
 			// the reservation, and a move with Temp_Int1 0 clears it.
-			int? num = (int?)nextAI.stSetAiData.Temp_Int1;
-			eAIAutoType? eaiautoType = nextAI.stSetAiData.Temp_Object3 as eAIAutoType?;
-			bool temp_Bool3 = nextAI.stSetAiData.Temp_Bool2;
+			int? skillIndex = nextAI.stSetAiData.Temp_Int1;
+			bool delayAfterMove = nextAI.stSetAiData.Temp_Bool2;
 			if (vector != null)
 			{
-				this.ProcessMove((Vector3)vector, temp_Bool2, temp_Bool3);
+				this.ProcessMove((Vector3)vector, collisionMove, delayAfterMove);
 			}
-			if (num != null)
+			if (skillIndex != null)
 			{
-				this.m_nReservationSkill = (int)num;
+				this.m_nReservationSkill = (int)skillIndex;
 				this.m_bSkillID = true;
 			}
 			break;
 		}
 		case eAIStatus.E_AI_STATUS_SKILL:
 		{
-			int? num2 = (int?)nextAI.stSetAiData.Temp_Int1;
-			BaseObject baseObject2 = nextAI.stSetAiData.Temp_Object1 as BaseObject;
-			bool temp_Bool4 = nextAI.stSetAiData.Temp_Bool1;
-			bool temp_Bool5 = nextAI.stSetAiData.Temp_Bool2;
+			int? skillIndex = nextAI.stSetAiData.Temp_Int1;
+			BaseObject skillTarget = nextAI.stSetAiData.Temp_Object1 as BaseObject;
+			bool useSkillID = nextAI.stSetAiData.Temp_Bool1;
+			bool forceSkill = nextAI.stSetAiData.Temp_Bool2;
 			// A position passed as anything other than a boxed Vector3 is read as missing and
 			// becomes Vector3.zero.
-			Vector3? vector2 = nextAI.stSetAiData.Temp_Object2 as Vector3?;
-			if (num2 != null)
+			Vector3? skillPosition = nextAI.stSetAiData.Temp_Object2 as Vector3?;
+			if (skillIndex != null)
 			{
-				this.ProcessSkill((int)num2, baseObject2, temp_Bool4, temp_Bool5, vector2 ?? Vector3.zero);
+				this.ProcessSkill((int)skillIndex, skillTarget, useSkillID, forceSkill, skillPosition ?? Vector3.zero);
 			}
 			break;
 		}
@@ -673,20 +671,20 @@ public class MiniGameAI : CacheObject
 			}
 			else
 			{
-				Vector3 a = Vector3.zero;
-				bool flag = false;
+				Vector3 approachPoint = Vector3.zero;
+				bool inRange = false;
 				if (this.m_MiniObject.TargetObject != null)
 				{
 					BaseMove selfMove = this.m_MiniObject.MOVE_COMPONENT;
 					BaseMove targetMove = this.m_MiniObject.TargetObject.MOVE_COMPONENT;
-					flag = this.GetMovePosition(selfMove, targetMove, range, out a);
+					inRange = this.GetMovePosition(selfMove, targetMove, range, out approachPoint);
 				}
-				if (!flag)
+				if (!inRange)
 				{
 					this.m_nNormalIndex = nNormalIndex;
 					this.ForceNextAI(eAIStatus.E_AI_STATUS_MOVE, new stGetCustomData
 					{
-						Temp_Object1 = a,
+						Temp_Object1 = approachPoint,
 						Temp_Bool1 = false,
 						Temp_Object2 = null,
 						Temp_Object3 = null,
@@ -841,9 +839,9 @@ public class MiniGameAI : CacheObject
 				}
 			}
 			this.m_listNextAI.Clear();
-			foreach (stNextAI current2 in list)
+			foreach (stNextAI current in list)
 			{
-				this.m_listNextAI.Add(current2);
+				this.m_listNextAI.Add(current);
 			}
 			list.Clear();
 		}
@@ -864,11 +862,11 @@ public class MiniGameAI : CacheObject
 		}
 		// If both units share a position, normalized returns zero and the point is the target's
 		// centre.
-		Vector3 normalized = (selfMove.SelfTransform.position - targetMove.SelfTransform.position).normalized;
-		Vector3 b = normalized * targetMove.GetRadius() * HavanaGlobal.RADIUS_OFFSET;
-		movePosition = targetMove.SelfTransform.position + b;
-		float num = Vector3.Distance(movePosition, selfMove.SelfTransform.position);
-		return num < fRange * 0.95f;
+		Vector3 direction = (selfMove.SelfTransform.position - targetMove.SelfTransform.position).normalized;
+		Vector3 offset = direction * targetMove.GetRadius() * HavanaGlobal.RADIUS_OFFSET;
+		movePosition = targetMove.SelfTransform.position + offset;
+		float distance = Vector3.Distance(movePosition, selfMove.SelfTransform.position);
+		return distance < fRange * 0.95f;
 	}
 
 	private void OnDestroy()

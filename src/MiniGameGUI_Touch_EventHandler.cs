@@ -61,34 +61,34 @@ public class MiniGameGUI_Touch_EventHandler : MonoBehaviour
 		}
 		Vector2 pos = UICamera.currentTouch.pos;
 		Ray ray = Camera.main.ScreenPointToRay(pos);
-		int num = 0;
+		int layerMask = 0;
 		// Hits both ground and units so the drag can end on either one.
-		num |= 1 << LayerMask.NameToLayer("Terrain");
-		num |= 1 << LayerMask.NameToLayer("Character");
+		layerMask |= 1 << LayerMask.NameToLayer("Terrain");
+		layerMask |= 1 << LayerMask.NameToLayer("Character");
 		RaycastHit raycastHit = default(RaycastHit);
-		bool flag = Physics.Raycast(ray, out raycastHit, 100f, num);
+		bool hit = Physics.Raycast(ray, out raycastHit, 100f, layerMask);
 		MiniGameObject miniGameObject = null;
-		Vector3 up = Vector3.zero;
-		if (flag)
+		Vector3 touchPoint = Vector3.zero;
+		if (hit)
 		{
-			up = raycastHit.point;
-			GameObject gameObject = raycastHit.collider.gameObject;
-			miniGameObject = gameObject.GetComponent<MiniGameObject>();
-			this.prevPosition = up;
+			touchPoint = raycastHit.point;
+			GameObject hitObject = raycastHit.collider.gameObject;
+			miniGameObject = hitObject.GetComponent<MiniGameObject>();
+			this.prevPosition = touchPoint;
 		}
 		else if (this.prevPosition != Vector3.zero)
 		{
-			up = this.prevPosition;
+			touchPoint = this.prevPosition;
 		}
-		bool flag2 = false;
+		bool onEnemy = false;
 		if (miniGameObject != null)
 		{
 			if (miniGameObject.TeamType != eHavanaTeamType.E_TEAM_PLAYER)
 			{
-				flag2 = true;
+				onEnemy = true;
 			}
 		}
-		if (!flag2)
+		if (!onEnemy)
 		{
 			this.bMove = true;
 		}
@@ -126,14 +126,14 @@ public class MiniGameGUI_Touch_EventHandler : MonoBehaviour
 				{
 					if (this.bMove)
 					{
-						MiniGameAI aI = component.GetAI();
-						if (aI != null)
+						MiniGameAI ai = component.GetAI();
+						if (ai != null)
 						{
 							component.TargetObject = null;
 							// Player input replaces everything queued, so a stale transition
 							// cannot override the command.
-							aI.ClearNextAI(eAIStatus.E_AI_STATUS_NONE);
-							aI.AddNextAI(eAIStatus.E_AI_STATUS_MOVE, new stGetCustomData
+							ai.ClearNextAI(eAIStatus.E_AI_STATUS_NONE);
+							ai.AddNextAI(eAIStatus.E_AI_STATUS_MOVE, new stGetCustomData
 							{
 								Temp_Object1 = this.prevPosition, 
 								Temp_Bool1 = true, 
@@ -145,11 +145,11 @@ public class MiniGameGUI_Touch_EventHandler : MonoBehaviour
 					}
 					else
 					{
-						MiniGameAI aI2 = component.GetAI();
-						if (aI2 != null)
+						MiniGameAI ai = component.GetAI();
+						if (ai != null)
 						{
-							aI2.ClearNextAI(eAIStatus.E_AI_STATUS_NONE);
-							aI2.AddNextAI(eAIStatus.E_AI_STATUS_ATTACK, new stGetCustomData
+							ai.ClearNextAI(eAIStatus.E_AI_STATUS_NONE);
+							ai.AddNextAI(eAIStatus.E_AI_STATUS_ATTACK, new stGetCustomData
 							{
 								Temp_Object1 = component.TargetObject, 
 								Temp_Int1 = 0, 
