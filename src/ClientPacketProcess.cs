@@ -3327,7 +3327,7 @@ public class ClientPacketProcess
                     // Order matters here: the new count is computed from the old compareInst.Count
                     // before that count is raised to the cap.
                     if( compareInst.Count + newItemInfo.Count > compareInst.Template.MaxCount ) {
-                        newItemInfo.Count = compareInst.Template.MaxCount - compareInst.Count;
+                        newItemInfo.Count = compareInst.Count + newItemInfo.Count - compareInst.Template.MaxCount;
                         compareInst.Count = compareInst.Template.MaxCount;
 
                         listReward[ idx ] = compareInst;

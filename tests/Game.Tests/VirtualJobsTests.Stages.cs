@@ -93,6 +93,10 @@ public partial class VirtualJobsTests
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Start(stage));
         Assert.Null(End(true)["S_F_REWARD"] as JSONObject);
         Assert.Equal(2, Played(stage).CLEAR_COUNT);
+
+        // Rewards of one item are summed up to its stack (1004 holds 5); the rest goes on in a new entry.
+        Net.PACKET_PROCESS.ProcessBody(JSON.Parse("{\"S_REWARD\":{\"ITEM\":[\"1004|4\",\"1004|3\"]}}").AsObject);
+        Assert.Equal(new[] { 5, 2 }, Self.DATA_SET.m_listStageReward.Select(i => i.Count));
     }
 
     [Fact]
