@@ -876,7 +876,11 @@ public class ServerBodyMaker
 		JSONArray arraySkill = JSONDataStruct.MakeArray();
 		if (JSONDataStruct.ContainsKey(body, ePacket_BodyType_Server.CHARACTER_SKILL_TREE_MANY_UPDATE.ToString("F")))
 		{
-			arraySkill = body[ePacket_BodyType_Server.CHARACTER_SKILL_TREE_MANY_UPDATE.ToString("F")].AsArray;
+			// The section is an object (UPDATE/DELETE): nodes go on in its UPDATE list, added if it has none.
+			JSONNode section = body[ePacket_BodyType_Server.CHARACTER_SKILL_TREE_MANY_UPDATE.ToString("F")];
+			if (JSONDataStruct.ContainsKey(section, BaseInstanceManager.UPDATE_DATA) == false)
+				section.Add(BaseInstanceManager.UPDATE_DATA, arraySkill);
+			arraySkill = section[BaseInstanceManager.UPDATE_DATA].AsArray;
 		}
 
 		else

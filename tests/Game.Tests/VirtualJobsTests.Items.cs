@@ -340,6 +340,14 @@ public partial class VirtualJobsTests
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendSkillTreeApply(hero, new List<int> { TreeSkill }, cb))));
         Assert.Equal(2, Self.Skill_Tree_Instance.GetSkillTreeData(hero, TreeSkill).SKILL_LEVEL);
         Assert.Equal(ePacketResult.PACKET_RESULT_SKILL_MAX, Result(CallBack(cb => Net.SendSkillTreeApply(hero, new List<int> { TreeSkill }, cb))));
+        // One body made for a changed tree twice holds the node twice in its one section.
+        JSONObject body = JSONDataStruct.MakeDictionary();
+        for (int i = 0; i < 2; ++i)
+        {
+            Net.VIRTUAL_SERVER.DATA_BASE.Skill_Tree_Instance_Manager.GetSkillTreeData(hero, TreeSkill).MODIFIER = true;
+            Net.VIRTUAL_SERVER.BODY_MAKER.SetChangeCharacterSkillTree(body, hero);
+        }
+        Assert.Equal(2, body["CHARACTER_SKILL_TREE_MANY_UPDATE"]["UPDATE"].Count);
 
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendSkillTreeSelect(hero, TreeSkill, 0, t, m))));
         Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(CallBack(cb => Net.SendSkillTreeInit(hero, cb))));
