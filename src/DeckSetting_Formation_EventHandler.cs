@@ -645,7 +645,7 @@ public class DeckSetting_Formation_EventHandler : CacheObject
 			foreach (SkillInstanceData Data in instanceDataList)
 			{
 				int value = System.Convert.ToInt32(arrayOtherSkill[i]);
-				if (Data.SKILL_TAG == ePopUpInfoSkillTag.SOCIAL_SKILL_1.ToString())
+				if (Data.SKILL_TAG == "SOCIAL_SKILL_" + (i + 1))
 				{
 					iStat += Data.SKILL_LEVEL;
 				}
@@ -678,7 +678,7 @@ public class DeckSetting_Formation_EventHandler : CacheObject
             foreach (SkillInstanceData Data in instanceDataList)
 			{
 				int value = System.Convert.ToInt32(arrayActiveSkill[i]);
-				if (Data.SKILL_TAG == ePopUpInfoSkillTag.SKILL_1.ToString())
+				if (Data.SKILL_TAG == "SKILL_" + (i + 1))
 				{
 					iStat += Data.SKILL_LEVEL;
 				}

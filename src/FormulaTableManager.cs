@@ -366,13 +366,12 @@ public class FormulaTableManager : BaseManager<FormulaTableManager>
                     continue;
                 }
 
-                // This adds the levels of every owned skill tagged SOCIAL_SKILL_1, once for each
-                // listed social skill that passes its condition, so two passing entries count
-                // those levels twice.
+                // Each listed social skill that passes its condition adds the level of its own
+                // slot, tagged by list position (SOCIAL_SKILL_1, SOCIAL_SKILL_2, ...).
                 foreach (var data in _instance)
                 {
                     int skill_templateID = System.Convert.ToInt32(SOCIAL_SKILL_LIST[i]);
-                    if (data.SKILL_TAG == ePopUpInfoSkillTag.SOCIAL_SKILL_1.ToString())
+                    if (data.SKILL_TAG == "SOCIAL_SKILL_" + (i + 1))
                     {
                         value += data.SKILL_LEVEL;
                     }
@@ -404,7 +403,7 @@ public class FormulaTableManager : BaseManager<FormulaTableManager>
                 foreach (var data in _instance)
                 {
                     int skill_templateID = System.Convert.ToInt32(SKILL_LIST[i]);
-                    if (data.SKILL_TAG == ePopUpInfoSkillTag.SKILL_1.ToString())
+                    if (data.SKILL_TAG == "SKILL_" + (i + 1))
                     {
                         value += data.SKILL_LEVEL;
                     }

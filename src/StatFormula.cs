@@ -775,9 +775,9 @@ public class StatFormula : BaseFormula
             foreach (SkillInstanceData senuiInstance in senuiInstanceData)
             {
                 int skillValue = System.Convert.ToInt32(SocialSkill[i]);
-                // Every instance carrying the SOCIAL_SKILL_1 tag is added once per unlocked social
-                // skill entry, so several entries add the same levels again.
-                if (senuiInstance.SKILL_TAG == ePopUpInfoSkillTag.SOCIAL_SKILL_1.ToString())//SOCIAL_SKILL
+                // Each unlocked social skill entry adds the instance of its own slot, tagged by
+                // list position (SOCIAL_SKILL_1, SOCIAL_SKILL_2, ...).
+                if (senuiInstance.SKILL_TAG == "SOCIAL_SKILL_" + (i + 1))//SOCIAL_SKILL
                 {
                     nSkillLv = nSkillLv + senuiInstance.SKILL_LEVEL;
                 }
@@ -802,8 +802,8 @@ public class StatFormula : BaseFormula
             foreach (SkillInstanceData skillSenuiInstance in senuiInstanceData)
             {
                 int skillValue1 = System.Convert.ToInt32(skill[i]);
-                // Likewise every SKILL_1 instance is added once per unlocked skill entry.
-                if (skillSenuiInstance.SKILL_TAG == ePopUpInfoSkillTag.SKILL_1.ToString())//SKILL
+                // Likewise each unlocked skill entry adds its own SKILL_n instance.
+                if (skillSenuiInstance.SKILL_TAG == "SKILL_" + (i + 1))//SKILL
                 {
                     nSkillLv = nSkillLv + skillSenuiInstance.SKILL_LEVEL;
                 }
