@@ -188,6 +188,8 @@ public class CombatUISystem : CacheObject
 	// 하이라이트를 체킹합니다.
 	private void _CheckHighLight()
 	{
+		s_ListTemp.Clear();
+
 		BaseSwapCharacter swapCharacter = BaseManager<SwapCharacterManager>.Instance.GetMainSwap(BaseManager<UserManager>.Instance.SELF_LOGIN_ID);
 
 		if( null == swapCharacter )
@@ -264,9 +266,8 @@ public class CombatUISystem : CacheObject
 		_CheckCharacter (swapCharacter, mainCharacter_2, m_arrHighLightSkill_2);
 		_CheckCharacter (swapCharacter, mainCharacter_3, m_arrHighLightSkill_3);
 
-		// The shared static lists must be emptied after each pass, or states from this check would
-		// carry into the next one and into _SearchValidState.
-		s_ListTemp.Clear();
+		// The enemy states are kept until the next pass starts, so _SearchValidState reads this
+		// pass's states; the enemy list is emptied now.
 		s_ListHaObjectTemp.Clear();
 	}
 
@@ -492,8 +493,8 @@ public class CombatUISystem : CacheObject
 		SkillInstance firstSkill = mainCharacter.GetReserveSkill(0);
 		SkillInstance secondSkill = mainCharacter.GetReserveSkill(1);
 
-		// Only skills that are off cooldown (rest cooltime of zero or less) qualify; this depends
-		// on s_ListTemp still holding states, which is true only during a highlight pass.
+		// Only skills that are off cooldown (rest cooltime of zero or less) qualify; the states are
+		// those of the last highlight pass.
 		if (null != firstSkill && 0 >= firstSkill.GetRestCooltime())
 		{
 			int nInvokeType = 0;
