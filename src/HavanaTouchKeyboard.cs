@@ -13,14 +13,14 @@ public class HavanaTouchKeyboard : MonoBehaviour                                
 
     public void ShowInputField(Action<string> onFinishInputCB = null)                                                       // 인풋 필드 보여짐
     {
-        // Resets the callback and flags even when a keyboard is already open, so the earlier
-        // caller loses its callback.
+        // Resets the flags even when a keyboard is already open; the open keyboard's text then
+        // goes to the latest caller.
         InitSettings();
+
+        m_OnFinishInput = onFinishInputCB;
 
         if (m_Keyboard != null)
             return;
-
-        m_OnFinishInput = onFinishInputCB;
 
         // TouchScreenKeyboard 인스턴스 생성
         m_Keyboard = TouchScreenKeyboard.Open(string.Empty, TouchScreenKeyboardType.Default, false, true, false);

@@ -410,8 +410,10 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.Equal("0", skills.Find("Remained").GetComponent<UILabel>().text);
             Assert.Equal("1", skills.GetComponentInChildren<Ui_GuildSkill_GridItem>().transform.Find("Icon1/CurLevel").GetComponent<UILabel>().text);
 
-            // The notice typed on the touch keyboard and posted: the member reads it (and gains his attendance's 100 exp).
+            // The notice typed on the touch keyboard (its button tapped again while it is open) and posted: the member reads it
+            // (and gains his attendance's 100 exp).
             Click(guild.transform.Find("Member/Tabs/InfoOff"));
+            Click(info.Find("EditNotice"));
             Click(info.Find("EditNotice"));
             MessageBox_EventHandler post = BoxAfter(() => TouchScreenKeyboard.Type("Raid at nine"), "Pf_Gui_MessageBox_OKCANCEL");
             Assert.Equal("Post this notice to the guild?", Text(post, "Text"));
