@@ -19,7 +19,8 @@ public class LoadingUI : BaseManager<LoadingUI> {
     public override void Init() {
         RefreshComponents();
 
-        m_instance.SetActive(false);
+        if (m_instance)
+            m_instance.SetActive(false);
     }
 
     public override void Awake()
@@ -29,8 +30,9 @@ public class LoadingUI : BaseManager<LoadingUI> {
 
     void OnEnable()
     {
-        // Each time the loader is shown, the bar starts again from empty.
-        m_slider.value = 0;
+        // Each time the manager is enabled, the bar of the loader it spawned starts again from empty.
+        if (m_slider)
+            m_slider.value = 0;
     }
 
     void RefreshComponents()

@@ -35,6 +35,28 @@ public class ClientFlowTests
     }
 
     [Fact]
+    public void TheLoadingManagerMadeWhileALoadingScreenStandsLeavesItAsItIs()
+    {
+        var thrown = new System.Collections.Generic.List<string>();
+        Application.LogCallback caught = (text, stack, type) => { if (type == LogType.Exception) thrown.Add(text); };
+        GameObject screen = new GameObject("LoadingUI");
+        screen.AddComponent<UIRoot>();
+        Application.logMessageReceived += caught;
+        try
+        {
+            UnityEngine.Object.Destroy(BaseManager<LoadingUI>.Instance.gameObject);
+            Assert.Empty(thrown);
+            Assert.True(screen.activeSelf);
+        }
+        finally
+        {
+            Application.logMessageReceived -= caught;
+            UnityEngine.Object.Destroy(screen);
+            EngineLoop.RunFrame();
+        }
+    }
+
+    [Fact]
     public void TheTermsAreCommittedOnlyWithBothEssentialTermsAndOnceSavedAreNotAskedAgain()
     {
         eGameMode gameMode = StateManager.GameMode;
