@@ -51,7 +51,8 @@ public class MainInfo_EventHandler : MonoBehaviour
 
     /// <summary>
     /// Runs every frame. Own reads the local login id, any other type reads the most recently added
-    /// enemy id; both references are cached on first success and never refreshed afterwards.
+    /// enemy id; the swap team is cached on first success, its current main character is read
+    /// every frame.
     /// </summary>
     private void UpdateCoolTime()
     {
@@ -65,8 +66,7 @@ public class MainInfo_EventHandler : MonoBehaviour
         if (m_swapChar == null)
             m_swapChar = BaseManager<SwapCharacterManager>.Instance.GetMainSwap(strLoginId);
 
-        if (m_gameChar == null)
-            m_gameChar = BaseManager<SwapCharacterManager>.Instance.GetCurrentMainCharacter(strLoginId);
+        m_gameChar = BaseManager<SwapCharacterManager>.Instance.GetCurrentMainCharacter(strLoginId);
 
         if (m_swapChar == null || m_gameChar == null)
             return;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static LobbyFixture;
@@ -168,6 +169,13 @@ public class BattleRulesTests : BattleTestBase
             BaseSwapCharacter team = Team(hero, hero2);
             Assert.Same(hero.OBJECT_DATA, team.GetCurrentSwapCharacter());
             Assert.Same(team, hero.OBJECT_DATA.SwapObject);
+            // A waiting slot of the game GUI, with its swap cool time.
+            GameObject slot = new GameObject("MainInfo");
+            m_made.Add(slot);
+            UILabel cool = slot.AddComponent<UILabel>();
+            MainInfo_EventHandler info = slot.AddComponent<MainInfo_EventHandler>();
+            typeof(MainInfo_EventHandler).GetField("m_spriteCool", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(info, slot.AddComponent<UISprite>());
+            typeof(MainInfo_EventHandler).GetField("m_labelCool", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(info, cool);
             PlayFor(0.2f);
             Assert.True(stage.m_bCountTime);
 
@@ -179,8 +187,11 @@ public class BattleRulesTests : BattleTestBase
             BaseManager<SwapCharacterManager>.Instance.NextSwapCharacter(team, team.GetValidCharacterIndex());
             Assert.Same(hero2.OBJECT_DATA, team.GetCurrentSwapCharacter());
             Assert.Same(hero2, BaseManager<CharacterManager>.Instance.MainCharacter);
+            // The slot shows the living one's swap cool time now.
+            team.GLOBAL_SWAP_COOLTIME = 1.5f;
             PlayFor(0.3f);
             Assert.True(stage.m_bCountTime);
+            Assert.True(cool.enabled, "the slot kept the dead main character");
 
             BaseObject.ThrowObject(hero2, eThrowEventType.E_THROW_EVENT_TYPE_SET_HP, new stGetCustomData { Temp_Int1 = 0 });
             Assert.True(RunUntil(() => !stage.m_bCountTime, 3f), "the stage was not lost");
