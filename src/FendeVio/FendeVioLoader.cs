@@ -24,8 +24,6 @@ namespace FendeVio {
 
 			yield return StartCoroutine (InitializeAssetBundleManager (fendevio));
 
-			// If InitializeAssetBundleManager returns without setting the finish state (manager
-			// object already present, or a null manifest request), this loop never exits.
 			while (fendevio.loadState < Enum.LoadState.FinishInitializeAssetBundleManager) {
 				yield return new WaitForEndOfFrame();
 			}
@@ -243,17 +241,17 @@ namespace FendeVio {
 				yield break;
 			}
 
-			// An existing manager object means setup already happened, and in that case loadState
-			// is left untouched.
+			// An existing manager object means setup already happened; it finishes at once, as does
+			// a null manifest request.
+			AssetBundleManager.SetSourceAssetBundleURL (fendevio.configurationPath);
 			if (GameObject.Find (fendevio.assetbundleManagerObjectName) == null) {
-				AssetBundleManager.SetSourceAssetBundleURL (fendevio.configurationPath);
 				AssetBundleLoadManifestOperation request = AssetBundleManager.Initialize();
 				if (request != null) {
 					fendevio.loadState = Enum.LoadState.StartInitializeAssetBundleManager;
 					yield return StartCoroutine(request);
-					fendevio.loadState = Enum.LoadState.FinishInitializeAssetBundleManager;
 				}
 			}
+			fendevio.loadState = Enum.LoadState.FinishInitializeAssetBundleManager;
 		}
 
 		/// <summary>

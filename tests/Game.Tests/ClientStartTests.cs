@@ -180,6 +180,32 @@ public class ClientStartTests
         }
     }
 
+    [Fact]
+    public void ThePublisherPagesLoaderThatSetsUpTheBundleManagerLoadsItsConfigurationAgainOnceTheManagerIsUp()
+    {
+        // The start's page settings (data/Resources/FendeVio.asset), with the bundle manager set up by the loader.
+        var fendevio = UnityEngine.Object.Instantiate(Resources.Load<FendeVio.FendeVioManager>("FendeVio"));
+        fendevio.initAssetBundleManager = true;
+        fendevio.assetbundleManagerObjectName = "AssetBundleManager";
+        var loader = new GameObject("FendeVioLoader").AddComponent<FendeVio.FendeVioLoader>();
+        string url = AssetBundleManager.BaseDownloadingURL;
+        try
+        {
+            for (int run = 1; run <= 2; run++)
+            {
+                fendevio.configuration = null;
+                loader.StartCoroutine(loader.Initialize(fendevio));
+                Assert.True(RunUntil(() => fendevio.loadState == FendeVio.Enum.LoadState.FinishLoadConfiguration, 5), "run " + run);
+                Assert.NotNull(fendevio.configuration);
+            }
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(loader.gameObject);
+            AssetBundleManager.BaseDownloadingURL = url;
+        }
+    }
+
     /// <summary>The cache's list as it was, without the test's bundles, and the client's version read again from it, as at a
     /// new start; the test's CDN goes.</summary>
     static void GiveBackTheCache(string savedList, string cdn, params string[] bundles)
