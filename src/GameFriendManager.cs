@@ -45,11 +45,12 @@ public class GameFriendManager : BaseManager<GameFriendManager>
 
 	IEnumerator Start()
 	{
-        // Only waits for the database connection; IsReady is never set in the code shown.
+        // IsReady stays false until the database connects.
         while( !BaseManager<GameDatabaseManager>.Instance.IsConnected )
         {
             yield return null;
         }
+        IsReady = true;
     }
 
 

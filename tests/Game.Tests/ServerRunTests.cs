@@ -177,6 +177,9 @@ public class ServerRunTests
                 Servers.Ask(() => FriendServerMessage.Instance.SendFriendMessage(nickName, eFriendMessageType.GET_USER_FRIEND,
                     "{\"OWNER\":\"" + nickName + "\"}", (requester, type, message) => answer = message), () => answer != null);
                 Assert.Equal((int)ePacketResult.PACKET_RESULT_SUCCESSED, answer["FRIEND_RESULT"].AsInt);
+
+                // The game server's own friend lists (GameFriendManager) are ready once its database is connected.
+                Servers.Pump(() => GameDatabaseManager.Instance.IsConnected && GameFriendManager.Instance.IsReady, 10);
             });
         }
     }
