@@ -90,10 +90,11 @@ public class CharacterStopTrigger : HavanaTrigger
 				return eHavanaTriggerUpdateResult.E_HAVANA_TRIGGER_UPDATE_RESULT_WAIT;
 			}
 		}
+		// Reset before the coroutine starts so an earlier run does not end this one early; a
+		// coroutine with no wait sets m_bEnd within StartCoroutine.
+		m_bEnd = false;
 		StartCoroutine(CharacterStop());
 		EventComplete = true;
-		// Reset before the coroutine can finish so an earlier run does not end this one early.
-		m_bEnd = false;
 		return eHavanaTriggerUpdateResult.E_HAVANA_TRIGGER_UPDATE_RESULT_OK;
 	}
 
