@@ -164,8 +164,7 @@ public class GoldBossAI : DefaultAI
 		else if (m_socialType == eSocialType.E_SOCIAL_TYPE_ACTION)
 		{
 			SkillInstance skillInstance = Parent.GetCustomData(eCustomDataType.E_CUSTOM_DATA_TYPE_SELECT_SKILL) as SkillInstance;
-			// SkillAction is read before the null check, so a missing selected skill throws here.
-			eSkillAction actionType = skillInstance.SkillAction;
+			eSkillAction actionType = (skillInstance != null) ? skillInstance.SkillAction : default(eSkillAction);
 	        if(skillInstance != null)
             {
 	            if(skillInstance.ClientDataSet.HasValue == true )
