@@ -666,7 +666,7 @@ public class MiniGameAI : CacheObject
 			// A reserved skill replaces the normal attack on the target just set.
 			if (this.m_nReservationSkill != 0)
 			{
-				this.ProcessSkill(this.m_nReservationSkill, null, this.m_bSkillID, this.m_bForceSkill, default(Vector3));
+				this.ProcessSkill(this.m_nReservationSkill, baseObject, this.m_bSkillID, this.m_bForceSkill, default(Vector3));
 				this.m_bForceSkill = false;
 			}
 			else
