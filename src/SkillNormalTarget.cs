@@ -94,11 +94,10 @@ public class SkillNormalTarget : SkillBase
 
         ////////////////////////////////////////////
         // 이펙트 설정
-        if (Skill_Instance == null || !Skill_Instance.ClientDataSet.HasValue)
-            return eSkillUpdateResult.E_SKILL_UPDATE_RESULT_END;
-
+        // Without client data no hit effect is played, but the target still gets its hit or heal.
         List<stSkillEffectData?> listHitInstance = new List<stSkillEffectData?>();
-        Skill_Instance.ClientDataSet.Value.GetSkillEffectList(GetHitEffectName(), ref listHitInstance);
+        if (Skill_Instance != null && Skill_Instance.ClientDataSet.HasValue)
+            Skill_Instance.ClientDataSet.Value.GetSkillEffectList(GetHitEffectName(), ref listHitInstance);
 
         foreach (var element in listHitInstance)
         {
