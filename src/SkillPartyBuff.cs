@@ -223,20 +223,20 @@ public class SkillPartyBuff : SkillBase
                         {
                             listTarget.Add(target);
                         }
+                    }
 
-                        ////////////////////////////////////////////
-                        // add character 도 조건을 체크한다
-                        BaseObject[] subCharacter = characterSwap.GetSubCharacter();
-                        if (subCharacter != null)
+                    ////////////////////////////////////////////
+                    // add character 도 조건을 체크한다
+                    BaseObject[] subCharacter = characterSwap.GetSubCharacter();
+                    if (subCharacter != null)
+                    {
+                        foreach (var sub in subCharacter)
                         {
-                            foreach (var sub in subCharacter)
-                            {
-                                if (sub == null)
-                                    continue;
+                            if (sub == null)
+                                continue;
 
-                                if (CheckCharacter(sub, nRangeData1, nRangeData2))
-                                    listTarget.Add(sub);
-                            }
+                            if (CheckCharacter(sub, nRangeData1, nRangeData2))
+                                listTarget.Add(sub);
                         }
                     }
                 }
