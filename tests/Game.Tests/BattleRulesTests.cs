@@ -140,6 +140,31 @@ public class BattleRulesTests : BattleTestBase
         Assert.InRange(knightSkill.GetRestCooltime(), 7.9f, 8f);
     }
 
+    [Fact]
+    public void AWholeTeamBuffOfASideCharacterReachesTheSideCharacters()
+    {
+        HaObject knight = Make("pf_knight", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_NONE);
+        BaseSwapCharacter team = BaseManager<SwapCharacterManager>.Instance.AddSwapCharacter(BaseManager<UserManager>.Instance.SELF_LOGIN_ID, eSwapType.E_SWAP_TYPE_RANDOM);
+        try
+        {
+            team.SetSubCharacter(knight.OBJECT_DATA, 0);
+            // A party buff of the whole team (range type 1001), made as SkillManager.CreateSkill makes one.
+            GameObject go = new GameObject("Buff");
+            m_made.Add(go);
+            SkillPartyBuff buff = go.AddComponent<SkillPartyBuff>();
+            buff.Template = new Skill_TemplateData(SimpleJSON.JSON.Parse("{\"TYPE\": 8, \"RANGE_TYPE\": 1001, \"COMBO\": 1, \"DOT_TIME\": 2, \"ABILITY\": [ \"2\" ]}"), "9001");
+            buff.Owner = knight.OBJECT_DATA;
+            buff.Skill_Instance = knight.OBJECT_DATA.GetSkillByIndex(eSkillInstanceType.E_SKILL_INSTANCE_SKILL, 1);
+            buff.Init();
+            Assert.Equal(eSkillUpdateResult.E_SKILL_UPDATE_RESULT_END, buff.UpdateSkill());
+            Assert.True(RunUntil(() => knight.FactorTable.GetValue(eGrowStatusType.CHA_DAMAGE) == 200f, 2f), "the side character got no buff");
+        }
+        finally
+        {
+            BaseManager<SwapCharacterManager>.Instance.Clear();
+        }
+    }
+
     // ---------------------------------------------------------------- the swap team, death and the stage lost
 
     /// <summary>The player's team, with the calls CampDataInfo.Apply makes.</summary>

@@ -178,6 +178,51 @@ public class BattleTests : BattleTestBase
         Assert.Equal(0, (1000 - HP(hero)) % 50);
         Assert.True(Vector3.Distance(hero.SelfTransform.position, monster.SelfTransform.position) < 4f, "the hero did not close in on the monster");
     }
+
+    [Fact]
+    public void ACharacterStopTriggerWithNoWaitEnds()
+    {
+        HaObject monster = Make("pf_monster", Vector3.zero, eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_NONE);
+        CharacterStopTrigger stop = monster.gameObject.AddComponent<CharacterStopTrigger>();
+        stop.InvokeType = eHavanaTriggerInvokeType.E_HAVANA_TRIGGER_INVOKE_IMMEDIATELY;
+        Assert.True(RunUntil(() => stop == null, 2f), "the trigger did not end");
+    }
+
+    [Fact]
+    public void ANormalAttackWithNoClientDataStillHits()
+    {
+        HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_NONE);
+        HaObject monster = Make("pf_monster", new Vector3(1f, 0f, 0f), eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_NONE);
+        SkillInstance attack = hero.OBJECT_DATA.GetNormalAttackSkill(1);
+        attack.SkillClientDataIndex = 0;    // a row SKILL_CLIENT_DATA lacks
+        attack.ClientDataSet = null;
+        BaseManager<SkillManager>.Instance.CreateSkill(eSkillComboType.SKILL_START, attack, attack.DataSet.Value.SKILL_START[0], monster.OBJECT_DATA);
+        Assert.True(RunUntil(() => HP(monster) == 200, 2f), "the attack did not hit; the monster's HP is " + HP(monster));
+    }
+
+    [Fact]
+    public void TheGoldBossesActionSocialWithNoSelectedSkillEnds()
+    {
+        HaObject boss = Make("pf_monster", Vector3.zero, eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_GOLD_BOSS_AI);
+        GoldBossAI ai = (GoldBossAI)boss.GetAI();
+        ai.m_socialType = eSocialType.E_SOCIAL_TYPE_ACTION;
+        Assert.False(ai.SocialProcess().MoveNext());
+    }
+
+    [Fact]
+    public void AMiniGameUnitsReservedSkillKeepsTheTargetOfItsAttack()
+    {
+        GameObject unit = new GameObject("Unit"), enemy = new GameObject("Enemy");
+        m_made.Add(unit);
+        m_made.Add(enemy);
+        MiniGameAI ai = unit.AddComponent<MiniGameAI>();
+        MiniGameObject self = unit.AddComponent<MiniGameObject>();
+        MiniGameObject target = enemy.AddComponent<MiniGameObject>();
+        ai.m_nReservationSkill = 2;
+        ai.AddNextAI(eAIStatus.E_AI_STATUS_ATTACK, new stGetCustomData { Temp_Object1 = target });
+        Assert.True(RunUntil(() => ai.CurrentStatus == eAIStatus.E_AI_STATUS_SKILL, 1f), "the reserved skill was not cast");
+        Assert.Same(target, self.TargetObject);
+    }
 }
 
 /// <summary>Story stage 1-1-1's scene and spawn prefab as the stage state loads them.</summary>
