@@ -322,7 +322,7 @@ public class UI_GachaShop_EventHandler : CacheObject
 			return;
 		}
 
-		string strUrl = BaseManager<GameSetting>.Instance.GetGameData(eSettingData.WITHDRAWAL_URL);
+		string strUrl = BaseManager<PublisherManager>.Instance.GetOptionKeyURL(BaseManager<GachaShopManager>.Instance.GachaShopSetting.m_strProbabiltyTableOptionKey);
 		Application.OpenURL(strUrl);
 	}
 }
