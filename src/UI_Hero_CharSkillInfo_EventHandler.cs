@@ -47,14 +47,11 @@ public class UI_Hero_CharSkillInfo_EventHandler : UI_Hero_BasePage_EventHandler
         if (INSTANCE_DATA == null)
             return;
 
-        int nSkillTreeID = INSTANCE_DATA.TreeIndex; //스킬 TreeID
-
         //아이템 스킬 가져오기
         List<ItemInstanceInfo> equippedItemInstanceList = INSTANCE_DATA.ListItemInfo;   //영웅이 장착한 아이템 리스트
         List<stItemSkillData> listDataArmEquip = new List<stItemSkillData>();    //영웅의 장착한 장비 스킬 리스트
 
-        // Collects every skill from every equipped item; only the count of this list is used
-        // below.
+        // Collects every skill from every equipped item; each one's ID is looked up below.
         for (int i = 0; i < equippedItemInstanceList.Count; i++)
         {
             //ItemInstance가 스킬 갖고있는지 확인
@@ -85,12 +82,12 @@ public class UI_Hero_CharSkillInfo_EventHandler : UI_Hero_BasePage_EventHandler
 
         //장착 가능한 스킬 리스트 만들기(영웅스킬이 들어감)
         m_listReserveSkill.Clear(); //초기화
-        // Adds one data set per equipment skill, each looked up by the hero's skill tree ID; with
+        // Adds one data set per equipment skill, each looked up by the item skill's ID; with
         // three skills found only the first two icons are shown.
         for (int i = 0; i < listDataArmEquip.Count; i++)
         {
             SkillDataSet tmpSkillDataSet;
-            if (BaseManager<SkillManager>.Instance.TryGetSkillDataSet(nSkillTreeID, out tmpSkillDataSet))
+            if (BaseManager<SkillManager>.Instance.TryGetSkillDataSet(System.Convert.ToInt32(listDataArmEquip[i].SKILL_ID), out tmpSkillDataSet))
                 m_listReserveSkill.Add(tmpSkillDataSet);
         }
 
