@@ -102,9 +102,9 @@ public class UI_Hero_Item_UpGrade_EventHandler : BasePopup
                 {
                     bAdded = true;
                     TARGET_ITEM_INSTANCE.MATERIAL_SELECTED = bAdded;
-                    // The flag is set before AddItem, so it stays true even if AddItem refuses and
-                    // returns false.
+                    // The flag is set before AddItem and cleared again if AddItem refuses.
                     bAdded = m_ItemInfoPageHandler.AddItem(TARGET_ITEM_INSTANCE, nSelectedCount);
+                    TARGET_ITEM_INSTANCE.MATERIAL_SELECTED = bAdded;
                 }
             }
         }
