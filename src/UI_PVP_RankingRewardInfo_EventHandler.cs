@@ -58,12 +58,12 @@ public class UI_PVP_RankingRewardInfo_EventHandler : BaseScrollItem
             return;
         }
 
-        ArenaRankingDataInfo rankingDataInfo = arenaRankingData.GetRankingDataInfo(m_IconInfo.nArenaGrade);
-
         if (m_IconInfo == null)
         {
             return;
         }
+
+        ArenaRankingDataInfo rankingDataInfo = arenaRankingData.GetRankingDataInfo(m_IconInfo.nArenaGrade);
 
         if (m_Reward_GridItem == null)
         {
