@@ -91,11 +91,15 @@ public class StageSettingListChar_EventHandler : MonoBehaviour {
 				m_CharacterName.text = BaseManager<StringTable>.Instance.GetString( nameStr );
 		}
 
-		// The level sprite is only switched on here; the level label is never re-enabled or
-		// filled, so it stays hidden once an empty slot turns it off.
 		if (m_CharacterLevelSprite != null)
 		{
 			m_CharacterLevelSprite.enabled = true;
+		}
+
+		if (m_CharacterLevelLabel != null)
+		{
+			m_CharacterLevelLabel.enabled = true;
+			m_CharacterLevelLabel.text = CharacterData.LEVEL.ToString();
 		}
 
 		if (m_CorpsSprite != null)
