@@ -1,13 +1,14 @@
 using SimpleJSON;
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
-/// Game-level state active in bot mode; its only job is to forward TCP messages to the bot state
+/// Game-level state active in bot mode; its only job is to forward TCP messages to every bot state
 /// manager.
 /// </summary>
 public class BotState : BaseState
 {
-    private BotStateManager m_botStateManager = null;
+    private List<BotStateManager> m_botStateManagerList = new List<BotStateManager>();
 
     public override eStateType GetStateType()
     {
@@ -16,7 +17,7 @@ public class BotState : BaseState
 
     public void Initialize(BotStateManager botStateManager)
     {
-        m_botStateManager = botStateManager;
+        m_botStateManagerList.Add(botStateManager);
     }
 
     public override bool UpdateState()
@@ -29,14 +30,14 @@ public class BotState : BaseState
     }
 
     /// <summary>
-    /// Messages arriving before Initialize are not forwarded to a bot but still reach the base
-    /// handling.
+    /// The bots share one connection, so each message goes to every bot that has called Initialize;
+    /// messages arriving before any has are not forwarded to a bot but still reach the base handling.
     /// </summary>
     public override void OnReceivedTCPMessage(eTCP_MessageType messageType, JSONNode body)
     {
-        if (null != m_botStateManager)
+        foreach (BotStateManager botStateManager in m_botStateManagerList)
         {
-            m_botStateManager.OnRecvTCPMessage(messageType, body);
+            botStateManager.OnRecvTCPMessage(messageType, body);
         }
 
         base.OnReceivedTCPMessage(messageType, body);
