@@ -62,8 +62,11 @@ public class TestExample : TestCase
 
 	protected override void WorkDisable()
 	{
-		// WorkDisable은 즉시 불리기 때문에 한 프레임 이후에 끄도록 일을 맡긴다.
-		StartCoroutine(StopManager());
+		// Update no longer runs once disabled, and a coroutine cannot start on an inactive object,
+		// so the stop is taken and the result written here at once.
+		m_stop = true;
+		if (WorkUpdate() == true)
+			m_testState = TestState.Done;
 	}
 
 	private IEnumerator JsonTypeQuery(int id)
