@@ -37,8 +37,29 @@ public class BotMatchTests
             UnityEngine.Object.FindObjectOfType<BotStateManager>().OnRecvTCPMessage(messageType, JSON.Parse(body));
         }
 
+        /// <summary>A second bot under the starter, as a starter of two bots makes it.</summary>
+        public void AddBot() { new GameObject("Bot_1").AddComponent<BotStateManager>().transform.parent = UnityEngine.Object.FindObjectOfType<BotStarter>().transform; }
+
+        public string BotStates { get { return string.Join(",", UnityEngine.Object.FindObjectsOfType<BotStateManager>().Select(b => b.CurrentStateType)); } }
+
+        /// <summary>A message as the lobby connection hands it to the game state.</summary>
+        public void StateReceives(eTCP_MessageType messageType, string body) { BaseManager<StateManager>.Instance.OnReceivedTCPMessage(messageType, JSON.Parse(body)); }
+
         /// <summary>Only the replies the test gives reach the bot: its lobby connect is not made.</summary>
         public void CancelLobbyConnect() { BaseManager<NetworkManager>.Instance.StopAllCoroutines(); }
+
+        // ---- a load test ----
+        /// <summary>The result of a load test that was disabled (or its object deactivated) while running.</summary>
+        public TestResult TestResultAfterDisable(bool deactivate)
+        {
+            TestExample test = new GameObject("Test").AddComponent<TestExample>();
+            test.StartTest();
+            EngineLoop.RunFrame();
+            if (deactivate) test.gameObject.SetActive(false); else test.enabled = false;
+            EngineLoop.RunFrame();
+            EngineLoop.RunFrame();
+            return test.Result;
+        }
 
         // ---- the lobby the bot joins ----
         public bool HostLobby(int port) { return uLobby.Lobby.InitializeLobby(10, port) == uLobby.LobbyConnectionError.NoError; }
@@ -180,6 +201,41 @@ public class BotMatchTests
             // The request's own result moves it on even when the save failed.
             bot.BotReceives(eTCP_MessageType.DB_SAVE_COMPLETE, "{\"DB_SAVE_RESULT\":{\"RESULT\":false,\"MESSAGE_TYPE\":\"ECHO\"}}");
             Assert.True(RunUntil(() => bot.BotState == eBot_StateType.Lobby, 5, Frame(bot), 10));
+        }
+        finally
+        {
+            StopAll();
+        }
+    }
+
+    [Fact]
+    public void EachBotOfTheStarterGetsTheMessagesOfTheConnection()
+    {
+        try
+        {
+            Process bot = Start("bot");
+            bot.Load("BotScene");
+            bot.AddBot();
+            bot.Frame();
+            bot.CancelLobbyConnect();
+            Assert.Equal("Login,Login", bot.BotStates);
+
+            bot.StateReceives(eTCP_MessageType.DB_SAVE_COMPLETE, "{\"DB_SAVE_RESULT\":{\"RESULT\":true,\"MESSAGE_TYPE\":\"ECHO\"}}");
+            Assert.True(RunUntil(() => bot.BotStates == "Lobby,Lobby", 5, Frame(bot), 10), bot.BotStates);
+        }
+        finally
+        {
+            StopAll();
+        }
+    }
+
+    [Fact]
+    public void ALoadTestDisabledWhileRunningEndsAsSucceeded()
+    {
+        try
+        {
+            Assert.Equal(TestResult.Succeed, Start("test").TestResultAfterDisable(false));
+            Assert.Equal(TestResult.Succeed, Start("test2").TestResultAfterDisable(true));
         }
         finally
         {
