@@ -195,12 +195,14 @@ public class MiniGameAI : CacheObject
 			Vector3 position = Vector3.zero;
 			float range = this.GetRange();
 			bool result = this.GetMovePosition(this.MOVE_COMPONENT, targetMove, range, out position);
-			// Out of range queues a move to the contact point computed beside the target.
+			// Out of range queues a move to the contact point computed beside the target,
+			// carrying the reserved skill so the move keeps it.
 			if (!result)
 			{
 				this.AddNextAI(eAIStatus.E_AI_STATUS_MOVE, new stGetCustomData
 				{
 					Temp_Object1 = position,
+					Temp_Int1 = this.m_nReservationSkill,
 					Temp_Bool1 = false,
 					Temp_Object2 = null,
 					Temp_Object3 = null,

@@ -223,6 +223,23 @@ public class BattleTests : BattleTestBase
         Assert.True(RunUntil(() => ai.CurrentStatus == eAIStatus.E_AI_STATUS_SKILL, 1f), "the reserved skill was not cast");
         Assert.Same(target, self.TargetObject);
     }
+
+    [Fact]
+    public void AMiniGameUnitKeepsItsReservedSkillWhenItMovesToAFarTarget()
+    {
+        GameObject unit = new GameObject("Unit"), enemy = new GameObject("Enemy");
+        m_made.Add(unit);
+        m_made.Add(enemy);
+        enemy.transform.position = new Vector3(20f, 0f, 0f);
+        MiniGameAI ai = unit.AddComponent<MiniGameAI>();
+        unit.AddComponent<NavMeshMove>();
+        MiniGameObject self = unit.AddComponent<MiniGameObject>();
+        enemy.AddComponent<NavMeshMove>();
+        self.TargetObject = enemy.AddComponent<MiniGameObject>();
+        ai.m_nReservationSkill = 2;
+        Assert.True(RunUntil(() => ai.CurrentStatus == eAIStatus.E_AI_STATUS_MOVE, 1f), "the unit did not move to its target");
+        Assert.Equal(2, ai.m_nReservationSkill);
+    }
 }
 
 /// <summary>Story stage 1-1-1's scene and spawn prefab as the stage state loads them.</summary>
