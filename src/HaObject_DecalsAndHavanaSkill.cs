@@ -225,13 +225,13 @@ public partial class HaObject : BaseObject
     /// <summary>Fades the trap's range decal out over fTime seconds, then removes it.</summary>
     IEnumerator CoroutineRangeSkillDecalFadeOut_RemoveAfter(CharacterDecal decal, float fTime)
     {
-        yield return StartCoroutine(_FadeDecal(decal, fTime));
+        yield return _FadeDecal(decal, fTime);
         _RemoveDecal(decal);
     }
 
     IEnumerator CoroutineSummonDecalFadeOut_RemoveAfter(CharacterDecal decal)
     {
-        yield return StartCoroutine(_FadeDecal(decal, SUMMON_CIRCLE_REMOVE_FADE_TIME));
+        yield return _FadeDecal(decal, SUMMON_CIRCLE_REMOVE_FADE_TIME);
         _RemoveDecal(decal);
     }
 

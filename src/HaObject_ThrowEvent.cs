@@ -626,7 +626,7 @@ public partial class HaObject : BaseObject {
                         this.listMakeAnimationEffectData.Clear();
                         this.m_bActive = false;
                         // The GameObject is turned off after all the cleanup that needs it. The
-                        // decal fade coroutines below are started on this component.
+                        // decal fade coroutines below run on the decal manager, which stays active.
                         this.SelfObject.SetActive(false);
                         this.SetState(eBaseObjectState.E_OBJECT_STATE_DEACTIVE);
                         BaseManager<BoardManager>.Instance.ShowBoard(this.OBJECT_DATA, false);
@@ -635,12 +635,12 @@ public partial class HaObject : BaseObject {
                             // The fade-out coroutines are given the decal objects and then the
                             // fields are set to null. This way a later enable makes new decals
                             // instead of reusing ones that are still fading out.
-                            this.dynamicRangeSkillRenderDecal.blends[1].RegHandle = base.StartCoroutine(this.CoroutineRangeSkillDecalFadeOut_RemoveAfter(this.dynamicRangeSkillRenderDecal, 0.3f));
+                            this.dynamicRangeSkillRenderDecal.blends[1].RegHandle = BaseManager<CharacterDecalManager>.Instance.StartCoroutine(this.CoroutineRangeSkillDecalFadeOut_RemoveAfter(this.dynamicRangeSkillRenderDecal, 0.3f));
                             this.dynamicRangeSkillRenderDecal = null;
                         }
                         if (this.SUMMON_CIRCLE_DECAL != null)
                         {
-                            this.SUMMON_CIRCLE_DECAL.blends[1].RegHandle = base.StartCoroutine(this.CoroutineSummonDecalFadeOut_RemoveAfter(this.SUMMON_CIRCLE_DECAL));
+                            this.SUMMON_CIRCLE_DECAL.blends[1].RegHandle = BaseManager<CharacterDecalManager>.Instance.StartCoroutine(this.CoroutineSummonDecalFadeOut_RemoveAfter(this.SUMMON_CIRCLE_DECAL));
                             this.SUMMON_CIRCLE_DECAL = null;
                         }
                     }

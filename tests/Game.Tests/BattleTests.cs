@@ -240,6 +240,17 @@ public class BattleTests : BattleTestBase
         Assert.True(RunUntil(() => ai.CurrentStatus == eAIStatus.E_AI_STATUS_MOVE, 1f), "the unit did not move to its target");
         Assert.Equal(2, ai.m_nReservationSkill);
     }
+
+    [Fact]
+    public void ADisabledCharactersSummonCircleFadesAndIsRemoved()
+    {
+        HaObject monster = Make("pf_monster", Vector3.zero, eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_NONE);
+        CharacterDecal circle = BaseManager<CharacterDecalManager>.Instance.SummonCircle.AddDecal("Lobby/Pf_Shadow", Vector3.zero, Vector3.zero, 1f);
+        monster.SUMMON_CIRCLE_DECAL = circle;
+        BaseObject.ThrowObject(monster, eThrowEventType.E_THROW_EVENT_TYPE_DISABLE, new stGetCustomData());
+        Assert.False(monster.gameObject.activeSelf);
+        Assert.True(RunUntil(() => circle == null, 2f), "the circle was not removed; its alpha is " + circle.Alpha);
+    }
 }
 
 /// <summary>Story stage 1-1-1's scene and spawn prefab as the stage state loads them.</summary>
