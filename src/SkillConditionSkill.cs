@@ -671,12 +671,11 @@ public class SkillConditionSkill
                     }
 
                     // Allies from GetAllyHP with the argument 30 are checked before any role. If
-                    // it returns more than one, the first is healed and the role order below is
-                    // not used.
+                    // it returns any, the first is healed and the role order below is not used.
                     ListAllyMinHP = BaseManager<HaObjectManager>.Instance.GetAllyHP(teamType, 30);
 
                     // ĩŋ·đļé ŧýđŦ
-                    if(ListAllyMinHP.Count > 1)
+                    if(ListAllyMinHP.Count > 0)
                     {
                         if (ListAllyMinHP.Count == 1)
                         {

@@ -166,6 +166,21 @@ public class BattleRulesTests : BattleTestBase
         }
     }
 
+    [Fact]
+    public void AHealConditionTakesTheLoneAllyUnderAThirdOfItsHPFirst()
+    {
+        HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_NONE);
+        HaObject knight = Make("pf_knight", new Vector3(1f, 0f, 0f), eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_NONE);
+        BaseObject.ThrowObject(hero, eThrowEventType.E_THROW_EVENT_TYPE_SET_HP, new stGetCustomData { Temp_Int1 = 100 });
+        BaseObject.ThrowObject(knight, eThrowEventType.E_THROW_EVENT_TYPE_SET_HP, new stGetCustomData { Temp_Int1 = 500 });
+        // A heal of the knight's whose condition tries the defence soldiers (the knight, at half its HP) before the attackers.
+        SkillInstance heal = new SkillInstance(null);
+        heal.ListConditionNode.Add(new SkillInstance.stConditionNodeData { nIndex = 9001, nodeData = SimpleJSON.JSON.Parse("[{\"TYPE\": [\"22\"], \"SOLDIER_TYPE\": [\"2\", \"1\"]}]") });
+        SkillConditionSkill condition = new SkillConditionSkill { skillInstance = heal };
+        Assert.True(condition.IsConditionActiveSkill(knight.OBJECT_DATA, eConditionSkillCheckData.E_CONDITION_ACTIVE_SKILL, heal));
+        Assert.Same(hero.OBJECT_DATA, heal.m_Target);
+    }
+
     // ---------------------------------------------------------------- the swap team, death and the stage lost
 
     /// <summary>The player's team, with the calls CampDataInfo.Apply makes.</summary>
