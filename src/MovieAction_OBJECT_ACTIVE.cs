@@ -53,9 +53,7 @@ public class MovieAction_OBJECT_ACTIVE : MovieAction_Base
     }
     public override IEnumerator StartMoiveAction()
     {
-        // Unlike the other steps, the base coroutine is only created and not run, so its body
-        // never runs here.
-        base.StartMoiveAction();
+        yield return StartCoroutine(base.StartMoiveAction());
 
         Play();
 
