@@ -165,7 +165,9 @@ public class AnimationAutoPlay : MonoBehaviour
 
             }
         }
-        else
+        // Entry 0 with nothing playing is a sequence not started yet (start on awake off): only
+        // the start above or Play starts it.
+        else if ( m_nCurrentAnimationIndex > 0 )
         {
             m_fElapsedTime += Time.smoothDeltaTime;
             // Example: with delays 0 and 0.5, the second entry starts about 0.5 s after the first

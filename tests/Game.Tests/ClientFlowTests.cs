@@ -97,4 +97,51 @@ public class ClientFlowTests
             StateManager.GameMode = gameMode;
         }
     }
+
+    [Fact]
+    public void AMovieStepThatShowsObjectsRunsTheStartEveryStepRuns()
+    {
+        GameObject go = new GameObject("MovieActionScene");
+        try
+        {
+            Movie movie = go.AddComponent<Movie>();
+            MovieActionScene scene = go.AddComponent<MovieActionScene>();
+            MovieAction_OBJECT_ACTIVE step = go.AddComponent<MovieAction_OBJECT_ACTIVE>();
+            scene.InitMovieAction();
+            scene.InitMovieActionScene(movie);
+            bool started = false;
+            step.m_StartMovieActionEvent = () => started = true;
+            step.StartCoroutine(step.StartMoiveAction());
+            Assert.True(RunUntil(() => started, 1), "the step's start event did not fire");
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(go);
+            EngineLoop.RunFrame();
+        }
+    }
+
+    [Fact]
+    public void AnAnimationListNotStartedOnAwakePlaysNothingByItself()
+    {
+        GameObject go = new GameObject("AnimationAutoPlay");
+        try
+        {
+            Animation animation = go.AddComponent<Animation>();
+            animation.clip = new AnimationClip { name = "Show" };
+            animation.AddClip(animation.clip, "Show");
+            AnimationAutoPlay autoPlay = go.AddComponent<AnimationAutoPlay>();
+            AnimationAutoPlay.AnimationData entry = new AnimationAutoPlay.AnimationData { animation = animation };
+            typeof(AnimationAutoPlay).GetField("m_arrAnimationInfo", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(autoPlay, new[] { entry });
+            typeof(AnimationAutoPlay).GetField("m_bStartOnAwake", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(autoPlay, false);
+            for (int i = 0; i < 5; i++)
+                EngineLoop.RunFrame();
+            Assert.False(animation.isPlaying);
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(go);
+            EngineLoop.RunFrame();
+        }
+    }
 }
