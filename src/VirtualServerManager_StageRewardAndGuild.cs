@@ -122,14 +122,22 @@ public partial class VirtualServerManager : MonoBehaviour
 			}
 		}
 
-        // Returns null when nothing was rolled. Otherwise the reward is packaged and the item log
-        // is written for the direct-grant path.
+        // Returns null when nothing was rolled. Otherwise the reward goes by the send type, to the
+        // post box or the inventory, and the item log is written for the direct-grant path.
         if (lstPackageItem.Count > 0)
         {
 			ePostReasonType ePostReason = PostBoxInstanceData.GetPostReason(templateData);			
 			
-            JSONObject rewardPackage = (JSONObject)_GetItemPackageProcess(lstPackageItem, true, false, string.Empty, string.Empty, string.Empty, SydeRex_Log_WriteCnRLog.eAddReason.A_PLAY, SydeRex_Log_WriteCnRLog.GetA_PLAY_SubReason(templateData), ePostReason );
-            _IndicateWriteItemReward(rewardPackage, SydeRex_Log_WriteItemLog.eAddReason.A_PLAY, SydeRex_Log_WriteItemLog.GetA_PLAY_SubReason(templateData));
+            JSONObject rewardPackage = null;
+			if (rewardSendType == eStageRewardSendType.E_STAGE_REWARD_SEND_TYPE_POSTBOX)
+			{
+				rewardPackage = (JSONObject)_GetItemPackageProcess(lstPackageItem, false, false, string.Empty, string.Empty, string.Empty, SydeRex_Log_WriteCnRLog.eAddReason.A_PLAY, SydeRex_Log_WriteCnRLog.GetA_PLAY_SubReason(templateData), ePostReason );
+			}
+			else
+			{
+				rewardPackage = (JSONObject)_GetItemPackageProcess(lstPackageItem, true, false, string.Empty, string.Empty, string.Empty, SydeRex_Log_WriteCnRLog.eAddReason.A_PLAY, SydeRex_Log_WriteCnRLog.GetA_PLAY_SubReason(templateData), ePostReason );
+				_IndicateWriteItemReward(rewardPackage, SydeRex_Log_WriteItemLog.eAddReason.A_PLAY, SydeRex_Log_WriteItemLog.GetA_PLAY_SubReason(templateData));
+			}
 
             return rewardPackage;
         }

@@ -94,6 +94,20 @@ public partial class VirtualJobsTests
         Assert.Null(End(true)["S_F_REWARD"] as JSONObject);
         Assert.Equal(2, Played(stage).CLEAR_COUNT);
 
+        // A stage whose reward goes by post sends its gold to the post box.
+        Make(Stamina, 5);
+        gold = Self.Item_Instance.GetItemCount(Gold);
+        int posts = Self.PostBox_Instance.GetPostBoxList().Count(p => p.ITEM_TID == Gold && p.ITEM_COUNT == 100);
+        stage.REWARD_SEND_TYPE = eStageRewardSendType.E_STAGE_REWARD_SEND_TYPE_POSTBOX;
+        try
+        {
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Start(stage));
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(End(true)));
+        }
+        finally { stage.REWARD_SEND_TYPE = eStageRewardSendType.E_STAGE_REWARD_SEND_TYPE_INVENTORY; }
+        Assert.Equal(gold, Self.Item_Instance.GetItemCount(Gold));
+        Assert.Equal(posts + 1, Self.PostBox_Instance.GetPostBoxList().Count(p => p.ITEM_TID == Gold && p.ITEM_COUNT == 100));
+
         // Rewards of one item are summed up to its stack (1004 holds 5); the rest goes on in a new entry.
         Net.PACKET_PROCESS.ProcessBody(JSON.Parse("{\"S_REWARD\":{\"ITEM\":[\"1004|4\",\"1004|3\"]}}").AsObject);
         Assert.Equal(new[] { 5, 2 }, Self.DATA_SET.m_listStageReward.Select(i => i.Count));
