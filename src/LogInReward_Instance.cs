@@ -249,9 +249,9 @@ public class LogInReward_Instance : BaseData
     public bool IsNeedDelete()
     {
         if (TEMPLATE == null)
-            return false;
+            return true;
 
-        return true;
+        return false;
     }
 
     // 유효 날짜 확인

@@ -153,6 +153,15 @@ public class VirtualContentTests
     }
 
     [Fact]
+    public void AnAttendanceBookIsToBeDeletedOnlyWhenItsTemplateIsGone()
+    {
+        Assert.NotNull(Net);
+        Assert.False(new LogInReward_Instance(eLogInRewardType.LOGIN_REWARD_TYPE_MONTHLY).IsNeedDelete());
+        // A book saved under a type the template table no longer has.
+        Assert.True(new LogInReward_Instance { REWARD_TYPE = eLogInRewardType.LOGIN_REWARD_HAPPY_TIME }.IsNeedDelete());
+    }
+
+    [Fact]
     public void AnEmblemTheUserHasNotAchievedCannotRepresentHim()
     {
         Assert.Equal(ePacketResult.PACKET_RESULT_INVALID_PACKET, Result(CallBack(cb => Net.SendChangeRepresentCharacter(7, 0, cb))));
