@@ -495,6 +495,12 @@ public class CharacterFactorTable
 	                m_status.SetValue(eGrowStatusType.CHA_HP, baseHp);
 				}
             }
+            else
+            {
+                m_baseChaATK = m_status.GetValue(eGrowStatusType.CHA_DAMAGE);
+                m_baseChaDEF = m_status.GetValue(eGrowStatusType.CHA_DEFENSE);
+                m_baseChaHP = m_status.GetValue(eGrowStatusType.CHA_HP);
+            }
 
             /// HP 는 현재 유지하였다가 변경된 template에 집어넣는다.
 			m_status.SetValue(eGrowStatusType.CURRENT_HP, currentHP);

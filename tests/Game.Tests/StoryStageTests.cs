@@ -362,6 +362,8 @@ public class StoryStageTests : IClassFixture<LobbyFixture>
             // clock, which the steps below may outlast on a slow machine (or with the hero's auto left on by an earlier play).
             foreach (HaObject monster in BaseManager<HaObjectManager>.Instance.GetMonster())
                 BaseObject.ThrowObject(monster, eThrowEventType.E_THROW_EVENT_TYPE_INVINCIBLE, new stGetCustomData { Temp_Float1 = 600f });
+            // A monster has no enhance table: its base life is its grow table's.
+            Assert.Equal(300f, Assert.Single(BaseManager<HaObjectManager>.Instance.GetMonster()).FactorTable.GetChaBaseHP());
             BaseSwapCharacter team = BaseManager<SwapCharacterManager>.Instance.GetMainSwap(BaseManager<UserManager>.Instance.SELF_LOGIN_ID);
             GameCharacter hero = team.GetCurrentSwapCharacter(), mate = team.GetSubCharacter()[0];
             BaseAI heroAI = BaseManager<CharacterManager>.Instance.MainCharacter.AI;
