@@ -28,7 +28,7 @@ public static class XmlTool
     }
     public static XmlDocument loadXml(string _fullpath)
     {
-        // Only a missing file gives null; a parse failure still returns the document object.
+        // A missing file or a parse failure gives null.
         if (File.Exists(_fullpath) == false)
         {
             return null;
@@ -45,7 +45,7 @@ public static class XmlTool
         }
         catch (System.Exception e)
         {
-
+            return null;
         }
         finally
         {

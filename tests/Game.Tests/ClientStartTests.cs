@@ -206,6 +206,23 @@ public class ClientStartTests
         }
     }
 
+    [Fact]
+    public void AnXmlFileThatDoesNotParseLoadsAsNothing()
+    {
+        string file = Path.GetTempFileName();
+        try
+        {
+            File.WriteAllText(file, "<version value=\"2.0.1\"><bundle");
+            Assert.Null(XmlTool.loadXml(file));
+            File.WriteAllText(file, "<version value=\"2.0.1\"/>");
+            Assert.Equal("2.0.1", XmlTool.loadXml(file).DocumentElement.GetAttribute("value"));
+        }
+        finally
+        {
+            File.Delete(file);
+        }
+    }
+
     /// <summary>The cache's list as it was, without the test's bundles, and the client's version read again from it, as at a
     /// new start; the test's CDN goes.</summary>
     static void GiveBackTheCache(string savedList, string cdn, params string[] bundles)
