@@ -89,6 +89,8 @@ using Assets.SimpleZip;
 	            strData = string.Empty;
 	            if (messagePopup != null)
 	                messagePopup(OnSubmit, OnCancel, nDownByte);
+	            else
+	                m_Status = eDownloadProgressStatus.OK;
 
 	            while (m_Status != eDownloadProgressStatus.OK)
 	            {
