@@ -63,7 +63,7 @@ public class Ui_FriendList_EventHandler : Ui_Friend_BasePageHandler
 
         if (friendListRefresh.IsAbleRefresh())
         {
-            _OnReceiveRefresh(null);
+            BaseManager<NetworkManager>.Instance.SendGameFriend_Refresh(_OnReceiveRefresh);
             friendListRefresh.Refresh();
         }
         else

@@ -14,11 +14,9 @@ public class Ui_Friend_Received_EventHandler : Ui_Friend_BasePageHandler
 
         m_OnRefreshEnd = onRefreshEndMethod;
 
-        // Both branches do the same local redraw; the throttle only decides whether the timer
-        // restarts.
         if (receivedListRefresh.IsAbleRefresh())
         {
-            _OnReceiveRefresh(null);
+            BaseManager<NetworkManager>.Instance.SendGameFriend_Refresh(_OnReceiveRefresh);
             receivedListRefresh.Refresh();
         }
         else

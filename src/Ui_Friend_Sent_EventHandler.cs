@@ -16,11 +16,9 @@ public class Ui_Friend_Sent_EventHandler : Ui_Friend_BasePageHandler
         // 끝났을 때를 알려줄 함수
         m_OnRefreshEnd = onRefreshEndMethod;
         
-        // Both branches do the same local redraw; the throttle only decides whether the timer
-        // restarts.
         if (sendListRefresh.IsAbleRefresh())
         {
-            _OnReceiveRefresh(null);
+            BaseManager<NetworkManager>.Instance.SendGameFriend_Refresh(_OnReceiveRefresh);
             sendListRefresh.Refresh();
         }
         else

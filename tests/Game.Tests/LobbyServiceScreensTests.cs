@@ -5,7 +5,7 @@ using Xunit;
 using static LobbyFixture;
 
 /// <summary>The lobby's services as a player clicks them (LobbyFixture): the post box, missions, attendance, events,
-/// the option screen and its coupon, the help pages, the publisher's announcement and event page.</summary>
+/// the option screen and its coupon, the help pages, the friend list's request, the publisher's announcement and event page.</summary>
 public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
 {
     const int Gold = 1001, Crystal = 1002, GoblinTicket = 1006;
@@ -385,6 +385,22 @@ public class LobbyServiceScreensTests : IClassFixture<LobbyFixture>
         Click(help.transform.Find("Exit"));
         Assert.True(RunUntil(() => help == null || !help.gameObject.activeInHierarchy, 5), "help closed");
         Assert.True(Lobby.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void TheFriendListAsksTheGameServerForTheFriendsWhichTheVirtualModeDoesNotSupport()
+    {
+        MessageBox_EventHandler box = BoxAfter(() =>
+        {
+            Click(Lobby.transform.Find("Friend"));
+            Ui_Friend_EventHandler shown = WaitFor<Ui_Friend_EventHandler>("friends");
+            if (shown.SelectedTab != Ui_Friend_EventHandler.eSelectedFriendTab.HAVING_FRIENDS) Click(shown.transform.Find("Tabs/FriendListOff"));
+        }, "Pf_Gui_MessageBox_OK");
+        Assert.Equal("Not Supported in virtual mode", Text(box, "Text"));
+        Click(box.transform.Find("OK"));
+        Ui_Friend_EventHandler friends = WaitFor<Ui_Friend_EventHandler>("friends");
+        Assert.Equal("No friends yet.", Text(friends, "FriendList/Empty"));
+        Back(friends);
     }
 
     [Fact]

@@ -90,8 +90,8 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             // The friend list is empty; the recommended page lists players that the friend server knows.
             Click(Lobby.transform.Find("Friend"));
             Ui_Friend_EventHandler friends = WaitFor<Ui_Friend_EventHandler>("friends");
+            Assert.True(RunUntil(() => friends.transform.Find("FriendList/Empty").gameObject.activeSelf, 5), "the friend list's answer");
             Assert.Equal("No friends yet.", Text(friends, "FriendList/Empty"));
-            Assert.True(friends.transform.Find("FriendList/Empty").gameObject.activeSelf);
             Click(friends.transform.Find("Tabs/RecommendedOff"));
             Transform recommended = friends.transform.Find("Recommended/Scroll");
             Assert.True(other.RunUntil(() => recommended.GetComponentsInChildren<Ui_Friend_Recommended_GridItem>().Length > 0, 10), "the recommended players");
@@ -138,6 +138,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Click(friends.transform.Find("Tabs/ReceivedOff"));
             Transform received = friends.transform.Find("Received");
             Func<Ui_Friend_Received_GridItem, string> nickname = row => row.transform.Find("Nickname").GetComponent<UILabel>().text;
+            Assert.True(RunUntil(() => received.GetComponentsInChildren<Ui_Friend_Received_GridItem>().Length == 2, 5), "the received page's answer");
             Assert.Equal(new[] { otherNickname, thirdNickname }, received.GetComponentsInChildren<Ui_Friend_Received_GridItem>().Select(nickname).OrderBy(n => n));
             Click(received.GetComponentsInChildren<Ui_Friend_Received_GridItem>().First(row => nickname(row) == otherNickname).transform.Find("Accept"));
             Assert.True(other.RunUntil(() => PassingMessage("You are friends now.") && other.Client.Friends.Contains(m_lobby.RealPlayerId), 10), "the acceptance");
@@ -151,6 +152,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Click(friends.transform.Find("Tabs/FriendListOff"));
             Transform list = friends.transform.Find("FriendList");
             Func<string[]> listed = () => list.GetComponentsInChildren<Ui_FriendList_GridItem>().Select(row => row.transform.Find("Nickname").GetComponent<UILabel>().text).ToArray();
+            Assert.True(RunUntil(() => listed().Length == 2, 5), "the friend list's answer after the accepts");
             Assert.Equal(new[] { otherNickname, thirdNickname }, listed());
             Assert.True(list.Find("Sort/NickName").gameObject.activeSelf);
             Click(list.Find("Sort"));
@@ -191,6 +193,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.True(other.RunUntil(() => (foundFriend = search.GetComponentInChildren<Ui_FriendList_GridItem>()) != null, 10), "the found friend's row");
             Assert.Equal(otherNickname, foundFriend.transform.Find("Nickname").GetComponent<UILabel>().text);
             Click(friends.transform.Find("Tabs/FriendListOff"));
+            Assert.True(RunUntil(() => listed().Length == 2, 5), "the friend list's answer after the search");
             Ui_FriendList_GridItem listedFriend = list.GetComponentsInChildren<Ui_FriendList_GridItem>().First(row => row.transform.Find("Nickname").GetComponent<UILabel>().text == otherNickname);
             Assert.Equal("Lv.1", listedFriend.transform.Find("Level").GetComponent<UILabel>().text);
             Assert.Null(friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>());
@@ -223,6 +226,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Assert.True(other.RunUntil(() => PassingMessage("The friend request was sent.") && asked == null, 10), "the recommended player asked");
             Assert.DoesNotContain(askedNickname, recommended.GetComponentsInChildren<Ui_Friend_Recommended_GridItem>().Select(row => row.transform.Find("Nickname").GetComponent<UILabel>().text));
             Click(friends.transform.Find("Tabs/SentOff"));
+            Assert.True(RunUntil(() => friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>() != null, 5), "the sent page's answer");
             Assert.Equal(askedNickname, Text(friends.transform.Find("Sent").GetComponentInChildren<Ui_Friend_Sent_GridItem>(), "Nickname"));
 
             Back(friends);
@@ -252,7 +256,8 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             Click(Lobby.transform.Find("Friend"));
             friends = WaitFor<Ui_Friend_EventHandler>("friends again");
             Click(friends.transform.Find("Tabs/ReceivedOff"));
-            Ui_Friend_Received_GridItem request = friends.transform.Find("Received").GetComponentInChildren<Ui_Friend_Received_GridItem>();
+            Ui_Friend_Received_GridItem request = null;
+            Assert.True(RunUntil(() => (request = friends.transform.Find("Received").GetComponentInChildren<Ui_Friend_Received_GridItem>()) != null, 5), "the received page's answer");
             Assert.Equal(senderNickname, Text(request, "Nickname"));
             Click(request.transform.Find("Refuse"));
             Assert.True(other.RunUntil(() => PassingMessage("The friend request was refused.") && other.Client.Sent.Length == 0, 10), "the refusal");
@@ -883,6 +888,7 @@ public class ServerModeTests : IClassFixture<RealLobbyFixture.Guest>
             long otherRows = ServerRunTests.Servers.Scalar(posts, otherUuid);
             Click(Lobby.transform.Find("Friend"));
             Ui_Friend_EventHandler friends = WaitFor<Ui_Friend_EventHandler>("friends");
+            Assert.True(RunUntil(() => friends.transform.Find("FriendList").GetComponentInChildren<Ui_FriendList_GridItem>() != null, 5), "the friend list's answer");
             Click(friends.transform.Find("FriendList").GetComponentInChildren<Ui_FriendList_GridItem>().transform.Find("Gift"));
             Assert.True(RunUntil(() => ServerRunTests.Servers.Scalar(posts, otherUuid) > otherRows, 20), "the gift's post");
             Back(friends);
