@@ -455,8 +455,8 @@ public class GameFriendManager : BaseManager<GameFriendManager>
     }
     /// <summary>
     /// All lookups are started first so they run concurrently, then they are awaited in dictionary
-    /// order. Targets whose friend list is full are skipped; the first non-SUCCESS switch stops the
-    /// whole batch.
+    /// order. Targets whose lookup failed or whose friend list is full are skipped; the first
+    /// non-SUCCESS switch stops the whole batch.
     /// </summary>
     private IEnumerator _AcceptRequestAll( string selfNickName, GameFriendInstanceManager gameFriendInstanceManager )
     {
@@ -487,7 +487,7 @@ public class GameFriendManager : BaseManager<GameFriendManager>
 
             // (3) 모든 타겟이 차례대로 기억한 타겟에 대한 1회용 처리를 한다(친구 추가 갯수를 한계치에 맞게 추가했는지 확인).
             GameFriendInstance targetData = eachTarget.Value;
-            if ( null == targetData ||
+            if ( null == targetData || targetData.IsEmpty ||
                  FriendSettings.FRIEND_LIST_LIMIT <= targetData.FriendCount ) { continue; } // 실패 아니고 건너뛰어.
 
             // (3-2) 수락 처리.
@@ -527,9 +527,9 @@ public class GameFriendManager : BaseManager<GameFriendManager>
         GameFriendInstance acceptProcessingRequest = gameFriendInstanceManager.AcceptProcessingRequest;
         yield return StartCoroutine( _GetFriendInfo( targetNickName, acceptProcessingRequest ) );
 
-        // A full target list (FriendCount at or above FRIEND_LIST_LIMIT) ends the accept silently;
-        // the success flag stays unchanged.
-        if (FriendSettings.FRIEND_LIST_LIMIT <= acceptProcessingRequest.FriendCount) 
+        // A failed lookup (which clears the instance) or a full target list (FriendCount at or above
+        // FRIEND_LIST_LIMIT) ends the accept silently; the success flag stays unchanged.
+        if (acceptProcessingRequest.IsEmpty || FriendSettings.FRIEND_LIST_LIMIT <= acceptProcessingRequest.FriendCount) 
         { yield break; }
 
         gameFriendInstanceManager.IsSuccessedAcceptRequest = true;

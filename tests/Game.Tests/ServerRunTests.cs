@@ -180,6 +180,24 @@ public class ServerRunTests
 
                 // The game server's own friend lists (GameFriendManager) are ready once its database is connected.
                 Servers.Pump(() => GameDatabaseManager.Instance.IsConnected && GameFriendManager.Instance.IsReady, 10);
+
+                // The accept of a request from a nickname whose friend info is not found fails, and adds no friend.
+                ServerInterfaces.GameFriendManager = GameFriendManager.Instance;
+                var lists = new GameFriendInstanceManager();
+                string unknown = "Gone" + nickName.Substring(4);
+                Assert.NotNull(lists.AddReceivedRequest(unknown, DateTime.Now.AddDays(1).Ticks));
+                bool done = false;
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, lists.AcceptRequest(nickName, unknown, () => done = true));
+                Servers.Pump(() => done, 10);
+                Assert.False(lists.IsSuccessedAcceptRequest);
+                Assert.Empty(lists.GetRegistedFriendList());
+                // So does accept-all.
+                Assert.NotNull(lists.AddReceivedRequest(unknown, DateTime.Now.AddDays(1).Ticks));
+                done = false;
+                Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, lists.AcceptRequestAll(nickName, () => done = true));
+                Servers.Pump(() => done, 10);
+                Assert.Empty(lists.AcceptRequestAllResultList);
+                Assert.Empty(lists.GetRegistedFriendList());
             });
         }
     }
