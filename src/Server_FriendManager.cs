@@ -132,9 +132,8 @@ public class Server_FriendManager : ServerBaseManager<Server_FriendManager>
 		{
 			serverMessage = m_dicFriendServerMessage[peer];
 			m_dicFriendServerMessage.Remove(peer);
-			// Only the component is destroyed here. The GameObject it was created on is not
-			// destroyed in this path.
-			DestroyImmediate(serverMessage);
+			// The GameObject it was created on goes too, with the port its receiver listens on.
+			DestroyImmediate(serverMessage.gameObject);
 		}
 		GameObject thisObject = new GameObject();
         thisObject.name = peer.endpoint.ToString();

@@ -501,7 +501,7 @@ public class Server_MasterLobbyManager : ServerBaseManager<Server_MasterLobbyMan
             lsm = m_dicLobbyServerMessage[ peer ];
             m_dicLobbyServerMessage.Remove( peer );
             //! 여기서 삭제 된다.
-            GameObject.DestroyImmediate(lsm);
+            GameObject.DestroyImmediate(lsm.gameObject);
         }
         //End : 객체 삭제.
 		

@@ -112,7 +112,7 @@ public class Server_RankManager : ServerBaseManager<Server_RankManager>
             rankingServerMessage = m_dicRankingServerMessage[ peer ];
             m_dicRankingServerMessage.Remove( peer );
 
-            DestroyImmediate( rankingServerMessage );
+            DestroyImmediate( rankingServerMessage.gameObject );
         }
 
         GameObject objNetworkAgent = new GameObject();

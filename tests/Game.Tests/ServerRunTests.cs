@@ -151,6 +151,20 @@ public class ServerRunTests
                 // The answer is the ranking of season 3, episode 1 (nobody has played it).
                 Assert.NotNull(worldBossRanking.GetHighRankerList("31"));
                 Assert.Empty(worldBossRanking.GetHighRankerList("31"));
+
+                // Another game server (index 2) that comes to the first port again before it links on the port it was given:
+                // the ranking server closes the port it gave before.
+                int rankPort = ServerInfoPort("E_GAME_MODE_RANK");
+                Handshakes again = Handshakes.Start(rankPort + 2, ServerInfoIP("E_GAME_MODE_RANK"), rankPort + 1);
+                try
+                {
+                    Servers.Pump(() => again.Given.Count >= 2, 30);
+                    Assert.False(Servers.Listening(ServerInfoIP("E_GAME_MODE_RANK"), again.Given[0]));
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(again.gameObject);
+                }
             });
         }
     }
@@ -170,6 +184,19 @@ public class ServerRunTests
                 uLinkP2PConnector connector = FriendServerMessage.Instance.GetComponent<uLinkP2PConnector>();
                 int firstPort = connector.port;
                 Servers.Pump(() => connector.port != firstPort && connector.GetStatus() == uLink.NetworkStatus.Connected, 30);
+
+                // Another game server (index 2) that comes to the first port again before it links on the port it was given:
+                // the friend server closes the port it gave before.
+                Handshakes again = Handshakes.Start(firstPort + 1, ServerInfoIP("E_GAME_MODE_FRIEND"), firstPort);
+                try
+                {
+                    Servers.Pump(() => again.Given.Count >= 2, 30);
+                    Assert.False(Servers.Listening(ServerInfoIP("E_GAME_MODE_FRIEND"), again.Given[0]));
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(again.gameObject);
+                }
 
                 // A new player's friend list.
                 JSONObject answer = null;
@@ -391,6 +418,18 @@ public class ServerRunTests
                 Servers.Pump(() => UnityEngine.Object.FindObjectsOfType<uLink.NetworkP2P>().Any(p => p.listenPort == ServerInfoPort("E_GAME_MODE_MASTER_LOBBY") + 4 && p.connections.Length == 1), 30);
                 Assert.Equal(1, ServerBaseManager<Server_MasterLobbyManager>.Instance.SendResultAll(0, eTCP_MessageType.LOGIN_LOBBY_OTHER_LOBBY, "{}", null));
             }
+            // A lobby (at the lobby's endpoint) that comes to the first port again before it links on the port it was given:
+            // the master closes the port it gave before.
+            Handshakes again = Handshakes.Start(ServerInfoPort("E_GAME_MODE_MASTER_LOBBY"), ServerInfoIP("E_GAME_MODE_MASTER_LOBBY"), ServerInfoPort("E_GAME_MODE_MASTER_LOBBY") + 1);
+            try
+            {
+                Servers.Pump(() => again.Given.Count >= 2, 30);
+                Assert.False(Servers.Listening(ServerInfoIP("E_GAME_MODE_MASTER_LOBBY"), again.Given[0]));
+            }
+            finally
+            {
+                UnityEngine.Object.Destroy(again.gameObject);
+            }
         }
         finally
         {
@@ -401,6 +440,29 @@ public class ServerRunTests
             HavanaGlobal.SERVER_MODE = serverMode;
             StateManager.GameMode = gameMode;
         }
+    }
+
+    /// <summary>A server's peer at one endpoint that comes to the server's first port again and again, and never to the port
+    /// of its own that each visit hands it (the ports given, in order).</summary>
+    sealed class Handshakes : uLink.MonoBehaviour
+    {
+        public readonly List<int> Given = new List<int>();
+
+        public static Handshakes Start(int listenPort, string host, int firstPort)
+        {
+            Handshakes peer = new GameObject("handshakes").AddComponent<Handshakes>();
+            uLinkP2PConnector connector = peer.gameObject.AddComponent<uLinkP2PConnector>();
+            connector.p2p.listenPort = listenPort;
+            connector.host = host;
+            connector.port = firstPort;
+            return peer;
+        }
+
+        [uLink.RPC] void ReceivedLobbyMessage(long key, eTCP_MessageType type, string message) { Given.Add(JSON.Parse(message)["Port"].AsInt); }
+
+        [uLink.RPC] void ReceivedFriendMessage(string requester, eFriendMessageType type, string message) { Given.Add(JSON.Parse(message)["Port"].AsInt); }
+
+        [uLink.RPC] void ReceivedRankingMessage(string requester, eRankingMessageType type, string message) { Given.Add(JSON.Parse(message)["Port"].AsInt); }
     }
 
     /// <summary>A server settings table (data/Resources/Datas/Templates/<paramref name="table"/>.json).</summary>
