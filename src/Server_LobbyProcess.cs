@@ -607,7 +607,7 @@ public class Server_LobbyProcess : MonoBehaviour
 
 		SimpleJSON.JSONObject dicBody = JSONDataStruct.MakeDictionary();
 		dicBody.Add("PLAYER_ID", m_playerID);
-		dicBody.Add("DB_INDEX'", m_dbIndex);
+		dicBody.Add("DB_INDEX", m_dbIndex);
 		ServerBaseManager<Server_LobbyManager>.Instance.SendLobbyMessageToServer(sender, key, eTCP_Message_Waiting_Type.SEND_ONLY, eTCP_MessageType.GET_PLAYER_ID, dicBody);
 	}
 
@@ -836,7 +836,7 @@ public class Server_LobbyProcess : MonoBehaviour
 		
 		SimpleJSON.JSONObject dicBody = JSONDataStruct.MakeDictionary();
 		dicBody.Add("PLAYER_ID", bucket.AccountInfo.PlayerId);
-		dicBody.Add("DB_INDEX'", bucket.AccountInfo.DatabaseIndex);
+		dicBody.Add("DB_INDEX", bucket.AccountInfo.DatabaseIndex);
 		ServerBaseManager<Server_LobbyManager>.Instance.SendLobbyMessageToServer(bucket.Sender, bucket.key, eTCP_Message_Waiting_Type.SEND_ONLY, eTCP_MessageType.GET_PLAYER_ID, dicBody);
 	}
 
