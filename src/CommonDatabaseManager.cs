@@ -157,12 +157,16 @@ public class CommonDatabaseManager : BaseManager<CommonDatabaseManager>
                 connect.Close(); 
             }
         }
-        catch (Exception) { }
+        catch (Exception)
+        {
+            if (commonDBBucket != null)
+                commonDBBucket.Result = eDBErrorCode.Failed;
+        }
         finally
         {
             // completeFunc runs whether the query succeeded, threw or returned early, so waiters
-            // can always be released; exceptions are swallowed and leave the bucket's Result as
-            // set by Process or the callback.
+            // can always be released; a failed connection (or missing config) or query leaves the
+            // bucket's Result Failed.
             if (completeFunc != null)
                 completeFunc(commonDBBucket);
         }

@@ -128,6 +128,39 @@ public class ServerRunTests
         }
     }
 
+    /// <summary>The common account database (CommonDatabaseManager) in an AppDomain of its own, whose server settings are not loaded.</summary>
+    public class CommonDatabaseDevice : MarshalByRefObject
+    {
+        public override object InitializeLifetimeService() { return null; }
+
+        /// <summary>An account lookup's result, once the lookup has ended.</summary>
+        public eDBErrorCode AccountLookup(string playerID)
+        {
+            var bucket = new AccountInfoBucket { AccountInfo = new AccountInfoData { PlayerId = playerID } };
+            using (var ended = new System.Threading.ManualResetEventSlim())
+            {
+                Assert.True(CommonDatabaseManager.Instance.GetAccountData(bucket, b => ended.Set()));
+                Assert.True(ended.Wait(TimeSpan.FromSeconds(30)), "the lookup did not end");
+            }
+            return bucket.Result;
+        }
+    }
+
+    [Fact]
+    public void ALookupOnTheCommonDatabaseWithoutItsSettingsEndsFailed()
+    {
+        AppDomain domain = AppDomain.CreateDomain("common database device", null, AppDomain.CurrentDomain.SetupInformation);
+        try
+        {
+            var device = (CommonDatabaseDevice)domain.CreateInstanceAndUnwrap(typeof(CommonDatabaseDevice).Assembly.FullName, typeof(CommonDatabaseDevice).FullName);
+            Assert.Equal(eDBErrorCode.Failed, device.AccountLookup("player-nosettings"));
+        }
+        finally
+        {
+            AppDomain.Unload(domain);
+        }
+    }
+
     // ---------------------------------------------------------------- the ranking server
 
     [Fact]
