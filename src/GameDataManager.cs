@@ -73,7 +73,7 @@ using Assets.SimpleZip;
 	        using (UnityEngine.Networking.UnityWebRequest www = UnityEngine.Networking.UnityWebRequest.Get(_GetFtpCRCPath()))
 	        {
 	            yield return www.SendWebRequest();
-	            string[] arrSplit = www.downloadHandler.text.Split('@');
+	            string[] arrSplit = (string.IsNullOrEmpty(www.error) ? www.downloadHandler.text : string.Empty).Split('@');
 	            if (arrSplit.Length > 0)
 	                m_NewCRC = arrSplit[0];
 	            if (arrSplit.Length > 1)
@@ -114,11 +114,15 @@ using Assets.SimpleZip;
 
 	                yield return new WaitForSecondsRealtime(0.5f);
 
-					m_NewDATA = www.downloadHandler.text.ToString();
-					m_bNewDATAComplete = true;
+					// A failed download (or an error page) is neither kept nor loaded.
+					if (string.IsNullOrEmpty(www.error))
+					{
+						m_NewDATA = www.downloadHandler.text.ToString();
+						m_bNewDATAComplete = true;
 
-					strData = m_NewDATA;
-					System.IO.File.WriteAllText(_GetFileDataPath(), strData);
+						strData = m_NewDATA;
+						System.IO.File.WriteAllText(_GetFileDataPath(), strData);
+					}
 
 
 	            }

@@ -207,6 +207,22 @@ public class ClientStartTests
     }
 
     [Fact]
+    public void AGameDataCheckWhoseDownloadFailsEndsWithNothingKeptOrLoaded()
+    {
+        // The setting's CDN (data/CDN/) holds no game data for this version: both the check and the download fail.
+        GameDataManager gameData = BaseManager<GameDataManager>.Instance;
+        bool ended = false;
+        System.Collections.IEnumerator Check()
+        {
+            yield return gameData.CheckNewVersionGameData(null);
+            ended = true;
+        }
+        gameData.StartCoroutine(Check());
+        Assert.True(RunUntil(() => ended, 30), "the check did not end");
+        Assert.Equal(string.Empty, gameData.GetData("GAME_DATA"));
+    }
+
+    [Fact]
     public void AnXmlFileThatDoesNotParseLoadsAsNothing()
     {
         string file = Path.GetTempFileName();
