@@ -219,18 +219,9 @@ public partial class VirtualServerManager : MonoBehaviour
             // failed enhance roll.
             if (Random.Range(0, 100) <= nStoneLevelDecreaseProbability)
             {
-                // A level-0 item that rolls a decrease answers INVALID_ITEM_ENHANCE_DOWN. By then
-                // the stone, gold and tickets are already spent and the fail mission is not
-                // applied.
-                if (EnhanceItemInfo.ITEM_ENHANCE_LEVEL == 0)
-                {
-                    m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_INVALID_ITEM_ENHANCE_DOWN);
-                    m_TcpPublicHandler.Invoke(messageType, DicBody);
-                    return true;
-                }
                 // Using any tickets protects against the level drop. The item only goes down one
-                // level when nUseTicketCount is 0.
-                if (nUseTicketCount == 0)
+                // level when nUseTicketCount is 0, and a level-0 item has no level to lose.
+                if (nUseTicketCount == 0 && EnhanceItemInfo.ITEM_ENHANCE_LEVEL > 0)
                 {
                     EnhanceItemInfo.ITEM_ENHANCE_LEVEL -= 1;
                     EnhanceItemInfo.ENHANCE_DATA = BaseManager<ItemManager>.Instance.GetItemEnhanceData(EnhanceItemInfo.Template.ItemEnhanceID);      

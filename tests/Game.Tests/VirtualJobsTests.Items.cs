@@ -92,6 +92,36 @@ public partial class VirtualJobsTests
     }
 
     [Fact]
+    public void AFailedEnhanceOfALevel0ItemWhoseLevelDownRollHitsKeepsItAtLevel0()
+    {
+        LoggedIn();
+        Make(Gold, 1000);
+        ItemInstanceInfo armor = Make(Armor, 1)[0];
+        Make(EnhanceStone, 1);
+        ItemInstanceInfo stone = Owned(EnhanceStone)[0];
+        var noTicket = new ItemInstanceInfo { Count = 0 };
+        // Grade 0's row, for this test only: the stone never succeeds and the level-down roll always hits.
+        var table = (Dictionary<int, stItemEnhanceProbabilityInfo>)typeof(ItemManager)
+            .GetField("m_dicItemEnhanceProbabilityData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(BaseManager<ItemManager>.Instance);
+        stItemEnhanceProbabilityInfo grade0 = table[0], failing = grade0;
+        failing.m_StoneRank_1_Enhance_Probability = -1;
+        failing.m_Level_Decrease_Probability = 99;
+        table[0] = failing;
+        try
+        {
+            int gold = Self.Item_Instance.GetItemCount(Gold), owned = Self.Item_Instance.GetItemCount(EnhanceStone);
+            Assert.Equal(ePacketResult.PACKET_RESULT_SUCCESSED, Result(Call((t, m) => Net.SendEnhanceItem(HeroData, armor, stone, noTicket, t, m))));
+            Assert.Equal(0, Mine(armor).ITEM_ENHANCE_LEVEL);
+            Assert.Equal(gold - 100, Self.Item_Instance.GetItemCount(Gold));
+            Assert.Equal(owned - 1, Self.Item_Instance.GetItemCount(EnhanceStone));
+        }
+        finally
+        {
+            table[0] = grade0;
+        }
+    }
+
+    [Fact]
     public void AnItemRanksUpOnAnItemOfItsRankAndKeepsItsEnhanceLevel()
     {
         LoggedIn();
