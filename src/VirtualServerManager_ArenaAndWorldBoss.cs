@@ -639,7 +639,7 @@ public partial class VirtualServerManager : MonoBehaviour
 
         System.Action InfoUpdateComplete = this._WorldBossInfoComplete;
 
-        DATA_BASE.WorldBoss_Instance_Manager.GetWorldBossData(DATA_BASE.PLAYER_ID, DATA_BASE.VIEW_NICKNAME, nSeasonGrade, nEpisodeID, DATA_BASE.RepresentInfo_Instance.GuildName, InfoUpdateComplete, _WorldBossPacketSendFail);
+        DATA_BASE.WorldBoss_Instance_Manager.GetWorldBossData(DATA_BASE.PLAYER_ID, DATA_BASE.VIEW_NICKNAME, nSeasonGrade, nEpisodeID, DATA_BASE.RepresentInfo_Instance.GuildName, InfoUpdateComplete, () => _WorldBossPacketSendFail(messageType));
         return false;
     }
     bool _WorldBossRankingUpdate(eTCP_MessageType messageType, JSONNode recvBody)
@@ -662,16 +662,16 @@ public partial class VirtualServerManager : MonoBehaviour
 
         System.Action InfoUpdateComplete = this._WorldBossRankingUpdateComplete;
 
-        DATA_BASE.WorldBoss_Instance_Manager.GetWorldBossRanking(DATA_BASE.PLAYER_ID, nSeasonGrade, nEpisodeID, InfoUpdateComplete, _WorldBossPacketSendFail);
+        DATA_BASE.WorldBoss_Instance_Manager.GetWorldBossRanking(DATA_BASE.PLAYER_ID, nSeasonGrade, nEpisodeID, InfoUpdateComplete, () => _WorldBossPacketSendFail(messageType));
         return true;
     }
-    void _WorldBossPacketSendFail()
+    void _WorldBossPacketSendFail(eTCP_MessageType messageType)
     {
         DicBody.Clear();
 
         m_BodyMaker.SetPacketResult(DicBody, ePacketResult.PACKET_RESULT_SEND_FAIL);
 
-        m_TcpPublicHandler.Invoke(eTCP_MessageType.WORLD_BOSS_INFO, DicBody);
+        m_TcpPublicHandler.Invoke(messageType, DicBody);
     }
     void _WorldBossInfoComplete()
     {
