@@ -2260,7 +2260,7 @@ public class CharacterManager : BaseManager<CharacterManager>
                 break;
             case eMultiTargetInfoSubType_Property.Enemy_Boss:
                 {
-                    if (_targetCharacter.GradeType == eCharacterGrade.E_CHARACTER_GRADE_NONE)
+                    if (_targetCharacter.GradeType == eCharacterGrade.E_CHARACTER_GRADE_BOSS)
                     {
                         ResultCharacter = _targetCharacter;
                     }

@@ -181,6 +181,20 @@ public class BattleRulesTests : BattleTestBase
         Assert.Same(hero.OBJECT_DATA, heal.m_Target);
     }
 
+    [Fact]
+    public void AMultiTargetOfTheBossSubTypeTakesTheBossAmongTheEnemies()
+    {
+        HaObject hero = Make("pf_hero", Vector3.zero, eHavanaTeamType.E_TEAM_PLAYER, eAIType.E_AI_TYPE_NONE);
+        Make("pf_monster", new Vector3(1f, 0f, 0f), eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_NONE);
+        HaObject boss = Make("pf_monster", new Vector3(2f, 0f, 0f), eHavanaTeamType.E_TEAM_MONSTER, eAIType.E_AI_TYPE_NONE);
+        boss.OBJECT_DATA.GradeType = eCharacterGrade.E_CHARACTER_GRADE_BOSS;
+        // The enemies of the boss sub type, the lowest current HP first: the boss alone, not the normal monster.
+        Skill_MulitTargetInfoData bosses = new Skill_MulitTargetInfoData { TYPE = (int)eSkillMultiTarget_Type.ENEMY, SUB_TYPE = eMultiTargetInfoSubType_Property.Enemy_Boss,
+            STAT_TYPE = eSkillMultiTarget_StatType.TARGET_INFO_STAT_TYPE_CURRENT_HP };
+        bosses.LIST_ORDER.Add((int)eSkillMultiTarget_OrderType.STAT_TYPE);
+        Assert.Same(boss.OBJECT_DATA, BaseManager<CharacterManager>.Instance.GetMultiTargetCharacter(hero.OBJECT_DATA, bosses));
+    }
+
     // ---------------------------------------------------------------- the swap team, death and the stage lost
 
     /// <summary>The player's team, with the calls CampDataInfo.Apply makes.</summary>
