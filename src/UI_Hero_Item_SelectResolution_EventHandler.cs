@@ -85,19 +85,12 @@ public class UI_Hero_Item_SelectResolution_EventHandler : UI_Hero_Item_Select_Ev
 
     private void _CreateHeroGridItem(int packageitemTemplateID, ItemPackageInstance packageitem)
     {
-        GameObject PrefabObj = null;
-
         ItemInstanceInfo newInfo = BaseManager<ItemManager>.Instance.CreateItem(packageitemTemplateID, false);
 
-        int itemrank = newInfo.Template.ItemRank;
-        // A rank of -1 means the template has no rank.
-        if (itemrank != -1)   // itemrank == -1 은 '-' 표시와 같습니다. 없다는 것입니다.
-        {
-            PrefabObj = PARENT_HANDLER.CurrentPageHandler.GetEquipDetailObject();
-        }
-        
-        // A rank of -1 leaves PrefabObj null, so the added child has no Hero_Item_GridItem unless
-        // that prefab supplies one.
+        // The detail prefab serves every rank, a template rank of -1 too.
+        // itemrank == -1 은 '-' 표시와 같습니다. 없다는 것입니다.
+        GameObject PrefabObj = PARENT_HANDLER.CurrentPageHandler.GetEquipDetailObject();
+
         GameObject newobj = NGUITools.AddChild(m_Grid.gameObject, PrefabObj);
         Hero_Item_GridItem newgrid = newobj.GetComponent<Hero_Item_GridItem>();
 

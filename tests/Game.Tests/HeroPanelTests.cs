@@ -625,11 +625,16 @@ public class HeroPanelTests : IClassFixture<LobbyFixture>, System.IDisposable
         Assert.Null(Self.Item_Instance.GetItem(rings[1].UUID));
         Assert.Equal(gold + 200, Count(Gold));
 
-        // Select Dismantle: the other two picked show the six stones they break into; Dismantle breaks both.
+        // Select Dismantle: the other two picked show the six stones they break into (shown as well by a template of
+        // rank -1, no rank); Dismantle breaks both.
         Click(panel.transform.Find("Body/SelectResolutionButton"));
         Transform dismantle = panel.transform.Find("Body/SelectResolution");
         Assert.True(dismantle.gameObject.activeInHierarchy, "dismantle list");
-        Click(cell(rings[2]));
+        BaseItemTemplate stone = BaseManager<ItemManager>.Instance.GetItemTemplate(EnhanceStone);
+        int stoneRank = stone.ItemRank;
+        stone.ItemRank = -1;
+        try { Click(cell(rings[2])); }
+        finally { stone.ItemRank = stoneRank; }
         Click(cell(rings[3]));
         Assert.Equal("02", Text(dismantle, "Count"));
         Hero_Item_GridItem material = dismantle.Find("Grid").GetComponentsInChildren<Hero_Item_GridItem>().Single();
