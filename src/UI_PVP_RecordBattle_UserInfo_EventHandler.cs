@@ -264,8 +264,10 @@ public class UI_PVP_RecordBattle_UserInfo_EventHandler : CacheObject
                 return;
             }
 
-            // The grid is cleared before rebuilding so sub characters are not duplicated.
+            // The grid is emptied of both child objects and stored data before rebuilding, so sub
+            // characters are not duplicated.
             NGUITools.DestroyChildren(m_MasterGrid.gameObject.transform);
+            m_MasterGrid.ClearData(true, false);
 
 
             for (int i = 0; i < m_listsubSimpleInfo.Count; ++i)

@@ -303,6 +303,7 @@ public class UI_PVP_ResultReward_UserInfo_EventHandler : CacheObject
             return;
 
         NGUITools.DestroyChildren(m_MasterGrid.gameObject.transform);
+        m_MasterGrid.ClearData(true, false);
         for (int i = 0; i < m_listsubSimpleInfo.Count; ++i)
         {
             if (m_listsubSimpleInfo[i] == null)
