@@ -2739,6 +2739,11 @@ public class ClientPacketProcess
                     continue;
                 }
 
+                if (null == instance.TEMPLATE)
+                {
+                    continue;
+                }
+
                 if (instance.TEMPLATE.EXPIRE_TYPE == eLoginExpireType.CYCLE)
                 {
                     string strPeriodRewardInfo = JSONDataStruct.GetDataString(jsonUpdated, "PERIOD_REWARD_INFO");

@@ -159,6 +159,17 @@ public class VirtualContentTests
         Assert.False(new LogInReward_Instance(eLogInRewardType.LOGIN_REWARD_TYPE_MONTHLY).IsNeedDelete());
         // A book saved under a type the template table no longer has.
         Assert.True(new LogInReward_Instance { REWARD_TYPE = eLogInRewardType.LOGIN_REWARD_HAPPY_TIME }.IsNeedDelete());
+
+        // An updated book of such a type is passed over, and the message's next updated book is still taken.
+        string updated = "{\"LOGIN_REWARD_DATA\":{\"UPDATED\":[{\"REWARD_TYPE\":" + (int)eLogInRewardType.LOGIN_REWARD_HAPPY_TIME
+            + "},{\"REWARD_TYPE\":" + (int)eLogInRewardType.LOGIN_REWARD_WEEKLY_FLAT_RATE_1 + ",\"ACQUIRE_COUNT\":2}]}}";
+        try
+        {
+            Net.PACKET_PROCESS.ProcessBody(JSON.Parse(updated).AsObject);
+            Assert.False(Self.Login_Instance.HasLoginRewardInstance(eLogInRewardType.LOGIN_REWARD_HAPPY_TIME));
+            Assert.Equal(2, Self.Login_Instance.GetLoginRewardInstance(eLogInRewardType.LOGIN_REWARD_WEEKLY_FLAT_RATE_1).ACQUIRE_COUNT);
+        }
+        finally { BaseManager<LogInRewardManager>.Instance.RemovePendingReward(eLogInRewardType.LOGIN_REWARD_WEEKLY_FLAT_RATE_1); }
     }
 
     [Fact]
