@@ -80,6 +80,9 @@ public class TitleLoginSelectTests : System.IDisposable
         Click(BoxAfter(() => Click(OpenLoginSelect(title).transform.Find("Guest")), "Pf_Gui_MessageBox_OKCANCEL").transform.Find("OK"));
         Assert.True(RunUntil(() => PublisherManager.Instance.PUBLISHER_STATE == ePublisherState.LOGIN_DONE, 5), "guest login again");
         Assert.Equal(m_guestId, PublisherManager.Instance.GetPlayerID());
+
+        // Asked with no callback (as its default allows), the guest login of a player already logged in just ends.
+        Assert.False(FendeVio.User.BranovikUser.Instance.GuestLogin().MoveNext());
     }
 
     public void Dispose()

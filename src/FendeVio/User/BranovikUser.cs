@@ -71,13 +71,13 @@ namespace FendeVio.User
                         {
                             isLoggedIn = true;
                             data = response.data;
-                            callback(new AutoLoginResult(response));
+                            callback?.Invoke(new AutoLoginResult(response));
                         });
                     yield break;
                 }
                 else
                 {
-                    callback(new AutoLoginResult("Already logged in"));
+                    callback?.Invoke(new AutoLoginResult("Already logged in"));
                     yield break;
                 }
             }
@@ -94,13 +94,13 @@ namespace FendeVio.User
                         {
                             isLoggedIn = response.status == "Success";
                             data = response.data;
-                            callback(new AutoLoginResult(response));
+                            callback?.Invoke(new AutoLoginResult(response));
                         });
                     yield break;
                 }
                 else
                 {
-                    callback(new AutoLoginResult("Token not found, need to login first"));
+                    callback?.Invoke(new AutoLoginResult("Token not found, need to login first"));
                     yield break;
                 }
             }
@@ -112,7 +112,7 @@ namespace FendeVio.User
         {
             if (isLoggedIn)
             {
-                callback(new GuestLoginResult("Already logged in"));
+                callback?.Invoke(new GuestLoginResult("Already logged in"));
                 yield break;
             }
 
@@ -131,7 +131,7 @@ namespace FendeVio.User
                         SetToken(response.data.token);
                         data = response.data;
                     }
-                    callback(new GuestLoginResult(response));
+                    callback?.Invoke(new GuestLoginResult(response));
                 });
         }
         #endregion
@@ -155,7 +155,7 @@ namespace FendeVio.User
         {
             if (isLoggedIn)
             {
-                callback(new FacebookLoginResult("Already logged in"));
+                callback?.Invoke(new FacebookLoginResult("Already logged in"));
                 yield break;
             }
 
@@ -176,7 +176,7 @@ namespace FendeVio.User
             // A failed or cancelled Facebook login is answered as it is, with no request to the user API.
             if (facebookResult.facebookLoginResponse.status == Social.Enum.Status.Error || facebookResult.facebookLoginResponse.status == Social.Enum.Status.Canceled)
             {
-                callback(facebookResult);
+                callback?.Invoke(facebookResult);
                 yield break;
             }
 
@@ -208,7 +208,7 @@ namespace FendeVio.User
                 yield return new WaitForEndOfFrame();
             }
 
-            callback(facebookResult);
+            callback?.Invoke(facebookResult);
         }
         #endregion
 
@@ -217,13 +217,13 @@ namespace FendeVio.User
         {
             if (data == null)
             {
-                callback(new FacebookLinkResult("data is invalid or null"));
+                callback?.Invoke(new FacebookLinkResult("data is invalid or null"));
                 yield break;
             }
 
             if (string.IsNullOrEmpty(data.facebookId) == false)
             {
-                callback(new FacebookLinkResult("user already linked with facebook"));
+                callback?.Invoke(new FacebookLinkResult("user already linked with facebook"));
                 yield break;
             }
 
@@ -244,7 +244,7 @@ namespace FendeVio.User
             // A failed or cancelled Facebook login is answered as it is, with no request to the user API.
             if (facebookResult.facebookLoginResponse.status == Social.Enum.Status.Error || facebookResult.facebookLoginResponse.status == Social.Enum.Status.Canceled)
             {
-                callback(facebookResult);
+                callback?.Invoke(facebookResult);
                 yield break;
             }
 
@@ -281,7 +281,7 @@ namespace FendeVio.User
                 yield return new WaitForEndOfFrame();
             }
 
-            callback(facebookResult);
+            callback?.Invoke(facebookResult);
         }
         #endregion
 
@@ -290,13 +290,13 @@ namespace FendeVio.User
         {
             if (data == null)
             {
-                callback(new FacebookUnlinkResult("data is invalid or null"));
+                callback?.Invoke(new FacebookUnlinkResult("data is invalid or null"));
                 yield break;
             }
 
             if (string.IsNullOrEmpty(data.facebookId))
             {
-                callback(new FacebookUnlinkResult("user is not linked with any facebook account"));
+                callback?.Invoke(new FacebookUnlinkResult("user is not linked with any facebook account"));
                 yield break;
             }
 
@@ -326,7 +326,7 @@ namespace FendeVio.User
                             }
                         }
                     }
-                    callback(new FacebookUnlinkResult(response));
+                    callback?.Invoke(new FacebookUnlinkResult(response));
                 });
         }
         #endregion
@@ -348,7 +348,7 @@ namespace FendeVio.User
                 messageType,
                 delegate (FacebookResponse response)
                 {
-                    callback(new FacebookShareResult(response));
+                    callback?.Invoke(new FacebookShareResult(response));
                 });
         }
         #endregion
@@ -361,7 +361,7 @@ namespace FendeVio.User
                 message,
                 delegate (FacebookInviteResponse response)
                 {
-                    callback(new FacebookInviteResult(response));
+                    callback?.Invoke(new FacebookInviteResult(response));
                 });
         }
         #endregion
@@ -372,7 +372,7 @@ namespace FendeVio.User
             yield return BranovikFacebook.GetFriendsPlayingThisGame(
                 delegate (FacebookGetFriendsPlayingThisGameResponse response)
                 {
-                    callback(new FacebookGetFriendsPlayingThisGameResult(response));
+                    callback?.Invoke(new FacebookGetFriendsPlayingThisGameResult(response));
                 });
         }
         #endregion
@@ -436,7 +436,7 @@ namespace FendeVio.User
         {
             if (isLoggedIn)
             {
-                callback(new GoogleLoginResult("Already logged in"));
+                callback?.Invoke(new GoogleLoginResult("Already logged in"));
                 yield break;
             }
             if (forceGoogleLogout)
@@ -460,7 +460,7 @@ namespace FendeVio.User
 
             if (googleResult.googleLoginResponse.status != Social.Enum.Status.Success)
             {
-                callback(googleResult);
+                callback?.Invoke(googleResult);
                 yield break;
             }
 
@@ -493,7 +493,7 @@ namespace FendeVio.User
                 yield return new WaitForEndOfFrame();
             }
 
-            callback(googleResult);
+            callback?.Invoke(googleResult);
         }
         #endregion
 
@@ -502,13 +502,13 @@ namespace FendeVio.User
         {
             if (data == null)
             {
-                callback(new GoogleLinkResult("data is invalid or null"));
+                callback?.Invoke(new GoogleLinkResult("data is invalid or null"));
                 yield break;
             }
 
             if (string.IsNullOrEmpty(data.googleId) == false)
             {
-                callback(new GoogleLinkResult("user already linked with google"));
+                callback?.Invoke(new GoogleLinkResult("user already linked with google"));
                 yield break;
             }
 
@@ -536,7 +536,7 @@ namespace FendeVio.User
 
             if (googleResult.googleLoginResponse.status != Social.Enum.Status.Success)
             {
-                callback(googleResult);
+                callback?.Invoke(googleResult);
                 yield break;
             }
 
@@ -574,7 +574,7 @@ namespace FendeVio.User
                 yield return new WaitForEndOfFrame();
             }
 
-            callback(googleResult);
+            callback?.Invoke(googleResult);
         }
         #endregion
 
@@ -583,13 +583,13 @@ namespace FendeVio.User
         {
             if (data == null)
             {
-                callback(new GoogleUnlinkResult("data is invalid or null"));
+                callback?.Invoke(new GoogleUnlinkResult("data is invalid or null"));
                 yield break;
             }
 
             if (string.IsNullOrEmpty(data.googleId))
             {
-                callback(new GoogleUnlinkResult("user is not linked with any google account"));
+                callback?.Invoke(new GoogleUnlinkResult("user is not linked with any google account"));
                 yield break;
             }
 
@@ -619,7 +619,7 @@ namespace FendeVio.User
                             }
                         }
                     }
-                    callback(new GoogleUnlinkResult(response));
+                    callback?.Invoke(new GoogleUnlinkResult(response));
                 });
         }
         #endregion
