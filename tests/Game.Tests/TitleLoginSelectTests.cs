@@ -83,6 +83,12 @@ public class TitleLoginSelectTests : System.IDisposable
 
         // Asked with no callback (as its default allows), the guest login of a player already logged in just ends.
         Assert.False(FendeVio.User.BranovikUser.Instance.GuestLogin().MoveNext());
+
+        // His Google link, whose sign-in answers not signed in, is answered with that sign-in's error.
+        FendeVio.User.Model.GoogleLinkResult link = null;
+        Coroutiner.StartCoroutine(FendeVio.User.BranovikUser.Instance.GoogleLink(result => link = result));
+        Assert.True(RunUntil(() => link != null, 5), "the Google link's answer");
+        Assert.Equal(FendeVio.Social.Enum.Status.Error, link.googleLoginResponse.status);
     }
 
     public void Dispose()

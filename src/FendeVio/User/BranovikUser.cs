@@ -522,10 +522,7 @@ namespace FendeVio.User
                 configuration.webClientId,
                 delegate (GoogleLoginResponse response)
                 {
-                    if (string.IsNullOrEmpty(response.error))
-                    {
-                        googleResult.googleLoginResponse = response;
-                    }
+                    googleResult.googleLoginResponse = response;
                 });
 
             yield return enumerator;
